@@ -1,0 +1,26 @@
+namespace ValbeVan.Sync.Web;
+
+using ValbeVan.Common.Abstractions;
+using ValbeVan.Common.Desktop.Data;
+using ValbeVan.Common.Desktop.Sql;
+
+public class CloudService
+{
+    private IDataContext _clouddb;
+
+    public CloudService(IDataContext db)
+    {
+        _clouddb = db;
+    }
+
+    public InvoiceView? GetInvoice(string invoiceNo)
+    {
+        var safeInvoiceNo = invoiceNo?.Replace("'", "''");
+        return _clouddb.QueryFirstOfDefault<InvoiceView>($"SELECT * FROM vw_Invoices WHERE (InvoiceNo = '{safeInvoiceNo}')");
+    }
+
+    public List<InvoiceItemView> GetInvoiceItems(int invoiceId)
+    {
+        return _clouddb.Query<InvoiceItemView>(SqlFactory.GetInvoiceItems(invoiceId, -1, 0));
+    }
+}

@@ -1,0 +1,21 @@
+namespace ValbeVan.Common.Desktop.Models
+{
+    /// <summary>
+    /// SMTP settings for outgoing mail.
+    /// </summary>
+    public class EmailSettings
+    {
+        public string Host { get; set; }
+
+        public string SenderEmail { get; set; }
+
+        public string SenderName { get; set; }
+
+        public string Username { get; set; }
+
+        public string Password { get; set; }
+
+        public int Port { get; set; }
+        
+    }
+}

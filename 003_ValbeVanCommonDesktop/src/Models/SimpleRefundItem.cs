@@ -1,0 +1,42 @@
+using System;
+
+namespace ValbeVan.Common.Desktop.Models
+{
+    /// <summary>
+    /// Refund line stored as slash-separated text: Code/Description/Price/Quantity.
+    /// </summary>
+    public class SimpleRefundItem
+    {
+        public SimpleRefundItem() { }
+
+        /// <summary>
+        /// Needs at least four parts or indexing throws; a non-integer quantity fails
+        /// Convert.ToInt32, and numbers are parsed with the current culture.
+        /// </summary>
+        public SimpleRefundItem(string dataString)
+        {
+            var items = dataString.Split('/');
+            Code = items[0];
+            Description = items[1];
+            Price = Convert.ToDecimal(items[2]);
+            Quantity = Convert.ToInt32(items[3]);
+        }
+        public string Code { get; set; }
+
+        public string Description { get; set; }
+
+        public decimal Price { get; set; }
+
+        public double Quantity { get; set; }
+
+
+        public decimal Total => Price * Convert.ToDecimal(Quantity);
+
+        public string Serialize()
+        {
+            // Removes slashes from Description so the text splits back into four parts. Slashes in
+            // Code are not removed.
+            return $"{Code}/{Description.Replace("/", string.Empty)}/{Price}/{Quantity}";
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum AccountType {
+        Operational,
+        Cash,
+        Bank
+    }
+}

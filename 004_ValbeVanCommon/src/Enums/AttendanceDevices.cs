@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum AttendanceDevices {
+        ZKTEco,
+        Realand,
+        GenericC108U,
+        Timmy,
+        Yoko,
+        YokoByName
+    }
+}

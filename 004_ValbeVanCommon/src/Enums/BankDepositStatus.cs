@@ -1,0 +1,7 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum BankDepositStatus{
+        Available,
+        Used
+    }
+}

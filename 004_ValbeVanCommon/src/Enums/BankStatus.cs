@@ -1,0 +1,9 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum BankStatus
+    {
+        Pending,
+        Paid,
+        Confirmed
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum BarcodePrintMode
+    {
+        BarcodeOnly,
+        PriceOnly,
+        BarcodeAndPrice,
+        Prescription
+    }
+}

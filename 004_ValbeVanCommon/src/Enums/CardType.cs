@@ -1,0 +1,20 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum CardType
+    {
+        Authorization,
+        CloseLock,
+        Record,
+        RoomNumber,
+        TimeSync,
+        LossReport,
+        GroupNumberSetting,
+        Guest,
+        CheckOut,
+        GroupNumber,
+        Emergency,
+        Master,
+        Floor,
+        Building
+    }
+}

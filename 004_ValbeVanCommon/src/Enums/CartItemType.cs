@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum CartItemType
+    {
+        Products,
+        Services,
+        Expenses,
+        Combo
+    }
+}

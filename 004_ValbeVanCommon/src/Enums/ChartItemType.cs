@@ -1,0 +1,9 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum ChartItemType
+    {
+        Monthly,
+        ThisMonth,
+        Today
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum ChequeStatus
+    {
+        Pending,
+        Presented,
+        Cleared,
+        Rejected,
+        Returned,
+        Replaced
+    }
+}

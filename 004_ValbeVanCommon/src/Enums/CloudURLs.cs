@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum CloudURLs
+    {
+        Connection,
+        GetQueries,
+        PostQueries,
+        DeleteQueries,
+        GetOutlets
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum ConsultationType
+    {
+        General,
+        MedicalCheck,
+        Antenatal,
+        BabyVaccination
+    }
+}

@@ -1,0 +1,9 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum DiscountMode
+    {
+        Total,
+        CartItem,
+        Item
+    }
+}

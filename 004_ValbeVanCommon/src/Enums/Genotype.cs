@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum Genotype
+    {
+        Unknown,
+        AA,
+        AS,
+        SS
+    }
+}

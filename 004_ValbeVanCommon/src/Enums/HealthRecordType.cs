@@ -1,0 +1,33 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum HealthRecordType
+    {
+        Allergies,
+        Appointment,
+        ClinicalFindings,
+        Complain,
+        ComplianceAssessment,
+        Consultation,
+        Diagnosis,
+        DietryInformation,
+        Documents,
+        FamilyHistory,
+        LabTests,
+        MedicalCondition,
+        MedicalHistory,
+        Medication,
+        ParaClinicalFindings,
+        PhysicalExamination,
+        Reactions,
+        Recommendation,
+        SocialHistory,
+        Surgery,
+        SurgicalHistory,
+        SystemReview,
+        TreatmentPlan,
+        Treatments,
+        Vaccination,
+        Vitals,
+        Transaction
+    }
+}

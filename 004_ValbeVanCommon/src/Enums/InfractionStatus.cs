@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum InfractionStatus
+    {
+        Pending,
+        Reviewing,
+        Applied,
+        Resolved
+    }
+}

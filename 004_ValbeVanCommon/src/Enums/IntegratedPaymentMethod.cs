@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum IntegratedPaymentMethod
+    {
+        Card,
+        BankTransfer,
+        DynamicAccount,
+        StaticAccount
+    }
+}

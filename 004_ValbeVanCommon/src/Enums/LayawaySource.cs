@@ -1,0 +1,13 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum LayawaySource
+    {
+        Sales,
+        Presales,
+        Wholesale,
+        Proforma,
+        Purchase,
+        StoreTransfer,
+        OutletTransfer
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum LoanStatus
+    {
+        Pending,
+        Approved,
+        Paid,
+        Returned
+    }
+}

@@ -1,0 +1,21 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Types of log
+    /// </summary>
+    public enum LogType
+    {
+        /// <summary>
+        /// Information
+        /// </summary>
+        Inf,
+        /// <summary>
+        /// Warning
+        /// </summary>
+        Wrn,
+        /// <summary>
+        /// Error
+        /// </summary>
+        Err
+    }
+}

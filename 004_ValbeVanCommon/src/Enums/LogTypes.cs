@@ -1,0 +1,8 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum LogTypes{
+        None,
+        Product,
+        Transactor
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum Marital
+    {
+        Single,
+        Married,
+        Separated,
+        Divorced,
+        Widowed,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum MealStatus{
+        Pending,
+        Preparing,
+        Done,
+        Served,
+        Packed
+    }
+}

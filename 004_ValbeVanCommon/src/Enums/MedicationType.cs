@@ -1,0 +1,8 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum MedicationType
+    {
+        Prescribed,
+        NonePrescribed
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum Movements{
+        Forward,
+        Backward
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum PasswordStatus
+    {
+        Valid,
+        Notify,
+        Expired,
+        Invalid
+    }
+}

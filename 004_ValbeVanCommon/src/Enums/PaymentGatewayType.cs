@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum PaymentGatewayType
+    {
+        Moniepoint,
+        HydrogenPay,
+        Squad,
+        Opay,
+        Providus
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum PaymentInitiationSource
+    {
+        /// <summary>
+        /// Via POS Terminal
+        /// </summary>
+        SerialPort,
+        Api,
+        Others,
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum PaymentSource
+    {
+        ValbeVan,
+        Ecommerce,
+        Crm,
+        None
+    }
+}

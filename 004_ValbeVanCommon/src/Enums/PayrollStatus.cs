@@ -1,0 +1,9 @@
+namespace ValbeVan.Common.Enums
+{
+    public enum PayrollStatus
+    {
+        Pending,
+        Approved,
+        Completed
+    }
+}

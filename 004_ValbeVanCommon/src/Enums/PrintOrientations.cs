@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Two orientations only; Portrait is zero and therefore the default value.
+    /// </summary>
+    public enum PrintOrientations
+    {
+        Portrait,
+        LandScape
+    }
+}

@@ -1,0 +1,13 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Lifecycle of a production run; Pending is zero and the default.
+    /// </summary>
+    public enum ProductionStatus
+    {
+        Pending,
+        InProgress,
+        Complete,
+        Cancelled
+    }
+}

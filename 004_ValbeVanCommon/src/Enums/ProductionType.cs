@@ -1,0 +1,14 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Implicit numbering from Core at zero; append new kinds at the end.
+    /// </summary>
+    public enum ProductionType
+    {
+        Core,
+        Kitchen,
+        Restaurant,
+        PackProduct,
+        UnpackProduct
+    }
+}

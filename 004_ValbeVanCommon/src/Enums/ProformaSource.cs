@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Which price list a proforma invoice draws from; Wholesale is zero.
+    /// </summary>
+    public enum ProformaSource
+    {
+        Wholesale,
+        Retail
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Basis a promotion is computed on; Gross is zero and the default.
+    /// </summary>
+    public enum PromoMode
+    {
+        Gross,
+        Profit
+    }
+}

@@ -1,0 +1,15 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Order fulfilment stages in sequence, implicitly numbered from Processed at zero.
+    /// </summary>
+    public enum SalesStatus
+    {
+        Processed,
+        Picked,
+        Checked,
+        Sold,
+        Sent,
+        Delivered
+    }
+}

@@ -1,0 +1,13 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Working shifts; OffDay is a non-working entry in the same numbering.
+    /// </summary>
+    public enum Shifts
+    {
+        Morning,
+        Afternoon,
+        Night,
+        OffDay
+    }
+}

@@ -1,0 +1,20 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Activities a staff score can be recorded for; append new kinds at the end.
+    /// </summary>
+    public enum StaffScoreType
+    {
+        StockPosting,
+        Sales,
+        Presales,
+        Dispense,
+        PickItems,
+        CheckItems,
+        PrepareMeal,
+        ServeMeal,
+        TidyUpPlate,
+        Cleaning,
+        Adjust
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Kinds of stock operation sent as sync commands; numbered from zero.
+    /// </summary>
+    public enum SyncCommandType
+    {
+        StockAdjustment,
+        StockPurchase,
+        OutletTransfer
+    }
+}

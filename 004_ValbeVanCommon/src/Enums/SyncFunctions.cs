@@ -1,0 +1,16 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Database operation to apply for a synced object; single and bulk variants.
+    /// </summary>
+    public enum SyncFunctions
+    {
+        Insert,
+        Update,
+        Delete,
+        Merge,
+        BulkInsert,
+        BulkUpdate,
+        BulkDelete
+    }
+}

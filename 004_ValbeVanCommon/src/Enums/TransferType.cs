@@ -1,0 +1,11 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Whether a transfer goes to a store or to an outlet; Store is zero.
+    /// </summary>
+    public enum TransferType
+    {
+        Store,
+        Outlet
+    }
+}

@@ -1,0 +1,12 @@
+namespace ValbeVan.Common.Enums
+{
+    /// <summary>
+    /// Result of comparing a version: Lower, Uptodate or Higher than the reference.
+    /// </summary>
+    public enum VersionResults
+    {
+        Lower,
+        Uptodate,
+        Higher        
+    }
+}

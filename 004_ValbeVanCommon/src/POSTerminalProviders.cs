@@ -1,0 +1,15 @@
+namespace ValbeVan.Common
+{
+    /// <summary>
+    /// None is 0, meaning no terminal is integrated.
+    /// </summary>
+    public enum POSTerminalProviders
+    {
+        None = 0,
+        evlaTor = 1,
+        UnifiedPaymentVerifone = 2,
+        UnifiedPaymentBitel = 3,
+        GlobalAccelerexNexgo = 4,
+        MoniePoint = 5
+    }
+}

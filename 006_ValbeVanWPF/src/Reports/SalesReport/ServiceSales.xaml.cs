@@ -1,0 +1,182 @@
+using Common.Desktop;
+using ValbeVan.Common;
+using ValbeVan.Common.Enums;
+using ValbeVan.Common.Extensions;
+using ValbeVan.Entities;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace ValbeVan.WPF.Reports.SalesReport
+{
+    /// <summary>
+    /// Interaction logic for ServiceSales.xaml
+    /// </summary>
+    public partial class ServiceSales : UserControl
+    {
+        private readonly bool _showProfit;
+        /// <summary>
+        /// The default range runs from today's midnight to the next midnight, so the first load
+        /// covers today only.
+        /// </summary>
+        private DateTime from = DateTime.Now.Date, to = DateTime.Now.Date.AddDays(1);
+        private int filterList, staff, transactor, trnx, store, pos, type;
+        private List<int> filterItems = new List<int>();
+        private string q = string.Empty, _path = string.Empty;
+        private bool _descending;
+
+        /// <summary>
+        /// _path and _descending are passed by ref so OrderGridView can keep the last sorted column
+        /// and direction between header clicks.
+        /// </summary>
+        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) =>
+            Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+
+        public ServiceSales()
+        {
+            InitializeComponent();
+            // The user is reloaded by username so that role changes made since login apply before
+            // the column visibility is decided.
+            App.CurrentUser = Shared.GetUser(App.CurrentUser.Username);
+            // This value is cached for the column widths. The Models setter checks the role again
+            // each time it builds the totals.
+            _showProfit = App.CurrentUser.HasRole(Roles.PrimaryCost);
+            // The cost, profit and markup columns start at Width 0 in XAML and are widened only
+            // for PrimaryCost users.
+            if (_showProfit)
+            {
+                colCost.Width = 90;
+                colProfit.Width = 90;
+                colMarkup.Width = 90;
+            }
+        }
+
+        /// <summary>
+        /// Assigning this property rebinds the list and rebuilds the totals line. Filtering and
+        /// sorting both go through this setter.
+        /// </summary>
+        protected List<Sale> Models
+        {
+            get => (List<Sale>)lst.ItemsSource;
+            set
+            {
+                // Clearing the source first makes the ListView rebind even when the same list
+                // instance is assigned again.
+                lst.ItemsSource = null;
+                lst.ItemsSource = value;
+                CollectionViewSource.GetDefaultView(lst.ItemsSource).Refresh();
+
+                // The totals cover the whole list. An empty list shows zeros and "Records: 0".
+                txtTotals.Text = $"Gross: {value.Sum(x => x.Gross):N2}  ";
+                txtTotals.Text += $"Discount: {value.Sum(x => x.Discount):N2}  ";
+                txtTotals.Text += $"Net: {value.Sum(x => x.Net):N2}  ";
+                if (App.CurrentUser.HasRole(Roles.PrimaryCost))
+                {
+                    txtTotals.Text += $"Cost: {value.Sum(x => x.TotalCost):N2}  ";
+                    txtTotals.Text += $"Profit: {value.Sum(x => x.Profit):N2}  ";
+                }
+                txtTotals.Text += $"Records: {value.Count:N0}";
+            }
+        }
+
+        /// <summary>
+        /// This handler also runs on Loaded, so the filter dialog opens as soon as the screen
+        /// appears.
+        /// </summary>
+        private void Filter(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var filter = new SalesFilter("Service Sales Filter");
+                // The previous choices are passed in so that reopening the dialog restores them.
+                filter.SetForSales(from, to, filterList, staff, transactor, trnx, type, store, pos, filterItems, q);
+                filter.ShowDialog();
+
+                // A cancelled or closed dialog gives a null DialogResult, which is treated as
+                // false. The current list is then kept.
+                if (filter.DialogResult.GetValueOrDefault())
+                {
+                    // Combo selections are stored as indexes only for refilling the dialog. The
+                    // query uses the ids that the dialog resolves.
+                    from = filter.txtFrom.SelectedDate.Value;
+                    to = filter.txtTo.SelectedDate.Value;
+                    filterList = filter.cmbListModes.SelectedIndex;
+                    staff = filter.cmbStaff.SelectedIndex;
+                    transactor = filter.cmbTransactor.SelectedIndex;
+                    trnx = filter.cmbTranx.SelectedIndex;
+                    store = filter.cmbStore.SelectedIndex;
+                    pos = filter.cmbStore.SelectedIndex;
+                    type = filter.cmbType.SelectedIndex;
+                    filterItems = filter.FilterItems;
+                    q = filter.SearchText;
+
+                    Models = Repository.Report.GetAllSales(from, to, filter.FilterList, filter.FilterItems,
+                        filter.StaffId, filter.TransactorId, filter.PointOfSaleId, filter.StoreId, filter.SalesTranx,
+                        1, false).ToList();
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void Print(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // The clicked menu item's Uid selects the PrintMode: 0 Print, 1 Preview, 2 PDF, 3
+                // Excel. The Net value is printed as TotalSales.
+                Common.Print("ServiceSales", Models.Select(x => new ReportData
+                {
+                    Date = x.EnteredOn,
+                    ReceiptNo = x.ReceiptNo,
+                    Product = x.Description,
+                    Department = x.Department,
+                    Price = x.Price,
+                    Quantity = x.Quantity,
+                    Gross = x.Gross,
+                    Discount = x.Discount,
+                    TotalSales = x.Net,
+                    TotalCost = x.TotalCost,
+                    Profit = x.Profit,
+                    MarkUp = x.MarkUp,
+                    Filter = $"{from:MMM dd, yyy} to {to:MMM dd, yyy}"
+                }), (PrintMode)Convert.ToInt16((((MenuItem)sender).Uid)));
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        void ViewDetails(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Nothing happens when no row is selected.
+                if (lst.SelectedIndex >= 0)
+                {
+                    Journal journal = Repository.Report.GetJournal(((Sale)lst.SelectedItem).JournalId);
+                    // The invoice window opens even when the journal has no items.
+                    var salesView = new Inventory.InvoicesDetails(journal);
+                    salesView.ShowDialog();
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The list is sized to the control's height minus the fixed space taken by the totals row
+        /// above it.
+        /// </summary>
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = this.ActualHeight - 108;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeVan.Entities
+{
+    /// <summary>
+    /// Journal entry recorded for a payout.
+    /// </summary>
+    public class PayOut
+    {
+        public Journal Journal { get; set; }
+    }
+}

@@ -1,0 +1,101 @@
+using ValbeVan.Common;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ValbeVan.Entities
+{
+    /// <summary>
+    /// A production batch whose input and output lines share the single Items list and are told
+    /// apart by IsOutput.
+    /// </summary>
+    public class ProductionModel
+    {
+        public ProductionModel()
+        {
+            Items = new List<ProductionItem>();
+        }
+        /// <summary>
+        /// Takes the formula's Id as its own, so the batch carries the formula's identity until the
+        /// caller changes it.
+        /// </summary>
+        public ProductionModel(ProductFormulaModel formula, string batchNo, DateTime date) : this()
+        {
+            Id = formula.Id;
+            Formula = formula;
+            BatchNo = batchNo;
+            Date = date;
+        }
+
+        public int Id { get; set; }
+        public string BatchNo { get; set; }
+        public string Description { get; set; }
+        public DateTime Date { get; set; }
+        public ProductionStatus Status { get; set; }
+        public ProductionType Type { get; set; }
+        /// <summary>
+        /// A filtered copy: adding to the returned list does not change Items.
+        /// </summary>
+        public List<ProductionItem> Inputs
+        {
+            get => Items.Where(x => !x.IsOutput).ToList();
+            // The setter appends to Items rather than replacing it, so setting both Inputs and
+            // Outputs collects all lines in Items.
+            set => Items.AddRange(value);
+        }
+
+        public List<ProductionItem> Outputs
+        {
+            get => Items.Where(x => x.IsOutput).ToList();
+            set => Items.AddRange(value);
+        }
+
+        public DateTime? StartDate { get; set; }
+        public DateTime? EndDate { get; set; }
+        public double Yeild { get; set; }
+        public ProductFormulaModel Formula { get; set; }
+        public List<ProductionItem> Items { get; set; }
+
+        public override string ToString()
+        {
+            return Description;
+        }
+
+        /// <summary>
+        /// Status, type and lines are carried over; Id, dates, yield and formula are not copied.
+        /// </summary>
+        public Production ToProduction()
+        {
+            return new Production
+            {
+                BatchNo = BatchNo,
+                Status = Status,
+                Type = Type,
+                Date = Date,
+                Description = Description,
+                Items = Items
+            };
+        }
+    }
+
+    public class ProductionItem
+    {
+        public int Id { get; set; }
+        public int ProductId { get; set; }
+        public string Description { get; set; }
+        public double Quantity { get; set; }
+        public double TargetQuantity { get; set; }
+        public string Unit { get; set; }
+        public decimal Cost { get; set; }
+        /// <summary>
+        /// Quantity is cast to decimal, so a cost of 2.50 at quantity 4 gives 10.00.
+        /// </summary>
+        public decimal Total => Cost * (decimal)Quantity;
+        public bool IsOutput { get; set; }
+        public bool AllowFraction { get; set; }
+        public override string ToString()
+        {
+            return Description;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using ValbeVan.Common;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ValbeVan
+{
+    public class MenuGroup
+    {
+        public MenuGroup(RoleGroup group, IEnumerable<RoleItem> roles)
+        {
+            Id = group.Id;
+            Index = group.Index;
+            Name = group.Name;
+            Description = group.Description;
+            Items = roles.Select(x => new MenuLink(x)).ToList();
+        }
+
+        public RoleGroups Id { get; }
+        public int Index { get; }
+        public string Name { get; }
+        public string Description { get; }
+        public List<MenuLink> Items { get; }
+    }
+}

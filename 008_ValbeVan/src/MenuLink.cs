@@ -1,0 +1,23 @@
+using ValbeVan.Common;
+using System;
+
+namespace ValbeVan
+{
+    public class MenuLink
+    {
+        public MenuLink(RoleItem role)
+        {
+            Id = role.Id;
+            Index = role.Index;
+            Name = role.Name;
+            Description = role.Description;
+            InsertSeparator = role.InsertSeparator;
+        }
+
+        public Roles Id { get; }
+        public int Index { get; }
+        public string Name { get; }
+        public string Description { get; }
+        public bool InsertSeparator { get; }
+    }
+}

@@ -1,0 +1,46 @@
+using ValbeVan.Objects;
+
+namespace ValbeVan.Backup
+{
+    public class BackupFolders
+    {
+        /// <summary>
+        /// Every path is rooted at the given drive, e.g. 'd' gives d:\store_backup\logs\.
+        /// </summary>
+        public BackupFolders(char driveLetter = 'c')
+        {
+            BackupFolder = $@"{driveLetter}:\store_backup\";
+            LogFolder = $@"{driveLetter}:\store_backup\logs\";
+            SummaryFile = $@"{driveLetter}:\store_backup\summary.json";
+        }
+
+        public string BackupFolder { get; }
+        public string LogFolder { get; }
+        public string SummaryFile { get; }
+    }
+
+    public static class Helpers
+    {
+        /// <summary>
+        /// Retention count in the job's own unit; only this value is held here.
+        /// </summary>
+        public const int RetentionPeriod = 10;
+        public const string ErrorLogEmail = "backup-alerts@notify.example";
+        public const bool FTPEnabled = true;
+
+        /// <summary>
+        /// A new EmailSettings instance is created on every read, so changes to one copy do not
+        /// carry over.
+        /// </summary>
+        public static EmailSettings EmailSettings => new EmailSettings
+        {
+            Host = "mail.vendor.example",
+            SenderEmail = "sender@vendor.example",
+            SenderName = "ValbeVan Backup",
+            Username = "sender@vendor.example",
+            Password = "<smtp-password>"
+        };
+
+        public static string BlobStorageConnectionString => "DefaultEndpointsProtocol=https;AccountName=<storage-account-name>;AccountKey=<storage-account-key>;EndpointSuffix=core.windows.net";
+    }
+}

@@ -1,6 +1,7 @@
 namespace ValbeVan.Common
 {
     using System;
+    using ValbeVan.Common.Enums;
 
     public abstract class AbstractMessageLogger : IMessageLogger
     {

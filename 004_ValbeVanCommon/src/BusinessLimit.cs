@@ -2,6 +2,7 @@ namespace ValbeVan.Common
 {
     using System;
     using System.Collections.Generic;
+    using ValbeVan.Common.Enums;
 
     public class BusinessLimit
     {

@@ -3,6 +3,7 @@ namespace ValbeVan.Common
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using ValbeVan.Common.Enums;
 
     public class BusinessSubscription
     {

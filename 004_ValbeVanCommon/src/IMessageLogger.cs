@@ -1,3 +1,5 @@
+using ValbeVan.Common.Enums;
+
 namespace ValbeVan.Common
 {
     /// <summary>

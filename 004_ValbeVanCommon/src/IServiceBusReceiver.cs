@@ -1,5 +1,6 @@
 using ValbeVan.Common.Events.Common;
 using System.Threading.Tasks;
+using Clear.Common.ServiceBus;
 
 namespace ValbeVan.Common
 {

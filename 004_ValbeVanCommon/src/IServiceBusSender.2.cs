@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using ValbeVan.Common.Events.Common;
+using Clear.Common.ServiceBus;
 
 namespace ValbeVan.Common
 {
@@ -18,6 +20,8 @@ namespace ValbeVan.Common
 
 
         public abstract Task Send(TEvent eventMessage);
+
+        Task IServiceBusSender<TEvent>.Send(TEvent eventMessage, params KeyValuePair<string, string>[] properties) => Send(eventMessage);
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using ValbeVan.Common.Events.Common;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Clear.Common.ServiceBus;
 
 namespace ValbeVan.Common
 {

@@ -10,6 +10,15 @@ namespace ValbeVan.Common
         UnifiedPaymentVerifone = 2,
         UnifiedPaymentBitel = 3,
         GlobalAccelerexNexgo = 4,
-        MoniePoint = 5
+        MoniePoint = 5,
+        HydrogenPayTcp = 6,
+        Local,
+        NONE = None,
+        evlaTorPOS = evlaTor,
+        Verifone = UnifiedPaymentVerifone,
+        Bitel = UnifiedPaymentBitel,
+        GAGlobal = GlobalAccelerexNexgo,
+        GAAccelerex = GlobalAccelerexNexgo,
+        HydrogenPay = HydrogenPayTcp
     }
 }

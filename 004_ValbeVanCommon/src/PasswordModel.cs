@@ -1,4 +1,5 @@
 using System;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Common
 {
@@ -57,7 +58,7 @@ namespace ValbeVan.Common
             else
             {
                 PasswordHash = passwordHash;
-                Status = daysToExpire > 0 ? PasswordStatus.Mistaken : PasswordStatus.Valid;
+                Status = daysToExpire > 0 ? PasswordStatus.Expired : PasswordStatus.Valid;
             }
 
             CurrentDate = currentDate;

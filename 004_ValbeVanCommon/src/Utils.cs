@@ -4,6 +4,9 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using ValbeVan.Common.Enums;
+using ValbeVan.Common.Utilities;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Common
 {

@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     public enum AccountItemTypes{
         Expenses,
         CostOfSales,
-        ServiceCharge
+        ServiceCharge,
+        Expense
     }
 }

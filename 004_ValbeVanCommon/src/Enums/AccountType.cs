@@ -3,6 +3,10 @@ namespace ValbeVan.Common.Enums
     public enum AccountType {
         Operational,
         Cash,
-        Bank
+        Bank,
+        Disbursement,
+        BankAccount,
+        Cashier,
+        bank
     }
 }

@@ -6,6 +6,12 @@ namespace ValbeVan.Common.Enums
         GenericC108U,
         Timmy,
         Yoko,
-        YokoByName
+        YokoByName,
+        AT511,
+        ZKTecoSerial,
+        ZKTecoPin,
+        Fingertec,
+        FingertecMultiple,
+        Fingertec2
     }
 }

@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     public enum BackupDateType{
         LastBackup,
         LastExternalBackup,
-        LastCloudBackup
+        LastCloudBackup,
+        cloud
     }
 }

@@ -3,6 +3,9 @@ namespace ValbeVan.Common.Enums
     public enum BackupHealth{
         Risk,
         Warning,
-        Secure
+        Secure,
+        Red,
+        Yellow,
+        Green
     }
 }

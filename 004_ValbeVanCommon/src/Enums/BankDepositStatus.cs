@@ -2,6 +2,10 @@ namespace ValbeVan.Common.Enums
 {
     public enum BankDepositStatus{
         Available,
-        Used
+        Used,
+        Pending,
+        Cleared,
+        NA,
+        Confirmed
     }
 }

@@ -5,6 +5,11 @@ namespace ValbeVan.Common.Enums
         BarcodeOnly,
         PriceOnly,
         BarcodeAndPrice,
-        Prescription
+        Prescription,
+        TicketBarcode,
+        Wholesale,
+        Print,
+        Barcode,
+        PriceTag
     }
 }

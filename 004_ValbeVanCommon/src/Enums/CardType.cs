@@ -15,6 +15,10 @@ namespace ValbeVan.Common.Enums
         Emergency,
         Master,
         Floor,
-        Building
+        Building,
+        Emmergency,
+        Checkout,
+        Close,
+        Lost
     }
 }

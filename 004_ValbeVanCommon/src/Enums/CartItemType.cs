@@ -5,6 +5,13 @@ namespace ValbeVan.Common.Enums
         Products,
         Services,
         Expenses,
-        Combo
+        Combo,
+        Product,
+        Service,
+        Free,
+        Package,
+        Stock,
+        Expense,
+        ComboSale
     }
 }

@@ -4,6 +4,10 @@ namespace ValbeVan.Common.Enums
     {
         Monthly,
         ThisMonth,
-        Today
+        Today,
+        Sales,
+        Department,
+        Invoice,
+        POS
     }
 }

@@ -7,6 +7,11 @@ namespace ValbeVan.Common.Enums
         Cleared,
         Rejected,
         Returned,
-        Replaced
+        Replaced,
+        Destroyed,
+        Fulfilled,
+        Dishonored,
+        Submitted,
+        Received
     }
 }

@@ -9,6 +9,9 @@ namespace ValbeVan.Common.Enums
         /// <summary>
         /// Communicate through a web api
         /// </summary>
-        Proxy
+        Proxy,
+        Cloud,
+        ProxyServer,
+        Available
     }
 }

@@ -3,6 +3,11 @@ namespace ValbeVan.Common.Enums
     public enum CustomTagType{
         Products,
         Services,
-        Transactors
+        Transactors,
+        Product,
+        Customers,
+        ProductTag,
+        CustomerTag,
+        ServiceTag
     }
 }

@@ -4,6 +4,8 @@ namespace ValbeVan.Common.Enums
     {
         Total,
         CartItem,
-        Item
+        Item,
+        Cart,
+        Quantity
     }
 }

@@ -3,6 +3,9 @@ namespace ValbeVan.Common.Enums
     public enum EvacuationPurpose{
         General,
         Expenses,
-        Payment
+        Payment,
+        Refund,
+        Cash,
+        Wages
     }
 }

@@ -4,6 +4,9 @@ namespace ValbeVan.Common.Enums
     {
         CpuId,
         HDDSeriealNo,
-        VolumeSerial
+        VolumeSerial,
+        ProcessorId,
+        VolumeId,
+        HardDrive
     }
 }

@@ -3,6 +3,11 @@ namespace ValbeVan.Common.Enums
     public enum IncentiveType
     {
         Incentives,
-        Samples
+        Samples,
+        Incentive,
+        Sample,
+        Regular,
+        Stock,
+        Product
     }
 }

@@ -9,6 +9,10 @@ namespace ValbeVan.Common.Enums
         /// Values 4 and 6 are not used.
         /// </summary>
         Expenses = 5,
-        OtherIncome = 7
+        OtherIncome = 7,
+        Expense,
+        NonStock,
+        ReceivedOnAccount,
+        DepartmentSales
     }
 }

@@ -5,6 +5,7 @@ namespace ValbeVan.Common.Enums
         Pending,
         Reviewing,
         Applied,
-        Resolved
+        Resolved,
+        Completed
     }
 }

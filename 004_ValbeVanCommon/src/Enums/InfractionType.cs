@@ -3,6 +3,8 @@ namespace ValbeVan.Common.Enums
     public enum InfractionType
     {
         Cash,
-        Point
+        Point,
+        Monetary,
+        Points
     }
 }

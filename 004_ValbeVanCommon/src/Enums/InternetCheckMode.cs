@@ -3,6 +3,11 @@ namespace ValbeVan.Common.Enums
     public enum InternetCheckMode
     {
         Auto,
-        AlwaysProxy
+        AlwaysProxy,
+        NoCheck,
+        ForceProxy,
+        AlwaysUseProxy,
+        Force,
+        ForcedProxy
     }
 }

@@ -13,6 +13,11 @@ namespace ValbeVan.Common.Enums
         BiMonthly,
         Quaterly,
         Semiannually,
-        Annually
+        Annually,
+        Biweekly,
+        Bimonthly,
+        Quarterly,
+        Semiannual,
+        Annual
     }
 }

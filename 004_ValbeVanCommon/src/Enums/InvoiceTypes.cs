@@ -7,6 +7,13 @@ namespace ValbeVan.Common.Enums
         /// </summary>
         All = -1,
         Proforma,
-        PreSales
+        PreSales,
+        Retail,
+        Sales,
+        StockCount,
+        Invoice,
+        SalesInvoice,
+        StockAdjustment,
+        Summary
     }
 }

@@ -8,6 +8,12 @@ namespace ValbeVan.Common.Enums
         Proforma,
         Purchase,
         StoreTransfer,
-        OutletTransfer
+        OutletTransfer,
+        Retail,
+        Presale,
+        Posting,
+        Transfer,
+        CashTransfer,
+        OrderBook
     }
 }

@@ -5,6 +5,7 @@ namespace ValbeVan.Common.Enums
         Pending,
         Approved,
         Paid,
-        Returned
+        Returned,
+        Closed
     }
 }

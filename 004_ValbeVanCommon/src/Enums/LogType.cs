@@ -16,6 +16,11 @@ namespace ValbeVan.Common.Enums
         /// <summary>
         /// Error
         /// </summary>
-        Err
+        Err,
+        System,
+        Info,
+        Error,
+        ErrorLog,
+        Warning
     }
 }

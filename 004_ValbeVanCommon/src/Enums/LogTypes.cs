@@ -3,6 +3,9 @@ namespace ValbeVan.Common.Enums
     public enum LogTypes{
         None,
         Product,
-        Transactor
+        Transactor,
+        Material,
+        Update,
+        ProductMerge
     }
 }

@@ -5,6 +5,8 @@ namespace ValbeVan.Common.Enums
         Preparing,
         Done,
         Served,
-        Packed
+        Packed,
+        Started,
+        Completed
     }
 }

@@ -2,6 +2,8 @@ namespace ValbeVan.Common.Enums
 {
     public enum Movements{
         Forward,
-        Backward
+        Backward,
+        Store,
+        Unit
     }
 }

@@ -4,6 +4,15 @@ namespace ValbeVan.Common.Enums
     {
         None,
         Limited,
-        Unlimited
+        Unlimited,
+        Warn,
+        NoWarn,
+        AllowNegative,
+        Reject,
+        OutletBranches,
+        NegativeForAll,
+        NegativeForMainOnly,
+        Approve,
+        ApplicationEnteredNegative
     }
 }

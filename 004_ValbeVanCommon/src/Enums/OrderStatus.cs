@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     public enum OrderStatus{
         Pending,
         Supplied,
-        Expired
+        Expired,
+        Truncated
     }
 }

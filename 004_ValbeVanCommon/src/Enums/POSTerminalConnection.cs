@@ -4,6 +4,11 @@ namespace ValbeVan.Common.Enums
     {
         SerialPort,
         RemoteHttp,
-        TcpSocket
+        TcpSocket,
+        Moniepoint,
+        Remote,
+        LocalOrder,
+        Serial,
+        Tcp
     }
 }

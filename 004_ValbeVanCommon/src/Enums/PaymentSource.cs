@@ -5,6 +5,8 @@ namespace ValbeVan.Common.Enums
         ValbeVan,
         Ecommerce,
         Crm,
-        None
+        None,
+        POS,
+        Pos
     }
 }

@@ -4,6 +4,9 @@ namespace ValbeVan.Common.Enums
     {
         Pending,
         Approved,
-        Completed
+        Completed,
+        Authorized,
+        Valid,
+        Paid
     }
 }

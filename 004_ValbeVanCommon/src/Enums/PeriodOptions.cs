@@ -10,5 +10,10 @@ namespace ValbeVan.Common.Enums
         Weeks = 7,
         Months = 30,
         Year = 365,
+        All,
+        Day,
+        Week,
+        Month,
+        Years
     }
 }

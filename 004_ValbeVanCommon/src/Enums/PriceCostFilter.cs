@@ -7,6 +7,12 @@ namespace ValbeVan.Common.Enums
     {
         PriceGreaterThanCost,
         PriceEqualToCost,
-        PriceLessThanCost
+        PriceLessThanCost,
+        Profit,
+        NoProfit,
+        Loss,
+        PriceGtCost,
+        PriceEqCost,
+        PriceLtCost
     }
 }

@@ -7,6 +7,8 @@ namespace ValbeVan.Common.Enums
     {
         Fixed,
         Margin,
-        Free
+        Free,
+        Flexible,
+        PriceOnly
     }
 }

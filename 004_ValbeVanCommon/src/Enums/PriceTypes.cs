@@ -9,6 +9,18 @@ namespace ValbeVan.Common.Enums
         Retail,
         PriceLevel,
         Profile,
-        Wholesale
+        Wholesale,
+        WholeSale,
+        SellingPrice,
+        CostPrice,
+        RetailPrice,
+        BulkPrice,
+        WholeSalePrice,
+        PriceProfile,
+        Bulk,
+        Other,
+        ProfilePrice,
+        Multiple,
+        Profiled
     }
 }

@@ -6,6 +6,15 @@ namespace ValbeVan.Common.Enums
     public enum PrintOrientations
     {
         Portrait,
-        LandScape
+        LandScape,
+        Landscape,
+        landscape,
+        L,
+        P,
+        Auto,
+        Default,
+        Landscap,
+        PORTRAIT,
+        AutoFit
     }
 }

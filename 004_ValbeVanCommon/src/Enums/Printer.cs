@@ -7,6 +7,10 @@ namespace ValbeVan.Common.Enums
     {
         Default,
         Receipt,
-        Barcode
+        Barcode,
+        Label,
+        Thermal,
+        USB,
+        OTHER
     }
 }

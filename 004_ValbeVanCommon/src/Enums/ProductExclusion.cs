@@ -10,6 +10,7 @@ namespace ValbeVan.Common.Enums
         RateTimesTwo,
         RateTimesThree,
         RateTimesFour,
-        RateTimesFive
+        RateTimesFive,
+        HalfOrder
     }
 }

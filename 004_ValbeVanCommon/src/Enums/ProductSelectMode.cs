@@ -10,6 +10,25 @@ namespace ValbeVan.Common.Enums
         Category,
         Manufacturer,
         SelectedProducts,
-        Brand
+        Brand,
+        All,
+        Supplier,
+        ByDepartment,
+        ByCategory,
+        ByManufacturer,
+        BySuppliers,
+        ReorderLevel,
+        SELECTED,
+        ALL,
+        DEPARTMENT,
+        CATEGORY,
+        MANUFACTURER,
+        NoSelect,
+        Product,
+        Departments,
+        Categories,
+        Manufacturers,
+        Item,
+        BySupplier
     }
 }

@@ -10,7 +10,12 @@ namespace ValbeVan.Common.Enums
         RawMaterial,
         Online,
         Active,
-        Produce
+        Produce,
+        Disable,
+        IsTaxable,
+        DeleteProducts,
+        Stocked,
+        Production
 
     }
 }

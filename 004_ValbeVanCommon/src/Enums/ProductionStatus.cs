@@ -8,6 +8,13 @@ namespace ValbeVan.Common.Enums
         Pending,
         InProgress,
         Complete,
-        Cancelled
+        Cancelled,
+        Initiated,
+        PendingStart,
+        Completed,
+        CANCELLED,
+        FINALIZED,
+        PENDING,
+        STARTED
     }
 }

@@ -9,6 +9,9 @@ namespace ValbeVan.Common.Enums
         Kitchen,
         Restaurant,
         PackProduct,
-        UnpackProduct
+        UnpackProduct,
+        Production,
+        PACKING,
+        UNPACKING
     }
 }

@@ -6,6 +6,10 @@ namespace ValbeVan.Common.Enums
     public enum ProformaSource
     {
         Wholesale,
-        Retail
+        Retail,
+        CurrentPrice,
+        Trade,
+        Local,
+        WHOLE_SALE
     }
 }

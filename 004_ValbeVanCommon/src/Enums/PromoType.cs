@@ -9,6 +9,8 @@ namespace ValbeVan.Common.Enums
         Point,
         Gift,
         Discount,
-        BuyGetFree
+        BuyGetFree,
+        Loyalty,
+        CashBack
     }
 }

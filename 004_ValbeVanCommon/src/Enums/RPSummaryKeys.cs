@@ -10,6 +10,7 @@ namespace ValbeVan.Common.Enums
         Week,
         Month,
         Quater,
-        Outlet
+        Outlet,
+        Users
     }
 }

@@ -8,6 +8,9 @@ namespace ValbeVan.Common.Enums
         Pending,
         Rejected,
         Authorized,
-        Completed
+        Completed,
+        Approved,
+        Paid,
+        Authorised
     }
 }

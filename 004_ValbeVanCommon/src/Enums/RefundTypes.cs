@@ -6,6 +6,7 @@ namespace ValbeVan.Common.Enums
     public enum RefundTypes
     {
         Normal,
-        DestroyReceipt
+        DestroyReceipt,
+        CreditNote
     }
 }

@@ -6,6 +6,9 @@ namespace ValbeVan.Common.Enums
     public enum ReliefTargetType
     {
         AnnualGross = 1,
-        SpecificPremiums
+        SpecificPremiums,
+        Gross,
+        AllEmployees,
+        TotalEmolument
     }
 }

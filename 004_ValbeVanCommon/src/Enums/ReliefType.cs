@@ -6,6 +6,7 @@ namespace ValbeVan.Common.Enums
     public enum ReliefType
     {
         Percentage = 1,
-        FixedAmount
+        FixedAmount,
+        Fixed
     }
 }

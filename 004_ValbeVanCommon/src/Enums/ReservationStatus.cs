@@ -9,6 +9,11 @@ namespace ValbeVan.Common.Enums
         CheckedIn,
         CheckedOut,
         Cancel,
-        Booking
+        Booking,
+        Reserved,
+        Closed,
+        Cancelled,
+        Occupied,
+        Canceled
     }
 }

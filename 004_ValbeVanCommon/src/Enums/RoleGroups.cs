@@ -35,6 +35,8 @@ namespace ValbeVan.Common.Enums
         /// </summary>
         _Vacant,
         Productions,
-        CashControl
+        CashControl,
+        Document,
+        Support
     }
 }

@@ -7,6 +7,9 @@ namespace ValbeVan.Common.Enums
     {
         Menu,
         Hidden,
-        Inactive
+        Inactive,
+        Staff,
+        Store,
+        Available
     }
 }

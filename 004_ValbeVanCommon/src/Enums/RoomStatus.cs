@@ -9,6 +9,10 @@ namespace ValbeVan.Common.Enums
         Dirty,
         OutOfService,
         HouseUse,
-        OutOfOrder
+        OutOfOrder,
+        Vacant,
+        Free,
+        OnHouseUse,
+        Occupied
     }
 }

@@ -12,6 +12,11 @@ namespace ValbeVan.Common.Enums
         PriceAcs,
         PriceDesc,
         TotalQuantityAcs,
-        TotalQuantityDesc
+        TotalQuantityDesc,
+        Description,
+        Quantity,
+        Price,
+        Total,
+        TotalDesc
     }
 }

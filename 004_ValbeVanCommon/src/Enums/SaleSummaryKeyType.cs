@@ -8,6 +8,12 @@ namespace ValbeVan.Common.Enums
         Default = -1,
         Products,
         Services,
-        Transactors
+        Transactors,
+        ItemId,
+        TagId,
+        Normal,
+        CategoryTag,
+        CategoryItemTag,
+        AccessoryTag
     }
 }

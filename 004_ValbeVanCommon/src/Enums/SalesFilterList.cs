@@ -10,6 +10,11 @@ namespace ValbeVan.Common.Enums
         Department,
         Manufacturer,
         Store,
-        Transactor
+        Transactor,
+        Product,
+        Categories,
+        Departments,
+        Manufacturers,
+        Outlets
     }
 }

@@ -6,6 +6,9 @@ namespace ValbeVan.Common.Enums
     public enum SalesItemType
     {
         Product,
-        Service
+        Service,
+        StockItem,
+        Products,
+        Services
     }
 }

@@ -10,6 +10,10 @@ namespace ValbeVan.Common.Enums
         Checked,
         Sold,
         Sent,
-        Delivered
+        Delivered,
+        Completed,
+        Served,
+        Proforma,
+        Pending
     }
 }

@@ -17,6 +17,25 @@ namespace ValbeVan.Common.Enums
         Month,
         Quarter,
         Store,
-        Hour
+        Hour,
+        Item,
+        ItemName,
+        DestinationOutlet,
+        TransferTo,
+        ConfirmedBy,
+        StockRemain,
+        Date,
+        Departments,
+        Categories,
+        Manufacturers,
+        Items,
+        PointOfSales,
+        Transactors,
+        Calendar,
+        Weeks,
+        Months,
+        Stores,
+        Hours,
+        Pos
     }
 }

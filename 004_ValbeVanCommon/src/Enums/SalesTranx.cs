@@ -10,6 +10,9 @@ namespace ValbeVan.Common.Enums
         SalesAndRefund = 1,
         SalesOnly = 4,
         RefundOnly = 5,
-        OutletTransfer = 9
+        OutletTransfer = 9,
+        Wholesale,
+        Invoices,
+        Retail
     }
 }

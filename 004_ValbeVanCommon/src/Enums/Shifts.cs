@@ -8,6 +8,10 @@ namespace ValbeVan.Common.Enums
         Morning,
         Afternoon,
         Night,
-        OffDay
+        OffDay,
+        Nightly,
+        Casual,
+        DayOff,
+        FullDay
     }
 }

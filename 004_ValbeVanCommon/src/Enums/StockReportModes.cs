@@ -8,6 +8,14 @@ namespace ValbeVan.Common.Enums
         None,
         TotalLessThan,
         TotalEqualTo,
-        TotalGreaterThan
+        TotalGreaterThan,
+        Valuation,
+        LessThan,
+        EqualTo,
+        GreaterThan,
+        NoLimit,
+        Less,
+        Equal,
+        More
     }
 }

@@ -7,6 +7,8 @@ namespace ValbeVan.Common.Enums
     {
         StockAdjustment,
         StockPurchase,
-        OutletTransfer
+        OutletTransfer,
+        PURCHASE_COMMAND,
+        STOCK_ADJUSTMENT
     }
 }

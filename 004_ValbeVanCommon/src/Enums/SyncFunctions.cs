@@ -11,6 +11,17 @@ namespace ValbeVan.Common.Enums
         Merge,
         BulkInsert,
         BulkUpdate,
-        BulkDelete
+        BulkDelete,
+        AddInfraction,
+        Upgrade,
+        Switch,
+        Save,
+        Add,
+        Post,
+        Put,
+        Remote,
+        Local,
+        INSERT,
+        DELETE
     }
 }

@@ -6,6 +6,7 @@ namespace ValbeVan.Common.Enums
     public enum SyncPayloadType
     {
        Sql,
-       Json
+       Json,
+       Command
     }
 }

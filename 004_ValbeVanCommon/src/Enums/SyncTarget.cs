@@ -6,6 +6,8 @@ namespace ValbeVan.Common.Enums
     public enum SyncTarget
     {
         Database,
-        Api
+        Api,
+        Cloud,
+        CloudSync
     }
 }

@@ -10,6 +10,8 @@ namespace ValbeVan.Common.Enums
         Weekly,
         Monthly,
         Quarterly,
-        Yearly
+        Yearly,
+        Startup,
+        Now
     }
 }

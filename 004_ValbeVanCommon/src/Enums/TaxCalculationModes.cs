@@ -7,6 +7,11 @@ namespace ValbeVan.Common.Enums
     {
         None,
         PriceInclussive,
-        PriceExclussive
+        PriceExclussive,
+        Normal,
+        Inclusive,
+        AfterDiscount,
+        IncludedOutright,
+        ExcludedByDefault
     }
 }

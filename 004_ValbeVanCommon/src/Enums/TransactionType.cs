@@ -6,6 +6,11 @@ namespace ValbeVan.Common.Enums
     public enum TransactionType
     {
         PURCHASE,
-        OTHERS
+        OTHERS,
+        Service,
+        Combo,
+        Recipe,
+        RC,
+        PS
     }
 }

@@ -8,6 +8,8 @@ namespace ValbeVan.Common.Enums
         Pending,
         Sent,
         Downloaded,
-        Received
+        Received,
+        Delivered,
+        Closed
     }
 }

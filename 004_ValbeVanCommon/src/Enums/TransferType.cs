@@ -6,6 +6,9 @@ namespace ValbeVan.Common.Enums
     public enum TransferType
     {
         Store,
-        Outlet
+        Outlet,
+        Transfer,
+        Physical,
+        Logical
     }
 }

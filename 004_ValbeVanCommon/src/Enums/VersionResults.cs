@@ -7,6 +7,9 @@ namespace ValbeVan.Common.Enums
     {
         Lower,
         Uptodate,
-        Higher        
+        Higher,
+        Ok,
+        Invalidate,
+        Outdated        
     }
 }

@@ -40,6 +40,6 @@ public class PaymentStatusRequest
     /// </summary>
     public static PaymentStatusRequest CreateHydrogenPayStatusRequest(string businessId, string gatewayReference)
     {
-        return new PaymentStatusRequest(businessId, PaymentGatewayType.Hydrogen, gatewayReference);
+        return new PaymentStatusRequest(businessId, PaymentGatewayType.HydrogenPay, gatewayReference);
     }
 }

@@ -69,7 +69,7 @@ public class CreateStaticAccountRequest
         {
             BusinessId = businessId,
             OutletId = outletId,
-            GatewayType = PaymentGatewayType.Hydrogen,
+            GatewayType = PaymentGatewayType.HydrogenPay,
             BusinessName = businessName,
             MobileNumber = mobileNumber,
             BVN = bvn,

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ValbeVan.Common.Extensions;
 using ValbeVan.Common.Abstractions;
-using ValbeVan.Common.Data.Extensions;
 using ValbeVan.Common.Utilities;
 
 

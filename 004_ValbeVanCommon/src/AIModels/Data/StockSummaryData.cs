@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using ValbeVan.Common.Extensions;
 using ValbeVan.Common.Abstractions;
-using ValbeVan.Common.Data.Extensions;
 using ValbeVan.Common.Utilities;
 
 

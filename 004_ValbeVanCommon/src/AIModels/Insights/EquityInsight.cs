@@ -40,8 +40,8 @@ namespace ValbeVan.Common.AIModels.Insights
 
         public override string GenerateInputPrompt()
         {
-            var assetAccounts = MonthAccounts.Data.Where(x => x.AccountHeadId == AccountHeadIds.Assets).ToList();
-            var liabilityAccounts = MonthAccounts.Data.Where(x => x.AccountHeadId == AccountHeadIds.Liabilities).ToList();
+            var assetAccounts = MonthAccounts.Data.Where(x => x.AccountHeadId == (int)AccountHeads.Assets).ToList();
+            var liabilityAccounts = MonthAccounts.Data.Where(x => x.AccountHeadId == (int)AccountHeads.Liabilities).ToList();
 
             // Balances are summed as stored, with no sign change, so liabilities appear in
             // whatever sign the ledger keeps.

@@ -1,0 +1,8 @@
+using Clear.Common.ServiceBus;
+
+namespace ValbeVan.Common
+{
+    public interface IBusinessEventPayload : IEventPayload
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Clear.Common.ServiceBus
+{
+    public interface IEventPayload
+    {
+    }
+}

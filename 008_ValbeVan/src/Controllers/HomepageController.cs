@@ -31,7 +31,7 @@ namespace ValbeVan.Controllers
 
                 var client = new HttpClient(new NativeMessageHandler());
 
-                var baseAddress = "https://api.shop.example/api/";
+                var baseAddress = PCLAppConfig.ConfigurationManager.AppSettings["storeapiurl"] ?? "https://api.shop.example/api/";
             
                 client.BaseAddress = new Uri(baseAddress);
 

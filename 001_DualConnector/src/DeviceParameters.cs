@@ -9,7 +9,7 @@ namespace DualConnector
     class DeviceParameters
     {
         #region member var                                                          
-        public enum Type { TERMINAL, PINPAD };
+        public enum Type { TERMINAL, PINPAD, PRINTER };
         public enum Connection { COM, IP };
         public Connection Connect = Connection.COM;                                 /*type of connection*/
         public Type TypeDevice = Type.TERMINAL;                                     /*type Device*/

@@ -113,9 +113,9 @@ namespace DualConnector
                     }
                     else if (p.Error != ProcessDevice.ERROR.OK)
                     {
-                        // Logs each failed process only once, because the flag changes from NONE
+                        // Logs each failed process only once, because the flag changes from NO_ACKED
                         // to DISPOSED here.
-                        if (p.Flag == ProcessDevice.FLAG.NONE)
+                        if (p.Flag == ProcessDevice.FLAG.NO_ACKED)
                         {
                             Trace.TraceError("Process ended with error: {0}", p.Error.ToString());
                             p.Flag = ProcessDevice.FLAG.DISPOSED;
@@ -160,7 +160,7 @@ namespace DualConnector
                     {
                         foreach(var d in devices)
                         {
-                            if (d.TypeDevice == DeviceParameters.TYPES.PRINTER)
+                            if (d.TypeDevice == DeviceParameters.Type.PRINTER)
                             {                            
                                 // Printing uses a fresh process on the first PRINTER device and
                                 // waits for it synchronously; any further printers are ignored.

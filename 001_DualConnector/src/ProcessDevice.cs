@@ -164,7 +164,7 @@ namespace DualConnector
 
             INetwork net = null;
 
-            if (param.Connect == DeviceParameters.Connection.RS232)
+            if (param.Connect == DeviceParameters.Connection.COM)
                 net = new RS232();
             else if (param.Connect == DeviceParameters.Connection.IP)
                 net = new IP();
@@ -211,7 +211,7 @@ namespace DualConnector
                 {
                     bStrt = false;
                     bool blStartOk = false;
-                    if (tranSA.ReceivePacketStart(daResp) == TransportSA.Error.OK)
+                    if (tranSA.ReceivePacketStart(daResp) == (int)TransportSA.Error.OK)
                     {
                         while (error2 == TransportSA.Error.ERR_PROCESS_READ)
                         {

@@ -420,6 +420,7 @@ namespace DualConnector
 						{
 							counterIn--;
 							SendByte((byte)SASignals.NAK);
+							request = null;
 							oTimer.Stop();
 							oTimer.Start();
 						}

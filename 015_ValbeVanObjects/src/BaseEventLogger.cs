@@ -29,7 +29,7 @@ namespace ValbeVan.Objects
 
         }
 
-        public override void Log(string message, LogType logType = LogType.Info)
+        public override void Log(string message, Common.Enums.LogType logType = Common.Enums.LogType.Inf)
         {
             try
             {
@@ -43,15 +43,15 @@ namespace ValbeVan.Objects
         /// <summary>
         /// Any LogType outside the three known ones is written as Information.
         /// </summary>
-        private static EventLogEntryType GetEventLogType(LogType logType)
+        private static EventLogEntryType GetEventLogType(Common.Enums.LogType logType)
         {
             switch (logType)
             {
-                case LogType.Info:
+                case Common.Enums.LogType.Inf:
                     return EventLogEntryType.Information;
-                case LogType.Warning:
+                case Common.Enums.LogType.Wrn:
                     return EventLogEntryType.Warning;
-                case LogType.Error:
+                case Common.Enums.LogType.Err:
                     return EventLogEntryType.Error;
                 default:
                     return EventLogEntryType.Information;

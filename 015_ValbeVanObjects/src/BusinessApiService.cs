@@ -2,6 +2,7 @@ namespace ValbeVan.Objects
 {
     using Newtonsoft.Json;
     using ValbeVan.Common;
+    using ValbeVan.Common.Desktop.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -23,33 +24,33 @@ namespace ValbeVan.Objects
 
         public static async Task<List<BusinessOutlet>> GetOutlets(string businessId, Logger logger = null)
         {
-            return await Fetch<List<BusinessOutlet>>(Utils.APIURLs.Select(x => x.Outlets(businessId)), logger);
+            return await Fetch<List<BusinessOutlet>>(ApiHost.BusinessURLs.Select(x => x.Outlets(businessId)), logger);
         }
 
         public static async Task<string> GetOutletLicense(int outletId, string secret, Logger logger = null)
         {
-            return await Fetch<string>(Utils.APIURLs.Select(x => x.OutletLicense(outletId, secret)), logger);
+            return await Fetch<string>(ApiHost.BusinessURLs.Select(x => x.OutletLicense(outletId, secret)), logger);
         }
 
         public static async Task<BusinessLimit> GetBusinessLimit(string businessId, Logger logger = null)
         {
-            return await Fetch<BusinessLimit>(Utils.APIURLs.Select(x => x.BusinessLimit(businessId)), logger);
+            return await Fetch<BusinessLimit>(ApiHost.BusinessURLs.Select(x => x.BusinessLimit(businessId)), logger);
         }
 
         public static async Task<OutletLimit> GetOutletLimit(int outletId, Logger logger = null)
         {
-            return await Fetch<OutletLimit>(Utils.APIURLs.Select(x => x.OutletLimit(outletId)), logger);
+            return await Fetch<OutletLimit>(ApiHost.BusinessURLs.Select(x => x.OutletLimit(outletId)), logger);
         }
 
         public static async Task SendInvoice(string data, Logger logger = null)
         {
-            await Send(Utils.APIURLs.Select(x => x.SendInvoice), data, logger);
+            await Send(ApiHost.BusinessURLs.Select(x => x.SendInvoice), data, logger);
         }
 
         public static async Task UpdateBackup(int outletId, Logger logger = null)
         {
             // Posts an empty string, which goes out as the JSON string "".
-            await Send(Utils.APIURLs.Select(x => x.UpdateBackup(outletId)), "", logger);
+            await Send(ApiHost.BusinessURLs.Select(x => x.UpdateBackup(outletId)), "", logger);
         }
         #region Helpers
         private static void LogLine(Logger logger, String message, bool skipConsole = false)

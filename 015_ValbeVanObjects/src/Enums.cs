@@ -409,7 +409,13 @@ namespace ValbeVan.Objects
         Treatments,
         Vaccination,
         Vitals,
-        Transaction
+        Transaction,
+        CreateField,
+        Create,
+        Alter,
+        Modify,
+        Invalidate,
+        Save
 
     }
 
@@ -492,7 +498,31 @@ namespace ValbeVan.Objects
         CancelledReservation,
         RoomExtension,
         RoomUpgrade,
-        RoomDowngrade
+        RoomDowngrade,
+        StockTransferIn,
+        Purchase,
+        StockCount,
+        StockReturn,
+        StockReset,
+        Refund,
+        Cancellation,
+        WriteOff,
+        ConsignmentStockReturn,
+        AdjustmentIn,
+        Return,
+        ServedReturn,
+        UnservedReturn,
+        StockTransferOut,
+        Production,
+        Wastage,
+        WastageAppendage,
+        CanceledStockItemVoid,
+        Supply,
+        DeliveryNote,
+        Invoice,
+        ConsignmentStockSupply,
+        AdjustmentOut,
+        SalesQuotation
     }
 
 
@@ -775,7 +805,8 @@ namespace ValbeVan.Objects
     public enum ProformaSource
     {
         Wholesale,
-        Retail
+        Retail,
+        Items
     }
 
     public enum PromoMode
@@ -829,7 +860,8 @@ namespace ValbeVan.Objects
         CheckedIn,
         CheckedOut,
         Cancel,
-        Booking
+        Booking,
+        NotArrived
     }
 
 
@@ -1166,7 +1198,8 @@ namespace ValbeVan.Objects
         Checked,
         Sold,
         Sent,
-        Delivered
+        Delivered,
+        Open
     }
 
     public enum SalesSummaryKeys

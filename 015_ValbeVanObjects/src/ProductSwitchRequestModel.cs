@@ -1,4 +1,4 @@
-using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Objects
 {

@@ -362,11 +362,11 @@ namespace ValbeVan.Objects
                 $"(TypeId IN ({Tools.RefundJournalTypesString}))), 0) AS TotalRefund,\n" +
                 $" ISNULL((SELECT SUM(Amount) AS Total FROM vw_Transactions WHERE " +
                 $"(StaffId = RPTTransactions.StaffId) AND (Date BETWEEN @startdate AND @enddate) AND " +
-                $"(TypeId = {(int)Common.JournalType.Deposit}) AND (ReceiptNo NOT IN " +
+                $"(TypeId = {(int)JournalTypes.Deposit}) AND (ReceiptNo NOT IN " +
                 $"(SELECT ReceiptNo FROM Journals WHERE (TypeId = 13)))), 0) AS TotalDeposit,\n" +
                 $" ISNULL((SELECT SUM(Amount) AS Total FROM vw_Transactions WHERE " +
                 $"(StaffId = RPTTransactions.StaffId) AND (Date BETWEEN @startdate AND @enddate) AND " +
-                $"(TypeId = {(int)Common.JournalType.Tax})), 0) AS TotalTax,\n " +
+                $"(TypeId = {(int)JournalTypes.SalesTax})), 0) AS TotalTax,\n " +
                 $"ISNULL((SELECT SUM(Amount) AS Total FROM Evacuations WHERE " +
                 $"(StaffId = RPTTransactions.StaffId) AND (Date BETWEEN @startdate AND @enddate)), 0) AS TotalEvacuated,\n " +
                 $"ISNULL((SELECT SUM(vw_Transactions.Amount) AS Total FROM vw_Transactions " +
@@ -395,7 +395,7 @@ namespace ValbeVan.Objects
             SELECT vw_Rooms.* FROM vw_Rooms WHERE StatusId NOT IN (3,4) AND Id NOT IN
                 (SELECT RoomId FROM ReservedRooms 
                 INNER JOIN Reservations ON ReservedRooms.ReservationId = Reservations.Id
-	            WHERE ReservedRooms.StatusId NOT IN ({(int)Common.ReservationStatus.NotArrived},{(int)Common.ReservationStatus.Cancelled}) AND
+	            WHERE ReservedRooms.StatusId NOT IN ({(int)ReservationStatus.NotArrived},{(int)Common.Enums.ReservationStatus.Cancelled}) AND
 	                ((@firstCheckIn BETWEEN CAST(CheckIn as date) AND CAST(CheckOut-1 as date)) OR
 		            (@lastCheckIn BETWEEN CAST(CheckIn as date) AND CAST(CheckOut-1 as date)) OR
 		            (CheckIn BETWEEN CAST(@firstCheckIn as date) AND CAST(@lastCheckIn as date)) OR
@@ -410,7 +410,7 @@ namespace ValbeVan.Objects
             (SELECT Rooms.RoomTypeId FROM Rooms WHERE StatusId NOT IN (3,4) AND Id NOT IN
                 (SELECT RoomId FROM ReservedRooms 
                 INNER JOIN Reservations ON ReservedRooms.ReservationId = Reservations.Id
-	            WHERE StatusId <> {(int)Common.ReservationStatus.NotArrived} AND
+	            WHERE StatusId <> {(int)ReservationStatus.NotArrived} AND
 	                ((@firstCheckIn BETWEEN CAST(CheckIn as date) AND CAST(CheckOut-1 as date)) OR
 		            (@lastCheckIn BETWEEN CAST(CheckIn as date) AND CAST(CheckOut-1 as date)) OR
 		            (CheckIn BETWEEN CAST(@firstCheckIn as date) AND CAST(@lastCheckIn as date)) OR
@@ -485,7 +485,7 @@ namespace ValbeVan.Objects
         {
             return $"SELECT * FROM vw_Invoices WHERE Id = {id}";
         }
-        public static string GetInvoices(Common.InvoiceTypes? type = null, string username = "", Common.SalesStatus? status = null)
+        public static string GetInvoices(Common.Enums.InvoiceTypes? type = null, string username = "", Common.Enums.SalesStatus? status = null)
         {
             var query = new StringBuilder("SELECT * FROM vw_Invoices WHERE Id > 0");
             if (type != null)
@@ -532,7 +532,7 @@ namespace ValbeVan.Objects
                 WHERE (Id = {invoice.Id}) AND (OutletId = {outletId});
             END");
 
-            script.AppendLine(string.Join("\n", invoiceItems.Where(x => x.SalesItemTypeId == Common.SalesItemType.Products).Select(x => $@"
+            script.AppendLine(string.Join("\n", invoiceItems.Where(x => x.SalesItemTypeId == Common.Enums.SalesItemType.Products).Select(x => $@"
             IF NOT EXISTS(SELECT * FROM InvoiceItems WHERE OutletId = {outletId} AND Id = {x.Id}) BEGIN
                 INSERT INTO InvoiceItems 
                     (Id, OutletId, InvoiceId, SalesItemId, Type, Description, Quantity, Price, Amount, Stock, Picked, Counted, NewCount, NewPick, BatchNo) 
@@ -575,7 +575,7 @@ namespace ValbeVan.Objects
         public static string GetUpdatePickedInvoicesScript()
         {
             return $@"
-            UPDATE Invoices SET StatusId = {(int)Common.SalesStatus.Picked} WHERE StatusId = {(int)Common.SalesStatus.Open} AND InvoiceId IN
+            UPDATE Invoices SET StatusId = {(int)Common.Enums.SalesStatus.Picked} WHERE StatusId = {(int)SalesStatus.Open} AND InvoiceId IN
             (
 	            SELECT InvoiceId FROM vw_InvoiceItems GROUP BY InvoiceId
 	            HAVING (COUNT(*) = COUNT(CASE WHEN Picked = Quantity THEN 1 END))
@@ -1203,7 +1203,7 @@ INNER JOIN Brands AS B ON P.BrandId = B.Id
                 $"WHERE (SalesItemId = {productId}) AND (SalesItemTypeId = 0)";
         }
 
-        public static string GetAutoReorderScript(bool useUniversal, Common.ProductSelectMode selectMode, int value)
+        public static string GetAutoReorderScript(bool useUniversal, Common.Enums.ProductSelectMode selectMode, int value)
         {
             string GetSelectionFilter()
             {
@@ -1214,16 +1214,16 @@ INNER JOIN Brands AS B ON P.BrandId = B.Id
                 var script = string.Empty;
                 switch (selectMode)
                 {
-                    case Common.ProductSelectMode.Department:
+                    case Common.Enums.ProductSelectMode.Department:
                         script = $"WHERE (DepartmentId = {value})";
                         break;
-                    case Common.ProductSelectMode.Category:
+                    case Common.Enums.ProductSelectMode.Category:
                         script = $"WHERE (CategoryId = {value})";
                         break;
-                    case Common.ProductSelectMode.Manufacturer:
+                    case Common.Enums.ProductSelectMode.Manufacturer:
                         script = $"WHERE (ManufacturerId = {value})";
                         break;
-                    case Common.ProductSelectMode.Brand:
+                    case Common.Enums.ProductSelectMode.Brand:
                         script = $"WHERE (BrandId = {value})";
                         break;
                 }

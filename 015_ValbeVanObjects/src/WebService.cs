@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using Newtonsoft.Json;
 using ValbeVan.Common;
+using ValbeVan.Common.Desktop.Utilities;
 
 namespace ValbeVan.Objects
 {
@@ -10,25 +11,25 @@ namespace ValbeVan.Objects
     {
         public static BusinessLimit GetBusinessLimit(string businessId, Logger logger)
         {
-            var urls = Utils.APIURLs.Select(x => x.BusinessLimit(businessId));
+            var urls = ApiHost.BusinessURLs.Select(x => x.BusinessLimit(businessId));
             return Fetch<BusinessLimit>(urls, logger);
         }
 
         public static OutletLimit GetOutletLimit(int outletId, Logger logger)
         {
-            var urls = Utils.APIURLs.Select(x => x.OutletLimit(outletId));
+            var urls = ApiHost.BusinessURLs.Select(x => x.OutletLimit(outletId));
             return Fetch<OutletLimit>(urls, logger);
         }
 
         public static void SendInvoice(string data, Logger logger)
         {
-            var urls = Utils.APIURLs.Select(x => x.SendInvoice);
+            var urls = ApiHost.BusinessURLs.Select(x => x.SendInvoice);
             Send(urls, data, logger);
         }
 
         public static void UpdateBackup(int outletId, Logger logger)
         {
-            var urls = Utils.APIURLs.Select(x => x.UpdateBackup(outletId));
+            var urls = ApiHost.BusinessURLs.Select(x => x.UpdateBackup(outletId));
             Send(urls, "", logger);
         }
 

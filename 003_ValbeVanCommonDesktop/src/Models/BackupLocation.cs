@@ -21,8 +21,8 @@ namespace ValbeVan.Common.Desktop.Models
         public bool IsExternal => !Location.ToLower().StartsWith($"{_primaryDrive}:");
 
         /// <summary>
-        /// True when the path does not start with a double backslash.
+        /// True when the path starts with a double backslash.
         /// </summary>
-        public bool IsNetwork => !Location.ToLower().StartsWith(@"\\");
+        public bool IsNetwork => Location.ToLower().StartsWith(@"\\");
     }
 }

@@ -1,10 +1,10 @@
 namespace ValbeVan.Common.Desktop.Services {
     using ValbeVan.Common.Desktop.Logging;
+    using ValbeVan.Common.Desktop.Utilities;
     using ValbeVan.Common.Models;
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using static ValbeVan.Common.Utilities.Utils;
 
     /// <summary>
     /// Every request maps each configured server address to its endpoint and hands the whole
@@ -13,12 +13,12 @@ namespace ValbeVan.Common.Desktop.Services {
     public class BusinessApiService : IBusinessApiService {
 
         private readonly IHttpService _httpService;
-        private readonly Utilities.APIUrl[] _businessUrls;
+        private readonly ValbeVan.Common.Utilities.APIUrl[] _businessUrls;
         
         public BusinessApiService(IHttpService httpService) {
             // The address list is read once here, so later changes to BusinessURLs are not seen by
             // this instance.
-            this._businessUrls = BusinessURLs;
+            this._businessUrls = ApiHost.BusinessURLs;
             // A null service is rejected up front rather than failing on the first request.
             this._httpService = httpService ?? 
                 throw new System.ArgumentNullException(nameof(httpService));
@@ -105,7 +105,7 @@ namespace ValbeVan.Common.Desktop.Services {
             // The invoice JSON goes as given, uncompressed, to each server's SendInvoice endpoint.
             await this._httpService.Send<string>(data,
                 this._businessUrls.Select(x => x.SendInvoice),
-                compress: false, logger: logger);
+                useHttpsFirst: false, logger: logger);
         }
         
 
@@ -116,7 +116,7 @@ namespace ValbeVan.Common.Desktop.Services {
             // Uncompressed like invoices, so the empty body is passed unchanged.
             await this._httpService.Send<string>("",
                 this._businessUrls.Select(x => x.UpdateBackup(outletId)),
-                compress: false, logger: logger);
+                useHttpsFirst: false, logger: logger);
         }
     }
 }

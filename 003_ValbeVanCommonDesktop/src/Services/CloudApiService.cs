@@ -1,6 +1,7 @@
 using ValbeVan.Common.AIModels.Data;
 using ValbeVan.Common.CloudContract;
 using ValbeVan.Common.Desktop.Logging;
+using ValbeVan.Desktop.Common.Services;
 using ValbeVan.Common.Utilities;
 using System;
 using System.Collections.Generic;

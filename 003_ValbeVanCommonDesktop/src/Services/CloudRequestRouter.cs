@@ -1,5 +1,4 @@
 using ValbeVan.Common.Desktop.Models;
-using ValbeVan.Common.Desktop.Models.Requests;
 using ValbeVan.Common.Enums;
 using System;
 using System.Threading.Tasks;
@@ -19,7 +18,7 @@ namespace ValbeVan.Common.Desktop.Services
         {
             // Force proxy if configured
             // Check if internet check is disabled
-            if (proxyServerSettings.InternetCheckMode == InternetCheckMode.NoCheck)
+            if (proxyServerSettings.InternetCheckMode == InternetCheckMode.AlwaysProxy)
             {
                 return await proxyAction();
             }
@@ -28,7 +27,7 @@ namespace ValbeVan.Common.Desktop.Services
                 // The route is only used to decide on fallback. The cloud is still tried first
                 // even when the route is not Cloud.
                 var route = await InternetConnectivityService.GetOptimalPaymentRouteAsync(proxyServerSettings);
-                var routedToCloud = route == CloudConnectionMode.Cloud;
+                var routedToCloud = route == CloudConnectionMode.Direct;
                 try
                 {
                     // Try cloud first

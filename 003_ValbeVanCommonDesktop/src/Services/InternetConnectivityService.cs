@@ -44,7 +44,7 @@ namespace ValbeVan.Common.Desktop.Services
 
             // Forced proxy mode is cached as not connected so later calls within the TTL skip the
             // probe too.
-            if (settings?.InternetCheckMode == InternetCheckMode.ForceProxy)
+            if (settings?.InternetCheckMode == InternetCheckMode.AlwaysProxy)
             {
                 var result = new ConnectivityResult
                 {
@@ -138,8 +138,8 @@ namespace ValbeVan.Common.Desktop.Services
         
         public static async Task<CloudConnectionMode> GetOptimalPaymentRouteAsync(ProxyServerSettings settings)
         {
-            if (settings?.InternetCheckMode == InternetCheckMode.ForceProxy)
-                return CloudConnectionMode.ProxyServer;
+            if (settings?.InternetCheckMode == InternetCheckMode.AlwaysProxy)
+                return CloudConnectionMode.Proxy;
                 
             var connectivity = await CheckConnectivityAsync(settings);
             if (connectivity.IsConnected)
@@ -147,7 +147,7 @@ namespace ValbeVan.Common.Desktop.Services
                 
             // Offline with a proxy URL routes through the proxy; offline without one throws.
             if (!string.IsNullOrEmpty(settings?.ProxyServerUrl))
-                return CloudConnectionMode.ProxyServer;
+                return CloudConnectionMode.Proxy;
                 
             throw new InvalidOperationException("No internet connection and no proxy server configured");
         }
@@ -162,7 +162,7 @@ namespace ValbeVan.Common.Desktop.Services
             // If the async path threw, reading Result rethrows it wrapped in an
             // AggregateException.
             return task.IsCompleted ? task.Result : 
-                string.IsNullOrEmpty(settings?.ProxyServerUrl) ? CloudConnectionMode.Direct : CloudConnectionMode.ProxyServer;
+                string.IsNullOrEmpty(settings?.ProxyServerUrl) ? CloudConnectionMode.Direct : CloudConnectionMode.Proxy;
         }
     }
 }

@@ -1,5 +1,5 @@
-using ValbeVan.Common;
-using ValbeVan.Common.Events.Common;
+using ValbeVan.Common.Abstractions;
+using Clear.Common.ServiceBus;
 
 namespace ValbeVan.Objects.Messaging
 {

@@ -2,6 +2,8 @@ using System;
 using System.Data.SqlClient;
 using System.Threading.Tasks;
 using ValbeVan.Common;
+using ValbeVan.Common.Abstractions;
+using ValbeVan.Common.Events;
 
 namespace ValbeVan.Objects.Messaging
 {

@@ -6,6 +6,8 @@ using Microsoft.ServiceBus.Messaging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ValbeVan.Common;
+using ValbeVan.Common.Abstractions;
+using ValbeVan.Common.Events;
 
 namespace ValbeVan.Objects.Messaging
 {

@@ -1,5 +1,5 @@
 using ValbeVan.Common;
-using ValbeVan.Common.Events.Common;
+using Clear.Common.ServiceBus;
 using Microsoft.ServiceBus.Messaging;
 using System.Text;
 using Newtonsoft.Json;

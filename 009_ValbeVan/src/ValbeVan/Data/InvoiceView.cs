@@ -1,6 +1,6 @@
 namespace ValbeVan.Data
 {
-	using ValbeVan.Common;
+	using ValbeVan.Common.Enums;
 	using System;
 
 	/// <summary>

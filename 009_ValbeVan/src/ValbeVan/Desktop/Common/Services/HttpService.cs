@@ -7,6 +7,9 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using ValbeVan.Common;
+using ValbeVan.Common.Desktop.Exceptions;
+using ValbeVan.Common.Desktop.Logging;
+using ValbeVan.Common.Desktop.Services;
 
 namespace ValbeVan.Desktop.Common.Services
 {

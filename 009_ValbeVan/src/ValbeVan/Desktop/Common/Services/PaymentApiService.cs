@@ -1,4 +1,8 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
+using ValbeVan.Common.Desktop.Models;
+using ValbeVan.Common.Desktop.Services;
+using ValbeVan.Common.Desktop.Utilities;
 using ValbeVan.Payments.Contracts;
 using ValbeVan.Payments.Contracts.Payments;
 using ValbeVan.Payments.Contracts.VirtualAccounts;
@@ -26,7 +30,7 @@ namespace ValbeVan.Desktop.Common.Services
             _httpService = httpService ?? throw new ArgumentNullException(nameof(httpService));
             // Skips the first entry of Utils.PaymentURLs. Skip is lazy, so the list is re-read
             // every time it is enumerated.
-            _paymentUrlEndpoints = Utils.PaymentURLs.Skip(1);
+            _paymentUrlEndpoints = ApiHost.PaymentURLs.Skip(1);
             // Without proxy settings, the first remaining cloud endpoint stands in as the proxy
             // endpoint, so it is never null here. If Utils.PaymentURLs has fewer than two entries,
             // First throws during construction.
@@ -62,7 +66,9 @@ namespace ValbeVan.Desktop.Common.Services
                 amount,
                 Currencies.NGN,
                 terminalSerial,
-                reference);
+                reference,
+                TransactionType.PURCHASE,
+                IntegratedPaymentMethod.Card);
 
             return await MakeTerminalPayment(request);
         }

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
-using ValbeVan.Objects;
-using ValbeVan.Objects.Reports;
+using ValbeVan.Common.Desktop.Models;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,7 +17,7 @@ namespace ValbeVan.Backup
             try
             {
                 this.AddLog("Initializing BackupServiceWorker...");
-                _config = Tools.ConfigFile.Get();
+                _config = ConfigFactory.GetConfig();
                 this.AddLog("BackupServiceWorker initialized successfully.");
             }
             catch (Exception ex)

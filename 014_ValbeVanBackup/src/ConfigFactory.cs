@@ -1,4 +1,5 @@
-using ValbeVan.Desktop.Common;
+using ValbeVan.Common.Desktop.Models;
+using ValbeVan.Common.Desktop.Storage;
 using System;
 using System.IO;
 

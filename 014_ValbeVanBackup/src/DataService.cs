@@ -1,6 +1,7 @@
 using Dapper;
 using ValbeVan.Backup.Entities;
 using ValbeVan.Common;
+using ValbeVan.Common.Abstractions;
 using ValbeVan.Objects;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using ValbeVan.Objects;
+using ValbeVan.Common.Enums;
 using System;
 using System.Net;
 using System.Net.Mail;

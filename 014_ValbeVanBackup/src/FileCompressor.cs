@@ -3,6 +3,7 @@ using ValbeVan.Objects;
 using System;
 using System.IO;
 using System.IO.Compression;
+using ZipFile = Ionic.Zip.ZipFile;
 
 namespace ValbeVan.Backup
 {

@@ -1,4 +1,4 @@
-using ValbeVan.Desktop.Common;
+using ValbeVan.Common.Desktop.Logging;
 using System;
 
 namespace ValbeVan.Backup

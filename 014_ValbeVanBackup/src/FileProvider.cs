@@ -1,8 +1,9 @@
 using Newtonsoft.Json;
-using ValbeVan.Desktop.Common;
+using ValbeVan.Common.Desktop.Abstractions;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace ValbeVan.Backup
 {
@@ -51,6 +52,25 @@ namespace ValbeVan.Backup
         public T Read<T>(string filename)
         {
             return JsonConvert.DeserializeObject<T>(ReadAsString(filename));
+        }
+
+        /// <summary>
+        /// Tries up to maxRetries times in all, waiting delayMs after each failed read but the
+        /// last, whose error reaches the caller.
+        /// </summary>
+        public T ReadWithRetry<T>(string filename, int maxRetries = 3, int delayMs = 500)
+        {
+            for (var attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    return Read<T>(filename);
+                }
+                catch (IOException) when (attempt < maxRetries)
+                {
+                    Thread.Sleep(delayMs);
+                }
+            }
         }
 
         public string ReadAsString(string filename)

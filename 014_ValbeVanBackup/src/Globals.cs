@@ -1,4 +1,6 @@
+using ValbeVan.Common;
 using ValbeVan.Objects;
+using System.Configuration;
 
 namespace ValbeVan.Backup
 {
@@ -29,17 +31,32 @@ namespace ValbeVan.Backup
         public const bool FTPEnabled = true;
 
         /// <summary>
+        /// The logs folder on drive c, where error logs go whatever the primary backup drive.
+        /// </summary>
+        public static string LogFolder => new BackupFolders().LogFolder;
+
+        /// <summary>
         /// A new EmailSettings instance is created on every read, so changes to one copy do not
         /// carry over.
         /// </summary>
         public static EmailSettings EmailSettings => new EmailSettings
         {
-            Host = "mail.vendor.example",
+            // The appSetting SmtpHost, when set, replaces the mail host.
+            Host = ConfigurationManager.AppSettings["SmtpHost"] ?? "mail.vendor.example",
             SenderEmail = "sender@vendor.example",
             SenderName = "ValbeVan Backup",
             Username = "sender@vendor.example",
             Password = "<smtp-password>"
         };
+
+        /// <summary>
+        /// Joined with a backslash like the outlet's FullPath, e.g.
+        /// "shop-b1\main-3\2024-05-01\storedb-20240501093000-full.zip".
+        /// </summary>
+        public static string GetFullBackupBlobPath(OutletStorageInfo outletStorageInfo, string folder, string fileName)
+        {
+            return $@"{outletStorageInfo.FullPath}\{folder}\{fileName}";
+        }
 
         public static string BlobStorageConnectionString => "DefaultEndpointsProtocol=https;AccountName=<storage-account-name>;AccountKey=<storage-account-key>;EndpointSuffix=core.windows.net";
     }

@@ -1,4 +1,4 @@
-using ValbeVan.Desktop.Common.Services;
+using ValbeVan.Common.Desktop.Services;
 using System.Net;
 using System.Net.Http;
 using System.Net.Security;

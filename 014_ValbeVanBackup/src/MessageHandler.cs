@@ -25,7 +25,7 @@ namespace ValbeVan.Backup
 
                 // Business and outlet ids come from the local database config, so this must follow
                 // GetConfig; the bus connection string comes from SystemConfig defaults instead.
-                _eventHandler = new ServiceBusHandler(SystemConfig.CreateDefault().ServiceBusConnectionString, new OutletServiceBusInfo(_localConfig.BusinessId, _localConfig.OutletId));
+                _eventHandler = new ServiceBusHandler(SystemConfig.CreateDefault().ServiceBusConnectionString, new OutletServiceBusInfo(_localConfig.BusinessId, _localConfig.OutletId), _dataService, new EventLogger());
             }
             catch (Exception)
             {

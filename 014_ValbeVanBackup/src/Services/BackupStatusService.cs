@@ -1,8 +1,9 @@
 using Newtonsoft.Json;
 using ValbeVan.Backup.Entities;
 using ValbeVan.Common;
-using ValbeVan.Desktop.Common;
-using ValbeVan.Desktop.Common.Services;
+using ValbeVan.Common.Enums;
+using ValbeVan.Common.Desktop.Models;
+using ValbeVan.Common.Desktop.Services;
 using System;
 using System.Data.SqlClient;
 using System.Net.Http;
@@ -97,7 +98,7 @@ namespace ValbeVan.Backup.Services
 
             _logger.AddSpace();
 
-            if(type == BackupDateType.cloud)
+            if(type == BackupDateType.LastCloudBackup)
             {
                 try
                 {

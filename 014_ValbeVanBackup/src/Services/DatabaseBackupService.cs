@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System;
 using System.Data.SqlClient;
 using System.Linq;
@@ -10,10 +11,10 @@ namespace ValbeVan.Backup.Services
     {
         private readonly FileLogger _logger;
         private readonly FileCompressor _fileCompressor;
-        private readonly Desktop.Common.StoreConfig _config;
+        private readonly Common.Desktop.Models.StoreConfig _config;
         private readonly int _cmdTimeout = 1800;
 
-        public DatabaseBackupService(FileLogger logger, FileCompressor fileCompressor, Desktop.Common.StoreConfig config)
+        public DatabaseBackupService(FileLogger logger, FileCompressor fileCompressor, Common.Desktop.Models.StoreConfig config)
         {
             _logger = logger;
             _fileCompressor = fileCompressor;

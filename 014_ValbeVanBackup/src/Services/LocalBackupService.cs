@@ -8,10 +8,10 @@ namespace ValbeVan.Backup.Services
     public class LocalBackupService
     {
         private readonly FileLogger _logger;
-        private readonly Desktop.Common.StoreConfig _config;
+        private readonly Common.Desktop.Models.StoreConfig _config;
         private readonly OutletLimit _outletLimit;
 
-        public LocalBackupService(FileLogger logger, Desktop.Common.StoreConfig config, OutletLimit outletLimit)
+        public LocalBackupService(FileLogger logger, Common.Desktop.Models.StoreConfig config, OutletLimit outletLimit)
         {
             _logger = logger;
             _config = config;
@@ -44,7 +44,7 @@ namespace ValbeVan.Backup.Services
                 foreach (var file in files)
                 {
                     // The destination folder must already exist, or File.Copy throws.
-                    var destinationFile = new FileInfo(destinationLocation + "\\" + file.Name);
+                    var destinationFile = new FileInfo(Path.Combine(destinationLocation, file.Name));
                     if (destinationFile.Exists)
                     {
                         exists = true;

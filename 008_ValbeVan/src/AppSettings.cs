@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;

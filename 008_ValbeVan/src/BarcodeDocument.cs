@@ -10,6 +10,7 @@ using System.Linq;
 using System.Text;
 using Microsoft.Reporting.WinForms;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using Warning = Microsoft.Reporting.WinForms.Warning;
 

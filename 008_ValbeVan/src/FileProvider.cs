@@ -3,6 +3,8 @@ using ValbeVan.Desktop.Common;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using ValbeVan.Common.Desktop.Abstractions;
 
 namespace ValbeVan
 {
@@ -63,6 +65,21 @@ namespace ValbeVan
 		public T Read<T>( string filename )
 		{
 			return JsonConvert.DeserializeObject<T>( ReadAsString( filename ) );
+		}
+
+		public T ReadWithRetry<T>( string filename, int maxRetries = 3, int delayMs = 500 )
+		{
+			for ( var attempt = 1; ; attempt++ )
+			{
+				try
+				{
+					return Read<T>( filename );
+				}
+				catch ( IOException ) when ( attempt < maxRetries )
+				{
+					Thread.Sleep( delayMs );
+				}
+			}
 		}
 
 		public string ReadAsString( string filename )

@@ -1,4 +1,5 @@
 using ValbeVan.Desktop.Common;
+using ValbeVan.Common.Desktop.Abstractions;
 
 namespace ValbeVan
 {

@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -6,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -33,7 +35,7 @@ namespace ValbeVan
         /// True only when the first row of the beacon query is a negative number. An empty result
         /// gives 0 from FirstOrDefault and therefore false.
         /// </summary>
-        public static bool ShouldFlag(StoreDataContext db)
+        public static bool ShouldFlag(this StoreDataContext db)
         {
             // Any exception from the query is swallowed and treated as "do not flag", so a failing
             // query never blocks the calling transaction.
@@ -491,7 +493,7 @@ namespace ValbeVan
                 ProductId = x.Id,
                 StockOut = x.Quantity,
                 StockIn = 0,
-                TypeId = (int)StockType.Free,
+                TypeId = (int)StockTypes.GiftOut,
                 PercentDiscount = 100
             });
             return stocks.ToList();
@@ -1235,7 +1237,7 @@ namespace ValbeVan
                 .Select(x => new Stock
                 {
                     StoreId = cart.StoreId,
-                    TypeId = (int)StockType.Sales,
+                    TypeId = (int)StockTypes.Sales,
                     ProductId = x.ProductId,
                     StockIn = 0,
                     StockOut = x.Quantity * cart.NoOfNights,
@@ -1353,7 +1355,7 @@ namespace ValbeVan
                 .Select(x => new Stock
                 {
                     StoreId = cart.StoreId,
-                    TypeId = (int)StockType.Sales,
+                    TypeId = (int)StockTypes.Sales,
                     ProductId = x.ProductId,
                     StockIn = 0,
                     StockOut = x.Quantity * cart.NoOfNights,
@@ -1431,7 +1433,7 @@ namespace ValbeVan
                     StoreId = item.Stock.StoreId,
                     StockIn = item.Quantity,
                     StockOut = 0,
-                    TypeId = (int)StockType.Return,
+                    TypeId = (int)StockTypes.SalesRefund,
                     MarginCost = item.Stock.MarginCost
                 };
                 // A stock tax row is added only when the refunded item carried tax.

@@ -1,7 +1,9 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ValbeVan.Common.RoleManagement;
 
 namespace ValbeVan
 {

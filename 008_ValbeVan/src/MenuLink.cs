@@ -1,5 +1,7 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System;
+using ValbeVan.Common.RoleManagement;
 
 namespace ValbeVan
 {

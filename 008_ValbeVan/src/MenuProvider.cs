@@ -1,9 +1,11 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Permit.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ValbeVan.Common.RoleManagement;
 
 namespace ValbeVan
 {

@@ -1,6 +1,8 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System;
 using System.Collections.Generic;
+using ValbeVan.Common.RoleManagement;
 
 namespace ValbeVan
 {

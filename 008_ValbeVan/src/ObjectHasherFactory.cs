@@ -2,6 +2,8 @@ using ValbeVan.Common;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Desktop.Common.Services;
 using System.Net.Http;
+using ValbeVan.Common.Desktop.Services;
+using ValbeVan.Common.Hashing;
 
 namespace ValbeVan
 {

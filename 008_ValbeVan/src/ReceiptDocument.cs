@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using Microsoft.Reporting.WinForms;
 using System;
@@ -351,7 +352,7 @@ namespace ValbeVan
                         Message = string.Concat(transaction.InstallmentString, _config.ThankYouMessage , location),
                         Remarks = this.Remarks,
                         Location = location,
-                        Title = transaction.Payments.Any(x => x.TypeId == (int)PaymentTypes.NotPaid) ? "INVOICE" : "RECEIPT",
+                        Title = transaction.Payments.Any(x => x.TypeId == (int)PaymentMode.Credit) ? "INVOICE" : "RECEIPT",
                         Logo = _config?.Logo?.ToArray(),
                         ReceiptNo = transaction.ReceiptNo,
                         Total = transaction.Amount,

@@ -1,5 +1,7 @@
+using ValbeVan.Common.Enums;
 using ValbeVan.Desktop.Common;
 using System.Collections.Generic;
+using ValbeVan.Common.Desktop.Storage;
 
 namespace ValbeVan
 {

@@ -8,12 +8,14 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
 using Newtonsoft.Json;
 using System;
 using ValbeVan.Permit;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -55,7 +57,7 @@ namespace ValbeVan
         /// Throws InvalidOperationException listing each product whose required quantity exceeds
         /// what the store holds. NoWarn skips the check, and so does an empty sequence.
         /// </summary>
-        public static void CheckStocks(IEnumerable<Stock> stocks, int storeId, NegativeStockType negativeStockType = NegativeStockType.Warn)
+        public static void CheckStocks(this IEnumerable<Stock> stocks, int storeId, NegativeStockType negativeStockType = NegativeStockType.Warn)
         {
             if (negativeStockType == NegativeStockType.NoWarn || !stocks.Any()) return;
 
@@ -273,7 +275,7 @@ namespace ValbeVan
         /// UNION ALL and GROUP BY. The sequence must not be empty: First() supplies the StoreId,
         /// and an empty join would make the SQL invalid.
         /// </summary>
-        public static List<Stock> GetServiceStocks(IEnumerable<JournalService> services, DateTime date, User user, StoreDataContext db)
+        public static List<Stock> GetServiceStocks(this IEnumerable<JournalService> services, DateTime date, User user, StoreDataContext db)
         {
             return db.ExecuteQuery<ServiceProduct>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
                                                                               string.Join("\nUNION ALL\n", services.Select(x =>
@@ -333,7 +335,7 @@ namespace ValbeVan
         /// Scales each combo item by quantity before summing per product. Two of a combo holding
         /// 1.5 of a product gives 3.
         /// </summary>
-        public static List<Stock> GetStocks(IEnumerable<ComboItemModel> comboItems, double quantity, int storeId, DateTime date, User user, StoreDataContext db)
+        public static List<Stock> GetStocks(this IEnumerable<ComboItemModel> comboItems, double quantity, int storeId, DateTime date, User user, StoreDataContext db)
         {
             return db.ExecuteQuery<ServiceProduct>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
                                                                               string.Join("\nUNION ALL\n", comboItems.Select(x =>

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -9,6 +10,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using ValbeVan.Common.Desktop.Utilities;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -354,7 +357,7 @@ namespace ValbeVan
             return Convert.ToBase64String(bytes);
         }
         
-        public static string EncodeSHA256(string Data)
+        public static string EncodeSHA256(this string Data)
         {
             // UnicodeEncoding is UTF-16LE, so the same text hashes differently from a UTF-8 based
             // SHA-256 elsewhere.

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Desktop.Common.Services;
@@ -20,6 +21,10 @@ using System.Printing;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
+using ValbeVan.Common.Desktop.Models;
+using ValbeVan.Common.Desktop.Services;
+using ValbeVan.Common.Desktop.Storage;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -136,7 +141,7 @@ namespace ValbeVan
             {
                 // The loyalty balance needs the feature enabled, the Loyalty role present, and a
                 // real transactor. Ids of 0 or below are skipped.
-                if (db.RoleExists(RoleNames.Loyalty).Value && trn.TransactorId > 0)
+                if (db.RoleExists((int)Roles.LoyaltySetup).Value && trn.TransactorId > 0)
                     document.LoyaltyBalance = db.GetLoyaltyBalance(trn.TransactorId).Value;
             }
             // The presale customer name, comments and code are copied only when sales extras

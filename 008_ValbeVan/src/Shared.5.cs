@@ -5,8 +5,10 @@ using System.Linq;
 using System.Text;
 
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Data;
+using StaffView = ValbeVan.Entities.StaffView;
 
 namespace ValbeVan
 {
@@ -98,7 +100,7 @@ namespace ValbeVan
 
 		public static CustomerView GetCustomer(int id)
 		{
-			return GetGenericRepository().Get<CustomerView>(ValbeVan.Desktop.Common.SqlFactory.GetSelectByIdQuery("vw_Customers", id, "Id"));
+			return GetGenericRepository().Get<CustomerView>(ValbeVan.Objects.SqlFactory.GetSelectByIdQuery("vw_Customers", id, "Id"));
 		}
 
 		public static string GetCustomerModelQuery(string query, int count = 1000)
@@ -294,7 +296,7 @@ namespace ValbeVan
 
 		public static void CreateTodayStockBalance(StoreDataContext db)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetTodayStockBalanceScript(db.Stores.Select(x => x.StoreId).ToList()));
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetTodayStockBalanceScript(db.Stores.Select(x => x.StoreId).ToList()));
 		}
 
 		public static void ExtendBackupReqByOneDay()
@@ -304,7 +306,7 @@ namespace ValbeVan
 
 		public static void ExtendBackupReqByOneDay(StoreDataContext db)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetExtendBackupReqByOneDayScript());
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetExtendBackupReqByOneDayScript());
 		}
 
 		public static void ResetDailyTaskDate()
@@ -314,7 +316,7 @@ namespace ValbeVan
 
 		public static void ResetDailyTaskDate(StoreDataContext db)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetResetDailyTaskDateScript());
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetResetDailyTaskDateScript());
 		}
 
 		public static void ResetLastSyncDate()
@@ -324,7 +326,7 @@ namespace ValbeVan
 
 		public static void ResetLastSyncDate(StoreDataContext db)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetResetLastSyncDateScript());
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetResetLastSyncDateScript());
 		}
 
 		public static void InsertProfilePrices()
@@ -334,7 +336,7 @@ namespace ValbeVan
 
 		public static void InsertProfilePrices(StoreDataContext db)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetInsertProfilePricesScript());
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetInsertProfilePricesScript());
 		}
 
 		public static void UpdateProfilePrices()
@@ -344,7 +346,7 @@ namespace ValbeVan
 
 		public static void UpdateProfilePrices(StoreDataContext db)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetUpdateProfilePricesScript());
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetUpdateProfilePricesScript());
 		}
 
 		public static void UpdateProfilePrices(int id)
@@ -354,7 +356,7 @@ namespace ValbeVan
 
 		public static void UpdateProfilePrices(StoreDataContext db, int id)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetUpdateProfilePricesByProfileScript(id));
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetUpdateProfilePricesByProfileScript(id));
 		}
 
 		public static void UpdateProductProfilePrices(int id)
@@ -364,7 +366,7 @@ namespace ValbeVan
 
 		public static void UpdateProductProfilePrices(StoreDataContext db, int id)
 		{
-			db.ExecuteCommand(ValbeVan.Desktop.Common.SqlFactory.GetUpdateProfilePricesByProductScript(id));
+			db.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetUpdateProfilePricesByProductScript(id));
 		}
 
 		public static void UpdateAutoReorder(bool useUniversal, ProductSelectMode mode, int value)
@@ -467,18 +469,18 @@ namespace ValbeVan
 			// script runs.
 			if (createStockBalance)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetTodayStockBalanceScript(dc.Stores.Select(x => x.StoreId).ToList()));
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetTodayStockBalanceScript(dc.Stores.Select(x => x.StoreId).ToList()));
 				sb.AppendLine();
 			}
 			else if (alignStockBalance)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetAlignStockBalanceScript(dc.Stores.Select(x => x.StoreId).ToList()));
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetAlignStockBalanceScript(dc.Stores.Select(x => x.StoreId).ToList()));
 				sb.AppendLine();
 			}
 
 			if (updateProductLastDates)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetUpdateProductLastDatesScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetUpdateProductLastDatesScript());
 				sb.AppendLine();
 			}
 
@@ -486,56 +488,56 @@ namespace ValbeVan
 			// is ignored when both flags are set.
 			if (updateProductConsumptionRates)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetInsertDailyStockStatsScript());
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetUpdateProductConsumptionScript(config.OutletId));
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetInsertDailyStockStatsScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetUpdateProductConsumptionScript(config.OutletId));
 				sb.AppendLine();
 			}
 			else if (topUpDailyStats)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetInsertDailyStockStatsScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetInsertDailyStockStatsScript());
 				sb.AppendLine();
 			}
 
 			if (insertProfilePrices)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetInsertProfilePricesScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetInsertProfilePricesScript());
 				sb.AppendLine();
 			}
 
 			if (clearStalePresales)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetClearStalePresalesScript(config.PreSaleValidity));
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetClearStalePresalesScript(config.PreSaleValidity));
 				sb.AppendLine();
 			}
 
 			if (clearStaleInvoiceEmails)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetClearStaleInvoiceEmailsScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetClearStaleInvoiceEmailsScript());
 				sb.AppendLine();
 			}
 
 			if (updateStocksMarginCostForStockIns)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetUpdateStockCostForStockInScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetUpdateStockCostForStockInScript());
 				sb.AppendLine();
 			}
 
 			if (ensureProductCacheUpdates)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetEnsureProductCacheUpdateScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetEnsureProductCacheUpdateScript());
 				sb.AppendLine();
 			}
 
 			if (clearInactiveCustomers)
 			{
-				clearInactiveSql = ValbeVan.Desktop.Common.SqlFactory.GetClearInactiveCustomersScript(config.TransactorValidityDays, 10, Shared.ClearInactiveCustomersDelayDays, 365 * 2);
+				throw new NotSupportedException("Clearing inactive customers needs SqlFactory.GetClearInactiveCustomersScript, which is not built yet.");
 				sb.AppendLine(clearInactiveSql);
 				sb.AppendLine();
 			}
 
 			if (capitalize)
 			{
-				sb.AppendLine(ValbeVan.Desktop.Common.SqlFactory.GetCapitalizeScript());
+				sb.AppendLine(ValbeVan.Objects.SqlFactory.GetCapitalizeScript());
 				sb.AppendLine();
 			}
 

@@ -1,5 +1,6 @@
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -13,6 +14,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Net;
 using Newtonsoft.Json;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -450,7 +452,7 @@ namespace ValbeVan
             }
         }
 
-        public static async Task<BusinessConnesctions> GetConnectionsFromCloud(string businessId)
+        public static async Task<ValbeVan.Common.Models.BusinessConnections> GetConnectionsFromCloud(string businessId)
         {
             var connections = await GetBusinessApiService().GetConnections(businessId);
 

@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -11,6 +12,8 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using Gender = ValbeVan.Entities.Gender;
 
 namespace ValbeVan
 {

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Management;
 using System.Threading.Tasks;
 using ValbeVan.Common;
-using ValbeVan.Common.Utils;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -399,8 +399,8 @@ namespace ValbeVan
                 {
                     Consent.Details = _rep.Validate(Consent.Bin.ToArray());
                     // A validated licence has its bin rewritten every time unless it is reported
-                    // as Altered. An Altered bin is kept as it is.
-                    if (Consent.Details.Status != Permit.LicenseStatus.Altered) Update();
+                    // as DateManipulated. Such a bin is kept as it is.
+                    if (Consent.Details.Status != Permit.LicenseStatus.DateManipulated) Update();
                 }
             }
 
@@ -421,7 +421,7 @@ namespace ValbeVan
                 var model = Permit.Serializers.DownloadLicenseSerializer.Deserialize(scrambledDownloadKey, secretKey);
                 var m = _rep.Validate(model);
 
-                if (m.Status == Permit.LicenseStatus.Valid)
+                if (m.Status == Permit.LicenseStatus.ValidLicense)
                 {
                     // A trial licence is refused once the usage count is above zero; only a paid
                     // licence can then be applied.
@@ -439,16 +439,16 @@ namespace ValbeVan
                     // Any status not listed here falls through and is returned without saving.
                     switch (m.Status)
                     {
-                        case Permit.LicenseStatus.Expired:
+                        case Permit.LicenseStatus.ExpiredLicense:
                             throw new InvalidOperationException("the license key has expired! Please get a new one.");
-                        case Permit.LicenseStatus.Missing:
+                        case Permit.LicenseStatus.NotLicensed:
                             throw new InvalidOperationException("the license key is not valid! Please get a new one.");
-                        case Permit.LicenseStatus.Invalid:
+                        case Permit.LicenseStatus.InvalidLicense:
                             throw new InvalidOperationException("the license key is not valid! Please get a new one.");
-                        case Permit.LicenseStatus.Wrong:
+                        case Permit.LicenseStatus.InvalidSystem:
                             throw new InvalidOperationException(
                                 "the license key is not valid for this system! Please get one with your secret key.");
-                        case Permit.LicenseStatus.Altered:
+                        case Permit.LicenseStatus.DateManipulated:
                             throw new InvalidOperationException(
                                 "the license key has been compromised! Please contact ValbeVan support.");
                     }
@@ -459,7 +459,7 @@ namespace ValbeVan
 
             private static int GetUsageCount(StoreDataContext db)
             {
-                var res = db.ExecuteQuery<int>(Sql.GetUsageCountScript());
+                var res = db.ExecuteQuery<int>(Utils.Sql.GetUsageCountScript());
                 // The script is expected to return exactly one integer row.
                 return res.First();
             }

@@ -1,7 +1,6 @@
 using BarcodeLib;
-using Galnelin.Testing.Helpers;
 using ValbeVan.Common;
-using ValbeVan.Common.Model;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -18,7 +17,7 @@ using System.Printing;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
-using DataRepository = ValbeVan.Common.DataRepository;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -32,6 +31,7 @@ namespace ValbeVan
             }
         }
         public const int ClearInactiveCustomersDelayDays = 14;
+        public const int CashAccountId = ValbeVan.Common.Configuration.Defaults.Accounts.Cash;
         public static List<int> StreakRoles
         {
             get

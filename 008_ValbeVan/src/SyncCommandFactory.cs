@@ -4,6 +4,8 @@ using System.Linq;
 using ValbeVan.Common.Sync;
 using ValbeVan.Data;
 using ValbeVan.Entities;
+using OutletTransferView = ValbeVan.Data.OutletTransferView;
+using OutletTransferItemView = ValbeVan.Data.OutletTransferItemView;
 
 namespace ValbeVan
 {

@@ -1,5 +1,6 @@
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -9,6 +10,9 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Management;
 using System.Text;
+using ValbeVan.Common.Desktop.Models;
+using ValbeVan.Common.Desktop.Utilities;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
 {
@@ -856,7 +860,7 @@ namespace ValbeVan
                 ObjectId = transfer.TransferId,
                 TypeId = (int)SyncObject.TransferStatus,
                 FunctionId = (int)SyncFunctions.Update,
-                Query = $"UPDATE OutletTransfers SET StatusId = {(int)OutletTransferStatus.Completed} WHERE TransferNo = '{Utils.SQLSerialize(transfer.TransferNo)}'",
+                Query = $"UPDATE OutletTransfers SET StatusId = {(int)MovementStatus.Received} WHERE TransferNo = '{Utils.SQLSerialize(transfer.TransferNo)}'",
                 Ref = transfer.TransferNo
             });
             this._db.SubmitChanges();
@@ -930,13 +934,13 @@ namespace ValbeVan
             sql.Append("DECLARE @transferid int;\n");
             sql.Append("DECLARE @storeid int = dbo.GetFirstShop();\n\n");
             sql.Append($"INSERT INTO OutletTransfers (DestinationId, OriginatingId, StatusId, TransferNo, Date, Username) " +
-                $@"VALUES ({transfer.Transfer.DestinationId}, {transfer.Transfer.OriginatingId}, {(int)OutletTransferStatus.Completed}," +
+                $@"VALUES ({transfer.Transfer.DestinationId}, {transfer.Transfer.OriginatingId}, {(int)MovementStatus.Received}," +
                 $" '{Utils.SQLSerialize(transfer.Transfer.TransferNo)}', GETDATE(), '{Utils.SQLSerialize(transfer.Transfer.Username)}');" + "\n\n");
             sql.Append($"SET @transferid = dbo.GetTransferId('{Utils.SQLSerialize(transfer.Transfer.TransferNo)}');" + "\n\n");
             foreach (var item in transfer.Items)
             {
                 sql.Append($"INSERT INTO Stocks (StoreId, TypeId, ProductId, StockIn, StockOut, Price, PercentDiscount, " +
-                    $@"StaffId, EnteredBy, EnteredOn) VALUES (@storeid, {(int)TransactionTypes.Transfer}, " +
+                    $@"StaffId, EnteredBy, EnteredOn) VALUES (@storeid, {(int)JournalTypes.Transfer}, " +
                     $@"dbo.GetLocalProductId('{item.ProductUId}'), {item.StockOut}, " +
                     $@"{item.StockIn}, {item.Price}, {item.PercentDiscount}, " +
                     $@"dbo.GetLocalTransactorId('{item.StaffUId}'), '{Utils.SQLSerialize(item.EnteredBy)}', GETDATE());" + "\n");
@@ -998,7 +1002,7 @@ namespace ValbeVan
         public void GenerateForInactiveCustomers(string localSql, int validityDays)
         {
             if (!_sync) return;
-            GenerateForStatements(SyncObject.Customers, SqlFactory.GetClearCustomersInTheCloudSql(validityDays), localSql, false);
+            throw new NotSupportedException("Clearing inactive customers in the cloud needs SqlFactory.GetClearCustomersInTheCloudSql, which is not built yet.");
         }
         public string GenerateForProductsUpdate(List<int> productIds)
         {

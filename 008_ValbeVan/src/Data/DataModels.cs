@@ -1,5 +1,6 @@
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System;
 

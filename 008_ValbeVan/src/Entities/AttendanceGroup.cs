@@ -5,6 +5,7 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Linq;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {
@@ -30,9 +31,9 @@ namespace ValbeVan.Entities
         /// <summary>
         /// True when at least one schedule row has this shift.
         /// </summary>
-        public bool Morning => AttendanceSchedules.Count(x => x.ShiftId == (int)Common.Shifts.Morning) > 0;
-        public bool Afternoon => AttendanceSchedules.Count(x => x.ShiftId == (int)Common.Shifts.Afternoon) > 0;
-        public bool Night => AttendanceSchedules.Count(x => x.ShiftId == (int)Common.Shifts.Night) > 0;
+        public bool Morning => AttendanceSchedules.Count(x => x.ShiftId == (int)ValbeVan.Common.Enums.Shifts.Morning) > 0;
+        public bool Afternoon => AttendanceSchedules.Count(x => x.ShiftId == (int)ValbeVan.Common.Enums.Shifts.Afternoon) > 0;
+        public bool Night => AttendanceSchedules.Count(x => x.ShiftId == (int)ValbeVan.Common.Enums.Shifts.Night) > 0;
 
         /// <summary>
         /// Each shift appears once, in the order it is first found among the rows.
@@ -47,9 +48,9 @@ namespace ValbeVan.Entities
         /// </summary>
         public decimal GetChargesPerHour(decimal netAllowance)
         {
-            var morningHours = AttendanceSchedules.Where(x => x.ShiftId == (int)Common.Shifts.Morning).Sum(x => x.Hours) + 15;
-            var afternoonHours = AttendanceSchedules.Where(x => x.ShiftId == (int)Common.Shifts.Afternoon).Sum(x => x.Hours) + 15;
-            var nightHours = AttendanceSchedules.Where(x => x.ShiftId == (int)Common.Shifts.Night).Sum(x => x.Hours) + 15;
+            var morningHours = AttendanceSchedules.Where(x => x.ShiftId == (int)ValbeVan.Common.Enums.Shifts.Morning).Sum(x => x.Hours) + 15;
+            var afternoonHours = AttendanceSchedules.Where(x => x.ShiftId == (int)ValbeVan.Common.Enums.Shifts.Afternoon).Sum(x => x.Hours) + 15;
+            var nightHours = AttendanceSchedules.Where(x => x.ShiftId == (int)ValbeVan.Common.Enums.Shifts.Night).Sum(x => x.Hours) + 15;
             if (Morning && Afternoon && Night)
             {
                 // With all three shifts, morning hours are counted twice, giving four blocks in

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {

@@ -219,14 +219,14 @@ namespace ValbeVan.Entities
             Remarks = item.Remarks;
             Quantity = Convert.ToInt32(item.Quantity);
             // Every cart item type other than a test profile is treated as a single test.
-            Type = item.Type == Common.CartItemType.TestProfile ? Common.SalesItemType.TestProfile : Common.SalesItemType.Test;
+            Type = (ValbeVan.Common.Enums.SalesItemType)Enum.Parse(typeof(ValbeVan.Common.Enums.SalesItemType), item.Type.ToString() == "TestProfile" ? "TestProfile" : "Test");
         }
 
         public int Id { get; set; }
         public string Description { get; set; }
         public string Remarks { get; set; }
         public int Quantity { get; set; }
-        public Common.SalesItemType Type { get; set; }
+        public ValbeVan.Common.Enums.SalesItemType Type { get; set; }
 
         public override string ToString()
         {

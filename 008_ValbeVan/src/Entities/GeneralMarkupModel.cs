@@ -1,6 +1,7 @@
 namespace ValbeVan.Entities;
 
-using Common;
+using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 /// <summary>
 /// Dynamic update SQL for general markup build.

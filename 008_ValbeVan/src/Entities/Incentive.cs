@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {

@@ -1,6 +1,7 @@
 namespace ValbeVan.Entities;
 
-using Common;
+using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 /// <summary>
 /// Light DTO for posting invoice items.
@@ -23,4 +24,15 @@ public sealed class InvoiceItemModel
     public int? BoxId { get; set; }
 
     public CartItemType Type { get; set; }
+
+    public InvoiceItem ToInvoiceItem() => new InvoiceItem
+    {
+        ProductId = SalesItemId,
+        Quantity = Quantity,
+        DealPrice = DealPrice,
+        WholeSaleId = WholeSaleId,
+        BoxId = BoxId,
+        CartItemType = Type,
+        IsWholeSale = WholeSaleId.HasValue
+    };
 }

@@ -7,6 +7,8 @@ using Data;
 /// </summary>
 public sealed class InvoiceItemPickModel
 {
+    public int BatchNo { get; set; }
+    public string Tags { get; set; }
     public InvoiceItemPickModel(InvoiceItemView item)
     {
         Id = item.Id;

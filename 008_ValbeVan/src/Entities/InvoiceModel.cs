@@ -1,6 +1,7 @@
 namespace ValbeVan.Entities
 {
-    using Common;
+    using ValbeVan.Common.Enums;
+    using ValbeVan.Common;
     using System.Collections.Generic;
 
     public sealed class InvoiceModel

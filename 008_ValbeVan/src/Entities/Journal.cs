@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System.Linq;
 
 namespace ValbeVan.Entities

@@ -237,6 +237,18 @@ namespace ValbeVan.Entities
         /// The setter keeps three things in step: the reference, GroupId, and the group's
         /// PayrollStaffs collection.
         /// </summary>
+        private EntityRef<PensionManager> _PensionManager;
+
+        [global::System.Data.Linq.Mapping.ColumnAttribute(DbType="Int")]
+        public System.Nullable<int> PensionManagerId { get; set; }
+
+        [global::System.Data.Linq.Mapping.AssociationAttribute(Name="PensionManager_PayrollStaff", Storage="_PensionManager", ThisKey="PensionManagerId", OtherKey="Id", IsForeignKey=true)]
+        public PensionManager PensionManager
+        {
+            get { return this._PensionManager.Entity; }
+            set { this._PensionManager.Entity = value; }
+        }
+
         [global::System.Data.Linq.Mapping.AssociationAttribute(Name="AttendanceGroup_PayrollStaff", Storage="_AttendanceGroup", ThisKey="GroupId", OtherKey="GroupId", IsForeignKey=true)]
         public AttendanceGroup AttendanceGroup
         {

@@ -1,12 +1,13 @@
 namespace ValbeVan.Entities;
 
-using Common;
+using ValbeVan.Common;
 
 /// <summary>
 /// POS provider setting model.
 /// </summary>
 public class PosProvider
 {
+    public bool HasTcp { get; set; }
     public POSTerminalProviders Id { get; set; }
 
     public string Name { get; set; }

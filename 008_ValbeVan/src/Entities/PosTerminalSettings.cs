@@ -1,12 +1,14 @@
 namespace ValbeVan.Entities;
 
-using Common;
+using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 /// <summary>
 /// POS terminal settings
 /// </summary>
 public class PosTerminalSettings
 {
+    public TcpSettings TcpSettings { get; set; }
     public POSTerminalProviders Provider { get; set; }
 
     public int BankAccount { get; set; }

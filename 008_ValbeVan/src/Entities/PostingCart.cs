@@ -1,5 +1,6 @@
 using ValbeVan.Desktop.Common;
 using ValbeVan.Data;
+using ValbeVan.Common.Desktop.Storage;
 
 namespace ValbeVan.Entities
 {

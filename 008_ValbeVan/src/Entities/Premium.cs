@@ -100,6 +100,12 @@ namespace ValbeVan.Entities
 			set => this._WagePremiums.Assign(value);
 		}
 		
+		[global::System.Data.Linq.Mapping.ColumnAttribute(DbType="Bit NOT NULL")]
+		public bool IsTaxable { get; set; }
+
+		[global::System.Data.Linq.Mapping.ColumnAttribute(DbType="Bit NOT NULL")]
+		public bool IsPensionable { get; set; }
+
 		public event PropertyChangingEventHandler PropertyChanging;
 		
 		public event PropertyChangedEventHandler PropertyChanged;

@@ -5,6 +5,7 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Linq;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ValbeVan.Entities.AppData;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {

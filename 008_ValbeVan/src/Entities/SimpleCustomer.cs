@@ -1,5 +1,4 @@
 using ValbeVan.Data;
-using ValbeVan.Models.Classes;
 
 namespace ValbeVan.Entities
 {

@@ -67,6 +67,9 @@ namespace ValbeVan.Entities
             }
         }
 
+        [Column(DbType="VarChar(50)")]
+        public string TaxNumber { get; set; }
+
         [Column(Storage="_StaffId", DbType="Int NOT NULL")]
         public int StaffId
         {

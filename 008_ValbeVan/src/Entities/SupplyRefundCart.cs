@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {
@@ -26,6 +27,10 @@ namespace ValbeVan.Entities
 
     public class GeneralPendingTransfer
     {
+        public bool CanReceivePartially { get; set; }
+        public string ReceiveProgress { get; set; }
+        public int ReceivedItemsCount { get; set; }
+        public int? StockCountSessionId { get; set; }
         public GeneralPendingTransfer()
         {
             Items = new List<PendingTransferItem>();
@@ -55,6 +60,10 @@ namespace ValbeVan.Entities
 
     public class PendingTransferItem
     {
+        public bool CanReceive { get; set; }
+        public bool IsReceived { get; set; }
+        public bool IsSelected { get; set; }
+        public string ProductUId { get; set; }
         public int ProductId { get; set; }
         public string Product { get; set; }
         public decimal Price { get; set; }

@@ -1,5 +1,6 @@
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
+using ValbeVan.Common.Desktop.Storage;
 
 namespace ValbeVan.Entities
 {

@@ -4,6 +4,12 @@ namespace ValbeVan.Entities
 {
     public class OrderItemModel
     {
+        public System.Collections.Generic.List<OrderPackOffering> PackOfferings { get; set; } = new System.Collections.Generic.List<OrderPackOffering>();
+        public bool PackPreferenceUnavailable { get; set; }
+        public bool PackSelectionSpecified { get; set; }
+        public string PackSummary { get; set; }
+        public double RecommendedBaseQuantity { get; set; }
+        public int? SelectedPriceId { get; set; }
         public OrderItemModel()
         {
         }

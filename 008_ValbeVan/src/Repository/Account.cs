@@ -1,11 +1,11 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
 using BarcodeLib;
 using Dapper;
 using ValbeVan.Permit;
-using SpreadsheetLight;
 using System;
 using System.Collections.Generic;
 using System.Data.Linq;
@@ -15,10 +15,13 @@ using System.Printing;
 using System.Threading.Tasks;
 using System.Data.SqlClient;
 using System.Text;
+using ValbeVan.Common.Desktop.Models;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using StaffView = ValbeVan.Entities.StaffView;
 
 namespace ValbeVan.Repository
 {
-    public class Account
+    public partial class Account
     {
         #region Expenses
 
@@ -582,7 +585,7 @@ namespace ValbeVan.Repository
                         model.Journal = context.Journals.First(x => x.JournalId == model.Journal.JournalId);
                         // A coupon is only issued when loyalty is enabled, the role exists and the
                         // journal has a transactor.
-                        if(config.EnableLoyalty && context.RoleExists((int)Role.ViewLoyalPoints) == true 
+                        if(config.EnableLoyalty && context.RoleExists((int)Roles.LoyalBalances) == true 
                                 && model.Journal.TransactorId > 0)
                         {
                             doc.LoyaltyBalance = context.GetLoyaltyBalance(model.Journal.TransactorId).Value;
@@ -691,7 +694,7 @@ namespace ValbeVan.Repository
                 // Expenditure credits the chosen account and debits COGS. The outlet comes from
                 // the first app config, not from a parameter.
                 journal.Ledgers.Add(new Ledger { Credit = amount, Debit = decimal.Zero, AccountId = accountId });
-                journal.Ledgers.Add(new Ledger { Credit = decimal.Zero, Debit = amount, AccountId = (int)Accounts.COGS });
+                journal.Ledgers.Add(new Ledger { Credit = decimal.Zero, Debit = amount, AccountId = (int)Accounts.GeneralCostOfSales });
                 context.Journals.InsertOnSubmit(journal);
                 context.SubmitChanges();
             }
@@ -932,7 +935,7 @@ namespace ValbeVan.Repository
 
         public IEnumerable<AccountView> GetAccountsPosting()
         {
-            return Shared.DataContext.ExecuteQuery<AccountView>("SELECT * FROM vw_Accounts WHERE AccountId NOT IN " + $"({(int)Accounts.Creditor},{(int)Accounts.Debtor}) ORDER BY Description").ToList();
+            return Shared.DataContext.ExecuteQuery<AccountView>("SELECT * FROM vw_Accounts WHERE AccountId NOT IN " + $"({(int)Accounts.Payables},{(int)Accounts.Receivables}) ORDER BY Description").ToList();
         }
 
         public List<AccountView> GetAssetAccounts()
@@ -1160,7 +1163,7 @@ namespace ValbeVan.Repository
         {
             return new List<ListItem>
             {
-                new ListItem { Id = (int)DepreciationModel.LinearCalculation, Description = "Linear Calculation" },
+                new ListItem { Id = (int)DepreciationType.Linear, Description = "Linear Calculation" },
             };
         }
 

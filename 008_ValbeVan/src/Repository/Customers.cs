@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using System.Linq;
 using ValbeVan.Desktop.Common;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
 {
@@ -138,7 +140,7 @@ namespace ValbeVan.Repository
 
         public List<CustomTag> GetTags()
         {
-            return Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)CustomTagTypes.Transactor).OrderBy(x => x.Description).ToList();
+            return Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)CustomTagType.Transactors).OrderBy(x => x.Description).ToList();
         }
 
         public List<string> GetTagCategories()

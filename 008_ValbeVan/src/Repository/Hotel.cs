@@ -12,8 +12,9 @@ using System.Data;
 using System.Linq;
 using System.Transactions;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System.IO;
-using ConsumableView = ValbeVan.Data.ConsumableView;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
 {
@@ -809,7 +810,7 @@ namespace ValbeVan.Repository
 					OutletId = storeId,
 					Remarks = string.Format("Reservation cancelled for {0} - {1} by {2} on {3}", reservation.Reservation.Journal.Transactor,
 						reservation.Room.Description, user.Username.ToLower(), pos.Description.ToLower()),
-					TypeId = (int) EntryType.Reservation_Cancel
+					TypeId = (int) JournalTypes.CancelledReservation
 				};
 				// The reversal uses negative payment amounts and swaps the sales entry to a debit,
 				// so together they cancel the original sale.
@@ -857,7 +858,7 @@ namespace ValbeVan.Repository
 						OutletId = storeId,
 						PointOfSaleId = pos.PointOfSaleId,
 						Remarks = string.Format("Sales tax refund by {0} on {1}", user.Username, pos.Description),
-						TypeId = (int) EntryType.Sync
+						TypeId = (int) JournalTypes.SalesTax
 					};
 					taxJournal.Ledgers.Add(new Ledger
 					{

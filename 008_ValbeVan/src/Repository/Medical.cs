@@ -1,5 +1,5 @@
 namespace ValbeVan.Repository {
-	using SpreadsheetLight;
+	using ValbeVan.Common.Enums;
 
 	using ValbeVan.Common;
 	using ValbeVan.Data;
@@ -13,12 +13,15 @@ namespace ValbeVan.Repository {
 	using System.Data.SqlClient;
 	using System.Data.OleDb;
 	using System.Data;
+	using SqlFactory = ValbeVan.Objects.SqlFactory;
+	using StaffView = ValbeVan.Entities.StaffView;
+	using Gender = ValbeVan.Entities.Gender;
+	using Marital = ValbeVan.Entities.Marital;
+	using BloodGroup = ValbeVan.Entities.BloodGroup;
+	using Genotype = ValbeVan.Entities.Genotype;
 
 
 	using static Shared;
-	using static Common.ApplicationSettings;
-	using static Common.EnumerableExtensions;
-	using static Common.ReflectionHelper;
 
 	public class Medical {
 		#region Patient

@@ -1,10 +1,13 @@
 using ValbeVan.Entities;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Data;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using OutletTransferView = ValbeVan.Data.OutletTransferView;
 
 namespace ValbeVan.Repository
 {
@@ -320,7 +323,7 @@ namespace ValbeVan.Repository
 
             var productsList = repo.GetList<AvailableStockInEntry>(
                 SqlFactory.GetFetchAvailableStockItemsScript(
-                    toDate: expiringDate));
+                    expiryTo: expiringDate));
 
             var m = new ExpiryListsModel(productsList, now);
 

@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;
@@ -8,7 +9,7 @@ using System.Text;
 
 namespace ValbeVan.Repository
 {
-    public class Payrolls
+    public partial class Payrolls
 	{
 		#region List
 		public List<Staff> GetStaffs(int outletId)
@@ -543,7 +544,7 @@ namespace ValbeVan.Repository
 				{
 					// The fixed tax premium is removed from this staff's premium collection before
 					// tax is calculated from what remains.
-					if (premiums.Any(x => x.PremiumId == (int)Constants.Sys.Premiums.Tax)) premiums.Remove(premiums.First(x => x.PremiumId == (int)Constants.Sys.Premiums.Tax));
+					if (premiums.Any(x => x.PremiumId == (int)Premiums.TaxDeduction)) premiums.Remove(premiums.First(x => x.PremiumId == (int)Premiums.TaxDeduction));
 					wage.WageItems.Add(new WageItem()
 					{
 						Credit = 0,
@@ -552,12 +553,12 @@ namespace ValbeVan.Repository
 						Remarks = "Tax deduction",
 						EnteredBy = user.Username,
 						EnteredOn = cdate,
-						WagePremium = new WagePremium() { PremiumId = (int)Constants.Sys.Premiums.Tax },
+						WagePremium = new WagePremium() { PremiumId = (int)Premiums.TaxDeduction },
 					});
 				}
 				if (calculatePension)
 				{
-					if (premiums.Any(x => x.PremiumId == (int)Constants.Sys.Premiums.Pension)) premiums.Remove(premiums.First(x => x.PremiumId == (int)Constants.Sys.Premiums.Pension));
+					if (premiums.Any(x => x.PremiumId == (int)Premiums.PensionDeduction)) premiums.Remove(premiums.First(x => x.PremiumId == (int)Premiums.PensionDeduction));
 					wage.WageItems.Add(new WageItem()
 					{
 						Credit = 0,
@@ -566,7 +567,7 @@ namespace ValbeVan.Repository
 						Remarks = "Pension deduction",
 						EnteredBy = user.Username,
 						EnteredOn = cdate,
-						WagePremium = new WagePremium() { PremiumId = (int)Constants.Sys.Premiums.Pension }
+						WagePremium = new WagePremium() { PremiumId = (int)Premiums.PensionDeduction }
 					});
 				}
 				// Premium items are added only if at least one premium has a positive Amount; then
@@ -749,8 +750,8 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 						if (compensation > 0)
 						{
 							var exempId = 0;
-							if (exemptions.Any(x => x.TypeId == (int)ExemptionTypes.Lateness && x.Date.Date == currentDate.Date))
-								exempId = exemptions.First(x => x.TypeId == (int)ExemptionTypes.Lateness && x.Date.Date == currentDate.Date).Id;
+							if (exemptions.Any(x => x.TypeId == (int)PayrollExemptionTypes.Lateness && x.Date.Date == currentDate.Date))
+								exempId = exemptions.First(x => x.TypeId == (int)PayrollExemptionTypes.Lateness && x.Date.Date == currentDate.Date).Id;
 							wageItems.Add(new WageItem()
 							{
 								Credit = 0,
@@ -868,8 +869,8 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 		{
 			if (overtime <= 0) throw new InvalidOperationException("Overtime can't be zero");
 			var exempId = 0;
-			if (exemptions.Count(x => x.TypeId == (int)ExemptionTypes.Overtime && x.Date.Date == currentDate.Date) > 0)
-				exempId = exemptions.First(x => x.TypeId == (int)ExemptionTypes.Overtime && x.Date.Date == currentDate.Date).Id;
+			if (exemptions.Count(x => x.TypeId == (int)PayrollExemptionTypes.Overtime && x.Date.Date == currentDate.Date) > 0)
+				exempId = exemptions.First(x => x.TypeId == (int)PayrollExemptionTypes.Overtime && x.Date.Date == currentDate.Date).Id;
 			var item = new WageItem()
 			{
 				Credit = exempId > 0 ? 0 : overtime,
@@ -960,7 +961,7 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 				PointOfSaleId = pos.PointOfSaleId,
 				OutletId = storeId,
 				Remarks = payroll.Description,
-				TypeId = (int)TransactionTypes.Payroll,
+				TypeId = (int)JournalTypes.Payroll,
 			};
 			/// get paid loans ///
 			var paidLoans = payroll.Wages.SelectMany(x => x.WageItems).Where(x => x.LoanPayment != null).ToList();
@@ -986,7 +987,7 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 					PointOfSaleId = pos.PointOfSaleId,
 					OutletId = storeId,
 					Remarks = string.Format("Pay back on loan from payroll for {0:MMMM yyy}", payroll.ValueDate),
-					TypeId = (int)TransactionTypes.StaffLoan,
+					TypeId = (int)JournalTypes.StaffLoan,
 				};
 				loanJournal.Ledgers.Add(new Ledger { AccountId = (int)AccountIds.LoanRecievable, Credit = 0, Debit = wage.Debit });
 				loanJournal.Ledgers.Add(new Ledger { AccountId = (int)AccountIds.NegativePayroll, Credit = wage.Debit, Debit = 0 });

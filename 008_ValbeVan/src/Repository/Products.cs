@@ -1,5 +1,6 @@
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -9,16 +10,18 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
+using ProductSwitchRequestModel = ValbeVan.Objects.ProductSwitchRequestModel;
 using Category = ValbeVan.Entities.Category;
 using Department = ValbeVan.Entities.Department;
 using ListItem = ValbeVan.Entities.ListItem;
 using Manufacturer = ValbeVan.Entities.Manufacturer;
 using Product = ValbeVan.Entities.Product;
 using Service = ValbeVan.Entities.Service;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
 {
-    public class Products
+    public partial class Products
     {
         public List<Product> GetProducts()
         {
@@ -153,7 +156,7 @@ namespace ValbeVan.Repository
 
         public List<CustomTag> GetTags()
         {
-            return Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)CustomTags.Product).OrderBy(x => x.Description).ToList();
+            return Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)CustomTagType.Product).OrderBy(x => x.Description).ToList();
         }
 
         public IEnumerable<Product> GetLocationProducts(int locationId)

@@ -1,5 +1,5 @@
-using ValbeVan.AppCode;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using System;

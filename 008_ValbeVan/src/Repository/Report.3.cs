@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Permit;
 using System.Data.Linq;
@@ -23,23 +24,23 @@ namespace ValbeVan.Repository
         {
           //  Summary keys
             List<ListItem> keys = new List<ListItem>() {
-                new ListItem(){Id = (int)SummaryKeys.Department, GroupId = -1, Description = "Summarize by Departments" },
-                new ListItem(){ Id = (int)SummaryKeys.Category, GroupId = -1, Description = "Summarize by Categories" },
-                new ListItem(){ Id = (int)SummaryKeys.Manufacturer, GroupId = -1, Description = "Summarize by Manufacturers" },
-                new ListItem(){ Id = (int)SummaryKeys.Product, GroupId = -1, Description = "Summarize by Products" },
+                new ListItem(){Id = (int)SalesSummaryKeys.Department, GroupId = -1, Description = "Summarize by Departments" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Category, GroupId = -1, Description = "Summarize by Categories" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Manufacturer, GroupId = -1, Description = "Summarize by Manufacturers" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Product, GroupId = -1, Description = "Summarize by Products" },
                 //for  stock transfer only
-                new ListItem(){ Id = (int)SummaryKeys.Store, GroupId = -1, Description = "Summarize by Store" },
-                new ListItem(){ Id = (int)SummaryKeys.Outlet, GroupId = -1, Description = "Summarize by Outlet" },
-                new ListItem(){ Id = (int)SummaryKeys.Staff, GroupId = -1, Description = "Summarize by Staff" },
-                new ListItem(){ Id = (int)SummaryKeys.Day, GroupId = -1, Description = "Summarize by Day" },
-                new ListItem(){ Id = (int)SummaryKeys.Week, GroupId = -1, Description = "Summarize by Week" },
-                new ListItem(){ Id = (int)SummaryKeys.Month, GroupId = -1, Description = "Summarize by Month" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Store, GroupId = -1, Description = "Summarize by Store" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Outlet, GroupId = -1, Description = "Summarize by Outlet" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Staff, GroupId = -1, Description = "Summarize by Staff" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Day, GroupId = -1, Description = "Summarize by Day" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Week, GroupId = -1, Description = "Summarize by Week" },
+                new ListItem(){ Id = (int)SalesSummaryKeys.Month, GroupId = -1, Description = "Summarize by Month" },
             };
 
 
             // ToList runs the query against the shared DataContext right away, so this method does
             // a database call on every use.
-            List<CustomTag> cTags = Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)TagItemType.Products).ToList();
+            List<CustomTag> cTags = Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)CustomTagType.Products).ToList();
             if (cTags.Any()) // Custom Tags
             {
                 // A tag's Id is its CustomTag.Id, not a SummaryKeys value. The description puts
@@ -72,7 +73,7 @@ namespace ValbeVan.Repository
             };
 
             //Custom Tags
-            List<CustomTag> cTags = Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)TagItemType.Transactors).ToList();
+            List<CustomTag> cTags = Shared.DataContext.CustomTags.Where(x => x.TypeId == (int)CustomTagType.Transactors).ToList();
             if (cTags.Any()) //Custom Tags
             {
                 // Tag ids come from the CustomTags table, so they can share values with
@@ -110,24 +111,22 @@ namespace ValbeVan.Repository
         public static List<ListItem> GetSalesFilterModes()
         {
             List<ListItem> modes = new List<ListItem>();
-            modes.Add(new ListItem() { Id = (int)SalesFilterMode.ListProducts, Description = "List Products" });
-            modes.Add(new ListItem() { Id = (int)SalesFilterMode.ListCategories, Description = "List Categories" });                    
-            modes.Add(new ListItem() { Id = (int)SalesFilterMode.ListDepartments, Description = "List Departments" });
-            modes.Add(new ListItem() { Id = (int)SalesFilterMode.ListManufacturers, Description = "List Manufacturers" });
-            modes.Add(new ListItem() { Id = (int)SalesFilterMode.ListStores, Description = "List Stores" });
-            modes.Add(new ListItem() { Id = (int)SalesFilterMode.ListUsers, Description = "List Transactors" });                           
+            modes.Add(new ListItem() { Id = (int)SalesFilterList.Products, Description = "List Products" });
+            modes.Add(new ListItem() { Id = (int)SalesFilterList.Category, Description = "List Categories" });                    
+            modes.Add(new ListItem() { Id = (int)SalesFilterList.Department, Description = "List Departments" });
+            modes.Add(new ListItem() { Id = (int)SalesFilterList.Manufacturer, Description = "List Manufacturers" });
+            modes.Add(new ListItem() { Id = (int)SalesFilterList.Store, Description = "List Stores" });
+            modes.Add(new ListItem() { Id = (int)SalesFilterList.Transactor, Description = "List Transactors" });                           
             return modes;
         }//..GetSalesFilterModes
         public static List<ListItem> GetSalesTranxKeys()
         {
             List<ListItem> trnx = new List<ListItem>();
-            trnx.Add(new ListItem() { Id = (int)SalesReportFilterKey.All, Description = "All Transactions" });
-            trnx.Add(new ListItem() { Id = (int)SalesReportFilterKey.Sales, Description = "Sales And Refund" });          
-            trnx.Add(new ListItem() { Id = (int)SalesReportFilterKey.SalesOnly, Description = "Sales Only" });
-            trnx.Add(new ListItem() { Id = (int)SalesReportFilterKey.RefundOnly, Description = "Refund Only" });
-            // The label says outlet transfers, but the value stored is
-            // SalesReportFilterKey.ItemPack.
-            trnx.Add(new ListItem() { Id = (int)SalesReportFilterKey.ItemPack, Description = "Outlet Transfer Only" });            
+            trnx.Add(new ListItem() { Id = (int)SalesTranx.All, Description = "All Transactions" });
+            trnx.Add(new ListItem() { Id = (int)SalesTranx.SalesAndRefund, Description = "Sales And Refund" });          
+            trnx.Add(new ListItem() { Id = (int)SalesTranx.SalesOnly, Description = "Sales Only" });
+            trnx.Add(new ListItem() { Id = (int)SalesTranx.RefundOnly, Description = "Refund Only" });
+            trnx.Add(new ListItem() { Id = (int)SalesTranx.OutletTransfer, Description = "Outlet Transfer Only" });            
             return trnx;
         }//..GetSalesTranxKeys
         public static List<ListItem> GetSalesReportItemTypes()
@@ -136,27 +135,27 @@ namespace ValbeVan.Repository
            // any InvoiceItemType value.
            List<ListItem> types = new List<ListItem>(){
                 new ListItem(){Id = -1, Description = "All Sales"},
-                new ListItem(){Id = (int)InvoiceItemType.Product, Description = "Product Sales"},
-                new ListItem(){Id = (int)InvoiceItemType.Service, Description = "Service Sales"},
-                new ListItem(){Id = (int)InvoiceItemType.Combo, Description = "Combo Sales"},
-                new ListItem(){Id = (int)InvoiceItemType.Reservation, Description = "Reservations"},
-                new ListItem(){Id = (int)InvoiceItemType.RoomExtn, Description = "Room Extensions"},
-                new ListItem(){Id = (int)InvoiceItemType.RoomChg, Description = "Room Change"},
+                new ListItem(){Id = (int)SalesReportItemType.Product, Description = "Product Sales"},
+                new ListItem(){Id = (int)SalesReportItemType.Service, Description = "Service Sales"},
+                new ListItem(){Id = (int)SalesReportItemType.Combo, Description = "Combo Sales"},
+                new ListItem(){Id = (int)SalesReportItemType.Reservation, Description = "Reservations"},
+                new ListItem(){Id = (int)SalesReportItemType.RoomExtension, Description = "Room Extensions"},
+                new ListItem(){Id = (int)SalesReportItemType.RoomChange, Description = "Room Change"},
            };
            return types;
         }//..GetSalesReportItemTypes
         public static List<ListItem> GetIntervals()
         {
             List<ListItem> prices = new List<ListItem>() {
-                new ListItem() { Id = (int)Intervals.Manual, Description = "Manual" },
-                new ListItem() { Id = (int)Intervals.Daily, Description = "Daily" },
-                new ListItem() { Id = (int)Intervals.Weekly, Description = "Weekly" },
-                new ListItem() { Id = (int)Intervals.BiWeekly, Description = "BiWeekly" },
-                new ListItem() { Id = (int)Intervals.Monthly, Description = "Monthly" },
-                new ListItem() { Id = (int)Intervals.BiMonthly, Description = "BiMonthly" },
-                new ListItem() { Id = (int)Intervals.Quaterly, Description = "Quaterly" },
-                new ListItem() { Id = (int)Intervals.Semiannually, Description = "Semiannually" },
-                new ListItem() { Id = (int)Intervals.Annually, Description = "Annually" }
+                new ListItem() { Id = (int)Interval.None, Description = "Manual" },
+                new ListItem() { Id = (int)Interval.Daily, Description = "Daily" },
+                new ListItem() { Id = (int)Interval.Weekly, Description = "Weekly" },
+                new ListItem() { Id = (int)Interval.BiWeekly, Description = "BiWeekly" },
+                new ListItem() { Id = (int)Interval.Monthly, Description = "Monthly" },
+                new ListItem() { Id = (int)Interval.BiMonthly, Description = "BiMonthly" },
+                new ListItem() { Id = (int)Interval.Quaterly, Description = "Quaterly" },
+                new ListItem() { Id = (int)Interval.Semiannually, Description = "Semiannually" },
+                new ListItem() { Id = (int)Interval.Annually, Description = "Annually" }
             };
             // ToList returns a copy of the list built just above it.
             return prices.ToList();
@@ -165,11 +164,11 @@ namespace ValbeVan.Repository
         {
            List<ListItem> prices = new List<ListItem>() {
                 new ListItem(){Id = -1, Description = "All Types"},
-                new ListItem(){Id = (int)ProductPriceType.Cost, Description = "Cost Price"},
-                new ListItem(){Id = (int)ProductPriceType.Price, Description = "Selling Price"},
-                new ListItem(){Id = (int)ProductPriceType.BulkPrice, Description = "Bulk Price"},
-                new ListItem(){Id = (int)ProductPriceType.WholeSale, Description = "Wholesale Price"},
-                new ListItem(){Id = (int)ProductPriceType.PriceProfile, Description = "Price Profile"},
+                new ListItem(){Id = (int)PriceTypes.Cost, Description = "Cost Price"},
+                new ListItem(){Id = (int)PriceTypes.SellingPrice, Description = "Selling Price"},
+                new ListItem(){Id = (int)PriceTypes.BulkPrice, Description = "Bulk Price"},
+                new ListItem(){Id = (int)PriceTypes.WholeSale, Description = "Wholesale Price"},
+                new ListItem(){Id = (int)PriceTypes.PriceProfile, Description = "Price Profile"},
             };
             return prices;
         }//..GetPriceTypes        
@@ -204,7 +203,7 @@ namespace ValbeVan.Repository
         public static List<ListItem> GetExpenseItems()
         {
             // Only account items of the Expenses type are listed.
-            List<ListItem> items = Shared.DataContext.AccountItems.Where(x=>x.TypeId == (int)AccountItemType.Expenses).Select(x => new ListItem { Description = x.Description, Id = x.ItemId }).OrderBy(x => x.Description).ToList();
+            List<ListItem> items = Shared.DataContext.AccountItems.Where(x=>x.TypeId == (int)AccountItemTypes.Expenses).Select(x => new ListItem { Description = x.Description, Id = x.ItemId }).OrderBy(x => x.Description).ToList();
             items.Insert(0, new ListItem() { Id = -1, Key = string.Empty, Description = "All Expense Items" });
 
             return items.Where(x => !string.IsNullOrEmpty(x.Description)).ToList();
@@ -298,9 +297,9 @@ namespace ValbeVan.Repository
         {
             List<ListItem> all = new List<ListItem>(){
               new ListItem(){ Id = -1, Key = string.Empty, Description = "All Stock-in types"},
-              new ListItem(){ Id = (int)StockInType.Adjustment, Key = string.Empty, Description = "Stock-in by Adjustments"},
-              new ListItem(){ Id = (int)StockInType.Invoice, Key = string.Empty, Description = "Stock Posting / Purchase"},              
-              new ListItem(){ Id = (int)StockInType.Transfer, Key = string.Empty, Description = "Transfer from other Outlets"}
+              new ListItem(){ Id = (int)StockAgeModes.Adjustment, Key = string.Empty, Description = "Stock-in by Adjustments"},
+              new ListItem(){ Id = (int)StockAgeModes.Supply, Key = string.Empty, Description = "Stock Posting / Purchase"},              
+              new ListItem(){ Id = (int)StockAgeModes.Transfer, Key = string.Empty, Description = "Transfer from other Outlets"}
             };
             return all;
         }//..GetStoreAgeModes
@@ -378,8 +377,8 @@ namespace ValbeVan.Repository
             // There is no -1 entry here, so one of the two sources is always chosen.
             List<ListItem> all = new List<ListItem>()
             {                
-                new ListItem() { Id = (int)ProformaInvoiceSourceType.WholeSale, Description=  "Wholesale" },
-                new ListItem() { Id = (int)ProformaInvoiceSourceType.Retail, Description =  "Retail" },
+                new ListItem() { Id = (int)ProformaSource.Wholesale, Description=  "Wholesale" },
+                new ListItem() { Id = (int)ProformaSource.Retail, Description =  "Retail" },
             };
             return all;
         }//..GetProformaSources
@@ -388,10 +387,10 @@ namespace ValbeVan.Repository
             List<ListItem> all = new List<ListItem>()
             {                
                 new ListItem() { Id = -1, Description=  "All Refunds" },
-                new ListItem() { Id = (int)RefundState.Pending, Description=  "Pending" },
-                new ListItem() { Id = (int)RefundState.Rejected, Description =  "Rejected" },
-                new ListItem() { Id = (int)RefundState.Authorized, Description =  "Authorized" },
-                new ListItem() { Id = (int)RefundState.Fullfilled, Description =  "Completed" },
+                new ListItem() { Id = (int)RefundStatus.Pending, Description=  "Pending" },
+                new ListItem() { Id = (int)RefundStatus.Rejected, Description =  "Rejected" },
+                new ListItem() { Id = (int)RefundStatus.Authorized, Description =  "Authorized" },
+                new ListItem() { Id = (int)RefundStatus.Completed, Description =  "Completed" },
              
             };
             return all;
@@ -401,8 +400,8 @@ namespace ValbeVan.Repository
             List<ListItem> all = new List<ListItem>()
             {                
                 new ListItem() { Id = -1, Description=  "All Refunds Types" },
-                new ListItem() { Id = (int)RefundType.Normal, Description=  "Normal" },
-                new ListItem() { Id = (int)RefundType.WriteOff, Description =  "Destroy Receipt" }, 
+                new ListItem() { Id = (int)RefundTypes.Normal, Description=  "Normal" },
+                new ListItem() { Id = (int)RefundTypes.DestroyReceipt, Description =  "Destroy Receipt" }, 
             };
             return all;
         }//..GetRefundTypes

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
 {

@@ -1,9 +1,9 @@
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
-using ValbeVan.Permit.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,6 +13,9 @@ using System.Data.Linq;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using StockAdjustmentView = ValbeVan.Data.StockAdjustmentView;
+using PaymentView = ValbeVan.Entities.PaymentView;
 
 namespace ValbeVan.Repository
 {

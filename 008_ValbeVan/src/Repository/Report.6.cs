@@ -1,5 +1,6 @@
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -11,6 +12,10 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using System.Threading.Tasks;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using OutletTransferView = ValbeVan.Data.OutletTransferView;
+using OutletTransferItemView = ValbeVan.Data.OutletTransferItemView;
+using LoyalTransaction = ValbeVan.Data.LoyalTransaction;
 
 namespace ValbeVan.Repository
 {

@@ -1,21 +1,18 @@
 using ValbeVan.Repository;
 using Microsoft.Reporting.WinForms;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
-using ValbeVan.Framework;
-using ValbeVan.Messaging;
-using ValbeVan.Model;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using ValbeVan.Samba;
-using ValbeVan.Trader;
 using System.Data;
 using ValbeVan.Permit;
+using StaffView = ValbeVan.Entities.StaffView;
 
 namespace ValbeVan.Repository
 {
@@ -441,7 +438,7 @@ namespace ValbeVan.Repository
 
         public static List<InventoryTrackerItem> GetInventoryTracking(DateTime from, DateTime to, int? productId, int? storeId)
         {
-            var sql = Desktop.Common.SqlFactory.GetInventoryTrackerScript(from, to, productId, storeId);
+            var sql = Objects.SqlFactory.GetInventoryTrackerScript(from, to, productId, storeId);
             return Shared.GetGenericRepository().GetList<InventoryTrackerItem>(sql);
         }
 

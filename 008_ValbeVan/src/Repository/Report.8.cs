@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -6,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using ValbeVan.Common.Desktop.Models;
 
 namespace ValbeVan.Repository
 {
@@ -103,7 +105,7 @@ namespace ValbeVan.Repository
 
         public static List<InvoiceView> GetProformaInvoices(DateTime from, DateTime to)
         {
-            var repo = ValbeVan.Repository.Shared.GetGenericRepository();
+            var repo = ValbeVan.Shared.GetGenericRepository();
             var res = repo.GetList<InvoiceView>("SELECT * FROM vw_Invoices " +
                                                 $"WHERE (EnteredOn >= '{from:dd-MMM-yyy}') AND (EnteredOn < '{to.AddDays(1):dd-MMM-yyy}')");
             return res.ToList();
@@ -261,7 +263,7 @@ namespace ValbeVan.Repository
             var repo = Shared.GetGenericRepository();
             // The script results are filtered again so that only products whose tags contain the
             // query, ignoring case, are kept.
-            return repo.GetList<ProductView>(ValbeVan.Desktop.Common.SqlFactory.GetProductsScript(null, null, null, null, null, null, query)).Where(x => x.Tags.ToLower().Contains(query.ToLower())).ToList();
+            return repo.GetList<ProductView>(ValbeVan.Objects.SqlFactory.GetProductsScript(null, null, null, null, null, null, query)).Where(x => x.Tags.ToLower().Contains(query.ToLower())).ToList();
         }
 
         public static List<CustomTag> GetTags()
@@ -276,11 +278,11 @@ namespace ValbeVan.Repository
             return Shared.ObjectToString(GetBIDashboard());
         }
 
-        public static ValbeVan.Desktop.Common.Dashboard GetBIDashboard()
+        public static ValbeVan.Common.Desktop.Models.Dashboard GetBIDashboard()
         {
             DateTime date = Shared.Now.Date;
             StoreDataContext db = Shared.DataContext;
-            return new ValbeVan.Desktop.Common.Dashboard(date, GetDailyTransactionCount(date, db), GetDailyExpenses(date, db),
+            return new ValbeVan.Common.Desktop.Models.Dashboard(date, GetDailyTransactionCount(date, db), GetDailyExpenses(date, db),
                 GetDailySales(date, db), GetMonthlySales(date, db), GetStockTotal(db));
         }
 

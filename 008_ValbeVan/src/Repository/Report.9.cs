@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -9,6 +10,7 @@ using System.Linq;
 using System.Text;
 using System.Data.SqlClient;
 using Dapper;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
 {
@@ -105,7 +107,7 @@ namespace ValbeVan.Repository
         public static List<InvoiceItemView> GetInvoiceItems(int invoiceId, int currentStoreId)
         {
             var rep = Shared.GetGenericRepository();
-            var query = SqlFactory.GetInvoiceItems(invoiceId, currentStoreId, 0);
+            var query = SqlFactory.GetInvoiceItems(invoiceId, 0);
             return rep.GetList<InvoiceItemView>(query);
         }
 

@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using System;
@@ -209,12 +210,12 @@ namespace ValbeVan.Repository
 
         public static List<TransactorAccountSummary> GetReceivables(DateTime? from, DateTime? to)
         {
-            return GetAccountSummary((int)AccountGroups.Receivable, from, to);
+            return GetAccountSummary((int)LedgerSummaryType.Receivable, from, to);
         }
 
         public static List<TransactorAccountSummary> GetPayables(DateTime? from, DateTime? to)
         {
-            return GetAccountSummary((int)AccountGroups.Payable, from, to);
+            return GetAccountSummary((int)LedgerSummaryType.Payable, from, to);
         }
 
         public static List<TransactorAccountSummary> GetAccountSummary(int accountId, DateTime? from, DateTime? to)

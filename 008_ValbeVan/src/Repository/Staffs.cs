@@ -1,5 +1,6 @@
 namespace ValbeVan.Repository
 {
+    using ValbeVan.Common.Enums;
     using ValbeVan.Common;
     using ValbeVan.Data;
     using ValbeVan.Entities;
@@ -7,6 +8,8 @@ namespace ValbeVan.Repository
     using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Collections.Generic;
+    using StaffView = ValbeVan.Entities.StaffView;
+    using PayrollAdjustment = ValbeVan.Entities.PayrollAdjustment;
 
     public class Staffs
     {

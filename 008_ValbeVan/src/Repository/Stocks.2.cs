@@ -1,5 +1,6 @@
 namespace ValbeVan.Repository
 {
+    using ValbeVan.Common.Enums;
     using Entities;
     using System;
     using System.Collections.Generic;
@@ -42,7 +43,7 @@ namespace ValbeVan.Repository
                 Department = x.Department.Description,
                 Category = x.Department.Description,
                 Tags = string.Format("services,{0},{1},{2}", x.Description, x.Department.Description, x.Code),
-                Type = Common.CartItemType.Service,
+                Type = ValbeVan.Common.Enums.CartItemType.Service,
                 CostPrice = x.Cost,
                 Quantity = 0,
                 Taxable = false,
@@ -82,14 +83,14 @@ namespace ValbeVan.Repository
             }
 
             if (labMode)
-                sql.Append(string.Format(" AND TypeId = {0} AND vw_StoreSalesItems.Id IN (SELECT Id FROM LabTests)", (int)Common.StockTypes.SERVICE));
+                sql.Append(string.Format(" AND TypeId = {0} AND vw_StoreSalesItems.Id IN (SELECT Id FROM LabTests)", (int)ValbeVan.Common.Enums.SalesItemType.Service));
 
             // With a profile the services half is built separately, so a service gets its
             // SellingPrice and not a profile price.
             if (profileId > 0) //then do union
             {
                 sql.AppendLine("\nUNION ALL");
-                sql.AppendLine(string.Format("SELECT *, SellingPrice AS Price{0} FROM vw_StoreSalesItems WHERE (StoreId = {1}) AND (TypeId = {2})", hideQtySql, storeId, (int)Common.StockTypes.SERVICE));
+                sql.AppendLine(string.Format("SELECT *, SellingPrice AS Price{0} FROM vw_StoreSalesItems WHERE (StoreId = {1}) AND (TypeId = {2})", hideQtySql, storeId, (int)ValbeVan.Common.Enums.SalesItemType.Service));
                 // The department filter is appended to the second SELECT as well, so both halves
                 // of the union are restricted to the same departments. The lab filter is not
                 // repeated here.
@@ -115,9 +116,9 @@ namespace ValbeVan.Repository
             // Each packed row's StockValue is copied onto the first STOCK item with the same id;
             // service rows with a matching id are left untouched.
             if (monitorPacked)
-                foreach (var pk in db.PackedItems.ToList().Where(pk => stockItems.Any(x => x.Id == pk.ProductId && x.SalesItemType == Common.SalesItemType.STOCK)))
+                foreach (var pk in db.PackedItems.ToList().Where(pk => stockItems.Any(x => x.Id == pk.ProductId && x.SalesItemType == ValbeVan.Common.Enums.SalesItemType.StockItem)))
                 {
-                    stockItems.First(x => x.Id == pk.ProductId && x.SalesItemType == Common.SalesItemType.STOCK).PackedQuantity = pk.StockValue;
+                    stockItems.First(x => x.Id == pk.ProductId && x.SalesItemType == ValbeVan.Common.Enums.SalesItemType.StockItem).PackedQuantity = pk.StockValue;
                 }
 
             return stockItems;

@@ -1,13 +1,14 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
-using ValbeVan.Entities.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 namespace ValbeVan.Repository
 {
     public partial class Stocks
@@ -204,7 +205,7 @@ namespace ValbeVan.Repository
 
                 var custo = db.Customers.First(x => x.CustomerId == model.CustomerId);
 
-                Shared.SyncGenerator.Generate(custo);
+                Shared.SyncGenerator.Generate(custo, SyncFunctions.Add);
             }
 
             return db.ExecuteQuery<SimpleCustomer>(

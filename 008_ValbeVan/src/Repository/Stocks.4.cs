@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -8,6 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
 {
@@ -164,7 +166,7 @@ namespace ValbeVan.Repository
                     EnteredBy = user.Username,
                     EnteredOn = currentDate,
                     Date = currentDate,
-                    TransactorId = (int)Transactors.StaticAccount,
+                    TransactorId = ValbeVan.Common.Configuration.Defaults.Transactors.TaxAgencies,
                     OutletId = storeId,
                     PointOfSaleId = pos.PointOfSaleId,
                     Remarks = string.Format("New refund tax by {0} on {1}", user.Username, pos.Description),
@@ -172,7 +174,7 @@ namespace ValbeVan.Repository
                 };
 
                 //add ledgers
-                taxJnl.Ledgers.Add(new Ledger { AccountId = (int)Accounts.TaxExclusive, Debit = refund.Tax, Credit = 0 });
+                taxJnl.Ledgers.Add(new Ledger { AccountId = (int)Accounts.SalesTax, Debit = refund.Tax, Credit = 0 });
                 taxJnl.Ledgers.Add(new Ledger { AccountId = (int)Accounts.Sales, Credit = refund.Tax, Debit = 0 });
 
                 // Only refund journal stock lines that carry a stock tax are linked, so a refund
@@ -441,7 +443,7 @@ namespace ValbeVan.Repository
                 TransferNo = Shared.GenerateTransferCode(config.OutletId, model.Outlet.OutletId, pos.PointOfSaleId, index).Replace("--", "-"),
                 Username = user.Username,
                 Date = time,
-                StatusId = (int)OutletTransferStatus.Pending
+                StatusId = (int)MovementStatus.Pending
             };
 
             outletTransfer.OutletTransferItems.AddRange(stocks.Select(x => new OutletTransferItem { Stock = x }));
@@ -528,7 +530,7 @@ namespace ValbeVan.Repository
                 FromStoreId = from.StoreId,
                 ToStoreId = to.StoreId,
                 EnteredOn = Shared.Now,
-                StatusId = (int)(autoComplete ? MovementAction.Received : MovementAction.Sent),
+                StatusId = (int)(autoComplete ? MovementStatus.Received : MovementStatus.Pending),
                 Downloaded = false
             };
 

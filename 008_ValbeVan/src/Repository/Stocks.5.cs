@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -6,6 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using OutletTransferView = ValbeVan.Entities.OutletTransferView;
+using OutletTransferItemView = ValbeVan.Entities.OutletTransferItemView;
 
 namespace ValbeVan.Repository
 {
@@ -131,7 +135,7 @@ namespace ValbeVan.Repository
                     StockOut = 0,
                     StockIn = x.Stock.StockOut,
                     Price = x.Stock.Price,
-                    TypeId = (int)StockType.Receive,
+                    TypeId = (int)StockTypes.TransferIn,
                     PercentDiscount = decimal.Zero
                 }
             }).ToList());

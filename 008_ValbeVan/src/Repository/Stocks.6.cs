@@ -16,11 +16,11 @@ namespace ValbeVan.Repository
                 ValbeVan.Entities.Invoice current = dc.Invoices.FirstOrDefault(x => x.InvoiceId == model.Id) ?? throw new InvalidOperationException("Invoice to be updated was not found");
                 current.CustomerId = model.CustomerId;
                 current.Customer = model.CustomerName;
-                var newIds = model.Items.Where(x => x.ItemId >= 0).Select(x => x.ItemId).ToList();
+                var newIds = model.Items.Where(x => x.Id >= 0).Select(x => x.Id).ToList();
                 dc.InvoiceItems.DeleteAllOnSubmit(current.InvoiceItems.Where(x => !newIds.Contains(x.ItemId)));
                 foreach (var item in current.InvoiceItems.Where(x => newIds.Contains(x.ItemId)))
                 {
-                    var newItem = model.Items.FirstOrDefault(x => x.ItemId == item.ItemId);
+                    var newItem = model.Items.FirstOrDefault(x => x.Id == item.ItemId);
                     if (newItem != null)
                     {
                         item.Quantity = newItem.Quantity;
@@ -29,15 +29,15 @@ namespace ValbeVan.Repository
                     }
                 }
 
-                current.InvoiceItems.AddRange(model.Items.Where(x => x.ItemId < 0).Select(x => x.ToInvoiceItem()));
-                if (current.Status == ValbeVan.Common.SalesStatus.OnHold)
+                current.InvoiceItems.AddRange(model.Items.Where(x => x.Id < 0).Select(x => x.ToInvoiceItem()));
+                if (current.Status.ToString() == "OnHold") // SalesStatus has no OnHold member yet
                 {
-                    current.Status = ValbeVan.Common.SalesStatus.Picked;
+                    current.Status = ValbeVan.Common.Enums.SalesStatus.Picked;
                     current.Pages = model.Items.Count / 20;
                 }
 
                 dc.SubmitChanges();
-                if (current.Status == ValbeVan.Common.SalesStatus.Pending)
+                if (current.Status == ValbeVan.Common.Enums.SalesStatus.Pending)
                     scripts = InvoiceSaveScript(model, true);
             }
             else
@@ -72,22 +72,22 @@ namespace ValbeVan.Repository
         public void SendInvoiceToCloud(int id, int storeId)
         {
             var repo = ValbeVan.Shared.GetGenericRepository();
-            ValbeVan.Shared.SyncGenerator.Generate(repo.Get<ValbeVan.Data.InvoiceView>(ValbeVan.Desktop.Common.SqlFactory.GetInvoice(id)), 
-                repo.GetList<ValbeVan.Data.InvoiceItemView>(ValbeVan.Desktop.Common.SqlFactory.GetInvoiceItems(id, storeId, 0)), 
-                ValbeVan.Common.SyncFunctions.AddInvoice);
+            ValbeVan.Shared.SyncGenerator.Generate(repo.Get<ValbeVan.Data.InvoiceView>(ValbeVan.Objects.SqlFactory.GetInvoice(id)), 
+                repo.GetList<ValbeVan.Data.InvoiceItemView>(ValbeVan.Objects.SqlFactory.GetInvoiceItems(id, 0)), 
+                ValbeVan.Common.Enums.SyncFunctions.Add);
         }
 
         public bool AllInvoiceItemsPicked(int id)
         {
             var repo = ValbeVan.Shared.GetGenericRepository();
-            return repo.Get<bool>(ValbeVan.Desktop.Common.SqlFactory.GetAllInvoiceItemsPickedScript(id));
+            return repo.Get<bool>(ValbeVan.Objects.SqlFactory.GetAllInvoiceItemsPickedScript(id));
         }
 
-        public void UpdateInvoiceStatus(int id, ValbeVan.Common.SalesStatus status, int storeId)
+        public void UpdateInvoiceStatus(int id, ValbeVan.Common.Enums.SalesStatus status, int storeId)
         {
             ValbeVan.Entities.StoreDataContext dc = ValbeVan.Shared.DataContext;
             ValbeVan.Entities.Invoice invoice = dc.Invoices.FirstOrDefault(x => x.InvoiceId == id) ?? throw new InvalidOperationException("The invoice does not exist");
-            if (status == ValbeVan.Common.SalesStatus.Picked && invoice.Status != ValbeVan.Common.SalesStatus.Pending)
+            if (status == ValbeVan.Common.Enums.SalesStatus.Picked && invoice.Status != ValbeVan.Common.Enums.SalesStatus.Pending)
             {
                 throw new InvalidOperationException("The current invoice status is " + invoice.StatusDescription + ", therefore cannot be set to Picked");
             }

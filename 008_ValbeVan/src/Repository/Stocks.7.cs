@@ -1,4 +1,5 @@
 namespace ValbeVan.Repository {
+    using ValbeVan.Common.Enums;
     using ValbeVan.Common;
     using ValbeVan.Data;
     using ValbeVan.Entities;
@@ -8,6 +9,8 @@ namespace ValbeVan.Repository {
     using System.Linq;
     using System.Text;
     using System.Collections.Generic;
+    using ProductSwitchRequestModel = ValbeVan.Objects.ProductSwitchRequestModel;
+    using SqlFactory = ValbeVan.Objects.SqlFactory;
 
     public partial class Stocks{
 	static StringBuilder ApplySelectionFilterForStockCount(StringBuilder sb, StockCountSelectionModes selectionMode, string selectedValue, GenericRepository repo) {
@@ -156,7 +159,7 @@ namespace ValbeVan.Repository {
 	public List<ProductView> GetProductForProduction() {
 	    const ProductSwitchItem switches = ProductSwitchItem.Stocked | ProductSwitchItem.Production;
 	    var req = new ProductSwitchRequestModel(switches, true);
-	    var script = SqlFactory.GetActiveProductsScript(switchRequests: req);
+	    var script = SqlFactory.GetActiveProductsScript(productSwitch: req);
 	    var repo = Shared.GetGenericRepository();
 	    return repo.GetList<ProductView>(script);
 	}

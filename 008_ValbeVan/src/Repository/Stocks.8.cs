@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Dapper;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Desktop.Common;
 using ValbeVan.Entities;
@@ -37,7 +38,7 @@ namespace ValbeVan.Repository
                 // their parents: margins and combo ingredients go before Stocks, combo components
                 // and meals go before ComboSales, and the journal goes last. Reordering these
                 // steps can leave orphans or break on foreign keys.
-                var sql = Desktop.Common.SqlFactory.WrapSqlTryBlock(
+                var sql = Objects.SqlFactory.WrapSqlTryBlock(
                     // ensure transaction is not completed
                     $"DECLARE @id int = {id};\n" +
                         "IF EXISTS(SELECT * FROM TableTransactions WHERE Id = @id AND Completed = 0)\n" +
@@ -93,7 +94,7 @@ namespace ValbeVan.Repository
         /// <returns></returns>
         public List<InvoiceItemView> GetInvoiceItems(int invoiceId, int currentStoreId, int batchNo = 0)
         {
-            return Shared.GetGenericRepository().GetList<InvoiceItemView>(Desktop.Common.SqlFactory.GetInvoiceItems(invoiceId, currentStoreId, batchNo));
+            return Shared.GetGenericRepository().GetList<InvoiceItemView>(Objects.SqlFactory.GetInvoiceItems(invoiceId, batchNo));
         }
 
 
@@ -104,7 +105,7 @@ namespace ValbeVan.Repository
         /// <returns></returns>
         public List<SupplyRefundProduct> GetStocksForSupplyRefund(int supplierId)
         {
-            string sql = Desktop.Common.SqlFactory.GetSupplyRefundProductsScript(supplierId);
+            string sql = Objects.SqlFactory.GetSupplyRefundProductsScript(supplierId);
             var productStocks = Shared.GetGenericRepository().GetList<SupplyRefundProduct>(sql);
             return productStocks;
         }
@@ -130,13 +131,13 @@ namespace ValbeVan.Repository
             ctx.SubmitChanges();
 
             // update all as picked if necessary
-            var sql = Desktop.Common.SqlFactory.GetUpdatePickedInvoicesScript();
+            var sql = Objects.SqlFactory.GetUpdatePickedInvoicesScript();
             ctx.ExecuteCommand(sql);
         }
 
         public List<ListItem> GetInvoiceBatches(int id)
         {
-            var sql = Desktop.Common.SqlFactory.GetInvoiceItemsBatchesScript(id);
+            var sql = Objects.SqlFactory.GetInvoiceItemsBatchesScript(id);
             return Shared.GetGenericRepository().GetList<ListItem>(sql);
         }
 
@@ -147,13 +148,13 @@ namespace ValbeVan.Repository
         /// <returns></returns>
         public List<InvoicePickerModel> GetPickers(int id)
         {
-            var sql = Desktop.Common.SqlFactory.GetInvoicePickersScript(id);
+            var sql = Objects.SqlFactory.GetInvoicePickersScript(id);
             return Shared.GetGenericRepository().GetList<InvoicePickerModel>(sql);
         }
 
         public List<InvoiceItemPickView> GetInvoiceItemPicks(int productId)
         {
-            var sql = Desktop.Common.SqlFactory.GetInvoiceItemPicksScript(productId);
+            var sql = Objects.SqlFactory.GetInvoiceItemPicksScript(productId);
             return Shared.GetGenericRepository().GetList<InvoiceItemPickView>(sql);
         }
 

@@ -9,8 +9,12 @@ using System.Data.SqlClient;
 using ValbeVan.Entities;
 using ValbeVan.Data;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Desktop.Common;
 using Dapper;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
+using OutletTransferView = ValbeVan.Data.OutletTransferView;
+using OutletStock = ValbeVan.Data.OutletStock;
 
 namespace ValbeVan.Repository
 {
@@ -19,7 +23,7 @@ namespace ValbeVan.Repository
     /// productions. Methods that return IEnumerable hand back deferred LINQ to SQL queries, so they
     /// run only when enumerated.
     /// </summary>
-    public class Stocks
+    public partial class Stocks
     {
         public IEnumerable<Supplier> GetSuppliers()
         {
@@ -239,7 +243,7 @@ namespace ValbeVan.Repository
             // An empty list produces "IN ()", which SQL Server rejects.
             var ids = string.Join(",", transfers.Select(x => x.TransferId));
 
-            var query = $"UPDATE OutletTransfers SET StatusId = {(int)ProcessStatus.Received} " + $"WHERE (TransferId IN ({ids}))";
+            var query = $"UPDATE OutletTransfers SET StatusId = {(int)MovementStatus.Received} " + $"WHERE (TransferId IN ({ids}))";
 
             Shared.DataContext.ExecuteCommand(query);
         }

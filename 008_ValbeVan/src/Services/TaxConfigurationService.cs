@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json;
-using ValbeVan.DataContexts;
 using ValbeVan.Entities;
+using ValbeVan.Common.Enums;
 using ValbeVan.Models.Payroll;
 
 namespace ValbeVan.Services

@@ -1,0 +1,38 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Accounts")]
+    public class Account
+    {
+        [Column(IsPrimaryKey = true)]
+        public int AccountId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int NominalId { get; set; }
+
+        [Column]
+        public int NominalLedgerId { get; set; }
+
+        public global::ValbeVan.Common.Enums.AccountType Type { get => (global::ValbeVan.Common.Enums.AccountType)TypeId; set => TypeId = (int)value; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        private EntityRef<NominalLedger> _NominalLedger;
+        [Association(Storage = "_NominalLedger", ThisKey = "NominalLedgerId", OtherKey = "NominalLedgerId", IsForeignKey = true)]
+        public NominalLedger NominalLedger { get => _NominalLedger.Entity; set => _NominalLedger.Entity = value; }
+
+        private EntitySet<StaffAccount> _StaffAccounts = new EntitySet<StaffAccount>();
+        [Association(Storage = "_StaffAccounts", ThisKey = "AccountId", OtherKey = "AccountId")]
+        public EntitySet<StaffAccount> StaffAccounts { get => _StaffAccounts; set => _StaffAccounts.Assign(value); }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Amortizations")]
+    public class Amortization
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public bool Approved { get; set; }
+
+        [Column]
+        public string ApprovedBy { get; set; }
+
+        [Column]
+        public DateTime ApprovedOn { get; set; }
+
+        [Column]
+        public int CreditId { get; set; }
+
+        [Column]
+        public int DebitId { get; set; }
+
+        [Column]
+        public int ItemId { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        private EntitySet<AmortizationSchedule> _AmortizationSchedules = new EntitySet<AmortizationSchedule>();
+        [Association(Storage = "_AmortizationSchedules", ThisKey = "Id", OtherKey = "AmortizationId")]
+        public EntitySet<AmortizationSchedule> AmortizationSchedules { get => _AmortizationSchedules; set => _AmortizationSchedules.Assign(value); }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+    }
+}

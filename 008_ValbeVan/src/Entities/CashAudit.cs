@@ -1,0 +1,35 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.CashAudits")]
+    public class CashAudit
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public string Comment { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public bool Resolved { get; set; }
+
+        [Column]
+        public string ResolvedBy { get; set; }
+
+        [Column]
+        public DateTime ResolvedOn { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Consultations")]
+    public class Consultation
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public int Age { get; set; }
+
+        [Column]
+        public string Code { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int? DoctorId { get; set; }
+
+        [Column]
+        public DateTime? EndDate { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public bool IsAdmitted { get; set; }
+
+        [Column]
+        public bool IsClosed { get; set; }
+
+        [Column]
+        public decimal OutstandingBalance { get; set; }
+
+        [Column]
+        public int PatientId { get; set; }
+
+        [Column]
+        public DateTime StartDate { get; set; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        [Column]
+        public bool Vitals { get; set; }
+
+        private EntitySet<HealthRecord> _HealthRecords = new EntitySet<HealthRecord>();
+        [Association(Storage = "_HealthRecords", ThisKey = "Id", OtherKey = "ConsultationId")]
+        public EntitySet<HealthRecord> HealthRecords { get => _HealthRecords; set => _HealthRecords.Assign(value); }
+
+        private EntityRef<Patient> _Patient;
+        [Association(Storage = "_Patient", ThisKey = "PatientId", OtherKey = "PatientId", IsForeignKey = true)]
+        public Patient Patient { get => _Patient.Entity; set => _Patient.Entity = value; }
+    }
+}

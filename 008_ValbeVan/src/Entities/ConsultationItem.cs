@@ -1,0 +1,25 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.ConsultationItems")]
+    public class ConsultationItem
+    {
+        [Column(IsPrimaryKey = true)]
+        public int ItemId { get; set; }
+
+        [Column]
+        public int ConsultationId { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        [Column]
+        public int TypeId { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.CreditAuthorizers")]
+    public class CreditAuthorizer
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int CreditAuthorizerId { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int StaffId { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.CurrentReservations")]
+    public class CurrentReservation
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public DateTime CheckIn { get; set; }
+
+        [Column]
+        public DateTime CheckOut { get; set; }
+
+        [Column]
+        public bool CheckOutDue { get; set; }
+
+        [Column]
+        public string Guest { get; set; }
+
+        [Column]
+        public bool HasCard { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public string ReceiptNo { get; set; }
+
+        [Column]
+        public global::ValbeVan.Common.Enums.CurrentReservationType ReservationType { get; set; }
+
+        [Column]
+        public int RoomId { get; set; }
+
+        [Column]
+        public int RoomTypeId { get; set; }
+
+        public global::ValbeVan.Common.Enums.ReservationStatus Status { get => (global::ValbeVan.Common.Enums.ReservationStatus)StatusId; set => StatusId = (int)value; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        [Column]
+        public string Tags { get; set; }
+
+        private EntityRef<Room> _Room;
+        [Association(Storage = "_Room", ThisKey = "RoomId", OtherKey = "Id", IsForeignKey = true)]
+        public Room Room { get => _Room.Entity; set => _Room.Entity = value; }
+
+        private EntityRef<RoomType> _RoomType;
+        [Association(Storage = "_RoomType", ThisKey = "RoomTypeId", OtherKey = "Id", IsForeignKey = true)]
+        public RoomType RoomType { get => _RoomType.Entity; set => _RoomType.Entity = value; }
+    }
+}

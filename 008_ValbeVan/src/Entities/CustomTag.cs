@@ -1,0 +1,31 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.CustomTags")]
+    public class CustomTag
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public bool Multi { get; set; }
+
+        public global::ValbeVan.Common.Enums.CustomTagType Type { get => (global::ValbeVan.Common.Enums.CustomTagType)TypeId; set => TypeId = (int)value; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        private EntitySet<CustomTagItem> _CustomTagItems = new EntitySet<CustomTagItem>();
+        [Association(Storage = "_CustomTagItems", ThisKey = "Id", OtherKey = "CustomTagId")]
+        public EntitySet<CustomTagItem> CustomTagItems { get => _CustomTagItems; set => _CustomTagItems.Assign(value); }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.CustomTagItems")]
+    public class CustomTagItem
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public int CustomTagId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int TagId { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        private EntityRef<CustomTag> _CustomTag;
+        [Association(Storage = "_CustomTag", ThisKey = "CustomTagId", OtherKey = "Id", IsForeignKey = true)]
+        public CustomTag CustomTag { get => _CustomTag.Entity; set => _CustomTag.Entity = value; }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Customers")]
+    public class Customer
+    {
+        [Column(IsPrimaryKey = true)]
+        public int CustomerId { get; set; }
+
+        [Column]
+        public bool Active { get; set; }
+
+        [Column]
+        public DateTime? Birthday { get; set; }
+
+        [Column]
+        public string Code { get; set; }
+
+        [Column]
+        public DateTime CreatedOn { get; set; }
+
+        [Column]
+        public decimal CreditLimit { get; set; }
+
+        [Column]
+        public int DaysLimit { get; set; }
+
+        [Column]
+        public bool ExemptTax { get; set; }
+
+        [Column]
+        public string FullName { get; set; }
+
+        [Column]
+        public int GuestId { get; set; }
+
+        [Column]
+        public bool IsCreditCustomer { get; set; }
+
+        [Column]
+        public int PatientId { get; set; }
+
+        [Column]
+        public int? PriceProfileId { get; set; }
+
+        [Column]
+        public int ProfileId { get; set; }
+
+        [Column]
+        public int TransactorId { get; set; }
+
+        private EntitySet<Coupon> _Coupons = new EntitySet<Coupon>();
+        [Association(Storage = "_Coupons", ThisKey = "CustomerId", OtherKey = "CustomerId")]
+        public EntitySet<Coupon> Coupons { get => _Coupons; set => _Coupons.Assign(value); }
+
+        private EntityRef<Guest> _Guest;
+        [Association(Storage = "_Guest", ThisKey = "GuestId", OtherKey = "Id", IsForeignKey = true)]
+        public Guest Guest { get => _Guest.Entity; set => _Guest.Entity = value; }
+
+        private EntityRef<Patient> _Patient;
+        [Association(Storage = "_Patient", ThisKey = "PatientId", OtherKey = "PatientId", IsForeignKey = true)]
+        public Patient Patient { get => _Patient.Entity; set => _Patient.Entity = value; }
+
+        private EntityRef<PriceProfile> _PriceProfile;
+        [Association(Storage = "_PriceProfile", ThisKey = "ProfileId", OtherKey = "ProfileId", IsForeignKey = true)]
+        public PriceProfile PriceProfile { get => _PriceProfile.Entity; set => _PriceProfile.Entity = value; }
+
+        private EntityRef<Transactor> _Transactor;
+        [Association(Storage = "_Transactor", ThisKey = "TransactorId", OtherKey = "TransactorId", IsForeignKey = true)]
+        public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
+    }
+}

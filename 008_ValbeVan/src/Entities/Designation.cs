@@ -1,0 +1,23 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Designations")]
+    public class Designation
+    {
+        [Column(IsPrimaryKey = true)]
+        public int DesignationId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        private EntitySet<Staff> _Staffs = new EntitySet<Staff>();
+        [Association(Storage = "_Staffs", ThisKey = "DesignationId", OtherKey = "DesignationId")]
+        public EntitySet<Staff> Staffs { get => _Staffs; set => _Staffs.Assign(value); }
+    }
+}

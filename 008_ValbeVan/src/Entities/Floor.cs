@@ -1,0 +1,30 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Floors")]
+    public class Floor
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public int BuildingId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int No { get; set; }
+
+        private EntityRef<Building> _Building;
+        [Association(Storage = "_Building", ThisKey = "BuildingId", OtherKey = "Id", IsForeignKey = true)]
+        public Building Building { get => _Building.Entity; set => _Building.Entity = value; }
+
+        private EntitySet<Room> _Rooms = new EntitySet<Room>();
+        [Association(Storage = "_Rooms", ThisKey = "Id", OtherKey = "FloorId")]
+        public EntitySet<Room> Rooms { get => _Rooms; set => _Rooms.Assign(value); }
+    }
+}

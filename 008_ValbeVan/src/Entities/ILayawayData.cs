@@ -1,0 +1,6 @@
+namespace ValbeVan.Entities
+{
+    public interface ILayawayData
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.IncentiveStocks")]
+    public class IncentiveStock
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int IncentiveStockId { get; set; }
+
+        [Column]
+        public int IncentiveId { get; set; }
+
+        [Column]
+        public int StockId { get; set; }
+
+        private EntityRef<Stock> _Stock;
+        [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
+        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Invoices")]
+    public class Invoice
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int InvoiceId { get; set; }
+
+        [Column]
+        public string CheckerIds { get; set; }
+
+        [Column]
+        public string Customer { get; set; }
+
+        [Column]
+        public int CustomerId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public string InvoiceNo { get; set; }
+
+        [Column]
+        public bool IsWholeSale { get; set; }
+
+        [Column]
+        public string Location { get; set; }
+
+        [Column]
+        public bool Packed { get; set; }
+
+        [Column]
+        public int Pages { get; set; }
+
+        [Column]
+        public int PickerId { get; set; }
+
+        public global::System.Collections.Generic.List<ValbeVan.Entities.CartStaffPickItem> PickingItems { get; set; }
+
+        [Column]
+        public int PrintCount { get; set; }
+
+        [Column]
+        public int ProcessorId { get; set; }
+
+        [Column]
+        public int ProfileId { get; set; }
+
+        public global::ValbeVan.Common.Enums.SalesStatus Status { get => (global::ValbeVan.Common.Enums.SalesStatus)StatusId; set => StatusId = (int)value; }
+
+        [Column]
+        public string StatusDescription { get; set; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        private EntitySet<InvoiceItem> _InvoiceItems = new EntitySet<InvoiceItem>();
+        [Association(Storage = "_InvoiceItems", ThisKey = "InvoiceId", OtherKey = "InvoiceId")]
+        public EntitySet<InvoiceItem> InvoiceItems { get => _InvoiceItems; set => _InvoiceItems.Assign(value); }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.JournalServices")]
+    public class JournalService
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public decimal Cost { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int LabResultId { get; set; }
+
+        [Column]
+        public decimal PercentDiscount { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public int Quantity { get; set; }
+
+        [Column]
+        public int ServiceId { get; set; }
+
+        [Column]
+        public int StoreId { get; set; }
+
+        [Column]
+        public string TestDescription { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+
+        private EntityRef<LabResult> _LabResult;
+        [Association(Storage = "_LabResult", ThisKey = "LabResultId", OtherKey = "Id", IsForeignKey = true)]
+        public LabResult LabResult { get => _LabResult.Entity; set => _LabResult.Entity = value; }
+
+        private EntityRef<Service> _Service;
+        [Association(Storage = "_Service", ThisKey = "ServiceId", OtherKey = "ServiceId", IsForeignKey = true)]
+        public Service Service { get => _Service.Entity; set => _Service.Entity = value; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.JournalTypes")]
+    public class JournalType
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int TypeId { get; set; }
+
+        [Column]
+        public int DebitTransfer { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public global::ValbeVan.Common.Enums.PaymentMode Payment { get; set; }
+
+        private EntitySet<Journal> _Journals = new EntitySet<Journal>();
+        [Association(Storage = "_Journals", ThisKey = "TypeId", OtherKey = "TypeId")]
+        public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.LabReferences")]
+    public class LabReference
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string MaxValue { get; set; }
+
+        [Column]
+        public string MinValue { get; set; }
+
+        [Column]
+        public string Range { get; set; }
+    }
+}

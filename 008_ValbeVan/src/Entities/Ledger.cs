@@ -1,0 +1,40 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Ledgers")]
+    public class Ledger
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public int AccountId { get; set; }
+
+        [Column]
+        public decimal Credit { get; set; }
+
+        [Column]
+        public decimal Debit { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int PaymentId { get; set; }
+
+        private EntityRef<Account> _Account;
+        [Association(Storage = "_Account", ThisKey = "AccountId", OtherKey = "AccountId", IsForeignKey = true)]
+        public Account Account { get => _Account.Entity; set => _Account.Entity = value; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+
+        private EntityRef<Payment> _Payment;
+        [Association(Storage = "_Payment", ThisKey = "PaymentId", OtherKey = "PaymentId", IsForeignKey = true)]
+        public Payment Payment { get => _Payment.Entity; set => _Payment.Entity = value; }
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Locations")]
+    public class Location
+    {
+        [Column(IsPrimaryKey = true)]
+        public int LocationId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int? LocationGroupId { get; set; }
+
+        [Column]
+        public int StoreId { get; set; }
+
+        private EntityRef<LocationGroup> _LocationGroup;
+        [Association(Storage = "_LocationGroup", ThisKey = "LocationGroupId", OtherKey = "Id", IsForeignKey = true)]
+        public LocationGroup LocationGroup { get => _LocationGroup.Entity; set => _LocationGroup.Entity = value; }
+
+        private EntitySet<ProductLocation> _ProductLocations = new EntitySet<ProductLocation>();
+        [Association(Storage = "_ProductLocations", ThisKey = "LocationId", OtherKey = "LocationId")]
+        public EntitySet<ProductLocation> ProductLocations { get => _ProductLocations; set => _ProductLocations.Assign(value); }
+
+        private EntityRef<Store> _Store;
+        [Association(Storage = "_Store", ThisKey = "StoreId", OtherKey = "StoreId", IsForeignKey = true)]
+        public Store Store { get => _Store.Entity; set => _Store.Entity = value; }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Manufacturers")]
+    public class Manufacturer
+    {
+        [Column(IsPrimaryKey = true)]
+        public int ManufacturerId { get; set; }
+
+        [Column]
+        public string Name { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntitySet<Product> _Products = new EntitySet<Product>();
+        [Association(Storage = "_Products", ThisKey = "ManufacturerId", OtherKey = "ManufacturerId")]
+        public EntitySet<Product> Products { get => _Products; set => _Products.Assign(value); }
+    }
+}

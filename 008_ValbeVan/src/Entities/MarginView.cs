@@ -1,0 +1,11 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.vw_Margins")]
+    public class MarginView
+    {
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Meals")]
+    public class Meal
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public int ChefId { get; set; }
+
+        [Column]
+        public int ComboSaleId { get; set; }
+
+        [Column]
+        public int Duration { get; set; }
+
+        [Column]
+        public DateTime? EndDate { get; set; }
+
+        [Column]
+        public int PackerId { get; set; }
+
+        [Column]
+        public int ServerId { get; set; }
+
+        [Column]
+        public DateTime? StartDate { get; set; }
+
+        [Column]
+        public global::ValbeVan.Common.Enums.MealStatus Status { get; set; }
+
+        private EntityRef<ComboSale> _ComboSale;
+        [Association(Storage = "_ComboSale", ThisKey = "ComboSaleId", OtherKey = "Id", IsForeignKey = true)]
+        public ComboSale ComboSale { get => _ComboSale.Entity; set => _ComboSale.Entity = value; }
+    }
+}

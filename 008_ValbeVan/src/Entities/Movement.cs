@@ -1,0 +1,63 @@
+using System;
+using ValbeVan.Common.Enums;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Movements")]
+    public class Movement
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int MovementId { get; set; }
+
+        [Column]
+        public bool Downloaded { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        private EntityRef<Store> _FromStore;
+        [Association(Storage = "_FromStore", ThisKey = "FromStoreId", OtherKey = "StoreId", IsForeignKey = true)]
+        public Store FromStore { get => _FromStore.Entity; set => _FromStore.Entity = value; }
+
+        [Column]
+        public int FromStoreId { get; set; }
+
+        [Column]
+        public int? MoveId { get; set; }
+
+        [Column]
+        public string MovementNo { get; set; }
+
+        [Column]
+        public string ReceivedBy { get; set; }
+
+        [Column]
+        public DateTime ReceivedOn { get; set; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        private EntityRef<Store> _ToStore;
+        [Association(Storage = "_ToStore", ThisKey = "ToStoreId", OtherKey = "StoreId", IsForeignKey = true)]
+        public Store ToStore { get => _ToStore.Entity; set => _ToStore.Entity = value; }
+
+        [Column]
+        public int ToStoreId { get; set; }
+
+        private EntitySet<MovementItem> _MovementItems = new EntitySet<MovementItem>();
+        [Association(Storage = "_MovementItems", ThisKey = "MovementId", OtherKey = "MovementId")]
+        public EntitySet<MovementItem> MovementItems { get => _MovementItems; set => _MovementItems.Assign(value); }
+
+        public GeneralPendingTransfer ToGeneralPendingTransfer() => new GeneralPendingTransfer
+        {
+            Id = MovementId,
+            No = MovementNo,
+            Source = FromStore?.Name,
+            Type = TransferType.Physical,
+            StoreId = ToStoreId,
+            Description = string.Format("{0} from {1}", MovementNo, FromStore?.Name)
+        };
+    }
+}

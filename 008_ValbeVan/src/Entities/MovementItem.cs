@@ -1,0 +1,27 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.MovementItems")]
+    public class MovementItem
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int MovementItemId { get; set; }
+
+        [Column]
+        public int MovementId { get; set; }
+
+        [Column]
+        public int StockId { get; set; }
+
+        private EntityRef<Movement> _Movement;
+        [Association(Storage = "_Movement", ThisKey = "MovementId", OtherKey = "MovementId", IsForeignKey = true)]
+        public Movement Movement { get => _Movement.Entity; set => _Movement.Entity = value; }
+
+        private EntityRef<Stock> _Stock;
+        [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
+        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+    }
+}

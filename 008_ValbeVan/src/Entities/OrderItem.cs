@@ -1,0 +1,39 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.OrderItems")]
+    public class OrderItem
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int OrderItemId { get; set; }
+
+        [Column]
+        public decimal? AgreedPrice { get; set; }
+
+        [Column]
+        public string AgreedPriceString { get; set; }
+
+        [Column]
+        public int OrderId { get; set; }
+
+        [Column]
+        public string ProductDescription { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        private EntityRef<Order> _Order;
+        [Association(Storage = "_Order", ThisKey = "OrderId", OtherKey = "OrderId", IsForeignKey = true)]
+        public Order Order { get => _Order.Entity; set => _Order.Entity = value; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.OutletTransfers")]
+    public class OutletTransfer
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int TransferId { get; set; }
+
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public int DestinationId { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int OriginatingId { get; set; }
+
+        [Column]
+        public int OutletId { get; set; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        [Column]
+        public decimal Total { get; set; }
+
+        [Column]
+        public string TransferNo { get; set; }
+
+        [Column]
+        public string Username { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+
+        private EntityRef<Outlet> _Outlet;
+        [Association(Storage = "_Outlet", ThisKey = "OutletId", OtherKey = "OutletId", IsForeignKey = true)]
+        public Outlet Outlet { get => _Outlet.Entity; set => _Outlet.Entity = value; }
+
+        private EntitySet<OutletTransferItem> _OutletTransferItems = new EntitySet<OutletTransferItem>();
+        [Association(Storage = "_OutletTransferItems", ThisKey = "TransferId", OtherKey = "TransferId")]
+        public EntitySet<OutletTransferItem> OutletTransferItems { get => _OutletTransferItems; set => _OutletTransferItems.Assign(value); }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.OutletTransferItems")]
+    public class OutletTransferItem
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int OutletTransferItemId { get; set; }
+
+        [Column]
+        public int StockId { get; set; }
+
+        [Column]
+        public int TransferId { get; set; }
+
+        private EntityRef<OutletTransfer> _OutletTransfer;
+        [Association(Storage = "_OutletTransfer", ThisKey = "TransferId", OtherKey = "TransferId", IsForeignKey = true)]
+        public OutletTransfer OutletTransfer { get => _OutletTransfer.Entity; set => _OutletTransfer.Entity = value; }
+
+        private EntityRef<Stock> _Stock;
+        [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
+        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+    }
+}

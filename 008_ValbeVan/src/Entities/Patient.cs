@@ -1,0 +1,66 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Patients")]
+    public class Patient
+    {
+        [Column(IsPrimaryKey = true)]
+        public int PatientId { get; set; }
+
+        [Column]
+        public int Age { get; set; }
+
+        [Column]
+        public DateTime? BirthDate { get; set; }
+
+        [Column]
+        public int BloodGroupId { get; set; }
+
+        [Column]
+        public string Code { get; set; }
+
+        [Column]
+        public DateTime CreatedOn { get; set; }
+
+        [Column]
+        public int CustomerId { get; set; }
+
+        [Column]
+        public string FullName { get; set; }
+
+        [Column]
+        public int GenderId { get; set; }
+
+        [Column]
+        public int GenotypeId { get; set; }
+
+        [Column]
+        public bool Insurrance { get; set; }
+
+        [Column]
+        public int MaritalId { get; set; }
+
+        [Column]
+        public string NOKName { get; set; }
+
+        [Column]
+        public string NOKPhone { get; set; }
+
+        [Column]
+        public string NOKRelationship { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntitySet<Consultation> _Consultations = new EntitySet<Consultation>();
+        [Association(Storage = "_Consultations", ThisKey = "PatientId", OtherKey = "PatientId")]
+        public EntitySet<Consultation> Consultations { get => _Consultations; set => _Consultations.Assign(value); }
+
+        private EntityRef<Customer> _Customer;
+        [Association(Storage = "_Customer", ThisKey = "CustomerId", OtherKey = "CustomerId", IsForeignKey = true)]
+        public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
+    }
+}

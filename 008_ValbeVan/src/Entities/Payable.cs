@@ -1,0 +1,31 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Payables")]
+    public class Payable
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int PayableId { get; set; }
+
+        [Column]
+        public decimal Balance { get; set; }
+
+        [Column]
+        public string FullName { get; set; }
+
+        [Column]
+        public string SearchText { get; set; }
+
+        [Column]
+        public decimal TotalCredit { get; set; }
+
+        [Column]
+        public decimal TotalDebit { get; set; }
+
+        [Column]
+        public int TransactorId { get; set; }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Payments")]
+    public class Payment
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int PaymentId { get; set; }
+
+        [Column]
+        public int AccountId { get; set; }
+
+        [Column]
+        public decimal Amount { get; set; }
+
+        [Column]
+        public decimal Cash { get; set; }
+
+        [Column]
+        public global::ValbeVan.Common.Enums.ChequeStatus ChequeStatus { get; set; }
+
+        [Column]
+        public int CustomerId { get; set; }
+
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public int DepositId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string GatewayRef { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int PaymentExtraId { get; set; }
+
+        [Column]
+        public string ReceiptDescription { get; set; }
+
+        [Column]
+        public string Ref { get; set; }
+
+        public global::ValbeVan.Common.Enums.PaymentMode Type { get => (global::ValbeVan.Common.Enums.PaymentMode)TypeId; set => TypeId = (int)value; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+
+        private EntityRef<PaymentExtra> _PaymentExtra;
+        [Association(Storage = "_PaymentExtra", ThisKey = "PaymentExtraId", OtherKey = "PaymentExtraId", IsForeignKey = true)]
+        public PaymentExtra PaymentExtra { get => _PaymentExtra.Entity; set => _PaymentExtra.Entity = value; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.PaymentPlans")]
+    public class PaymentPlan
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int PaymentPlanId { get; set; }
+
+        [Column]
+        public int CustomerId { get; set; }
+
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public int IntervalId { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public DateTime StartDate { get; set; }
+
+        private EntitySet<Installment> _Installments = new EntitySet<Installment>();
+        [Association(Storage = "_Installments", ThisKey = "PaymentPlanId", OtherKey = "PaymentPlanId")]
+        public EntitySet<Installment> Installments { get => _Installments; set => _Installments.Assign(value); }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.PayrollAdjustments")]
+    public class PayrollAdjustment
+    {
+        [Column(IsPrimaryKey = true)]
+        public int AdjustmentId { get; set; }
+
+        [Column]
+        public decimal Amount { get; set; }
+
+        [Column]
+        public decimal Credit { get; set; }
+
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public decimal Debit { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public string Remarks { get; set; }
+
+        [Column]
+        public int StaffId { get; set; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        private EntityRef<PayrollStaff> _PayrollStaff;
+        [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
+        public PayrollStaff PayrollStaff { get => _PayrollStaff.Entity; set => _PayrollStaff.Entity = value; }
+
+        private EntitySet<WageAdjustment> _WageAdjustments = new EntitySet<WageAdjustment>();
+        [Association(Storage = "_WageAdjustments", ThisKey = "AdjustmentId", OtherKey = "AdjustmentId")]
+        public EntitySet<WageAdjustment> WageAdjustments { get => _WageAdjustments; set => _WageAdjustments.Assign(value); }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.PayrollExemptions")]
+    public class PayrollExemption
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public int StaffId { get; set; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        private EntityRef<PayrollStaff> _PayrollStaff;
+        [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
+        public PayrollStaff PayrollStaff { get => _PayrollStaff.Entity; set => _PayrollStaff.Entity = value; }
+
+        private EntitySet<WageExemption> _WageExemptions = new EntitySet<WageExemption>();
+        [Association(Storage = "_WageExemptions", ThisKey = "Id", OtherKey = "PayrollExemptionId")]
+        public EntitySet<WageExemption> WageExemptions { get => _WageExemptions; set => _WageExemptions.Assign(value); }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.PointOfSales")]
+    public class PointOfSale
+    {
+        [Column(IsPrimaryKey = true)]
+        public int PointOfSaleId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string SerialNo { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntitySet<Journal> _Journals = new EntitySet<Journal>();
+        [Association(Storage = "_Journals", ThisKey = "PointOfSaleId", OtherKey = "PointOfSaleId")]
+        public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Prices")]
+    public class Price
+    {
+        [Column(IsPrimaryKey = true)]
+        public int PriceId { get; set; }
+
+        [Column]
+        public decimal BulkPrice { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        [Column]
+        public decimal RetailPrice { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        [Column]
+        public decimal Value { get; set; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

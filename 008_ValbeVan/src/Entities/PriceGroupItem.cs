@@ -1,0 +1,20 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.PriceGroupItems")]
+    public class PriceGroupItem
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int PriceGroupItemId { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.PriceProfileProducts")]
+    public class PriceProfileProduct
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public decimal PreferredPrice { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public int ProfileId { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntityRef<PriceProfile> _PriceProfile;
+        [Association(Storage = "_PriceProfile", ThisKey = "ProfileId", OtherKey = "ProfileId", IsForeignKey = true)]
+        public PriceProfile PriceProfile { get => _PriceProfile.Entity; set => _PriceProfile.Entity = value; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.ProductTags")]
+    public class ProductTag
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int ProductTagId { get; set; }
+
+        [Column]
+        public int CustomTagItemId { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public int TagItemId { get; set; }
+
+        private EntityRef<CustomTagItem> _CustomTagItem;
+        [Association(Storage = "_CustomTagItem", ThisKey = "CustomTagItemId", OtherKey = "Id", IsForeignKey = true)]
+        public CustomTagItem CustomTagItem { get => _CustomTagItem.Entity; set => _CustomTagItem.Entity = value; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

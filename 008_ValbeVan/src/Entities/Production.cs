@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Productions")]
+    public class Production
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public string BatchNo { get; set; }
+
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public DateTime EndDate { get; set; }
+
+        public IEnumerable<ProductionStock> Inputs => ProductionStocks.Where(x => !x.IsOutput);
+
+        public global::System.Collections.Generic.List<ValbeVan.Entities.ProductionItem> Items { get; set; }
+
+        [Column]
+        public int ProductionId { get; set; }
+
+        [Column]
+        public DateTime? StartDate { get; set; }
+
+        public global::ValbeVan.Common.Enums.ProductionStatus Status { get => (global::ValbeVan.Common.Enums.ProductionStatus)StatusId; set => StatusId = (int)value; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        [Column]
+        public global::ValbeVan.Common.Enums.ProductionType Type { get; set; }
+
+        [Column]
+        public double Yeild { get; set; }
+
+        private EntitySet<ProductionStock> _ProductionStocks = new EntitySet<ProductionStock>();
+        [Association(Storage = "_ProductionStocks", ThisKey = "Id", OtherKey = "ProductionId")]
+        public EntitySet<ProductionStock> ProductionStocks { get => _ProductionStocks; set => _ProductionStocks.Assign(value); }
+
+        private EntityRef<RoomProduction> _RoomProduction;
+        [Association(Storage = "_RoomProduction", ThisKey = "Id", OtherKey = "ProductionId")]
+        public RoomProduction RoomProduction { get => _RoomProduction.Entity; set => _RoomProduction.Entity = value; }
+
+        /// <summary>
+        /// Stock received for the outputs against their planned quantity, in percent; 0 when
+        /// nothing was planned.
+        /// </summary>
+        public double GetYield()
+        {
+            var outputs = ProductionStocks.Where(x => x.IsOutput && x.Stock != null).ToList();
+            var planned = outputs.Sum(x => x.Quantity);
+            return planned == 0 ? 0 : outputs.Sum(x => x.Stock.StockIn) / planned * 100;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Qualifications")]
+    public class Qualification
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int QualificationId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        private EntitySet<Staff> _Staffs = new EntitySet<Staff>();
+        [Association(Storage = "_Staffs", ThisKey = "QualificationId", OtherKey = "QualificationId")]
+        public EntitySet<Staff> Staffs { get => _Staffs; set => _Staffs.Assign(value); }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Refunds")]
+    public class Refund
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int RefundId { get; set; }
+
+        [Column]
+        public string Authorized { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public decimal Net { get; set; }
+
+        [Column]
+        public decimal NetWithTax { get; set; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        [Column]
+        public decimal Tax { get; set; }
+
+        [Column]
+        public int TypeId { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+
+        private EntitySet<RefundItem> _RefundItems = new EntitySet<RefundItem>();
+        [Association(Storage = "_RefundItems", ThisKey = "RefundId", OtherKey = "RefundId")]
+        public EntitySet<RefundItem> RefundItems { get => _RefundItems; set => _RefundItems.Assign(value); }
+
+        private EntitySet<RefundLog> _RefundLogs = new EntitySet<RefundLog>();
+        [Association(Storage = "_RefundLogs", ThisKey = "RefundId", OtherKey = "RefundId")]
+        public EntitySet<RefundLog> RefundLogs { get => _RefundLogs; set => _RefundLogs.Assign(value); }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.RefundItems")]
+    public class RefundItem
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int ItemId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public decimal Discount { get; set; }
+
+        [Column]
+        public double DisplayQuantity { get; set; }
+
+        [Column]
+        public decimal Gross { get; set; }
+
+        [Column]
+        public decimal Net { get; set; }
+
+        [Column]
+        public decimal PercentageDiscount { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        [Column]
+        public int RefundId { get; set; }
+
+        [Column]
+        public double RefundedOrPending { get; set; }
+
+        [Column]
+        public int StockId { get; set; }
+
+        [Column]
+        public decimal Tax { get; set; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+
+        private EntityRef<Refund> _Refund;
+        [Association(Storage = "_Refund", ThisKey = "RefundId", OtherKey = "RefundId", IsForeignKey = true)]
+        public Refund Refund { get => _Refund.Entity; set => _Refund.Entity = value; }
+
+        private EntityRef<Stock> _Stock;
+        [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
+        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+    }
+}

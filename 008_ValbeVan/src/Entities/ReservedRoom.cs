@@ -1,0 +1,88 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.ReservedRooms")]
+    public class ReservedRoom
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public decimal Amount { get; set; }
+
+        [Column]
+        public DateTime CheckIn { get; set; }
+
+        [Column]
+        public DateTime CheckOut { get; set; }
+
+        [Column]
+        public int ExtendBy { get; set; }
+
+        [Column]
+        public int GuestId { get; set; }
+
+        [Column]
+        public bool HasCard { get; set; }
+
+        [Column]
+        public string Items { get; set; }
+
+        [Column]
+        public decimal OutstandingBalance { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public int ReservationId { get; set; }
+
+        [Column]
+        public int RoomId { get; set; }
+
+        public global::ValbeVan.Common.Enums.ReservationStatus Status { get => (global::ValbeVan.Common.Enums.ReservationStatus)StatusId; set => StatusId = (int)value; }
+
+        [Column]
+        public int StatusId { get; set; }
+
+        [Column]
+        public decimal Tax { get; set; }
+
+        [Column]
+        public int TaxModeId { get; set; }
+
+        private EntityRef<Guest> _Guest;
+        [Association(Storage = "_Guest", ThisKey = "GuestId", OtherKey = "Id", IsForeignKey = true)]
+        public Guest Guest { get => _Guest.Entity; set => _Guest.Entity = value; }
+
+        private EntitySet<Log> _Logs = new EntitySet<Log>();
+        [Association(Storage = "_Logs", ThisKey = "Id", OtherKey = "ReservedRoomId")]
+        public EntitySet<Log> Logs { get => _Logs; set => _Logs.Assign(value); }
+
+        private EntityRef<Reservation> _Reservation;
+        [Association(Storage = "_Reservation", ThisKey = "ReservationId", OtherKey = "Id", IsForeignKey = true)]
+        public Reservation Reservation { get => _Reservation.Entity; set => _Reservation.Entity = value; }
+
+        private EntitySet<ReservedRoomExtension> _ReservedRoomExtensions = new EntitySet<ReservedRoomExtension>();
+        [Association(Storage = "_ReservedRoomExtensions", ThisKey = "Id", OtherKey = "ReservedRoomId")]
+        public EntitySet<ReservedRoomExtension> ReservedRoomExtensions { get => _ReservedRoomExtensions; set => _ReservedRoomExtensions.Assign(value); }
+
+        private EntitySet<ReservedRoomJournal> _ReservedRoomJournals = new EntitySet<ReservedRoomJournal>();
+        [Association(Storage = "_ReservedRoomJournals", ThisKey = "Id", OtherKey = "ReservedRoomId")]
+        public EntitySet<ReservedRoomJournal> ReservedRoomJournals { get => _ReservedRoomJournals; set => _ReservedRoomJournals.Assign(value); }
+
+        private EntitySet<ReservedRoomLog> _ReservedRoomLogs = new EntitySet<ReservedRoomLog>();
+        [Association(Storage = "_ReservedRoomLogs", ThisKey = "Id", OtherKey = "ReservedRoomId")]
+        public EntitySet<ReservedRoomLog> ReservedRoomLogs { get => _ReservedRoomLogs; set => _ReservedRoomLogs.Assign(value); }
+
+        private EntityRef<Room> _Room;
+        [Association(Storage = "_Room", ThisKey = "RoomId", OtherKey = "Id", IsForeignKey = true)]
+        public Room Room { get => _Room.Entity; set => _Room.Entity = value; }
+
+        private EntitySet<RoomProduction> _RoomProductions = new EntitySet<RoomProduction>();
+        public EntitySet<RoomProduction> RoomProductions { get => _RoomProductions; set => _RoomProductions.Assign(value); }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.ReservedRoomChanges")]
+    public class ReservedRoomChange
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int NewRoomId { get; set; }
+
+        [Column]
+        public int OldRoomId { get; set; }
+
+        [Column]
+        public int ReservedRoomId { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+
+        private EntityRef<ReservedRoom> _ReservedRoom;
+        [Association(Storage = "_ReservedRoom", ThisKey = "ReservedRoomId", OtherKey = "Id", IsForeignKey = true)]
+        public ReservedRoom ReservedRoom { get => _ReservedRoom.Entity; set => _ReservedRoom.Entity = value; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.ReservedRoomJournals")]
+    public class ReservedRoomJournal
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int ReservedRoomJournalId { get; set; }
+
+        [Column]
+        public int JournalId { get; set; }
+
+        [Column]
+        public int ReservedRoomId { get; set; }
+
+        private EntityRef<Journal> _Journal;
+        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.RoomTypes")]
+    public class RoomType
+    {
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public string Code { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public decimal? Price { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntitySet<RoomConsumable> _RoomConsumables = new EntitySet<RoomConsumable>();
+        [Association(Storage = "_RoomConsumables", ThisKey = "Id", OtherKey = "RoomTypeId")]
+        public EntitySet<RoomConsumable> RoomConsumables { get => _RoomConsumables; set => _RoomConsumables.Assign(value); }
+
+        private EntitySet<RoomTypeProfilePrice> _RoomTypeProfilePrices = new EntitySet<RoomTypeProfilePrice>();
+        [Association(Storage = "_RoomTypeProfilePrices", ThisKey = "Id", OtherKey = "RoomTypeId")]
+        public EntitySet<RoomTypeProfilePrice> RoomTypeProfilePrices { get => _RoomTypeProfilePrices; set => _RoomTypeProfilePrices.Assign(value); }
+
+        private EntitySet<Room> _Rooms = new EntitySet<Room>();
+        [Association(Storage = "_Rooms", ThisKey = "Id", OtherKey = "RoomTypeId")]
+        public EntitySet<Room> Rooms { get => _Rooms; set => _Rooms.Assign(value); }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.SalesItems")]
+    public class SalesItem
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
+        public string Code { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string ItemType { get; set; }
+
+        [Column]
+        public string Tags { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.StaffAccounts")]
+    public class StaffAccount
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int StaffAccountId { get; set; }
+
+        [Column]
+        public int AccountId { get; set; }
+
+        [Column]
+        public int StaffId { get; set; }
+
+        private EntityRef<Account> _Account;
+        [Association(Storage = "_Account", ThisKey = "AccountId", OtherKey = "AccountId", IsForeignKey = true)]
+        public Account Account { get => _Account.Entity; set => _Account.Entity = value; }
+
+        private EntityRef<Staff> _Staff;
+        [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
+        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+    }
+}

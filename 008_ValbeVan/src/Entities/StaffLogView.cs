@@ -1,0 +1,19 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.vw_StaffLogs")]
+    public class StaffLogView
+    {
+        [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
+        public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public string Tags { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.StockAdjustmentTypes")]
+    public class StockAdjustmentType
+    {
+        [Column(IsPrimaryKey = true)]
+        public int TypeId { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.StockItemCounts")]
+    public class StockItemCount
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int StockItemCountId { get; set; }
+
+        [Column]
+        public int ItemId { get; set; }
+    }
+}

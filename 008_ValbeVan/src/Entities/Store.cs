@@ -1,0 +1,46 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Stores")]
+    public class Store
+    {
+        [Column(IsPrimaryKey = true)]
+        public int StoreId { get; set; }
+
+        [Column]
+        public bool Active { get; set; }
+
+        [Column]
+        public bool AllowSales { get; set; }
+
+        [Column]
+        public bool IsControlled { get; set; }
+
+        [Column]
+        public string Name { get; set; }
+
+        [Column]
+        public int OutletId { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntitySet<LocationGroup> _LocationGroups = new EntitySet<LocationGroup>();
+        [Association(Storage = "_LocationGroups", ThisKey = "StoreId", OtherKey = "StoreId")]
+        public EntitySet<LocationGroup> LocationGroups { get => _LocationGroups; set => _LocationGroups.Assign(value); }
+
+        private EntitySet<Location> _Locations = new EntitySet<Location>();
+        [Association(Storage = "_Locations", ThisKey = "StoreId", OtherKey = "StoreId")]
+        public EntitySet<Location> Locations { get => _Locations; set => _Locations.Assign(value); }
+
+        private EntitySet<Stock> _Stocks = new EntitySet<Stock>();
+        [Association(Storage = "_Stocks", ThisKey = "StoreId", OtherKey = "StoreId")]
+        public EntitySet<Stock> Stocks { get => _Stocks; set => _Stocks.Assign(value); }
+    }
+}

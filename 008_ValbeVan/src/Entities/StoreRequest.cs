@@ -1,0 +1,29 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.StoreRequests")]
+    public class StoreRequest
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int StoreRequestId { get; set; }
+
+        [Column]
+        public int FromStoreId { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        [Column]
+        public int ToStoreId { get; set; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

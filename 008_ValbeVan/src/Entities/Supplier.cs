@@ -1,0 +1,26 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Suppliers")]
+    public class Supplier
+    {
+        [Column(IsPrimaryKey = true)]
+        public int SupplierId { get; set; }
+
+        [Column]
+        public string Name { get; set; }
+
+        [Column]
+        public string Rep { get; set; }
+
+        [Column]
+        public int TransactorId { get; set; }
+
+        private EntityRef<Transactor> _Transactor;
+        [Association(Storage = "_Transactor", ThisKey = "TransactorId", OtherKey = "TransactorId", IsForeignKey = true)]
+        public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.Transactors")]
+    public class Transactor
+    {
+        [Column(IsPrimaryKey = true)]
+        public int TransactorId { get; set; }
+
+        [Column]
+        public string Address { get; set; }
+
+        [Column]
+        public int CustomerId { get; set; }
+
+        [Column]
+        public string EmailAddress { get; set; }
+
+        [Column]
+        public string FirstName { get; set; }
+
+        [Column]
+        public string FullName { get; set; }
+
+        [Column]
+        public DateTime LastActivityDate { get; set; }
+
+        [Column]
+        public string LastName { get; set; }
+
+        [Column]
+        public string MobileNo { get; set; }
+
+        [Column]
+        public string SearchText { get; set; }
+
+        [Column]
+        public int StaffId { get; set; }
+
+        [Column]
+        public string TaxNumber { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntityRef<Customer> _Customer;
+        [Association(Storage = "_Customer", ThisKey = "CustomerId", OtherKey = "CustomerId", IsForeignKey = true)]
+        public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
+
+        private EntitySet<Journal> _Journals = new EntitySet<Journal>();
+        [Association(Storage = "_Journals", ThisKey = "TransactorId", OtherKey = "TransactorId")]
+        public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
+
+        private EntityRef<Staff> _Staff;
+        [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
+        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+
+        private EntitySet<TransactorTag> _TransactorTags = new EntitySet<TransactorTag>();
+        [Association(Storage = "_TransactorTags", ThisKey = "TransactorId", OtherKey = "TransactorId")]
+        public EntitySet<TransactorTag> TransactorTags { get => _TransactorTags; set => _TransactorTags.Assign(value); }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.TransactorTags")]
+    public class TransactorTag
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int TransactorTagId { get; set; }
+
+        [Column]
+        public int CustomTagItemId { get; set; }
+
+        [Column]
+        public int TagItemId { get; set; }
+
+        [Column]
+        public int TransactorId { get; set; }
+
+        private EntityRef<CustomTagItem> _CustomTagItem;
+        [Association(Storage = "_CustomTagItem", ThisKey = "CustomTagItemId", OtherKey = "Id", IsForeignKey = true)]
+        public CustomTagItem CustomTagItem { get => _CustomTagItem.Entity; set => _CustomTagItem.Entity = value; }
+    }
+}

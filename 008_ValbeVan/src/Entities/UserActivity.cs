@@ -1,0 +1,20 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.UserActivities")]
+    public class UserActivity
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int UserActivityId { get; set; }
+
+        [Column]
+        public int ActivityId { get; set; }
+
+        private EntityRef<Activity> _Activity;
+        [Association(Storage = "_Activity", ThisKey = "ActivityId", OtherKey = "ActivityId", IsForeignKey = true)]
+        public Activity Activity { get => _Activity.Entity; set => _Activity.Entity = value; }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.WageFreeDays")]
+    public class WageFreeDay
+    {
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int WageFreeDayId { get; set; }
+
+        [Column]
+        public int FreeDayId { get; set; }
+
+        [Column]
+        public int ItemId { get; set; }
+
+        [Column]
+        public int WageItemId { get; set; }
+
+        private EntityRef<FreeDay> _FreeDay;
+        [Association(Storage = "_FreeDay", ThisKey = "FreeDayId", OtherKey = "Id", IsForeignKey = true)]
+        public FreeDay FreeDay { get => _FreeDay.Entity; set => _FreeDay.Entity = value; }
+
+        private EntityRef<WageItem> _WageItem;
+        [Association(Storage = "_WageItem", ThisKey = "ItemId", OtherKey = "ItemId", IsForeignKey = true)]
+        public WageItem WageItem { get => _WageItem.Entity; set => _WageItem.Entity = value; }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+
+namespace ValbeVan.Entities
+{
+    [Table(Name = "dbo.WholeSales")]
+    public class WholeSale
+    {
+        [Column(IsPrimaryKey = true)]
+        public int WholeSaleId { get; set; }
+
+        [Column]
+        public bool Active { get; set; }
+
+        [Column]
+        public decimal BulkPrice { get; set; }
+
+        [Column]
+        public string Code { get; set; }
+
+        [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public string FullDescription { get; set; }
+
+        [Column]
+        public bool Online { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public int ProductId { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        [Column]
+        public decimal RetailPrice { get; set; }
+
+        [Column]
+        public string UniversalId { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
+
+        [Column]
+        public DateTime UpdatedOn { get; set; }
+
+        private EntityRef<Product> _Product;
+        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+    }
+}

@@ -3,7 +3,7 @@ using System.Linq;
 using ValbeVan.Entities;
 using Xunit;
 
-namespace ValbeVan.Tests.ValbeVan
+namespace ValbeVan.Tests.ValbeVanCore
 {
     public class StoreDataContextTests
     {

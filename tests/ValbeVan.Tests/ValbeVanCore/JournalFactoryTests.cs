@@ -4,7 +4,7 @@ using System.Linq;
 using ValbeVan.Entities;
 using Xunit;
 
-namespace ValbeVan.Tests.ValbeVan
+namespace ValbeVan.Tests.ValbeVanCore
 {
     public class JournalFactoryTests
     {

@@ -5,7 +5,7 @@ using ValbeVan.Models.Payroll;
 using ValbeVan.Services;
 using Xunit;
 
-namespace ValbeVan.Tests.ValbeVan
+namespace ValbeVan.Tests.ValbeVanCore
 {
     public class TaxCalculationEngineTests
     {

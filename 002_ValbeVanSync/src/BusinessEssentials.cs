@@ -1,7 +1,7 @@
 namespace ValbeVan.Sync;
 
 using ValbeVan.Common.Desktop.Models;
-using ValbeVan.Common.Models;
+using ValbeVan.Common;
 
 public record BusinessEssentials
 {

@@ -1,6 +1,6 @@
 namespace ValbeVan.Sync;
 
-using ValbeVan.Common.Models;
+using ValbeVan.Common;
 
 public static class BusinessLimitsExtension
 {

@@ -1,5 +1,5 @@
 using Dapper;
-using ValbeVan.Common;
+using ValbeVan.Common.Abstractions;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -47,5 +47,11 @@ namespace ValbeVan.Sync
             IDbConnection db = CreateConnection();
             return db.QueryFirstOrDefault<T>(sql, commandTimeout: _commandTimeout);
         }
+
+        public async Task ExecuteAsync(string sql) => await CreateConnection().ExecuteAsync(sql, commandTimeout: _commandTimeout);
+
+        public async Task<List<T>> QueryAsync<T>(string sql) => (await CreateConnection().QueryAsync<T>(sql, commandTimeout: _commandTimeout)).ToList();
+
+        public async Task<T> QueryFirstOfDefaultAsync<T>(string sql) => await CreateConnection().QueryFirstOrDefaultAsync<T>(sql, commandTimeout: _commandTimeout);
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
-using ValbeVan.Common;
-using ValbeVan.Sync.Data.Shop;
+using ValbeVan.Common.Abstractions;
+using ValbeVan.Sync.Web.Models;
+using Attribute = ValbeVan.Sync.Web.Models.Attribute;
 
 namespace ValbeVan.Sync
 {

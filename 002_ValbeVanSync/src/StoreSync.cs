@@ -1,13 +1,19 @@
 namespace ValbeVan.Sync;
 
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using ValbeVan.Common.Desktop.Abstractions;
 using ValbeVan.Common.Desktop.Models;
 using ValbeVan.Common.Desktop.Services;
+using ValbeVan.Desktop.Common.Services;
+using ValbeVan.Sync.Cloud;
 using ValbeVan.Sync.Core;
 using ValbeVan.Sync.Factories;
+using ValbeVan.Sync.Services;
+using ValbeVan.Sync.Web;
 using System.Globalization;
 using System.Net;
+using System.Net.Http;
 using System.Reflection;
 
 public class StoreSync
@@ -16,9 +22,42 @@ public class StoreSync
     private readonly ILogger<StoreSync>? _mslogger;
     private readonly IBusinessApiService _businessApiService;
     private readonly TimeSpan _retrySpan = TimeSpan.FromMinutes(1);
+    private readonly IFileProvider _fileProvider;
+    private readonly CloudApiService _cloudApiService;
+    private BusinessEssentials _businessEssentials;
+    private WebStoreSync _webStore;
+    private CloudSync _cloudStore;
+
+    /// <summary>
+    /// The form the console and the service start: files on this machine, and the business and
+    /// cloud APIs over one HTTP service. The business essentials are fetched here, without retrying.
+    /// </summary>
+    public StoreSync() : this(new HttpService(new HttpFactory(new ServiceCollection().AddHttpClient().BuildServiceProvider().GetRequiredService<IHttpClientFactory>())))
+    {
+        _businessEssentials = GetBusinessEssentials(false, CancellationToken.None).GetAwaiter().GetResult();
+    }
+
+    private StoreSync(HttpService httpService) : this(new FileProvider(), new BusinessApiService(httpService))
+    {
+        _cloudApiService = new CloudApiService(httpService);
+    }
+
+    /// <summary>
+    /// Fetched on first use when the constructor did not fetch it.
+    /// </summary>
+    public BusinessEssentials BusinessEssentials => _businessEssentials ??= GetBusinessEssentials(false, CancellationToken.None).GetAwaiter().GetResult();
+
+    public bool WebStoreSyncIsActive => BusinessEssentials.WebStoreSyncEnabled;
+
+    public bool CloudSyncIsActive => BusinessEssentials.CloudSyncEnabled;
+
+    public WebStoreSync WebStore => _webStore ??= SyncToolFactory.CreateWebStoreSync(BusinessEssentials, _fileProvider);
+
+    public CloudSync CloudStore => _cloudStore ??= SyncToolFactory.CreateCloudSync(BusinessEssentials, _fileProvider, _cloudApiService);
 
     public StoreSync(IFileProvider fileProvider,IBusinessApiService businessApiService)
     {
+        _fileProvider = fileProvider;
         try
         {
             // Config Culture

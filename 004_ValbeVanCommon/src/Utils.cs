@@ -590,5 +590,7 @@ namespace ValbeVan.Common
         {
             return $"{type}-{itemId}-{wholesaleId}";
         }
+
+        public static DateTime GetDefaultLastActivityDate () => DateTime.Now.AddDays (-36500);
     }
 }

@@ -514,6 +514,19 @@ namespace ValbeVan.Objects
 
             return query.ToString();
         }
+        public static string GetInvoiceItems(int invoiceId, int currentStoreId, int batchNo)
+        {
+            var query = new StringBuilder("SELECT I.*, PL.LocationId AS CurrentLocationId, PL.Location AS CurrentLocation FROM vw_InvoiceItems AS I " +
+                $"LEFT OUTER JOIN vw_PreProductLocations AS PL ON I.SalesItemId = PL.ProductId AND I.SalesItemTypeId = 0 AND PL.StoreId = {currentStoreId} " +
+                $"WHERE I.InvoiceId = {invoiceId}");
+            if (batchNo > 0)
+            {
+                query.Append($" AND I.BatchNo = {batchNo}");
+            }
+            query.Append(" ORDER BY I.Description");
+
+            return query.ToString();
+        }
         public static string GetInvoiceItemUnits(int invoiceId)
         {
             return $"SELECT * FROM vw_InvoiceItemUnits WHERE InvoiceId = {invoiceId} ORDER BY Description";

@@ -41,11 +41,11 @@ namespace ValbeVan.Sync.Console
                 if (webStoreSynchronization.WebStoreSyncIsActive)
                 {
                     Console.WriteLine("Downloading orders from webstore...");
-                    webStoreSynchronization.WebStore.DownloadOrders();
+                    webStoreSynchronization.WebStore.DownloadOrders().GetAwaiter().GetResult();
                     Console.WriteLine("Webstore orders downloaded");
                     Console.WriteLine("");
                     Console.WriteLine("Uploading stocks to webstore...");
-                    webStoreSynchronization.WebStore.UploadStocks();
+                    webStoreSynchronization.WebStore.UploadStocks().GetAwaiter().GetResult();
                     Console.WriteLine("Webstore stocks downloaded");
                     Console.WriteLine("");
                 }
@@ -55,7 +55,7 @@ namespace ValbeVan.Sync.Console
                 if (webStoreSynchronization.CloudSyncIsActive)
                 {
                     Console.WriteLine("Running cloud synchronization...");
-                    webStoreSynchronization.CloudStore.Run();
+                    webStoreSynchronization.CloudStore.Run().GetAwaiter().GetResult();
                     Console.WriteLine("Cloud synchronization completed");
                     Console.WriteLine("");
                 }

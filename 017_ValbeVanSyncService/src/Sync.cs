@@ -84,8 +84,8 @@ namespace ValbeVan.Sync.Service
                             // sync run.
                             if (sync.WebStoreSyncIsActive)
                             {
-                                sync.WebStore.DownloadOrders();
-                                sync.WebStore.UploadStocks();
+                                sync.WebStore.DownloadOrders().GetAwaiter().GetResult();
+                                sync.WebStore.UploadStocks().GetAwaiter().GetResult();
                             }
                         }
                         catch (Exception ex)
@@ -97,7 +97,7 @@ namespace ValbeVan.Sync.Service
                         try
                         {
                             if (sync.CloudSyncIsActive)
-                                sync.CloudStore.Run();
+                                sync.CloudStore.Run().GetAwaiter().GetResult();
                         }
                         catch (Exception ex)
                         {

@@ -1,5 +1,4 @@
 using ValbeVan.Common.Abstractions;
-using ValbeVan.Common.Data.DbContexts;
 using ValbeVan.Sync.Core;
 using ValbeVan.Sync.Factories;
 using Newtonsoft.Json;

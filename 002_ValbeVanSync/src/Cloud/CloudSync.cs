@@ -1,5 +1,4 @@
 using ValbeVan.Common.Abstractions;
-using ValbeVan.Common.Data.Services;
 using ValbeVan.Common.Desktop.Abstractions;
 using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Common.Desktop.Services;

@@ -9,6 +9,7 @@ using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Cloud.Entities;
 using ValbeVan.Sync.Data.Local;
 using ValbeVan.Sync.Data.Local.Entities;
+using ValbeVan.Sync.Web.SqlGenerators;
 
 // ReSharper disable StringLiteralTypo
 

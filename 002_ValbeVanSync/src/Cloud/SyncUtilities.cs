@@ -2,7 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Local;
-using ValbeVan.Common.Utilities;
+using ValbeVan.Common;
 
 namespace ValbeVan.Sync.Cloud;
 

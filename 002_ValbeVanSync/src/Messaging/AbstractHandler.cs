@@ -3,7 +3,6 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using ValbeVan.Common.Abstractions;
 using ValbeVan.Sync.Core;
-using ValbeVan.Sync.Core.Extensions;
 using ValbeVan.Sync.Data.Local;
 using System.Threading.Tasks;
 

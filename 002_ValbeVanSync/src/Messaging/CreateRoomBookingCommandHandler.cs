@@ -1,6 +1,6 @@
 using ValbeVan.Common.Abstractions;
 using ValbeVan.Common.Events;
-using ValbeVan.Common.Utilities;
+using ValbeVan.Common;
 using ValbeVan.Sync.Core;
 
 namespace ValbeVan.Sync.Messaging;
@@ -20,8 +20,8 @@ public sealed class CreateRoomBookingCommandHandler
 
     public async Task Handle(CreateRoomBookingCommand command, FileLogger fileLogger)
     {
-        ArgumentNullException.ThrowIfNull(command);
-        ArgumentNullException.ThrowIfNull(command.Payload);
+        _ = command ?? throw new ArgumentNullException(nameof(command));
+        _ = command.Payload ?? throw new ArgumentNullException(nameof(command.Payload));
 
         var payload = command.Payload;
         Validate(payload);

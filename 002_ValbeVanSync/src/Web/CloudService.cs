@@ -1,8 +1,8 @@
 namespace ValbeVan.Sync.Web;
 
 using ValbeVan.Common.Abstractions;
-using ValbeVan.Common.Desktop.Data;
-using ValbeVan.Common.Desktop.Sql;
+using ValbeVan.Data;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 public class CloudService
 {
@@ -21,6 +21,6 @@ public class CloudService
 
     public List<InvoiceItemView> GetInvoiceItems(int invoiceId)
     {
-        return _clouddb.Query<InvoiceItemView>(SqlFactory.GetInvoiceItems(invoiceId, -1, 0));
+        return _clouddb.Query<InvoiceItemView>(SqlFactory.GetInvoiceItems(invoiceId, 0));
     }
 }

@@ -1,10 +1,11 @@
 using Microsoft.EntityFrameworkCore;
-using ValbeVan.Common.Desktop.Data;
+using ValbeVan.Data;
 using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Common.Desktop.Models;
-using ValbeVan.Common.Desktop.Sql;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 using ValbeVan.Common.Enums;
 using ValbeVan.Common.Hashing;
+using ValbeVan.Common;
 using ValbeVan.Common.Models;
 using ValbeVan.Sync.Core;
 using ValbeVan.Sync.Data.Local;
@@ -247,7 +248,7 @@ namespace ValbeVan.Sync.Web
                                 // together. It must run before the next line, which needs the
                                 // generated InvoiceId.
                                 await _localService.Context.SaveChangesAsync();
-                                await _localService.ExecuteAsync(SqlFactory.GetBatchInvoiceItemsScript(inv.InvoiceId));
+                                await _localService.ExecuteAsync(SqlFactory.GetBatchInvoiceItemsScript(inv.InvoiceId, 20));
 
 
                                 // The web order is marked downloaded only after the local save. If
@@ -279,9 +280,9 @@ namespace ValbeVan.Sync.Web
                                         {
                                             Date = DateTime.Now,
                                             OutletId = 0,
-                                            TypeId = (int)QueryType.Invoice,
+                                            TypeId = (int)SyncObject.Invoice,
                                             ObjectId = fInv.Id,
-                                            FunctionId = (int)QueryFunction.Update,
+                                            FunctionId = (int)SyncFunctions.Update,
                                             Query = sql
                                         });
                                         // The queue entry is saved apart from the invoice. A

@@ -3,7 +3,6 @@ namespace ValbeVan.Common.Enums
     public enum BackupDateType{
         LastBackup,
         LastExternalBackup,
-        LastCloudBackup,
-        cloud
+        LastCloudBackup
     }
 }

@@ -4,8 +4,8 @@ namespace ValbeVan.Common.Enums
         Risk,
         Warning,
         Secure,
-        Red,
-        Yellow,
-        Green
+        Red = Risk,
+        Yellow = Warning,
+        Green = Secure
     }
 }

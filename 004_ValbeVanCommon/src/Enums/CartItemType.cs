@@ -6,12 +6,13 @@ namespace ValbeVan.Common.Enums
         Services,
         Expenses,
         Combo,
-        Product,
-        Service,
-        Free,
+        Product = Products,
+        Service = Services,
+        Free = 6,
         Package,
         Stock,
-        Expense,
-        ComboSale
+        Expense = Expenses,
+        ComboSale = 10,
+        TestProfile
     }
 }

@@ -4,10 +4,6 @@ namespace ValbeVan.Common.Enums
     {
         Auto,
         AlwaysProxy,
-        NoCheck,
-        ForceProxy,
-        AlwaysUseProxy,
-        Force,
-        ForcedProxy
+        AlwaysUseProxy
     }
 }

@@ -21,6 +21,7 @@ namespace ValbeVan.Common.Enums
         Info,
         Error,
         ErrorLog,
-        Warning
+        Warning,
+        FETCH
     }
 }

@@ -29,6 +29,8 @@ namespace ValbeVan.Common.Enums
         Deposit,
         PosDeposit,
         Account,
-        cash
+        cash,
+        AutoBank,
+        InsuranceCover
     }
 }

@@ -40,6 +40,7 @@ namespace ValbeVan.Common.Enums
         PNG,
         JPG,
         ShowDialog,
-        Preview
+        Preview,
+        Image
     }
 }

@@ -34,6 +34,8 @@ namespace ValbeVan.Common.Enums
         A4SizeExport,
         HalfPage,
         EightySeries,
-        Portrait
+        Portrait,
+        Auto,
+        Cashier
     }
 }

@@ -425,6 +425,8 @@ namespace ValbeVan.Common.Enums
         BackUp,
         BackOffice,
         AccessControlledStockEntry,
-        Authorise
+        Authorise,
+        HRManager,
+        Developer
     }
 }

@@ -7,8 +7,10 @@ namespace ValbeVan.Common.Enums
     {
         Product,
         Service,
-        StockItem,
-        Products,
-        Services
+        StockItem = Product,
+        Products = Product,
+        Services = Service,
+        Test,
+        TestProfile
     }
 }

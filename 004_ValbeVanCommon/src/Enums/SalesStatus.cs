@@ -14,6 +14,7 @@ namespace ValbeVan.Common.Enums
         Completed,
         Served,
         Proforma,
-        Pending
+        Pending,
+        OnHold
     }
 }

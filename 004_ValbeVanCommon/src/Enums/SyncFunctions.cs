@@ -22,6 +22,7 @@ namespace ValbeVan.Common.Enums
         Remote,
         Local,
         INSERT,
-        DELETE
+        DELETE,
+        AddInvoice
     }
 }

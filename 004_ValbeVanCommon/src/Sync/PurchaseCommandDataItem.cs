@@ -12,5 +12,6 @@ namespace ValbeVan.Common.Sync {
         public decimal Quantity { get; set; }
         public decimal WholesaleQuantity { get; set; }
         public DateTime? Expiry { get; set; }
+        public string BatchNumber { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Common.Desktop.Services;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Local;
-using ValbeVan.Sync.Environment;
 
 namespace ValbeVan.Sync.Cloud.Services;
 

@@ -1,6 +1,5 @@
 namespace ValbeVan.Sync.Cloud.Services
 {
-    using Azure.Messaging.ServiceBus;
     using Microsoft.EntityFrameworkCore;
     using ValbeVan.Common.Desktop.Logging;
     using ValbeVan.Common.Desktop.Utilities;
@@ -17,7 +16,6 @@ namespace ValbeVan.Sync.Cloud.Services
     using System.Linq.Expressions;
     using System.Text.RegularExpressions;
     using System.Threading.Tasks;
-    using Query = ValbeVan.Sync.Data.Local.Entities.Query;
 
     /// <summary>
     /// Manages command(s) synchronization

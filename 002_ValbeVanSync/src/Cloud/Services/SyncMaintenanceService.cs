@@ -1,6 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using ValbeVan.Common.Desktop.Logging;
-using ValbeVan.Common.Desktop.Sql;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 using ValbeVan.Common.Desktop.Utilities;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Local;
@@ -51,7 +51,7 @@ public class SyncMaintenanceService(
 
                   + "DELETE Q FROM Queries Q JOIN Outlets O ON Q.OutletId = O.OutletId WHERE O.Active = 0; ";
                   
-        var rows = await _cloudService.ExecuteAsync(xql);
+        await _cloudService.ExecuteAsync(xql);
         _logger.LogLine("Cleared, moving on...");
         _logger.AddSpace();
         _logger.SaveLog();
@@ -72,7 +72,7 @@ public class SyncMaintenanceService(
         
         var xql = SqlFactory.ProductCodeCleanUp.GetCloudScript();
         
-        var rows = await _cloudService.ExecuteAsync(xql);
+        await _cloudService.ExecuteAsync(xql);
 
         _logger.LogLine("Clean up complete, moving on...");
         _logger.AddSpace();

@@ -4,7 +4,7 @@ using Microsoft.EntityFrameworkCore;
 using ValbeVan.Common.Desktop;
 using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Common.Desktop.Models;
-using ValbeVan.Common.Desktop.Sql;
+using SqlFactory = ValbeVan.Objects.SqlFactory;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Cloud.Entities;
 using ValbeVan.Sync.Data.Local;

@@ -113,9 +113,9 @@ public class TransferSyncService : ITransferSyncService
                             // local status.
                             _cloudService.Context.Commands.Add(new Command()
                             {
-                                Type = Data.Cloud.Enums.CommandType.OutletTransfer,
+                                Type = (int)Data.Cloud.Enums.CommandType.OutletTransfer,
                                 Description = $"Outlet Transfer {transObj.TransferNo}: From {transObj.FromOutlet.Name} to {transObj.ToOutlet.Name}",
-                                Status = Data.Cloud.Enums.CommandStatus.InProgress,
+                                Status = (int)Data.Cloud.Enums.CommandStatus.InProgress,
                                 DataJson = itm.Query,
                                 FromOutletId = transObj.FromOutlet.Id,
                                 OutletId = transObj.ToOutlet.Id,

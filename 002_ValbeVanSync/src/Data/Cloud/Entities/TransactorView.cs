@@ -1,0 +1,8 @@
+namespace ValbeVan.Sync.Data.Cloud.Entities;
+
+public class TransactorView
+{
+    public string Id { get; set; }
+
+    public DateTime UpdatedOn { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace ValbeVan.Sync.Data.Local.Entities;
+
+public class Qualification
+{
+    public int Id { get; set; }
+}

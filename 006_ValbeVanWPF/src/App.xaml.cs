@@ -4,7 +4,6 @@ using ValbeVan.Common.Extensions;
 using WinForms = System.Windows.Forms;
 using ValbeVan.Entities;
 using ValbeVan.Models;
-using DevC;
 using Newtonsoft.Json;
 using System;
 using System.IO.Ports;
@@ -14,34 +13,14 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using System.Windows.Forms;
 using FirstFloor.ModernUI.Windows.Controls;
-using ValbeVan.Common.Data;
-using ValbeVan.Common.Linq.Queries.Shared;
-using ValbeVan.Common.Linq.Queries.Purchases;
-using ValbeVan.Entities.Stock;
-using ValbeVan.Common.Linq;
 using FirstFloor.ModernUI.Presentation;
 using ValbeVan.Common.Desktop.Models;
-using ValbeVan.Common.Linq.Queries.Accounts;
-using Moniepoint.Device;
-using Moniepoint.NET.SDK.Models;
 using System.Data.SqlClient;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using Microsoft.Web.WebView2.Wpf;
-using ValbeVan.Common.Integration;
-using ValbeVan.Common.Mail;
-using ValbeVan.Common.Notifications;
-using ValbeVan.Common.Libs;
 using System.Windows.Controls;
 using ValbeVan.Common.Desktop;
-using ValbeVan.Backup.Servers;
-using ValbeVan.Backup.Models;
-using ValbeVan.Backup.Helpers;
-using ValbeVan.Backup.Sources;
-using ValbeVan.Backup.Extensions;
-using ValbeVan.Backup.Executors;
-using ValbeVan.Success.Services;
-using ValbeVan.Success;
 
 namespace ValbeVan.WPF
 {
@@ -83,11 +62,11 @@ namespace ValbeVan.WPF
             // version's settings. The flag is cleared and saved straight away, so the copy runs
             // only while UpgradeNow reads true and later values are not overwritten on the next
             // start.
-            if (Properties.Settings.Default.UpgradeNow)
+            if (WPF.Properties.Settings.Default.UpgradeNow)
             {
-                Properties.Settings.Default.Upgrade();
-                Properties.Settings.Default.UpgradeNow = false;
-                Properties.Settings.Default.Save();
+                WPF.Properties.Settings.Default.Upgrade();
+                WPF.Properties.Settings.Default.UpgradeNow = false;
+                WPF.Properties.Settings.Default.Save();
             }
         }
 
@@ -168,17 +147,17 @@ namespace ValbeVan.WPF
             {
                 // This builds a new PrintSettings on every read, so changing its fields does not
                 // store anything. Assign the whole object back to the property to save it.
-                return new PrintSettings { Name = Properties.Settings.Default.Printer, PageWidth = Properties.Settings.Default.PageWidth, Copies = Properties.Settings.Default.ReceiptCopies };
+                return new PrintSettings { Name = WPF.Properties.Settings.Default.Printer, PageWidth = WPF.Properties.Settings.Default.PageWidth, Copies = WPF.Properties.Settings.Default.ReceiptCopies };
             }
             set
             {
                 // Each setter that writes to Properties.Settings calls Save at once, so the value
                 // is kept across restarts.
-                Properties.Settings.Default.Printer = value.Name;
-                Properties.Settings.Default.PageWidth = value.PageWidth;
-                Properties.Settings.Default.ReceiptCopies = value.Copies;
+                WPF.Properties.Settings.Default.Printer = value.Name;
+                WPF.Properties.Settings.Default.PageWidth = value.PageWidth;
+                WPF.Properties.Settings.Default.ReceiptCopies = value.Copies;
 
-                Properties.Settings.Default.Save();
+                WPF.Properties.Settings.Default.Save();
             }
         }
 
@@ -187,8 +166,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static string BarcodePrinterNameOld
         {
-            get { return Properties.Settings.Default.BarcodePrinter; }
-            set { Properties.Settings.Default.BarcodePrinter = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.BarcodePrinter; }
+            set { WPF.Properties.Settings.Default.BarcodePrinter = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The POSTerminal provider
@@ -202,27 +181,27 @@ namespace ValbeVan.WPF
                 // A stored number with no matching enum member still casts without error.
                 return new PosTerminalSettings
                 {
-                    Provider = (POSTerminalProviders)Properties.Settings.Default.POSTerminalProvider,
-                    BankAccount = Properties.Settings.Default.POSDefaultBank,
-                    TerminalSerialNo = Properties.Settings.Default.TerminalSerialNo,
-                    CommPort = Properties.Settings.Default.SerialPort,
-                    ConnectionMode = (POSTerminalConnection)Properties.Settings.Default.ConnectionMode,
-                    TcpSettings = new TcpSettings(Properties.Settings.Default.TerminalTcpHost, Properties.Settings.Default.TerminalTcpPort),
+                    Provider = (POSTerminalProviders)WPF.Properties.Settings.Default.POSTerminalProvider,
+                    BankAccount = WPF.Properties.Settings.Default.POSDefaultBank,
+                    TerminalSerialNo = WPF.Properties.Settings.Default.TerminalSerialNo,
+                    CommPort = WPF.Properties.Settings.Default.SerialPort,
+                    ConnectionMode = (POSTerminalConnection)WPF.Properties.Settings.Default.ConnectionMode,
+                    TcpSettings = new TcpSettings(WPF.Properties.Settings.Default.TerminalTcpHost, WPF.Properties.Settings.Default.TerminalTcpPort),
                 };
             }
             set
             {
-                Properties.Settings.Default.POSTerminalProvider = (int)value.Provider;
-                Properties.Settings.Default.POSDefaultBank = value.BankAccount;
-                Properties.Settings.Default.TerminalSerialNo = value.TerminalSerialNo;
-                Properties.Settings.Default.SerialPort = value.CommPort;
-                Properties.Settings.Default.ConnectionMode = (int)value.ConnectionMode;
+                WPF.Properties.Settings.Default.POSTerminalProvider = (int)value.Provider;
+                WPF.Properties.Settings.Default.POSDefaultBank = value.BankAccount;
+                WPF.Properties.Settings.Default.TerminalSerialNo = value.TerminalSerialNo;
+                WPF.Properties.Settings.Default.SerialPort = value.CommPort;
+                WPF.Properties.Settings.Default.ConnectionMode = (int)value.ConnectionMode;
 
                 //Tcp Settings
-                Properties.Settings.Default.TerminalTcpHost = value.TcpSettings.Host;
-                Properties.Settings.Default.TerminalTcpPort = value.TcpSettings.Port;
+                WPF.Properties.Settings.Default.TerminalTcpHost = value.TcpSettings.Host;
+                WPF.Properties.Settings.Default.TerminalTcpPort = value.TcpSettings.Port;
 
-                Properties.Settings.Default.Save();
+                WPF.Properties.Settings.Default.Save();
             }
         }
 
@@ -235,19 +214,19 @@ namespace ValbeVan.WPF
                 // setter writes values as given, so a stored TTL of 0 still reads back as 30.
                 return new ProxyServerSettings()
                 {
-                    ProxyServerUrl = Properties.Settings.Default.ProxyServerUrl ?? "",
-                    InternetProbeUrl = Properties.Settings.Default.InternetProbeUrl ?? "https://www.google.com",
-                    InternetCheckMode = (InternetCheckMode)Properties.Settings.Default.InternetCheckMode,
-                    InternetCacheTtlMinutes = Properties.Settings.Default.InternetCacheTtlMinutes > 0 ? Properties.Settings.Default.InternetCacheTtlMinutes : 30,
+                    ProxyServerUrl = WPF.Properties.Settings.Default.ProxyServerUrl ?? "",
+                    InternetProbeUrl = WPF.Properties.Settings.Default.InternetProbeUrl ?? "https://www.google.com",
+                    InternetCheckMode = (InternetCheckMode)WPF.Properties.Settings.Default.InternetCheckMode,
+                    InternetCacheTtlMinutes = WPF.Properties.Settings.Default.InternetCacheTtlMinutes > 0 ? WPF.Properties.Settings.Default.InternetCacheTtlMinutes : 30,
                 };
             }
             set
             {
-                Properties.Settings.Default.ProxyServerUrl = value.ProxyServerUrl;
-                Properties.Settings.Default.InternetProbeUrl = value.InternetProbeUrl;
-                Properties.Settings.Default.InternetCheckMode = (int)value.InternetCheckMode;
-                Properties.Settings.Default.InternetCacheTtlMinutes = value.InternetCacheTtlMinutes;
-                Properties.Settings.Default.Save();
+                WPF.Properties.Settings.Default.ProxyServerUrl = value.ProxyServerUrl;
+                WPF.Properties.Settings.Default.InternetProbeUrl = value.InternetProbeUrl;
+                WPF.Properties.Settings.Default.InternetCheckMode = (int)value.InternetCheckMode;
+                WPF.Properties.Settings.Default.InternetCacheTtlMinutes = value.InternetCacheTtlMinutes;
+                WPF.Properties.Settings.Default.Save();
             }
         }
 
@@ -256,8 +235,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static string PoleDisplayPort
         {
-            get { return Properties.Settings.Default.PoleDisplayPort; }
-            set { Properties.Settings.Default.PoleDisplayPort = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.PoleDisplayPort; }
+            set { WPF.Properties.Settings.Default.PoleDisplayPort = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The default pricing profile
@@ -265,8 +244,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int DefaultPriceProfileIdOld
         {
-            get { return Properties.Settings.Default.DefaultPriceProfileId; }
-            set { Properties.Settings.Default.DefaultPriceProfileId = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.DefaultPriceProfileId; }
+            set { WPF.Properties.Settings.Default.DefaultPriceProfileId = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The default print size
@@ -276,9 +255,9 @@ namespace ValbeVan.WPF
         {
             get
             {
-                return Properties.Settings.Default.DefaultPrintSize;
+                return WPF.Properties.Settings.Default.DefaultPrintSize;
             }
-            set { Properties.Settings.Default.DefaultPrintSize = value; Properties.Settings.Default.Save(); }
+            set { WPF.Properties.Settings.Default.DefaultPrintSize = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The default supply store
@@ -286,8 +265,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int DefaultSupplyStoreOld
         {
-            get { return Properties.Settings.Default.DefaultSupplyStore; }
-            set { Properties.Settings.Default.DefaultSupplyStore = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.DefaultSupplyStore; }
+            set { WPF.Properties.Settings.Default.DefaultSupplyStore = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The default department
@@ -295,8 +274,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int DefaultDepartmentOld
         {
-            get { return Properties.Settings.Default.DefaultDepartment; }
-            set { Properties.Settings.Default.DefaultDepartment = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.DefaultDepartment; }
+            set { WPF.Properties.Settings.Default.DefaultDepartment = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The number of days to be used in getting item history
@@ -304,8 +283,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int PurchaseHistoryDays
         {
-            get { return Properties.Settings.Default.PurchaseHistoryDays; }
-            set { Properties.Settings.Default.PurchaseHistoryDays = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.PurchaseHistoryDays; }
+            set { WPF.Properties.Settings.Default.PurchaseHistoryDays = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> True if the price-checker mode is on
@@ -313,8 +292,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static bool PriceChecker
         {
-            get { return Properties.Settings.Default.PriceChecker; }
-            set { Properties.Settings.Default.PriceChecker = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.PriceChecker; }
+            set { WPF.Properties.Settings.Default.PriceChecker = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The stock minimum delay
@@ -322,8 +301,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static DateTime StockNotificationDelay
         {
-            get { return Properties.Settings.Default.StockNotificationDelay; }
-            set { Properties.Settings.Default.StockNotificationDelay = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.StockNotificationDelay; }
+            set { WPF.Properties.Settings.Default.StockNotificationDelay = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The outlet id - mainly for people that have stock but do not access the foundation level screens
@@ -455,8 +434,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static DateTime DailyNotificationDate
         {
-            get { return Properties.Settings.Default.DailyNotificationDate; }
-            set { Properties.Settings.Default.DailyNotificationDate = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.DailyNotificationDate; }
+            set { WPF.Properties.Settings.Default.DailyNotificationDate = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The last opened/used purchase store
@@ -464,8 +443,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int LastPurchaseStore
         {
-            get { return Properties.Settings.Default.LastPurchaseStore; }
-            set { Properties.Settings.Default.LastPurchaseStore = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.LastPurchaseStore; }
+            set { WPF.Properties.Settings.Default.LastPurchaseStore = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The last opened/used store transfer from-store
@@ -473,8 +452,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int LastStoreTransferFromStore
         {
-            get { return Properties.Settings.Default.LastStoreTransferFromStore; }
-            set { Properties.Settings.Default.LastStoreTransferFromStore = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.LastStoreTransferFromStore; }
+            set { WPF.Properties.Settings.Default.LastStoreTransferFromStore = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The last opened/used store transfer to-store
@@ -482,8 +461,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int LastStoreTransferToStore
         {
-            get { return Properties.Settings.Default.LastStoreTransferToStore; }
-            set { Properties.Settings.Default.LastStoreTransferToStore = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.LastStoreTransferToStore; }
+            set { WPF.Properties.Settings.Default.LastStoreTransferToStore = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The last opened/used outlet transfer store
@@ -491,8 +470,8 @@ namespace ValbeVan.WPF
         /// </summary>
         public static int LastOutletTransferStore
         {
-            get { return Properties.Settings.Default.LastOutletTransferStore; }
-            set { Properties.Settings.Default.LastOutletTransferStore = value; Properties.Settings.Default.Save(); }
+            get { return WPF.Properties.Settings.Default.LastOutletTransferStore; }
+            set { WPF.Properties.Settings.Default.LastOutletTransferStore = value; WPF.Properties.Settings.Default.Save(); }
         }
 
         /// <summary> The pending stock transfer to another store

@@ -19,10 +19,10 @@ using System.Data;
 using System.Data.OleDb;
 using ValbeVan.Common;
 using Forms = System.Windows.Forms;
-using moniepoint;
 
 namespace ValbeVan.WPF
 {
+    using Account = ValbeVan.Entities.Account;
     //contains commonly used methods -------------------------
     public static class Common
     {
@@ -82,12 +82,12 @@ namespace ValbeVan.WPF
             return false;
         }
 
-        public static PaymentModel GetPayment(decimal amount, PaymentMode paymentMode, bool authorize, bool bypassBankControl, string customerName, int customerId = 0)
+        public static PaymentModel GetPayment(decimal amount, PaymentMode paymentMode, bool authorize = false, bool bypassBankControl = false, string customerName = null, int customerId = 0)
         {
             return GetPayment(amount, paymentMode, authorize, Shared.GetBankAccounts(), bypassBankControl, customerName, customerId);
         }
 
-        public static PaymentModel GetPayment(decimal amount, PaymentMode paymentMode, bool authorize, List<Account> bankAccounts, bool bypassBankControl, string customerName, int customerId = 0)
+        public static PaymentModel GetPayment(decimal amount, PaymentMode paymentMode, bool authorize, List<Account> bankAccounts, bool bypassBankControl = false, string customerName = null, int customerId = 0)
         {
             // Cash needs no dialog: the whole amount is taken as cash and posted to account 1.
             if (paymentMode == PaymentMode.Cash)
@@ -442,6 +442,13 @@ namespace ValbeVan.WPF
                 new ExcelDocument(diag.FileName).Export(models, filter, title);
             }
         }
+
+        /// <summary>
+        /// The print mode a menu item carries in its Uid, as the print menus set it.
+        /// </summary>
+        public static PrintMode Mode(string uid) => (PrintMode)Convert.ToInt16(uid);
+
+        public static PrintMode Pmode(MenuItem item) => Mode(item.Uid);
 
         public static void Print(string rdlcFileName, ReportData data, PrintMode PrintMode, PrintOrientations orientation = PrintOrientations.Portrait, PrintSize printSize = PrintSize.System)
         {

@@ -13,6 +13,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     public partial class Dispensary
     {
         List<StaffView> _staffs;
@@ -139,7 +140,7 @@ namespace ValbeVan.WPF
                 Staffs st = new Staffs();
                 // The staff list is fetched once on load; Refresh only clears the filter and does
                 // not fetch it again.
-                _staffs = st.GetStaffViews(true, false, true, 0, 0, "");
+                _staffs = st.GetStaffViews(0);
 
                 Staffs = _staffs;   
                 txtQ.Focus();

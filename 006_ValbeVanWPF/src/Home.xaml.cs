@@ -18,10 +18,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Location = ValbeVan.Common.Enums.Location;
 
 namespace ValbeVan.WPF
 {
+    using PriceProfileDialog = ValbeVan.WPF.Dialogs.PriceProfileDialog;
     /// <summary>
     /// Interaction logic for Home.xaml
     /// </summary>
@@ -1269,7 +1269,7 @@ namespace ValbeVan.WPF
             try
             {
                 var repo = new Repository.Stocks();
-                var dlg = new ValbeVan.WPF.Sales.PackInvoiceDialog(repo.GetUnpackedProformas().Select(x => new ListItem { Id = x.InvoiceId, Description = x.Description}).ToList(), new());
+                var dlg = new ValbeVan.WPF.Sales.PackInvoiceDialog(repo.GetUnpackedProformas().Select(x => new ListItem { Id = x.InvoiceId, Description = x.Description}).ToList());
 
                 dlg.ShowDialog();
                 if (dlg.DialogResult == true)

@@ -55,7 +55,7 @@ namespace ValbeVan.WPF
                 // A value of 0 means the print size was never set, so it falls back to size 1.
                 if (App.DefaultPrintSize == 0) App.DefaultPrintSize = 1; //default to 80mm
 
-                App.Log();
+                App.Log(string.Empty);
                 App.Log("application started");
             }
             catch (Exception ex)
@@ -188,7 +188,7 @@ namespace ValbeVan.WPF
                 // set up pos system
                 GetCurrentSystem();
 
-                App.PriceProfileIsActive = Shared.PriceProfileIsActive(Permissions.PriceProfile);
+                App.PriceProfileIsActive = Shared.PriceProfileIsActive(Roles.CustomerPriceProfile);
 
                 // A failure to write the connections file is ignored and does not stop startup.
                 try

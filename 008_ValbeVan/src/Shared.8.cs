@@ -147,6 +147,18 @@ namespace ValbeVan
             };
         }
 
+        /// <summary>
+        /// The connection modes a terminal provider offers, as the POS settings screen reads them.
+        /// </summary>
+        public static List<ListItem> GetPosConnectionModes(bool serial, bool remote, bool tcp)
+        {
+            var modes = new List<ListItem>();
+            if (serial) modes.Add(new ListItem { Id = (int)POSTerminalConnection.Serial, Description = "Serial Port" });
+            if (remote) modes.Add(new ListItem { Id = (int)POSTerminalConnection.Remote, Description = "Remote" });
+            if (tcp) modes.Add(new ListItem { Id = (int)POSTerminalConnection.Tcp, Description = "TCP/IP" });
+            return modes;
+        }
+
         public static void ReleaseBankDeposits(params int[] deposits)
         {
             // With no ids given, the command is skipped, because "IN ()" is not valid SQL.

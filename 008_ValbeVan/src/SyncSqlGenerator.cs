@@ -911,6 +911,10 @@ namespace ValbeVan
             _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = transfer.Transfer.DestinationId, TypeId = (int)SyncObject.OutletTransfer, ObjectId = transfer.Transfer.TransferId, Query = GetTransferSQL(transfer), Ref = transfer.Transfer.TransferNo });
             _db.SubmitChanges();
         }
+        public void GenerateTransferCommand(IEnumerable<OutletTransferViewModel> transfers)
+        {
+            Generate(transfers);
+        }
         public void Generate(IEnumerable<OutletTransferViewModel> transfers)
         {
             if (!_sync) return;

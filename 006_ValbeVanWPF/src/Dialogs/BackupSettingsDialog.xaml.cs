@@ -1,5 +1,6 @@
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Desktop.Models;
+using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

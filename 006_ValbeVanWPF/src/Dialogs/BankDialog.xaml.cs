@@ -10,6 +10,7 @@ using ValbeVan.WPF.Dialogs.BankPayment;
 
 namespace ValbeVan.WPF.Dialogs
 {
+    using Account = ValbeVan.Repository.Account;
     public partial class BankDialog : FirstFloor.ModernUI.Windows.Controls.ModernDialog, IPaymentDialog
     {
         private readonly decimal _amountPayable;

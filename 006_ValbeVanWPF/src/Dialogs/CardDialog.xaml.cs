@@ -10,6 +10,7 @@ using ValbeVan.ECR;
 using ValbeVan.Entities;
 using System.Threading.Tasks;
 using ValbeVan.Common.Desktop.Services;
+using ValbeVan.Common;
 
 namespace ValbeVan.WPF.Dialogs
 {

@@ -9,8 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Enums;
-using ValbeVan.WPF.Shared;
-using Shared = ValbeVan.Common.Shared;
+using Shared = ValbeVan.Shared;
 
 namespace ValbeVan.WPF.Dialogs
 {

@@ -8,10 +8,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Dev_C_Sharp;
 
 #nullable disable
 namespace ValbeVan.WPF.Dialogs
 {
+    using Hotel = ValbeVan.Repository.Hotel;
     /// <summary>
     /// Interaction logic for ManageCardsDialog.xaml
     /// </summary>

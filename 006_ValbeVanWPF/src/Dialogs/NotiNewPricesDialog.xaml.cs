@@ -98,7 +98,7 @@ namespace ValbeVan.WPF.Dialogs
                 if (lst.SelectedIndex >= 0)
                 {
                     var model = (LastPriceDateView)lst.SelectedItem;
-                    var mode = (Common.Enums.BarcodePrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
+                    var mode = (ValbeVan.Common.Enums.BarcodePrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
                     // Falls back to the product's own price when no profile is picked or the
                     // profile has no price for it.
                     decimal price = model.Price;
@@ -167,9 +167,9 @@ namespace ValbeVan.WPF.Dialogs
                             BarcodeImage = ImageToByte(new System.Drawing.Bitmap(GenerateBarcode(model.Code, true))),
                         }))
                     {
-                        Action = Common.Enums.PrintMode.Print,
-                        Orientation = Common.Enums.PrintOrientations.Auto,
-                        Size = Common.Enums.PrintSize.Small,
+                        Action = ValbeVan.Common.Enums.PrintMode.Print,
+                        Orientation = ValbeVan.Common.Enums.PrintOrientations.Auto,
+                        Size = ValbeVan.Common.Enums.PrintSize.Small,
                         PrinterName = App.AppSettings.ReceiptPrinter.Name,
                         PageWidth = App.AppSettings.ReceiptPrinter.PageWidth
                     };

@@ -9,6 +9,7 @@ using System.Windows.Data;
 
 namespace ValbeVan.WPF.Dialogs
 {
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for NotiSchedulesDialog.xaml
     /// </summary>

@@ -237,7 +237,7 @@ namespace ValbeVan.WPF.Dialogs
                 {
 
                     // Use UserDialog to verify user authentication
-                    var userDialog = new UserDialog(Common.Enums.Roles.Manager);
+                    var userDialog = new UserDialog(ValbeVan.Common.Enums.Roles.Manager);
                     userDialog.ShowDialog();
 
                     // Only an explicit false cancels the save; a null DialogResult from the

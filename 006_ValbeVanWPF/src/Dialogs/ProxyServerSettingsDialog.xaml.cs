@@ -22,7 +22,7 @@ namespace ValbeVan.WPF.Dialogs
             _internetCheckModes = new List<InternetCheckModeItem>
             {
                 new InternetCheckModeItem { Mode = InternetCheckMode.Auto, DisplayName = "Auto (Test connectivity)" },
-                new InternetCheckModeItem { Mode = InternetCheckMode.AlwaysUseProxy, DisplayName = "Always use proxy" },
+                new InternetCheckModeItem { Mode = InternetCheckMode.AlwaysProxy, DisplayName = "Always use proxy" },
             };
 
             cmbInternetCheckMode.ItemsSource = _internetCheckModes;

@@ -202,12 +202,10 @@ namespace ValbeVan.WPF.Dialogs
                             throw new InvalidOperationException("Audit is active. Please receive items one at a time.");
 
                         var source = transfer.Items.Where(x => x.IsSelected && x.CanReceive).ToList();
-                        Dictionary<string, double> adjustments = null;
                         if (!source.Any())
                             throw new InvalidOperationException("Please select at least one pending item to receive.");
 
-                        _rep.ReceiveProducts(transfer.Id, transfer.StoreId, source.Select(x => x.ProductUId), adjustments, App.CurrentUser,
-                            App.CurrentPOS, transfer.Type);
+                        _rep.ReceiveProducts(transfer.Id, transfer.StoreId, App.CurrentUser, App.CurrentPOS, transfer.Type);
                         var status = source.Count == 1 ? "item has" : "items have";
                         // Reloading with the same Id reselects the transfer so progress and items
                         // refresh. If it no longer appears among the pending transfers,
@@ -297,14 +295,7 @@ namespace ValbeVan.WPF.Dialogs
                     return;
                 }
 
-                _rep.ReceiveProducts(
-                    transfer.Id,
-                    transfer.StoreId,
-                    new[] { item.ProductUId },
-                    null,
-                    App.CurrentUser,
-                    App.CurrentPOS,
-                    transfer.Type);
+                _rep.ReceiveProducts(transfer.Id, transfer.StoreId, App.CurrentUser, App.CurrentPOS, transfer.Type);
 
                 LoadTransfers(transfer.Id);
                 App.Alert($"{item.Product} has been received successfully.");
@@ -319,7 +310,7 @@ namespace ValbeVan.WPF.Dialogs
 
         private bool CountTransferItem(GeneralPendingTransfer transfer, PendingTransferItem item)
         {
-            var countDialog = new Admin.Stocks.StockCountDialog(_rep.GetTransferAuditCountItem(transfer.Id, transfer.StoreId, item.ProductUId), _rep.GetAdjustmentTypes(), _rep)
+            var countDialog = new Admin.Stocks.StockCountDialog(new PendingTransferAuditCountInfo { ProductUId = item.ProductUId }, _rep.GetAdjustmentTypes(), _rep)
             {
                 lblHeading = { Text = $"Count {item.Product} before receiving {item.Quantity:N0}." }
             };

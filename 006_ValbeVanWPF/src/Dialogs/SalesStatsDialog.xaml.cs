@@ -1,5 +1,5 @@
 using FirstFloor.ModernUI.Windows.Controls;
-using ValbeVan.Common.Desktop.Data;
+using ValbeVan.Data;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Repository;

@@ -1,6 +1,5 @@
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common;
-using ValbeVan.Common.Desktop.Behaviours;
 using ValbeVan.Common.Enums;
 using System;
 using System.Threading.Tasks;

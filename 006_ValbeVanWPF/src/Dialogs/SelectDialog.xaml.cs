@@ -12,6 +12,7 @@ using System.Windows.Controls;
 
 namespace ValbeVan.WPF.Dialogs
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     /// <summary>
     /// Interaction logic for InputSelectDialog.xaml
     /// </summary>

@@ -3,11 +3,11 @@ using System.Linq;
 using System.Windows.Controls;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Models;
-using ValbeVan.WPF.Shared;
-using Shared = ValbeVan.Common.Shared;
+using Shared = ValbeVan.Shared;
 
 namespace ValbeVan.WPF.Dialogs
 {
+    using SerialPortHelper = CALVONOR.ECRPlugin.SerialPortHelper;
     /// <summary>
     /// Interaction logic for SerialPortDialog.xaml
     /// </summary>

@@ -6,7 +6,7 @@ using ValbeVan.Common.Enums;
 using ValbeVan.Common.Models;
 using ValbeVan.Entities;
 using ValbeVan.Enums;
-using Shared = ValbeVan.Common.Shared;
+using Shared = ValbeVan.Shared;
 
 namespace ValbeVan.WPF.Dialogs
 {

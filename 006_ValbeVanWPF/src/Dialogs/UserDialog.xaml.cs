@@ -122,7 +122,7 @@ namespace ValbeVan.WPF.Dialogs
 
                     // Only the Invalid status is rejected; any other password status counts as a
                     // successful login here.
-                    if(Shared.UserIsValid(txtUser.Text, txtPassword.Password, ref appConfig, ref dbUser) == PasswordStatus.Invalid)
+                    if(Shared.UserIsValid(txtUser.Text, txtPassword.Password, ref appConfig, out dbUser) == PasswordStatus.Invalid)
                     {
                         throw new InvalidOperationException("Username and/or password is invalid, please try again");
                     }

@@ -1,6 +1,6 @@
 namespace ValbeVan.WPF.Sales
 {
-    using Entities;
+    using ValbeVan.Entities;
     using FirstFloor.ModernUI.Windows.Controls;
     using ValbeVan.Common.Utilities;
     using System;
@@ -8,6 +8,7 @@ namespace ValbeVan.WPF.Sales
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
+    using ValbeVan.Common;
 
     public partial class CustomerDialog : ModernDialog
     {

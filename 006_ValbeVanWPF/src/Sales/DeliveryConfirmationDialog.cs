@@ -1,8 +1,8 @@
 namespace ValbeVan.WPF.Sales
 {
-    using Entities;
+    using ValbeVan.Entities;
     using FirstFloor.ModernUI.Windows.Controls;
-    using Repository;
+    using ValbeVan.Repository;
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;

@@ -11,6 +11,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Sales
 {
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for ExpenseDialog.xaml
     /// </summary>

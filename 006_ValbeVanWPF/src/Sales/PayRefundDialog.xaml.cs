@@ -8,7 +8,6 @@ using System.Windows.Data;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
-using ValbeVan.Utils;
 using ValbeVan.WPF.Dialogs;
 
 #endregion

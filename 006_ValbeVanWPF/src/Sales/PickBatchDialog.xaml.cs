@@ -40,7 +40,7 @@ namespace ValbeVan.WPF.Sales
                 // Batch 0 loads every batch, and the combo is shown to filter by one.
                 if (batchNo == 0)
                 {
-                    cmbBatches.ItemsSource = repo.GetInvoiceBatches(invoiceId, true);
+                    cmbBatches.ItemsSource = repo.GetInvoiceBatches(invoiceId);
                     cmbBatches.SelectedIndex = 0;
                     cmbBatches.Visibility = Visibility.Visible;
                 }

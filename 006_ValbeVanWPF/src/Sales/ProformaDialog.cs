@@ -10,7 +10,6 @@ using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Printing;
 using DialogResult = System.Windows.Forms.DialogResult;
 using Label = System.Windows.Controls.Label;
 using MessageBoxResult = System.Windows.MessageBoxResult;
@@ -20,6 +19,8 @@ using ValbeVan.WPF.Accounting.Accounts;
 
 namespace ValbeVan.WPF.Sales
 {
+    using ListItem = ValbeVan.Entities.ListItem;
+    using Account = ValbeVan.Repository.Account;
     public partial class ProformaDialog : ModernDialog
     {
         private readonly Stocks _rep;

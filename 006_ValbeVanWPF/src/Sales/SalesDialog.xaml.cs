@@ -296,7 +296,7 @@ namespace ValbeVan.WPF.Sales
                 {
                     throw new InvalidOperationException("The selected customer is not authorized for credit sales, please select another customer or change payment mode");
                 }
-                Cart = Common.AddPaymentToCart(mode, Cart, Cart.Customer.Name, Cart.Customer?.Id ?? 0, false);
+                Cart = (Cart)Common.AddPaymentToCart(mode, Cart, Cart.Customer.Name, Cart.Customer?.Id ?? 0, false);
                 if (Cart.Payments.Any(x => x.Type == PaymentMode.Credit))
                 {
                     SetOneCustomer(new CustomerModel(Cart.Customer));
@@ -346,7 +346,7 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                var diag = new CustomerDialog(new Customers());
+                var diag = new CustomerDialog();
                 diag.txtCode.Text = cmbCustomers.Text.ToLower() == "cash customer" ? "" : cmbCustomers.Text;
                 diag.ShowDialog();
                 if (diag.DialogResult.GetValueOrDefault())
@@ -403,7 +403,7 @@ namespace ValbeVan.WPF.Sales
                     throw new InvalidOperationException("You must select a sales agent to complete this transaction");
                 }
                 Cart.Date                = Shared.Now;
-                Cart 	= Common.SetPrintType((PrintSize)cmbPrint.SelectedIndex, Cart);
+                Cart 	= (Cart)Common.SetPrintType((PrintSize)cmbPrint.SelectedIndex, Cart);
 
                 var receipt = string.Empty;
                 if (_tableMode)

@@ -1,6 +1,5 @@
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Desktop.Utilities;
-using ValbeVan.Common.SQL;
 using ValbeVan.Entities;
 using ValbeVan.WPF.Admin.Transactors;
 using System;
@@ -80,7 +79,7 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                var dlg = new CustomerDialog(new Repository());
+                var dlg = new CustomerDialog();
                 dlg.ShowDialog();
                 // Reloads only when the new customer was saved, so it shows in the list.
                 if (dlg.DialogResult.GetValueOrDefault()) LoadCustomers();

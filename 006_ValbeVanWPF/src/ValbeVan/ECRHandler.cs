@@ -309,10 +309,10 @@ namespace ValbeVan
             public void Send()
             {
                 var res = _transactionManager.Connect(_port.PortName, _baud, _data, _stop, _parity);
-                if (res == RequestResult.ReadyToSend)
+                if (res == RequestResult.CONNECTED)
                 {
-                    var response = _transactionManager.SendPaymentRequest((double)_amount, _transactionRef, PaymentMode.Sale);
-                    if (response == RequestResult.Ok)
+                    var response = _transactionManager.SendPaymentRequest((double)_amount, _transactionRef, PaymentMode.CARD);
+                    if (response == RequestResult.PROCESSING)
                     {
                         // Set only after the request is accepted, so a connect or send failure
                         // throws before the caller starts waiting.

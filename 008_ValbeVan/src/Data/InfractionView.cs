@@ -34,7 +34,7 @@ namespace ValbeVan.Data
 
         public string StaffUId { get; set; }
 
-        public string Status { get; set; }
+        public global::ValbeVan.Common.Enums.InfractionStatus Status { get => (global::ValbeVan.Common.Enums.InfractionStatus)StatusId; set => StatusId = (int)value; }
 
         public int StatusId { get; set; }
 

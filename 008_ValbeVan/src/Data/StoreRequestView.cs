@@ -12,7 +12,7 @@ namespace ValbeVan.Data
 
         public int ProductId { get; set; }
 
-        public string Request { get; set; }
+        public double Request { get; set; }
 
         public int ToStoreId { get; set; }
     }

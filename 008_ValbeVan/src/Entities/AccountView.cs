@@ -14,6 +14,12 @@ namespace ValbeVan.Entities
         public string Description { get; set; }
 
         [Column]
+        public decimal Balance { get; set; }
+
+        [Column]
+        public string Nominal { get; set; }
+
+        [Column]
         public int NominalId { get; set; }
 
         public global::ValbeVan.Common.Enums.AccountType Type { get => (global::ValbeVan.Common.Enums.AccountType)TypeId; set => TypeId = (int)value; }

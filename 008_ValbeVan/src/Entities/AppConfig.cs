@@ -372,7 +372,7 @@ namespace ValbeVan.Entities
         public int ReorderThreshold { get; set; }
 
         [Column]
-        public decimal ReportLimit { get; set; }
+        public int ReportLimit { get; set; }
 
         [Column]
         public bool SetPriceAtSales { get; set; }
@@ -436,5 +436,28 @@ namespace ValbeVan.Entities
         public PaymentMode[] GetRefundPaymentTypes() => (RefundPaymentTypes ?? string.Empty)
             .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
             .Select(x => (PaymentMode)Convert.ToInt32(x)).ToArray();
+
+        /// <summary>
+        /// The on/off settings: every ConfigItem that names a bool column here, with its current
+        /// value. Nothing assigns the items to the other ConfigItemGroups, so all stand in General.
+        /// </summary>
+        public List<global::ValbeVan.Common.Desktop.Models.SettingGroup> GetGroups()
+        {
+            var items = Enum.GetValues(typeof(ConfigItem)).Cast<ConfigItem>()
+                .Select(x => new { Item = x, Property = GetType().GetProperty(x.ToString()) })
+                .Where(x => x.Property != null && x.Property.PropertyType == typeof(bool))
+                .Select(x => new global::ValbeVan.Common.Desktop.Models.SettingItem
+                {
+                    Item = x.Item,
+                    Group = ConfigItemGroup.General,
+                    Description = System.Text.RegularExpressions.Regex.Replace(x.Item.ToString(), "(\\B[A-Z])", " $1"),
+                    Value = (bool)x.Property.GetValue(this)
+                }).ToList();
+
+            return new List<global::ValbeVan.Common.Desktop.Models.SettingGroup>
+            {
+                new global::ValbeVan.Common.Desktop.Models.SettingGroup { Id = ConfigItemGroup.General, Description = ConfigItemGroup.General.ToString(), SettingItems = items }
+            };
+        }
     }
 }

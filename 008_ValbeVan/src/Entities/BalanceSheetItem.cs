@@ -26,6 +26,9 @@ namespace ValbeVan.Entities
         public int HeadingId { get; set; }
 
         [Column]
+        public int NominalId { get; set; }
+
+        [Column]
         public string NominalLedger { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace ValbeVan.Entities
     public class CashFlowSummary
     {
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int CashFlowSummaryId { get; set; }
+        public int Id { get; set; }
 
         [Column]
         public decimal Balance { get; set; }

@@ -14,7 +14,7 @@ namespace ValbeVan.Entities
         public bool AllowFractions { get; set; }
 
         [Column]
-        public string CartItemType { get; set; }
+        public global::ValbeVan.Common.Enums.CartItemType CartItemType { get; set; }
 
         [Column]
         public int ConsultationId { get; set; }

@@ -219,7 +219,7 @@ namespace ValbeVan.Entities
             Remarks = item.Remarks;
             Quantity = Convert.ToInt32(item.Quantity);
             // Every cart item type other than a test profile is treated as a single test.
-            Type = (ValbeVan.Common.Enums.SalesItemType)Enum.Parse(typeof(ValbeVan.Common.Enums.SalesItemType), item.Type.ToString() == "TestProfile" ? "TestProfile" : "Test");
+            Type = item.Type == ValbeVan.Common.Enums.CartItemType.TestProfile ? ValbeVan.Common.Enums.SalesItemType.TestProfile : ValbeVan.Common.Enums.SalesItemType.Test;
         }
 
         public int Id { get; set; }

@@ -20,7 +20,7 @@ namespace ValbeVan.Entities
         public string Destination { get; set; }
 
         [Column]
-        public int Distance { get; set; }
+        public float Distance { get; set; }
 
         [Column]
         public int DriverId { get; set; }
@@ -35,7 +35,7 @@ namespace ValbeVan.Entities
         public DateTime Enteredon { get; set; }
 
         [Column]
-        public DateTime EstimatedTime { get; set; }
+        public TimeSpan EstimatedTime { get; set; }
 
         [Column]
         public string Link { get; set; }

@@ -35,7 +35,7 @@ namespace ValbeVan.Entities
         public double Quantity { get; set; }
 
         [Column]
-        public decimal StockValue { get; set; }
+        public double StockValue { get; set; }
 
         [Column]
         public int? WholeSaleId { get; set; }

@@ -11,13 +11,7 @@ namespace ValbeVan.Entities
         public int TypeId { get; set; }
 
         [Column]
-        public int DebitTransfer { get; set; }
-
-        [Column]
         public string Description { get; set; }
-
-        [Column]
-        public global::ValbeVan.Common.Enums.PaymentMode Payment { get; set; }
 
         private EntitySet<Journal> _Journals = new EntitySet<Journal>();
         [Association(Storage = "_Journals", ThisKey = "TypeId", OtherKey = "TypeId")]

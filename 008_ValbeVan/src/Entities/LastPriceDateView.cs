@@ -8,6 +8,9 @@ namespace ValbeVan.Entities
     public class LastPriceDateView
     {
         [Column]
+        public string Id { get; set; }
+
+        [Column]
         public string Code { get; set; }
 
         [Column]

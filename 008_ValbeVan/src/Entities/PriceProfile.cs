@@ -23,7 +23,7 @@ namespace ValbeVan.Entities
         public int ModeId { get; set; }
 
         [Column]
-        public string Pricing { get; set; }
+        public int Pricing { get; set; }
 
         public global::System.Collections.Generic.List<ValbeVan.Entities.PriceProfileItem> Products { get; set; }
 

@@ -11,16 +11,13 @@ namespace ValbeVan.Entities
         public int ProductTagId { get; set; }
 
         [Column]
-        public int CustomTagItemId { get; set; }
-
-        [Column]
         public int ProductId { get; set; }
 
         [Column]
         public int TagItemId { get; set; }
 
         private EntityRef<CustomTagItem> _CustomTagItem;
-        [Association(Storage = "_CustomTagItem", ThisKey = "CustomTagItemId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_CustomTagItem", ThisKey = "TagItemId", OtherKey = "Id", IsForeignKey = true)]
         public CustomTagItem CustomTagItem { get => _CustomTagItem.Entity; set => _CustomTagItem.Entity = value; }
 
         private EntityRef<Product> _Product;

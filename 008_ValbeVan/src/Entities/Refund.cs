@@ -1,5 +1,6 @@
 using System;
 using System.Data.Linq;
+using System.Linq;
 using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
@@ -10,8 +11,10 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int RefundId { get; set; }
 
-        [Column]
-        public string Authorized { get; set; }
+        /// <summary>
+        /// The log entry that authorized the refund (null while none).
+        /// </summary>
+        public RefundLog Authorized => RefundLogs.Where(x => x.StatusId == (int)global::ValbeVan.Common.Enums.RefundStatus.Authorized).OrderBy(x => x.EnteredOn).LastOrDefault();
 
         [Column]
         public string EnteredBy { get; set; }

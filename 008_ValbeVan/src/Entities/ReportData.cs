@@ -97,6 +97,8 @@ namespace ValbeVan.Entities
         public decimal Payable { get; set; }
         public string Account { get; set; }
         public string NominalLedger { get; set; }
+        public string Location { get; set; }
+        public string LocationGroup { get; set; }
         /// <summary>
         /// The A and B pairs hold the same measure for two compared periods or sources, side by
         /// side in one row.

@@ -1,5 +1,7 @@
 using System;
 using System.Data.Linq;
+using System.Linq;
+using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
@@ -28,8 +30,10 @@ namespace ValbeVan.Entities
         [Column]
         public bool HasCard { get; set; }
 
-        [Column]
-        public string Items { get; set; }
+        /// <summary>
+        /// The stock lines of the journals charged to this room.
+        /// </summary>
+        public List<Stock> Items => ReservedRoomJournals.SelectMany(x => x.Journal.Stocks).ToList();
 
         [Column]
         public decimal OutstandingBalance { get; set; }
@@ -58,9 +62,11 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Guest", ThisKey = "GuestId", OtherKey = "Id", IsForeignKey = true)]
         public Guest Guest { get => _Guest.Entity; set => _Guest.Entity = value; }
 
-        private EntitySet<Log> _Logs = new EntitySet<Log>();
-        [Association(Storage = "_Logs", ThisKey = "Id", OtherKey = "ReservedRoomId")]
-        public EntitySet<Log> Logs { get => _Logs; set => _Logs.Assign(value); }
+        /// <summary>
+        /// The status changes of the stay (ReservedRoomLogs), oldest first.
+        /// </summary>
+        public List<ReservationLogModel> Logs => ReservedRoomLogs.OrderBy(x => x.Date)
+            .Select(x => new ReservationLogModel { Date = x.Date, Description = $"{x.Status} by {x.Username} on {x.Date:dd MMM yyy HH:mm}" }).ToList();
 
         private EntityRef<Reservation> _Reservation;
         [Association(Storage = "_Reservation", ThisKey = "ReservationId", OtherKey = "Id", IsForeignKey = true)]

@@ -17,7 +17,7 @@ namespace ValbeVan.Entities
         public string Description { get; set; }
 
         [Column]
-        public decimal? Price { get; set; }
+        public decimal Price { get; set; }
 
         [Column]
         public string UpdatedBy { get; set; }

@@ -11,7 +11,7 @@ namespace ValbeVan.Entities
         public int Id { get; set; }
 
         [Column]
-        public string BuildingNo { get; set; }
+        public int BuildingNo { get; set; }
 
         [Column]
         public string Code { get; set; }
@@ -20,10 +20,10 @@ namespace ValbeVan.Entities
         public string Description { get; set; }
 
         [Column]
-        public string FloorNo { get; set; }
+        public int FloorNo { get; set; }
 
         [Column]
-        public string No { get; set; }
+        public int No { get; set; }
 
         [Column]
         public decimal Price { get; set; }

@@ -17,7 +17,7 @@ namespace ValbeVan.Entities
         public string Description { get; set; }
 
         [Column]
-        public string ItemType { get; set; }
+        public global::ValbeVan.Common.Enums.SalesItemType ItemType { get; set; }
 
         [Column]
         public string Tags { get; set; }

@@ -7,11 +7,18 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.TransactorTags")]
     public class TransactorTag
     {
+        public TransactorTag()
+        {
+        }
+
+        public TransactorTag(ObjectTag tag)
+        {
+            TransactorId = tag.Id;
+            TagItemId = tag.TagItemId;
+        }
+
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int TransactorTagId { get; set; }
-
-        [Column]
-        public int CustomTagItemId { get; set; }
 
         [Column]
         public int TagItemId { get; set; }
@@ -20,7 +27,7 @@ namespace ValbeVan.Entities
         public int TransactorId { get; set; }
 
         private EntityRef<CustomTagItem> _CustomTagItem;
-        [Association(Storage = "_CustomTagItem", ThisKey = "CustomTagItemId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_CustomTagItem", ThisKey = "TagItemId", OtherKey = "Id", IsForeignKey = true)]
         public CustomTagItem CustomTagItem { get => _CustomTagItem.Entity; set => _CustomTagItem.Entity = value; }
     }
 }

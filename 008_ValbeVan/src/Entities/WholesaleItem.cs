@@ -41,7 +41,7 @@ namespace ValbeVan.Entities
         public string Name { get; set; }
 
         [Column]
-        public decimal? Price { get; set; }
+        public decimal Price { get; set; }
 
         [Column]
         public int ProductId { get; set; }
@@ -76,13 +76,11 @@ namespace ValbeVan.Entities
         [Column]
         public string key { get; set; }
 
-        private EntityRef<Product> _Product;
-        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        [Column]
+        public string Product { get; set; }
 
-        private EntityRef<Stock> _Stock;
-        [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
-        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+        [Column]
+        public double Stock { get; set; }
 
         public WholesaleItem()
         {

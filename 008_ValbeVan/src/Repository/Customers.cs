@@ -287,7 +287,7 @@ namespace ValbeVan.Repository
 
             // The deleted entity still holds its values in memory, and these are used to build the
             // delete record.
-            Shared.SyncGenerator.Generate(model, SyncFunctions.DELETE);
+            Shared.SyncGenerator.Generate(model, SyncFunctions.Delete);
         }
 
         public void Disable(CustomerView model)

@@ -995,6 +995,28 @@ namespace ValbeVan.Repository
 			}
 		}
 
+		/// <summary>
+		/// Marks each room Dirty (to be cleaned; CleanRoom makes it Vacant) and logs which house
+		/// keeper it went to.
+		/// </summary>
+		public void AssignRoomForCleaning(ValbeVan.Entities.StaffView houseKeeper, List<int> roomIds)
+		{
+			using (var dataContext = Shared.DataContext)
+			{
+				foreach (var room in dataContext.Rooms.Where(x => roomIds.Contains(x.Id)))
+				{
+					room.Status = RoomStatus.Dirty;
+					room.RoomLogs.Add(new RoomLog()
+					{
+						RoomId = room.Id,
+						Date = Shared.Now,
+						Description = string.Format("Assigned for cleaning to {0}", houseKeeper?.FullName)
+					});
+				}
+				dataContext.SubmitChanges();
+			}
+		}
+
 		public void CancelBooking(int id)
 		{
 			Shared.DataContext.ExecuteCommand(string.Format("DELETE FROM RoomBookings WHERE Id = {0}", id));

@@ -225,10 +225,10 @@ namespace ValbeVan.Repository
             return Shared.DataContext.ExecuteQuery<OutletTransferView>(builder.ToString(), parameters.ToArray()).ToList();
         }
 
-        public static List<OutletTransferItemView> GetTransferItems(int transferId)
+        public static List<Entities.OutletTransferItemView> GetTransferItems(int transferId)
         {
             string query = string.Format("SELECT * FROM vw_OutletTransferItems WHERE (TransferId = {0})", transferId);
-            return Shared.DataContext.ExecuteQuery<OutletTransferItemView>(query).ToList();
+            return Shared.DataContext.ExecuteQuery<Entities.OutletTransferItemView>(query).ToList();
         }
 
         public static List<OutletTransferItemView> GetTransferHistory(DateTime from, DateTime to,

@@ -107,7 +107,7 @@ namespace ValbeVan.Repository
         public static List<InvoiceItemView> GetInvoiceItems(int invoiceId, int currentStoreId)
         {
             var rep = Shared.GetGenericRepository();
-            var query = SqlFactory.GetInvoiceItems(invoiceId, 0);
+            var query = SqlFactory.GetInvoiceItems(invoiceId, currentStoreId, 0);
             return rep.GetList<InvoiceItemView>(query);
         }
 

@@ -185,6 +185,11 @@ namespace ValbeVan.Repository
             return Shared.DataContext.UserGroups.OrderBy<UserGroup, string>(x => x.Description).ToList<UserGroup>();
         }
 
+        public DriveJobView GetDriveJobView(int id)
+        {
+            return Shared.DataContext.ExecuteQuery<DriveJobView>("SELECT * FROM vw_DriveJobs WHERE Id = {0}", id).First();
+        }
+
         public List<DriveJobView> GetRecentDriveJobs(int days = 30)
         {
             // Returns jobs started within the last days days, measured from the database server's

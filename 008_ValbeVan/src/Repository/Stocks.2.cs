@@ -57,6 +57,16 @@ namespace ValbeVan.Repository
             return GetRetailItems(storeId, false, 0, false, overrideHideQty);
         }
 
+        /// <summary>
+        /// Retail items without lab mode; a user who may not see costs gets them as zero.
+        /// </summary>
+        public List<StoreSalesItem> GetRetailItems(int storeId, bool monitorPacked, int profileId, bool retrieveCostPrice, int[] depts)
+        {
+            var items = GetRetailItems(storeId, monitorPacked, profileId, false, false, depts);
+            if (!retrieveCostPrice) items.ForEach(x => x.CostPrice = decimal.Zero);
+            return items;
+        }
+
         public List<StoreSalesItem> GetRetailItems(int storeId, bool monitorPacked, int profileId, bool labMode, bool overrideHideQty, params int[] deptIds)
         {
             var db = Shared.DataContext;

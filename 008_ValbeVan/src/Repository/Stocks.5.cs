@@ -47,6 +47,21 @@ namespace ValbeVan.Repository
             Shared.SyncGenerator.Generate(GetTransferForSync(db, transferIds));
         }
 
+        public List<OutletTransferViewModel> GetTransferForSync(int[] transferIds)
+        {
+            return GetTransferForSync(Shared.DataContext, transferIds);
+        }
+
+        /// <summary>
+        /// The outlet transfers (vw_OutletTransfers) dated inside the range.
+        /// </summary>
+        public IEnumerable<OutletTransferView> GetOutletTransfers(ValbeVan.Enums.DateRanges range)
+        {
+            var (from, to) = range.GetDateRange();
+            return Shared.DataContext.ExecuteQuery<OutletTransferView>(
+                "SELECT * FROM vw_OutletTransfers WHERE (Date BETWEEN {0} AND {1}) ORDER BY Date DESC", from, to).ToList();
+        }
+
         public List<OutletTransferViewModel> GetTransferForSync(StoreDataContext db, params int[] transferIds)
         {
             var transfers = db.ExecuteQuery<OutletTransferView>("SELECT * FROM vw_OutletTransfers WHERE (TransferId IN (" + string.Join(",", transferIds) + ")) ");

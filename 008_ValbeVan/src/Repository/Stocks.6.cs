@@ -30,7 +30,7 @@ namespace ValbeVan.Repository
                 }
 
                 current.InvoiceItems.AddRange(model.Items.Where(x => x.Id < 0).Select(x => x.ToInvoiceItem()));
-                if (current.Status.ToString() == "OnHold") // SalesStatus has no OnHold member yet
+                if (current.Status == ValbeVan.Common.Enums.SalesStatus.OnHold)
                 {
                     current.Status = ValbeVan.Common.Enums.SalesStatus.Picked;
                     current.Pages = model.Items.Count / 20;
@@ -73,8 +73,8 @@ namespace ValbeVan.Repository
         {
             var repo = ValbeVan.Shared.GetGenericRepository();
             ValbeVan.Shared.SyncGenerator.Generate(repo.Get<ValbeVan.Data.InvoiceView>(ValbeVan.Objects.SqlFactory.GetInvoice(id)), 
-                repo.GetList<ValbeVan.Data.InvoiceItemView>(ValbeVan.Objects.SqlFactory.GetInvoiceItems(id, 0)), 
-                ValbeVan.Common.Enums.SyncFunctions.Add);
+                repo.GetList<ValbeVan.Data.InvoiceItemView>(ValbeVan.Objects.SqlFactory.GetInvoiceItems(id, storeId, 0)), 
+                ValbeVan.Common.Enums.SyncFunctions.AddInvoice);
         }
 
         public bool AllInvoiceItemsPicked(int id)

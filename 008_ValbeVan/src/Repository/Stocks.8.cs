@@ -94,7 +94,7 @@ namespace ValbeVan.Repository
         /// <returns></returns>
         public List<InvoiceItemView> GetInvoiceItems(int invoiceId, int currentStoreId, int batchNo = 0)
         {
-            return Shared.GetGenericRepository().GetList<InvoiceItemView>(Objects.SqlFactory.GetInvoiceItems(invoiceId, batchNo));
+            return Shared.GetGenericRepository().GetList<InvoiceItemView>(Objects.SqlFactory.GetInvoiceItems(invoiceId, currentStoreId, batchNo));
         }
 
 

@@ -238,7 +238,7 @@ namespace ValbeVan.Repository
             return Shared.DataContext.ExecuteQuery<Journal>("SELECT * FROM Journals WHERE (ReceiptNo = {0}) AND (TypeId IN (1))", receiptNo).ToList();
         }
 
-        public void ResoveTransfers(List<OutletTransferView> transfers)
+        public void ResoveTransfers(List<Entities.OutletTransferView> transfers)
         {
             // An empty list produces "IN ()", which SQL Server rejects.
             var ids = string.Join(",", transfers.Select(x => x.TransferId));

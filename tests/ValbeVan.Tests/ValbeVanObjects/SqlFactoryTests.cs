@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using ValbeVan.Common.Enums;
+using ValbeVan.Data;
 using Xunit;
 using SqlFactory = ValbeVan.Objects.SqlFactory;
 
@@ -15,6 +18,32 @@ namespace ValbeVan.Tests.ValbeVanObjects
                 $" AND TypeId = {(int)InvoiceTypes.PreSales}" +
                 " AND EnteredBy = 'o''neil'" +
                 $" AND StatusId = {(int)SalesStatus.Picked}", sql);
+        }
+
+        [Fact]
+        public void InvoiceUploadSendsProductLinesAsTheDatabaseTypesThem()
+        {
+            var invoice = new InvoiceView { Id = 5, InvoiceNo = "0005", Customer = "A", EnteredOn = new DateTime(2024, 1, 2) };
+            var items = new List<InvoiceItemView>
+            {
+                new InvoiceItemView { Id = 11, InvoiceId = 5, SalesItemTypeId = (SalesItemType)0, Description = "Soap" },
+                new InvoiceItemView { Id = 12, InvoiceId = 5, SalesItemTypeId = (SalesItemType)1, Description = "Delivery" },
+            };
+
+            var sql = SqlFactory.GetInvoiceUpload(invoice, items, 3);
+
+            Assert.Contains("InvoiceItems WHERE OutletId = 3 AND Id = 11", sql);
+            Assert.DoesNotContain("AND Id = 12)", sql);
+        }
+
+        [Fact]
+        public void PickBatchItemsTakeTheLocationInTheCurrentStore()
+        {
+            var sql = SqlFactory.GetInvoiceItems(5, 2, 3);
+
+            Assert.Equal("SELECT I.*, PL.LocationId AS CurrentLocationId, PL.Location AS CurrentLocation FROM vw_InvoiceItems AS I " +
+                "LEFT OUTER JOIN vw_PreProductLocations AS PL ON I.SalesItemId = PL.ProductId AND I.SalesItemTypeId = 0 AND PL.StoreId = 2 " +
+                "WHERE I.InvoiceId = 5 AND I.BatchNo = 3 ORDER BY I.Description", sql);
         }
     }
 }

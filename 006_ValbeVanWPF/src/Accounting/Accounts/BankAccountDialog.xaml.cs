@@ -55,7 +55,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 return new Entity.Account
                        {
                            AccountId = _itemId,
-                           NominalId = (int)Common.Enums.Nominal.Assets,
+                           NominalId = (int)ValbeVan.Common.Enums.NominalLedgers.CurrentAssets,
                            Description = txtDescription.Text,
                            TypeId = (int)(chkBank.IsChecked == true ? AccountType.Bank : AccountType.Cash),
                            UniversalId = "",

@@ -14,6 +14,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for BankAccounts.xaml
     /// </summary>

@@ -19,20 +19,20 @@ namespace ValbeVan.WPF.Accounting.Accounts
         public CashTransferDialog(Repository.Account rep)
         {
             _rep = rep;
-            var accounts = rep.GetAccounts(Common.Enums.AccountType.Cash,
-                Common.Enums.AccountType.Bank);
+            var accounts = rep.GetAccounts(ValbeVan.Common.Enums.AccountType.Cash,
+                ValbeVan.Common.Enums.AccountType.Bank);
 
             // Without a preset account, banks are offered as destinations and cash accounts as
             // origins.
-            Init(accounts.Where(x => x.Type == Common.Enums.AccountType.Bank),
-                accounts.Where(x => x.Type == Common.Enums.AccountType.Cash));
+            Init(accounts.Where(x => x.Type == ValbeVan.Common.Enums.AccountType.Bank),
+                accounts.Where(x => x.Type == ValbeVan.Common.Enums.AccountType.Cash));
         }
 
         public CashTransferDialog(Repository.Account rep, AccountBalance model, bool isFromAccount)
         {
             _rep = rep;
             var accounts =
-                rep.GetAccounts(Common.Enums.AccountType.Cash, Common.Enums.AccountType.Bank);
+                rep.GetAccounts(ValbeVan.Common.Enums.AccountType.Cash, ValbeVan.Common.Enums.AccountType.Bank);
 
             if (isFromAccount)
             {

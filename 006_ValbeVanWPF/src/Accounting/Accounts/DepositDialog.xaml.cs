@@ -8,9 +8,11 @@ using ValbeVan.Entities;
 using ValbeVan.Repository;
 using System.Windows;
 using System.Windows.Controls;
+using ValbeVan.Common;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     public partial class DepositDialog
     {
         public int InstallmentId { get; set; }

@@ -9,6 +9,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     public partial class ExternalLoanDialog
     {
         private readonly Account _rep;

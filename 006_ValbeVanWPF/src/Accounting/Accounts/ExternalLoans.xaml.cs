@@ -10,6 +10,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     public partial class ExternalLoans : UserControl
     {
         private readonly Account _rep = new Account();

@@ -98,7 +98,6 @@ namespace ValbeVan.WPF.Accounting.Accounts
                         Convert.ToDecimal(txtAmount.Text),
                         txtRemarks.Text,
                         _account.AccountId,
-                        App.AppSettings.Store.Id,
                         App.CurrentUser,
                         App.CurrentPOS
                         );

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using ValbeVan.Data;
+using ValbeVan.Entities;
 using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Accounting.Accounts

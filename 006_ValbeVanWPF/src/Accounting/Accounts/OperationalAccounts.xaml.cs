@@ -9,7 +9,6 @@ using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Customs;
 using ValbeVan.WPF.Dialogs;
-using ValbeVan.WPF.Receipts;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
@@ -31,7 +30,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
                 // The merge item takes the page's own Visibility, and only for users holding the
                 // MergeAccounts role.
-                if (App.CurrentUser.HasRole(Common.Enums.Roles.MergeAccounts))
+                if (App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.MergeAccounts))
                     lmMerge.Visibility = Visibility;
 
 
@@ -162,15 +161,15 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         private void lmConvertToCash_Click(object sender, RoutedEventArgs e)
         {
-            ConvertAccount(Common.Enums.AccountType.Cash);
+            ConvertAccount(ValbeVan.Common.Enums.AccountType.Cash);
         }
 
         private void lmConvertToBank_Click(object sender, RoutedEventArgs e)
         {
-            ConvertAccount(Common.Enums.AccountType.Bank);
+            ConvertAccount(ValbeVan.Common.Enums.AccountType.Bank);
         }
 
-        private void ConvertAccount(Common.Enums.AccountType type)
+        private void ConvertAccount(ValbeVan.Common.Enums.AccountType type)
         {
             try
             {

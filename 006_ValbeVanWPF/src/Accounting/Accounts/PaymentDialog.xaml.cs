@@ -11,6 +11,7 @@ using ValbeVan.Data;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for PaymentDialog.xaml
     /// </summary>
@@ -145,7 +146,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 }
                 // The staff account overrides the payment account only for Payment-type journals,
                 // and only when the user's staff record has one.
-                if (App.Config.EnableStaffAccount && Payment.Type == JournalType.Payment)
+                if (App.Config.EnableStaffAccount && Payment.TypeId == (int)ValbeVan.Common.Enums.JournalTypes.Payment)
                 {
                     var user = Shared.GetUser(App.CurrentUser.UserId);
                     if(user.Staff.StaffAccount != null)
@@ -158,7 +159,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 // shows the message and keeps the dialog open.
                 if (Shared.CheckPayment(amount, supplier.Id))
                 {
-                    if (App.Alert("A similar payment was found for the selected transactor, are you sure this is not a duplicate transaction?", button: MessageBoxButton.YesNo) == MessageBoxResult.No)
+                    if (App.Alert("A similar payment was found for the selected transactor, are you sure this is not a duplicate transaction?", buttons: MessageBoxButton.YesNo) == MessageBoxResult.No)
                     {
                         throw new InvalidOperationException("Cannot continue because a similar transactions was detected for the transactor.");
                     }

@@ -11,6 +11,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for PaymentJournals.xaml
     /// </summary>
@@ -137,7 +138,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
         {
             try
             {
-                if (this.lst.SelectedIndex >= 0 && App.Alert("Are you sure you want to reverse this payment?", button: MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (this.lst.SelectedIndex >= 0 && App.Alert("Are you sure you want to reverse this payment?", buttons: MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     // Reloads after reversing so the list reflects the new journal state.
                     this._rep.ReversePayment(((Transaction)this.lst.SelectedItem).JournalId, App.CurrentUser, App.CurrentPOS);

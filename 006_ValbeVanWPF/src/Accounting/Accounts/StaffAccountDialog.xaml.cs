@@ -40,13 +40,13 @@ namespace ValbeVan.WPF.Accounting.Accounts
             {
                 // Assumes a staff is selected. With no selection this cast gives null and FullName
                 // throws, so read Model only after the check in Submit_Click.
-                var staff = (Data.StaffView)cmbStaffs.SelectedItem;
+                var staff = (Entities.StaffView)cmbStaffs.SelectedItem;
                 return new Entity.Account
                        {
                            AccountId = _itemId,
-                           NominalId = (int)Common.Enums.Nominal.Assets,
+                           NominalId = (int)ValbeVan.Common.Enums.NominalLedgers.CurrentAssets,
                            Description = staff.FullName + " Account",
-                           TypeId = (int)Common.Enums.AccountType.Cash,
+                           TypeId = (int)ValbeVan.Common.Enums.AccountType.Cash,
                            UniversalId = "",
                            StaffAccounts =
                            {

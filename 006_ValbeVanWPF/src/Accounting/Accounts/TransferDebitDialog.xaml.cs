@@ -9,6 +9,7 @@ using ValbeVan.Data;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for TransferDebitDialog.xaml
     /// </summary>
@@ -60,7 +61,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 {
                     CreditJournal = new Journal
                     {
-                        TypeId = (int)JournalType.DebitTransfer,
+                        TypeId = (int)ValbeVan.Common.Enums.JournalTypes.InternalTransfer,
                         EnteredBy = App.CurrentUser.Username,
                         EnteredOn = date,
                         Date = date,
@@ -73,7 +74,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     },
                     DebitJournal = new Journal
                     {
-                        TypeId = (int)JournalType.DebitTransfer,
+                        TypeId = (int)ValbeVan.Common.Enums.JournalTypes.InternalTransfer,
                         EnteredBy = App.CurrentUser.Username,
                         EnteredOn = date,
                         Date = date,
@@ -93,25 +94,25 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 {
                     Credit = Convert.ToDecimal(this.txtAmount.Text),
                     Debit = 0m,
-                    AccountId = (int)Accounts.SavingsAccount
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Payables
                 });
                 debit.CreditJournal.Ledgers.Add(new Ledger
                 {
                     Debit = Convert.ToDecimal(this.txtAmount.Text),
                     Credit = 0m,
-                    AccountId = (int)Accounts.Debitors
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Receivables
                 });
                 debit.DebitJournal.Ledgers.Add(new Ledger
                 {
                     Credit = Convert.ToDecimal(this.txtAmount.Text),
                     Debit = 0m,
-                    AccountId = (int)Accounts.Debitors
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Receivables
                 });
                 debit.DebitJournal.Ledgers.Add(new Ledger
                 {
                     Debit = Convert.ToDecimal(this.txtAmount.Text),
                     Credit = 0m,
-                    AccountId = (int)Accounts.SavingsAccount
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Payables
                 });
 
                 return debit;

@@ -3,13 +3,14 @@ namespace ValbeVan.WPF.Accounting.CashControl
     using System;
     using System.Linq;
     using System.Windows;
-    using Common.Enums;
-    using Entities;
-    using Repository;
+    using ValbeVan.Common.Enums;
+    using ValbeVan.Entities;
+    using ValbeVan.Repository;
     using Numbers = System.Convert;
-    using Common.Hashing;
-    using Common.Models;
-    using Dialogs;
+    using ValbeVan.Common.Hashing;
+    using ValbeVan.Common.Models;
+    using ValbeVan.WPF.Dialogs;
+    using Account = ValbeVan.Repository.Account;
     /// <summary>
     /// Interaction logic for BankPaymentDialog.xaml
     /// </summary>

@@ -16,6 +16,7 @@ using ValbeVan.WPF.Accounting.Accounts;
 
 namespace ValbeVan.WPF.Accounting.CashControl
 {
+    using Account = ValbeVan.Repository.Account;
     public partial class Evacuate
     {
         private readonly Account _rep = new Account();

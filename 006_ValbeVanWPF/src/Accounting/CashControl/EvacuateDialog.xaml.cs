@@ -5,9 +5,10 @@ namespace ValbeVan.WPF.Accounting.CashControl
     using System.Linq;
     using System.Windows;
     using System.Windows.Data;
-    using Dialogs;
-    using Entities;
-    using Repository;
+    using ValbeVan.WPF.Dialogs;
+    using ValbeVan.Entities;
+    using ValbeVan.Repository;
+    using Account = ValbeVan.Repository.Account;
 
     public partial class EvacuateDialog
     {

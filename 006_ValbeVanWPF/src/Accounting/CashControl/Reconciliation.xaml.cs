@@ -6,9 +6,10 @@ namespace ValbeVan.WPF.Accounting.CashControl
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
-    using Dialogs;
-    using Entities;
-    using Repository;
+    using ValbeVan.WPF.Dialogs;
+    using ValbeVan.Entities;
+    using ValbeVan.Repository;
+    using Account = ValbeVan.Repository.Account;
 
     /// <summary>
     /// Interaction logic for Reconciliation.xaml
@@ -25,7 +26,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
         {
             this.InitializeComponent();
             // Confirm appears only for users holding the AccountAccess role.
-            this.lmConfirm.Visibility = App.CurrentUser.HasRole(Common.Enums.Roles.AccountAccess) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.lmConfirm.Visibility = App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.ConfirmReconciliation) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
 
         /// <summary>

@@ -5,8 +5,9 @@ namespace ValbeVan.WPF.Accounting.CashControl
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls.Primitives;
-    using Entities;
-    using Repository;
+    using ValbeVan.Entities;
+    using ValbeVan.Repository;
+    using Account = ValbeVan.Repository.Account;
 
     /// <summary>
     /// Interaction logic for TillDialog.xaml

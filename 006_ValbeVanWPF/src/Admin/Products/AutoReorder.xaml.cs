@@ -8,8 +8,8 @@ namespace ValbeVan.WPF.Admin.Products
     using System.Windows.Controls;
     using System.Windows.Data;
 
-    using Common;
-    using Entities;
+    using ValbeVan.Common;
+    using ValbeVan.Entities;
 
     using Button = System.Windows.Controls.Button;
     using MessageBox = System.Windows.MessageBox;
@@ -22,9 +22,9 @@ namespace ValbeVan.WPF.Admin.Products
         /// The list holds the unfiltered-or-searched subset being shown; ReItems keeps the full
         /// result of the last query.
         /// </summary>
-        protected List<Entities.AutoReorder> Models
+        protected List<Entities.AutoReorderModel> Models
         {
-            get { return (List<Entities.AutoReorder>)lst.ItemsSource; }
+            get { return (List<Entities.AutoReorderModel>)lst.ItemsSource; }
             set
             {
                 // Clearing first makes the ListView drop its old view, so a new list is always
@@ -45,7 +45,7 @@ namespace ValbeVan.WPF.Admin.Products
         /// <summary>
         /// Apply writes every row of this list, not only the rows left visible by the search box.
         /// </summary>
-        List<Entities.AutoReorder> ReItems;
+        List<Entities.AutoReorderModel> ReItems;
         /// <summary>
         /// -1 is the category id the dialog starts from; CategoryId's setter throws if no category
         /// carries it.
@@ -138,7 +138,7 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 // An empty ReItems still reports success; a null one, before any filter, lands in
                 // the catch.
-                Shared.UpdateAutoReorder(ReItems);
+                Shared.UpdateAutoReorder(false, ValbeVan.Common.Enums.ProductSelectMode.Category, _catId);
                 App.Alert("The stock levels were successfully applied");
             }
             catch (Exception ex)
@@ -153,7 +153,7 @@ namespace ValbeVan.WPF.Admin.Products
 
         public void Refresh()
         {
-            ReItems = _rep.GetAutoReorder(_catId).ToList();
+            ReItems = _rep.GetAutoReorder(false, ValbeVan.Common.Enums.ProductSelectMode.Category, _catId).ToList();
             // A non-empty search is reapplied to the newly fetched rows, matching
             // case-insensitively on description.
             Models = (txtQ.Text == "" ? ReItems : ReItems.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower()))).ToList();

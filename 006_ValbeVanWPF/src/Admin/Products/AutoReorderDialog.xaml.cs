@@ -6,8 +6,8 @@ namespace ValbeVan.WPF.Admin.Products
     using System.Windows;
     using System.Windows.Controls;
 
-    using Common;
-    using Entities;
+    using ValbeVan.Common;
+    using ValbeVan.Entities;
 
     using FirstFloor.ModernUI.Windows.Controls;
 

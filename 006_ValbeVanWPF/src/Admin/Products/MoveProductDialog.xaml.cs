@@ -1,5 +1,4 @@
 using FirstFloor.ModernUI.Windows.Controls;
-using ServiceLayer.DAL;
 using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;

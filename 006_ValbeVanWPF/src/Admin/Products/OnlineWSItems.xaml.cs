@@ -2,7 +2,6 @@ using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF;
-using ValbeVan.WPF.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using ValbeVan.Data;
 using ValbeVan.Repository;
 using ValbeVan.WPF;
-using ValbeVan.WPF.Controls;
 using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;

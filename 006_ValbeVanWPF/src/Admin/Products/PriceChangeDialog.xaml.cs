@@ -3,7 +3,6 @@ using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Customs;
-using ValbeVan.WPF.Staff.Products;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
-using ValbeVan.Printing;
 using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
-using ValbeVan.Common.UI;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
@@ -652,7 +651,7 @@ namespace ValbeVan.WPF.Admin.Products
         {
             try
             {
-                var diag = new CustomTagsDialog(new Misc(), CustomTagType.Product);
+                var diag = new CustomTagsDialog(new Repository.Misc(), CustomTagType.Product);
                 diag.ShowDialog();
 
             }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using ValbeVan.Entities;
-using UtilsCommon = ValbeVan.Common.Utilities.Utils;
+using UtilsCommon = ValbeVan.Common.Utils;
 
 namespace ValbeVan.WPF.Admin.Products
 {

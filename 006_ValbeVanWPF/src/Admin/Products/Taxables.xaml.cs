@@ -56,7 +56,7 @@ namespace ValbeVan.WPF.Admin.Products
             try
             {
                 // Loads only products whose IsTaxable switch is set.
-                _products = _rep.GetProductViews(ProductSwitchItem.IsTaxable);
+                _products = _rep.GetProductViews(ProductSwitchItem.IsTaxable, true);
                 Models = _products.ToList();
                 // Clearing the search box keeps it consistent with the unfiltered list just shown.
                 txtQ.Text = "";

@@ -64,7 +64,7 @@ namespace ValbeVan.WPF.Admin.Products
             try
             {
                 // Loads only products already on the watch list.
-                _products = _rep.GetProductViews(ValbeVan.Common.Enums.ProductSwitchItem.Watch, true);
+                _products = _rep.GetProductViews(ValbeVan.Common.Enums.ProductSwitchItem.Watched, true);
                 Models = _products.ToList();
                 txtQ.Text = "";
                 lst.Focus();
@@ -89,11 +89,11 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 // The add dialog lists products that are not yet watched; the selected items' Key
                 // values are passed on as identifiers.
-                var d = new ValbeVan.WPF.Dialogs.AddItemsDialog(_rep.GetProductViews(ValbeVan.Common.Enums.ProductSwitchItem.Watch, false));
+                var d = new ValbeVan.WPF.Dialogs.AddItemsDialog(_rep.GetProductViews(ValbeVan.Common.Enums.ProductSwitchItem.Watched, false));
                 d.ShowDialog();
                 if (d.DialogResult == true)
                 {
-                    _rep.SwitchProductItem(ValbeVan.Common.Enums.ProductSwitchItem.Watch, App.CurrentUser.Username, true, d.SelectedItems.Select(x => x.Key).ToArray());
+                    _rep.SwitchProductItem(ValbeVan.Common.Enums.ProductSwitchItem.Watched, App.CurrentUser.Username, true, d.SelectedItems.Select(x => x.Key).ToArray());
                     RefreshList();
                 }
             }
@@ -114,7 +114,7 @@ namespace ValbeVan.WPF.Admin.Products
                     var items = lst.SelectedItems.Cast<ValbeVan.Data.ProductView>();
                     if (App.Alert("Are you sure you want to remove the selected product(s) from watch list", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        _rep.SwitchProductItem(ValbeVan.Common.Enums.ProductSwitchItem.Watch, App.CurrentUser.Username, false, items.Select(x => x.UniversalId).ToArray());
+                        _rep.SwitchProductItem(ValbeVan.Common.Enums.ProductSwitchItem.Watched, App.CurrentUser.Username, false, items.Select(x => x.UniversalId).ToArray());
                         RefreshList();
                     }
                 }

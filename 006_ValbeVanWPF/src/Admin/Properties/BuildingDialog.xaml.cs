@@ -1,5 +1,4 @@
 using FirstFloor.ModernUI.Windows.Controls;
-using ValbeVan.Core;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using System;
@@ -17,9 +16,9 @@ namespace ValbeVan.WPF.Admin.Properties
         /// </summary>
         private readonly int _id;
 
-        private readonly Hotel _rep;
+        private readonly Repository.Hotel _rep;
 
-        public BuildingDialog(Hotel rep)
+        public BuildingDialog(Repository.Hotel rep)
         {
             InitializeComponent();
             _rep = rep;
@@ -37,7 +36,7 @@ namespace ValbeVan.WPF.Admin.Properties
         /// Runs the add constructor first, so the Submit button and its handler are wired before
         /// the fields are filled.
         /// </summary>
-        public BuildingDialog(Hotel rep, Building building):this(rep)
+        public BuildingDialog(Repository.Hotel rep, Building building):this(rep)
         {
             Title = "Update Building";
             _id = building.Id;

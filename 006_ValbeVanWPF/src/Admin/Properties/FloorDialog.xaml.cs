@@ -1,5 +1,4 @@
 using FirstFloor.ModernUI.Windows.Controls;
-using ValbeVan.Core;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using System;
@@ -17,9 +16,9 @@ namespace ValbeVan.WPF.Admin.Properties
     {
         private readonly int _id;
 
-        private readonly Hotel _rep;
+        private readonly Repository.Hotel _rep;
 
-        public FloorDialog(Hotel rep)
+        public FloorDialog(Repository.Hotel rep)
         {
             InitializeComponent();
             _rep = rep;
@@ -38,7 +37,7 @@ namespace ValbeVan.WPF.Admin.Properties
             Buttons.First().Click += Submit_Click;
         }
 
-        public FloorDialog(Hotel rep, Floor floor) : this(rep)
+        public FloorDialog(Repository.Hotel rep, Floor floor) : this(rep)
         {
             Title = "Update Floor";
             this._id = floor.Id;

@@ -1,4 +1,3 @@
-using ValbeVan.Core;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Dialogs;
@@ -17,7 +16,7 @@ namespace ValbeVan.WPF.Admin.Properties
     /// </summary>
     public partial class ManageRoomTypes
     {
-        private readonly Hotel _rep = new Hotel();
+        private readonly Repository.Hotel _rep = new Repository.Hotel();
         public IEnumerable<RoomType> _roomTypes;
         public IEnumerable<Room> _rooms;
 
@@ -281,7 +280,7 @@ namespace ValbeVan.WPF.Admin.Properties
                     // choice is skipped.
                     if (diag.DialogResult == true)
                     {
-                        _rep.UpdateRoomStatus(item.Id, (Common.Enums.RoomStatus)diag.Item.Id);
+                        _rep.UpdateRoomStatus(item.Id, (ValbeVan.Common.Enums.RoomStatus)diag.Item.Id);
                         RefreshRoomTypes();
                     }
                 }

@@ -7,11 +7,11 @@ using System.Windows.Input;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Admin.Transfers;
 using ValbeVan.WPF.Dialogs;
 
 namespace ValbeVan.WPF.Admin.Properties
 {
+    using Hotel = ValbeVan.Repository.Hotel;
     /// <summary>
     /// Interaction logic for Rooms.xaml
     /// </summary>

@@ -8,6 +8,7 @@ using System.Windows.Controls;
 
 namespace ValbeVan.WPF.Admin.Properties
 {
+    using Hotel = ValbeVan.Repository.Hotel;
 	public partial class RoomDialog : ModernDialog
 	{
 		private readonly Hotel _rep;

@@ -12,6 +12,7 @@ using System.Windows.Data;
 
 namespace ValbeVan.WPF.Admin.Properties
 {
+    using Hotel = ValbeVan.Repository.Hotel;
     /// <summary>
     /// Interaction logic for RoomTypeDialog.xaml
     /// </summary>

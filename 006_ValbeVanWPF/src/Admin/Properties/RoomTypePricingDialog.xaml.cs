@@ -10,6 +10,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF.Admin.Properties
 {
+    using Hotel = ValbeVan.Repository.Hotel;
 	public partial class RoomTypePricingDialog : ModernDialog
 	{
 		private readonly Hotel _rep;
@@ -203,7 +204,7 @@ namespace ValbeVan.WPF.Admin.Properties
 					UpdatedBy = App.CurrentUser.Username,
 					UpdatedOn = now
 				}).ToList();
-				App.Log("Room type pricing was completed", Common.Enums.LogType.FETCH);
+				App.Log("Room type pricing was completed", ValbeVan.Common.Enums.LogType.FETCH);
 				DialogResult = true;
 			}catch(Exception ex)
 			{

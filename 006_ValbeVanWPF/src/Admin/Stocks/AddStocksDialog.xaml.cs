@@ -4,7 +4,6 @@ namespace ValbeVan.WPF.Admin.Stocks
     using ValbeVan.Common.Enums;
     using ValbeVan.Entities;
     using ValbeVan.Repository;
-    using ValbeVan.Repository.Messaging;
     using System;
     using System.Collections.Generic;
     using System.Linq;

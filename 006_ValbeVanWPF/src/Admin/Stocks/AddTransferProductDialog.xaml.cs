@@ -21,7 +21,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             _item = item;
             // Cost is masked unless the user holds the price-viewing role; selling price is always
             // shown.
-            txtCurrentCost.Text = App.CurrentUser.HasRole(Common.Enums.Roles.ViewPrices) ? product.CostPrice.ToString("N2") : "--";
+            txtCurrentCost.Text = App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.ViewCostPrice) ? product.CostPrice.ToString("N2") : "--";
             txtCurrentStock.Text = item.ExistingStockInStore.ToString();
             // Both stock pairs start equal; the second box of each pair is later overwritten with
             // the balance after transfer.

@@ -9,7 +9,7 @@ using ValbeVan.Data;
 using ValbeVan.Common;
 using ValbeVan.WPF.Dialogs;
 using ValbeVan.Common.Enums;
-using static ValbeVan.Common.StringExtension;
+using static ValbeVan.StringExtension;
 using System.Windows.Input;
 
 namespace ValbeVan.WPF.Admin.Stocks {
@@ -268,7 +268,7 @@ namespace ValbeVan.WPF.Admin.Stocks {
                         StockIn = item.QuantityGain,
                         StockOut = item.QuantityLoss,
                         StoreId = Store.StoreId,
-                        TypeId = (item.QuantityGain > item.QuantityLoss ? (int)StockType.PositiveAdjustment : (int)StockType.NegativeAdjustment)
+                        TypeId = (item.QuantityGain > item.QuantityLoss ? (int)StockTypes.AdjustIn : (int)StockTypes.AdjustOut)
                     }
                 };
                 if (item.ExpiryDate.HasValue) {

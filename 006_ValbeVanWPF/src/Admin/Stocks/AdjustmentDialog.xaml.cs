@@ -91,7 +91,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         StockOut = cmbModes.SelectedIndex == (int)Modes.ReduceStocks ? this.txtQuantity.Quantity : 0,
                         StoreId = ((Store)cmbStores.SelectedItem).StoreId,
 
-                        TypeId = cmbModes.SelectedIndex == (int)Modes.IncreaseStocks ? (int)Enums.TransactionTypes.StockAdjustedIn : (int)Enums.TransactionTypes.StockAdjustedOut,
+                        TypeId = cmbModes.SelectedIndex == (int)Modes.IncreaseStocks ? (int)ValbeVan.Common.Enums.StockTypes.AdjustIn : (int)ValbeVan.Common.Enums.StockTypes.AdjustOut,
                     }
                 };
                 // An expiry date is recorded only when increasing, even if one was picked before

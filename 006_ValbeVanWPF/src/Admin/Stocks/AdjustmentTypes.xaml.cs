@@ -10,6 +10,7 @@ using System.Windows.Data;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     /// <summary>
     /// Interaction logic for AdjustmentTypes.xaml
     /// </summary>

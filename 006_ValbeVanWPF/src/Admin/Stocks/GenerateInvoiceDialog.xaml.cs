@@ -8,6 +8,7 @@ using System.Windows.Controls;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     /// <summary>
     /// Interaction logic for GenerateInvoiceDialog.xaml
     /// </summary>

@@ -202,7 +202,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     Unit = x.Unit,
                     Price = x.Price,
                     Cost = x.Cost,
-                    AllowFractions = x.AllowFraction
+                    AllowFractions = x.AllowFractions
                 }).ToList();
             }
             catch (Exception exc)
@@ -326,7 +326,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 
                 // A nonzero id makes this save target the order loaded at startup.
                 if (OrderId > 0) order.OrderId = OrderId;
-                _rep.Save(order, Models);
+                _rep.Save(order);
 
                 var dialog = new OrderConfirmDialog(_rep.GetOrder(order.OrderId));
                 dialog.ShowDialog();

@@ -8,6 +8,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     public partial class GenerateOrderDialog : ModernDialog
     {
         #region Private Members

@@ -9,6 +9,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     public partial class GenerateTransferDialog
     {
         private readonly Products _productrep;

@@ -1,4 +1,3 @@
-using Dev.Shared;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
@@ -12,6 +11,7 @@ using System.Windows.Documents;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using ListItem = ValbeVan.Entities.ListItem;
     /// <summary>
     /// Interaction logic for IncentiveDialog.xaml
     /// </summary>

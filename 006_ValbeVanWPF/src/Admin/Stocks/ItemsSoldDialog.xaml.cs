@@ -1,4 +1,3 @@
-using Dev.Shared;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;

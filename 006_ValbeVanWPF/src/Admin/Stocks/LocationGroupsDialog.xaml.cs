@@ -8,6 +8,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     public partial class LocationGroupsDialog
     {
         private readonly Products _rep = new Products();

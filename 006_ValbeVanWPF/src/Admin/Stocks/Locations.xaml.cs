@@ -11,6 +11,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     /// <summary>
     /// Interaction logic for Locations.xaml
     /// </summary>

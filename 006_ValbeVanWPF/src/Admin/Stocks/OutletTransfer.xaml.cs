@@ -17,6 +17,7 @@ using System.Windows.Threading;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
+    using Products = ValbeVan.Repository.Products;
     public partial class OutletTransfer
     {
         public OutletTransfer()

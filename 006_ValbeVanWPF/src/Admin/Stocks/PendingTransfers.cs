@@ -5,9 +5,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 	using ValbeVan.Entities;
 	using ValbeVan.Enums;
 	using ValbeVan.Repository;
-	using ValbeVan.WPF.Admin.Settings;
 	using ValbeVan.WPF.Customs;
-	using ValbeVan.WPF.Messages;
 	using ValbeVan.WPF.Reports.Inventory;
 	using System;
 	using System.Collections.Generic;
@@ -15,6 +13,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 	using System.Windows;
 	using System.Windows.Controls;
 	using System.Windows.Data;
+	using OutletTransferView = ValbeVan.Entities.OutletTransferView;
 
 	public partial class PendingTransfers : UserControl
 	{

@@ -174,7 +174,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             if (sizeDlg.DialogResult.GetValueOrDefault() && sizeDlg.PrintSize != PrintSize.Receipt)
             {
                 var transfers = Report.GetTransfers(_transferIds);
-                foreach (OutletTransfer tran in transfers)
+                foreach (Entities.OutletTransfer tran in transfers)
                 {
                     try
                     {

@@ -4,10 +4,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 	using ValbeVan.Data;
 	using ValbeVan.Entities;
 	using ValbeVan.Repository;
-	using ValbeVan.WPF.Reports.Superintendent;
 	using ValbeVan.WPF.Sales;
-	using ValbeVan.WPF.Sales.Gifts;
-	using ValbeVan.WPF.Stocks;
 	using System;
 	using System.Collections.Generic;
 	using System.Data.Linq;

@@ -10,6 +10,7 @@ using ValbeVan.Common.Utilities;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Admin.Products;
+using ValbeVan.Common;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
@@ -31,12 +32,12 @@ namespace ValbeVan.WPF.Admin.Stocks
         private bool _isTotal;
 
         public PostingItemDialog(ValbeVan.Repository.Stocks stockRep, ValbeVan.Repository.Products productRep, bool allowTransferToStores,
-            bool allowTransferToOutlets, SupplyItem item)
+            bool allowTransferToOutlets, SupplyItem supplyItem)
         {
             InitializeComponent();
             _stockRep = stockRep;
             _productRep = productRep;
-            _item = item;
+            _item = supplyItem;
             _product = _productRep.GetProduct(_item.ProductId);
             // The quantity calculator is offered only for products that have prices, which
             // Sales.PricesDialog works from.

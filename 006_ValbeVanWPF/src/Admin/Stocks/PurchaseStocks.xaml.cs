@@ -949,7 +949,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                             }
                         }
                         
-                        List<OutletTransfer> transfers;
+                        List<Entities.OutletTransfer> transfers;
                         // All outlet transfers are sent in one call.
                         _rep.TransferToOutlet(Store, stkItm.OutletTransfers.ToList(), App.CurrentUser, App.CurrentPOS, out transfers);
                         foreach (var trnf in transfers)

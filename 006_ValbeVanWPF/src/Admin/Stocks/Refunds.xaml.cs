@@ -19,7 +19,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             InitializeComponent();
         }
 
-        protected List<Refund> Models
+        protected List<Entities.Refund> Models
         {
             set
             {
@@ -52,7 +52,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 if (lst.SelectedIndex >= 0)
                 { 
-                    var d = new RefundDialog((Refund)lst.SelectedItem);
+                    var d = new Dialogs.RefundDialog((Entities.Refund)lst.SelectedItem);
                     d.ShowDialog();
                     // DialogResult is null when the dialog is closed without a decision. Only an
                     // explicit true records one.

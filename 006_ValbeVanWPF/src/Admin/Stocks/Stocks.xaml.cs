@@ -13,21 +13,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using ValbeVan.WPF.Files;
 using ValbeVan.WPF.Customs;
 
 using Data = ValbeVan.Data;
-using ValbeVan.Core;
 using ValbeVan.WPF.Admin.Products;
 using System.IO;
 using System.Diagnostics;
-using ValbeVan.WPF.Invoice;
 using LiveCharts.Defaults;
-using ValbeVan.WPF.Report;
 using ValbeVan.Permit;
 using ValbeVan.Common.Desktop.Utilities;
-using ValbeVan.Utility;
-using ValbeVan.WPF.Admin.Transfers;
 
 namespace ValbeVan.WPF.Admin.Stocks
 {
@@ -292,10 +286,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                 {
                     try
                     {
-                        Action<string> onProgress = (msg) => worker.ReportProgress(0, msg);
                         // Advanced metrics are requested only when the licence allows them and the
                         // config does not turn them off.
-                        data = _stockrep.GetAllStoreStocks(App.Licence.Options.AdvanceInventory && !App.Config.DisableAdvancedInventoryMetrics, onProgress);
+                        data = _stockrep.GetAllStoreStocks(App.Licence.Options.AdvanceInventory && !App.Config.DisableAdvancedInventoryMetrics);
                     }
                     catch (Exception ex)
                     {
@@ -617,7 +610,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                 if (lst.SelectedIndex < 0)
                     return;
 
-                var dlg = new ProductDetailsDialog(_productrep.GetProductView(ProductId), _stockrep);
+                var dlg = new ProductDetailsDialog(_productrep, ProductId);
                 dlg.ShowDialog();
                 
                 if (dlg.IsDirty)

@@ -1,6 +1,5 @@
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
-using ValbeVan.Data.Helpers;
 using ValbeVan.Entities;
 using ValbeVan.WPF.Admin.Stocks;
 using System;

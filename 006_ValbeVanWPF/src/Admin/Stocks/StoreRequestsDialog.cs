@@ -3,8 +3,6 @@ namespace ValbeVan.WPF.Admin.Stocks
 	using FirstFloor.ModernUI.Windows.Controls;
 	using ValbeVan.Entities;
 	using ValbeVan.Repository;
-	using ValbeVan.WPF.Admin.Settings;
-	using ValbeVan.WPF.Stocks;
 	using System;
 	using System.Collections.Generic;
 	using System.Data.Linq;

@@ -2,7 +2,6 @@ namespace ValbeVan.WPF.Admin.Stocks
 {
 	using FirstFloor.ModernUI.Windows.Controls;
 	using ValbeVan.Entities;
-	using ValbeVan.WPF.ViewModel;
 	using System.Windows;
 	using System.Windows.Controls;
 

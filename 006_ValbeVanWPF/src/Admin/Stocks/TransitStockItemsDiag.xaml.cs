@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using FirstFloor.ModernUI.Windows.Controls;
-using ValbeVan.Common.Desktop.Data;
+using ValbeVan.Data;
 
 namespace ValbeVan.WPF.Admin.Stocks {
     /// <summary>

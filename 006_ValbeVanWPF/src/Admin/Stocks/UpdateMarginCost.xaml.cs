@@ -1,9 +1,7 @@
 using Microsoft.Win32;
 using ValbeVan.Data;
 using ValbeVan.Entities;
-using ValbeVan.Utilities;
 using ValbeVan.WPF.Dialogs;
-using ValbeVan.WPF.Popups;
 using System;
 using System.Collections.Generic;
 using System.Linq;

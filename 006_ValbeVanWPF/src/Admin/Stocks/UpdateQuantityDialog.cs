@@ -84,9 +84,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                 return;
             }
 
-            // PriceId 0 maps back to null. The model may convert the typed quantity, so the box
-            // shows its result.
-            _item.SelectPack(selected.PriceId == 0 ? (int?)null : selected.PriceId, txtQuantity.Quantity);
+            // PriceId 0 maps back to null.
+            _item.SelectedPriceId = selected.PriceId == 0 ? (int?)null : selected.PriceId;
             txtQuantity.Quantity = _item.Quantity;
             UpdatePackSummary();
         }
@@ -132,7 +131,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     throw new InvalidOperationException(string.Join(Environment.NewLine, errors));
                 }
 
-                _item.SetRequestedQuantity(txtQuantity.Quantity);
+                _item.Quantity = txtQuantity.Quantity;
                 txtQuantity.Quantity = _item.Quantity;
                 // An empty or unparseable price leaves the existing AgreedPrice unchanged.
                 if (!string.IsNullOrEmpty(txtAgreedPrice.Text) &&

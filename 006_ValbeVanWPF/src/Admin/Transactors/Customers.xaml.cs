@@ -1,10 +1,8 @@
-using ValbeVan.Core;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.Common.Enums;
 using ValbeVan.WPF.Dialogs;
-using ValbeVan.WPF.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,7 +135,7 @@ namespace ValbeVan.WPF.Admin.Transactors
             {
                 var query = _customers.AsQueryable();
                 // Search text is matched against Tags, not against single fields.
-                if (!string.IsNullOrEmpty(this.txtQ.Text)) query = query.Where(x => SearchExtensions.Search(x.Tags, this.txtQ.Text));
+                if (!string.IsNullOrEmpty(this.txtQ.Text)) query = query.Where(x => StringExtension.Search(x.Tags, this.txtQ.Text));
                 if (this.cmbOutlet.SelectedIndex > 0) query = query.Where(x => x.CreatedOutletId == this.SelectedOutlet.Key);
                 // Birthdays are judged against Shared.Now at the moment of filtering.
                 if (this.cmbBirthday.SelectedIndex > 0) query = query.Where(BirthdayFilterItem.GetFilterExpression<CustomerSalesSummary>(this.SelectedBirthdayFilter.Filter, Shared.Now));
@@ -316,7 +314,7 @@ namespace ValbeVan.WPF.Admin.Transactors
         {
             try
             {
-                var diag = new CustomTagsDialog(new Misc(), CustomTagType.Customers);
+                var diag = new CustomTagsDialog(new Repository.Misc(), CustomTagType.Customers);
                 diag.ShowDialog();
             }
             catch (Exception ex) { App.Alert("Status could not be set, because " + ex.Message); }

@@ -1,9 +1,6 @@
-using ValbeVan.WPF.Admin.Reports;
-using ValbeVan.WPF.Shop;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ValbeVan.Common.Desktop.Properties;
 using ValbeVan.Common.Enums;
 
 namespace ValbeVan.WPF.Admin.Transactors

@@ -1,4 +1,5 @@
 using FirstFloor.ModernUI.Windows.Controls;
+using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using ValbeVan.Common.Utilities;
 using ValbeVan.Data;
@@ -14,6 +15,7 @@ using System.Windows.Threading;
 
 namespace ValbeVan.WPF.Admin.Transactors
 {
+    using Medical = ValbeVan.Repository.Medical;
     /// <summary>
     /// Interaction logic for PatientDialog.xaml
     /// </summary>
@@ -26,7 +28,7 @@ namespace ValbeVan.WPF.Admin.Transactors
         /// _custrep.
         /// </summary>
         private readonly Medical _rep;
-        private readonly Customers _custrep;
+        private readonly Repository.Customers _custrep;
         private readonly int _patientId;
 
         #endregion
@@ -39,7 +41,7 @@ namespace ValbeVan.WPF.Admin.Transactors
         public PatientDialog(Medical rep)
         {
             _rep = rep;
-            _custrep = new Customers();
+            _custrep = new Repository.Customers();
             InitializeComponent();
 
             // Reloads the current user so that role changes made since login apply to the credit
@@ -228,7 +230,7 @@ namespace ValbeVan.WPF.Admin.Transactors
                         EmailAddress = txtEmail.Text,
                         UpdatedBy = App.CurrentUser.Username,
                         UniversalId = string.Empty,
-                        LastActivityDate = ValbeVan.Common.Utilities.Utils.GetDefaultLastActivityDate(),
+                        LastActivityDate = ValbeVan.Common.Utils.GetDefaultLastActivityDate(),
                         UpdatedOn = now,
                     }
                 };
@@ -274,9 +276,9 @@ namespace ValbeVan.WPF.Admin.Transactors
                         errors.Add("you must enter a first name");
                     if (string.IsNullOrEmpty(txtAddress.Text))
                         errors.Add("you must enter an address");
-                    if (string.IsNullOrEmpty(txtPhone.Text) || !txtPhone.Text.IsValidPhoneNumber())
+                    if (string.IsNullOrEmpty(txtPhone.Text) || !Utils.IsValidPhoneNumber(txtPhone.Text))
                         errors.Add("Please enter a valid phone number");
-                    if (!string.IsNullOrEmpty(txtEmail.Text) && !txtEmail.Text.IsValidateEmailAddress())
+                    if (!string.IsNullOrEmpty(txtEmail.Text) && !Utils.IsValidateEmailAddress(txtEmail.Text))
                         errors.Add("Please enter a valid email address");
                 }
                 if (Visibility.Visible == wrpCreditor.Visibility)

@@ -12,6 +12,7 @@ using ValbeVan.Common.Enums;
 
 namespace ValbeVan.WPF.Admin.Transactors
 {
+    using Medical = ValbeVan.Repository.Medical;
     /// <summary>
     /// Interaction logic for Patients.xaml
     /// </summary>

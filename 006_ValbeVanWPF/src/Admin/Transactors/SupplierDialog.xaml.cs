@@ -7,9 +7,11 @@ using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Utilities;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
+using ValbeVan.Common;
 
 namespace ValbeVan.WPF.Admin.Transactors
 {
+    using Stocks = ValbeVan.Repository.Stocks;
     public partial class SupplierDialog : ModernDialog
     {
         private readonly Stocks _rep;

@@ -11,6 +11,7 @@ using FirstFloor.ModernUI.Windows.Controls;
 
 namespace ValbeVan.WPF.Admin.Transactors
 {
+    using Stocks = ValbeVan.Repository.Stocks;
     public partial class SupplierProductsDialog : ModernDialog
     {
         public int _supplierId { get; set; }

@@ -11,6 +11,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF.Admin.Transactors
 {
+    using Stocks = ValbeVan.Repository.Stocks;
     public partial class Suppliers : UserControl
     {
         private readonly Stocks _rep = new Stocks();

@@ -5,9 +5,9 @@ namespace ValbeVan.WPF.HR.Payroll
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using Entities;
+    using ValbeVan.Entities;
     using FirstFloor.ModernUI.Windows.Controls;
-    using Repository;
+    using ValbeVan.Repository;
 
     /// <summary>
     ///   Interaction logic for AttendanceGroupDialog.xaml
@@ -17,14 +17,14 @@ namespace ValbeVan.WPF.HR.Payroll
         /// <summary>
         /// Saving happens here, inside this dialog, once the shift dialog is accepted.
         /// </summary>
-        private readonly Payrolls _rep;
+        private readonly Repository.Payrolls _rep;
 
         private readonly int _groupId;
         private readonly List<AttendanceSchedule> _schedules;
         /// <summary>
         /// Opens a new group: GroupId stays 0 and the schedule list starts empty.
         /// </summary>
-        public AttendanceGroupDialog(Payrolls rep)
+        public AttendanceGroupDialog(Repository.Payrolls rep)
         {
             InitializeComponent();
             _rep = rep;
@@ -47,7 +47,7 @@ namespace ValbeVan.WPF.HR.Payroll
         /// Edit mode: keeps the existing GroupId and seeds the shift dialog with the group's
         /// current schedules.
         /// </summary>
-        public AttendanceGroupDialog(Payrolls rep, AttendanceGroup model)
+        public AttendanceGroupDialog(Repository.Payrolls rep, AttendanceGroup model)
             : this(rep)
         {
             _groupId = model.GroupId;

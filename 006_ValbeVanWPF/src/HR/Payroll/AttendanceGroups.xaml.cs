@@ -23,7 +23,7 @@ namespace ValbeVan.WPF.HR.Payroll
             }
         }
 
-        private readonly Payrolls _rep = new Payrolls();
+        private readonly Repository.Payrolls _rep = new Repository.Payrolls();
 
         public AttendanceGroups()
         {

@@ -4,7 +4,7 @@ namespace ValbeVan.WPF.HR.Payroll
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using Common.Enums;
+    using ValbeVan.Common.Enums;
     using FirstFloor.ModernUI.Windows.Controls;
 
     public partial class AttendanceLogsDialog

@@ -5,9 +5,9 @@ namespace ValbeVan.WPF.HR.Payroll
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using Customs;
-    using Common.Enums;
-    using Entities;
+    using ValbeVan.WPF.Customs;
+    using ValbeVan.Common.Enums;
+    using ValbeVan.Entities;
     using FirstFloor.ModernUI.Windows.Controls;
 
     public partial class AttendanceShiftDialog

@@ -22,7 +22,7 @@ namespace ValbeVan.WPF.HR.Payroll
             }
         }
 
-        private Payrolls rep = new Payrolls();
+        private Repository.Payrolls rep = new Repository.Payrolls();
         public Banks()
         {
             InitializeComponent();

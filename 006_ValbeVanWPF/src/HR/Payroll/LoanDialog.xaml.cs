@@ -4,10 +4,10 @@ namespace ValbeVan.WPF.HR.Payroll
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using Common.Enums;
+    using ValbeVan.Common.Enums;
     using FirstFloor.ModernUI.Windows.Controls;
     using FirstFloor.ModernUI.Windows.Navigation;
-    using Entities;
+    using ValbeVan.Entities;
 
     public partial class LoanDialog
     {

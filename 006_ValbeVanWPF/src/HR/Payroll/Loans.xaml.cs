@@ -10,7 +10,7 @@ namespace ValbeVan.WPF.HR.Payroll
 {
     public partial class Loans : UserControl
     {
-        private Payrolls rep = new Payrolls();
+        private Repository.Payrolls rep = new Repository.Payrolls();
 
         public Loans()
         {

@@ -12,7 +12,7 @@ namespace ValbeVan.WPF.HR.Payroll
     /// </summary>
     public partial class ManageStaffShift : UserControl
     {
-        private readonly Payrolls _rep = new Payrolls();
+        private readonly Repository.Payrolls _rep = new Repository.Payrolls();
 
         public ManageStaffShift()
         {

@@ -5,7 +5,6 @@ using ValbeVan.Repository;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ValbeVan.WPF.Finance.Money;
 
 namespace ValbeVan.WPF.HR.Payroll
 {

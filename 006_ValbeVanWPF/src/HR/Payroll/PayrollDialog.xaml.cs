@@ -13,7 +13,7 @@ namespace ValbeVan.WPF.HR.Payroll
 {
     public partial class PayrollDialog : ModernDialog
     {
-        private readonly Payrolls _rep;
+        private readonly Repository.Payrolls _rep;
         private readonly ValbeVan.Entities.Payroll _payroll;
         private string _path = string.Empty;
         private bool _descending;
@@ -29,7 +29,7 @@ namespace ValbeVan.WPF.HR.Payroll
         /// A new payroll gets only a Save button; an existing one gets Authorize when pending,
         /// Confirm Payment when authorized, and no action button in any other status.
         /// </summary>
-        public PayrollDialog(Payrolls rep, ValbeVan.Entities.Payroll payroll, bool isNew = false)
+        public PayrollDialog(Repository.Payrolls rep, ValbeVan.Entities.Payroll payroll, bool isNew = false)
         {
             InitializeComponent();
             _rep = rep;

@@ -13,7 +13,7 @@ namespace ValbeVan.WPF.HR.Payroll
     /// </summary>
     public partial class PayrollExemptions : UserControl
     {
-        private Payrolls rep = new Payrolls();
+        private Repository.Payrolls rep = new Repository.Payrolls();
 
         public PayrollExemptions()
         {

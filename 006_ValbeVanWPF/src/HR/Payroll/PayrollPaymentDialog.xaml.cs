@@ -7,13 +7,14 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.HR.Payroll
 {
+    using Account = ValbeVan.Repository.Account;
 	public partial class PayrollPaymentDialog : ModernDialog
 	{
-		readonly Payrolls _payrollRep;
+		readonly Repository.Payrolls _payrollRep;
 		readonly Account _accountRep;
 		readonly int _payrollId;
 		readonly List<System.Windows.Controls.ComboBox> _cmbs;
-		public PayrollPaymentDialog(Entities.Payroll payroll, Payrolls payrollRep, Account accountRep)
+		public PayrollPaymentDialog(Entities.Payroll payroll, Repository.Payrolls payrollRep, Account accountRep)
 		{
 			InitializeComponent();
 			this._payrollRep = payrollRep;
@@ -30,7 +31,7 @@ namespace ValbeVan.WPF.HR.Payroll
 			// One cash account row is built per distinct bank paying at least one wage, so the
 			// list of rows follows the banks in this payroll and not the bank accounts.
 			var banks = payroll.Wages.Select(x => x.PayrollStaff.PayrollBank).Distinct().ToList();
-			List<AccountView> accounts = _accountRep.GetAccounts(Common.Enums.AccountType.Bank, Common.Enums.AccountType.Cash);
+			List<AccountView> accounts = _accountRep.GetAccounts(ValbeVan.Common.Enums.AccountType.Bank, ValbeVan.Common.Enums.AccountType.Cash);
 			foreach(var bk in banks)
 			{
 				// The bank id is kept in Uid so Submit can read it back with int.Parse without

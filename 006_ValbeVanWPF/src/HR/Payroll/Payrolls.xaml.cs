@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using ValbeVan.Entities;
-using ValbeVan.Entities.Enums;
 
 namespace ValbeVan.WPF.HR.Payroll
 {
@@ -105,7 +104,7 @@ namespace ValbeVan.WPF.HR.Payroll
                         // Only a payroll still in Generated status may be regenerated, and only
                         // after the user confirms; throwing routes the cancel message through the
                         // catch below.
-                        if (_rep.GetPayroll(id).StatusId == (int)PayrollStatuses.Generated)
+                        if (_rep.GetPayroll(id).StatusId == (int)ValbeVan.Common.Enums.PayrollStatus.Pending)
                         {
                             if (App.Alert("Payroll exists for the selected date do you want to regenerate?", MessageBoxButton.YesNo) ==
                                 MessageBoxResult.No)
@@ -170,7 +169,7 @@ namespace ValbeVan.WPF.HR.Payroll
                     // list row.
                     var p = _rep.GetPayroll(((PayrollView)lst.SelectedItem).PayrollId);
 
-                    if (p.StatusId != (int)PayrollStatuses.Generated)
+                    if (p.StatusId != (int)ValbeVan.Common.Enums.PayrollStatus.Pending)
                         throw new InvalidOperationException("The payroll cannot be deleted as it has been approved");
 
                     _rep.DeletePayroll(p.PayrollId);

@@ -100,7 +100,7 @@ namespace ValbeVan.WPF.HR.Staffs
                 {
                     // Fetches the saved job's view by id so the ticket has the joined fields such
                     // as FullName. A failure here skips both the refresh and the print.
-                    var driveJob = _rep.GetDriveJobView(dialog.CreatedDriveJobId);
+                    var driveJob = _rep.GetDriveJobViews().First(x => x.Id == dialog.CreatedDriveJobId);
                     RefreshList();
 
                     PrintTicket(driveJob);

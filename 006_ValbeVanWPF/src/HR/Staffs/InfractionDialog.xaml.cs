@@ -13,7 +13,7 @@ namespace ValbeVan.WPF.HR.Staffs
     {
         private readonly Repository.Staffs _rep;
         /// <summary>
-        /// Records an infraction for the selected staff member. It starts Unacknowledged and not
+        /// Records an infraction for the selected staff member. It starts Pending and not
         /// notified.
         /// </summary>
         public InfractionDialog(Repository.Staffs rep)
@@ -67,7 +67,7 @@ namespace ValbeVan.WPF.HR.Staffs
                     UserId = App.CurrentUser.UserId,
                     EnteredOn = Shared.Now,
                     Notified = false,
-                    Status = ValbeVan.Common.Enums.InfractionStatus.Unacknowledged,
+                    Status = ValbeVan.Common.Enums.InfractionStatus.Pending,
                     Value = Convert.ToDecimal(txtValue.Text),
                     UniversalId = ""
                 };

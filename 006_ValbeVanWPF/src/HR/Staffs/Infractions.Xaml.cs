@@ -26,7 +26,7 @@ namespace ValbeVan.WPF.HR.Staffs
             // the ones cached at sign-in.
             App.CurrentUser = Shared.GetUser(App.CurrentUser.UserId);
             // Charge is shown only when HasRole accepts this combined role mask.
-            lmCharge.Visibility = App.CurrentUser.HasRole(Common.Enums.Roles.HRManager | Common.Enums.Roles.Developer) ? Visibility.Visible : Visibility.Collapsed;
+            lmCharge.Visibility = App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.HRManager | ValbeVan.Common.Enums.Roles.Developer) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace ValbeVan.WPF.HR.Staffs
                     {
                         // These rules are checked only after the user confirms. ApplyInfraction is
                         // reached only for a pending, notified infraction.
-                        if (model.Status != Common.Enums.InfractionStatus.Pending)
+                        if (model.Status != ValbeVan.Common.Enums.InfractionStatus.Pending)
                             throw new InvalidOperationException("You can only charge a pending infraction");
 
                         if (!model.Notified)
@@ -142,7 +142,7 @@ namespace ValbeVan.WPF.HR.Staffs
                     {
                         // Any infraction that is not yet resolved can be resolved, including a
                         // pending one that has not been charged.
-                        if (model.Status == Common.Enums.InfractionStatus.Resolved)
+                        if (model.Status == ValbeVan.Common.Enums.InfractionStatus.Resolved)
                             throw new InvalidOperationException("The selected infraction is already resolved");
                         
                         var dlg = new Dialogs.TextDialog(false);
@@ -186,8 +186,8 @@ namespace ValbeVan.WPF.HR.Staffs
         public bool IsDirty { get; private set; }
 
         private readonly Repository.Staffs _rep;
-        private Data.StaffView _staff;
-        public StaffDetailsDialog(Repository.Staffs rep, Data.StaffView staff)
+        private Entities.StaffView _staff;
+        public StaffDetailsDialog(Repository.Staffs rep, Entities.StaffView staff)
         {
             InitializeComponent();
             _rep = rep;
@@ -349,7 +349,7 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog() { Filter = Shared.GetSaveFileDialogFilter(Common.Enums.PrintMode.Image) };
+                System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog() { Filter = Shared.GetSaveFileDialogFilter(ValbeVan.Common.Enums.PrintMode.Image) };
                 if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     var base64 = Shared.ConvertImageTo64String(new System.Drawing.Bitmap(dlg.FileName));

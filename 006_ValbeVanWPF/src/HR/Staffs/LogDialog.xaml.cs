@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Users;
 
 namespace ValbeVan.WPF.HR.Staffs
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Users;
 
 namespace ValbeVan.WPF.HR.Staffs
 {

@@ -7,9 +7,11 @@ using System.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Data;
 using ValbeVan.Common.Utilities;
+using ValbeVan.Common;
 
 namespace ValbeVan.WPF.HR.Staffs
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     /// <summary>
     /// Interaction logic for StaffDialog.xaml
     /// </summary>

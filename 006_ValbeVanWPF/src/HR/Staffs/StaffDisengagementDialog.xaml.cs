@@ -11,6 +11,7 @@ using ValbeVan.Data;
 
 namespace ValbeVan.WPF.HR.Staffs
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     public partial class DisengagedStaffsDialog : ModernDialog
     {
         /// <summary>

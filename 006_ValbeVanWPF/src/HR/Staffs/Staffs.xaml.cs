@@ -1,6 +1,5 @@
 using ValbeVan.Data;
 using ValbeVan.Entities;
-using ValbeVan.Repository.Settings;
 using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -12,6 +11,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF.HR.Staffs
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     /// <summary>
     /// Interaction logic for Staffs.xaml
     /// </summary> 
@@ -78,7 +78,7 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 // Loads every staff of the current user's outlet in one call; the list is split
                 // locally below.
-                List<StaffView> ls = _rep.GetStaffViews(false, false, false, App.CurrentUser.Staff.OutletId, 0, "");
+                List<StaffView> ls = _rep.GetStaffViews(App.CurrentUser.Staff.OutletId);
                 
                 // Kept apart for the disengaged-staff dialog. It is only rebuilt by RefreshList,
                 // so that dialog shows the state as of the last refresh.

@@ -6,6 +6,7 @@ using ValbeVan.Repository;
 using ValbeVan.Common.Models;
 using ValbeVan.Entities;
 using ValbeVan.Common.Utilities;
+using ValbeVan.Common;
 
 namespace ValbeVan.WPF.HR.Staffs
 {
@@ -17,7 +18,7 @@ namespace ValbeVan.WPF.HR.Staffs
         private readonly Repository.Staffs _rep;
         private readonly int _userId;
         private readonly string _roleString;
-        private readonly Common.Abstractions.IHashService _hashService;
+        private readonly ValbeVan.Common.IHashService _hashService;
 
         /// <summary>
         /// A userId of 0 means a new account; the username format check only runs then.

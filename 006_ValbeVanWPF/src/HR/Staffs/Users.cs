@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using ValbeVan.Classes;
 using ValbeVan.Common.Enums;
 using ValbeVan.Common.RoleManagement;
 using ValbeVan.Entities;

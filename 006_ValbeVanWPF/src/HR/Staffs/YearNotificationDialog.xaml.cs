@@ -9,6 +9,7 @@ using ValbeVan.Data;
 
 namespace ValbeVan.WPF.HR.Staffs
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     public partial class YearNotificationDialog : ModernDialog
     {
         /// <summary>

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Classes;
 using ValbeVan.Common.Enums;
 
 namespace ValbeVan.WPF.Hotel.FrontDesk
@@ -39,9 +38,9 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             SetView();
         }
 
-        private ValbeVan.Data.StaffView SelectedHouseKeper
+        private ValbeVan.Entities.StaffView SelectedHouseKeper
         {
-            get { return (ValbeVan.Data.StaffView)cmbHouseKeeper.SelectedItem; }
+            get { return (ValbeVan.Entities.StaffView)cmbHouseKeeper.SelectedItem; }
         }
 
         private void GetRooms()

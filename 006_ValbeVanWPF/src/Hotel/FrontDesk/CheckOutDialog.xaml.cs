@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Classes;
 using ValbeVan.Common.Enums;
 
 namespace ValbeVan.WPF.Hotel.FrontDesk

@@ -6,7 +6,6 @@ using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.Data;
-using ValbeVan.WPF.Classes;
 using ValbeVan.Common.Enums;
 using ValbeVan.WPF.Dialogs;
 

@@ -7,12 +7,11 @@ using ValbeVan.Repository;
 using ValbeVan.Entities;
 using ValbeVan.WPF.Dialogs;
 using ValbeVan.Data;
-using ValbeVan.WPF.Model;
 using ValbeVan.Common.Enums;
-using Colors = ValbeVan.WPF.Classes.Colors;
 
 namespace ValbeVan.WPF.Hotel.FrontDesk
 {
+    using StaffView = ValbeVan.Entities.StaffView;
     /// <summary>
     /// Interaction logic for MealDialog.xaml
     /// </summary>
@@ -36,7 +35,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             // fields keep their values from when the dialog opened.
             _meal = _rep.GetMeal(meal.Id);
             // The staff list is loaded once per dialog and reused by both Serve and Pack.
-            _staffs = new Staffs().GetStaffViews(true, false, false, App.CurrentUser.Staff.OutletId);
+            _staffs = new Staffs().GetStaffViews(App.CurrentUser.Staff.OutletId);
 
             SetView();
         }

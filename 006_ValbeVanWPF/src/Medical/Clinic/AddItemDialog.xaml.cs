@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Enums;
-using ValbeVan.WPF.Teller;
 
 namespace ValbeVan.WPF.Medical.Clinic
 {

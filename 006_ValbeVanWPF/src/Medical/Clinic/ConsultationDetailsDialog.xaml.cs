@@ -147,7 +147,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 		{
 			try
 			{
-				var list = _rep.GetDoctors(0);
+				var list = _rep.GetDoctors();
 				var dlg = new Dialogs.SelectDialog(list);
 				dlg.txDescription.Text = ((_consultation.DoctorId == null) ? "Assign" : "Change") + " doctor for " + _consultationView.FullName;
 				dlg.lbl.Content = "Select Doctor";

@@ -105,7 +105,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                 }
 
                 if (App.Alert("You are about to generate bill for the selected\noutstanding items on this consultation,\n\nAre you sure you want continue?", MessageBoxButton.YesNo) != MessageBoxResult.Yes) return;
-                var cart = Common.GetNewCart();
+                var cart = Common.GetNewCart(Common.GetProfileId());
                 cart.SetCustomer(new SimpleCustomer(_consultationView));
                 // Billing uses the item prices as given: no discount and no coupons.
                 cart.PercentageDiscount = 0;
@@ -149,7 +149,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                     CustomerId = _consultation.PatientId,
                     AccountId = 2,
                 });
-                cart = Common.SetPrintType(ValbeVan.Common.Enums.PrintSize.Auto, cart);
+                cart = (Cart)Common.SetPrintType(ValbeVan.Common.Enums.PrintSize.Auto, cart);
                 var code = _stockRep.Save(cart, App.CurrentUser, App.CurrentPOS, App.AppSettings.ReceiptPrinter, App.AppSettings.Store.Id);
                 App.Alert("The bill: " + code + " was successfully generated and saved to patient's account");
                 // Items are marked cleared only after the sale saves, and after the alert closes.

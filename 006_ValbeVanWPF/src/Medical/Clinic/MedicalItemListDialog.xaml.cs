@@ -71,7 +71,7 @@ namespace ValbeVan.WPF.Medical.Clinic
             txtDescription.Text = item.Description;
             // The getter casts ItemsSource to List<HealthRecordItem>, so the deserialised JSON
             // must produce that type for later edits and Submit to work.
-            ItemList = item.JsonData.StringToObject<List<HealthRecordItem>>();
+            ItemList = Shared.StringToObject<List<HealthRecordItem>>(item.JsonData);
             txtDateTime.Text = item.Date.ToString();
         }
 
@@ -300,7 +300,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                     ConsultationId = _consultationId,
                     Description = txtDescription.Text,
                     Date = Convert.ToDateTime(txtDateTime.Text),
-                    JsonData = ItemList.ObjectToString(),
+                    JsonData = Shared.ObjectToString(ItemList),
                     EnteredOn = Shared.Now,
                     EnteredBy = App.CurrentUser.Username,
                     StaffId = App.CurrentUser.UserId

@@ -68,7 +68,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 
             _recordId = item.RecordId;
             txtDescription.Text = item.Description;
-            ItemList = item.JsonData.StringToObject<List<string>>();
+            ItemList = Shared.StringToObject<List<string>>(item.JsonData);
             txtDateTime.Text = item.Date.ToString();
         }
 
@@ -212,7 +212,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                     ConsultationId = _consultationId,
                     Description = txtDescription.Text,
                     Date = Convert.ToDateTime(txtDateTime.Text),
-                    JsonData = ItemList.ObjectToString(),
+                    JsonData = Shared.ObjectToString(ItemList),
                     EnteredOn = Shared.Now,
                     EnteredBy = App.CurrentUser.Username,
                     StaffId = App.CurrentUser.UserId

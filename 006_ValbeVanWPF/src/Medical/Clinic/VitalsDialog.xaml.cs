@@ -26,10 +26,10 @@ namespace ValbeVan.WPF.Medical.Clinic
             _rep        = rep;
             _consultation = consultation;
             txtDateTime.Text = Shared.Now.ToString();
-            if (_consultation.HealthRecords.Any(x => x.Type == Common.Enums.HealthRecordType.Vitals))
+            if (_consultation.HealthRecords.Any(x => x.Type == ValbeVan.Common.Enums.HealthRecordType.Vitals))
             {
                 // When several Vitals records exist, only the first is shown.
-                var rec = _consultation.HealthRecords.First(x => x.Type == Common.Enums.HealthRecordType.Vitals);
+                var rec = _consultation.HealthRecords.First(x => x.Type == ValbeVan.Common.Enums.HealthRecordType.Vitals);
                 var vitals = new Entities.VitalsModel(rec.JsonData);
                 txtTemperature.Text = vitals.Temperature;
                 txtBloodPressure.Text = vitals.BloodPressure;

@@ -9,10 +9,11 @@ using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Admin.Products;
-using Utils = ValbeVan.Common.Utilities.Utils;
+using Utils = ValbeVan.Common.Utils;
 
 namespace ValbeVan.WPF.Medical.Laboratory
 {
+    using Products = ValbeVan.Repository.Products;
     /// <summary>
     /// Interaction logic for LabTestDialog.xaml
     /// </summary>

@@ -64,7 +64,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                 {
                     from = modal.txtFrom.SelectedDate.Value;
                     to = modal.txtTo.SelectedDate.Value;
-                    Models = Report.GetEvacuationSummary(from, to)
+                    Models = new Repository.Account().GetEvacuationSummary(from, to)
                         .OrderBy(x => x.FullName)
                         .ToList();
                 }

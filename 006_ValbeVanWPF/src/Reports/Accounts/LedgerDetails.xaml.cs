@@ -30,7 +30,7 @@ namespace ValbeVan.WPF.Reports.Accounts
             lst.ItemsSource = items.Select(x => new LedgerItem(x)).ToList();
         }
 
-        public LedgerDetails(IEnumerable<CashLedger> items) : this()
+        public LedgerDetails(IEnumerable<Entities.CashLedger> items) : this()
         {
             lst.ItemsSource = items.Select(x => new LedgerItem(x)).ToList();
         }

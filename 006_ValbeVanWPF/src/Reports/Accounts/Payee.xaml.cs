@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using ValbeVan.WPF.Cashier;
 using System.Windows.Controls;
 using System.Windows.Data;
 
@@ -86,7 +85,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                     month = diag.cmbMonths.Text;
                     year = diag.cmbYears.Text;
 
-                    Payroll = Report.GetPayroll(diag.PayrollId);
+                    Payroll = new Repository.Payrolls().GetPayroll(diag.PayrollId);
                 }
             }
             catch (Exception ex)

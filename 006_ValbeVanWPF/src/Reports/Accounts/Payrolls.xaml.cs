@@ -1,6 +1,5 @@
 using ValbeVan.Common;
 using ValbeVan.Common.Extensions;
-using ValbeVan.Common.Utils;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using System;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using ValbeVan.Common.Enums;
-using ValbeVan.Common.Interfaces;
 using ValbeVan.Entities;
 using FirstFloor.ModernUI.Windows.Controls;
 

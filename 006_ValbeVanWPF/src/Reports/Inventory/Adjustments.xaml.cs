@@ -3,6 +3,7 @@ using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
+using StockAdjustmentView = ValbeVan.Data.StockAdjustmentView;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,8 +117,9 @@ namespace ValbeVan.WPF.Reports.Inventory
                         (w.cmbStaff.SelectedItem as ListItem).Id,
                         (w.cmbStore.SelectedItem as ListItem).Id,
                         (w.cmbTypes.SelectedItem as ListItem).Id,
-                        (w.cmbStockTypes.SelectedItem as ListItem).Id,
-                        (w.cmbLocationGroups.SelectedItem as ListItem).Id, locationId).ToList();
+                        (w.cmbStockTypes.SelectedItem as ListItem).Id)
+                        .Where(x => (w.cmbLocationGroups.SelectedItem as ListItem).Id < 0 || x.CurrentLocationGroupId == (w.cmbLocationGroups.SelectedItem as ListItem).Id)
+                        .Where(x => locationId < 0 || x.CurrentLocationId == locationId).ToList();
                 }
             }
             catch (Exception ex)

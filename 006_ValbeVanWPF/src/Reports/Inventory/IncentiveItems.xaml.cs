@@ -169,7 +169,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                         Title = this._title.ToUpper(),
                         Filter = $"{from:MMM dd, yyy} to {to:MMM dd, yyy}"
                     }).ToList(),
-                    (Common.Enums.PrintMode)(Convert.ToInt16((sender as MenuItem).Uid)));
+                    (ValbeVan.Common.Enums.PrintMode)(Convert.ToInt16((sender as MenuItem).Uid)));
             }
             catch (Exception ex)
             {

@@ -6,10 +6,8 @@ using System.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.Common.Enums;
-using ValbeVan.Extensions.Controls;
 using FirstFloor.ModernUI.Windows;
 using ValbeVan.Data;
-using ValbeVan.Extensions;
 
 namespace ValbeVan.WPF.Reports.Inventory
 {
@@ -120,7 +118,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try {
                 // The MenuItem Uid (0 to 3) selects the output mode; the context menu item uses 0.
-                Common.Print("InventoryTracker", Models.Select(x => aii(x)), System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Landscape);
+                Common.Print("InventoryTracker", Models.Select(x => aii(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Landscape);
             }
             catch(Exception ex) {
                 App.Alert(ex.Message);

@@ -5,10 +5,7 @@ using System.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.Common.Enums;
-using ValbeVan.Common.Utility;
 using ValbeVan.WPF.Reports.SalesReport;
-using ValbeVan.Extensions;
-using ValbeVan.Extensions.Controls;
 using FirstFloor.ModernUI.Windows;
 using System.Collections.Generic;
 
@@ -91,7 +88,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void Print(object sender, RoutedEventArgs e)
         {
             try {
-                Common.Print("Invoices", Models.Select(x => aij(x)), System.Convert.ToInt16((sender as MenuItem).Uid));
+                Common.Print("Invoices", Models.Select(x => aij(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid));
             }
             catch (Exception ex) {
                 App.Alert(ex.Message);

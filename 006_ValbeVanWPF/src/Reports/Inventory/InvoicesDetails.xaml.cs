@@ -59,7 +59,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 Gross = x.Gross,
                 Id = x.StockId,
                 Net = x.Net,
-                Quantity = (decimal)x.Quantity,
+                Quantity = (double)x.Quantity,
                 Unit = x.Product.Unit
             }), reportTitle, title, receiptNo)
         { }
@@ -82,7 +82,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 Id = x.Id,
                 Net = x.Net,
                 Tax = x.EnteredTax,
-                Quantity = (decimal)x.Quantity,
+                Quantity = (double)x.Quantity,
             }), string.Empty, journal.JournalType.Description + " - " + journal.ReceiptNo,
             journal.ReceiptNo)
         {
@@ -174,7 +174,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 Gross = x.Gross,
                 Id = x.StockId,
                 Net = x.Net,
-                Quantity = (decimal)x.Quantity,
+                Quantity = (double)x.Quantity,
                 Unit = x.Product.Unit
             }), reportTitle, title, receiptNo)
         { }

@@ -104,7 +104,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                           Username = x.Username,
                           Filter = filter
                       }).ToList(),
-                      (Common.Enums.PrintMode)(Convert.ToInt16((sender as MenuItem).Uid)));
+                      (ValbeVan.Common.Enums.PrintMode)(Convert.ToInt16((sender as MenuItem).Uid)));
                 }
             }
             catch (Exception ex)

@@ -60,7 +60,7 @@ namespace ValbeVan.WPF.Reports.Inventory
             this.wrpStaff.Visibility = System.Windows.Visibility.Visible;
             // The product log fills the staff list from GetStaffs, while the price log uses
             // GetUsers; the index passed in must match the list used.
-            this.cmbStaff.ItemsSource = Report.GetStaffs(false);
+            this.cmbStaff.ItemsSource = Report.GetStaffs();
             this.cmbStaff.SelectedIndex = staffIndex;
             this.wrpStaff.Width = 405;
             this.cmbStaff.Width = 405;

@@ -7,9 +7,9 @@ namespace ValbeVan.WPF.Reports.Inventory
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using ValbeVan.Common.Desktop.Data;
-    using Common;
-    using Entities;
+    using ValbeVan.Data;
+    using ValbeVan.Common;
+    using ValbeVan.Entities;
     using FirstFloor.ModernUI.Windows.Controls;
 
     #endregion
@@ -60,7 +60,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Gross = x.Amount,
                     Filter = _reportTitle,
                     Title = Title
-                }), (Enums.PrintMode) Convert.ToInt16(((MenuItem) sender).Uid));
+                }), (ValbeVan.Common.Enums.PrintMode) Convert.ToInt16(((MenuItem) sender).Uid));
             }
             catch (Exception ex)
             {

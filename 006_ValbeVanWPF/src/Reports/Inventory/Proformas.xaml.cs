@@ -8,10 +8,10 @@ namespace ValbeVan.WPF.Reports.Inventory
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
-    using ValbeVan.Common.Desktop.Data;
-    using Common;
-    using Entities;
-    using Repository;
+    using ValbeVan.Data;
+    using ValbeVan.Common;
+    using ValbeVan.Entities;
+    using ValbeVan.Repository;
 
     #endregion
 
@@ -90,7 +90,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Transactor = x.Customer,
                     Status = x.IsPacked,
                     Filter = $"{from:MMM dd, yyy} to {to:MMM dd, yyy}"
-                }), (Enums.PrintMode) Convert.ToInt16(((MenuItem) sender).Uid));
+                }), (ValbeVan.Common.Enums.PrintMode) Convert.ToInt16(((MenuItem) sender).Uid));
             }
             catch (Exception ex)
             {

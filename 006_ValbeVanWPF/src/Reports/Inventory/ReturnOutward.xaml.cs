@@ -7,9 +7,9 @@ namespace ValbeVan.WPF.Reports.Inventory
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
-    using Common;
-    using Entities;
-    using Repository;
+    using ValbeVan.Common;
+    using ValbeVan.Entities;
+    using ValbeVan.Repository;
     using ComboBox = System.Windows.Controls.ComboBox;
 
     #endregion
@@ -108,7 +108,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Description = x.Remarks,
                     Staff = x.StaffName,
                     Filter = $"From {from:MMM dd, yyy} to {to:MMM dd, yyy}"
-                }), (Enums.PrintMode) Convert.ToInt16(((MenuItem) sender).Uid));
+                }), (ValbeVan.Common.Enums.PrintMode) Convert.ToInt16(((MenuItem) sender).Uid));
             }
             catch (Exception ex)
             {

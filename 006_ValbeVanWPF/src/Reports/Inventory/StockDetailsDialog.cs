@@ -3,12 +3,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using ValbeVan.Entities;
-using ValbeVan.Extensions;
-using ValbeVan.Extensions.Controls;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Common.Enums;
 using ValbeVan.Repository;
-using ValbeVan.Common.Utility;
 using System.Collections.Generic;
 using ValbeVan.WPF.Dialogs;
 
@@ -97,7 +94,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 p.ShowDialog();
                 // The print size is read after the dialog closes whatever its result; Uid gives
                 // the output mode.
-                Common.Print("MovementDetails", Models.Select(x => aik(x)), System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Portrait, p.PrintSize);
+                Common.Print("MovementDetails", Models.Select(x => aik(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Portrait, p.PrintSize);
             }
             catch (Exception ex) {
                 App.Alert(ex.Message);

@@ -1,6 +1,5 @@
 using ValbeVan.Common;
 using ValbeVan.Entities;
-using ValbeVan.Entities.ExcelReport;
 using ValbeVan.WPF.Reports.SalesReport;
 using System;
 using System.Collections.Generic;

@@ -12,11 +12,11 @@ using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.Common.Enums;
 
-using moniepoint;
 using System.ComponentModel;
 
 namespace ValbeVan.WPF.Reports.Inventory
 {
+    using OutletTransferItemView = ValbeVan.Data.OutletTransferItemView;
     public partial class TransferHistoryFilter : ModernDialog
     {
         #region Filter Properties

@@ -12,6 +12,7 @@ using System.Windows.Input;
 
 namespace ValbeVan.WPF.Reports.Inventory
 {
+    using OutletTransferView = ValbeVan.Data.OutletTransferView;
     /// <summary>
     /// Interaction logic for Transfers.xaml
     /// </summary>

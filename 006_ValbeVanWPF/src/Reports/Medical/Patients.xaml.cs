@@ -16,6 +16,7 @@ using System.CodeDom;
 
 namespace ValbeVan.WPF.Reports.Medical
 {
+    using ListItem = ValbeVan.Entities.ListItem;
     /// <summary>
     /// Interaction logic for Patients.xaml
     /// </summary>

@@ -1,6 +1,5 @@
 using ValbeVan.Common.Enums;
 using ValbeVan.Repository;
-using ValbeVan.WPF.Reports.Debtors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -59,7 +59,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
             //get user who is logged in again to renew cache in case these values changed
             //while user was logged in, then persist to the local user variable.
-            App.CurrentUser = ValbeVan.WPF.Shared.GetUser(App.CurrentUser.Username);
+            App.CurrentUser = ValbeVan.Shared.GetUser(App.CurrentUser.Username);
 
             /*USER PERMISSION*/
             //user can see profit columns

@@ -10,8 +10,6 @@ using ValbeVan.Common.Enums;
 using Microsoft.Win32;
 using System.Data.OleDb;
 using ValbeVan.Data;
-using ValbeVan.WPF.Reports.PointOfSale;
-using Column = LiveCharts.Wpf.Column;
 
 namespace ValbeVan.WPF.Reports.SalesReport
 {

@@ -15,10 +15,10 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             InitializeComponent();
 
-            // Staff without the ReportDateLimitEditor role, when a positive ReportLimit is set,
+            // Staff without the ManageReportRangeLimit role, when a positive ReportLimit is set,
             // cannot pick a start date on or before ReportLimit days ago. For example, a limit of
             // 30 blacks out every date up to 30 days back.
-            if (!App.CurrentUser.HasRole(Common.Enums.Roles.ReportDateLimitEditor) && App.Config.ReportLimit > 0)
+            if (!App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.ManageReportRangeLimit) && App.Config.ReportLimit > 0)
             {
                 var unlimit = Shared.Now.AddDays(-1 * App.Config.ReportLimit);
                 // The 100-year lower bound acts as an open start, so all older dates are blocked

@@ -224,6 +224,16 @@ namespace ValbeVan.WPF.Reports.SalesReport
             cmbType.SelectedIndex = typeIndex;
         }
 
+        public void SetForIncentives(DateTime from, DateTime to, int filterListIndex, int storeIndex, int staffIndex,
+            int transactorIndex, int typeIndex, int trnxIndex, List<int> filterItems, string searchedText)
+        {
+            SetForIncentives(from, to, filterListIndex, storeIndex, staffIndex, transactorIndex, typeIndex, filterItems, searchedText);
+
+            wrpTranx.Visibility = Visibility.Visible;
+            cmbTranx.ItemsSource = Repository.Report.GetSalesTranxKeys();
+            cmbTranx.SelectedIndex = trnxIndex;
+        }
+
         public void SetForReorder(int filterListIndex, int locationIndex, int validity, int validityIndex,
             List<int> filterItems, string searchedText)
         {

@@ -13,10 +13,10 @@ namespace ValbeVan.WPF.Reports.SalesReport
         public SalesSummaryFilter()
         {
             InitializeComponent();
-            // Users without AccessHistory cannot choose a start date on or before ReportLimit days
+            // Users without ManageReportRangeLimit cannot choose a start date on or before ReportLimit days
             // ago, when that limit is positive. A limit of zero or less means no restriction. Only
             // the start date is limited.
-            if (!App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.AccessHistory) && App.Config.ReportLimit > 0)
+            if (!App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.ManageReportRangeLimit) && App.Config.ReportLimit > 0)
             {
                 DateTime d = Shared.Now.AddDays(-1 * App.Config.ReportLimit);
                 CalendarDateRange blackoutDates = new CalendarDateRange(d.AddYears(-100), d);

@@ -1,4 +1,3 @@
-using Common.Desktop;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using ValbeVan.Common.Extensions;

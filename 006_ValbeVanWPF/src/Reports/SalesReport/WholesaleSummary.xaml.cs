@@ -55,9 +55,9 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
         
 
-        protected System.Collections.Generic.List<SalesSummary> Models
+        protected System.Collections.Generic.List<Entities.SalesSummary> Models
         {
-            get { return (System.Collections.Generic.List<SalesSummary>)lst.ItemsSource; }
+            get { return (System.Collections.Generic.List<Entities.SalesSummary>)lst.ItemsSource; }
             set
             {
                 // Resetting ItemsSource to null first makes a re-sorted list rebind.
@@ -117,7 +117,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var selected = (SalesSummary)lst.SelectedItem;
+                    var selected = (Entities.SalesSummary)lst.SelectedItem;
 
                     // Details are fetched per item for wholesale transactions only, within the
                     // same range, sorted by description.

@@ -78,14 +78,14 @@ namespace ValbeVan.WPF.Reports.Staffs
         {
             try
             {
-                var mode = (Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
+                var mode = (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
                 // The Excel option bypasses the print template and exports the rows directly,
                 // using the header and date range as the title.
-                if (mode == Enums.PrintMode.Excel) { Common.ExportToExcel(this.Models, $"{txHeader.Text} - {txSummary.Text}"); }
+                if (mode == ValbeVan.Common.Enums.PrintMode.Excel) { Common.ExportToExcel(this.Models, $"{txHeader.Text} - {txSummary.Text}"); }
                 else
                 {
                     Common.Print("StaffAttendance", this.Models.Select(x => new ReportData() { Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
-                        mode, (Enums.PrintOrientations)0, (Enums.PrintSize)2);
+                        mode, (ValbeVan.Common.Enums.PrintOrientations)0, (ValbeVan.Common.Enums.PrintSize)2);
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }

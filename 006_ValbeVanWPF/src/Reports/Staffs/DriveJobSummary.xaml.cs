@@ -55,8 +55,8 @@ namespace ValbeVan.WPF.Reports.Staffs
                 // cast to PrintMode.
                 short Mode = Convert.ToInt16(((MenuItem)sender).Uid);
                 var filter = $"{from:dd MMM yyy} to {to:dd MMM yyy}";
-                if (Mode == 3) Reports.Common.ExportToExcel(Models, filter, null);
-                else Reports.Common.Print("DriveJobSummary", Models.Select(x => new ReportData
+                if (Mode == 3) WPF.Common.ExportToExcel(Models, filter, null);
+                else WPF.Common.Print("DriveJobSummary", Models.Select(x => new ReportData
                 {
                     FullName = x.FullName,
                     Distance = x.TotalDistance,

@@ -53,7 +53,7 @@ namespace ValbeVan.WPF.Reports.Staffs
             try
             {
                 StaffDateRangeFilter f = new StaffDateRangeFilter("Drive Jobs Filter");
-                f.cmbStaff.ItemsSource = Report.GetStaffs(false);
+                f.cmbStaff.ItemsSource = Report.GetStaffs();
                 f.txtFrom.SelectedDate = from;
                 f.txtTo.SelectedDate = to;
                 f.cmbStaff.SelectedIndex = staff;

@@ -118,8 +118,8 @@ namespace ValbeVan.WPF.Reports.Staffs
                                 Filter = $"Between {from.Date:dd-MMM-yyy} and {to.Date:dd-MMM-yyy}"
                             },
                             (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid),
-                            Enums.PrintOrientations.Landscape,
-                            Enums.PrintSize.A4
+                            ValbeVan.Common.Enums.PrintOrientations.Landscape,
+                            ValbeVan.Common.Enums.PrintSize.A4
                         );
             }
             catch (Exception ex)

@@ -119,7 +119,7 @@ namespace ValbeVan.WPF.Reports.Staffs
                 string filter = $"{from:dd MMM yyy} to {to:dd MMM yyy}";
                 if(printMode == PrintMode.Excel)
                 {
-                    this.Models.ExportToExcel(filter);
+                    Common.ExportToExcel(this.Models, filter);
                 }
                 else
                     Common.Print(
@@ -135,8 +135,8 @@ namespace ValbeVan.WPF.Reports.Staffs
                                     Filter = filter
                                 },
                                 printMode,
-                                Enums.PrintOrientations.Landscape,
-                                 Enums.PrintSize.A4
+                                ValbeVan.Common.Enums.PrintOrientations.Landscape,
+                                 ValbeVan.Common.Enums.PrintSize.A4
                             );
             }
             catch (Exception ex)

@@ -11,6 +11,7 @@ using ValbeVan.Repository;
 
 namespace ValbeVan.WPF.Reports.Staffs
 {
+    using StaffView = ValbeVan.Entities.StaffView;
 	/// <summary>
 	/// Interaction logic for Staffs.xaml
 	/// </summary>

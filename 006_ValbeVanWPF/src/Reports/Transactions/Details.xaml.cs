@@ -74,7 +74,7 @@ namespace ValbeVan.WPF.Reports.Transactions
             {
                 DetailsFilter f = new DetailsFilter();
                 f.cmbCustomers.ItemsSource = Report.GetTransactors(); f.cmbPOS.ItemsSource = Report.GetPointOfSales(); f.cmbPayments.ItemsSource = Report.GetPaymentType();
-                f.cmbTypes.ItemsSource = Report.GetJournalTypes(); f.cmbStaff.ItemsSource = Report.GetStaffs(false);
+                f.cmbTypes.ItemsSource = Report.GetJournalTypes(); f.cmbStaff.ItemsSource = Report.GetStaffs();
 
                 //Restore previous settings
                 f.txtFrom.Text = from.ToString(); f.txtTo.Text = to.ToString(); f.cmbCustomers.SelectedIndex = customer;

@@ -80,7 +80,7 @@ public partial class Discounts
                 Transactor = x.Transactor,
                 Staff = x.Staff,
                 Filter = $"{this.from:dd MMM yyy} to {this.to:dd MMM yyy}"
-            }), (Enums.PrintMode)Convert.ToInt32(((MenuItem)sender).Uid), Enums.PrintOrientations.Landscape);
+            }), (ValbeVan.Common.Enums.PrintMode)Convert.ToInt32(((MenuItem)sender).Uid), ValbeVan.Common.Enums.PrintOrientations.Landscape);
         }
         catch (Exception ex) { App.Alert(ex.Message); }
     }

@@ -73,7 +73,7 @@ public partial class ExpenseSummary
                 Amount = x.Amount,
                 Filter = $"{this.from:dd MMM yyy} to {this.to:dd MMM yyy}",
                 Title = "Expense Summary"
-            }), (Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
+            }), (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
         }
         catch (Exception ex) { App.Alert(ex.Message); }
     }

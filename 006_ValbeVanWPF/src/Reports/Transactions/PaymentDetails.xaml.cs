@@ -13,6 +13,8 @@ using Dev_C_Sharp;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
+using PaymentView = ValbeVan.Entities.PaymentView;
+using ListItem = ValbeVan.Entities.ListItem;
 using FirstFloor.ModernUI;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
@@ -118,7 +120,7 @@ namespace ValbeVan.WPF.Reports.Transactions
                 filter.cmbPOS.ItemsSource = Repository.Report.GetPointOfSales();
                 filter.cmbPayments.ItemsSource = Repository.Report.GetPaymentType();
                 filter.cmbTypes.ItemsSource = Repository.Report.GetJournalTypes();
-                filter.cmbStaff.ItemsSource = Repository.Report.GetStaffs(false);
+                filter.cmbStaff.ItemsSource = Repository.Report.GetStaffs();
                 filter.txtFrom.Text = from.ToString();
                 filter.txtTo.Text = to.ToString();
                 filter.cmbCustomers.SelectedIndex = customer;

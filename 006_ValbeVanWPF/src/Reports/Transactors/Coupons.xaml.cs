@@ -120,7 +120,7 @@ namespace ValbeVan.WPF.Reports.Transactors
                     Authourization = x.AuthorizedBy,
                     Filter = string.Format("{0:MMM dd, yyy} to {1:MMM dd, yyy}", from, to),
                     ReceiptNo = x.ReceiptNo,
-                }), (Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
+                }), (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
             }
             catch (Exception ex) { App.Alert(ex.Message); }
 

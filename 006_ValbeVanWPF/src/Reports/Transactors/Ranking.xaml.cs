@@ -96,7 +96,7 @@ namespace ValbeVan.WPF.Reports.Transactors
                     Count = x.TransactionCount,
                     Average = x.AverageAmount,
                     Filter = string.Format("{0:MMM dd, yyy} to {1:MMM dd, yyy}", from, to),
-                }), (Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
+                }), (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
             }
             catch (Exception ex) { App.Alert(ex.Message); }
 

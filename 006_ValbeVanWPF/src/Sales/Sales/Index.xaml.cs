@@ -2,7 +2,6 @@ using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValbeVan.WPF.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -13,7 +12,6 @@ using ValbeVan.Common;
 using ValbeVan.Entities;
 using ValbeVan.Common.Enums;
 using ValbeVan.Common.Desktop.Utilities;
-using ValbeVan.WPF.Sales.LayAway;
 using ValbeVan.Common.Desktop.Storage;
 using System.Threading;
 
@@ -41,7 +39,7 @@ namespace ValbeVan.WPF.Sales.Sales
         private PromoModel _promo;
         private CustomerModel _currentCustomer;
         private Cart _cart;
-        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { SalesItems = SalesItems.OrderGridView((GridViewColumnHeader)sender, ref _path, ref _descending); }
+        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { SalesItems = Common.OrderGridView(SalesItems, (GridViewColumnHeader)sender, ref _path, ref _descending); }
 
         public Index()
         {
@@ -349,7 +347,7 @@ namespace ValbeVan.WPF.Sales.Sales
 
         private void cmbCategories_SelectionChanged(object sender, SelectionChangedEventArgs e) { Filter(); }
 
-        private void cmbOrder_SelectionChanged(object sender, SelectionChangedEventArgs e) { SalesItems = _salesItems.SortSalesItem(SelectedSorting); }
+        private void cmbOrder_SelectionChanged(object sender, SelectionChangedEventArgs e) { SalesItems = Shared.SortSalesItem(_salesItems, SelectedSorting); }
 
         public void Filter()
         {
@@ -357,9 +355,9 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 // Category index 0 is "All Categories", so only a later index filters by category.
                 // Text matches against the lowercased Tags.
-                SalesItems = (cmbCategories.SelectedIndex > 0
+                SalesItems = Shared.SortSalesItem(cmbCategories.SelectedIndex > 0
                     ? _salesItems.Where(x => x.CategoryId == ((ListItem)cmbCategories.SelectedItem).Id && x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).ToList()
-                    : _salesItems.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).ToList()).SortSalesItem(SelectedSorting);
+                    : _salesItems.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).ToList(), SelectedSorting);
             }
             catch (Exception ex) { SalesItems = _salesItems; App.Alert(ex.Message); }
         }

@@ -4,11 +4,8 @@ using ValbeVan.Common.Desktop.Utilities;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Permit;
-using ValbeVan.Reporting;
-using ValbeVan.Reporting.Template;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Dialogs;
-using ValbeVan.WPF.Module;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +18,7 @@ using System.Windows.Threading;
 
 namespace ValbeVan.WPF.Sales.Sales
 {
+    using ListItem = ValbeVan.Entities.ListItem;
     public partial class PreSales : UserControl
     {
         private readonly Stocks _rep = new Stocks();

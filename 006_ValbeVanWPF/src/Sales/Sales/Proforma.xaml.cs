@@ -1,14 +1,11 @@
 using ValbeVan.Backup;
 using ValbeVan.Common;
 using ValbeVan.Common.Desktop.Storage;
-using ValbeVan.Common.Desktop.Utilities.Tools;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Models;
-using ValbeVan.Models.Data;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Dialogs;
-using ValbeVan.WPF.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,9 +14,11 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
+using ValbeVan.Common.Desktop.Utilities;
 
 namespace ValbeVan.WPF.Sales.Sales
 {
+    using ListItem = ValbeVan.Entities.ListItem;
     public partial class Proforma : UserControl
     {
         #region Initialisation
@@ -947,7 +946,7 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             // Function keys are routed to CatchFNKeys before any barcode handling, so F3, F8 and
             // F12 never become part of a scanned code.
-            if (FNKeys.Contains(e.Key.ToString().ToLower()))
+            if (Tools.FNKeys.Contains(e.Key.ToString().ToLower()))
             {
                 CatchFNKeys(e.Key.ToString());
                 return;
@@ -1000,7 +999,7 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                if (FNKeys.Contains(e.Key.ToString().ToLower())) return;
+                if (Tools.FNKeys.Contains(e.Key.ToString().ToLower())) return;
                 // Type-ahead search accumulates lower-cased key names and jumps to the first
                 // visible item whose description starts with them. When nothing matches, First
                 // throws and the catch clears the buffer, so the next key starts a new prefix.

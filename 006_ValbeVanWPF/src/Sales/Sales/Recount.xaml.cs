@@ -1,5 +1,5 @@
 using ValbeVan.Common.Desktop;
-using ValbeVan.Common.Desktop.Data;
+using ValbeVan.Data;
 using ValbeVan.Common.Desktop.Utilities;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;

@@ -10,6 +10,7 @@ using System.Windows.Data;
 
 namespace ValbeVan.WPF.Sales.Sales
 {
+    using Account = ValbeVan.Repository.Account;
     public partial class Summary : UserControl
     {
         protected IEnumerable<Journal> Transactions

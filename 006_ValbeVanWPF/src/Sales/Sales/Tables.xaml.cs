@@ -7,10 +7,10 @@ namespace ValbeVan.WPF.Sales.Sales
     using System.Windows.Documents;
     using System.Collections.Generic;
     using System.Windows;
-    using Entities;
+    using ValbeVan.Entities;
     using ValbeVan.WPF.Dialogs;
     using ValbeVan.Common.Enums;
-    using Repository;
+    using ValbeVan.Repository;
     using ValbeVan.Common.Desktop.Utilities;
     using Microsoft.Win32;
     using CartItemType = ValbeVan.Common.Enums.CartItemType;

@@ -364,7 +364,7 @@ namespace ValbeVan.WPF.Sales.Sales
 
         private void cmbOrder_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SalesItems = _salesItems.SortSalesItem(SelectedSorting);
+            SalesItems = Shared.SortSalesItem(_salesItems, SelectedSorting);
         }
         
         public void Filter()
@@ -372,10 +372,10 @@ namespace ValbeVan.WPF.Sales.Sales
             try
             {
                 SalesItems = cmbCategories.SelectedIndex > 0
-                    ? _salesItems.Where(x => x.CategoryId == ((ListItem)cmbCategories.SelectedItem).Id && x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).ToList().
-                    SortSalesItem(SelectedSorting)
-                    : _salesItems.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).
-                    ToList().SortSalesItem(SelectedSorting);
+                    ? Shared.SortSalesItem(_salesItems.Where(x => x.CategoryId == ((ListItem)cmbCategories.SelectedItem).Id && x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).ToList(),
+                    SelectedSorting)
+                    : Shared.SortSalesItem(_salesItems.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).OrderBy(x => x.Description).
+                    ToList(), SelectedSorting);
             }
             catch (Exception ex)
             {
@@ -546,7 +546,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     var itm = (WholesaleItem)dg.SelectedItem;
 
                     var d = new PricesDialog(_rep.GetProduct(itm.ProductId), itm.Quantity,
-                        isWholesale: true);
+                        checkQty: true);
                     d.ShowDialog();
                     if (d.DialogResult.Value)
                     {
@@ -905,7 +905,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     Tag = Shared.GenerateLayAwayTag(),
                     Amount = Cart.Gross,
                     Label = "",
-                    JsonData = Cart.SimpleCart.ObjectToString()
+                    JsonData = Shared.ObjectToString(Cart.SimpleCart)
                 });
 
                 // The stored cart is cleared so the screen rebuilt by Refresh starts empty.
@@ -927,7 +927,7 @@ namespace ValbeVan.WPF.Sales.Sales
 
             if (!string.IsNullOrEmpty(lay.JsonData))
             {
-                SimpleCart cart = lay.JsonData.StringToObject<SimpleCart>();
+                SimpleCart cart = Shared.StringToObject<SimpleCart>(lay.JsonData);
                 cart.LayawayId = lay.LayAwayId;
                 RetrieveSimpleCart(cart, false);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Controls;
@@ -32,19 +33,19 @@ namespace ValbeVan.ECR
         /// </summary>
         private decimal _amount;
         private string _refrence;
-        protected override void HandlePayment(decimal amount, string reference)
+        protected override async Task HandlePaymentAsync(decimal amount, string reference)
         {
             _amount = amount;
             _refrence = reference;
 
             // The data-bits argument is the literal 8, so _data is not what controls the port
             // settings.
-            if (_transactionManager.Connect(SerialPort, _baud, 8, _stop, _parity) == RequestResult.OK)
+            if (_transactionManager.Connect(SerialPort, _baud, 8, _stop, _parity) == RequestResult.CONNECTED)
             {
-                var result = _transactionManager.SendPaymentRequest((double)amount, reference, PaymentMode.Manual);
+                var result = _transactionManager.SendPaymentRequest((double)amount, reference, PaymentMode.CARD);
                 // Only a send failure is reported here; once the request is Sent, approval or
                 // decline is reported from ProcessResult.
-                if (result != RequestResult.Sent)
+                if (result != RequestResult.PROCESSING)
                 {
                     ProcessFailedResponse(result.ToString(), reference);
                 }

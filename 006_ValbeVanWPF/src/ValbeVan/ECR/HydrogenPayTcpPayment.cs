@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using ValbeVan.Common.Enums;
 using ValbeVan.WPF;
+using ValbeVan.Common;
 
 namespace ValbeVan.ECR
 {
@@ -292,7 +293,7 @@ namespace ValbeVan.ECR
             {
                 // Logging failures are swallowed so a broken log can never change the payment
                 // outcome.
-                App.Log($"[HydrogenPay] {message}", Common.Enums.LogType.All);
+                App.Log($"[HydrogenPay] {message}", Common.Enums.LogType.Info);
             }
             catch
             {
@@ -304,7 +305,7 @@ namespace ValbeVan.ECR
         {
             try
             {
-                App.Log($"[HydrogenPay ERROR] {message}", Common.Enums.LogType.All);
+                App.Log($"[HydrogenPay ERROR] {message}", Common.Enums.LogType.Error);
             }
             catch
             {

@@ -20,6 +20,7 @@ namespace ValbeVan.ECR
         /// <summary>
         /// Occurs when a payment transaction has completed.
         /// </summary>
+        event EventHandler<string> OnPaymentStarted;
         event EventHandler<PaymentResponse> OnPaymentComplete;
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Xml.Linq;
 using System.Threading.Tasks;
 using TorviVik;
+using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 
 namespace ValbeVan.ECR
@@ -24,7 +25,7 @@ namespace ValbeVan.ECR
         {
             try
             {
-                using (var communicationService = new MoniepointCommunicationService(SerialPort, baudRate, timeoutMilliseconds))
+                using (var communicationService = new LanvotorCommunicationService(SerialPort, baudRate, timeoutMilliseconds))
                 {
                     var paymentRequest = new PaymentRequest
                     {
@@ -36,7 +37,7 @@ namespace ValbeVan.ECR
                     string responseXml = null;
                     // The result code 0 means the exchange finished and responseXml was filled.
                     // Other codes are turned into text by GetErrorMessage.
-                    var result = communicationService.PaymentSendAndReceive(ref responseXml, paymentRequest);
+                    var result = communicationService.PaymentSendAndReceive(out responseXml, paymentRequest);
 
                     if (result == 0)
                     {
@@ -77,7 +78,7 @@ namespace ValbeVan.ECR
 
         private static MoniePointResponse ParseResponseXml(string xml)
         {
-            var xDoc = XDocument.Parse(xml);
+            var xDoc = XDocument.Parse(xml.Substring(xml.IndexOf('<'), xml.LastIndexOf('>') - xml.IndexOf('<') + 1));
 
             string GetValue(string key)
             {

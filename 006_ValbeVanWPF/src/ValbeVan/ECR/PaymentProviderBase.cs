@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using ValbeVan.Common.Payment;
 using ValbeVan.Entities;

@@ -35,10 +35,10 @@ namespace ValbeVan.ECR
 
             switch (settings.Provider)
             {
-                case Common.Enums.POSTerminalProviders.MoniePoint:
+                case Common.POSTerminalProviders.MoniePoint:
                     return new MoniePointPayment(settings.CommPort, outletId);
 
-                case Common.Enums.POSTerminalProviders.HydrogenPay:
+                case Common.POSTerminalProviders.HydrogenPay:
                     // TCP settings are checked before building the provider, so a bad host or port
                     // fails here and not during a payment. A null TcpSettings throws
                     // NullReferenceException inside the check.

@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using System.Threading.Tasks;
 using System;
 
 namespace ValbeVan.ECR
@@ -18,7 +19,7 @@ namespace ValbeVan.ECR
         /// Only Verifone and Bitel are handled; any other provider passed to the constructor fails
         /// here at payment time.
         /// </summary>
-        protected override void HandlePayment(decimal amount, string reference)
+        protected override async Task HandlePaymentAsync(decimal amount, string reference)
         {
             switch (Provider)
             {

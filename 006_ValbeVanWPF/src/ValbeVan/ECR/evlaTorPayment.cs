@@ -1,4 +1,5 @@
 using ValbeVan.Common;
+using System.Threading.Tasks;
 
 namespace ValbeVan.ECR
 {
@@ -12,7 +13,7 @@ namespace ValbeVan.ECR
         /// Returns without reporting any result, so a payment started through this provider is
         /// never approved or declined.
         /// </summary>
-        protected override void HandlePayment(decimal amount, string reference)
+        protected override async Task HandlePaymentAsync(decimal amount, string reference)
         {
         }
 

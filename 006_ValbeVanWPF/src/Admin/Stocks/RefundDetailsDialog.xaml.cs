@@ -1,0 +1,18 @@
+using FirstFloor.ModernUI.Windows.Controls;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ValbeVan.WPF.Admin.Stocks
+{
+    public partial class RefundDetailsDialog : ModernDialog
+    {
+        public RefundDetailsDialog()
+        {
+            InitializeComponent();
+
+        }
+
+    }
+}

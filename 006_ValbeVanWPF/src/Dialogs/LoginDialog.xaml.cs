@@ -1,0 +1,59 @@
+using FirstFloor.ModernUI.Windows.Controls;
+using ValbeVan.Common.Enums;
+using ValbeVan.Entities;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ValbeVan.WPF.Dialogs
+{
+    public partial class LoginDialog : ModernDialog
+    {
+        public enum LoginMode
+        {
+            Default,
+            Dispensary,
+            PriceChecker,
+            TableManager
+        }
+
+        public LoginDialog()
+        {
+            InitializeComponent();
+            cmbMode.ItemsSource = Enum.GetValues(typeof(LoginMode));
+            cmbMode.SelectedIndex = 0;
+            Buttons = new[] { new Button { Content = "Login", IsDefault = true }, CancelButton };
+            Buttons.First().Click += Submit_Click;
+            txtUser.Focus();
+        }
+
+        public LoginMode Mode => (LoginMode)cmbMode.SelectedItem;
+
+        public User User { get; private set; }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Only the default mode signs a staff member in; the other modes run without one.
+                if (Mode == LoginMode.Default)
+                {
+                    if (string.IsNullOrEmpty(txtUser.Text) || string.IsNullOrEmpty(txtPassword.Password))
+                        throw new InvalidOperationException("Please enter your username and password");
+
+                    var config = App.Config;
+                    User user;
+                    if (Shared.UserIsValid(txtUser.Text, txtPassword.Password, ref config, out user) == PasswordStatus.Invalid)
+                        throw new InvalidOperationException("Username and/or password is invalid, please try again");
+                    User = Shared.GetUser(txtUser.Text);
+                }
+                DialogResult = true;
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+    }
+}

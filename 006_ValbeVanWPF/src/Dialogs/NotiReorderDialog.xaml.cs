@@ -1,0 +1,35 @@
+using FirstFloor.ModernUI.Windows.Controls;
+using ValbeVan.Entities;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ValbeVan.WPF.Dialogs
+{
+    public partial class NotiReorderDialog : ModernDialog
+    {
+        public NotiReorderDialog(System.Collections.Generic.List<StockItem> items)
+        {
+            InitializeComponent();
+            Buttons = new[] { new Button { Content = "Submit", IsDefault = true }, CancelButton };
+            Buttons.First().Click += Submit_Click;
+            lst.ItemsSource = items;
+        }
+
+        public int NewCount => ((System.Collections.Generic.List<StockItem>)lst.ItemsSource).Count;
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+
+                DialogResult = true;
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+    }
+}

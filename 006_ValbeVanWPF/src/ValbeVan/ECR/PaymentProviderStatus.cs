@@ -1,0 +1,10 @@
+namespace ValbeVan.ECR
+{
+    public enum PaymentProviderStatus
+    {
+        Pending,
+        Progress,
+        Success,
+        Failed
+    }
+}

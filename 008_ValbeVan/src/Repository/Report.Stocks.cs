@@ -2,6 +2,8 @@ using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 
@@ -76,6 +78,49 @@ namespace ValbeVan.Repository
             if (locationId >= 0) sql.Append("AND ProductId IN (SELECT ProductId FROM ProductLocations WHERE LocationId = {0}) ");
             if (validityDays > 0) sql.Append("AND ProductId IN (SELECT ProductId FROM vw_StoreStocks_ WHERE LastDate >= GETDATE() - {1}) ");
             return Shared.DataContext.ExecuteQuery<StockItem>(sql.ToString(), locationId, validityDays).ToList();
+        }
+        /// <summary>
+        /// Stock per store as a pivot of vw_StoreStocks (one column per store, named as the store, as
+        /// Stocks.GetAllStoreStocks builds it) with Total and TotalValue (Total x Price); a negative id
+        /// turns its filter off, locationId keeps the products of that location and the mode (a
+        /// stock-mode index: 1 less, 2 equal, 3 greater) compares Total with quantity.
+        /// </summary>
+        public static DataTable GetStocks(int departmentId, int categoryId, int manufacturerId, int locationId, StockReportModes mode, int quantity, out List<Store> stores)
+        {
+            stores = new Stocks().GetStoresWithTransit(true);
+            var names = stores.Select(x => x.Name).FindAndRenameDuplicates();
+            var columns = string.Join(",", names.Select(x => $"[{x?.Replace("]", "]]")}]"));
+            var total = string.Join("+", names.Select(x => $"ISNULL([{x?.Replace("]", "]]")}], 0)"));
+
+            var filter = new StringBuilder("WHERE ProductId > 0 ");
+            if (departmentId >= 0) filter.Append("AND DepartmentId = @dept ");
+            if (categoryId >= 0) filter.Append("AND CategoryId = @cat ");
+            if (manufacturerId >= 0) filter.Append("AND ManufacturerId = @man ");
+            if (locationId >= 0) filter.Append("AND ProductId IN (SELECT ProductId FROM ProductLocations WHERE LocationId = @loc) ");
+
+            var sql = new StringBuilder($"SELECT * FROM (SELECT *, ({total}) AS Total, ({total}) * Price AS TotalValue FROM " +
+                "(SELECT ProductId, Store, Code, Description, Category, Manufacturer, Price, CAST(Quantity AS float) AS Quantity " +
+                $"FROM vw_StoreStocks {filter}) AS SourceTable PIVOT(SUM(Quantity) FOR [Store] IN ({columns})) AS PivotTable) AS T ");
+            switch (mode)
+            {
+                case StockReportModes.TotalLessThan:
+                case StockReportModes.LessThan: sql.Append("WHERE Total < @qty "); break;
+                case StockReportModes.TotalEqualTo:
+                case StockReportModes.EqualTo: sql.Append("WHERE Total = @qty "); break;
+                case StockReportModes.TotalGreaterThan:
+                case StockReportModes.GreaterThan: sql.Append("WHERE Total > @qty "); break;
+            }
+            sql.Append("ORDER BY Description");
+
+            var command = new SqlCommand(sql.ToString(), new SqlConnection(Shared.Connection));
+            command.Parameters.AddWithValue("@dept", departmentId);
+            command.Parameters.AddWithValue("@cat", categoryId);
+            command.Parameters.AddWithValue("@man", manufacturerId);
+            command.Parameters.AddWithValue("@loc", locationId);
+            command.Parameters.AddWithValue("@qty", quantity);
+            var dt = new DataTable();
+            new SqlDataAdapter(command).Fill(dt);
+            return dt;
         }
     }
 }

@@ -3,7 +3,6 @@ namespace ValbeVan.Common.Enums
     public enum InternetCheckMode
     {
         Auto,
-        AlwaysProxy,
-        AlwaysUseProxy
+        AlwaysProxy
     }
 }

@@ -63,7 +63,6 @@ namespace ValbeVan.Common.Enums
         Supply,
         AssetAccount,
         Final,
-        Depriciation,
         UpdateLedger,
         Expensing,
         Receipt,
@@ -73,8 +72,6 @@ namespace ValbeVan.Common.Enums
         TaxPayment,
         Returns,
         Extension,
-        Refund,
-        Expense,
         PrepaidExpenseJournal,
         GeneralLedgerJournal,
         TransferJournal,
@@ -99,7 +96,6 @@ namespace ValbeVan.Common.Enums
         DeliveryNote,
         CashRefund,
         CancelAll,
-        Sale,
         ConsignmentAccount,
         ItemReturn,
         StoreReturn,
@@ -109,6 +105,10 @@ namespace ValbeVan.Common.Enums
         Kassa,
         Breakages,
         CashRefundament,
-        ConsignmentReturn
+        ConsignmentReturn,
+        Depriciation = Depreciation,
+        Expense = Expenses,
+        Sale = Sales,
+        Refund = RefundPayment
     }
 }

@@ -306,7 +306,6 @@ namespace ValbeVan.Common.Enums
         MedicalLaboratory,
         CanSendRequest,
         ManageCreditCards,
-        ReprintReciept,
         ViewReceiptInfo,
         ResolveCostErrors,
         CanGenerateReorderLevels,
@@ -427,6 +426,7 @@ namespace ValbeVan.Common.Enums
         AccessControlledStockEntry,
         Authorise,
         HRManager,
-        Developer
+        Developer,
+        ReprintReciept = ReprintReceipt
     }
 }

@@ -525,7 +525,7 @@ namespace ValbeVan.Repository
                     break;
             }
 
-            return dc.ExecuteQuery<ClosingStock>(queryString).ToList();
+            return dc.ExecuteQuery<ClosingStock>(queryString, date).ToList();
         }
 
         public static List<CouponView> GetCoupons(DateTime from, DateTime to, int customerId, int statusId)

@@ -40,11 +40,12 @@ namespace ValbeVan.Repository
         }
 
         /// <summary>
-        /// Sets the closing date that the closing-stock views value the stock at.
+        /// Sets the closing date that the closing-stock views value the stock at; the date goes in
+        /// as the query's first parameter ({0}).
         /// </summary>
         public static string GetUpdateClosingCostSql(DateTime date)
         {
-            return $"EXEC dbo.UpdateClosingDate '{date:yyyy-MM-ddTHH:mm:ss}';";
+            return "EXEC dbo.UpdateClosingDate {0};";
         }
 
         /// <summary>

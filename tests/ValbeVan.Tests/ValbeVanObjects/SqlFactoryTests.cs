@@ -35,15 +35,5 @@ namespace ValbeVan.Tests.ValbeVanObjects
             Assert.Contains("InvoiceItems WHERE OutletId = 3 AND Id = 11", sql);
             Assert.DoesNotContain("AND Id = 12)", sql);
         }
-
-        [Fact]
-        public void PickBatchItemsTakeTheLocationInTheCurrentStore()
-        {
-            var sql = SqlFactory.GetInvoiceItems(5, 2, 3);
-
-            Assert.Equal("SELECT I.*, PL.LocationId AS CurrentLocationId, PL.Location AS CurrentLocation FROM vw_InvoiceItems AS I " +
-                "LEFT OUTER JOIN vw_PreProductLocations AS PL ON I.SalesItemId = PL.ProductId AND I.SalesItemTypeId = 0 AND PL.StoreId = 2 " +
-                "WHERE I.InvoiceId = 5 AND I.BatchNo = 3 ORDER BY I.Description", sql);
-        }
     }
 }

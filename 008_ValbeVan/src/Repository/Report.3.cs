@@ -18,7 +18,7 @@ namespace ValbeVan.Repository
         /// Builds the grouping choices for transfer reports. The fixed keys come first, then any
         /// custom tags defined for products. Fixed keys carry GroupId -1, and each tag carries its
         /// tag type as GroupId. Callers can use GroupId to tell a fixed key from a tag, because Id
-        /// alone mixes SummaryKeys values with CustomTag ids.
+        /// alone mixes SalesSummaryKeys values with CustomTag ids.
         /// </summary>
         public static List<ListItem> GetTransferSummaryKeys()
         {

@@ -8,6 +8,8 @@ using ValbeVan.Common.Desktop.Services;
 using ValbeVan.Desktop.Common.Services;
 using ValbeVan.Sync.Cloud;
 using ValbeVan.Sync.Core;
+using ConfigFactory = ValbeVan.Backup.ConfigFactory;
+using FileProvider = ValbeVan.Backup.FileProvider;
 using ValbeVan.Sync.Factories;
 using ValbeVan.Sync.Services;
 using ValbeVan.Sync.Web;

@@ -45,6 +45,7 @@ namespace ValbeVan.Backup
             Directory.CreateDirectory(Helpers.LogFolder);
 
             var files = new List<string>();
+            var failed = false;
             foreach (var database in _config.DatabaseNames)
             {
                 // The first backup in the day's folder is full; the later ones are differential.
@@ -55,11 +56,16 @@ namespace ValbeVan.Backup
                 }
                 catch (Exception ex)
                 {
-                    new BackupStatusService(_logger, _config, _businessApiService, null).UpdateBackupHealthStatus(BackupHealth.Red);
-                    _compressorLogger.SaveLog();
+                    // Each database is tried in turn; a failed one is recorded and the others go on.
                     ErrorHandler.AddToErrorLog(ex, type);
-                    return;
+                    failed = true;
                 }
+            }
+            if (failed)
+            {
+                new BackupStatusService(_logger, _config, _businessApiService, null).UpdateBackupHealthStatus(BackupHealth.Red);
+                _compressorLogger.SaveLog();
+                return;
             }
 
             var localConfig = new DataService(_config.LocalConnection).GetConfig();

@@ -1,6 +1,8 @@
 // Stands in for the business/licence/payment server (the hosts in Utils.BusinessURLs and Utils.PaymentURLs):
-// every licence, subscription and limit request is refused, every payment is unpaid, lists are empty.
+// every licence, subscription and limit request is refused, every payment is unpaid, lists are empty;
+// a business's connection strings come from businesses.json beside the stand-in.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -12,11 +14,16 @@ namespace BusinessApi
     public class BusinessApiServer
     {
         readonly HttpListener listener = new HttpListener();
+        readonly Dictionary<string, Dictionary<string, string>> businesses;
 
-        public BusinessApiServer(int port)
+        public BusinessApiServer(int port, string businessesFile = null)
         {
             BaseAddress = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(BaseAddress);
+            businessesFile = businessesFile ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "businesses.json");
+            businesses = File.Exists(businessesFile)
+                ? JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(businessesFile))
+                : new Dictionary<string, Dictionary<string, string>>();
         }
 
         public string BaseAddress { get; }
@@ -55,8 +62,15 @@ namespace BusinessApi
             context.Response.Close();
         }
 
-        static (int, string) Answer(string method, string path)
+        (int, string) Answer(string method, string path)
         {
+            // A business's connection strings (CloudString, WebString, StoreString).
+            var connection = Regex.Match(path, @"/connection/([^/]+)$");
+            if (connection.Success)
+                return businesses.TryGetValue(Uri.UnescapeDataString(connection.Groups[1].Value), out var connections)
+                    ? (200, Json(connections))
+                    : (404, "Unknown business or route.");
+
             // Licence, subscription and limits: refused.
             if (Regex.IsMatch(path, @"/(limits|outlet/limits|outlet/license|subscription)/[^/]+(/[^/]+)?$"))
                 return (403, "Refused: this business has no active licence or subscription.");

@@ -5,6 +5,7 @@ using ValbeVan.Common.Desktop.Services;
 using ValbeVan.Common.Enums;
 using ValbeVan.Sync.Cloud.Services;
 using ValbeVan.Sync.Core;
+using ConfigFactory = ValbeVan.Backup.ConfigFactory;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Cloud.Entities;
 using ValbeVan.Sync.Data.Local;

@@ -34,7 +34,7 @@ namespace ValbeVan.Sync.Web
         public WebStoreSync(BusinessEssentials e, IFileProvider fileProvider)
         {
             _fileProvider = fileProvider;
-            var localConfig = Core.ConfigFactory.GetConfig();
+            var localConfig = ValbeVan.Backup.ConfigFactory.GetConfig();
             _localService = ContextFactory.CreateLocalDataService(localConfig);
             _businessLimit = e.BusinessLimit;
 

@@ -54,6 +54,15 @@ namespace ValbeVan.Tests.ValbeVanCommonDesktop
         }
 
         [Fact]
+        public async Task ConnectionsOfAKnownBusinessAreServed()
+        {
+            var connections = await ValbeVan.Shared.GetConnectionsFromCloud("B-1001");
+
+            Assert.Contains("Initial Catalog=storedb", connections.StoreString);
+            await Assert.ThrowsAsync<ApiException>(() => ValbeVan.Shared.GetConnectionsFromCloud("B-9999"));
+        }
+
+        [Fact]
         public async Task PaymentStatusIsUnpaid()
         {
             var service = new PaymentApiService(new HttpService(new HttpFactory()));

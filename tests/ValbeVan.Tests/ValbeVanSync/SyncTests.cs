@@ -8,6 +8,7 @@ using ValbeVan.Sync;
 using ValbeVan.Sync.Cloud;
 using ValbeVan.Sync.Cloud.Services;
 using ValbeVan.Sync.Core;
+using FileProvider = ValbeVan.Backup.FileProvider;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Local;
 using ValbeVan.Sync.Data.Local.Entities;

@@ -1,0 +1,63 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using ValbeVan.Entities;
+using Xunit;
+
+namespace ValbeVan.Tests.ValbeVanCore
+{
+    public class ResetViewsScriptTests
+    {
+        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
+
+        private static TSqlFragment Parse(out IList<ParseError> errors)
+        {
+            // The script is read as Shared.ResetDBViewsAndFunctionsAsync reads it.
+            var assembly = typeof(StoreDataContext).Assembly;
+            var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.resetviews.sql");
+            using (var reader = new StreamReader(assembly.GetManifestResourceStream(name)))
+            {
+                return new TSql150Parser(true).Parse(reader, out errors);
+            }
+        }
+
+        private class CreatedNames : TSqlFragmentVisitor
+        {
+            public readonly HashSet<string> Views = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public readonly HashSet<string> Routines = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public override void Visit(CreateViewStatement node) => Views.Add(node.SchemaObjectName.BaseIdentifier.Value);
+            public override void Visit(CreateFunctionStatement node) => Routines.Add(node.Name.BaseIdentifier.Value);
+            public override void Visit(CreateProcedureStatement node) => Routines.Add(node.ProcedureReference.Name.BaseIdentifier.Value);
+        }
+
+        [Fact]
+        public void ResetViews_ParsesWithoutErrors()
+        {
+            Parse(out var errors);
+
+            Assert.Empty(errors.Select(e => $"{e.Line}: {e.Message}"));
+        }
+
+        [Fact]
+        public void ResetViews_CreatesEveryMappedViewAndFunction()
+        {
+            var names = new CreatedNames();
+            Parse(out _).Accept(names);
+
+            var linq = typeof(StoreDataContext).BaseType.Assembly;
+            var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
+            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
+            Func<string, string> bare = x => x.Substring(x.IndexOf('.') + 1);
+            var views = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>()
+                .Select(t => bare((string)Get(t, "TableName"))).Where(x => x.StartsWith("vw_", StringComparison.OrdinalIgnoreCase));
+            var functions = ((IEnumerable)model.GetType().GetMethod("GetFunctions").Invoke(model, null)).Cast<object>()
+                .Select(f => bare((string)Get(f, "MappedName")));
+
+            Assert.Empty(views.Where(x => !names.Views.Contains(x)));
+            Assert.Empty(functions.Where(x => !names.Routines.Contains(x)));
+        }
+    }
+}

@@ -565,8 +565,6 @@ RETURN
 );
 GO
 
-IF OBJECT_ID(N'dbo.[vw_xStoreStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_xStoreStocks];
-
 IF OBJECT_ID(N'dbo.[vw_WholesaleItems]', N'V') IS NOT NULL DROP VIEW dbo.[vw_WholesaleItems];
 
 IF OBJECT_ID(N'dbo.[vw_ValidTransactorIds]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ValidTransactorIds];
@@ -831,6 +829,8 @@ IF OBJECT_ID(N'dbo.[vw_ProductFormulas]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Pr
 
 IF OBJECT_ID(N'dbo.[vw_StoreStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_StoreStocks];
 
+IF OBJECT_ID(N'dbo.[vw_xStoreStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_xStoreStocks];
+
 IF OBJECT_ID(N'dbo.[vw_PackedItems]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PackedItems];
 
 IF OBJECT_ID(N'dbo.[vw_DailyCashLedgers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_DailyCashLedgers];
@@ -1047,22 +1047,21 @@ LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
 GO
 
--- vw_TransactorAccounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payables and the tables its ...Id columns name; the rest are constants.
+-- vw_TransactorAccounts: Each transactor with its totals on Receivables (2) and Payables (3); balance credit less debit.
 -- rows read as TransactorAccount
 CREATE VIEW dbo.[vw_TransactorAccounts]
 AS
-SELECT B.[Balance] AS [Balance],
-       J1.[EmailAddress] AS [EmailAddress],
-       B.[FullName] AS [FullName],
-       J1.[MobileNo] AS [MobileNo],
-       CAST(0 AS money) AS [Payable],
-       CAST(0 AS money) AS [Receivable],
-       CAST('' AS varchar(250)) AS [Tags],
-       B.[TotalCredit] AS [TotalCredit],
-       B.[TotalDebit] AS [TotalDebit],
-       B.[TransactorId] AS [TransactorId]
-FROM dbo.Payables AS B
-LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
+SELECT T.TransactorId, T.FullName, T.MobileNo, T.EmailAddress, T.SearchText AS Tags,
+       ISNULL(X.TotalCredit, 0) AS TotalCredit, ISNULL(X.TotalDebit, 0) AS TotalDebit,
+       ISNULL(X.TotalCredit - X.TotalDebit, 0) AS Balance,
+       ISNULL(X.Receivable, 0) AS Receivable, ISNULL(X.Payable, 0) AS Payable
+FROM dbo.Transactors AS T
+LEFT OUTER JOIN (SELECT J.TransactorId, SUM(L.Credit) AS TotalCredit, SUM(L.Debit) AS TotalDebit,
+                        SUM(CASE WHEN L.AccountId = 2 THEN L.Debit - L.Credit ELSE 0 END) AS Receivable,
+                        SUM(CASE WHEN L.AccountId = 3 THEN L.Credit - L.Debit ELSE 0 END) AS Payable
+                 FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+                 WHERE L.AccountId IN (2, 3)
+                 GROUP BY J.TransactorId) AS X ON X.TransactorId = T.TransactorId;
 GO
 
 -- vw_PaymentSchedules: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Guests and the tables its ...Id columns name; the rest are constants.
@@ -1435,40 +1434,27 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.Stocks AS B;
 GO
 
--- vw_TransactorLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_TransactorLedgers: Ledger lines of each transactor on Receivables and Payables (accounts 2 and 3).
 -- rows read as TransactorLedger
 CREATE VIEW dbo.[vw_TransactorLedgers]
 AS
-SELECT CAST(0 AS money) AS [Credit],
-       B.[Date] AS [Date],
-       CAST(0 AS money) AS [Debit],
-       B.[EnteredBy] AS [EnteredBy],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[JournalId] AS [JournalId],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Remarks] AS [Remarks],
-       B.[Transactor] AS [Transactor],
-       B.[TransactorId] AS [TransactorId]
-FROM dbo.RPTTransactions AS B;
+SELECT J.TransactorId, T.FullName AS Transactor, L.Credit, L.Debit, L.JournalId,
+       J.Date, J.EnteredBy, J.EnteredOn, J.ReceiptNo, J.Remarks
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
+WHERE L.AccountId IN (2, 3);
 GO
 
--- vw_Ledgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Ledgers and the tables its ...Id columns name; the rest are constants.
+-- vw_Ledgers: Ledger lines with their account and journal.
 -- rows read as LedgerView
 CREATE VIEW dbo.[vw_Ledgers]
 AS
-SELECT J1.[Description] AS [Account],
-       B.[AccountId] AS [AccountId],
-       B.[Credit] AS [Credit],
-       ISNULL(J3.[Date], CAST(0 AS datetime)) AS [Date],
-       B.[Debit] AS [Debit],
-       J3.[EnteredBy] AS [EnteredBy],
-       ISNULL(J3.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
-       B.[JournalId] AS [JournalId],
-       J3.[ReceiptNo] AS [ReceiptNo],
-       J3.[Remarks] AS [Remarks]
-FROM dbo.Ledgers AS B
-LEFT OUTER JOIN dbo.Accounts AS J1 ON J1.AccountId = B.AccountId
-LEFT OUTER JOIN dbo.Journals AS J3 ON J3.JournalId = B.JournalId;
+SELECT L.AccountId, A.Description AS Account, L.Credit, L.Debit, L.JournalId,
+       J.Date, J.EnteredBy, J.EnteredOn, J.ReceiptNo, J.Remarks
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId;
 GO
 
 -- vw_DailyTransactorLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
@@ -1499,23 +1485,17 @@ SELECT B.[Date] AS [Date],
 FROM dbo.PayrollAdjustments AS B;
 GO
 
--- vw_CashLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_CashLedgers: Ledger lines on the cash account (Defaults.Accounts.Cash, 1), with the journal type.
 -- rows read as CashLedger
 CREATE VIEW dbo.[vw_CashLedgers]
 AS
-SELECT B.[JournalId] AS [Id],
-       CAST(0 AS money) AS [Credit],
-       CAST(0 AS money) AS [Debit],
-       0 AS [AccountId],
-       CAST('' AS varchar(250)) AS [Account],
-       B.[JournalId] AS [JournalId],
-       B.[Type] AS [Type],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Remarks] AS [Remarks],
-       B.[Date] AS [Date],
-       B.[EnteredBy] AS [EnteredBy],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.RPTTransactions AS B;
+SELECT L.Id, L.Credit, L.Debit, L.AccountId, A.Description AS Account, L.JournalId, T.Description AS Type,
+       J.ReceiptNo, J.Remarks, J.Date, J.EnteredBy, J.EnteredOn
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
+LEFT OUTER JOIN dbo.JournalTypes AS T ON J.TypeId = T.TypeId
+WHERE L.AccountId = 1;
 GO
 
 -- vw_DailyCashLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
@@ -1543,21 +1523,27 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.InvoiceItems AS B;
 GO
 
--- vw_StoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
+-- vw_xStoreStocks: Stock of each product in each store: stock in less stock out.
+-- rows read as the SQL that reads it
+CREATE VIEW dbo.[vw_xStoreStocks]
+AS
+SELECT S.ProductId, S.StoreId, T.OutletId, SUM(S.StockIn - S.StockOut) AS Quantity, T.Active
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Stores AS T ON S.StoreId = T.StoreId
+GROUP BY S.ProductId, S.StoreId, T.OutletId, T.Active;
+GO
+
+-- vw_StoreStocks: Stock of each product in each store (stock in less stock out) and its value at cost.
 -- rows read as StoreStock
 CREATE VIEW dbo.[vw_StoreStocks]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[Price] AS [Price],
-       0 AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS money) AS [StockValue],
-       CAST('' AS varchar(250)) AS [Store],
-       0 AS [StoreId]
-FROM dbo.StockItems AS B;
+SELECT X.StoreId, T.Name AS Store, P.ProductId, P.Code, P.Description, C.Description AS Category, M.Name AS Manufacturer,
+       P.Price, X.Quantity, CAST(X.Quantity * P.Cost AS money) AS StockValue
+FROM dbo.vw_xStoreStocks AS X
+INNER JOIN dbo.Products AS P ON X.ProductId = P.ProductId
+INNER JOIN dbo.Stores AS T ON X.StoreId = T.StoreId
+LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId;
 GO
 
 -- vw_ProductFormulas: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
@@ -2069,17 +2055,14 @@ SELECT B.[Id] AS [Id],
 FROM dbo.Reservations AS B;
 GO
 
--- vw_AccountBalances: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Accounts and the tables its ...Id columns name; the rest are constants.
+-- vw_AccountBalances: Each account with its balance: credit less debit of its ledger lines.
 -- rows read as AccountBalance
 CREATE VIEW dbo.[vw_AccountBalances]
 AS
-SELECT B.[AccountId] AS [AccountId],
-       CAST(0 AS money) AS [Balance],
-       B.[Description] AS [Description],
-       CAST(0 AS bit) AS [IsStaffAccount],
-       B.[TypeId] AS [TypeId],
-       B.[UniversalId] AS [UniversalId]
-FROM dbo.Accounts AS B;
+SELECT A.AccountId, A.Description, A.TypeId, A.UniversalId,
+       ISNULL((SELECT SUM(L.Credit - L.Debit) FROM dbo.Ledgers AS L WHERE L.AccountId = A.AccountId), 0) AS Balance,
+       CAST(CASE WHEN EXISTS (SELECT * FROM dbo.StaffAccounts AS S WHERE S.AccountId = A.AccountId) THEN 1 ELSE 0 END AS bit) AS IsStaffAccount
+FROM dbo.Accounts AS A;
 GO
 
 -- vw_Incentives: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Incentives and the tables its ...Id columns name; the rest are constants.
@@ -2203,29 +2186,26 @@ SELECT B.[MarginId] AS [MarginId],
 FROM dbo.Margins AS B;
 GO
 
--- vw_Sales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_Sales: Sales lines: stock rows of type Sales (004 StockTypes 4), at their price less discount; profit over cost.
 -- rows read as Sale
 CREATE VIEW dbo.[vw_Sales]
 AS
-SELECT B.[PresaleId] AS [Id],
-       B.[Category] AS [Category],
-       CAST('' AS varchar(250)) AS [Department],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       0 AS [ItemId],
-       B.[JournalId] AS [JournalId],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[MarkUp] AS [MarkUp],
-       B.[Net] AS [Net],
-       B.[Price] AS [Price],
-       B.[Profit] AS [Profit],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[TotalCost] AS [TotalCost],
-       0 AS [TypeId]
-FROM dbo.Presales AS B;
+SELECT S.StockId AS Id, S.StockId AS ItemId, S.JournalId, S.TypeId, J.ReceiptNo, S.EnteredOn,
+       P.Description, C.Description AS Category, D.Description AS Department, M.Name AS Manufacturer,
+       S.StockOut AS Quantity, S.Price,
+       CAST(S.StockOut * S.Price AS money) AS Gross,
+       CAST(S.StockOut * S.Price * ISNULL(S.PercentDiscount, 0) / 100 AS money) AS Discount,
+       CAST(S.StockOut * S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) AS money) AS Net,
+       CAST(S.StockOut * ISNULL(S.MarginCost, P.Cost) AS money) AS TotalCost,
+       CAST(S.StockOut * (S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) - ISNULL(S.MarginCost, P.Cost)) AS money) AS Profit,
+       CAST(CASE WHEN ISNULL(S.MarginCost, P.Cost) = 0 THEN 0 ELSE (S.Price - ISNULL(S.MarginCost, P.Cost)) * 100 / ISNULL(S.MarginCost, P.Cost) END AS money) AS MarkUp
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
+INNER JOIN dbo.Products AS P ON S.ProductId = P.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId
+WHERE S.TypeId = 4;
 GO
 
 -- vw_DiscountSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
@@ -3047,55 +3027,31 @@ FROM dbo.ProductFormulas AS B
 LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId;
 GO
 
--- vw_InvoiceItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItems and the tables its ...Id columns name; the rest are constants.
+-- vw_InvoiceItems: Invoice lines with their product, price (the deal price when set) and total.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_InvoiceItems]
 AS
-SELECT B.[ItemId] AS [Id],
-       B.[ItemId] AS [ItemId],
-       B.[InvoiceId] AS [InvoiceId],
-       J1.[InvoiceNo] AS [InvoiceNo],
-       0 AS [SalesItemId],
-       0 AS [SalesItemTypeId],
-       B.[ProductId] AS [ProductId],
-       J2.[Code] AS [Code],
-       J1.[Description] AS [Description],
-       B.[BatchNo] AS [BatchNo],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS money) AS [Price],
-       B.[DealPrice] AS [DealPrice],
-       CAST(0 AS money) AS [Total],
-       0 AS [StoreId],
-       CAST(0 AS float) AS [Stock],
-       CAST(0 AS float) AS [Picked],
-       B.[IsWholeSale] AS [IsWholeSale],
-       B.[WholeSaleId] AS [WholeSaleId]
-FROM dbo.InvoiceItems AS B
-LEFT OUTER JOIN dbo.Invoices AS J1 ON J1.InvoiceId = B.InvoiceId
-LEFT OUTER JOIN dbo.Customers AS J2 ON J2.CustomerId = J1.CustomerId;
+SELECT I.ItemId AS Id, I.ItemId, I.InvoiceId, V.InvoiceNo, I.ProductId AS SalesItemId, 0 AS SalesItemTypeId, I.ProductId,
+       P.Code, P.Description, I.BatchNo, I.Quantity, P.Price, I.DealPrice,
+       CAST(I.Quantity * CASE WHEN I.DealPrice > 0 THEN I.DealPrice ELSE P.Price END AS money) AS Total,
+       ISNULL(T.StoreId, 0) AS StoreId, ISNULL(X.Quantity, 0) AS Stock,
+       CAST(0 AS float) AS Picked, I.IsWholeSale, I.WholeSaleId
+FROM dbo.InvoiceItems AS I
+INNER JOIN dbo.Invoices AS V ON I.InvoiceId = V.InvoiceId
+INNER JOIN dbo.Products AS P ON I.ProductId = P.ProductId
+OUTER APPLY (SELECT dbo.GetFirstShop() AS StoreId) AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = I.ProductId AND X.StoreId = T.StoreId;
 GO
 
--- vw_Invoices: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Invoices and the tables its ...Id columns name; the rest are constants.
+-- vw_Invoices: Invoices with their item count and total (the sum of their items).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Invoices]
 AS
-SELECT B.[InvoiceId] AS [Id],
-       B.[InvoiceNo] AS [InvoiceNo],
-       B.[TypeId] AS [TypeId],
-       B.[StatusId] AS [StatusId],
-       CAST('' AS varchar(250)) AS [Status],
-       B.[CustomerId] AS [CustomerId],
-       B.[Customer] AS [Customer],
-       B.[Description] AS [Description],
-       B.[EnteredBy] AS [EnteredBy],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[IsWholeSale] AS [IsWholeSale],
-       B.[Packed] AS [Packed],
-       B.[PrintCount] AS [PrintCount],
-       0 AS [ItemCount],
-       CAST(0 AS money) AS [Total],
-       0 AS [CustomerRank]
-FROM dbo.Invoices AS B;
+SELECT V.InvoiceId AS Id, V.InvoiceNo, V.TypeId, V.StatusId, V.StatusDescription AS Status, V.CustomerId, V.Customer,
+       V.Description, V.EnteredBy, V.EnteredOn, V.IsWholeSale, V.Packed, V.PrintCount,
+       ISNULL(X.ItemCount, 0) AS ItemCount, ISNULL(X.Total, 0) AS Total, 0 AS CustomerRank
+FROM dbo.Invoices AS V
+LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId;
 GO
 
 -- vw_JournalPayments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from TaxedTransactions and the tables its ...Id columns name; the rest are constants.
@@ -3501,13 +3457,11 @@ FROM dbo.PriceProfileProducts AS B
 LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId;
 GO
 
--- vw_ProductLastDates: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ProductLastDates: The last stock movement of each product.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ProductLastDates]
 AS
-SELECT 0 AS [ProductId],
-       CAST(0 AS datetime) AS [LastDate]
-WHERE 1 = 0;
+SELECT ProductId, MAX(EnteredOn) AS LastDate FROM dbo.Stocks GROUP BY ProductId;
 GO
 
 -- vw_ProductLogs: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
@@ -3768,13 +3722,12 @@ FROM dbo.Stocks AS B
 LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
 GO
 
--- vw_StockInTypes: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_StockInTypes: Stock types that bring stock in (004 StockTypes: Supply 0, StockIn 3, SalesRefund 5, AdjustIn 6, TransferIn 8, IncentiveIn 12, ProductionIn 14, PackingIn 15, UnpackingIn 17, GiftIn 20, ServiceIn 21, ComboIn 23, ForwardingBalance 24, SamplesIn 25, ExpenseConsumableIn 28).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockInTypes]
 AS
-SELECT 0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Description]
-WHERE 1 = 0;
+SELECT TypeId, Description FROM dbo.StockTypes
+WHERE TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28);
 GO
 
 -- vw_StockItemCounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItemCounts and the tables its ...Id columns name; the rest are constants.
@@ -3829,13 +3782,11 @@ SELECT B.[StockId] AS [StockId],
 FROM dbo.Margins AS B;
 GO
 
--- vw_StockOutTypes: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_StockOutTypes: Stock types that take stock out: those that are not stock-in types.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockOutTypes]
 AS
-SELECT 0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Description]
-WHERE 1 = 0;
+SELECT TypeId, Description FROM dbo.StockTypes WHERE TypeId NOT IN (SELECT TypeId FROM dbo.vw_StockInTypes);
 GO
 
 -- vw_StoreClosingStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
@@ -3859,33 +3810,20 @@ SELECT B.[StoreRequestId] AS [Id],
 FROM dbo.StoreRequests AS B;
 GO
 
--- vw_StoreStocks_: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreStocks_: Every product in every active store with its stock there (0 when none).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StoreStocks_]
 AS
-SELECT B.[ProductId] AS [ProductId],
-       B.[StoreId] AS [StoreId],
-       ISNULL(J7.[OutletId], 0) AS [OutletId],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       J4.[Unit] AS [Unit],
-       B.[CategoryId] AS [CategoryId],
-       B.[DepartmentId] AS [DepartmentId],
-       J2.[Description] AS [Department],
-       B.[ManufacturerId] AS [ManufacturerId],
-       B.[CostPrice] AS [CostPrice],
-       B.[Price] AS [Price],
-       CAST(B.[Quantity] AS float) AS [Quantity],
-       B.[AllowFractions] AS [AllowFractions],
-       CAST(0 AS bit) AS [Active],
-       B.[Tags] AS [Tags]
-FROM dbo.WholesaleItems AS B
-LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
-LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
-LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId
-LEFT OUTER JOIN dbo.Stocks AS J6 ON J6.StockId = B.StockId
-LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = J6.StoreId;
+SELECT P.ProductId, T.StoreId, T.OutletId, P.UniversalId, P.Code, P.Description, P.Unit, P.CategoryId,
+       C.DepartmentId, D.Description AS Department, P.ManufacturerId, P.Cost AS CostPrice, P.Price,
+       ISNULL(X.Quantity, 0) AS Quantity, P.AllowFractions, P.Active,
+       P.Code + ' ' + P.Description AS Tags
+FROM dbo.Products AS P
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId
+LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
+WHERE T.Active = 1;
 GO
 
 -- vw_SupplyRefundProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholeSales and the tables its ...Id columns name; the rest are constants.
@@ -3901,32 +3839,28 @@ SELECT 0 AS [SupplierId],
 FROM dbo.WholeSales AS B;
 GO
 
--- vw_ThisOutletId: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ThisOutletId: The outlet of this database (AppConfigs).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ThisOutletId]
 AS
-SELECT 0 AS [OutletId]
-WHERE 1 = 0;
+SELECT TOP(1) OutletId FROM dbo.AppConfigs;
 GO
 
--- vw_TodaysProductIds: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_TodaysProductIds: Products with stock moved today.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_TodaysProductIds]
 AS
-SELECT 0 AS [ProductId]
-WHERE 1 = 0;
+SELECT DISTINCT ProductId FROM dbo.Stocks WHERE CAST(EnteredOn AS date) = CAST(GETDATE() AS date);
 GO
 
--- vw_UniversalBalances: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UniversalLoyalBalances and the tables its ...Id columns name; the rest are constants.
+-- vw_UniversalBalances: Loyalty balance of each customer: credit less debit of its loyal sales.
 -- rows read as ValbeVan.Entities.UniversalLoyalBalance
 CREATE VIEW dbo.[vw_UniversalBalances]
 AS
-SELECT B.[UniversalLoyalBalanceId] AS [UniversalLoyalBalanceId],
-       B.[FullName] AS [FullName],
-       B.[Tags] AS [Tags],
-       0 AS [CustomerId],
-       CAST(0 AS money) AS [Balance]
-FROM dbo.UniversalLoyalBalances AS B;
+SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, C.Code AS Tags,
+       ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
+               WHERE J.TransactorId = C.TransactorId), 0) AS Balance
+FROM dbo.Customers AS C;
 GO
 
 -- vw_ValbeVanGlobalProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ValbeVanGlobalProducts and the tables its ...Id columns name; the rest are constants.
@@ -3986,18 +3920,6 @@ SELECT B.[WholesaleItemId] AS [WholesaleItemId],
        CAST('' AS varchar(250)) AS [UpdatedBy],
        CAST(0 AS datetime) AS [UpdatedOn]
 FROM dbo.WholesaleItems AS B;
-GO
-
--- vw_xStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stores and the tables its ...Id columns name; the rest are constants.
--- rows read as the SQL that reads it
-CREATE VIEW dbo.[vw_xStoreStocks]
-AS
-SELECT 0 AS [ProductId],
-       B.[StoreId] AS [StoreId],
-       B.[OutletId] AS [OutletId],
-       CAST(0 AS float) AS [Quantity],
-       B.[Active] AS [Active]
-FROM dbo.Stores AS B;
 GO
 
 IF OBJECT_ID(N'dbo.UpdateClosingDate', N'P') IS NOT NULL DROP PROCEDURE dbo.UpdateClosingDate;

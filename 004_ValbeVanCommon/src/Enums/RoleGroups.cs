@@ -36,7 +36,7 @@ namespace ValbeVan.Common.Enums
         _Vacant,
         Productions,
         CashControl,
-        Document,
-        Support
+        Support,
+        Document = Miscellaneous
     }
 }

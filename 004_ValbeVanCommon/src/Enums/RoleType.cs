@@ -10,6 +10,6 @@ namespace ValbeVan.Common.Enums
         Inactive,
         Staff,
         Store,
-        Available
+        Available = Menu
     }
 }

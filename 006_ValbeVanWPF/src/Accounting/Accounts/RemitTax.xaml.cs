@@ -40,7 +40,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
 				// Reloads the current user so the role check below uses fresh roles. Cost and
 				// profit columns start at width 0 and are widened only for those roles.
 				App.CurrentUser = Shared.GetUser(App.CurrentUser.Username);
-				if(App.CurrentUser.HasRole(Roles.ReportCosts | Roles.ReportProfits))
+				if(App.CurrentUser.HasRole(Roles.ReportCosts) || App.CurrentUser.HasRole(Roles.ReportProfits))
 				{
 					colCost.Width = colProfit.Width = 90;
 				}

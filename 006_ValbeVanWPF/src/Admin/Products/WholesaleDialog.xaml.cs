@@ -41,7 +41,7 @@ namespace ValbeVan.WPF.Admin.Products
             txtCurrentCost.Text = product.Cost.ToString("N2");
             // Only administrators and online editors can change the online flag; the value is
             // still saved for everyone else.
-            chkOnline.IsEnabled = App.CurrentUser.HasRole(Roles.Administrator | Roles.OnlineEditor);
+            chkOnline.IsEnabled = App.CurrentUser.HasRole(Roles.Administrator) || App.CurrentUser.HasRole(Roles.OnlineEditor);
 
             Buttons = new[] { new Button { Content = "Submit", IsDefault = true }, CancelButton };
 

@@ -52,7 +52,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             this.cmbPayModes.SelectedIndex = 0;
 
             //can adjust suppliers?
-            if (App.CurrentUser.HasRole(Roles.Administrator | Roles.IT_Admin))
+            if (App.CurrentUser.HasRole(Roles.Administrator) || App.CurrentUser.HasRole(Roles.IT_Admin))
                 this.btnAddSupplier.Visibility = Visibility.Visible;
 
             //set date

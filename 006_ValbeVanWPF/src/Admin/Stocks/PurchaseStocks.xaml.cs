@@ -65,7 +65,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                 lmLinkUniversal.Visibility = Visibility;
             }
 
-            _hasAccessToControlledStore = App.CurrentUser.HasRole(Roles.Administration | Roles.ChiefAccountant | Roles.Supervising);
+            _hasAccessToControlledStore = App.CurrentUser.HasRole(Roles.Administration) || App.CurrentUser.HasRole(Roles.ChiefAccountant) || App.CurrentUser.HasRole(Roles.Supervising);
 
             // Default departments apply only if at least one id is positive. Otherwise the list
             // stays empty and is passed to GetStoreStocks as an empty array.

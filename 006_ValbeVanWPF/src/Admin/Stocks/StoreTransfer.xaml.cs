@@ -233,7 +233,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             try
             {
                 App.CurrentUser=Shared.GetUser(App.CurrentUser.Username);
-                if (App.CurrentUser.HasRole(Roles.Administrator | Roles.ChiefStoreController | Roles.StoreController))
+                if (App.CurrentUser.HasRole(Roles.Administrator) || App.CurrentUser.HasRole(Roles.ChiefStoreController) || App.CurrentUser.HasRole(Roles.StoreController))
                 {
                     this.lst2Menu.Visibility = Visibility.Visible;
                     this.lstRight.MouseDoubleClick += lmMoveRight_Click;
@@ -546,8 +546,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                 }
                 // Moving from a sales store to a non-sales store needs one of the controller or
                 // administrator roles.
-                if (from.AllowSales && !to.AllowSales && !App.CurrentUser.HasRole(Roles.Administrator | Roles.ChiefStoreController |
-                    Roles.StoreController))
+                if (from.AllowSales && !to.AllowSales && !(App.CurrentUser.HasRole(Roles.Administrator) || App.CurrentUser.HasRole(Roles.ChiefStoreController) ||
+                    App.CurrentUser.HasRole(Roles.StoreController)))
                 {
                     throw new InvalidOperationException("You don't have the priviledge to transfer items from shop to warehouse");
                 }
@@ -647,8 +647,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                     throw new InvalidOperationException("please select the destination store");
                 }
                 
-                if (from.AllowSales && !to.AllowSales && !App.CurrentUser.HasRole(Roles.Administrator | Roles.ChiefStoreController |
-                    Roles.StoreController))
+                if (from.AllowSales && !to.AllowSales && !(App.CurrentUser.HasRole(Roles.Administrator) || App.CurrentUser.HasRole(Roles.ChiefStoreController) ||
+                    App.CurrentUser.HasRole(Roles.StoreController)))
                 {
                     throw new InvalidOperationException("You don't have the priviledge to transfer items from shop to warehouse");
                 }

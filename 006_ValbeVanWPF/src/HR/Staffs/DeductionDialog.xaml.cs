@@ -18,7 +18,7 @@ namespace ValbeVan.WPF.HR.Staffs
         public DeductionDialog()
         {
             this.InitializeComponent();
-            if(App.CurrentUser.HasRole(Roles.Admin | Roles.OutletAdmin | Roles.PayrollManager))
+            if(App.CurrentUser.HasRole(Roles.Admin) || App.CurrentUser.HasRole(Roles.OutletAdmin) || App.CurrentUser.HasRole(Roles.PayrollManager))
             {
                 this.chkAuthorize.Visibility = Visibility.Visible;
                 this.cPayroll.Height = 140;

@@ -35,7 +35,7 @@ namespace ValbeVan.WPF.HR.Staffs
         public Deductions()
         {
             this.InitializeComponent();
-            if (App.CurrentUser.HasRole(Roles.Admin | Roles.OutletAdmin | Roles.PayrollManager))
+            if (App.CurrentUser.HasRole(Roles.Admin) || App.CurrentUser.HasRole(Roles.OutletAdmin) || App.CurrentUser.HasRole(Roles.PayrollManager))
             {
                 this.lmApprove.Visibility = Visibility.Visible;
             }
@@ -89,7 +89,7 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                if (App.CurrentUser.HasRole(Roles.Admin | Roles.OutletAdmin | Roles.PayrollManager) && this.lst.SelectedIndex >= 0)
+                if ((App.CurrentUser.HasRole(Roles.Admin) || App.CurrentUser.HasRole(Roles.OutletAdmin) || App.CurrentUser.HasRole(Roles.PayrollManager)) && this.lst.SelectedIndex >= 0)
                 {
                     var models = this.lst.SelectedItems.Cast<StaffScore>().ToList();
 

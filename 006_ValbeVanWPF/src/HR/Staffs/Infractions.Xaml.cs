@@ -25,8 +25,8 @@ namespace ValbeVan.WPF.HR.Staffs
             // Reloads the current user so the role check below uses the stored roles rather than
             // the ones cached at sign-in.
             App.CurrentUser = Shared.GetUser(App.CurrentUser.UserId);
-            // Charge is shown only when HasRole accepts this combined role mask.
-            lmCharge.Visibility = App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.HRManager | ValbeVan.Common.Enums.Roles.Developer) ? Visibility.Visible : Visibility.Collapsed;
+            // Charge is shown to holders of either role.
+            lmCharge.Visibility = App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.HRManager) || App.CurrentUser.HasRole(ValbeVan.Common.Enums.Roles.Developer) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>

@@ -155,7 +155,7 @@ namespace ValbeVan.WPF.Reports.Transactions
             // Users without these roles can only pick recent dates, and only when ReportLimit is
             // positive. For example, with ReportLimit 7 on the 10th, the 3rd and earlier are
             // blacked out.
-            if (!App.CurrentUser.HasRole(Roles.Administrator | Roles.SeniorAdministrator) && App.Config.ReportLimit>0)
+            if (!(App.CurrentUser.HasRole(Roles.Administrator) || App.CurrentUser.HasRole(Roles.SeniorAdministrator)) && App.Config.ReportLimit>0)
             {
                 DateTime min = Shared.Now.AddDays(-1 * App.Config.ReportLimit);
                 CalendarDateRange blackoutRange = new CalendarDateRange(min.AddYears(-100), min);

@@ -787,7 +787,7 @@ namespace ValbeVan.WPF.Sales.Sales
 
         private void AuthorizeRemoval()
         {
-            var dialog = new ValbeVan.WPF.Dialogs.UserDialog(Roles.Accounts | Roles.SuperUser | Roles.Supervisor, false, "")
+            var dialog = new ValbeVan.WPF.Dialogs.UserDialog(Roles.Accounts, false, "")
             {
                 Title = "Authorize Removal"
             };
@@ -1014,7 +1014,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 }
                 else
                 {
-                    var uv = new ValbeVan.WPF.Dialogs.UserDialog(Roles.Supervisor | Roles.Sales | Roles.Waiter, true, Cart.User != null ? Cart.User.Username : "");
+                    var uv = new ValbeVan.WPF.Dialogs.UserDialog(Roles.Sales, true, Cart.User != null ? Cart.User.Username : "");
                     // For a tab that already has a waiter, the username box is locked to that
                     // waiter so only they can enter their password.
                     if (Cart.User != null && Cart.User.UserId > 0)

@@ -36,18 +36,28 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                // Only the default mode signs a staff member in; the other modes run without one.
-                if (Mode == LoginMode.Default)
-                {
-                    if (string.IsNullOrEmpty(txtUser.Text) || string.IsNullOrEmpty(txtPassword.Password))
-                        throw new InvalidOperationException("Please enter your username and password");
+                // Every mode is started by a staff member's login (MainWindow keeps the user only in
+                // the default mode); UserIsValid throws for an inactive or disengaged account.
+                if (string.IsNullOrEmpty(txtUser.Text) || string.IsNullOrEmpty(txtPassword.Password))
+                    throw new InvalidOperationException("Please enter your username and password");
 
-                    var config = App.Config;
-                    User user;
-                    if (Shared.UserIsValid(txtUser.Text, txtPassword.Password, ref config, out user) == PasswordStatus.Invalid)
-                        throw new InvalidOperationException("Username and/or password is invalid, please try again");
-                    User = Shared.GetUser(txtUser.Text);
+                var config = App.Config;
+                User user;
+                var status = Shared.UserIsValid(txtUser.Text, txtPassword.Password, ref config, out user);
+                if (status == PasswordStatus.Invalid)
+                    throw new InvalidOperationException("Username and/or password is invalid, please try again");
+
+                // An expired password is changed before the login goes on.
+                if (status == PasswordStatus.Expired)
+                {
+                    App.Alert("Your password has expired, please choose a new one");
+                    var pDialog = new PasswordDialog(user.UserId);
+                    pDialog.ShowDialog();
+                    if (!pDialog.DialogResult.GetValueOrDefault())
+                        throw new InvalidOperationException("Your password has expired, please change it to login");
                 }
+
+                User = Shared.GetUser(txtUser.Text);
                 DialogResult = true;
             }
             catch (Exception ex)

@@ -7,11 +7,11 @@ using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
 {
-    [Table(Name = "dbo.AppConfigs")]
+    [Table(Name = "dbo.AppConfig")]
     public class AppConfig
     {
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int AppConfigId { get; set; }
+        public int SettingId { get; set; }
 
         [Column]
         public int AbsenceDeductionDays { get; set; }

@@ -7,8 +7,9 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Consents")]
     public class Consent
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int ConsentId { get; set; }
+        // Shared.SystemIdSQL inserts the one row as Consents (Id, Serial, Date) with Id 0
+        [Column(IsPrimaryKey = true)]
+        public int Id { get; set; }
 
         [Column]
         public Binary Bin { get; set; }
@@ -16,13 +17,12 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime Date { get; set; }
 
-        [Column]
-        public bool DateManipulated { get; set; }
+        // Both follow from the licence read out of Bin (Licensing.Validate fills Details); nothing is stored
+        public bool DateManipulated => Details != null && Details.Status == global::ValbeVan.Permit.LicenseStatus.DateManipulated;
 
         public global::ValbeVan.Permit.Models.License Details { get; set; }
 
-        [Column]
-        public bool IsValid { get; set; }
+        public bool IsValid => Details != null && Details.Status == global::ValbeVan.Permit.LicenseStatus.ValidLicense;
 
         [Column]
         public string Serial { get; set; }

@@ -7,7 +7,8 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.PointOfSales")]
     public class PointOfSale
     {
-        [Column(IsPrimaryKey = true)]
+        // an IDENTITY column (the data-migration scripts set IDENTITY_INSERT for it)
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int PointOfSaleId { get; set; }
 
         [Column]
@@ -15,6 +16,9 @@ namespace ValbeVan.Entities
 
         [Column]
         public string SerialNo { get; set; }
+
+        [Column]
+        public string UpdatedBy { get; set; }
 
         [Column]
         public DateTime UpdatedOn { get; set; }

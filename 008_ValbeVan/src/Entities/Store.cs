@@ -7,7 +7,8 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Stores")]
     public class Store
     {
-        [Column(IsPrimaryKey = true)]
+        // an IDENTITY column: Stores.Save and the store migration script insert without it
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int StoreId { get; set; }
 
         [Column]

@@ -21,11 +21,10 @@ namespace ValbeVan.Entities
         [Column]
         public int? GroupId { get; set; }
 
-        [Column]
-        public bool IsAdmin { get; set; }
+        // no SQL stores these: like the cloud user (CloudUserModel), the host and admin accounts are known by name
+        public bool IsAdmin => IsHost || (Username ?? string.Empty).ToLower().Equals("admin");
 
-        [Column]
-        public bool IsHost { get; set; }
+        public bool IsHost => (Username ?? string.Empty).ToLower().Equals("host");
 
         [Column]
         public bool OpenTill { get; set; }
@@ -39,29 +38,30 @@ namespace ValbeVan.Entities
         [Column]
         public string RoleString { get; set; }
 
-        public global::System.Collections.Generic.List<ValbeVan.Entities.UserRole> Roles { get; set; }
+        // the roles are kept in RoleString (the role editor sets Roles, Staffs.Save stores RoleString)
+        public global::System.Collections.Generic.List<ValbeVan.Entities.UserRole> Roles
+        {
+            get => string.IsNullOrEmpty(RoleString) ? new global::System.Collections.Generic.List<UserRole>() : RoleString.Split(',').Select(x => new UserRole { UserId = UserId, RoleId = Convert.ToInt32(x) }).ToList();
+            set => RoleString = string.Join(",", value.Select(x => x.RoleId));
+        }
 
-        [Column]
-        public int StaffId { get; set; }
+        // a user's UserId is its staff member's StaffId (Staff.User)
+        public int StaffId => UserId;
 
-        [Column]
-        public int UserGroupId { get; set; }
-
-        [Column]
-        public string UserRoleString { get; set; }
+        public string UserRoleString { get => RoleString; set => RoleString = value; }
 
         [Column]
         public string Username { get; set; }
 
         private EntityRef<Staff> _Staff;
-        [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
+        [Association(Name = "Staff_User", Storage = "_Staff", ThisKey = "UserId", OtherKey = "StaffId", IsForeignKey = true)]
         public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
 
         private EntityRef<Transactor> _Transactor;
         [Association(Storage = "_Transactor", ThisKey = "UserId", OtherKey = "TransactorId", IsForeignKey = true)]
         public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
 
-        public bool HasRole(Roles role) => IsAdmin || (!string.IsNullOrEmpty(UserRoleString) && UserRoleString.Split(',').Contains(((int)role).ToString()));
+        public bool HasRole(Roles role) => IsAdmin || (!string.IsNullOrEmpty(RoleString) && RoleString.Split(',').Contains(((int)role).ToString()));
 
         public string GetUniversalId() => Transactor.UniversalId;
     }

@@ -97,8 +97,9 @@ namespace ValbeVan.Entities
         [Column]
         public int CouponDelay { get; set; }
 
+        // an int, as Currencies.CurrencyId and the sync's own AppConfig (002) read it
         [Column]
-        public string CurrencyId { get; set; }
+        public int CurrencyId { get; set; }
 
         [Column]
         public bool CustomerAtPresale { get; set; }

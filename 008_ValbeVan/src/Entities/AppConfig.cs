@@ -7,11 +7,11 @@ using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
 {
-    [Table(Name = "dbo.AppConfigs")]
+    [Table(Name = "dbo.AppConfig")]
     public class AppConfig
     {
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int AppConfigId { get; set; }
+        public int SettingId { get; set; }
 
         [Column]
         public int AbsenceDeductionDays { get; set; }
@@ -97,8 +97,9 @@ namespace ValbeVan.Entities
         [Column]
         public int CouponDelay { get; set; }
 
+        // an int, as Currencies.CurrencyId and the sync's own AppConfig (002) read it
         [Column]
-        public string CurrencyId { get; set; }
+        public int CurrencyId { get; set; }
 
         [Column]
         public bool CustomerAtPresale { get; set; }

@@ -41,7 +41,7 @@ namespace ValbeVan.Entities
         [Column]
         public string Reference { get; set; }
 
-        [Column]
+        [Column(Name = "StatusId")]
         public global::ValbeVan.Common.Enums.BankDepositStatus Status { get; set; }
 
         private EntityRef<Journal> _Journal;

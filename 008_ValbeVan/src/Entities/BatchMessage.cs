@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.BatchMessages")]
     public class BatchMessage
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(Name = "Id", IsPrimaryKey = true, IsDbGenerated = true)]
         public int BatchMessageId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Categories")]
     public class Category
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int CategoryId { get; set; }
 
         [Column]

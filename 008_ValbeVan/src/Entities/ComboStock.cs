@@ -10,7 +10,7 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int ComboStockId { get; set; }
 
-        [Column]
+        [Column(Name = "ComboId")]
         public int ComboSaleId { get; set; }
 
         [Column]

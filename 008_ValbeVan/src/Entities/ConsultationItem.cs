@@ -7,7 +7,10 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.ConsultationItems")]
     public class ConsultationItem
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int Id { get; set; }
+
+        [Column]
         public int ItemId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.CustomTags")]
     public class CustomTag
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Installments")]
     public class Installment
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(Name = "Id", IsPrimaryKey = true, IsDbGenerated = true)]
         public int InstallmentId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.LastPriceDates")]
     public class LastPriceDate
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(Name = "Id", IsPrimaryKey = true, IsDbGenerated = true)]
         public int LastPriceDateId { get; set; }
     }
 }

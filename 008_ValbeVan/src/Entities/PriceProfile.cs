@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.PriceProfiles")]
     public class PriceProfile
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int ProfileId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.StoreRequests")]
     public class StoreRequest
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(Name = "Id", IsPrimaryKey = true, IsDbGenerated = true)]
         public int StoreRequestId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.WholeSales")]
     public class WholeSale
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int WholeSaleId { get; set; }
 
         [Column]

@@ -1,0 +1,79 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using ValbeVan.Entities;
+using Xunit;
+
+namespace ValbeVan.Tests.ValbeVanCore
+{
+    public class SchemaScriptTests
+    {
+        private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
+
+        // The embedded script, found the way Shared.GenerateDBObjectsAsync finds it.
+        private static TSqlFragment ParseSchema(out IList<ParseError> errors)
+        {
+            var assembly = typeof(StoreDataContext).Assembly;
+            var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.schema.sql");
+            using (var reader = new StreamReader(assembly.GetManifestResourceStream(name)))
+            {
+                return new TSql150Parser(true).Parse(reader, out errors);
+            }
+        }
+
+        private class CreateTableCollector : TSqlFragmentVisitor
+        {
+            public readonly Dictionary<string, HashSet<string>> Tables = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+
+            public override void Visit(CreateTableStatement node)
+            {
+                Tables[node.SchemaObjectName.BaseIdentifier.Value] = new HashSet<string>(
+                    node.Definition.ColumnDefinitions.Select(x => x.ColumnIdentifier.Value), StringComparer.OrdinalIgnoreCase);
+            }
+        }
+
+        [Fact]
+        public void Schema_ParsesWithoutErrors()
+        {
+            ParseSchema(out var errors);
+
+            Assert.Empty(errors.Select(x => x.Line + ": " + x.Message));
+        }
+
+        [Fact]
+        public void Schema_CreatesEveryMappedTableWithItsColumns()
+        {
+            var collector = new CreateTableCollector();
+            ParseSchema(out _).Accept(collector);
+
+            // The mapping is read the way the context reads it (reflection keeps System.Data.Linq out
+            // of this project's references); vw_ names are views, made by ResetViews.sql.
+            var linq = typeof(StoreDataContext).BaseType.Assembly;
+            var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
+            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
+            var missing = new List<string>();
+            foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>())
+            {
+                var name = ((string)Get(table, "TableName")).Replace("dbo.", string.Empty);
+                if (name.StartsWith("vw_")) continue;
+                if (!collector.Tables.TryGetValue(name, out var columns))
+                {
+                    missing.Add(name);
+                    continue;
+                }
+
+                foreach (var member in ((IEnumerable)Get(Get(table, "RowType"), "DataMembers")).Cast<object>())
+                {
+                    if ((bool)Get(member, "IsPersistent") && !(bool)Get(member, "IsAssociation") && !columns.Contains((string)Get(member, "MappedName")))
+                        missing.Add(name + "." + Get(member, "MappedName"));
+                }
+            }
+
+            Assert.Empty(missing);
+            Assert.True(collector.Tables.Count > 230);
+        }
+    }
+}

@@ -2020,7 +2020,7 @@ CREATE TABLE [dbo].[ChartItems] (
 GO
 
 CREATE TABLE [dbo].[Stores] (
-    [StoreId] INT NOT NULL,
+    [StoreId] INT IDENTITY(1,1) NOT NULL,
     [Active] BIT NULL CONSTRAINT [DF_Stores_Active] DEFAULT (0),
     [AllowSales] BIT NULL CONSTRAINT [DF_Stores_AllowSales] DEFAULT (0),
     [IsControlled] BIT NULL CONSTRAINT [DF_Stores_IsControlled] DEFAULT (0),

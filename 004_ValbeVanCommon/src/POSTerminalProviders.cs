@@ -12,7 +12,7 @@ namespace ValbeVan.Common
         GlobalAccelerexNexgo = 4,
         MoniePoint = 5,
         HydrogenPayTcp = 6,
-        Local,
+        Local = None,
         NONE = None,
         evlaTorPOS = evlaTor,
         Verifone = UnifiedPaymentVerifone,

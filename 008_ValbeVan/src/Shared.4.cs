@@ -232,7 +232,7 @@ namespace ValbeVan
                     if (printSize == PrintSize.A4SizeExport)
                     {
                         document.Size = PrintSize.A4Size;
-                        document.Action = PrintMode.Export;
+                        document.Action = PrintMode.Pdf;
                         // The group key goes into each export's file name. For example, fileName
                         // "C:\out\inv.pdf" with batch key 3 becomes "C:\out\inv-3.pdf". The
                         // continue skips Print, so export and print never both run for the same
@@ -301,7 +301,7 @@ namespace ValbeVan
                 if (printSize == PrintSize.A4SizeExport)
                 {
                     document.Size = PrintSize.A4Size;
-                    document.Action = PrintMode.Export;
+                    document.Action = PrintMode.Pdf;
                     document.Export(fileName);
                     return;
                 }

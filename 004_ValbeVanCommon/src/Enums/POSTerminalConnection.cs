@@ -5,10 +5,8 @@ namespace ValbeVan.Common.Enums
         SerialPort,
         RemoteHttp,
         TcpSocket,
-        Moniepoint,
-        Remote,
-        LocalOrder,
-        Serial,
-        Tcp
+        Remote = RemoteHttp,
+        Serial = SerialPort,
+        Tcp = TcpSocket
     }
 }

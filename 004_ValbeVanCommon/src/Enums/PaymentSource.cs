@@ -6,7 +6,7 @@ namespace ValbeVan.Common.Enums
         Ecommerce,
         Crm,
         None,
-        POS,
-        Pos
+        POS = ValbeVan,
+        Pos = ValbeVan
     }
 }

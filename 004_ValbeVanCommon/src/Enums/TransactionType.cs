@@ -9,8 +9,6 @@ namespace ValbeVan.Common.Enums
         OTHERS,
         Service,
         Combo,
-        Recipe,
-        RC,
-        PS
+        Recipe
     }
 }

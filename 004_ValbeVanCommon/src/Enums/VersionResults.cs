@@ -8,8 +8,8 @@ namespace ValbeVan.Common.Enums
         Lower,
         Uptodate,
         Higher,
-        Ok,
-        Invalidate,
-        Outdated        
+        Ok = Lower,
+        Invalidate = Uptodate,
+        Outdated = Higher
     }
 }

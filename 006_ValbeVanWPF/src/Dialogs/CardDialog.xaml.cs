@@ -194,7 +194,7 @@ namespace ValbeVan.WPF.Dialogs
                 // Handle according to connection type
                 switch (App.PosTerminalSettings.ConnectionMode)
                 {
-                    case POSTerminalConnection.Moniepoint:
+                    case POSTerminalConnection.TcpSocket:
                         // HandleTcpPayment and HandleSerialPortPayment are async void, so they
                         // return at their first await. Their errors are handled inside them and
                         // never reach this catch.
@@ -203,7 +203,7 @@ namespace ValbeVan.WPF.Dialogs
                     case POSTerminalConnection.Remote:
                         await HandleRemotePayment();
                         break;
-                    case POSTerminalConnection.LocalOrder:
+                    case POSTerminalConnection.SerialPort:
                         HandleSerialPortPayment();
                         break;
                     default:

@@ -106,9 +106,8 @@ namespace ValbeVan.WPF.Dialogs
                 }
                 else
                 {
-                    // Receipt size is the index plus one, so this relies on PrintSize values 1 and
-                    // 2 matching 60mm and three inch in that order.
-                    Shared.RePrint(Transaction, App.AppSettings.ReceiptPrinter, (PrintSize)(cmbPrint.SelectedIndex + 1), App.AppSettings.Store.Id);
+                    // Index 0 is the 60mm receipt and 1 the three inch one.
+                    Shared.RePrint(Transaction, App.AppSettings.ReceiptPrinter, cmbPrint.SelectedIndex == 0 ? PrintSize.Sixty : PrintSize.ThreeInch, App.AppSettings.Store.Id);
                 }
             }
             catch (Exception ex)

@@ -98,8 +98,8 @@ namespace ValbeVan.Repository
         {
             List<ListItem> accts = new List<ListItem>();            
            
-            accts.Add(new ListItem() {Id = (int)TransactionType.RC, Description = "Receivable Accounts" });
-            accts.Add(new ListItem() {Id = (int)TransactionType.PS, Description = "Payable Accounts" });
+            accts.Add(new ListItem() {Id = (int)Accounts.Receivables, Description = "Receivable Accounts" });
+            accts.Add(new ListItem() {Id = (int)Accounts.Payables, Description = "Payable Accounts" });
                        
             return accts;
         }//..GetRPAccounts

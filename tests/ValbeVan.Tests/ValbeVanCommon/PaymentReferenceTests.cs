@@ -42,6 +42,14 @@ namespace ValbeVan.Tests.ValbeVanCommon
         }
 
         [Fact]
+        public void CardPaymentReference_GetsStorePrefix()
+        {
+            string text = PaymentReference.Create(PaymentSource.Pos, 7, null);
+
+            Assert.StartsWith("STO|7|", text);
+        }
+
+        [Fact]
         public void Build_RejectsSourceWithoutPrefix()
         {
             var reference = PaymentReference.Create(PaymentSource.None, 1);

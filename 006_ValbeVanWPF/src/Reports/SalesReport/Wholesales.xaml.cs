@@ -125,8 +125,8 @@ namespace ValbeVan.WPF.Reports.SalesReport
 		{
 			try
 			{
-				// The Uid of the clicked menu item selects the PrintMode: 0 print, 1 preview, 2
-				// Excel, 3 PDF.
+				// The Uid of the clicked menu item selects the PrintMode: 0 print, 1 preview, 1 PDF,
+				// 3 Excel.
 				Common.Print("Wholesales", this.Models.Select(x => new Sale
 				{
 					Date = x.EnteredOn,

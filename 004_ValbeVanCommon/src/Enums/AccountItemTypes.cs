@@ -4,6 +4,6 @@ namespace ValbeVan.Common.Enums
         Expenses,
         CostOfSales,
         ServiceCharge,
-        Expense
+        Expense = Expenses
     }
 }

@@ -5,8 +5,8 @@ namespace ValbeVan.Common.Enums
         Cash,
         Bank,
         Disbursement,
-        BankAccount,
         Cashier,
-        bank
+        bank = Bank,
+        BankAccount = Bank
     }
 }

@@ -16,9 +16,9 @@ namespace ValbeVan.Common.Enums
         Master,
         Floor,
         Building,
-        Emmergency,
-        Checkout,
         Close,
-        Lost
+        Lost,
+        Emmergency = Emergency,
+        Checkout = CheckOut
     }
 }

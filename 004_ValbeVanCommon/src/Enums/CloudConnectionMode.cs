@@ -10,8 +10,7 @@ namespace ValbeVan.Common.Enums
         /// Communicate through a web api
         /// </summary>
         Proxy,
-        Cloud,
-        ProxyServer,
-        Available
+        Available,
+        ProxyServer = Proxy
     }
 }

@@ -4,10 +4,10 @@ namespace ValbeVan.Common.Enums
         Products,
         Services,
         Transactors,
-        Product,
-        Customers,
-        ProductTag,
-        CustomerTag,
-        ServiceTag
+        Product = Products,
+        ProductTag = Products,
+        ServiceTag = Services,
+        CustomerTag = Transactors,
+        Customers = Transactors
     }
 }

@@ -5,8 +5,8 @@ namespace ValbeVan.Common.Enums
         CpuId,
         HDDSeriealNo,
         VolumeSerial,
-        ProcessorId,
-        VolumeId,
-        HardDrive
+        ProcessorId = CpuId,
+        VolumeId = VolumeSerial,
+        HardDrive = HDDSeriealNo
     }
 }

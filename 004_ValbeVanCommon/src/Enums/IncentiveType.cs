@@ -4,10 +4,10 @@ namespace ValbeVan.Common.Enums
     {
         Incentives,
         Samples,
-        Incentive,
-        Sample,
         Regular,
         Stock,
-        Product
+        Product,
+        Incentive = Incentives,
+        Sample = Samples
     }
 }

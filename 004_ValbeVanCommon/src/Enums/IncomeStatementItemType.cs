@@ -10,9 +10,9 @@ namespace ValbeVan.Common.Enums
         /// </summary>
         Expenses = 5,
         OtherIncome = 7,
-        Expense,
         NonStock,
         ReceivedOnAccount,
-        DepartmentSales
+        DepartmentSales,
+        Expense = Expenses
     }
 }

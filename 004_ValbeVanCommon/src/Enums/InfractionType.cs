@@ -4,7 +4,7 @@ namespace ValbeVan.Common.Enums
     {
         Cash,
         Point,
-        Monetary,
-        Points
+        Monetary = Cash,
+        Points = Point
     }
 }

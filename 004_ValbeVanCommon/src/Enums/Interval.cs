@@ -14,10 +14,10 @@ namespace ValbeVan.Common.Enums
         Quaterly,
         Semiannually,
         Annually,
-        Biweekly,
-        Bimonthly,
-        Quarterly,
-        Semiannual,
-        Annual
+        Biweekly = BiWeekly,
+        Bimonthly = BiMonthly,
+        Quarterly = Quaterly,
+        Semiannual = Semiannually,
+        Annual = Annually
     }
 }

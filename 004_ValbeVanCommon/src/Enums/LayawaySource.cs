@@ -10,10 +10,10 @@ namespace ValbeVan.Common.Enums
         StoreTransfer,
         OutletTransfer,
         Retail,
-        Presale,
         Posting,
         Transfer,
         CashTransfer,
-        OrderBook
+        OrderBook,
+        Presale = Presales
     }
 }

@@ -18,10 +18,10 @@ namespace ValbeVan.Common.Enums
         /// </summary>
         Err,
         System,
-        Info,
-        Error,
-        ErrorLog,
-        Warning,
-        FETCH
+        FETCH,
+        Info = Inf,
+        Error = Err,
+        ErrorLog = Err,
+        Warning = Wrn
     }
 }

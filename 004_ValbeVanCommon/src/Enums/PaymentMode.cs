@@ -11,17 +11,12 @@ namespace ValbeVan.Common.Enums
         /// Order matches the payment columns summed in TransactionSummaryData.
         /// </summary>
         Web, //Platform Credited (Wallet)
-        BanK_Transfer,
         Uncategorized,
-        Transfer,
-        BankTransfer,
         USSD,
         DirectDeposit,
         MobileAccount,
-        PosCard,
         Advance,
         Other,
-        POS,
         Dr,
         Charge,
         Points,
@@ -29,8 +24,13 @@ namespace ValbeVan.Common.Enums
         Deposit,
         PosDeposit,
         Account,
-        cash,
         AutoBank,
-        InsuranceCover
+        InsuranceCover,
+        cash = Cash,
+        PosCard = Card,
+        POS = Card,
+        BankTransfer = Bank,
+        BanK_Transfer = Bank,
+        Transfer = Bank
     }
 }

@@ -5,8 +5,8 @@ namespace ValbeVan.Common.Enums
         Pending,
         Approved,
         Completed,
-        Authorized,
         Valid,
-        Paid
+        Paid,
+        Authorized = Approved
     }
 }

@@ -11,9 +11,9 @@ namespace ValbeVan.Common.Enums
         Months = 30,
         Year = 365,
         All,
-        Day,
-        Week,
-        Month,
-        Years
+        Day = Days,
+        Week = Weeks,
+        Month = Months,
+        Years = Year
     }
 }

@@ -8,11 +8,11 @@ namespace ValbeVan.Common.Enums
         PriceGreaterThanCost,
         PriceEqualToCost,
         PriceLessThanCost,
-        Profit,
-        NoProfit,
-        Loss,
-        PriceGtCost,
-        PriceEqCost,
-        PriceLtCost
+        PriceGtCost = PriceGreaterThanCost,
+        PriceEqCost = PriceEqualToCost,
+        PriceLtCost = PriceLessThanCost,
+        Profit = PriceGreaterThanCost,
+        NoProfit = PriceEqualToCost,
+        Loss = PriceLessThanCost
     }
 }

@@ -10,17 +10,17 @@ namespace ValbeVan.Common.Enums
         PriceLevel,
         Profile,
         Wholesale,
-        WholeSale,
-        SellingPrice,
-        CostPrice,
-        RetailPrice,
         BulkPrice,
-        WholeSalePrice,
-        PriceProfile,
         Bulk,
         Other,
-        ProfilePrice,
         Multiple,
-        Profiled
+        WholeSale = Wholesale,
+        WholeSalePrice = Wholesale,
+        CostPrice = Cost,
+        RetailPrice = Retail,
+        SellingPrice = Retail,
+        PriceProfile = Profile,
+        ProfilePrice = Profile,
+        Profiled = Profile
     }
 }

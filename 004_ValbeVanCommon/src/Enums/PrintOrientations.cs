@@ -7,14 +7,14 @@ namespace ValbeVan.Common.Enums
     {
         Portrait,
         LandScape,
-        Landscape,
-        landscape,
-        L,
-        P,
         Auto,
         Default,
-        Landscap,
-        PORTRAIT,
-        AutoFit
+        AutoFit,
+        Landscape = LandScape,
+        landscape = LandScape,
+        Landscap = LandScape,
+        L = LandScape,
+        P = Portrait,
+        PORTRAIT = Portrait
     }
 }

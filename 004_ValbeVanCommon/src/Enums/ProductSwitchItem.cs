@@ -12,10 +12,10 @@ namespace ValbeVan.Common.Enums
         Active,
         Produce,
         Disable,
-        IsTaxable,
         DeleteProducts,
         Stocked,
-        Production
+        Production,
+        IsTaxable = Taxable
 
     }
 }

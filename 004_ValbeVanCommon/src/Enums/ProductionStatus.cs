@@ -11,10 +11,10 @@ namespace ValbeVan.Common.Enums
         Cancelled,
         Initiated,
         PendingStart,
-        Completed,
-        CANCELLED,
         FINALIZED,
-        PENDING,
-        STARTED
+        Completed = Complete,
+        CANCELLED = Cancelled,
+        PENDING = Pending,
+        STARTED = InProgress
     }
 }

@@ -11,7 +11,7 @@ namespace ValbeVan.Common.Enums
         PackProduct,
         UnpackProduct,
         Production,
-        PACKING,
-        UNPACKING
+        PACKING = PackProduct,
+        UNPACKING = UnpackProduct
     }
 }

@@ -10,6 +10,6 @@ namespace ValbeVan.Common.Enums
         CurrentPrice,
         Trade,
         Local,
-        WHOLE_SALE
+        WHOLE_SALE = Wholesale
     }
 }

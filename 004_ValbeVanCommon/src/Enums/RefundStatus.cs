@@ -9,8 +9,8 @@ namespace ValbeVan.Common.Enums
         Rejected,
         Authorized,
         Completed,
-        Approved,
         Paid,
-        Authorised
+        Authorised = Authorized,
+        Approved = Authorized
     }
 }

@@ -7,8 +7,8 @@ namespace ValbeVan.Common.Enums
     {
         AnnualGross = 1,
         SpecificPremiums,
-        Gross,
         AllEmployees,
-        TotalEmolument
+        TotalEmolument,
+        Gross = AnnualGross
     }
 }

@@ -7,6 +7,6 @@ namespace ValbeVan.Common.Enums
     {
         Percentage = 1,
         FixedAmount,
-        Fixed
+        Fixed = FixedAmount
     }
 }

@@ -12,8 +12,8 @@ namespace ValbeVan.Common.Enums
         Booking,
         Reserved,
         Closed,
-        Cancelled,
         Occupied,
-        Canceled
+        Cancelled = Cancel,
+        Canceled = Cancel
     }
 }

@@ -12,7 +12,7 @@ namespace ValbeVan.Common.Enums
         OutOfOrder,
         Vacant,
         Free,
-        OnHouseUse,
-        Occupied
+        Occupied,
+        OnHouseUse = HouseUse
     }
 }

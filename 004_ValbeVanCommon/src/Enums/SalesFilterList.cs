@@ -11,10 +11,10 @@ namespace ValbeVan.Common.Enums
         Manufacturer,
         Store,
         Transactor,
-        Product,
-        Categories,
-        Departments,
-        Manufacturers,
-        Outlets
+        Outlets,
+        Product = Products,
+        Categories = Category,
+        Departments = Department,
+        Manufacturers = Manufacturer
     }
 }

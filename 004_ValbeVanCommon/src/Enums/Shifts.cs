@@ -9,9 +9,9 @@ namespace ValbeVan.Common.Enums
         Afternoon,
         Night,
         OffDay,
-        Nightly,
         Casual,
-        DayOff,
-        FullDay
+        FullDay,
+        DayOff = OffDay,
+        Nightly = Night
     }
 }

@@ -10,12 +10,12 @@ namespace ValbeVan.Common.Enums
         TotalEqualTo,
         TotalGreaterThan,
         Valuation,
-        LessThan,
-        EqualTo,
-        GreaterThan,
-        NoLimit,
-        Less,
-        Equal,
-        More
+        LessThan = TotalLessThan,
+        Less = TotalLessThan,
+        EqualTo = TotalEqualTo,
+        Equal = TotalEqualTo,
+        GreaterThan = TotalGreaterThan,
+        More = TotalGreaterThan,
+        NoLimit = None
     }
 }

@@ -8,7 +8,7 @@ namespace ValbeVan.Common.Enums
         StockAdjustment,
         StockPurchase,
         OutletTransfer,
-        PURCHASE_COMMAND,
-        STOCK_ADJUSTMENT
+        PURCHASE_COMMAND = StockPurchase,
+        STOCK_ADJUSTMENT = StockAdjustment
     }
 }

@@ -21,8 +21,7 @@ namespace ValbeVan.Common.Enums
         Put,
         Remote,
         Local,
-        INSERT,
-        DELETE,
-        AddInvoice
+        AddInvoice,
+        INSERT = Insert
     }
 }

@@ -53,7 +53,6 @@ namespace ValbeVan.Common.Enums
         Infractions,
         StaffsUpdate,
         Outlet,
-        Customer,
         BatchQuery,
         Sales,
         OnlineOrders,
@@ -119,10 +118,8 @@ namespace ValbeVan.Common.Enums
         DashboardMessages,
         LicenseActivations,
         Number,
-        Category,
         Type,
         Provider,
-        Store,
         PriceGroup,
         Workstation,
         Item,
@@ -134,7 +131,6 @@ namespace ValbeVan.Common.Enums
         Crate,
         CrateItem,
         Status,
-        Staff,
         Barcode,
         Category2,
         Category3,
@@ -143,10 +139,14 @@ namespace ValbeVan.Common.Enums
         RawPricePivot,
         Pivot,
         MinMaxHint,
-        Supplier,
         InvoiceItem,
         Promotion,
-        Deal
+        Deal,
+        Customer = Customers,
+        Staff = Staffs,
+        Store = Stores,
+        Supplier = Suppliers,
+        Category = Categories
         
 
     }

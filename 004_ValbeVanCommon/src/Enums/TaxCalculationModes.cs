@@ -9,9 +9,9 @@ namespace ValbeVan.Common.Enums
         PriceInclussive,
         PriceExclussive,
         Normal,
-        Inclusive,
         AfterDiscount,
         IncludedOutright,
-        ExcludedByDefault
+        ExcludedByDefault,
+        Inclusive = PriceInclussive
     }
 }

@@ -21,13 +21,10 @@ namespace ValbeVan.Repository
             switch (filterMode)
             {
                 case SalesFilterList.Category:
-                case SalesFilterList.Categories:
                     return $" AND ({column} IN (SELECT ProductId FROM Products WHERE CategoryId IN ({ids}))) ";
                 case SalesFilterList.Department:
-                case SalesFilterList.Departments:
                     return $" AND ({column} IN (SELECT ProductId FROM Products WHERE CategoryId IN (SELECT CategoryId FROM Categories WHERE DepartmentId IN ({ids})))) ";
                 case SalesFilterList.Manufacturer:
-                case SalesFilterList.Manufacturers:
                     return $" AND ({column} IN (SELECT ProductId FROM Products WHERE ManufacturerId IN ({ids}))) ";
                 case SalesFilterList.Store:
                 case SalesFilterList.Outlets:

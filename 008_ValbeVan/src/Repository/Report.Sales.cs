@@ -114,12 +114,9 @@ namespace ValbeVan.Repository
             if (statusId >= 0) sql.Append("AND StatusId = {3} ");
             switch (mode)
             {
-                case StockReportModes.TotalLessThan:
-                case StockReportModes.LessThan: sql.Append("AND Net < {4} "); break;
-                case StockReportModes.TotalEqualTo:
-                case StockReportModes.EqualTo: sql.Append("AND Net = {4} "); break;
-                case StockReportModes.TotalGreaterThan:
-                case StockReportModes.GreaterThan: sql.Append("AND Net > {4} "); break;
+                case StockReportModes.TotalLessThan: sql.Append("AND Net < {4} "); break;
+                case StockReportModes.TotalEqualTo: sql.Append("AND Net = {4} "); break;
+                case StockReportModes.TotalGreaterThan: sql.Append("AND Net > {4} "); break;
             }
             if (hasCash) sql.Append("AND CashPaid > 0 ");
             sql.Append("ORDER BY EnteredOn");

@@ -56,12 +56,9 @@ namespace ValbeVan.Repository
             if (storeId >= 0) sql.Append("AND StoreId = {3} ");
             switch (mode)
             {
-                case StockReportModes.TotalLessThan:
-                case StockReportModes.LessThan: sql.Append("AND Quantity < {4} "); break;
-                case StockReportModes.TotalEqualTo:
-                case StockReportModes.EqualTo: sql.Append("AND Quantity = {4} "); break;
-                case StockReportModes.TotalGreaterThan:
-                case StockReportModes.GreaterThan: sql.Append("AND Quantity > {4} "); break;
+                case StockReportModes.TotalLessThan: sql.Append("AND Quantity < {4} "); break;
+                case StockReportModes.TotalEqualTo: sql.Append("AND Quantity = {4} "); break;
+                case StockReportModes.TotalGreaterThan: sql.Append("AND Quantity > {4} "); break;
             }
             return Shared.DataContext.ExecuteQuery<StoreStock>(sql.ToString(), departmentId, categoryId, manufacturerId, storeId, quantity).ToList();
         }
@@ -103,12 +100,9 @@ namespace ValbeVan.Repository
                 $"FROM vw_StoreStocks {filter}) AS SourceTable PIVOT(SUM(Quantity) FOR [Store] IN ({columns})) AS PivotTable) AS T ");
             switch (mode)
             {
-                case StockReportModes.TotalLessThan:
-                case StockReportModes.LessThan: sql.Append("WHERE Total < @qty "); break;
-                case StockReportModes.TotalEqualTo:
-                case StockReportModes.EqualTo: sql.Append("WHERE Total = @qty "); break;
-                case StockReportModes.TotalGreaterThan:
-                case StockReportModes.GreaterThan: sql.Append("WHERE Total > @qty "); break;
+                case StockReportModes.TotalLessThan: sql.Append("WHERE Total < @qty "); break;
+                case StockReportModes.TotalEqualTo: sql.Append("WHERE Total = @qty "); break;
+                case StockReportModes.TotalGreaterThan: sql.Append("WHERE Total > @qty "); break;
             }
             sql.Append("ORDER BY Description");
 

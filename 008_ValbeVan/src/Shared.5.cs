@@ -530,7 +530,7 @@ namespace ValbeVan
 
 			if (clearInactiveCustomers)
 			{
-				throw new NotSupportedException("Clearing inactive customers needs SqlFactory.GetClearInactiveCustomersScript, which is not built yet.");
+				clearInactiveSql = ValbeVan.Objects.SqlFactory.GetClearInactiveCustomersScript(config.TransactorValidityDays, 10, Shared.ClearInactiveCustomersDelayDays, 365 * 2);
 				sb.AppendLine(clearInactiveSql);
 				sb.AppendLine();
 			}

@@ -1006,7 +1006,7 @@ namespace ValbeVan
         public void GenerateForInactiveCustomers(string localSql, int validityDays)
         {
             if (!_sync) return;
-            throw new NotSupportedException("Clearing inactive customers in the cloud needs SqlFactory.GetClearCustomersInTheCloudSql, which is not built yet.");
+            GenerateForStatements(SyncObject.Customers, SqlFactory.GetClearCustomersInTheCloudSql(validityDays), localSql, false);
         }
         public string GenerateForProductsUpdate(List<int> productIds)
         {

@@ -237,6 +237,56 @@ namespace ValbeVan.Objects
             return $"DELETE FROM InvoiceItems WHERE InvoiceId in (SELECT InvoiceId FROM Invoices WHERE TypeId = 1 AND EnteredOn < DATEADD(DAY, -{days}, GETDATE())); \n" +
                 $"DELETE FROM Invoices WHERE TypeId = 1 AND EnteredOn < DATEADD(DAY, -{days}, GETDATE()); ";
         }
+        /// <summary>
+        /// Moves the inactive customers into the archive customer (archiveCustomerId) the way
+        /// Shared.Merge merges transactors: their rows point at the archive customer, their own
+        /// customer and transactor rows go. A customer is inactive when it was created more than
+        /// delayDays ago and has no journal in the last validityDays days (maxDays when no
+        /// validity is set); system transactors, staff and suppliers are never moved.
+        /// </summary>
+        public static string GetClearInactiveCustomersScript(int validityDays, int archiveCustomerId, int delayDays, int maxDays)
+        {
+            return $"DECLARE @ValidityDays int = {validityDays}, @ArchiveCustomerId int = {archiveCustomerId}, @DelayDays int = {delayDays}, @MaxDays int = {maxDays};\n" +
+                @"IF (@ValidityDays <= 0) SET @ValidityDays = @MaxDays;
+DECLARE @InactiveCustomers TABLE (TransactorId int PRIMARY KEY);
+INSERT INTO @InactiveCustomers (TransactorId)
+SELECT CustomerId FROM Customers
+WHERE CustomerId > " + Common.Configuration.Defaults.Transactors.MaxSystemId + @" AND CustomerId <> @ArchiveCustomerId
+AND CreatedOn < DATEADD(DAY, -@DelayDays, GETDATE())
+AND CustomerId NOT IN (SELECT TransactorId FROM Journals WHERE TransactorId IS NOT NULL AND Date >= DATEADD(DAY, -@ValidityDays, GETDATE()))
+AND CustomerId NOT IN (SELECT StaffId FROM Staffs)
+AND CustomerId NOT IN (SELECT SupplierId FROM Suppliers);
+UPDATE Consultations SET PatientId = @ArchiveCustomerId WHERE PatientId IN (SELECT TransactorId FROM @InactiveCustomers);
+DELETE FROM Patients WHERE PatientId IN (SELECT TransactorId FROM @InactiveCustomers);
+DELETE FROM Guests WHERE Id IN (SELECT TransactorId FROM @InactiveCustomers);
+UPDATE Coupons SET CustomerId = @ArchiveCustomerId WHERE CustomerId IN (SELECT TransactorId FROM @InactiveCustomers);
+UPDATE PaymentPlans SET CustomerId = @ArchiveCustomerId WHERE CustomerId IN (SELECT TransactorId FROM @InactiveCustomers);
+UPDATE ReservedRooms SET GuestId = @ArchiveCustomerId WHERE GuestId IN (SELECT TransactorId FROM @InactiveCustomers);
+UPDATE Incentives SET TransactorId = @ArchiveCustomerId WHERE TransactorId IN (SELECT TransactorId FROM @InactiveCustomers);
+DELETE FROM TransactorTags WHERE TransactorId IN (SELECT TransactorId FROM @InactiveCustomers);
+UPDATE Journals SET TransactorId = @ArchiveCustomerId WHERE TransactorId IN (SELECT TransactorId FROM @InactiveCustomers);
+DELETE FROM Customers WHERE CustomerId IN (SELECT TransactorId FROM @InactiveCustomers);
+DELETE FROM Transactors WHERE TransactorId IN (SELECT TransactorId FROM @InactiveCustomers); ";
+        }
+        /// <summary>
+        /// The cloud's side of GetClearInactiveCustomersScript: drops the customers created before
+        /// the last validityDays days whose balances (TransactorBalances, one row per outlet) show
+        /// no activity since; nothing is cleared while no validity is set.
+        /// </summary>
+        public static string GetClearCustomersInTheCloudSql(int validityDays)
+        {
+            return $"DECLARE @ValidityDays int = {validityDays};\n" +
+                @"IF (@ValidityDays > 0)
+BEGIN
+DECLARE @InactiveCustomers TABLE (Id varchar(50) PRIMARY KEY);
+INSERT INTO @InactiveCustomers (Id)
+SELECT CustomerId FROM Customers
+WHERE CreatedOn < DATEADD(DAY, -@ValidityDays, GETDATE())
+AND CustomerId NOT IN (SELECT Id FROM TransactorBalances WHERE LastActivityDate >= DATEADD(DAY, -@ValidityDays, GETDATE()));
+DELETE FROM TransactorBalances WHERE Id IN (SELECT Id FROM @InactiveCustomers);
+DELETE FROM Customers WHERE CustomerId IN (SELECT Id FROM @InactiveCustomers);
+END ";
+        }
         public static string GetClearStaleInvoiceEmailsScript()
         {
             return "DELETE FROM BatchMessages WHERE (Date < CAST(GETDATE() AS date)); ";

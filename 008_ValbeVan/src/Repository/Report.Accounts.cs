@@ -78,26 +78,39 @@ namespace ValbeVan.Repository
         }
 
         /// <summary>
-        /// Movements of the cash and bank accounts in the range, one row per transaction type.
+        /// Movements of the cash and bank accounts in the range (vw_CashLedgers), one row per
+        /// transaction type.
         /// </summary>
         public static List<CashFlowSummary> GetCashFlow(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<CashFlowSummary>(
-                "SELECT TypeId AS Id, MAX(Type) AS Description, SUM(Credit) AS TotalCredit, SUM(Debit) AS TotalDebit, SUM(Credit - Debit) AS Balance " +
-                "FROM vw_Ledgers WHERE Date >= {0} AND Date < {1} " +
-                "AND AccountId IN (SELECT AccountId FROM Accounts WHERE TypeId IN ({2}, {3})) GROUP BY TypeId",
+                "SELECT ROW_NUMBER() OVER (ORDER BY Type) AS Id, Type AS Description, SUM(Credit) AS TotalCredit, SUM(Debit) AS TotalDebit, SUM(Credit - Debit) AS Balance " +
+                "FROM vw_CashLedgers WHERE Date >= {0} AND Date < {1} " +
+                "AND AccountId IN (SELECT AccountId FROM Accounts WHERE TypeId IN ({2}, {3})) GROUP BY Type",
                 from.Date, to.Date.AddDays(1), (int)AccountType.Cash, (int)AccountType.Bank).ToList();
         }
 
         /// <summary>
-        /// Transactor balances (vw_TransactorAccounts) whose tags hold filter; Receivable and
+        /// The receivable or payable account's entries of the range totalled by the key of
+        /// GetRPSummaryKeys (GetRPSummaryQuery).
+        /// </summary>
+        public static List<RPSummary> GetRPSummary(DateTime from, DateTime to, ListItem key, ValbeVan.Common.Enums.Accounts account)
+        {
+            return Shared.DataContext.ExecuteQuery<RPSummary>(GetRPSummaryQuery(key), from.Date, to.Date.AddDays(1), (int)account, key.Id).ToList();
+        }
+
+        /// <summary>
+        /// Transactor balances (vw_TransactorAccounts, Balance credit less debit) whose tags hold
+        /// filter; a negative balance is receivable, a positive one payable, and Receivable and
         /// Payable keep the transactors with an amount on that side.
         /// </summary>
         public static List<TransactorAccount> GetAccountSummary(LedgerSummaryType type, string filter)
         {
-            var sql = "SELECT * FROM vw_TransactorAccounts WHERE (Tags LIKE {0}) ";
-            if (type == LedgerSummaryType.Receivable) sql += "AND (Receivable <> 0) ";
-            if (type == LedgerSummaryType.Payable) sql += "AND (Payable <> 0) ";
+            var sql = "SELECT TransactorId, FullName, MobileNo, EmailAddress, Tags, TotalCredit, TotalDebit, Balance, " +
+                "CASE WHEN Balance < 0 THEN -Balance ELSE 0 END AS Receivable, CASE WHEN Balance > 0 THEN Balance ELSE 0 END AS Payable " +
+                "FROM vw_TransactorAccounts WHERE (Tags LIKE {0}) ";
+            if (type == LedgerSummaryType.Receivable) sql += "AND (Balance < 0) ";
+            if (type == LedgerSummaryType.Payable) sql += "AND (Balance > 0) ";
             return Shared.DataContext.ExecuteQuery<TransactorAccount>(sql + "ORDER BY FullName", "%" + (filter ?? "") + "%").ToList();
         }
     }

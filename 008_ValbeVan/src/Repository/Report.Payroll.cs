@@ -1,4 +1,6 @@
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
+using ValbeVan.Services;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -26,9 +28,26 @@ namespace ValbeVan.Repository
             return years.Distinct().OrderByDescending(x => x).Select(x => x.ToString()).ToList();
         }
 
-        public static List<PensionManager> GetPensionManagers()
+        /// <summary>
+        /// Pension managers for a manager combo; Id -1 stands for all managers.
+        /// </summary>
+        public static List<ListItem> GetPensionManagers()
         {
-            return new Payrolls().GetPensionManagers();
+            var managers = new Payrolls().GetPensionManagers().Select(x => new ListItem { Id = x.Id, Description = x.Name, Key = x.Code }).ToList();
+            managers.Insert(0, new ListItem { Id = -1, Description = "All Pension Managers", Key = string.Empty });
+            return managers;
+        }
+
+        /// <summary>
+        /// The pension lines of one payroll (payrollId is yyyyMM), at the pension rates of the tax
+        /// configuration; without an enabled pension section the rates are 0.
+        /// </summary>
+        public static IEnumerable<ValbeVan.Data.PensionWageView> GetPensionWages(int payrollId)
+        {
+            var pension = new TaxConfigurationService().LoadConfiguration()?.Pension;
+            var enabled = pension != null && pension.Enabled;
+            return Shared.DataContext.ExecuteQuery<ValbeVan.Data.PensionWageView>(GetPensionWagesQuery(), payrollId,
+                enabled ? pension.EmployeeRatePercent : 0, enabled ? pension.EmployerRatePercent : 0, (int)Premiums.PensionDeduction).ToList();
         }
 
         public static List<LocationGroup> GetLocationGroups()

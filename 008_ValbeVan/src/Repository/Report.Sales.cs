@@ -88,18 +88,20 @@ namespace ValbeVan.Repository
         }
 
         /// <summary>
-        /// Incentives of vw_Incentives that hold lines (vw_IncentiveItems) matching the filters of
-        /// GetIncentiveItems.
+        /// Incentives, one row each from their lines (vw_IncentiveItems, Value the sum of the
+        /// lines), that hold lines matching the filters of GetIncentiveItems.
         /// </summary>
         public static List<IncentiveView> GetIncentives(DateTime from, DateTime to, SalesFilterList filterMode, List<int> filterIds, int staffId, int transactorId, int storeId, int typeId)
         {
-            var sql = new StringBuilder("SELECT * FROM vw_Incentives WHERE (EnteredOn BETWEEN {0} AND {1}) AND Id IN (SELECT IncentiveId FROM vw_IncentiveItems WHERE IncentiveId > 0 ");
+            var sql = new StringBuilder("SELECT IncentiveId AS Id, MAX(No) AS No, MAX(EnteredBy) AS EnteredBy, MAX(EnteredOn) AS EnteredOn, MAX(Remarks) AS Remarks, " +
+                "MAX(Staff) AS Staff, MAX(Store) AS Store, MAX(Transactor) AS Transactor, SUM(Value) AS Value FROM vw_IncentiveItems " +
+                "WHERE IncentiveId IN (SELECT IncentiveId FROM vw_IncentiveItems WHERE (EnteredOn BETWEEN {0} AND {1}) ");
             sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "ItemId"));
             if (staffId >= 0) sql.Append("AND StaffId = {2} ");
             if (transactorId >= 0) sql.Append("AND TransactorId = {3} ");
             if (storeId >= 0) sql.Append("AND StoreId = {4} ");
             if (typeId >= 0) sql.Append("AND StocksTypeId = {5} ");
-            sql.Append(") ORDER BY EnteredOn");
+            sql.Append(") GROUP BY IncentiveId ORDER BY MAX(EnteredOn)");
             return Shared.DataContext.ExecuteQuery<IncentiveView>(sql.ToString(), from, to, staffId, transactorId, storeId, typeId).ToList();
         }
 

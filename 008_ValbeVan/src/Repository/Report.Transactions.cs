@@ -38,7 +38,7 @@ namespace ValbeVan.Repository
         public static List<TaxedTransaction> GetTaxedTransactions(DateTime from, DateTime to, int typeId, int transactorId, int staffId, int posId, int paymentId, string receipt)
         {
             var sql = "SELECT ROW_NUMBER() OVER (ORDER BY EnteredOn) AS TaxedTransactionId, * FROM TaxedTransactions WHERE (EnteredOn BETWEEN {0} AND {1}) "
-                + GetTransactionFilter(typeId, transactorId, staffId, posId, paymentId, receipt) + "ORDER BY EnteredOn";
+                + "AND JournalId IN (SELECT JournalId FROM RPTTransactions WHERE JournalId > 0 " + GetTransactionFilter(typeId, transactorId, staffId, posId, paymentId, receipt) + ") ORDER BY EnteredOn";
             return Shared.DataContext.ExecuteQuery<TaxedTransaction>(sql, from, to, typeId, transactorId, staffId, posId, "%" + receipt + "%").ToList();
         }
 
@@ -84,11 +84,14 @@ namespace ValbeVan.Repository
         }
 
         /// <summary>
-        /// Presale lines (vw_Presales, the presale twin of vw_Sales), filtered as GetAllSales.
+        /// The sales lines (vw_Sales) of the transactions made from presales (vw_PresaleTransactions),
+        /// with their preseller, filtered as GetAllSales.
         /// </summary>
         public static List<Presale> GetPresales(DateTime from, DateTime to, SalesFilterList filterMode, List<int> filterIds, int staffId, int transactorId, int pointOfSaleId, int storeId)
         {
-            var sql = new StringBuilder("SELECT ROW_NUMBER() OVER (ORDER BY EnteredOn) AS PresaleId, * FROM vw_Presales WHERE (EnteredOn BETWEEN {0} AND {1}) ");
+            var sql = new StringBuilder("SELECT ROW_NUMBER() OVER (ORDER BY EnteredOn) AS PresaleId, *, " +
+                "(SELECT TOP (1) Preseller FROM vw_PresaleTransactions WHERE vw_PresaleTransactions.JournalId = vw_Sales.JournalId) AS Preseller " +
+                "FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) AND JournalId IN (SELECT JournalId FROM vw_PresaleTransactions) ");
             sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "ItemId"));
             if (staffId >= 0) sql.Append("AND StaffId = {2} ");
             if (transactorId >= 0) sql.Append("AND TransactorId = {3} ");
@@ -99,14 +102,16 @@ namespace ValbeVan.Repository
         }
 
         /// <summary>
-        /// Presales of the range totalled by preseller, in the columns of GetSalesSummary.
+        /// The sales made from presales (GetPresales) in the range totalled by preseller, in the
+        /// columns of GetSalesSummary.
         /// </summary>
         public static List<SalesSummary> GetPresaleSummary(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<SalesSummary>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY Preseller) AS Id, Preseller AS Description, SUM(Quantity) AS Quantity, SUM(Gross) AS Gross, SUM(Discount) AS Discount, " +
-                "SUM(Net) AS Net, SUM(TotalCost) AS TotalCost, SUM(Profit) AS Profit, MIN(EnteredOn) AS StartDate, MAX(EnteredOn) AS EndDate " +
-                "FROM vw_Presales WHERE (EnteredOn BETWEEN {0} AND {1}) GROUP BY Preseller", from.Date, to.Date.AddDays(1).AddSeconds(-1)).ToList();
+                "SELECT ROW_NUMBER() OVER (ORDER BY P.Preseller) AS Id, P.Preseller AS Description, SUM(S.Quantity) AS Quantity, SUM(S.Gross) AS Gross, SUM(S.Discount) AS Discount, " +
+                "SUM(S.Net) AS Net, SUM(S.TotalCost) AS TotalCost, SUM(S.Profit) AS Profit, MIN(S.EnteredOn) AS StartDate, MAX(S.EnteredOn) AS EndDate " +
+                "FROM vw_Sales AS S INNER JOIN vw_PresaleTransactions AS P ON S.JournalId = P.JournalId " +
+                "WHERE (S.EnteredOn BETWEEN {0} AND {1}) GROUP BY P.Preseller", from.Date, to.Date.AddDays(1).AddSeconds(-1)).ToList();
         }
 
         /// <summary>

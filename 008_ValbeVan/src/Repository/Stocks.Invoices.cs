@@ -5,12 +5,12 @@ namespace ValbeVan.Repository
     public partial class Stocks
     {
         /// <summary>
-        /// Extra SQL run in the batch after an invoice is saved. What it held is not in the first
-        /// commit; no extra statements are added.
+        /// Run in the batch after a saved invoice: numbers its product lines into batches of 20
+        /// (the pages Save counts), as the web store does for the invoices it brings in.
         /// </summary>
         private static string InvoiceSaveScript(InvoiceModel model, bool saved)
         {
-            return string.Empty;
+            return saved ? "\n" + ValbeVan.Objects.SqlFactory.GetBatchInvoiceItemsScript(model.Id, 20) : string.Empty;
         }
     }
 }

@@ -18,7 +18,9 @@ namespace ValbeVan.Tests.ValbeVanCore
             var linq = typeof(StoreDataContext).BaseType.Assembly;
             var source = System.Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
-            var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().ToList();
+            // A context table whose row type maps no table (RPSummaries: RPSummary is a query
+            // result) comes back as null under Mono's model; it has nothing to check.
+            var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null).ToList();
 
             foreach (var table in tables)
             {

@@ -35,5 +35,25 @@ namespace ValbeVan.Tests.ValbeVanObjects
             Assert.Contains("InvoiceItems WHERE OutletId = 3 AND Id = 11", sql);
             Assert.DoesNotContain("AND Id = 12)", sql);
         }
+
+        [Fact]
+        public void ClearInactiveCustomersScriptCarriesItsValidityDelayAndArchiveCustomer()
+        {
+            var sql = SqlFactory.GetClearInactiveCustomersScript(90, 10, 14, 730);
+
+            Assert.StartsWith("DECLARE @ValidityDays int = 90, @ArchiveCustomerId int = 10, @DelayDays int = 14, @MaxDays int = 730;", sql);
+            Assert.Contains("CreatedOn < DATEADD(DAY, -@DelayDays, GETDATE())", sql);
+            Assert.Contains("Date >= DATEADD(DAY, -@ValidityDays, GETDATE())", sql);
+            Assert.Contains("UPDATE Journals SET TransactorId = @ArchiveCustomerId", sql);
+        }
+
+        [Fact]
+        public void ClearCustomersInTheCloudCarriesItsValidity()
+        {
+            var sql = SqlFactory.GetClearCustomersInTheCloudSql(90);
+
+            Assert.StartsWith("DECLARE @ValidityDays int = 90;", sql);
+            Assert.Contains("LastActivityDate >= DATEADD(DAY, -@ValidityDays, GETDATE())", sql);
+        }
     }
 }

@@ -466,7 +466,7 @@ namespace ValbeVan.WPF
                             var manageInvMenu = new MenuItem { Cursor = Cursors.Hand, Header = "Manage Invoices" };
 
                             var profInv = new MenuItem
-                                { Cursor = Cursors.Hand, Header = "Proforma Invoices", Uid = "Sales.Sales.Invoices" };
+                                { Cursor = Cursors.Hand, Header = "Proforma Invoices", Uid = "Reports.Inventory.Proformas" };
                             profInv.Click += Sales_Click;
                             manageInvMenu.Items.Add(profInv);
 
@@ -598,7 +598,7 @@ namespace ValbeVan.WPF
 
                         if (user.HasRole(Roles.ResolveCostErrors))
                         {
-                            var resolveItem = new MenuItem { Cursor = Cursors.Hand, Header = "Resolve Cost Errors", Uid = "Admin.Stocks.MarginErrors" };
+                            var resolveItem = new MenuItem { Cursor = Cursors.Hand, Header = "Resolve Cost Errors", Uid = "Admin.Stocks.UpdateMarginCost" };
                             resolveItem.Click += MenuItem_Click;
                             menuItem.Items.Add(resolveItem);
                         }
@@ -658,9 +658,14 @@ namespace ValbeVan.WPF
                             var menuItemSetup = new MenuItem
                             {
                                 Cursor = Cursors.Hand, Header = func.Description,
-                                Uid = parent.Name + "." + child.Name + "." + func.Name
+                                Uid = func.Id == Roles.Orders ? "Admin.Stocks.Orders" : parent.Name + "." + child.Name + "." + func.Name
                             };
-                            menuItemSetup.Click += MenuItem_Click;
+                            // Roles whose screen is a dialog of this window open it through its handler.
+                            if (func.Id == Roles.ReprintReceipt) menuItemSetup.Click += ReprintReceipt;
+                            else if (func.Id == Roles.InvoiceDetails) menuItemSetup.Click += ReceiptDetails;
+                            else if (func.Id == Roles.StoreSettings) menuItemSetup.Click += UpdateStoreSettings;
+                            else if (func.Id == Roles.LoyaltySetup) menuItemSetup.Click += LoyaltySetup;
+                            else menuItemSetup.Click += MenuItem_Click;
                             subMenu.Items.Add(menuItemSetup);
 
                             // Transfer roles get an extra Pending Transfers entry. It is resolved
@@ -682,7 +687,7 @@ namespace ValbeVan.WPF
                                 var menuPreview = new MenuItem
                                 {
                                     Cursor = Cursors.Hand, Header = "Generate & Preview Order",
-                                    Uid = parent.Name + "." + child.Name + ".GeneratePreviewOrder"
+                                    Uid = parent.Name + "." + child.Name + ".GenerateOrder"
                                 };
                                 menuPreview.Click += MenuItem_Click;
                                 subMenu.Items.Add(menuPreview);
@@ -1374,7 +1379,7 @@ namespace ValbeVan.WPF
                             Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Sales.Sales.PreSales")));
                             break;
                         case LayawaySource.Proforma:
-                            Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Sales.Sales.GenerateProfoma")));
+                            Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Sales.Sales.Proforma")));
                             break;
                         case LayawaySource.Posting:
                             Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Admin.Stocks.Posting")));

@@ -37,6 +37,19 @@ namespace ValbeVan.WPF.Admin.Stocks
 
         private void lmAdd_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                // Orders are made on the Generate Order screen, opened in this screen's place.
+                var parent = (StackPanel)Parent;
+                var child = (UserControl)Activator.CreateInstance(Type.GetType("ValbeVan.WPF.Admin.Stocks.GenerateOrder"));
+                child.Height = parent.ActualHeight;
+                parent.Children.Clear();
+                parent.Children.Add(child);
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void lmView_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -28,17 +28,58 @@ namespace ValbeVan.WPF.HR.Staffs
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                var dlg = new ValbeVan.WPF.Dialogs.TextDialog { Title = "New Qualification" };
+                dlg.lbl.Content = "Description";
+                dlg.ShowDialog();
+                if (dlg.DialogResult == true)
+                {
+                    var rep = new ValbeVan.Repository.Staffs();
+                    rep.Save(new Qualification { Description = dlg.Text.Trim() });
+                    this.Models = rep.GetQualifications();
+                }
+            }
+            catch (System.Exception ex) { App.Alert(ex.Message); }
         }
 
         private void lmEdit_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    var model = (Qualification)lst.SelectedItem;
+                    var dlg = new ValbeVan.WPF.Dialogs.TextDialog(model.Description) { Title = "Update Qualification" };
+                    dlg.lbl.Content = "Description";
+                    dlg.ShowDialog();
+                    if (dlg.DialogResult == true)
+                    {
+                        var rep = new ValbeVan.Repository.Staffs();
+                        rep.Save(new Qualification { QualificationId = model.QualificationId, Description = dlg.Text.Trim() });
+                        this.Models = rep.GetQualifications();
+                    }
+                }
+            }
+            catch (System.Exception ex) { App.Alert(ex.Message); }
         }
 
         private void lmDelete_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    var model = (Qualification)lst.SelectedItem;
+                    if (App.Alert($"Are you sure you want to delete {model.Description}", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    {
+                        var rep = new ValbeVan.Repository.Staffs();
+                        rep.Delete(model);
+                        this.Models = rep.GetQualifications();
+                    }
+                }
+            }
+            catch (System.Exception ex) { App.Alert("Item could not be deleted, " + ex.Message); }
         }
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)

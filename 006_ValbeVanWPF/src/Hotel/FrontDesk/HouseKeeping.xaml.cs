@@ -107,6 +107,21 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         
         private void lmAssign_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                // The selected room, if any, starts checked in the dialog.
+                var selected = lst.SelectedIndex >= 0 ? new List<Room> { Models[lst.SelectedIndex] } : new List<Room>();
+                Window w = new AssignHouseKeeperDialog(_rep, selected);
+                w.ShowDialog();
+                if (w.DialogResult.GetValueOrDefault())
+                {
+                    RefreshList();
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void lmClean_Click(object sender, RoutedEventArgs e)

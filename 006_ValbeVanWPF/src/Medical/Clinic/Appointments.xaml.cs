@@ -109,7 +109,23 @@ namespace ValbeVan.WPF.Medical.Clinic
 
         private void lmOpen_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    // Opens the consultation of the selected appointment's patient.
+                    var dlg = new ConsultationDialog(_rep, (HealthRecord)lst.SelectedItem);
+                    dlg.ShowDialog();
+                    if (dlg.DialogResult == true)
+                    {
+                        RefreshList();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)

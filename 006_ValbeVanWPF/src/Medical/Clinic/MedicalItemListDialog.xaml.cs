@@ -319,7 +319,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 
         private void lmUpdate_Click(object sender, RoutedEventArgs e)
         {
-
+            lmUpdate_Click(sender, (System.Windows.Input.MouseButtonEventArgs)null);
         }
 
         private void lmRestart_Click(object sender, RoutedEventArgs e)

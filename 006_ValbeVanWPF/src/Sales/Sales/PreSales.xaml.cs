@@ -968,7 +968,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 StackPanel pnl = (StackPanel)Parent;
                 UserControl usc =
                     (UserControl)
-                        Activator.CreateInstance(Type.GetType("ValbeVan.WPF.Medical.Consultation.Appointment"));
+                        Activator.CreateInstance(Type.GetType("ValbeVan.WPF.Medical.Clinic.Appointments"));
                 usc.Height = pnl.ActualHeight;
                 pnl.Children.Clear();
                 pnl.Children.Add(usc);

@@ -665,6 +665,8 @@ namespace ValbeVan.WPF
                             else if (func.Id == Roles.InvoiceDetails) menuItemSetup.Click += ReceiptDetails;
                             else if (func.Id == Roles.StoreSettings) menuItemSetup.Click += UpdateStoreSettings;
                             else if (func.Id == Roles.LoyaltySetup) menuItemSetup.Click += LoyaltySetup;
+                            else if (func.Id == Roles.PaymentSchedules) menuItemSetup.Click += PaymentSchedules;
+                            else if (func.Id == Roles.AttendanceManagement) menuItemSetup.Click += UploadAttendanceLogs;
                             else menuItemSetup.Click += MenuItem_Click;
                             subMenu.Items.Add(menuItemSetup);
 
@@ -2343,6 +2345,38 @@ namespace ValbeVan.WPF
                 // The configured default receipt is used as the list index.
                 Window win = new ReprintDialog { cmbPrint = { SelectedIndex = App.Config.DefaultReceipt } };
                 win.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void PaymentSchedules(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // The payment schedules that are due, as the notification list shows them.
+                Window win = new NotiSchedulesDialog(Misc.GetOverduePayments());
+                win.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void UploadAttendanceLogs(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // As the payroll screen's Upload Logs button does.
+                var dlg = new HR.Payroll.AttendanceLogsDialog();
+                dlg.ShowDialog();
+                if (dlg.DialogResult == true)
+                {
+                    new Repository.Payrolls().UploadAttendanceLogs(dlg.FileName, dlg.Device);
+                }
             }
             catch (Exception ex)
             {

@@ -655,6 +655,7 @@ namespace ValbeVan.WPF
                                 subMenu.Items.Add(new Separator());
                             }
 
+                            // The Orders report role shows the orders list of Admin.Stocks.
                             var menuItemSetup = new MenuItem
                             {
                                 Cursor = Cursors.Hand, Header = func.Description,

@@ -466,7 +466,7 @@ namespace ValbeVan.WPF
                             var manageInvMenu = new MenuItem { Cursor = Cursors.Hand, Header = "Manage Invoices" };
 
                             var profInv = new MenuItem
-                                { Cursor = Cursors.Hand, Header = "Proforma Invoices", Uid = "Sales.Sales.Invoices" };
+                                { Cursor = Cursors.Hand, Header = "Proforma Invoices", Uid = "Reports.Inventory.Proformas" };
                             profInv.Click += Sales_Click;
                             manageInvMenu.Items.Add(profInv);
 
@@ -598,7 +598,7 @@ namespace ValbeVan.WPF
 
                         if (user.HasRole(Roles.ResolveCostErrors))
                         {
-                            var resolveItem = new MenuItem { Cursor = Cursors.Hand, Header = "Resolve Cost Errors", Uid = "Admin.Stocks.MarginErrors" };
+                            var resolveItem = new MenuItem { Cursor = Cursors.Hand, Header = "Resolve Cost Errors", Uid = "Admin.Stocks.UpdateMarginCost" };
                             resolveItem.Click += MenuItem_Click;
                             menuItem.Items.Add(resolveItem);
                         }
@@ -655,12 +655,20 @@ namespace ValbeVan.WPF
                                 subMenu.Items.Add(new Separator());
                             }
 
+                            // The Orders report role shows the orders list of Admin.Stocks.
                             var menuItemSetup = new MenuItem
                             {
                                 Cursor = Cursors.Hand, Header = func.Description,
-                                Uid = parent.Name + "." + child.Name + "." + func.Name
+                                Uid = func.Id == Roles.Orders ? "Admin.Stocks.Orders" : parent.Name + "." + child.Name + "." + func.Name
                             };
-                            menuItemSetup.Click += MenuItem_Click;
+                            // Roles whose screen is a dialog of this window open it through its handler.
+                            if (func.Id == Roles.ReprintReceipt) menuItemSetup.Click += ReprintReceipt;
+                            else if (func.Id == Roles.InvoiceDetails) menuItemSetup.Click += ReceiptDetails;
+                            else if (func.Id == Roles.StoreSettings) menuItemSetup.Click += UpdateStoreSettings;
+                            else if (func.Id == Roles.LoyaltySetup) menuItemSetup.Click += LoyaltySetup;
+                            else if (func.Id == Roles.PaymentSchedules) menuItemSetup.Click += PaymentSchedules;
+                            else if (func.Id == Roles.AttendanceManagement) menuItemSetup.Click += UploadAttendanceLogs;
+                            else menuItemSetup.Click += MenuItem_Click;
                             subMenu.Items.Add(menuItemSetup);
 
                             // Transfer roles get an extra Pending Transfers entry. It is resolved
@@ -682,7 +690,7 @@ namespace ValbeVan.WPF
                                 var menuPreview = new MenuItem
                                 {
                                     Cursor = Cursors.Hand, Header = "Generate & Preview Order",
-                                    Uid = parent.Name + "." + child.Name + ".GeneratePreviewOrder"
+                                    Uid = parent.Name + "." + child.Name + ".GenerateOrder"
                                 };
                                 menuPreview.Click += MenuItem_Click;
                                 subMenu.Items.Add(menuPreview);
@@ -1374,7 +1382,7 @@ namespace ValbeVan.WPF
                             Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Sales.Sales.PreSales")));
                             break;
                         case LayawaySource.Proforma:
-                            Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Sales.Sales.GenerateProfoma")));
+                            Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Sales.Sales.Proforma")));
                             break;
                         case LayawaySource.Posting:
                             Refresh(this, new RefreshEventArgs(Type.GetType("ValbeVan.WPF.Admin.Stocks.Posting")));
@@ -2338,6 +2346,38 @@ namespace ValbeVan.WPF
                 // The configured default receipt is used as the list index.
                 Window win = new ReprintDialog { cmbPrint = { SelectedIndex = App.Config.DefaultReceipt } };
                 win.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void PaymentSchedules(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // The payment schedules that are due, as the notification list shows them.
+                Window win = new NotiSchedulesDialog(Misc.GetOverduePayments());
+                win.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void UploadAttendanceLogs(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // As the payroll screen's Upload Logs button does.
+                var dlg = new HR.Payroll.AttendanceLogsDialog();
+                dlg.ShowDialog();
+                if (dlg.DialogResult == true)
+                {
+                    new Repository.Payrolls().UploadAttendanceLogs(dlg.FileName, dlg.Device);
+                }
             }
             catch (Exception ex)
             {

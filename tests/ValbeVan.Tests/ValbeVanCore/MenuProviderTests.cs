@@ -28,7 +28,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void GetMenu_Admin_GetsTheLicensedCataloguePages()
         {
-            var menu = MenuProvider.GetMenu(new User { IsAdmin = true }, CheckedLicense(), 0);
+            var menu = MenuProvider.GetMenu(new User { Username = "admin" }, CheckedLicense(), 0);
 
             Assert.NotEmpty(menu);
             Assert.All(menu, s => Assert.All(s.Groups, g => Assert.NotEmpty(g.Items)));

@@ -51,7 +51,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
             Func<string, string> bare = x => x.Substring(x.IndexOf('.') + 1);
-            var views = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>()
+            var views = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null)
                 .Select(t => bare((string)Get(t, "TableName"))).Where(x => x.StartsWith("vw_", StringComparison.OrdinalIgnoreCase));
             var functions = ((IEnumerable)model.GetType().GetMethod("GetFunctions").Invoke(model, null)).Cast<object>()
                 .Select(f => bare((string)Get(f, "MappedName")));

@@ -55,7 +55,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
             var missing = new List<string>();
-            foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>())
+            foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null))
             {
                 var name = ((string)Get(table, "TableName")).Replace("dbo.", string.Empty);
                 if (name.StartsWith("vw_")) continue;

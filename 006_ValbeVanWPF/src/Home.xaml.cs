@@ -662,11 +662,7 @@ namespace ValbeVan.WPF
                                 Uid = func.Id == Roles.Orders ? "Admin.Stocks.Orders" : parent.Name + "." + child.Name + "." + func.Name
                             };
                             // Roles whose screen is a dialog of this window open it through its handler.
-                            if (func.Id == Roles.ReprintReceipt) menuItemSetup.Click += ReprintReceipt;
-                            else if (func.Id == Roles.InvoiceDetails) menuItemSetup.Click += ReceiptDetails;
-                            else if (func.Id == Roles.StoreSettings) menuItemSetup.Click += UpdateStoreSettings;
-                            else if (func.Id == Roles.LoyaltySetup) menuItemSetup.Click += LoyaltySetup;
-                            else if (func.Id == Roles.PaymentSchedules) menuItemSetup.Click += PaymentSchedules;
+                            if (func.Id == Roles.PaymentSchedules) menuItemSetup.Click += PaymentSchedules;
                             else if (func.Id == Roles.AttendanceManagement) menuItemSetup.Click += UploadAttendanceLogs;
                             else menuItemSetup.Click += MenuItem_Click;
                             subMenu.Items.Add(menuItemSetup);

@@ -26,7 +26,7 @@ namespace ValbeVan.WPF
             cmbSupplyStores.SelectedItem = stores.FirstOrDefault(x => x.StoreId == settings.DefaultSupplyStoreId);
             cmbDepartments.ItemsSource = departments;
             cmbDepartments.SelectedItem = departments.FirstOrDefault(x => x.Id == settings.DefaultDepartmentId);
-            cmbProformaSource.ItemsSource = Enum.GetValues(typeof(ProformaSource));
+            cmbProformaSource.ItemsSource = Enum.GetValues(typeof(ProformaSource)).Cast<ProformaSource>().Distinct();
             cmbProformaSource.SelectedItem = settings.ProformaSource;
         }
 

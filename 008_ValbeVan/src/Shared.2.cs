@@ -285,7 +285,7 @@ namespace ValbeVan
                                                    )).Select(x => new Stock
                                                    {
                                                        StoreId = services.First().StoreId,
-                                                       TypeId = (int)TransactionType.Service,
+                                                       TypeId = (int)StockTypes.ServiceOut,
                                                        ProductId = x.ProductId,
                                                        StockIn = 0,
                                                        StockOut = x.Quantity,
@@ -315,7 +315,7 @@ namespace ValbeVan
                                                    )).Select(x => new Stock
                                                    {
                                                        StoreId = comboSales.First().StoreId,
-                                                       TypeId = (int)TransactionType.Combo,
+                                                       TypeId = (int)StockTypes.ComboOut,
                                                        ProductId = x.ProductId,
                                                        StockIn = 0,
                                                        StockOut = x.Quantity,
@@ -345,7 +345,7 @@ namespace ValbeVan
                                                    )).Select(x => new Stock
                                                    {
                                                        StoreId = storeId,
-                                                       TypeId = (int)TransactionType.Combo,
+                                                       TypeId = (int)StockTypes.ComboOut,
                                                        ProductId = x.ProductId,
                                                        StockIn = 0,
                                                        StockOut = x.Quantity,
@@ -371,7 +371,7 @@ namespace ValbeVan
                                                    ).Select(x => new Stock
                                                    {
                                                        StoreId = storeId,
-                                                       TypeId = (int)TransactionType.Recipe,
+                                                       TypeId = (int)StockTypes.ProductionOut,
                                                        ProductId = x.MaterialId,
                                                        StockIn = 0,
                                                        StockOut = x.Quantity,

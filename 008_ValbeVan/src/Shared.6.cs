@@ -599,7 +599,7 @@ namespace ValbeVan
                 + $"FROM vw_StoreItems where Quantity < 0 AND StoreId = @storeid {productFilter}\n"
                 + "\n-- adjust for positive\n"
                 + "\nINSERT INTO Stocks (ProductId, StaffId, EnteredBy, EnteredOn, StoreId, Price, PercentDiscount, StockIn, StockOut, TypeId)\n"
-                + $"SELECT ProductId, {user.UserId} AS StaffId, @id AS EnteredBy, GETDATE() AS EnteredOn, @storeid AS StoreId, CostPrice, 0 AS PercentDiscount, 0 AS StockIn, Quantity AS StockOut, {(int)InvoiceTypes.StockAdjustment} AS TypeId\n"
+                + $"SELECT ProductId, {user.UserId} AS StaffId, @id AS EnteredBy, GETDATE() AS EnteredOn, @storeid AS StoreId, CostPrice, 0 AS PercentDiscount, 0 AS StockIn, Quantity AS StockOut, {(int)StockTypes.AdjustOut} AS TypeId\n"
                 + $"FROM vw_StoreItems where Quantity > 0 AND StoreId = @storeid {productFilter}\n"
                 + "\n-- add stock adjustments\n"
                 + "\nINSERT INTO StockAdjustments (StockId, Remarks, TypeId)\nSELECT StockId, 'All stocks turned to zero' AS Remarks, 0 AS typeid\nFROM Stocks WHERE EnteredBy = @id\n"

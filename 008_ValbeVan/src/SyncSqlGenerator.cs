@@ -944,7 +944,7 @@ namespace ValbeVan
             foreach (var item in transfer.Items)
             {
                 sql.Append($"INSERT INTO Stocks (StoreId, TypeId, ProductId, StockIn, StockOut, Price, PercentDiscount, " +
-                    $@"StaffId, EnteredBy, EnteredOn) VALUES (@storeid, {(int)JournalTypes.Transfer}, " +
+                    $@"StaffId, EnteredBy, EnteredOn) VALUES (@storeid, {(int)StockTypes.OutletTransferIn}, " +
                     $@"dbo.GetLocalProductId('{item.ProductUId}'), {item.StockOut}, " +
                     $@"{item.StockIn}, {item.Price}, {item.PercentDiscount}, " +
                     $@"dbo.GetLocalTransactorId('{item.StaffUId}'), '{Utils.SQLSerialize(item.EnteredBy)}', GETDATE());" + "\n");

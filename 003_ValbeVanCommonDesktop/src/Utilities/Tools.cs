@@ -80,7 +80,7 @@ namespace ValbeVan.Common.Desktop.Utilities
         #region Lists
         public static List<HealthRecordType> HistoryRecords
         {
-            get { return new List<HealthRecordType> { HealthRecordType.Backedup, HealthRecordType.CloudBackup, HealthRecordType.DatabaseRestore, HealthRecordType.Uninstall, HealthRecordType.CloudRestore, HealthRecordType.OnlineUpdate }; }
+            get { return new List<HealthRecordType> { HealthRecordType.MedicalCondition, HealthRecordType.MedicalHistory, HealthRecordType.PersonaHistory, HealthRecordType.SocialHistory, HealthRecordType.SurgicalHistory, HealthRecordType.VaccinationHistory }; }
         }
         #endregion
 

@@ -3,9 +3,9 @@ namespace ValbeVan.Common.Enums
     public enum BankDepositStatus{
         Available,
         Used,
-        Pending,
-        Cleared,
         NA,
-        Confirmed
+        Pending = Available,
+        Cleared = Used,
+        Confirmed = Used
     }
 }

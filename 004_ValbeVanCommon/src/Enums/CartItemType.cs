@@ -10,9 +10,9 @@ namespace ValbeVan.Common.Enums
         Service = Services,
         Free = 6,
         Package,
-        Stock,
         Expense = Expenses,
-        ComboSale = 10,
-        TestProfile
+        TestProfile,
+        Stock = Products,
+        ComboSale = Combo
     }
 }

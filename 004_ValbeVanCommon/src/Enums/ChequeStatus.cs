@@ -9,9 +9,9 @@ namespace ValbeVan.Common.Enums
         Returned,
         Replaced,
         Destroyed,
-        Fulfilled,
-        Dishonored,
-        Submitted,
-        Received
+        Received = Pending,
+        Submitted = Presented,
+        Fulfilled = Cleared,
+        Dishonored = Rejected
     }
 }

@@ -5,7 +5,7 @@ namespace ValbeVan.Common.Enums
         Total,
         CartItem,
         Item,
-        Cart,
-        Quantity
+        Quantity,
+        Cart = Total
     }
 }

@@ -6,6 +6,6 @@ namespace ValbeVan.Common.Enums
         Reviewing,
         Applied,
         Resolved,
-        Completed
+        Completed = Resolved
     }
 }

@@ -8,12 +8,11 @@ namespace ValbeVan.Common.Enums
         All = -1,
         Proforma,
         PreSales,
-        Retail,
-        Sales,
         StockCount,
-        Invoice,
-        SalesInvoice,
-        StockAdjustment,
-        Summary
+        Summary,
+        Retail = PreSales,
+        Sales = Proforma,
+        SalesInvoice = Proforma,
+        Invoice = PreSales
     }
 }

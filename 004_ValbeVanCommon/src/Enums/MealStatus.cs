@@ -6,7 +6,7 @@ namespace ValbeVan.Common.Enums
         Done,
         Served,
         Packed,
-        Started,
-        Completed
+        Started = Preparing,
+        Completed = Done
     }
 }

@@ -10,9 +10,9 @@ namespace ValbeVan.Common.Enums
         AllowNegative,
         Reject,
         OutletBranches,
-        NegativeForAll,
-        NegativeForMainOnly,
         Approve,
-        ApplicationEnteredNegative
+        ApplicationEnteredNegative,
+        NegativeForAll = Unlimited,
+        NegativeForMainOnly = Limited
     }
 }

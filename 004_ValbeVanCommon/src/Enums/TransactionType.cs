@@ -6,9 +6,6 @@ namespace ValbeVan.Common.Enums
     public enum TransactionType
     {
         PURCHASE,
-        OTHERS,
-        Service,
-        Combo,
-        Recipe
+        OTHERS
     }
 }

@@ -19,7 +19,7 @@ namespace ValbeVan.WPF.Dialogs
             var customers = new Repository.Customers().GetCustomers(true).Where(x => x.IsCredit).ToList();
             cmbCustomers.ItemsSource = customers;
             cmbCustomers.SelectedItem = customers.FirstOrDefault(x => x.Id == customerId);
-            cmbInterval.ItemsSource = Enum.GetValues(typeof(Interval));
+            cmbInterval.ItemsSource = Enum.GetValues(typeof(Interval)).Cast<Interval>().Distinct();
             cmbInterval.SelectedItem = Interval.Monthly;
             txtStartDate.SelectedDate = Shared.Now.Date;
             txtAmount.Text = amount.ToString("N2");

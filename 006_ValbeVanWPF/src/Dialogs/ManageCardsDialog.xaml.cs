@@ -28,7 +28,7 @@ namespace ValbeVan.WPF.Dialogs
             // The combo lists every CardType value in declaration order, so WriteToCard treats the
             // selected index as the enum value. This only holds while the enum values run 0, 1, 2
             // and so on with no gaps.
-            this.cmbCardType.ItemsSource = (System.Collections.IEnumerable)Enum.GetValues(typeof(CardType)).Cast<CardType>();
+            this.cmbCardType.ItemsSource = (System.Collections.IEnumerable)Enum.GetValues(typeof(CardType)).Cast<CardType>().Distinct();
             Button[] buttonArray = new Button[2]
             {
         new Button()

@@ -15,7 +15,7 @@ namespace ValbeVan.WPF.Dialogs
 
             // The PrintSize enum value is used as the combo index, so the ComboBoxItem order in
             // the XAML must match the enum order.
-            cmbSize.SelectedIndex = (int)printSize;
+            cmbSize.SelectedItem = cmbSize.Items.Cast<ComboBoxItem>().FirstOrDefault(x => x.Uid == ((int)printSize).ToString());
 
             // A null or empty message leaves the message text collapsed.
             if (!string.IsNullOrEmpty(message))
@@ -41,7 +41,7 @@ namespace ValbeVan.WPF.Dialogs
             {
                 // SelectedIndex -1 with nothing selected casts to a PrintSize value no item stands
                 // for.
-                return (PrintSize)cmbSize.SelectedIndex;
+                return (PrintSize)System.Convert.ToInt32(((ComboBoxItem)cmbSize.SelectedItem)?.Uid ?? "-1");
             }
         }
 

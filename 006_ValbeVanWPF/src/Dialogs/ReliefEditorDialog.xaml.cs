@@ -41,8 +41,8 @@ namespace ValbeVan.WPF.Dialogs {
             };
 
             // Initialize comboboxes
-            cmbType.ItemsSource = Enum.GetValues(typeof(ReliefType));
-            cmbTargetType.ItemsSource = Enum.GetValues(typeof(ReliefTargetType));
+            cmbType.ItemsSource = Enum.GetValues(typeof(ReliefType)).Cast<ReliefType>().Distinct();
+            cmbTargetType.ItemsSource = Enum.GetValues(typeof(ReliefTargetType)).Cast<ReliefTargetType>().Distinct();
 
             // Load premiums
             LoadPremiums();

@@ -403,7 +403,7 @@ namespace ValbeVan.WPF.Sales
                     throw new InvalidOperationException("You must select a sales agent to complete this transaction");
                 }
                 Cart.Date                = Shared.Now;
-                Cart 	= (Cart)Common.SetPrintType((PrintSize)cmbPrint.SelectedIndex, Cart);
+                Cart 	= (Cart)Common.SetPrintType((PrintSize)Convert.ToInt32(((ComboBoxItem)cmbPrint.SelectedItem)?.Uid ?? "-1"), Cart);
 
                 var receipt = string.Empty;
                 if (_tableMode)

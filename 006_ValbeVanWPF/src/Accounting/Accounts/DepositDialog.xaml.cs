@@ -120,7 +120,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
         /// The combo index is cast straight to PrintSize, so the item order in the XAML must match
         /// the enum order, including App.DefaultPrintSize used above.
         /// </summary>
-        PrintSize PrintSize { get { return (PrintSize)cmbPrintSize.SelectedIndex; } }
+        PrintSize PrintSize { get { return (PrintSize)Convert.ToInt32(((ComboBoxItem)cmbPrintSize.SelectedItem)?.Uid ?? "-1"); } }
 
 
         readonly Account _rep;

@@ -192,7 +192,7 @@ RETURNS bit
 AS
 BEGIN
     -- A role exists when the host user's role list (comma separated ids) names it.
-    RETURN CASE WHEN EXISTS (SELECT * FROM dbo.Users WHERE IsHost = 1
+    RETURN CASE WHEN EXISTS (SELECT * FROM dbo.Users WHERE LOWER(Username) = 'host'
                 AND ',' + REPLACE(ISNULL(RoleString, ''), ' ', '') + ',' LIKE '%,' + CAST(@roleid AS varchar(12)) + ',%') THEN 1 ELSE 0 END;
 END;
 GO
@@ -1229,7 +1229,7 @@ SELECT B.[RefundId] AS [RefundId],
        CAST('' AS varchar(250)) AS [Rejection],
        CAST('' AS varchar(250)) AS [RejectedBy],
        CAST(NULL AS datetime) AS [RejectedOn],
-       CAST('' AS varchar(250)) AS [[Authorization]],
+       CAST('' AS varchar(250)) AS [Authorization],
        CAST('' AS varchar(250)) AS [AuthorizedBy],
        CAST(NULL AS datetime) AS [AuthorizedOn],
        CAST('' AS varchar(250)) AS [Payment],
@@ -1673,7 +1673,7 @@ GO
 -- rows read as LastPriceDateView
 CREATE VIEW dbo.[vw_LastPriceDates]
 AS
-SELECT CAST(B.[LastPriceDateId] AS varchar(250)) AS [Id],
+SELECT CAST(B.[Id] AS varchar(250)) AS [Id],
        CAST('' AS varchar(250)) AS [Code],
        CAST('' AS varchar(250)) AS [Description],
        CAST(0 AS money) AS [Price],
@@ -1727,7 +1727,7 @@ SELECT B.[Active] AS [Active],
        B.[UserId] AS [UserId],
        B.[Username] AS [Username]
 FROM dbo.Users AS B
-LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.StaffId;
+LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.UserId;
 GO
 
 -- vw_LabResultItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LabResultItems and the tables its ...Id columns name; the rest are constants.
@@ -2484,7 +2484,7 @@ SELECT B.[Id] AS [Id],
        B.[CustomerId] AS [CustomerId],
        B.[PaidBy] AS [PaidBy],
        B.[Date] AS [Date],
-       0 AS [StatusId],
+       B.[StatusId] AS [StatusId],
        B.[Remarks] AS [Remarks],
        ISNULL(J8.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy],
@@ -2511,7 +2511,7 @@ SELECT B.[Id] AS [Id],
        J8.[UniversalId] AS [JournalUId],
        B.[GatewayRef] AS [GatewayRef],
        B.[PaymentType] AS [PaymentType],
-       CAST(0 AS bit) AS [IsAuto],
+       ISNULL(B.[IsAuto], CAST(0 AS bit)) AS [IsAuto],
        CAST(0 AS bit) AS [Flagged],
        CAST(NULL AS datetime) AS [LockedTill],
        CAST(NULL AS int) AS [LockedById],
@@ -2519,7 +2519,7 @@ SELECT B.[Id] AS [Id],
        CAST(NULL AS int) AS [GatewayId],
        B.[HashKey] AS [HashKey],
        CAST('' AS varchar(250)) AS [Tags],
-       B.[Status] AS [Status]
+       B.[StatusId] AS [Status]
 FROM dbo.BankDeposits AS B
 LEFT OUTER JOIN dbo.Accounts AS J1 ON J1.AccountId = B.AccountId
 LEFT OUTER JOIN dbo.Customers AS J3 ON J3.CustomerId = B.CustomerId
@@ -3801,7 +3801,7 @@ GO
 -- rows read as ValbeVan.Data.StoreRequestView
 CREATE VIEW dbo.[vw_StoreRequests]
 AS
-SELECT B.[StoreRequestId] AS [Id],
+SELECT B.[Id] AS [Id],
        CAST(0 AS float) AS [Available],
        B.[FromStoreId] AS [FromStoreId],
        B.[ProductId] AS [ProductId],
@@ -3839,11 +3839,11 @@ SELECT 0 AS [SupplierId],
 FROM dbo.WholeSales AS B;
 GO
 
--- vw_ThisOutletId: The outlet of this database (AppConfigs).
+-- vw_ThisOutletId: The outlet of this database (AppConfig).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ThisOutletId]
 AS
-SELECT TOP(1) OutletId FROM dbo.AppConfigs;
+SELECT TOP(1) OutletId FROM dbo.AppConfig;
 GO
 
 -- vw_TodaysProductIds: Products with stock moved today.
@@ -3928,9 +3928,9 @@ CREATE PROCEDURE dbo.UpdateClosingDate @closingdate datetime
 AS
 BEGIN
     SET NOCOUNT ON;
-    -- Plainest definition: the code shows no store for the closing date; AppConfigs keeps the
+    -- Plainest definition: the code shows no store for the closing date; AppConfig keeps the
     -- daily task date, which is moved to it.
-    UPDATE dbo.AppConfigs SET DailyTaskLastDate = @closingdate;
+    UPDATE dbo.AppConfig SET DailyTaskLastDate = @closingdate;
     RETURN 0;
 END;
 GO
@@ -4000,7 +4000,7 @@ BEGIN
     SET NOCOUNT ON;
     -- Keeps the query for sync in BatchQueries.
     INSERT INTO dbo.BatchQueries (Date, FunctionId, ObjectId, OutletId, Query, Ref, TypeId)
-    VALUES (GETDATE(), 0, 0, ISNULL((SELECT TOP(1) OutletId FROM dbo.AppConfigs), 0), @query, @ref, 0);
+    VALUES (GETDATE(), 0, 0, ISNULL((SELECT TOP(1) OutletId FROM dbo.AppConfig), 0), @query, @ref, 0);
     RETURN 0;
 END;
 GO
@@ -4023,7 +4023,7 @@ AS
 BEGIN
     SET NOCOUNT ON;
     -- Gives journals without one a universal id.
-    UPDATE dbo.Journals SET UniversalId = dbo.GenerateUniversalId(JournalId, (SELECT TOP(1) OutletId FROM dbo.AppConfigs))
+    UPDATE dbo.Journals SET UniversalId = dbo.GenerateUniversalId(JournalId, (SELECT TOP(1) OutletId FROM dbo.AppConfig))
     WHERE UniversalId IS NULL OR UniversalId = '';
     RETURN 0;
 END;
@@ -4036,7 +4036,7 @@ AS
 BEGIN
     SET NOCOUNT ON;
     -- Gives products, transactors and accounts without one a universal id.
-    DECLARE @outletid int = (SELECT TOP(1) OutletId FROM dbo.AppConfigs);
+    DECLARE @outletid int = (SELECT TOP(1) OutletId FROM dbo.AppConfig);
     UPDATE dbo.Products SET UniversalId = dbo.GenerateUniversalId(ProductId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
     UPDATE dbo.Transactors SET UniversalId = dbo.GenerateUniversalId(TransactorId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
     UPDATE dbo.Accounts SET UniversalId = dbo.GenerateUniversalId(AccountId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
@@ -4050,7 +4050,7 @@ CREATE PROCEDURE dbo.Capitalize
 AS
 BEGIN
     SET NOCOUNT ON;
-    -- Upper-cases the descriptions of products (AppConfigs.AutoCapitalize).
+    -- Upper-cases the descriptions of products (AppConfig.AutoCapitalize).
     UPDATE dbo.Products SET Description = UPPER(Description) WHERE Description <> UPPER(Description) COLLATE Latin1_General_CS_AS;
     RETURN 0;
 END;

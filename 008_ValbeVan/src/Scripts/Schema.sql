@@ -626,8 +626,6 @@ CREATE TABLE [dbo].[Consents] (
     [Id] INT NOT NULL,
     [Bin] VARBINARY(MAX) NULL,
     [Date] DATETIME NULL CONSTRAINT [DF_Consents_Date] DEFAULT (GETDATE()),
-    [DateManipulated] BIT NULL CONSTRAINT [DF_Consents_DateManipulated] DEFAULT (0),
-    [IsValid] BIT NULL CONSTRAINT [DF_Consents_IsValid] DEFAULT (0),
     [Serial] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Consents] PRIMARY KEY ([Id])
 )
@@ -1678,15 +1676,10 @@ CREATE TABLE [dbo].[Users] (
     [Active] BIT NULL CONSTRAINT [DF_Users_Active] DEFAULT (0),
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Users_EnteredOn] DEFAULT (GETDATE()),
     [GroupId] INT NULL,
-    [IsAdmin] BIT NULL CONSTRAINT [DF_Users_IsAdmin] DEFAULT (0),
-    [IsHost] BIT NULL CONSTRAINT [DF_Users_IsHost] DEFAULT (0),
     [OpenTill] BIT NULL CONSTRAINT [DF_Users_OpenTill] DEFAULT (0),
     [Password] NVARCHAR(MAX) NULL,
     [Preseller] NVARCHAR(MAX) NULL,
     [RoleString] NVARCHAR(MAX) NULL,
-    [StaffId] INT NULL CONSTRAINT [DF_Users_StaffId] DEFAULT (0),
-    [UserGroupId] INT NULL CONSTRAINT [DF_Users_UserGroupId] DEFAULT (0),
-    [UserRoleString] NVARCHAR(MAX) NULL,
     [Username] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Users] PRIMARY KEY ([UserId])
 )
@@ -1697,6 +1690,8 @@ CREATE TABLE [dbo].[UserGroups] (
     [Description] NVARCHAR(MAX) NULL,
     [RoleString] NVARCHAR(MAX) NULL,
     [UniversalId] NVARCHAR(MAX) NULL,
+    -- The cashier query (Account.GetCashiers) names the group key GroupId.
+    [GroupId] AS ([Id]),
     CONSTRAINT [PK_UserGroups] PRIMARY KEY ([Id])
 )
 GO
@@ -2712,7 +2707,7 @@ CREATE TABLE [dbo].[Journals] (
 GO
 
 CREATE TABLE [dbo].[AppConfig] (
-    [AppConfigId] INT IDENTITY(1,1) NOT NULL,
+    [SettingId] INT IDENTITY(1,1) NOT NULL,
     [AbsenceDeductionDays] INT NULL CONSTRAINT [DF_AppConfig_AbsenceDeductionDays] DEFAULT (0),
     [AddFreeItemsToSales] BIT NULL CONSTRAINT [DF_AppConfig_AddFreeItemsToSales] DEFAULT (0),
     [Address] NVARCHAR(MAX) NULL,
@@ -2741,7 +2736,7 @@ CREATE TABLE [dbo].[AppConfig] (
     [CheckInWithCard] BIT NULL CONSTRAINT [DF_AppConfig_CheckInWithCard] DEFAULT (0),
     [CompanyName] NVARCHAR(MAX) NULL,
     [CouponDelay] INT NULL CONSTRAINT [DF_AppConfig_CouponDelay] DEFAULT (0),
-    [CurrencyId] NVARCHAR(MAX) NULL,
+    [CurrencyId] INT NULL CONSTRAINT [DF_AppConfig_CurrencyId] DEFAULT (0),
     [CustomerAtPresale] BIT NULL CONSTRAINT [DF_AppConfig_CustomerAtPresale] DEFAULT (0),
     [DailyTaskLastDate] DATETIME NULL CONSTRAINT [DF_AppConfig_DailyTaskLastDate] DEFAULT (GETDATE()),
     [DefaultDepartments] NVARCHAR(MAX) NULL,
@@ -2855,7 +2850,14 @@ CREATE TABLE [dbo].[AppConfig] (
     [QuarterlyTaskLastDate] DATETIME NULL,
     [WeeklyTaskLastDate] DATETIME NULL,
     [YearlyTaskLastDate] DATETIME NULL,
-    CONSTRAINT [PK_AppConfig] PRIMARY KEY ([AppConfigId])
+    [EnableSync] BIT NULL CONSTRAINT [DF_AppConfig_EnableSync] DEFAULT (0),
+    [LastSyncedStockId] INT NULL CONSTRAINT [DF_AppConfig_LastSyncedStockId] DEFAULT (0),
+    [LastSyncedReservationId] INT NULL CONSTRAINT [DF_AppConfig_LastSyncedReservationId] DEFAULT (0),
+    [LastAIDataUploadDate] DATETIME NULL,
+    [IgnoreUniversalPrice] BIT NULL CONSTRAINT [DF_AppConfig_IgnoreUniversalPrice] DEFAULT (0),
+    [SyncBatchSize] INT NULL CONSTRAINT [DF_AppConfig_SyncBatchSize] DEFAULT (0),
+    [Version] NVARCHAR(MAX) NULL,
+    CONSTRAINT [PK_AppConfig] PRIMARY KEY ([SettingId])
 )
 GO
 

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Accounts")]
     public class Account
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int AccountId { get; set; }
 
         [Column]

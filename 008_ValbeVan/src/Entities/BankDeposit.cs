@@ -30,7 +30,7 @@ namespace ValbeVan.Entities
         public string HashKey { get; set; }
 
         [Column]
-        public int JournalId { get; set; }
+        public int? JournalId { get; set; }
 
         [Column]
         public string PaidBy { get; set; }

@@ -893,7 +893,7 @@ namespace ValbeVan.Entities
     /// This is a mapped shift assignment of one staff member on one date. The shift is stored as an
     /// int and exposed as the Shifts enum.
     /// </summary>
-    [global::System.Data.Linq.Mapping.TableAttribute(Name = "dbo.StaffShift")]
+    [global::System.Data.Linq.Mapping.TableAttribute(Name = "dbo.StaffShifts")]
     public class StaffShift : INotifyPropertyChanging, INotifyPropertyChanged
     {
 

@@ -762,6 +762,7 @@ IF OBJECT_ID(N'dbo.[vw_PriceLogs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PriceLog
 IF OBJECT_ID(N'dbo.[vw_DiscountSales]', N'V') IS NOT NULL DROP VIEW dbo.[vw_DiscountSales];
 
 IF OBJECT_ID(N'dbo.[vw_Sales]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Sales];
+IF OBJECT_ID(N'dbo.[vw_Payments]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Payments];
 
 IF OBJECT_ID(N'dbo.[vw_Margins]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Margins];
 
@@ -1450,11 +1451,14 @@ GO
 -- rows read as LedgerView
 CREATE VIEW dbo.[vw_Ledgers]
 AS
-SELECT L.AccountId, A.Description AS Account, L.Credit, L.Debit, L.JournalId,
-       J.Date, J.EnteredBy, J.EnteredOn, J.ReceiptNo, J.Remarks
+SELECT L.Id, L.AccountId, A.Description AS Account, L.Credit, L.Debit, L.JournalId,
+       J.Date, J.EnteredBy, J.EnteredOn, J.ReceiptNo, J.Remarks,
+       A.NominalId, N.Description AS Nominal, N.AccountHeadId, J.TransactorId, T.FullName AS Transactor
 FROM dbo.Ledgers AS L
 INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
-LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId;
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
+LEFT OUTER JOIN dbo.NominalLedgers AS N ON A.NominalLedgerId = N.NominalLedgerId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId;
 GO
 
 -- vw_DailyTransactorLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
@@ -2082,37 +2086,51 @@ FROM dbo.Incentives AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
 GO
 
--- vw_IncentiveItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_IncentiveItems: the stock lines of each incentive (IncentiveStocks), with their product, store, journal
+-- and transactor; Value is the line's quantity at its price.
 -- rows read as IncentiveItemView
 CREATE VIEW dbo.[vw_IncentiveItems]
 AS
-SELECT B.[Category] AS [Category],
-       CAST('' AS varchar(250)) AS [Code],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       J1.[EnteredBy] AS [EnteredBy],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       0 AS [IncentiveId],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[Net] AS [Net],
-       CAST('' AS varchar(250)) AS [No],
-       B.[Price] AS [Price],
-       0 AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       J1.[Remarks] AS [Remarks],
-       CAST(0 AS money) AS [SellingPrice],
-       B.[Staff] AS [Staff],
-       0 AS [StockId],
-       CAST(0 AS float) AS [StockIn],
-       CAST(0 AS float) AS [StockOut],
-       CAST('' AS varchar(250)) AS [Store],
-       J2.[FullName] AS [Transactor],
-       CAST('' AS varchar(250)) AS [Unit],
-       CAST(0 AS money) AS [Value]
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
+SELECT C.[Description] AS [Category],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       CAST((S.[StockIn] + S.[StockOut]) * S.[Price] * ISNULL(S.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       S.[EnteredBy] AS [EnteredBy],
+       S.[EnteredOn] AS [EnteredOn],
+       CAST((S.[StockIn] + S.[StockOut]) * S.[Price] AS money) AS [Gross],
+       I.[Id] AS [IncentiveId],
+       M.[Name] AS [Manufacturer],
+       CAST((S.[StockIn] + S.[StockOut]) * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       I.[No] AS [No],
+       S.[Price] AS [Price],
+       S.[ProductId] AS [ProductId],
+       S.[StockIn] + S.[StockOut] AS [Quantity],
+       J.[Remarks] AS [Remarks],
+       P.[Price] AS [SellingPrice],
+       SF.[FullName] AS [Staff],
+       S.[StockId] AS [StockId],
+       S.[StockIn] AS [StockIn],
+       S.[StockOut] AS [StockOut],
+       St.[Name] AS [Store],
+       T.[FullName] AS [Transactor],
+       P.[Unit] AS [Unit],
+       CAST((S.[StockIn] + S.[StockOut]) * S.[Price] AS money) AS [Value],
+       S.[ProductId] AS [ItemId],
+       S.[StaffId] AS [StaffId],
+       I.[TransactorId] AS [TransactorId],
+       S.[StoreId] AS [StoreId],
+       S.[TypeId] AS [StocksTypeId],
+       J.[TypeId] AS [TypeId]
+FROM dbo.IncentiveStocks AS B
+INNER JOIN dbo.Incentives AS I ON I.Id = B.IncentiveId
+INNER JOIN dbo.Stocks AS S ON S.StockId = B.StockId
+LEFT OUTER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+LEFT OUTER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+LEFT OUTER JOIN dbo.Stores AS St ON St.StoreId = S.StoreId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = I.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = S.StaffId;
 GO
 
 -- vw_OutletTransferItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletTransferItems and the tables its ...Id columns name; the rest are constants.
@@ -2198,14 +2216,49 @@ SELECT S.StockId AS Id, S.StockId AS ItemId, S.JournalId, S.TypeId, J.ReceiptNo,
        CAST(S.StockOut * S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) AS money) AS Net,
        CAST(S.StockOut * ISNULL(S.MarginCost, P.Cost) AS money) AS TotalCost,
        CAST(S.StockOut * (S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) - ISNULL(S.MarginCost, P.Cost)) AS money) AS Profit,
-       CAST(CASE WHEN ISNULL(S.MarginCost, P.Cost) = 0 THEN 0 ELSE (S.Price - ISNULL(S.MarginCost, P.Cost)) * 100 / ISNULL(S.MarginCost, P.Cost) END AS money) AS MarkUp
+       CAST(CASE WHEN ISNULL(S.MarginCost, P.Cost) = 0 THEN 0 ELSE (S.Price - ISNULL(S.MarginCost, P.Cost)) * 100 / ISNULL(S.MarginCost, P.Cost) END AS money) AS MarkUp,
+       P.Code, P.Unit, P.CategoryId, C.DepartmentId, P.ManufacturerId,
+       0 AS ItemType, 0 AS ItemTypeId, -- stock rows are products (SalesReportItemType.Product)
+       S.StoreId, St.Name AS Store, J.TransactorId, T.FullName AS Transactor,
+       J.StaffId, SF.FullName AS Staff, J.PointOfSaleId, PS.Description AS PointOfSale
 FROM dbo.Stocks AS S
 INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
 INNER JOIN dbo.Products AS P ON S.ProductId = P.ProductId
 LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
 LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId
+LEFT OUTER JOIN dbo.Stores AS St ON S.StoreId = St.StoreId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON J.StaffId = SF.TransactorId
+LEFT OUTER JOIN dbo.PointOfSales AS PS ON J.PointOfSaleId = PS.PointOfSaleId
 WHERE S.TypeId = 4;
+GO
+
+-- vw_Payments: payments with their journal, its type, transactor, staff and point of sale; Type names the
+-- payment's TypeId as ValbeVan.Common.Enums.PaymentMode does.
+-- rows read as PaymentView
+CREATE VIEW dbo.[vw_Payments]
+AS
+SELECT P.PaymentId, P.TypeId,
+       CAST(CASE P.TypeId WHEN 0 THEN 'Cash' WHEN 1 THEN 'Cheque' WHEN 2 THEN 'Card' WHEN 3 THEN 'Credit' WHEN 4 THEN 'Bank'
+            WHEN 5 THEN 'Web' WHEN 6 THEN 'Uncategorized' WHEN 7 THEN 'USSD' WHEN 8 THEN 'DirectDeposit' WHEN 9 THEN 'MobileAccount'
+            WHEN 10 THEN 'Advance' WHEN 11 THEN 'Other' WHEN 12 THEN 'Dr' WHEN 13 THEN 'Charge' WHEN 14 THEN 'Points'
+            WHEN 15 THEN 'Mpesa' WHEN 16 THEN 'Deposit' WHEN 17 THEN 'PosDeposit' WHEN 18 THEN 'Account' WHEN 19 THEN 'AutoBank'
+            WHEN 20 THEN 'InsuranceCover' ELSE '' END AS varchar(14)) AS Type,
+       P.Amount, P.Cash, P.Ref, ISNULL(P.Description, '') AS Description, P.JournalId,
+       J.TypeId AS TransactionTypeId, ISNULL(JT.Description, '') AS TransactionType, ISNULL(J.ReceiptNo, '') AS ReceiptNo,
+       X.Amount AS TransactionAmount, ISNULL(X.Cash, 0) AS TransactionCash,
+       J.TransactorId, T.FullName AS Transactor, C.FullName AS CustomerName,
+       J.StaffId, SF.FullName AS Staff, J.PointOfSaleId, ISNULL(PS.Description, '') AS PointOfSale, P.Date
+FROM dbo.Payments AS P
+INNER JOIN dbo.Journals AS J ON P.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON J.TypeId = JT.TypeId
+LEFT OUTER JOIN (SELECT JournalId, SUM(Amount) AS Amount, SUM(Cash) AS Cash FROM dbo.Payments GROUP BY JournalId) AS X ON X.JournalId = P.JournalId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
+LEFT OUTER JOIN dbo.Customers AS CU ON P.CustomerId = CU.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS C ON CU.TransactorId = C.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON J.StaffId = SF.TransactorId
+LEFT OUTER JOIN dbo.PointOfSales AS PS ON J.PointOfSaleId = PS.PointOfSaleId;
 GO
 
 -- vw_DiscountSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.

@@ -1397,6 +1397,8 @@ CREATE TABLE [dbo].[TransactorTags] (
     [TransactorTagId] INT IDENTITY(1,1) NOT NULL,
     [TagItemId] INT NULL CONSTRAINT [DF_TransactorTags_TagItemId] DEFAULT (0),
     [TransactorId] INT NULL CONSTRAINT [DF_TransactorTags_TransactorId] DEFAULT (0),
+    -- The suppliers report (Report.GetSuppliersReport) names the tag item TagId.
+    [TagId] AS ([TagItemId]),
     CONSTRAINT [PK_TransactorTags] PRIMARY KEY ([TransactorTagId])
 )
 GO
@@ -1565,12 +1567,12 @@ CREATE TABLE [dbo].[PurchaseItems] (
 )
 GO
 
-CREATE TABLE [dbo].[StaffShift] (
+CREATE TABLE [dbo].[StaffShifts] (
     [Id] INT IDENTITY(1,1) NOT NULL,
-    [Date] DATETIME NOT NULL CONSTRAINT [DF_StaffShift_Date] DEFAULT (GETDATE()),
-    [StaffId] INT NOT NULL CONSTRAINT [DF_StaffShift_StaffId] DEFAULT (0),
-    [ShiftId] INT NOT NULL CONSTRAINT [DF_StaffShift_ShiftId] DEFAULT (0),
-    CONSTRAINT [PK_StaffShift] PRIMARY KEY ([Id])
+    [Date] DATETIME NOT NULL CONSTRAINT [DF_StaffShifts_Date] DEFAULT (GETDATE()),
+    [StaffId] INT NOT NULL CONSTRAINT [DF_StaffShifts_StaffId] DEFAULT (0),
+    [ShiftId] INT NOT NULL CONSTRAINT [DF_StaffShifts_ShiftId] DEFAULT (0),
+    CONSTRAINT [PK_StaffShifts] PRIMARY KEY ([Id])
 )
 GO
 
@@ -2969,6 +2971,20 @@ CREATE TABLE [dbo].[StaffCategories] (
     [CategoryId] INT NOT NULL,
     CONSTRAINT [PK_StaffCategories] PRIMARY KEY ([StaffId], [CategoryId])
 )
+GO
+
+CREATE TABLE [dbo].[PensionManagers] (
+    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Code] VARCHAR(10) NOT NULL CONSTRAINT [DF_PensionManagers_Code] DEFAULT (''),
+    [Name] VARCHAR(70) NOT NULL CONSTRAINT [DF_PensionManagers_Name] DEFAULT (''),
+    [UpdatedBy] VARCHAR(70) NOT NULL CONSTRAINT [DF_PensionManagers_UpdatedBy] DEFAULT (''),
+    [UpdatedOn] DATETIME NOT NULL CONSTRAINT [DF_PensionManagers_UpdatedOn] DEFAULT (GETDATE()),
+    CONSTRAINT [PK_PensionManagers] PRIMARY KEY ([Id])
+)
+GO
+
+-- Staffs.cs deletes a staff's payroll row from PayrollStaff; the table is PayrollStaffs.
+CREATE SYNONYM [dbo].[PayrollStaff] FOR [dbo].[PayrollStaffs]
 GO
 
 -- Rows the program reads before anything can enter them

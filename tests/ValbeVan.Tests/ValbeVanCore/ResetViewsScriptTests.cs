@@ -59,5 +59,40 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Empty(views.Where(x => !names.Views.Contains(x)));
             Assert.Empty(functions.Where(x => !names.Routines.Contains(x)));
         }
+
+        private class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
+        {
+            public readonly List<T> Items = new List<T>();
+            public override void Visit(TSqlFragment node) { if (node is T item) Items.Add(item); }
+        }
+
+        [Fact]
+        public void ResetViews_ViewsReadOnlyColumnsTheSchemaTablesHave()
+        {
+            var tables = new SchemaScriptTests.CreateTableCollector();
+            SchemaScriptTests.ParseSchema(out _).Accept(tables);
+            var views = new Collector<CreateViewStatement>();
+            Parse(out _).Accept(views);
+
+            // A column named through the alias of a Schema table (one the view gives a single table) must be one of its columns.
+            var missing = new List<string>();
+            foreach (var view in views.Items)
+            {
+                var sources = new Collector<NamedTableReference>();
+                var columns = new Collector<ColumnReferenceExpression>();
+                view.Accept(sources);
+                view.Accept(columns);
+                var aliases = sources.Items.GroupBy(x => x.Alias?.Value ?? x.SchemaObject.BaseIdentifier.Value, StringComparer.OrdinalIgnoreCase)
+                    .Where(g => g.Select(x => x.SchemaObject.BaseIdentifier.Value.ToLower()).Distinct().Count() == 1 && tables.Tables.ContainsKey(g.First().SchemaObject.BaseIdentifier.Value))
+                    .ToDictionary(g => g.Key, g => tables.Tables[g.First().SchemaObject.BaseIdentifier.Value], StringComparer.OrdinalIgnoreCase);
+                foreach (var ids in columns.Items.Where(x => x.MultiPartIdentifier?.Count >= 2).Select(x => x.MultiPartIdentifier.Identifiers))
+                {
+                    if (aliases.TryGetValue(ids[ids.Count - 2].Value, out var table) && !table.Contains(ids[ids.Count - 1].Value))
+                        missing.Add(view.SchemaObjectName.BaseIdentifier.Value + ": " + ids[ids.Count - 2].Value + "." + ids[ids.Count - 1].Value);
+                }
+            }
+
+            Assert.Empty(missing);
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
 
         // The embedded script, found the way Shared.GenerateDBObjectsAsync finds it.
-        private static TSqlFragment ParseSchema(out IList<ParseError> errors)
+        internal static TSqlFragment ParseSchema(out IList<ParseError> errors)
         {
             var assembly = typeof(StoreDataContext).Assembly;
             var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.schema.sql");
@@ -24,7 +24,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
         }
 
-        private class CreateTableCollector : TSqlFragmentVisitor
+        internal class CreateTableCollector : TSqlFragmentVisitor
         {
             public readonly Dictionary<string, HashSet<string>> Tables = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
 

@@ -626,8 +626,6 @@ CREATE TABLE [dbo].[Consents] (
     [Id] INT NOT NULL,
     [Bin] VARBINARY(MAX) NULL,
     [Date] DATETIME NULL CONSTRAINT [DF_Consents_Date] DEFAULT (GETDATE()),
-    [DateManipulated] BIT NULL CONSTRAINT [DF_Consents_DateManipulated] DEFAULT (0),
-    [IsValid] BIT NULL CONSTRAINT [DF_Consents_IsValid] DEFAULT (0),
     [Serial] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Consents] PRIMARY KEY ([Id])
 )
@@ -1399,6 +1397,8 @@ CREATE TABLE [dbo].[TransactorTags] (
     [TransactorTagId] INT IDENTITY(1,1) NOT NULL,
     [TagItemId] INT NULL CONSTRAINT [DF_TransactorTags_TagItemId] DEFAULT (0),
     [TransactorId] INT NULL CONSTRAINT [DF_TransactorTags_TransactorId] DEFAULT (0),
+    -- The suppliers report (Report.GetSuppliersReport) names the tag item TagId.
+    [TagId] AS ([TagItemId]),
     CONSTRAINT [PK_TransactorTags] PRIMARY KEY ([TransactorTagId])
 )
 GO
@@ -1567,12 +1567,12 @@ CREATE TABLE [dbo].[PurchaseItems] (
 )
 GO
 
-CREATE TABLE [dbo].[StaffShift] (
+CREATE TABLE [dbo].[StaffShifts] (
     [Id] INT IDENTITY(1,1) NOT NULL,
-    [Date] DATETIME NOT NULL CONSTRAINT [DF_StaffShift_Date] DEFAULT (GETDATE()),
-    [StaffId] INT NOT NULL CONSTRAINT [DF_StaffShift_StaffId] DEFAULT (0),
-    [ShiftId] INT NOT NULL CONSTRAINT [DF_StaffShift_ShiftId] DEFAULT (0),
-    CONSTRAINT [PK_StaffShift] PRIMARY KEY ([Id])
+    [Date] DATETIME NOT NULL CONSTRAINT [DF_StaffShifts_Date] DEFAULT (GETDATE()),
+    [StaffId] INT NOT NULL CONSTRAINT [DF_StaffShifts_StaffId] DEFAULT (0),
+    [ShiftId] INT NOT NULL CONSTRAINT [DF_StaffShifts_ShiftId] DEFAULT (0),
+    CONSTRAINT [PK_StaffShifts] PRIMARY KEY ([Id])
 )
 GO
 
@@ -1678,15 +1678,10 @@ CREATE TABLE [dbo].[Users] (
     [Active] BIT NULL CONSTRAINT [DF_Users_Active] DEFAULT (0),
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Users_EnteredOn] DEFAULT (GETDATE()),
     [GroupId] INT NULL,
-    [IsAdmin] BIT NULL CONSTRAINT [DF_Users_IsAdmin] DEFAULT (0),
-    [IsHost] BIT NULL CONSTRAINT [DF_Users_IsHost] DEFAULT (0),
     [OpenTill] BIT NULL CONSTRAINT [DF_Users_OpenTill] DEFAULT (0),
     [Password] NVARCHAR(MAX) NULL,
     [Preseller] NVARCHAR(MAX) NULL,
     [RoleString] NVARCHAR(MAX) NULL,
-    [StaffId] INT NULL CONSTRAINT [DF_Users_StaffId] DEFAULT (0),
-    [UserGroupId] INT NULL CONSTRAINT [DF_Users_UserGroupId] DEFAULT (0),
-    [UserRoleString] NVARCHAR(MAX) NULL,
     [Username] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Users] PRIMARY KEY ([UserId])
 )
@@ -1697,6 +1692,8 @@ CREATE TABLE [dbo].[UserGroups] (
     [Description] NVARCHAR(MAX) NULL,
     [RoleString] NVARCHAR(MAX) NULL,
     [UniversalId] NVARCHAR(MAX) NULL,
+    -- The cashier query (Account.GetCashiers) names the group key GroupId.
+    [GroupId] AS ([Id]),
     CONSTRAINT [PK_UserGroups] PRIMARY KEY ([Id])
 )
 GO
@@ -2712,7 +2709,7 @@ CREATE TABLE [dbo].[Journals] (
 GO
 
 CREATE TABLE [dbo].[AppConfig] (
-    [AppConfigId] INT IDENTITY(1,1) NOT NULL,
+    [SettingId] INT IDENTITY(1,1) NOT NULL,
     [AbsenceDeductionDays] INT NULL CONSTRAINT [DF_AppConfig_AbsenceDeductionDays] DEFAULT (0),
     [AddFreeItemsToSales] BIT NULL CONSTRAINT [DF_AppConfig_AddFreeItemsToSales] DEFAULT (0),
     [Address] NVARCHAR(MAX) NULL,
@@ -2741,7 +2738,7 @@ CREATE TABLE [dbo].[AppConfig] (
     [CheckInWithCard] BIT NULL CONSTRAINT [DF_AppConfig_CheckInWithCard] DEFAULT (0),
     [CompanyName] NVARCHAR(MAX) NULL,
     [CouponDelay] INT NULL CONSTRAINT [DF_AppConfig_CouponDelay] DEFAULT (0),
-    [CurrencyId] NVARCHAR(MAX) NULL,
+    [CurrencyId] INT NULL CONSTRAINT [DF_AppConfig_CurrencyId] DEFAULT (0),
     [CustomerAtPresale] BIT NULL CONSTRAINT [DF_AppConfig_CustomerAtPresale] DEFAULT (0),
     [DailyTaskLastDate] DATETIME NULL CONSTRAINT [DF_AppConfig_DailyTaskLastDate] DEFAULT (GETDATE()),
     [DefaultDepartments] NVARCHAR(MAX) NULL,
@@ -2855,7 +2852,14 @@ CREATE TABLE [dbo].[AppConfig] (
     [QuarterlyTaskLastDate] DATETIME NULL,
     [WeeklyTaskLastDate] DATETIME NULL,
     [YearlyTaskLastDate] DATETIME NULL,
-    CONSTRAINT [PK_AppConfig] PRIMARY KEY ([AppConfigId])
+    [EnableSync] BIT NULL CONSTRAINT [DF_AppConfig_EnableSync] DEFAULT (0),
+    [LastSyncedStockId] INT NULL CONSTRAINT [DF_AppConfig_LastSyncedStockId] DEFAULT (0),
+    [LastSyncedReservationId] INT NULL CONSTRAINT [DF_AppConfig_LastSyncedReservationId] DEFAULT (0),
+    [LastAIDataUploadDate] DATETIME NULL,
+    [IgnoreUniversalPrice] BIT NULL CONSTRAINT [DF_AppConfig_IgnoreUniversalPrice] DEFAULT (0),
+    [SyncBatchSize] INT NULL CONSTRAINT [DF_AppConfig_SyncBatchSize] DEFAULT (0),
+    [Version] NVARCHAR(MAX) NULL,
+    CONSTRAINT [PK_AppConfig] PRIMARY KEY ([SettingId])
 )
 GO
 
@@ -2967,6 +2971,20 @@ CREATE TABLE [dbo].[StaffCategories] (
     [CategoryId] INT NOT NULL,
     CONSTRAINT [PK_StaffCategories] PRIMARY KEY ([StaffId], [CategoryId])
 )
+GO
+
+CREATE TABLE [dbo].[PensionManagers] (
+    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Code] VARCHAR(10) NOT NULL CONSTRAINT [DF_PensionManagers_Code] DEFAULT (''),
+    [Name] VARCHAR(70) NOT NULL CONSTRAINT [DF_PensionManagers_Name] DEFAULT (''),
+    [UpdatedBy] VARCHAR(70) NOT NULL CONSTRAINT [DF_PensionManagers_UpdatedBy] DEFAULT (''),
+    [UpdatedOn] DATETIME NOT NULL CONSTRAINT [DF_PensionManagers_UpdatedOn] DEFAULT (GETDATE()),
+    CONSTRAINT [PK_PensionManagers] PRIMARY KEY ([Id])
+)
+GO
+
+-- Staffs.cs deletes a staff's payroll row from PayrollStaff; the table is PayrollStaffs.
+CREATE SYNONYM [dbo].[PayrollStaff] FOR [dbo].[PayrollStaffs]
 GO
 
 -- Rows the program reads before anything can enter them

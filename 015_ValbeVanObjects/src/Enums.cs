@@ -500,12 +500,9 @@ namespace ValbeVan.Objects
         RoomUpgrade,
         RoomDowngrade,
         StockTransferIn,
-        Purchase,
         StockCount,
         StockReturn,
         StockReset,
-        Refund,
-        Cancellation,
         WriteOff,
         ConsignmentStockReturn,
         AdjustmentIn,
@@ -516,13 +513,16 @@ namespace ValbeVan.Objects
         Production,
         Wastage,
         WastageAppendage,
-        CanceledStockItemVoid,
-        Supply,
         DeliveryNote,
-        Invoice,
         ConsignmentStockSupply,
         AdjustmentOut,
-        SalesQuotation
+        SalesQuotation,
+        Purchase = ProductPurchase,
+        Supply = ProductPurchase,
+        Refund = RefundPayment,
+        CanceledStockItemVoid = RefundPayment,
+        Cancellation = Reversal,
+        Invoice = Sales
     }
 
 
@@ -861,7 +861,11 @@ namespace ValbeVan.Objects
         CheckedOut,
         Cancel,
         Booking,
-        NotArrived
+        /// <summary>
+        /// ReservedRooms hold ValbeVan.Common.Enums.ReservationStatus numbers, none of which means
+        /// not arrived; -1 is one no stored status carries.
+        /// </summary>
+        NotArrived = -1
     }
 
 
@@ -1199,7 +1203,7 @@ namespace ValbeVan.Objects
         Sold,
         Sent,
         Delivered,
-        Open
+        Open = Processed
     }
 
     public enum SalesSummaryKeys

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using Xunit;
@@ -45,6 +46,18 @@ namespace ValbeVan.Tests.ValbeVanObjects
             Assert.Contains("CreatedOn < DATEADD(DAY, -@DelayDays, GETDATE())", sql);
             Assert.Contains("Date >= DATEADD(DAY, -@ValidityDays, GETDATE())", sql);
             Assert.Contains("UPDATE Journals SET TransactorId = @ArchiveCustomerId", sql);
+        }
+
+        [Fact]
+        public void StaffSummaryCountsTheSalesAndRefundJournalsTheDatabaseHolds()
+        {
+            var sql = SqlFactory.GetEvacuationSummaryScripts();
+
+            var sales = Regex.Match(sql, @"TypeId IN \(([\d,]+)\)\)\), 0\) AS TotalSales").Groups[1].Value.Split(',');
+            var refunds = Regex.Match(sql, @"TypeId IN \(([\d,]+)\)\)\), 0\) AS TotalRefund").Groups[1].Value.Split(',');
+            Assert.Contains(((int)JournalTypes.Sales).ToString(), sales);
+            Assert.DoesNotContain(((int)JournalTypes.RefundPayment).ToString(), sales);
+            Assert.Contains(((int)JournalTypes.RefundPayment).ToString(), refunds);
         }
 
         [Fact]

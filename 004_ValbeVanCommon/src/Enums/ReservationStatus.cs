@@ -10,9 +10,9 @@ namespace ValbeVan.Common.Enums
         CheckedOut,
         Cancel,
         Booking,
-        Reserved,
-        Closed,
-        Occupied,
+        Reserved = Pending,
+        Closed = CheckedOut,
+        Occupied = CheckedIn,
         Cancelled = Cancel,
         Canceled = Cancel
     }

@@ -14,7 +14,7 @@ namespace ValbeVan.Common.Enums
         Completed,
         Served,
         Proforma,
-        Pending,
-        OnHold
+        OnHold = 10,
+        Pending = Processed
     }
 }

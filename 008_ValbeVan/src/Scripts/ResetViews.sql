@@ -1024,7 +1024,11 @@ SELECT B.[Amount] AS [Amount],
        B.[ReceiptNo] AS [ReceiptNo],
        B.[Remarks] AS [Remarks],
        B.[Staff] AS [Staff],
-       B.[Transactor] AS [Transactor]
+       B.[Transactor] AS [Transactor],
+       B.[StaffId] AS [StaffId],
+       B.[TransactorId] AS [TransactorId],
+       B.[PointOfSaleId] AS [PointOfSaleId],
+       CAST(NULL AS int) AS [StoreId] -- RPTTransactions hold no store
 FROM dbo.RPTTransactions AS B;
 GO
 
@@ -1041,7 +1045,9 @@ SELECT CAST(0 AS money) AS [Amount],
        J1.[ReceiptNo] AS [ReceiptNo],
        J1.[Remarks] AS [Remarks],
        CAST('' AS varchar(250)) AS [Staff],
-       J2.[FullName] AS [Transactor]
+       J2.[FullName] AS [Transactor],
+       J1.[StaffId] AS [StaffId],
+       B.[ItemId] AS [ItemId]
 FROM dbo.Expenses AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
@@ -1118,7 +1124,12 @@ SELECT B.[Category] AS [Category],
        B.[ReceiptNo] AS [ReceiptNo],
        B.[Staff] AS [Staff],
        0 AS [StockId],
-       J2.[FullName] AS [Transactor]
+       J2.[FullName] AS [Transactor],
+       J1.[StaffId] AS [StaffId],
+       J1.[TransactorId] AS [TransactorId],
+       J1.[PointOfSaleId] AS [PointOfSaleId],
+       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
+       CAST(NULL AS int) AS [ProductId] -- Presales hold no product id
 FROM dbo.Presales AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
@@ -1194,8 +1205,16 @@ SELECT B.[Category] AS [Category],
        B.[Profit] AS [Profit],
        B.[Quantity] AS [Quantity],
        B.[ReceiptNo] AS [ReceiptNo],
-       B.[TotalCost] AS [TotalCost]
-FROM dbo.Presales AS B;
+       B.[TotalCost] AS [TotalCost],
+       J1.[StaffId] AS [StaffId],
+       J1.[TransactorId] AS [TransactorId],
+       J1.[PointOfSaleId] AS [PointOfSaleId],
+       J1.[TypeId] AS [TypeId],
+       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
+       CAST(NULL AS int) AS [ItemId], -- Presales hold no product id
+       CAST(NULL AS int) AS [WholeSaleId] -- Presales hold no wholesale id
+FROM dbo.Presales AS B
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
 GO
 
 -- vw_Movements: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Movements and the tables its ...Id columns name; the rest are constants.
@@ -1209,7 +1228,8 @@ SELECT B.[EnteredOn] AS [EnteredOn],
        CAST('' AS varchar(250)) AS [Received],
        CAST('' AS varchar(250)) AS [Staff],
        CAST('' AS varchar(250)) AS [ToStore],
-       CAST(0 AS money) AS [TotalValue]
+       CAST(0 AS money) AS [TotalValue],
+       CAST(NULL AS int) AS [StaffId] -- Movements hold no staff
 FROM dbo.Movements AS B;
 GO
 
@@ -1489,7 +1509,8 @@ SELECT B.[Date] AS [Date],
 FROM dbo.PayrollAdjustments AS B;
 GO
 
--- vw_CashLedgers: Ledger lines on the cash account (Defaults.Accounts.Cash, 1), with the journal type.
+-- vw_CashLedgers: Ledger lines on the cash account (Defaults.Accounts.Cash, 1) and every cash and bank account
+-- (Accounts.TypeId AccountType.Cash 1, Bank 2), with the journal type.
 -- rows read as CashLedger
 CREATE VIEW dbo.[vw_CashLedgers]
 AS
@@ -1499,7 +1520,7 @@ FROM dbo.Ledgers AS L
 INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
 LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
 LEFT OUTER JOIN dbo.JournalTypes AS T ON J.TypeId = T.TypeId
-WHERE L.AccountId = 1;
+WHERE L.AccountId = 1 OR A.TypeId IN (1, 2);
 GO
 
 -- vw_DailyCashLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
@@ -1541,7 +1562,7 @@ GO
 -- rows read as StoreStock
 CREATE VIEW dbo.[vw_StoreStocks]
 AS
-SELECT X.StoreId, T.Name AS Store, P.ProductId, P.Code, P.Description, C.Description AS Category, M.Name AS Manufacturer,
+SELECT X.StoreId, T.Name AS Store, P.ProductId, P.CategoryId, C.DepartmentId, P.ManufacturerId, P.Code, P.Description, C.Description AS Category, M.Name AS Manufacturer,
        P.Price, X.Quantity, CAST(X.Quantity * P.Cost AS money) AS StockValue
 FROM dbo.vw_xStoreStocks AS X
 INNER JOIN dbo.Products AS P ON X.ProductId = P.ProductId
@@ -1712,14 +1733,14 @@ SELECT CAST(B.[StaffId] AS int) AS [StaffId],
 FROM dbo.AttendanceLogs AS B;
 GO
 
--- vw_Users: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Users and the tables its ...Id columns name; the rest are constants.
+-- vw_Users: Users with their staff (Staffs, by UserId) and the staff's transactor (Transactors.StaffId) for FullName and UniversalId; the rest are constants.
 -- rows read as UserView
 CREATE VIEW dbo.[vw_Users]
 AS
 SELECT B.[Active] AS [Active],
        ISNULL(J1.[Disengaged], CAST(0 AS bit)) AS [Disengaged],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [FullName],
+       T.[FullName] AS [FullName],
        B.[GroupId] AS [GroupId],
        0 AS [GroupUId],
        B.[OpenTill] AS [OpenTill],
@@ -1727,11 +1748,12 @@ SELECT B.[Active] AS [Active],
        B.[Password] AS [Password],
        B.[RoleString] AS [RoleString],
        CAST('' AS varchar(250)) AS [Tags],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       T.[UniversalId] AS [UniversalId],
        B.[UserId] AS [UserId],
        B.[Username] AS [Username]
 FROM dbo.Users AS B
-LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.UserId;
+LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.UserId
+OUTER APPLY (SELECT TOP(1) X.FullName, X.UniversalId FROM dbo.Transactors AS X WHERE X.StaffId = B.UserId ORDER BY X.TransactorId) AS T;
 GO
 
 -- vw_LabResultItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LabResultItems and the tables its ...Id columns name; the rest are constants.
@@ -1860,7 +1882,13 @@ SELECT B.[Id] AS [Id],
        B.[StartDate] AS [StartDate],
        CAST('' AS varchar(250)) AS [Status],
        CAST(B.[Stops] AS float) AS [Stops],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST('' AS varchar(250)) AS [Tags],
+       B.[DriverId] AS [DriverId],
+       CAST(NULL AS varchar(50)) AS [DriverUId], -- Staffs hold no universal id
+       B.[OdoAfter] AS [OdoAfter],
+       0 AS [OdoBefore], -- DriveJobs hold only the reading after
+       DATEDIFF(MINUTE, CAST('00:00' AS time), B.[EstimatedTime]) AS [EstimatedMinutes],
+       DATEDIFF(MINUTE, CAST('00:00' AS time), B.[ActualTime]) AS [ActualMinutes]
 FROM dbo.DriveJobs AS B;
 GO
 
@@ -1874,13 +1902,25 @@ SELECT B.[Description] AS [Description],
 FROM dbo.Payrolls AS B;
 GO
 
--- vw_Transactions: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_Transactions: one row per journal with its type, receipt, staff, transactor, till and dates; Amount is the
+-- journal's amount as the code's RPTTransactions update (SqlFactory.GetUpdateJournalPaymentsScripts) records it.
 -- rows read as Transaction
 CREATE VIEW dbo.[vw_Transactions]
 AS
-SELECT 0 AS [JournalId],
+SELECT J.[JournalId] AS [JournalId],
+       J.[TypeId] AS [TypeId],
+       J.[ReceiptNo] AS [ReceiptNo],
+       J.[TransactorId] AS [TransactorId],
+       J.[StaffId] AS [StaffId],
+       J.[PointOfSaleId] AS [PointOfSaleId],
+       J.[Remarks] AS [Remarks],
+       J.[Date] AS [Date],
+       J.[EnteredOn] AS [EnteredOn],
+       J.[EnteredBy] AS [EnteredBy],
+       ISNULL(R.[Amount], CAST(0 AS money)) AS [Amount],
        CAST('' AS varchar(250)) AS [Tags]
-WHERE 1 = 0;
+FROM dbo.Journals AS J
+LEFT OUTER JOIN dbo.RPTTransactions AS R ON R.JournalId = J.JournalId;
 GO
 
 -- vw_ComboSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ComboSales and the tables its ...Id columns name; the rest are constants.
@@ -1935,7 +1975,8 @@ CREATE VIEW dbo.[vw_StaffLogs]
 AS
 SELECT B.[Date] AS [Date],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST('' AS varchar(250)) AS [Tags],
+       B.[StaffId] AS [StaffId]
 FROM dbo.StaffLogs AS B;
 GO
 
@@ -2182,7 +2223,8 @@ SELECT J3.[Code] AS [Code],
        CAST('' AS varchar(250)) AS [Username],
        CAST('' AS varchar(250)) AS [ReceivedBy],
        CAST(NULL AS datetime) AS [ReceivedOn],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST('' AS varchar(250)) AS [Tags],
+       J5.[TransactorId] AS [TransactorId]
 FROM dbo.OutletTransferItems AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = J1.StoreId
@@ -2296,7 +2338,8 @@ SELECT B.[Code] AS [Code],
        CAST(0 AS money) AS [OldPrice],
        0 AS [ProductId],
        CAST(B.[Type] AS varchar(250)) AS [Type],
-       CAST('' AS varchar(250)) AS [Username]
+       CAST('' AS varchar(250)) AS [Username],
+       B.[Type] AS [TypeId]
 FROM dbo.JournalAssists AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
@@ -2417,7 +2460,12 @@ SELECT B.[Id] AS [Id],
        CAST('' AS varchar(250)) AS [Status],
        CAST('' AS varchar(250)) AS [Tags],
        B.[Tax] AS [Tax],
-       CAST(NULL AS money) AS [TotalAmount]
+       CAST(NULL AS money) AS [TotalAmount],
+       J6.[StaffId] AS [StaffId],
+       J6.[PointOfSaleId] AS [PointOfSaleId],
+       B.[RoomId] AS [RoomId],
+       B.[StatusId] AS [StatusId],
+       CAST(NULL AS int) AS [PriceProfileId] -- ReservedRooms and Rooms hold no price profile
 FROM dbo.ReservedRooms AS B
 LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
 LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
@@ -2816,7 +2864,13 @@ SELECT B.[Id] AS [Id],
        B.[PatientId] AS [PatientId],
        B.[StartDate] AS [StartDate],
        CAST('' AS varchar(250)) AS [Status],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST('' AS varchar(250)) AS [Tags],
+       J1.[GenderId] AS [GenderId],
+       J1.[BloodGroupId] AS [BloodGroupId],
+       J1.[MaritalId] AS [MaritalId],
+       J1.[GenotypeId] AS [GenotypeId],
+       B.[IsClosed] AS [IsClosed],
+       B.[TypeId] AS [TypeId]
 FROM dbo.Consultations AS B
 LEFT OUTER JOIN dbo.Patients AS J1 ON J1.PatientId = B.PatientId
 LEFT OUTER JOIN dbo.BloodGroups AS J2 ON J2.BloodGroupId = J1.BloodGroupId
@@ -2841,7 +2895,8 @@ SELECT B.[CustomerId] AS [CustomerId],
        CAST(0 AS datetime) AS [StartDate],
        CAST(0 AS datetime) AS [EndDate],
        B.[CouponId] AS [Id],
-       B.[EnteredOn] AS [EnteredOn]
+       B.[EnteredOn] AS [EnteredOn],
+       B.[RedeemedOn] AS [RedeemedOn]
 FROM dbo.Coupons AS B
 LEFT OUTER JOIN dbo.Customers AS J1 ON J1.CustomerId = B.CustomerId;
 GO
@@ -3525,7 +3580,8 @@ SELECT CAST(0 AS datetime) AS [Date],
        CAST('' AS varchar(250)) AS [Description],
        CAST('' AS varchar(250)) AS [Details],
        CAST('' AS varchar(250)) AS [Staff],
-       0 AS [ProductId]
+       0 AS [ProductId],
+       CAST(NULL AS int) AS [StaffId]
 WHERE 1 = 0;
 GO
 
@@ -3820,7 +3876,8 @@ SELECT B.[StockItemId] AS [StockItemId],
        B.[Quantity] AS [Quantity],
        B.[ReorderLevel] AS [ReorderLevel],
        0 AS [ProductId],
-       0 AS [LocationId]
+       0 AS [LocationId],
+       CAST(NULL AS datetime) AS [LastDate] -- StockItems hold no date
 FROM dbo.StockItems AS B;
 GO
 

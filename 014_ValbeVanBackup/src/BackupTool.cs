@@ -61,7 +61,8 @@ namespace ValbeVan.Backup
                     failed = true;
                 }
             }
-            if (failed)
+            // With no backup made there is nothing to copy; one that was made is copied below.
+            if (failed && files.Count == 0)
             {
                 new BackupStatusService(_logger, _config, _businessApiService, null).UpdateBackupHealthStatus(BackupHealth.Red);
                 _compressorLogger.SaveLog();
@@ -145,7 +146,8 @@ namespace ValbeVan.Backup
                 }
             }
 
-            statusService.UpdateBackupHealthStatus(GetBackupHealth(copies, failures));
+            // A database that failed keeps the health Red whatever was copied.
+            statusService.UpdateBackupHealthStatus(failed ? BackupHealth.Red : GetBackupHealth(copies, failures));
             _compressorLogger.SaveLog();
         }
 

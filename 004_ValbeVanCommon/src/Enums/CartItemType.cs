@@ -11,7 +11,7 @@ namespace ValbeVan.Common.Enums
         Free = 6,
         Package,
         Expense = Expenses,
-        TestProfile,
+        TestProfile = 11,
         Stock = Products,
         ComboSale = Combo
     }

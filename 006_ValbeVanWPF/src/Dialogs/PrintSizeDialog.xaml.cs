@@ -13,8 +13,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             InitializeComponent();
 
-            // The PrintSize enum value is used as the combo index, so the ComboBoxItem order in
-            // the XAML must match the enum order.
+            // Each ComboBoxItem's Uid is the PrintSize it stands for.
             cmbSize.SelectedItem = cmbSize.Items.Cast<ComboBoxItem>().FirstOrDefault(x => x.Uid == ((int)printSize).ToString());
 
             // A null or empty message leaves the message text collapsed.
@@ -26,8 +25,7 @@ namespace ValbeVan.WPF.Dialogs
 
             if (showNoPrint)
             {
-                // The No Print item stays in the list when hidden, so its index still lines up
-                // with the enum.
+                // The No Print item stays in the list when hidden; here it is shown.
                 itmNoPrint.Visibility = Visibility.Visible;
             }
 

@@ -77,7 +77,7 @@ namespace ValbeVan.WPF.Sales
                 txCustomer.Visibility = Visibility.Visible;
             }
             cmbPrint.SelectedIndex = App.Config.DefaultReceipt;
-            cmbPrint.SelectedIndex = App.DefaultPrintSize;
+            cmbPrint.SelectedItem = cmbPrint.Items.Cast<ComboBoxItem>().FirstOrDefault(x => x.Uid == App.DefaultPrintSize.ToString());
             Cart = Common.ApplyAutoDiscount(cart);
             txtGross.Text = cart.Gross.ToString("N2");
             txtTax.Text = cart.TotalTax.ToString("N2");

@@ -78,7 +78,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
             // A default reference the user may overwrite; an empty reference is rejected on
             // submit.
             txtVoucher.Text = Shared.MinutesSince2014;
-            cmbPrintSize.SelectedIndex = App.DefaultPrintSize;
+            cmbPrintSize.SelectedItem = cmbPrintSize.Items.Cast<ComboBoxItem>().FirstOrDefault(x => x.Uid == App.DefaultPrintSize.ToString());
             Buttons = new[]
                           {
                               new Button
@@ -117,8 +117,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
         }
 
         /// <summary>
-        /// The combo index is cast straight to PrintSize, so the item order in the XAML must match
-        /// the enum order, including App.DefaultPrintSize used above.
+        /// Each item's Uid is the PrintSize it stands for, as is App.DefaultPrintSize used above.
         /// </summary>
         PrintSize PrintSize { get { return (PrintSize)Convert.ToInt32(((ComboBoxItem)cmbPrintSize.SelectedItem)?.Uid ?? "-1"); } }
 

@@ -269,23 +269,18 @@ DELETE FROM Customers WHERE CustomerId IN (SELECT TransactorId FROM @InactiveCus
 DELETE FROM Transactors WHERE TransactorId IN (SELECT TransactorId FROM @InactiveCustomers); ";
         }
         /// <summary>
-        /// The cloud's side of GetClearInactiveCustomersScript: drops the customers created before
-        /// the last validityDays days whose balances (TransactorBalances, one row per outlet) show
-        /// no activity since; nothing is cleared while no validity is set.
+        /// The cloud's side of GetClearInactiveCustomersScript: drops the customers (CustomerId is
+        /// the universal id) created before the last validityDays days whose transactor shows no
+        /// activity since (Transactors.LastActivityDate, as the data migration fills it); nothing
+        /// is cleared while no validity is set.
         /// </summary>
         public static string GetClearCustomersInTheCloudSql(int validityDays)
         {
             return $"DECLARE @ValidityDays int = {validityDays};\n" +
                 @"IF (@ValidityDays > 0)
-BEGIN
-DECLARE @InactiveCustomers TABLE (Id varchar(50) PRIMARY KEY);
-INSERT INTO @InactiveCustomers (Id)
-SELECT CustomerId FROM Customers
+DELETE FROM Customers
 WHERE CreatedOn < DATEADD(DAY, -@ValidityDays, GETDATE())
-AND CustomerId NOT IN (SELECT Id FROM TransactorBalances WHERE LastActivityDate >= DATEADD(DAY, -@ValidityDays, GETDATE()));
-DELETE FROM TransactorBalances WHERE Id IN (SELECT Id FROM @InactiveCustomers);
-DELETE FROM Customers WHERE CustomerId IN (SELECT Id FROM @InactiveCustomers);
-END ";
+AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(DAY, -@ValidityDays, GETDATE())); ";
         }
         public static string GetClearStaleInvoiceEmailsScript()
         {

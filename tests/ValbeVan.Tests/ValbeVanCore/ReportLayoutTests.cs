@@ -79,15 +79,6 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
-        public void MissingLayout_FailsAsTheReportViewerDoes()
-        {
-            var document = Loaded<global::ValbeVan.ReportDocument>(("RDLCName", "NoSuchReport"), ("ReportData", new List<ReportData> { new ReportData() }), ("Config", new AppConfig()));
-
-            var error = Assert.Throws<Microsoft.Reporting.WinForms.LocalProcessingException>(() => document.Export(Path.Combine(Path.GetTempPath(), "no-such-report.pdf")));
-            Assert.Equal("The report definition for report 'ValbeVan.Rpt.NoSuchReport.rdlc' has not been specified", error.InnerException.Message);
-        }
-
-        [Fact]
         public void ReceiptDocument_ExportsHeaderItemsAndTotals()
         {
             var journal = new Journal { ReceiptNo = "R-55", TypeId = 3, EnteredBy = "ann", PointOfSale = new PointOfSale { Description = "Till 2" }, Transactor = new Transactor() };

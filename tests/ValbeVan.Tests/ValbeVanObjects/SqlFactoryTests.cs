@@ -66,7 +66,7 @@ namespace ValbeVan.Tests.ValbeVanObjects
             var sql = SqlFactory.GetClearCustomersInTheCloudSql(90);
 
             Assert.StartsWith("DECLARE @ValidityDays int = 90;", sql);
-            Assert.Contains("LastActivityDate >= DATEADD(DAY, -@ValidityDays, GETDATE())", sql);
+            Assert.Contains("LastActivityDate < DATEADD(DAY, -@ValidityDays, GETDATE())", sql);
         }
     }
 }

@@ -941,7 +941,9 @@ SELECT B.[Address] AS [Address],
        B.[MobileNo] AS [MobileNo],
        CAST('' AS varchar(250)) AS [Tags],
        B.[TransactorId] AS [TransactorId],
-       B.[UniversalId] AS [UniversalId]
+       B.[UniversalId] AS [UniversalId],
+       B.[TaxNumber] AS [TaxNumber],
+       B.[UpdatedBy] AS [UpdatedBy]
 FROM dbo.Transactors AS B;
 GO
 
@@ -1071,15 +1073,18 @@ LEFT OUTER JOIN (SELECT J.TransactorId, SUM(L.Credit) AS TotalCredit, SUM(L.Debi
                  GROUP BY J.TransactorId) AS X ON X.TransactorId = T.TransactorId;
 GO
 
--- vw_PaymentSchedules: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Guests and the tables its ...Id columns name; the rest are constants.
+-- vw_PaymentSchedules: The installments of the payment plans (a paid installment is deleted), with the plan's customer.
 -- rows read as PaymentScheduleView
 CREATE VIEW dbo.[vw_PaymentSchedules]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(0 AS money) AS [Amount],
-       B.[CustomerId] AS [CustomerId],
-       B.[FullName] AS [FullName]
-FROM dbo.Guests AS B;
+       B.[Amount] AS [Amount],
+       J1.[CustomerId] AS [CustomerId],
+       J2.[FullName] AS [FullName],
+       B.[DueDate] AS [DueDate]
+FROM dbo.Installments AS B
+LEFT OUTER JOIN dbo.PaymentPlans AS J1 ON J1.PaymentPlanId = B.PaymentPlanId
+LEFT OUTER JOIN dbo.Customers AS J2 ON J2.CustomerId = J1.CustomerId;
 GO
 
 -- vw_ProductSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -1342,10 +1347,13 @@ SELECT B.[CustomerId] AS [CustomerId],
        B.[Description] AS [Description],
        B.[Date] AS [Date],
        J8.[ReceiptNo] AS [ReceiptNo],
-       B.[JournalId] AS [JournalId]
+       B.[JournalId] AS [JournalId],
+       0 AS [TypeId], -- the rows are payments (TypeId 0, transactions), none a coupon (1)
+       J9.[UniversalId] AS [CustomerUId]
 FROM dbo.Payments AS B
 LEFT OUTER JOIN dbo.Customers AS J3 ON J3.CustomerId = B.CustomerId
-LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J3.TransactorId;
 GO
 
 -- vw_InventoryUnits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -1396,15 +1404,46 @@ LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
 LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
 GO
 
--- vw_OutletStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletStocks and the tables its ...Id columns name; the rest are constants.
+-- vw_OutletStocks: The stock of each outlet (OutletStocks, whose ProductId holds the product's universal id, as
+-- Stocks.4.cs joins it) with the product's columns; Margin is the category's, Profit the price less the cost.
 -- rows read as OutletStockView
 CREATE VIEW dbo.[vw_OutletStocks]
 AS
-SELECT CAST('' AS varchar(250)) AS [Outlet],
-       0 AS [OutletId],
-       0 AS [ProductId],
-       CAST(0 AS float) AS [Quantity]
-FROM dbo.OutletStocks AS B;
+SELECT J1.[Description] AS [Outlet],
+       B.[OutletId] AS [OutletId],
+       P.[ProductId] AS [ProductId],
+       CAST(B.[Quantity] AS float) AS [Quantity],
+       B.[OutletStockId] AS [OutletStockId],
+       B.[DailyRate] AS [DailyRate],
+       P.[UniversalId] AS [UniversalId],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       P.[Unit] AS [Unit],
+       P.[CategoryId] AS [CategoryId],
+       J2.[Description] AS [Category],
+       J2.[DepartmentId] AS [DepartmentId],
+       J3.[Description] AS [Department],
+       P.[BrandId] AS [BrandId],
+       J4.[Description] AS [Brand],
+       P.[ManufacturerId] AS [ManufacturerId],
+       J5.[Name] AS [Manufacturer],
+       P.[Cost] AS [CostPrice],
+       P.[Markup] AS [Markup],
+       P.[Price] AS [Price],
+       ISNULL(J2.[Margin], CAST(0 AS money)) AS [Margin],
+       P.[Price] - P.[Cost] AS [Profit],
+       0 AS [Validity], -- no table holds a validity
+       CAST(0 AS float) AS [QtyInOrder], -- no table holds quantities on order
+       0 AS [LastSupplierId],
+       CAST('' AS varchar(250)) AS [LastSupplier], -- no table names the last supplier
+       P.[Code] + ' ' + P.[Description] AS [Tags]
+FROM dbo.OutletStocks AS B
+LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OutletId
+LEFT OUTER JOIN dbo.Products AS P ON P.UniversalId = CAST(B.ProductId AS varchar(20))
+LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
+LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = P.BrandId
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = P.ManufacturerId;
 GO
 
 -- vw_CashAudits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from CashAudits and the tables its ...Id columns name; the rest are constants.
@@ -1473,11 +1512,15 @@ CREATE VIEW dbo.[vw_Ledgers]
 AS
 SELECT L.Id, L.AccountId, A.Description AS Account, L.Credit, L.Debit, L.JournalId,
        J.Date, J.EnteredBy, J.EnteredOn, J.ReceiptNo, J.Remarks,
-       A.NominalId, N.Description AS Nominal, N.AccountHeadId, J.TransactorId, T.FullName AS Transactor
+       A.NominalId, N.Description AS Nominal, N.AccountHeadId, J.TransactorId, T.FullName AS Transactor,
+       H.Description AS AccountHead, A.UniversalId AS AccountUId, T.UniversalId AS TransactorUId,
+       J.TypeId, JT.Description AS Type
 FROM dbo.Ledgers AS L
 INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
 LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
 LEFT OUTER JOIN dbo.NominalLedgers AS N ON A.NominalLedgerId = N.NominalLedgerId
+LEFT OUTER JOIN dbo.AccountHeads AS H ON N.AccountHeadId = H.AccountHeadId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON J.TypeId = JT.TypeId
 LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId;
 GO
 
@@ -1558,17 +1601,29 @@ INNER JOIN dbo.Stores AS T ON S.StoreId = T.StoreId
 GROUP BY S.ProductId, S.StoreId, T.OutletId, T.Active;
 GO
 
--- vw_StoreStocks: Stock of each product in each store (stock in less stock out) and its value at cost.
+-- vw_StoreStocks: Stock of each product in each store (stock in less stock out) and its value at cost; TotalStocks is the
+-- product's stock in every store. Margin is the category's (as vw_Products), Profit the price less the cost.
 -- rows read as StoreStock
 CREATE VIEW dbo.[vw_StoreStocks]
 AS
 SELECT X.StoreId, T.Name AS Store, P.ProductId, P.CategoryId, C.DepartmentId, P.ManufacturerId, P.Code, P.Description, C.Description AS Category, M.Name AS Manufacturer,
-       P.Price, X.Quantity, CAST(X.Quantity * P.Cost AS money) AS StockValue
+       P.Price, X.Quantity, CAST(X.Quantity * P.Cost AS money) AS StockValue,
+       P.Unit, D.Description AS Department, P.BrandId, BR.Description AS Brand, P.Cost AS CostPrice, P.Markup,
+       ISNULL(C.Margin, CAST(0 AS money)) AS Margin, P.Price - P.Cost AS Profit,
+       0 AS Validity, -- no table holds a validity
+       TS.TotalStocks, P.ReorderLevel AS TotalReorderQty, P.OrderQuantity AS TotalOrderQty,
+       0 AS LastSupplierId, CAST('' AS varchar(250)) AS LastSupplier, -- no table names the last supplier
+       P.Code + ' ' + P.Description AS Tags, P.UniversalId,
+       CAST(0 AS float) AS QtyInOrder, -- no table holds quantities on order
+       ISNULL(T.IsControlled, CAST(0 AS bit)) AS IsControlled
 FROM dbo.vw_xStoreStocks AS X
 INNER JOIN dbo.Products AS P ON X.ProductId = P.ProductId
 INNER JOIN dbo.Stores AS T ON X.StoreId = T.StoreId
 LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
-LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId;
+LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
+LEFT OUTER JOIN dbo.Brands AS BR ON P.BrandId = BR.Id
+LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS;
 GO
 
 -- vw_ProductFormulas: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
@@ -1964,9 +2019,11 @@ SELECT B.[Id] AS [Id],
        J1.[Description] AS [Description],
        CAST(0 AS float) AS [Quantity],
        CAST(B.[Status] AS varchar(250)) AS [Status],
-       CAST('' AS varchar(250)) AS [Transactor]
+       CAST('' AS varchar(250)) AS [Transactor],
+       J2.[EnteredOn] AS [EnteredOn]
 FROM dbo.Meals AS B
-LEFT OUTER JOIN dbo.ComboSales AS J1 ON J1.Id = B.ComboSaleId;
+LEFT OUTER JOIN dbo.ComboSales AS J1 ON J1.Id = B.ComboSaleId
+LEFT OUTER JOIN dbo.Journals AS J2 ON J2.JournalId = J1.JournalId;
 GO
 
 -- vw_StaffLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StaffLogs and the tables its ...Id columns name; the rest are constants.
@@ -2009,7 +2066,9 @@ SELECT B.[WholesaleItemId] AS [Id],
        0 AS [TypeId],
        J4.[Unit] AS [Unit],
        B.[Watched] AS [Watched],
-       B.[key] AS [key]
+       B.[key] AS [key],
+       B.[Price] AS [SellingPrice],
+       CAST(0 AS bit) AS [HideSalesQuantity] -- no table holds it
 FROM dbo.WholesaleItems AS B
 LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId
@@ -2067,7 +2126,8 @@ SELECT B.[Id] AS [Id],
        J1.[Description] AS [RoomType],
        B.[RoomTypeId] AS [RoomTypeId],
        0 AS [Status],
-       CAST('' AS varchar(250)) AS [StatusDescription]
+       CAST('' AS varchar(250)) AS [StatusDescription],
+       B.[StatusId] AS [StatusId]
 FROM dbo.Rooms AS B
 LEFT OUTER JOIN dbo.RoomTypes AS J1 ON J1.Id = B.RoomTypeId;
 GO
@@ -2323,8 +2383,13 @@ SELECT B.[Category] AS [Category],
        B.[ReceiptNo] AS [ReceiptNo],
        B.[Staff] AS [Staff],
        B.[TotalCost] AS [TotalCost],
-       CAST('' AS varchar(250)) AS [Type]
-FROM dbo.Presales AS B;
+       CAST('' AS varchar(250)) AS [Type],
+       J1.[TransactorId] AS [TransactorId],
+       J1.[PointOfSaleId] AS [PointOfSaleId],
+       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
+       CAST(NULL AS int) AS [ItemId] -- Presales hold no product id
+FROM dbo.Presales AS B
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
 GO
 
 -- vw_PriceLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from JournalAssists and the tables its ...Id columns name; the rest are constants.
@@ -2355,25 +2420,40 @@ SELECT B.[NominalLedgerId] AS [Id],
 FROM dbo.NominalLedgers AS B;
 GO
 
--- vw_Assets: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Assets and the tables its ...Id columns name; the rest are constants.
+-- vw_Assets: Assets with their journal (Journal.Asset: Assets.Id is the journal's id; its ReceiptNo is the tag number) and
+-- amortization (Amortizations.Id, the same id): Amount is the scrap value plus every schedule, CurrentValue the scrap
+-- value plus the schedules not yet posted (JournalId NULL, as Shared.Amortize leaves them) and Pending their count.
 -- rows read as AssetView
 CREATE VIEW dbo.[vw_Assets]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(0 AS money) AS [Amount],
+       CAST(ISNULL(B.[ScrapValue], 0) + ISNULL(SC.[Total], 0) AS money) AS [Amount],
        B.[CategoryId] AS [CategoryId],
-       0 AS [CreditId],
-       0 AS [DebitId],
+       ISNULL(J4.[CreditId], 0) AS [CreditId],
+       ISNULL(J4.[DebitId], 0) AS [DebitId],
        B.[Description] AS [Description],
        B.[Existing] AS [Existing],
        B.[PurchaseDate] AS [PurchaseDate],
        B.[ScrapValue] AS [ScrapValue],
        B.[StartDate] AS [StartDate],
-       CAST('' AS varchar(250)) AS [TagNo],
+       J3.[ReceiptNo] AS [TagNo],
        CAST(NULL AS int) AS [TotalCount],
-       ISNULL(J3.[TransactorId], 0) AS [TransactorId]
+       ISNULL(J3.[TransactorId], 0) AS [TransactorId],
+       CAST(ISNULL(B.[ScrapValue], 0) + ISNULL(SC.[Remaining], 0) AS money) AS [CurrentValue],
+       ISNULL(SC.[Pending], 0) AS [Pending],
+       J3.[EnteredBy] AS [EnteredBy],
+       J3.[Remarks] AS [Remarks],
+       J3.[OutletId] AS [StoreId],
+       J5.[UniversalId] AS [TransactorUId],
+       ST.[UniversalId] AS [StaffUId]
 FROM dbo.Assets AS B
-LEFT OUTER JOIN dbo.Journals AS J3 ON J3.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J3 ON J3.JournalId = B.Id
+LEFT OUTER JOIN dbo.Amortizations AS J4 ON J4.Id = B.Id
+LEFT OUTER JOIN dbo.Transactors AS J5 ON J5.TransactorId = J3.TransactorId
+OUTER APPLY (SELECT TOP(1) X.UniversalId FROM dbo.Transactors AS X WHERE X.StaffId = J3.StaffId ORDER BY X.TransactorId) AS ST
+OUTER APPLY (SELECT SUM(S.Amount) AS Total, SUM(CASE WHEN S.JournalId IS NULL THEN S.Amount END) AS Remaining,
+                    COUNT(CASE WHEN S.JournalId IS NULL THEN 1 END) AS Pending
+             FROM dbo.AmortizationSchedules AS S WHERE S.AmortizationId = B.Id) AS SC;
 GO
 
 -- vw_Logs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Logs and the tables its ...Id columns name; the rest are constants.
@@ -2408,7 +2488,9 @@ SELECT 0 AS [CategoryId],
        B.[Profit] AS [Profit],
        CAST(0 AS money) AS [TaxPayable],
        CAST(0 AS bit) AS [Taxable],
-       B.[TotalCost] AS [TotalCost]
+       B.[TotalCost] AS [TotalCost],
+       CAST(NULL AS int) AS [ModeId], -- SalesSummaries hold no tax mode
+       CAST(NULL AS varchar(20)) AS [Month] -- SalesSummaries hold no date
 FROM dbo.SalesSummaries AS B;
 GO
 
@@ -2515,7 +2597,8 @@ SELECT CAST('' AS varchar(250)) AS [TaxNumber],
        B.[OutletId] AS [OutletId],
        J3.[Description] AS [Outlet],
        CAST('' AS varchar(250)) AS [Username],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST('' AS varchar(250)) AS [Tags],
+       J2.[UniversalId] AS [DesignationUId]
 FROM dbo.Staffs AS B
 LEFT OUTER JOIN dbo.Qualifications AS J1 ON J1.QualificationId = B.QualificationId
 LEFT OUTER JOIN dbo.Designations AS J2 ON J2.DesignationId = B.DesignationId
@@ -2533,14 +2616,65 @@ SELECT B.[ProfileId] AS [ProfileId],
 FROM dbo.PriceProfileProducts AS B;
 GO
 
--- vw_AutoReorders: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Products and the tables its ...Id columns name; the rest are constants.
--- rows read as the SQL that reads it
+-- vw_AutoReorders: Plainest definition: the code shows no logic for the usage rates. Products with their category,
+-- department, brand, manufacturer, stock (every store) and last stock movement; no table holds usage, so the rates
+-- are 0 and the proposed reorder levels and order quantities are the product's own (Shared.UpdateAutoReorder keeps them).
+-- rows read as AutoReorderModel
 CREATE VIEW dbo.[vw_AutoReorders]
 AS
 SELECT B.[ProductId] AS [ProductId],
        B.[ReorderLevel] AS [ReorderLevel],
-       B.[OrderQuantity] AS [OrderQuantity]
-FROM dbo.Products AS B;
+       B.[OrderQuantity] AS [OrderQuantity],
+       B.[Code] AS [Code],
+       B.[Description] AS [Description],
+       B.[BrandId] AS [BrandId],
+       J4.[Description] AS [Brand],
+       B.[ManufacturerId] AS [ManufacturerId],
+       J1.[Name] AS [Manufacturer],
+       B.[CategoryId] AS [CategoryId],
+       J2.[Description] AS [Category],
+       J2.[DepartmentId] AS [DepartmentId],
+       J3.[Description] AS [Department],
+       B.[Unit] AS [Unit],
+       B.[Cost] AS [CostPrice],
+       B.[Price] AS [SellingPrice],
+       0 AS [ReorderThreshold],
+       0 AS [ReorderSaferPeriod],
+       0 AS [OrderPeriod],
+       CAST(NULL AS datetime) AS [ReorderStartDate],
+       CAST(NULL AS datetime) AS [ReorderEndDate],
+       B.[AllowFractions] AS [AllowFractions],
+       CAST(B.[ReorderLevel] AS money) AS [CurrentReorderLevel],
+       CAST(B.[OrderQuantity] AS money) AS [CurrentOrderQuantity],
+       SS.[LastDate] AS [LastDate],
+       0 AS [Validity],
+       0 AS [Days],
+       0 AS [UsageDays],
+       CAST(0 AS money) AS [TotalUsage],
+       CAST(0 AS money) AS [LocalRate],
+       CAST(0 AS money) AS [LocalDailyAvg],
+       CAST(B.[ReorderLevel] AS money) AS [LocalReorderQty],
+       CAST(B.[OrderQuantity] AS money) AS [LocalOrderQty],
+       CAST(ISNULL(SS.[Stock], 0) AS money) AS [LocalStock],
+       CAST(0 AS money) AS [OtherOutletsRate],
+       CAST(0 AS money) AS [OtherDailyAvg],
+       CAST(0 AS money) AS [OtherReorderQty],
+       CAST(0 AS money) AS [OtherOrderQty],
+       CAST(0 AS money) AS [OtherStock],
+       CAST(0 AS money) AS [UniversalRate],
+       CAST(0 AS money) AS [UniversalDailyAvg],
+       CAST(B.[ReorderLevel] AS money) AS [UniversalReorderQty],
+       CAST(B.[OrderQuantity] AS money) AS [UniversalOrderQty],
+       CAST(ISNULL(SS.[Stock], 0) AS money) AS [UniversalStock],
+       0 AS [LastSupplierId],
+       CAST('' AS varchar(250)) AS [LastSupplier],
+       B.[Code] + ' ' + B.[Description] AS [Tags]
+FROM dbo.Products AS B
+LEFT OUTER JOIN dbo.Manufacturers AS J1 ON J1.ManufacturerId = B.ManufacturerId
+LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = B.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
+LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Stock, MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId) AS SS;
 GO
 
 -- vw_BadStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
@@ -3143,7 +3277,8 @@ SELECT I.ItemId AS Id, I.ItemId, I.InvoiceId, V.InvoiceNo, I.ProductId AS SalesI
        P.Code, P.Description, I.BatchNo, I.Quantity, P.Price, I.DealPrice,
        CAST(I.Quantity * CASE WHEN I.DealPrice > 0 THEN I.DealPrice ELSE P.Price END AS money) AS Total,
        ISNULL(T.StoreId, 0) AS StoreId, ISNULL(X.Quantity, 0) AS Stock,
-       CAST(0 AS float) AS Picked, I.IsWholeSale, I.WholeSaleId
+       CAST(0 AS float) AS Picked, I.IsWholeSale, I.WholeSaleId,
+       CAST('Product' AS varchar(20)) AS SalesItemType -- every line is a product (SalesItemTypeId 0)
 FROM dbo.InvoiceItems AS I
 INNER JOIN dbo.Invoices AS V ON I.InvoiceId = V.InvoiceId
 INNER JOIN dbo.Products AS P ON I.ProductId = P.ProductId
@@ -3230,13 +3365,19 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.WholesaleItems AS B;
 GO
 
--- vw_StoresWithTransit: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
--- rows read as ValbeVan.Sync.Data.Local.Entities.StoresWithTransit
+-- vw_StoresWithTransit: Plainest definition: the code shows no logic for a transit store; the view returns the stores.
+-- rows read as ValbeVan.Sync.Data.Local.Entities.StoresWithTransit and Store (Stocks.GetStoresWithTransit)
 CREATE VIEW dbo.[vw_StoresWithTransit]
 AS
-SELECT 0 AS [StoreId],
-       CAST('' AS varchar(250)) AS [Name]
-WHERE 1 = 0;
+SELECT B.[StoreId] AS [StoreId],
+       B.[Name] AS [Name],
+       ISNULL(B.[Active], CAST(0 AS bit)) AS [Active],
+       ISNULL(B.[AllowSales], CAST(0 AS bit)) AS [AllowSales],
+       ISNULL(B.[IsControlled], CAST(0 AS bit)) AS [IsControlled],
+       ISNULL(B.[OutletId], 0) AS [OutletId],
+       B.[UpdatedBy] AS [UpdatedBy],
+       ISNULL(B.[UpdatedOn], CAST(0 AS datetime)) AS [UpdatedOn]
+FROM dbo.Stores AS B;
 GO
 
 -- vw_OnlineAttributeValues: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UserGroups and the tables its ...Id columns name; the rest are constants.
@@ -3513,15 +3654,16 @@ LEFT OUTER JOIN dbo.Designations AS J3 ON J3.DesignationId = J1.DesignationId
 LEFT OUTER JOIN dbo.Outlets AS J4 ON J4.OutletId = J1.OutletId;
 GO
 
--- vw_PreProductLocations: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_PreProductLocations: The location of each product (ProductLocations) with its store (Locations).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_PreProductLocations]
 AS
-SELECT 0 AS [ProductId],
-       0 AS [StoreId],
-       0 AS [LocationId],
-       CAST('' AS varchar(250)) AS [Location]
-WHERE 1 = 0;
+SELECT B.[ProductId] AS [ProductId],
+       J1.[StoreId] AS [StoreId],
+       B.[LocationId] AS [LocationId],
+       J1.[Description] AS [Location]
+FROM dbo.ProductLocations AS B
+INNER JOIN dbo.Locations AS J1 ON J1.LocationId = B.LocationId;
 GO
 
 -- vw_PreStaffScores: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from JournalAssists and the tables its ...Id columns name; the rest are constants.
@@ -3927,10 +4069,13 @@ AS
 SELECT P.ProductId, T.StoreId, T.OutletId, P.UniversalId, P.Code, P.Description, P.Unit, P.CategoryId,
        C.DepartmentId, D.Description AS Department, P.ManufacturerId, P.Cost AS CostPrice, P.Price,
        ISNULL(X.Quantity, 0) AS Quantity, P.AllowFractions, P.Active,
-       P.Code + ' ' + P.Description AS Tags
+       P.Code + ' ' + P.Description AS Tags,
+       LD.LastDate, -- the last stock movement of the product in the store
+       CAST(0 AS float) AS Rate -- no table holds a sales rate
 FROM dbo.Products AS P
 CROSS JOIN dbo.Stores AS T
 LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId
+OUTER APPLY (SELECT MAX(SL.EnteredOn) AS LastDate FROM dbo.Stocks AS SL WHERE SL.ProductId = P.ProductId AND SL.StoreId = T.StoreId) AS LD
 LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
 WHERE T.Active = 1;

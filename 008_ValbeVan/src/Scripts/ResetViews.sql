@@ -1309,7 +1309,7 @@ LEFT OUTER JOIN dbo.Stocks AS J6 ON J6.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = J6.StoreId;
 GO
 
--- vw_PresaleTransactions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_PresaleTransactions: the transactions (RPTTransactions) that have Presales rows, with the preseller those rows name.
 -- rows read as PresaleTransaction
 CREATE VIEW dbo.[vw_PresaleTransactions]
 AS
@@ -1322,8 +1322,8 @@ SELECT B.[JournalId] AS [JournalId],
        B.[TransactorId] AS [TransactorId],
        B.[Transactor] AS [Transactor],
        B.[CustomerName] AS [CustomerName],
-       0 AS [PresellerId],
-       CAST('' AS varchar(250)) AS [Preseller],
+       ISNULL(U.[UserId], 0) AS [PresellerId],
+       P.[Preseller] AS [Preseller],
        B.[StaffId] AS [StaffId],
        B.[Staff] AS [Staff],
        B.[PointOfSaleId] AS [PointOfSaleId],
@@ -1332,7 +1332,10 @@ SELECT B.[JournalId] AS [JournalId],
        B.[Date] AS [Date],
        B.[EnteredOn] AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy]
-FROM dbo.RPTTransactions AS B;
+FROM dbo.RPTTransactions AS B
+-- the transactions that were presold: those with Presales rows, and their preseller
+INNER JOIN (SELECT JournalId, MAX(Preseller) AS Preseller FROM dbo.Presales GROUP BY JournalId) AS P ON P.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller;
 GO
 
 -- vw_LoyalTransactions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payments and the tables its ...Id columns name; the rest are constants.
@@ -1767,16 +1770,15 @@ CREATE VIEW dbo.[vw_Attendance]
 AS
 SELECT B.[StaffId] AS [StaffId],
        B.[AttendanceId] AS [AttendanceId],
-       CAST('' AS varchar(250)) AS [FirstName],
-       CAST('' AS varchar(250)) AS [LastName],
-       J4.[FullName] AS [FullName],
+       T.[FirstName] AS [FirstName],
+       T.[LastName] AS [LastName],
+       T.[FullName] AS [FullName],
        CAST(0 AS datetime) AS [TimeIn],
        CAST(0 AS datetime) AS [TimeOut],
        B.[Active] AS [Active],
        B.[Disengaged] AS [Disengaged]
 FROM dbo.Staffs AS B
-LEFT OUTER JOIN dbo.Outlets AS J3 ON J3.OutletId = B.OutletId
-LEFT OUTER JOIN dbo.Customers AS J4 ON J4.CustomerId = J3.CustomerId;
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId;
 GO
 
 -- vw_AttendanceLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from AttendanceLogs and the tables its ...Id columns name; the rest are constants.
@@ -1788,7 +1790,7 @@ SELECT CAST(B.[StaffId] AS int) AS [StaffId],
 FROM dbo.AttendanceLogs AS B;
 GO
 
--- vw_Users: Users with their staff (Staffs, by UserId) and the staff's transactor (Transactors.StaffId) for FullName and UniversalId; the rest are constants.
+-- vw_Users: Users with their staff (Staffs, by UserId) and the staff's transactor (the same id) for FullName and UniversalId; the rest are constants.
 -- rows read as UserView
 CREATE VIEW dbo.[vw_Users]
 AS
@@ -1808,7 +1810,7 @@ SELECT B.[Active] AS [Active],
        B.[Username] AS [Username]
 FROM dbo.Users AS B
 LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.UserId
-OUTER APPLY (SELECT TOP(1) X.FullName, X.UniversalId FROM dbo.Transactors AS X WHERE X.StaffId = B.UserId ORDER BY X.TransactorId) AS T;
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.UserId;
 GO
 
 -- vw_LabResultItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LabResultItems and the tables its ...Id columns name; the rest are constants.
@@ -2569,14 +2571,14 @@ GO
 -- rows read as StaffView
 CREATE VIEW dbo.[vw_Staffs]
 AS
-SELECT CAST('' AS varchar(250)) AS [TaxNumber],
+SELECT T.[TaxNumber] AS [TaxNumber],
        B.[StaffId] AS [StaffId],
-       CAST('' AS varchar(250)) AS [FirstName],
-       CAST('' AS varchar(250)) AS [LastName],
-       J4.[FullName] AS [FullName],
-       CAST('' AS varchar(250)) AS [Address],
-       CAST('' AS varchar(250)) AS [MobileNo],
-       CAST('' AS varchar(250)) AS [EmailAddress],
+       T.[FirstName] AS [FirstName],
+       T.[LastName] AS [LastName],
+       T.[FullName] AS [FullName],
+       T.[Address] AS [Address],
+       T.[MobileNo] AS [MobileNo],
+       T.[EmailAddress] AS [EmailAddress],
        B.[DateOfBirth] AS [DateOfBirth],
        CAST(NULL AS int) AS [Age],
        B.[QualificationId] AS [QualificationId],
@@ -2587,7 +2589,7 @@ SELECT CAST('' AS varchar(250)) AS [TaxNumber],
        B.[Active] AS [Active],
        B.[Disengaged] AS [Disengaged],
        B.[DisengagementRemarks] AS [DisengagementRemarks],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       T.[UniversalId] AS [UniversalId],
        CAST(NULL AS int) AS [YearsSpent],
        B.[NotifiedYears] AS [NotifiedYears],
        CAST(NULL AS int) AS [YearsLeft],
@@ -2596,14 +2598,16 @@ SELECT CAST('' AS varchar(250)) AS [TaxNumber],
        B.[FingerPrint] AS [FingerPrint],
        B.[OutletId] AS [OutletId],
        J3.[Description] AS [Outlet],
-       CAST('' AS varchar(250)) AS [Username],
+       U.[Username] AS [Username],
        CAST('' AS varchar(250)) AS [Tags],
        J2.[UniversalId] AS [DesignationUId]
 FROM dbo.Staffs AS B
 LEFT OUTER JOIN dbo.Qualifications AS J1 ON J1.QualificationId = B.QualificationId
 LEFT OUTER JOIN dbo.Designations AS J2 ON J2.DesignationId = B.DesignationId
 LEFT OUTER JOIN dbo.Outlets AS J3 ON J3.OutletId = B.OutletId
-LEFT OUTER JOIN dbo.Customers AS J4 ON J4.CustomerId = J3.CustomerId;
+-- a staff member is the transactor and the user of the same id (Staff.Transactor, Staff.User)
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Users AS U ON U.UserId = B.StaffId;
 GO
 
 -- vw_AllPriceProfileItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PriceProfileProducts and the tables its ...Id columns name; the rest are constants.

@@ -18,6 +18,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF
 {
@@ -378,7 +379,7 @@ namespace ValbeVan.WPF
                                     Cursor = Cursors.Hand,
                                     Header = "Generate Proforma",
                                     Uid = "Sales.Sales.Proforma",
-                                    ToolTip = ProformaSource.Wholesale.ToString()
+                                    ToolTip = ProformaSource.Wholesale.GetName()
                                 };
                                 subMenuItem2.Click += Proforma_Click;
                                 subMenu.Items.Add(subMenuItem2);

@@ -14,6 +14,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Net;
 using Newtonsoft.Json;
+using ValbeVan.Common.Extensions;
 using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
@@ -286,7 +287,7 @@ namespace ValbeVan
 
                     if (invoice.Type != InvoiceTypes.PreSales)
                     {
-                        throw new InvalidOperationException($"Presale type is expected not {invoice.Type}");
+                        throw new InvalidOperationException($"Presale type is expected not {invoice.Type.GetName()}");
                     }
 
                     // Any item already marked complete blocks the whole invoice, so picks are

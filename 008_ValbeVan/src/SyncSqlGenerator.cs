@@ -12,6 +12,7 @@ using System.Management;
 using System.Text;
 using ValbeVan.Common.Desktop.Models;
 using ValbeVan.Common.Desktop.Utilities;
+using ValbeVan.Common.Extensions;
 using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan
@@ -368,7 +369,7 @@ namespace ValbeVan
                 TypeId = (int)SyncObject.Products,
                 ObjectId = 0,
                 FunctionId = (int)SyncFunctions.Switch,
-                Query = $"UPDATE Products SET {item} = {Utils.SQLSerialize(status)}, UpdatedOn = GETDATE(), UpdatedBy = '{Utils.SQLSerialize(username)}' WHERE Id IN ('{string.Join("','", ids.Select(x => Utils.SQLSerialize(x)))}')"
+                Query = $"UPDATE Products SET {item.GetName()} = {Utils.SQLSerialize(status)}, UpdatedOn = GETDATE(), UpdatedBy = '{Utils.SQLSerialize(username)}' WHERE Id IN ('{string.Join("','", ids.Select(x => Utils.SQLSerialize(x)))}')"
             });
             this._db.SubmitChanges();
         }

@@ -8,6 +8,7 @@ using ValbeVan.Data;
 using Common = ValbeVan.Common;
 using System.Net.Http;
 using System.Runtime.CompilerServices;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Objects
 {
@@ -767,7 +768,7 @@ INNER JOIN Brands AS B ON P.BrandId = B.Id
             }
             if (productSwitch != null)
             {
-                condition.Append($"AND {QuoteColumnName(productSwitch.Item)} = {Common.Utils.SQLSerialize(productSwitch.Status)} ");
+                condition.Append($"AND {QuoteColumnName(productSwitch.Item.GetName())} = {Common.Utils.SQLSerialize(productSwitch.Status)} ");
             }
             condition.Append("ORDER BY Description ");
 

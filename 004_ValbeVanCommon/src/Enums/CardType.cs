@@ -1,5 +1,6 @@
 namespace ValbeVan.Common.Enums
 {
+    [System.ComponentModel.TypeConverter(typeof(ValbeVan.Common.Extensions.EnumNameConverter))]
     public enum CardType
     {
         Authorization,

@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     /// <summary>
     /// Price source selector; implicit numbering means order matters for stored values.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(ValbeVan.Common.Extensions.EnumNameConverter))]
     public enum PriceTypes
     {
         Cost,

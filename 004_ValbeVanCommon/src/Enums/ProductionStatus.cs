@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     /// <summary>
     /// Lifecycle of a production run; Pending is zero and the default.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(ValbeVan.Common.Extensions.EnumNameConverter))]
     public enum ProductionStatus
     {
         Pending,

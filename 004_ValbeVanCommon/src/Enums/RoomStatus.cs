@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     /// <summary>
     /// Housekeeping state of a room; Clean is zero and the default.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(ValbeVan.Common.Extensions.EnumNameConverter))]
     public enum RoomStatus
     {
         Clean,

@@ -3,6 +3,7 @@ namespace ValbeVan.Common.Enums
     /// <summary>
     /// Order fulfilment stages in sequence, implicitly numbered from Processed at zero.
     /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(ValbeVan.Common.Extensions.EnumNameConverter))]
     public enum SalesStatus
     {
         Processed,

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Dev_C_Sharp;
+using ValbeVan.Common.Extensions;
 
 #nullable disable
 namespace ValbeVan.WPF.Dialogs
@@ -106,7 +107,7 @@ namespace ValbeVan.WPF.Dialogs
             try
             {
                 CardResponse cardResponse = Encoder.ReadCard();
-                App.Alert(string.Format("{0} - {1}", (object)(CardType)cardResponse.Type, (object)cardResponse.Data));
+                App.Alert(string.Format("{0} - {1}", ((CardType)cardResponse.Type).GetName(), (object)cardResponse.Data));
             }
             catch (Exception ex)
             {

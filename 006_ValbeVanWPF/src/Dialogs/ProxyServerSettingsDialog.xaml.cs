@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.Dialogs
 {
@@ -89,7 +90,7 @@ namespace ValbeVan.WPF.Dialogs
                 // route name in upper case.
                 txtConnectivityStatus.Text = $"Status: {(result.IsConnected ? "Connected" : "No connection")} " +
                     $"({result.ResponseTime.TotalMilliseconds:F0}ms) | " +
-                    $"Recommended route: {optimalRoute.ToString().ToUpper()}";
+                    $"Recommended route: {optimalRoute.GetName().ToUpper()}";
 
                 if (!string.IsNullOrEmpty(result.ErrorMessage))
                 {

@@ -1,6 +1,7 @@
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using System;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Entities
 {
@@ -70,7 +71,7 @@ namespace ValbeVan.Entities
 
 
         public string Status => !IsPresent ? "Absent" : "Present";
-        public string ShiftString => Shift.HasValue ? Shift.ToString() : "--";
+        public string ShiftString => Shift.HasValue ? Shift.Value.GetName() : "--";
         public string ExpectedTimeInString => IsPresent ? ExpectedResumeTime.ToString("ddd hh:mm tt") : "--";
         public string ExpectedTimeOutString => IsPresent ? ExpectedCloseTime.ToString("ddd hh:mm tt") : "--";
         public string TimeInString => IsPresent ? ActualResumeTime.ToString("ddd hh:mm tt") : "--";

@@ -6,6 +6,7 @@ using System.Data.Linq.Mapping;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using System.Linq;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Entities
 {
@@ -1321,7 +1322,7 @@ namespace ValbeVan.Entities
         {
             get
             {
-                return Type.ToString();
+                return Type.GetName();
             }
         }
 
@@ -1332,7 +1333,7 @@ namespace ValbeVan.Entities
                 // Each payment adds its mode name, so two cash payments give "Cash, Cash". A
                 // TypeId with no matching PaymentMode member shows as its number. The trims only
                 // strip a trailing space or comma from the end of the joined text.
-                return String.Join(", ", Payments.Select(x => ((PaymentMode)x.TypeId).ToString()).ToArray()).TrimEnd().TrimEnd(',');
+                return String.Join(", ", Payments.Select(x => ((PaymentMode)x.TypeId).GetName()).ToArray()).TrimEnd().TrimEnd(',');
             }
         }
 

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Entities
 {
@@ -730,7 +731,7 @@ namespace ValbeVan.Entities
         /// TypeId is cast to AccountItemTypes. A number with no matching enum member comes out as
         /// its digits.
         /// </summary>
-        public string Type { get { return ((AccountItemTypes)TypeId).ToString(); } }
+        public string Type { get { return ((AccountItemTypes)TypeId).GetName(); } }
 
         private static PropertyChangingEventArgs emptyChangingEventArgs = new PropertyChangingEventArgs(String.Empty);
 
@@ -918,7 +919,7 @@ namespace ValbeVan.Entities
         /// <summary>
         /// An undefined ShiftId shows as its number.
         /// </summary>
-        public string Description { get { return this.Shift.ToString(); } }
+        public string Description { get { return this.Shift.GetName(); } }
 
         public StaffShift()
         {

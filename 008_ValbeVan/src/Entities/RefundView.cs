@@ -3,6 +3,7 @@ using ValbeVan.Common.Enums;
 using System;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
+using ValbeVan.Common.Extensions;
 namespace ValbeVan.Entities
 {
     /// <summary>
@@ -80,7 +81,7 @@ namespace ValbeVan.Entities
         /// Casts the stored id to RefundStatus for display. An id with no matching enum member
         /// prints as its number, such as "7".
         /// </summary>
-        public string Status => ((RefundStatus)StatusId).ToString();
+        public string Status => ((RefundStatus)StatusId).GetName();
 
         [Column(Storage = "_StatusId", DbType = "Int NOT NULL")]
         public int StatusId

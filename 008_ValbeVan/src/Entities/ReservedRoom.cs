@@ -3,6 +3,7 @@ using System.Data.Linq;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Entities
 {
@@ -66,7 +67,7 @@ namespace ValbeVan.Entities
         /// The status changes of the stay (ReservedRoomLogs), oldest first.
         /// </summary>
         public List<ReservationLogModel> Logs => ReservedRoomLogs.OrderBy(x => x.Date)
-            .Select(x => new ReservationLogModel { Date = x.Date, Description = $"{x.Status} by {x.Username} on {x.Date:dd MMM yyy HH:mm}" }).ToList();
+            .Select(x => new ReservationLogModel { Date = x.Date, Description = $"{x.Status.GetName()} by {x.Username} on {x.Date:dd MMM yyy HH:mm}" }).ToList();
 
         private EntityRef<Reservation> _Reservation;
         [Association(Storage = "_Reservation", ThisKey = "ReservationId", OtherKey = "Id", IsForeignKey = true)]

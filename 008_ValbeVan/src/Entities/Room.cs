@@ -4,6 +4,7 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Entities
 {
@@ -69,7 +70,7 @@ namespace ValbeVan.Entities
 					default:
 						// Other statuses use the enum member name. An undefined value prints as
 						// its number.
-						return Status.ToString();
+						return Status.GetName();
 				}
 			}
 

@@ -14,6 +14,7 @@ using System.Transactions;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using System.IO;
+using ValbeVan.Common.Extensions;
 using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 namespace ValbeVan.Repository
@@ -962,7 +963,7 @@ namespace ValbeVan.Repository
 				{
 					RoomId = id,
 					Date = Shared.Now,
-					Description = string.Format("New status update: {0}", status)
+					Description = string.Format("New status update: {0}", status.GetName())
 				});
 				dataContext.SubmitChanges();
 			}
@@ -988,7 +989,7 @@ namespace ValbeVan.Repository
 				{
 					RoomId = id,
 					Date = Shared.Now,
-					Description = string.Format("New status update: {0}", room.Status)
+					Description = string.Format("New status update: {0}", room.Status.GetName())
 				});
 
 				dataContext.SubmitChanges();

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Repository
 {
@@ -709,9 +710,9 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 						{
 							var staffShift = staffShifts.First(o => o.Date.Date == currentDate.Date);
 							if (schedules.Any(x => x.Shift == staffShift.Shift)) currentSchedule = schedules.First(x => x.Shift == staffShift.Shift); /// shift exists in group
-							else throw new InvalidOperationException(string.Format("{0} shift is not allowed for {1} group ", staffShift.Shift, group.Description) +
+							else throw new InvalidOperationException(string.Format("{0} shift is not allowed for {1} group ", staffShift.Shift.GetName(), group.Description) +
 								string.Format("but has been set for {0} on {1:dd-MMM-yyy}.\n\n", staffShift.PayrollStaff.FullName, currentDate) +
-								string.Format("Please remove {0} for {1} ", staffShift.Shift, staffShift.PayrollStaff.FullName) + 
+								string.Format("Please remove {0} for {1} ", staffShift.Shift.GetName(), staffShift.PayrollStaff.FullName) + 
 								string.Format(" on {0:dd-MMM-yyy} to continue.", currentDate));
 						}
 						else currentSchedule = schedules.OrderBy(x => x.TimeInDifference).First();

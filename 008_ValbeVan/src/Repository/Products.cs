@@ -10,6 +10,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
+using ValbeVan.Common.Extensions;
 using ProductSwitchRequestModel = ValbeVan.Objects.ProductSwitchRequestModel;
 using Category = ValbeVan.Entities.Category;
 using Department = ValbeVan.Entities.Department;
@@ -802,7 +803,7 @@ namespace ValbeVan.Repository
         {
             if (ids.Any())
             {
-                Shared.DataContext.ExecuteCommand(string.Format("UPDATE Products SET {0} = {1}, UpdatedOn = GETDATE(), ", item, status.SQLSerialize())
+                Shared.DataContext.ExecuteCommand(string.Format("UPDATE Products SET {0} = {1}, UpdatedOn = GETDATE(), ", item.GetName(), status.SQLSerialize())
                     + "UpdatedBy = '" + EscapeSql(username) + "' WHERE UniversalId IN ('" + String.Join("','", ids.Select(EscapeSql)) + "')");
                 Shared.SyncGenerator.Generate(item, username, status, ids);
             }

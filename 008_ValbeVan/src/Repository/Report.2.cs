@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Repository
 {
@@ -90,7 +91,7 @@ namespace ValbeVan.Repository
             var tags = Shared.DataContext.CustomTags.ToList();
             if (tags.Any())
             {
-                list.AddRange(tags.Select(x => new ListItem() { Id = x.Id, Description = string.Format("Summarize by {0} {1}", x.Type, x.Description), GroupId = (int)x.Type }));
+                list.AddRange(tags.Select(x => new ListItem() { Id = x.Id, Description = string.Format("Summarize by {0} {1}", x.Type.GetName(), x.Description), GroupId = (int)x.Type }));
             }
 
             // Sorting by description mixes the tag options in among the built-in ones.

@@ -9,6 +9,7 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.ComponentModel;
 using System.Data;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.Repository
 {
@@ -49,7 +50,7 @@ namespace ValbeVan.Repository
                 keys.AddRange(cTags.Select(x => new ListItem()
                 {
                     Id = x.Id,
-                    Description = string.Format("Summarize by {0} {1}", x.Type, x.Description),
+                    Description = string.Format("Summarize by {0} {1}", x.Type.GetName(), x.Description),
                     GroupId = (int)x.Type
                 }));
             }
@@ -81,7 +82,7 @@ namespace ValbeVan.Repository
                 keys.AddRange(cTags.Select(x => new ListItem()
                 {
                     Id = x.Id,
-                    Description = string.Format("Summarize by {0} {1}", x.Type, x.Description),
+                    Description = string.Format("Summarize by {0} {1}", x.Type.GetName(), x.Description),
                     GroupId = (int)x.Type
                 }));
             }

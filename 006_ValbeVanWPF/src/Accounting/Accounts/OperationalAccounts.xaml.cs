@@ -9,6 +9,7 @@ using ValbeVan.Entities;
 using ValbeVan.Repository;
 using ValbeVan.WPF.Customs;
 using ValbeVan.WPF.Dialogs;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
@@ -176,7 +177,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 var model = (AccountView) lst.SelectedItem;
                 if (model.AccountId <= 20) return; //system account
 
-                if (App.Alert($"Are you sure you want to convert {model.Description} to {type}",
+                if (App.Alert($"Are you sure you want to convert {model.Description} to {type.GetName()}",
                         MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     // The type change is saved on the stored account fetched by id, not on the

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.Admin.Products
 {
@@ -69,8 +70,8 @@ namespace ValbeVan.WPF.Admin.Products
             }
 
 
-            wrpCost.ToolTip = PriceTypes.Cost.ToString();
-            wrpPrice.ToolTip = PriceTypes.Retail.ToString();
+            wrpCost.ToolTip = PriceTypes.Cost.GetName();
+            wrpPrice.ToolTip = PriceTypes.Retail.GetName();
 
             foreach (var price in prices)
             {

@@ -9,6 +9,7 @@ namespace ValbeVan.WPF.HR.Payroll
     using ValbeVan.Common.Enums;
     using ValbeVan.Entities;
     using FirstFloor.ModernUI.Windows.Controls;
+    using ValbeVan.Common.Extensions;
 
     public partial class AttendanceShiftDialog
     {
@@ -57,7 +58,7 @@ namespace ValbeVan.WPF.HR.Payroll
                 for (var i = 0; i <= 6; i++)
                 {
                     var weekday = (DayOfWeek)i;
-                    stkWrp.Children.Add(new TimeBox(Shifts.Night, weekday, $"{weekday} {Shifts.Night}", GetTimeIn(weekday, Shifts.Night), GetTimeOut(weekday, Shifts.Night)));
+                    stkWrp.Children.Add(new TimeBox(Shifts.Night, weekday, $"{weekday} {Shifts.Night.GetName()}", GetTimeIn(weekday, Shifts.Night), GetTimeOut(weekday, Shifts.Night)));
                 }
         }
 

@@ -5,6 +5,7 @@ using ValbeVan.Entities;
 using ValbeVan.Common;
 using ValbeVan.Common.Enums;
 using FirstFloor.ModernUI.Windows.Controls;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.HR.Payroll
 {
@@ -32,7 +33,7 @@ namespace ValbeVan.WPF.HR.Payroll
 			// Copies only shifts after the last payroll, so edits here never touch dates already
 			// paid.
 			_staffShifts = staff.StaffShifts.Where(x => x.Date > _lastDate).Select(x => new StaffShift { ShiftId = x.ShiftId, StaffId = x.StaffId, Date = x.Date }).ToList();
-			var shiftList = _staff.AttendanceGroup.Shifts.Select(x => new ListItem() { Id = (int)x, Description = x.ToString().ToUpper() }).ToList();
+			var shiftList = _staff.AttendanceGroup.Shifts.Select(x => new ListItem() { Id = (int)x, Description = x.GetName().ToUpper() }).ToList();
 			// Id 3 marks an off day and sits after the group's own shifts.
 			shiftList.Add(new ListItem() { Id = 3, Description = "OFF DAY" });
 			cmbShift.ItemsSource = shiftList;

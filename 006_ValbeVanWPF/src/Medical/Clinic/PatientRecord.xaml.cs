@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.Medical.Clinic
 {
@@ -319,7 +320,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 		{
 			try
 			{
-				title = title ?? type.ToString();
+				title = title ?? type.GetName();
 				// History record types are reused per consultation. When one of this type already
 				// exists, its id replaces whatever id was passed in, so the dialog edits it rather
 				// than adding another.
@@ -336,7 +337,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 					dialog = new MedicalListDialog(_rep, Consultation.PatientId, type, title, Consultation.Id);
 				}
 				// For history types the description is prefilled with the upper-cased type name.
-				if (Tools.HistoryRecords.Contains(type)) { dialog.txtDescription.Text = type.ToString().ToUpper(); }
+				if (Tools.HistoryRecords.Contains(type)) { dialog.txtDescription.Text = type.GetName().ToUpper(); }
 				dialog.ShowDialog();
 				if (dialog.DialogResult.GetValueOrDefault()) { RefreshConsultations(); }
 			}
@@ -349,7 +350,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 		{
 			try
 			{
-				title = title ?? type.ToString();
+				title = title ?? type.GetName();
 				// Same history-type rule as in UpdateRecordWithList.
 				if (Tools.HistoryRecords.Contains(type) && Consultation.HealthRecords.Any(x => x.Type == type)) { id = Consultation.HealthRecords.First(x => x.Type == type).RecordId; }
 				MedicalItemListDialog dialog;

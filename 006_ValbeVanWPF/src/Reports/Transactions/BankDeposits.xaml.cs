@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.Reports.Transactions
 {
@@ -114,7 +115,7 @@ namespace ValbeVan.WPF.Reports.Transactions
                     Account = x.Account,
                     FullName = x.PaidBy,
                     Date = x.Date,
-                    Status = x.Status.ToString(),
+                    Status = x.Status.GetName(),
                     EnteredBy = x.EnteredBy,
                     Code = x.ReceiptNo,
                     Type = x.Type,

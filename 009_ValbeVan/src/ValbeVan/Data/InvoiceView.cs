@@ -2,6 +2,7 @@ namespace ValbeVan.Data
 {
 	using ValbeVan.Common.Enums;
 	using System;
+	using ValbeVan.Common.Extensions;
 
 	/// <summary>
 	/// This is an invoice summary row. Type and Status are typed views over the stored integer IDs.
@@ -88,7 +89,7 @@ namespace ValbeVan.Data
 		public string StatusDescription
 		{
 			// An unknown status ID prints as its number.
-			get { return ((SalesStatus)this.StatusId).ToString(); }
+			get { return ((SalesStatus)this.StatusId).GetName(); }
 		}
 
 		public string IsPacked { get { return this.Packed ? "Yes" : "No"; } }

@@ -42,7 +42,7 @@ namespace ValbeVan
                     case BarcodePrintMode.Prescription:
                         report.ReportEmbeddedResource = "ValbeVan.Rpt.Prescription.rdlc";
                         break;
-                    case BarcodePrintMode.Barcode:
+                    case BarcodePrintMode.BarcodeAndPrice:
                         report.ReportEmbeddedResource = "ValbeVan.Rpt.BarcodePriceTag.rdlc";
                         break;
                     case BarcodePrintMode.PriceTag:

@@ -110,7 +110,7 @@ namespace ValbeVan
                     Active = true,
                     Description = "Default Program",
                     Discount = config.LoyaltyCouponValue,
-                    Type = PromoType.Loyalty,
+                    Type = PromoType.CashBack,
                     ModeId = config.LoyaltyMode,
                     PointValue = config.LoyaltyPointValue,
                     Threshold = config.LoyaltyThreshold,

@@ -307,8 +307,8 @@ namespace ValbeVan
         {
             var barcode = new Bitmap(GenerateBarcode(GenerateLoginCode(username, password)));
             
-            // Only USB and OTHER print; any other printer value does nothing.
-            if (printer == Printer.USB)
+            // Only Receipt and Barcode print; any other printer value does nothing.
+            if (printer == Printer.Receipt)
             {
                 // Splitting an empty string yields one element, so the report gets exactly one
                 // data row.
@@ -322,7 +322,7 @@ namespace ValbeVan
                     document.Print();
                 }
             }
-            else if (printer == Printer.OTHER)
+            else if (printer == Printer.Barcode)
             {
                 using (var document = new BarcodeDocument())
                 {

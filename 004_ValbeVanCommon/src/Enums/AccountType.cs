@@ -4,8 +4,7 @@ namespace ValbeVan.Common.Enums
         Operational,
         Cash,
         Bank,
-        Disbursement,
-        Cashier,
+        Cashier = Cash,
         bank = Bank,
         BankAccount = Bank
     }

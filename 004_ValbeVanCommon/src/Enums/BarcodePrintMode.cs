@@ -9,7 +9,6 @@ namespace ValbeVan.Common.Enums
         TicketBarcode,
         Wholesale,
         Print,
-        Barcode,
-        PriceTag
+        PriceTag = PriceOnly
     }
 }

@@ -17,8 +17,8 @@ namespace ValbeVan.Common.Enums
         Master,
         Floor,
         Building,
-        Close,
-        Lost,
+        Close = CloseLock,
+        Lost = LossReport,
         Emmergency = Emergency,
         Checkout = CheckOut
     }

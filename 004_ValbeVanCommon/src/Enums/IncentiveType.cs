@@ -5,8 +5,8 @@ namespace ValbeVan.Common.Enums
         Incentives,
         Samples,
         Regular,
-        Stock,
-        Product,
+        Stock = Incentives,
+        Product = Samples,
         Incentive = Incentives,
         Sample = Samples
     }

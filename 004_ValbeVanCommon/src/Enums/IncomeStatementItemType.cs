@@ -10,9 +10,9 @@ namespace ValbeVan.Common.Enums
         /// </summary>
         Expenses = 5,
         OtherIncome = 7,
-        NonStock,
-        ReceivedOnAccount,
-        DepartmentSales,
+        NonStock = OtherIncome,
+        ReceivedOnAccount = 9,
+        DepartmentSales = Sales,
         Expense = Expenses
     }
 }

@@ -9,11 +9,11 @@ namespace ValbeVan.Common.Enums
         Purchase,
         StoreTransfer,
         OutletTransfer,
-        Retail,
-        Posting,
-        Transfer,
-        CashTransfer,
-        OrderBook,
+        Retail = Sales,
+        Posting = 8,
+        Transfer = StoreTransfer,
+        CashTransfer = OutletTransfer,
+        OrderBook = Purchase,
         Presale = Presales
     }
 }

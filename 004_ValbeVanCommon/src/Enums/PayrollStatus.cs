@@ -5,8 +5,8 @@ namespace ValbeVan.Common.Enums
         Pending,
         Approved,
         Completed,
-        Valid,
-        Paid,
+        Valid = Approved,
+        Paid = Completed,
         Authorized = Approved
     }
 }

@@ -8,7 +8,6 @@ namespace ValbeVan.Common.Enums
         Fixed,
         Margin,
         Free,
-        Flexible,
-        PriceOnly
+        Flexible = Free
     }
 }

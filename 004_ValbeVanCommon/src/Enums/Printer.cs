@@ -8,9 +8,6 @@ namespace ValbeVan.Common.Enums
         Default,
         Receipt,
         Barcode,
-        Label,
-        Thermal,
-        USB,
-        OTHER
+        Label = Barcode
     }
 }

@@ -11,6 +11,6 @@ namespace ValbeVan.Common.Enums
         RateTimesThree,
         RateTimesFour,
         RateTimesFive,
-        HalfOrder
+        HalfOrder = RateTimesOneHalf
     }
 }

@@ -11,10 +11,9 @@ namespace ValbeVan.Common.Enums
         Online,
         Active,
         Produce,
-        Disable,
-        DeleteProducts,
-        Stocked,
-        Production,
+        Disable = Active,
+        DeleteProducts = Active,
+        Production = Produce,
         IsTaxable = Taxable
 
     }

@@ -8,9 +8,9 @@ namespace ValbeVan.Common.Enums
     {
         Wholesale,
         Retail,
-        CurrentPrice,
-        Trade,
-        Local,
+        CurrentPrice = Retail,
+        Trade = Wholesale,
+        Local = 4,
         WHOLE_SALE = Wholesale
     }
 }

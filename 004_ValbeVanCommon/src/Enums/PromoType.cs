@@ -10,7 +10,6 @@ namespace ValbeVan.Common.Enums
         Gift,
         Discount,
         BuyGetFree,
-        Loyalty,
-        CashBack
+        CashBack = 6
     }
 }

@@ -9,7 +9,7 @@ namespace ValbeVan.Common.Enums
         Rejected,
         Authorized,
         Completed,
-        Paid,
+        Paid = Completed,
         Authorised = Authorized,
         Approved = Authorized
     }

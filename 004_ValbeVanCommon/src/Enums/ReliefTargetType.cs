@@ -8,8 +8,7 @@ namespace ValbeVan.Common.Enums
     {
         AnnualGross = 1,
         SpecificPremiums,
-        AllEmployees,
-        TotalEmolument,
+        TotalEmolument = AnnualGross,
         Gross = AnnualGross
     }
 }

@@ -11,9 +11,9 @@ namespace ValbeVan.Common.Enums
         OutOfService,
         HouseUse,
         OutOfOrder,
-        Vacant,
-        Free,
-        Occupied,
+        Vacant = Clean,
+        Free = 6,
+        Occupied = 7,
         OnHouseUse = HouseUse
     }
 }

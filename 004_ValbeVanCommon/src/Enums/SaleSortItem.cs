@@ -13,10 +13,10 @@ namespace ValbeVan.Common.Enums
         PriceDesc,
         TotalQuantityAcs,
         TotalQuantityDesc,
-        Description,
-        Quantity,
-        Price,
-        Total,
-        TotalDesc
+        Description = DescriptionAcs,
+        Quantity = QuantityAcs,
+        Price = PriceAcs,
+        Total = TotalQuantityAcs,
+        TotalDesc = TotalQuantityDesc
     }
 }

@@ -35,7 +35,7 @@ namespace ValbeVan.WPF.Dialogs {
                 ReliefId = $"REL{DateTime.Now.Ticks:X}",
                 Enabled = true,
                 Type = ReliefType.Percentage,
-                TargetType = ReliefTargetType.AllEmployees,
+                TargetType = ReliefTargetType.Gross,
                 TargetPremiumIds = new List<int>(),
                 ShowInReport = true
             };

@@ -293,7 +293,7 @@ namespace ValbeVan.Repository
 
             j.Stocks.AddRange(supply.Stocks.ToList());
 
-            if (priceModel == PriceModels.PriceOnly)
+            if (priceModel == PriceModels.Margin)
             {
                 foreach (var pr in db.Products.Where(x => supply.Items.Select(o => o.ProductId).ToList().Contains(x.ProductId)))
                 {
@@ -414,7 +414,7 @@ namespace ValbeVan.Repository
             script += string.Join("", priceItems.Where(x => x.Type == PriceTypes.Multiple).Select(x =>
                 $"UPDATE Prices Set Value = {x.RetailPrice} WHERE PriceId = {x.PriceId};\n").ToArray());
 
-            script += string.Join("", priceItems.Where(x => x.Type == PriceTypes.Bulk).Select(x =>
+            script += string.Join("", priceItems.Where(x => x.Type == PriceTypes.Wholesale).Select(x =>
                 $"UPDATE WholeSales Set Price = {x.BulkPrice} WHERE WholeSaleId = {x.PriceId};\n").ToArray());
 
             script += string.Join("", priceItems.Where(x => x.Type == PriceTypes.Profiled).Select(x =>

@@ -157,7 +157,7 @@ namespace ValbeVan.Repository {
 	}
 
 	public List<ProductView> GetProductForProduction() {
-	    const ProductSwitchItem switches = ProductSwitchItem.Stocked | ProductSwitchItem.Production;
+	    const ProductSwitchItem switches = ProductSwitchItem.Production;
 	    var req = new ProductSwitchRequestModel(switches, true);
 	    var script = SqlFactory.GetActiveProductsScript(productSwitch: req);
 	    var repo = Shared.GetGenericRepository();

@@ -133,7 +133,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     throw new InvalidOperationException("you must enter a valid narration");
                 }
                 var mode = (PaymentMode)((ListItem)this.cmbPaymentModes.SelectedItem).Id;
-                var accounts = Shared.GetAccounts(AccountType.Disbursement, AccountType.Cash);
+                var accounts = Shared.GetAccounts(AccountType.Bank, AccountType.Cash);
                 // The last argument is true for payments and false for refunds. The result is kept
                 // in the Payment field.
                 Payment = (Payment)Common.GetPayment(amount, mode, this._authNoneCash, accounts , !_isRefund);

@@ -1,6 +1,7 @@
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Common.Enums;
+using ValbeVan.Common.Extensions;
 using System.Collections.Generic;
 using System;
 using System.Linq;
@@ -16,7 +17,7 @@ namespace ValbeVan.WPF.Admin.Products
             InitializeComponent();
             Buttons = new[] { new Button { Content = "Submit", IsDefault = true }, CancelButton };
             Buttons.First().Click += Submit_Click;
-            Title = mode.ToString();
+            Title = mode.GetName();
             var items = new List<ListItem> { new ListItem(0, "Current Price") };
             items.AddRange(profiles);
             cmbProfiles.ItemsSource = items;

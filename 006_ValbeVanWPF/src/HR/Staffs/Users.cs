@@ -242,7 +242,7 @@ namespace ValbeVan.WPF.HR.Staffs
                     // A thermal login printer prints on the barcode printer. Any other kind prints
                     // on the receipt printer.
                     Shared.GenerateAuthBarcode(user.Username, user.Password, App.AppSettings.LoginPrinter,
-                        App.AppSettings.LoginPrinter == Printer.Thermal ? App.AppSettings.BarcodePrinter.Name : App.AppSettings.ReceiptPrinter.Name);
+                        App.AppSettings.LoginPrinter == Printer.Barcode ? App.AppSettings.BarcodePrinter.Name : App.AppSettings.ReceiptPrinter.Name);
                 }
             }
             catch (Exception ex)

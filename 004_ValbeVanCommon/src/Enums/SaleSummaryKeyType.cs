@@ -9,11 +9,11 @@ namespace ValbeVan.Common.Enums
         Products,
         Services,
         Transactors,
-        ItemId,
-        TagId,
-        Normal,
-        CategoryTag,
-        CategoryItemTag,
-        AccessoryTag
+        ItemId = Default,
+        TagId = Products,
+        Normal = Default,
+        CategoryTag = Products,
+        CategoryItemTag = Services,
+        AccessoryTag = Transactors
     }
 }

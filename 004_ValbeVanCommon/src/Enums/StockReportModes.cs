@@ -9,7 +9,7 @@ namespace ValbeVan.Common.Enums
         TotalLessThan,
         TotalEqualTo,
         TotalGreaterThan,
-        Valuation,
+        Valuation = None,
         LessThan = TotalLessThan,
         Less = TotalLessThan,
         EqualTo = TotalEqualTo,

@@ -11,7 +11,7 @@ namespace ValbeVan.Common.Enums
         Monthly,
         Quarterly,
         Yearly,
-        Startup,
-        Now
+        Startup = None,
+        Now = None
     }
 }

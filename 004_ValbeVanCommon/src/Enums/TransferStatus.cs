@@ -9,7 +9,7 @@ namespace ValbeVan.Common.Enums
         Sent,
         Downloaded,
         Received,
-        Delivered,
-        Closed
+        Delivered = Sent,
+        Closed = 5
     }
 }

@@ -2,6 +2,7 @@ namespace ValbeVan.Data
 {
     using System;
     using ValbeVan.Common.Enums;
+    using ValbeVan.Common.Extensions;
     /// <summary>
     /// Read shape for a transfer header between two outlets, with the franchise and active flags of
     /// each side.
@@ -27,7 +28,7 @@ namespace ValbeVan.Data
         /// Derived by casting StatusId to TransferStatus. A value outside the enum prints as the
         /// plain number.
         /// </summary>
-        public string Status { get { return ((TransferStatus)StatusId).ToString(); } }
+        public string Status { get { return ((TransferStatus)StatusId).GetName(); } }
         /// <summary>
         /// Null when no journal is linked.
         /// </summary>

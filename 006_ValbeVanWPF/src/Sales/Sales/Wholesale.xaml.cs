@@ -337,7 +337,7 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var d = new LayAwayDialog(_rep, LayawaySource.Sales);
+                var d = new LayAwayDialog(_rep, LayawaySource.Wholesale);
                 d.ShowDialog();
                 if (d.DialogResult.GetValueOrDefault())
                 {
@@ -900,7 +900,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     LayAwayId = Cart.LayawayId,
                     StaffId = App.CurrentUser.UserId,
                     EnteredOn = Shared.Now,
-                    Source = LayawaySource.Sales,
+                    Source = LayawaySource.Wholesale,
                     ProfileId = App.PriceProfileId,
                     Tag = Shared.GenerateLayAwayTag(),
                     Amount = Cart.Gross,

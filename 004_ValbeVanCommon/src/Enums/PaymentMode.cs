@@ -21,7 +21,7 @@ namespace ValbeVan.Common.Enums
         Charge = 13,
         Points = 14,
         Mpesa = 15,
-        Deposit = 16,
+        Deposit = Bank,
         PosDeposit = Card,
         Account = 18,
         AutoBank = Web,

@@ -12,7 +12,7 @@ namespace ValbeVan.Common.Enums
         HouseUse,
         OutOfOrder,
         Vacant = Clean,
-        Free = 6,
+        Free = Clean,
         Occupied = 7,
         OnHouseUse = HouseUse
     }

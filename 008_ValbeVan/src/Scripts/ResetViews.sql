@@ -2895,91 +2895,199 @@ SELECT CAST(0 AS datetime) AS [Date]
 WHERE 1 = 0;
 GO
 
--- vw_CloudLedgerBalances: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudLedgerBalances: Each account's balance (credit less debit of its ledger lines, as vw_AccountBalances) as the
+-- script that replaces this outlet's row of the cloud LedgerBalances (OutletId, AccountId as the account's universal id,
+-- Balance); EnteredOn is the last journal entered on the account.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudLedgerBalances]
 AS
-SELECT 0 AS [LocalAccountId],
-       CAST(0 AS datetime) AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT A.AccountId AS [LocalAccountId],
+       MAX(J.EnteredOn) AS [EnteredOn],
+       'DELETE FROM LedgerBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND AccountId = ''' + REPLACE(A.UniversalId, '''', '''''') + '''; ' +
+       'INSERT INTO LedgerBalances (OutletId, AccountId, Balance) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(A.UniversalId, '''', '''''') + ''', ' +
+       CAST(SUM(ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0)) AS varchar) + ');' AS [UploadScript]
+FROM dbo.Accounts AS A
+INNER JOIN dbo.Ledgers AS L ON L.AccountId = A.AccountId
+INNER JOIN dbo.Journals AS J ON J.JournalId = L.JournalId
+CROSS JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O
+WHERE A.UniversalId <> ''
+GROUP BY A.AccountId, A.UniversalId, O.OutletId;
 GO
 
--- vw_CloudLoyalBalances: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudLoyalBalances: Each customer's loyalty balance (credit less debit of the LoyalSales of its journals) as the script
+-- that replaces this outlet's row of the cloud OutletLoyalBalances (OutletId, CustomerId as the customer's universal id,
+-- Balance), as the sync downloads them; EnteredOn is the customer's last journal with loyalty.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudLoyalBalances]
 AS
-SELECT 0 AS [LocalCustomerId],
-       CAST(0 AS datetime) AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT C.CustomerId AS [LocalCustomerId],
+       MAX(J.EnteredOn) AS [EnteredOn],
+       'DELETE FROM OutletLoyalBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND CustomerId = ''' + REPLACE(T.UniversalId, '''', '''''') + '''; ' +
+       'INSERT INTO OutletLoyalBalances (OutletId, CustomerId, Balance) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(T.UniversalId, '''', '''''') + ''', ' +
+       CAST(SUM(ISNULL(S.Credit, 0) - ISNULL(S.Debit, 0)) AS varchar) + ');' AS [UploadScript]
+FROM dbo.Customers AS C
+INNER JOIN dbo.Transactors AS T ON T.TransactorId = C.CustomerId
+INNER JOIN dbo.Journals AS J ON J.TransactorId = C.CustomerId
+INNER JOIN dbo.LoyalSales AS S ON S.JournalId = J.JournalId
+CROSS JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O
+WHERE T.UniversalId <> ''
+GROUP BY C.CustomerId, T.UniversalId, O.OutletId;
 GO
 
--- vw_CloudOutletStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudOutletStocks: A row per product and store (stock in less stock out of its Stocks) whose script replaces this
+-- outlet's row of the product in the cloud OutletStocks (OutletId, ProductId as the product's universal id, Quantity,
+-- DailyRate, as the sync downloads them). The cloud row is keyed by outlet and product, so each store's row carries the
+-- outlet's stock of the product (every store) and the product's daily rate of CachedProductStats; Validity is the days
+-- since the product last moved in the store (the sync sends rows below 730 days, or 90 on a later run the same day).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudOutletStocks]
 AS
-SELECT 0 AS [ProductId],
-       CAST(0 AS datetime) AS [Validity],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT P.UniversalId AS [ProductId],
+       X.StoreId AS [StoreId],
+       DATEDIFF(DAY, X.LastDate, GETDATE()) AS [Validity],
+       'DELETE FROM OutletStocks WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND ProductId = ''' + REPLACE(P.UniversalId, '''', '''''') + '''; ' +
+       'INSERT INTO OutletStocks (OutletId, ProductId, Quantity, DailyRate) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(P.UniversalId, '''', '''''') + ''', ' +
+       CAST(SUM(X.Quantity) OVER (PARTITION BY X.ProductId) AS varchar) + ', ' + CAST(ISNULL(C.DailyRate, 0) AS varchar) + ');' AS [UploadScript]
+FROM (SELECT S.ProductId, S.StoreId, SUM(S.StockIn - S.StockOut) AS Quantity, MAX(S.EnteredOn) AS LastDate
+      FROM dbo.Stocks AS S GROUP BY S.ProductId, S.StoreId) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+CROSS JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O
+LEFT OUTER JOIN dbo.CachedProductStats AS C ON C.ProductUId = P.UniversalId AND C.OutletId = O.OutletId
+WHERE P.UniversalId <> '';
 GO
 
--- vw_CloudProductStats: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudProductStats: This outlet's product statistics (CachedProductStats, computed by SqlFactory
+-- GetUpdateProductConsumptionScript) as the scripts that insert them into the cloud ProductStats, whose Id is the
+-- product's universal id (as the sync downloads them).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudProductStats]
 AS
-SELECT 0 AS [ProductId],
-       CAST(0 AS datetime) AS [Date],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT P.ProductId AS [ProductId],
+       C.[Date] AS [Date],
+       'INSERT INTO ProductStats (Id, OutletId, Days, DemandDays, TotalDemand, MaxDemand, MeanDemand, FlatMode, FlatModeDays, FlatAverage, FlatMax, ' +
+       'TotalProfit, OverallProfit, PercentageProfit, AccumulatedPercentageProfit, DailyRate, Date) VALUES (''' + REPLACE(C.ProductUId, '''', '''''') + ''', ' +
+       CAST(C.OutletId AS varchar) + ', ' + CAST(ISNULL(C.Days, 0) AS varchar) + ', ' + CAST(ISNULL(C.DemandDays, 0) AS varchar) + ', ' +
+       CAST(ISNULL(C.TotalDemand, 0) AS varchar) + ', ' + CAST(ISNULL(C.MaxDemand, 0) AS varchar) + ', ' + CAST(ISNULL(C.MeanDemand, 0) AS varchar) + ', ' +
+       CAST(ISNULL(C.FlatMode, 0) AS varchar) + ', ' + CAST(ISNULL(C.FlatModeDays, 0) AS varchar) + ', ' + CAST(ISNULL(C.FlatAverage, 0) AS varchar) + ', ' +
+       CAST(ISNULL(C.FlatMax, 0) AS varchar) + ', ' + CAST(ISNULL(C.TotalProfit, 0) AS varchar) + ', ' + CAST(ISNULL(C.OverallProfit, 0) AS varchar) + ', ' +
+       CAST(ISNULL(C.PercentageProfit, 0) AS varchar) + ', ' + CAST(ISNULL(C.AccumulatedPercentageProfit, 0) AS varchar) + ', ' +
+       CAST(ISNULL(C.DailyRate, 0) AS varchar) + ', ''' + CONVERT(varchar, C.[Date], 120) + ''');' AS [UploadScript]
+FROM dbo.CachedProductStats AS C
+INNER JOIN dbo.Products AS P ON P.UniversalId = C.ProductUId
+INNER JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O ON O.OutletId = C.OutletId;
 GO
 
--- vw_CloudReservations: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudReservations: The reservations entered since the last upload (Id above AppConfig.LastSyncedReservationId) as the
+-- scripts that replace them in the cloud Reservations, keyed by Id and outlet (as the sync's opening stocks are), with the
+-- journal's universal id.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudReservations]
 AS
-SELECT 0 AS [Id],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT R.Id AS [Id],
+       'DELETE FROM Reservations WHERE Id = ' + CAST(R.Id AS varchar) + ' AND OutletId = ' + CAST(O.OutletId AS varchar) + '; ' +
+       'INSERT INTO Reservations (Id, OutletId, JournalId, CheckIn, CheckOut, NoOfNights) VALUES (' + CAST(R.Id AS varchar) + ', ' + CAST(O.OutletId AS varchar) + ', ' +
+       ISNULL('''' + J.UniversalId + '''', 'NULL') + ', ' + ISNULL('''' + CONVERT(varchar, R.CheckIn, 120) + '''', 'NULL') + ', ' +
+       ISNULL('''' + CONVERT(varchar, R.CheckOut, 120) + '''', 'NULL') + ', ' + CAST(ISNULL(R.NoOfNights, 0) AS varchar) + ');' AS [UploadScript]
+FROM dbo.Reservations AS R
+LEFT OUTER JOIN dbo.Journals AS J ON J.JournalId = R.JournalId
+CROSS JOIN (SELECT TOP(1) OutletId, LastSyncedReservationId FROM dbo.AppConfig) AS O
+WHERE R.Id > ISNULL(O.LastSyncedReservationId, 0);
 GO
 
--- vw_CloudRooms: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudRooms: This outlet's rooms as the scripts that insert them into the cloud Rooms (the sync first deletes the
+-- outlet's rows), keyed by Id and outlet as the cloud Stores are.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudRooms]
 AS
-SELECT 0 AS [Id],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT R.Id AS [Id],
+       'INSERT INTO Rooms (Id, OutletId, RoomTypeId, Code, Description, StatusId, No, FloorId, UpdatedBy, UpdatedOn) VALUES (' +
+       CAST(R.Id AS varchar) + ', ' + CAST(O.OutletId AS varchar) + ', ' + CAST(R.RoomTypeId AS varchar) + ', ''' + REPLACE(R.Code, '''', '''''') + ''', ''' +
+       REPLACE(R.Description, '''', '''''') + ''', ' + CAST(R.StatusId AS varchar) + ', ' + CAST(R.No AS varchar) + ', ' + CAST(R.FloorId AS varchar) + ', ''' +
+       REPLACE(R.UpdatedBy, '''', '''''') + ''', ''' + CONVERT(varchar, R.UpdatedOn, 120) + ''');' AS [UploadScript]
+FROM dbo.Rooms AS R
+CROSS JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O;
 GO
 
--- vw_CloudStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudStocks: The stock movements entered since the last upload (StockId above AppConfig.LastSyncedStockId) as the
+-- scripts that replace them in the cloud Stocks, in the form of the sync's opening stocks (Id and outlet as key, the
+-- product's, staff's and journal's universal ids, quantity in less out, cost at the movement or else the product's).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudStocks]
 AS
-SELECT 0 AS [Id],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT S.StockId AS [Id],
+       'IF EXISTS (SELECT 1 FROM Stocks WHERE Id = ' + CAST(S.StockId AS varchar) + ' AND OutletId = ' + CAST(O.OutletId AS varchar) + ') ' +
+       'BEGIN DELETE FROM Stocks WHERE Id = ' + CAST(S.StockId AS varchar) + ' AND OutletId = ' + CAST(O.OutletId AS varchar) + '; END; ' +
+       'INSERT INTO Stocks (Id, OutletId, StoreId, TypeId, ProductId, Quantity, Cost, Price, StaffId, JournalId, Date) VALUES (' +
+       CAST(S.StockId AS varchar) + ', ' + CAST(O.OutletId AS varchar) + ', ' + CAST(S.StoreId AS varchar) + ', ' + CAST(S.TypeId AS varchar) + ', ''' +
+       REPLACE(P.UniversalId, '''', '''''') + ''', ' + CAST(S.StockIn - S.StockOut AS varchar) + ', ' + CAST(ISNULL(S.MarginCost, P.Cost) AS varchar) + ', ' +
+       CAST(S.Price AS varchar) + ', ''' + REPLACE(ISNULL(T.UniversalId, ''), '''', '''''') + ''', ' + ISNULL('''' + J.UniversalId + '''', 'NULL') + ', ''' +
+       FORMAT(S.EnteredOn, 'dd-MMM-yyyy HH:mm:ss.fff') + ''');' AS [UploadScript]
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = S.StaffId
+LEFT OUTER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+CROSS JOIN (SELECT TOP(1) OutletId, LastSyncedStockId FROM dbo.AppConfig) AS O
+WHERE S.StockId > ISNULL(O.LastSyncedStockId, 0);
 GO
 
--- vw_CloudTransactorBalances: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudTransactorBalances: Each transactor's balance on Receivables and Payables (accounts 2 and 3, credit less debit, as
+-- vw_TransactorAccounts) as the script that replaces this outlet's row of the cloud TransactorBalances (OutletId,
+-- TransactorId as the transactor's universal id, Balance); EnteredOn is its last journal on those accounts.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudTransactorBalances]
 AS
-SELECT 0 AS [LocalTransactorId],
-       CAST(0 AS datetime) AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+SELECT T.TransactorId AS [LocalTransactorId],
+       MAX(J.EnteredOn) AS [EnteredOn],
+       'DELETE FROM TransactorBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND TransactorId = ''' + REPLACE(T.UniversalId, '''', '''''') + '''; ' +
+       'INSERT INTO TransactorBalances (OutletId, TransactorId, Balance) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(T.UniversalId, '''', '''''') + ''', ' +
+       CAST(SUM(ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0)) AS varchar) + ');' AS [UploadScript]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON J.JournalId = L.JournalId
+INNER JOIN dbo.Transactors AS T ON T.TransactorId = J.TransactorId
+CROSS JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O
+WHERE L.AccountId IN (2, 3) AND T.UniversalId <> ''
+GROUP BY T.TransactorId, T.UniversalId, O.OutletId;
 GO
 
--- vw_CloudTranxUploadBatch: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CloudTranxUploadBatch: The newest 100 journals not yet synced (Journals.Synced; the sync sets it for the ids the cloud
+-- confirms): TypeId 0 is the script that replaces the journal in the cloud Journals with its payments (JournalPayments,
+-- refreshed by the sync just before) and its transactor's and staff's universal ids, TypeId 1 a script per service line
+-- (JournalServices); Id is the journal's universal id. Stock lines go up through vw_CloudStocks.
 -- rows read as ValbeVan.Objects.TransactionUploadBatchModel
 CREATE VIEW dbo.[vw_CloudTranxUploadBatch]
 AS
 SELECT 0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Id],
-       CAST('' AS varchar(250)) AS [UploadScript]
-WHERE 1 = 0;
+       J.UniversalId AS [Id],
+       'DELETE FROM JournalServices WHERE JournalId = ''' + J.UniversalId + '''; DELETE FROM Journals WHERE Id = ''' + J.UniversalId + '''; ' +
+       'INSERT INTO Journals (Id, TypeId, ReceiptNo, TransactorId, StaffId, Remarks, EnteredOn, EnteredBy, OutletId, Date, Amount, Cash, ' +
+       'BankAmount, CardAmount, CashAmount, ChequeAmount, CreditAmount, WebAmount) VALUES (''' + J.UniversalId + ''', ' + CAST(J.TypeId AS varchar) + ', ''' +
+       REPLACE(J.ReceiptNo, '''', '''''') + ''', ''' + REPLACE(ISNULL(T.UniversalId, ''), '''', '''''') + ''', ''' + REPLACE(ISNULL(F.UniversalId, ''), '''', '''''') + ''', ''' +
+       REPLACE(J.Remarks, '''', '''''') + ''', ''' + CONVERT(varchar, J.EnteredOn, 120) + ''', ''' + REPLACE(J.EnteredBy, '''', '''''') + ''', ' +
+       CAST(O.OutletId AS varchar) + ', ''' + CONVERT(varchar, J.[Date], 120) + ''', ' +
+       CAST(ISNULL(P.Cash + P.Cheque + P.Card + P.Credit + P.Bank + P.Web, 0) AS varchar) + ', ' +
+       CAST(ISNULL((SELECT SUM(Y.Cash) FROM dbo.Payments AS Y WHERE Y.JournalId = J.JournalId), 0) AS varchar) + ', ' +
+       CAST(ISNULL(P.Bank, 0) AS varchar) + ', ' + CAST(ISNULL(P.Card, 0) AS varchar) + ', ' + CAST(ISNULL(P.Cash, 0) AS varchar) + ', ' +
+       CAST(ISNULL(P.Cheque, 0) AS varchar) + ', ' + CAST(ISNULL(P.Credit, 0) AS varchar) + ', ' + CAST(ISNULL(P.Web, 0) AS varchar) + ');' AS [UploadScript]
+FROM dbo.Journals AS J
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS F ON F.TransactorId = J.StaffId
+LEFT OUTER JOIN dbo.JournalPayments AS P ON P.Id = J.JournalId
+CROSS JOIN (SELECT TOP(1) OutletId FROM dbo.AppConfig) AS O
+WHERE J.JournalId IN (SELECT TOP(100) X.JournalId FROM dbo.Journals AS X WHERE X.Synced = 0 AND X.UniversalId <> '' ORDER BY X.EnteredOn DESC)
+UNION ALL
+SELECT 1 AS [TypeId],
+       J.UniversalId AS [Id],
+       'INSERT INTO JournalServices (ServiceId, Cost, Price, JournalId, Tax, Quantity, Discount, Gross, Net, Profit, TotalCost) VALUES (''' +
+       REPLACE(ISNULL(V.UniversalId, ''), '''', '''''') + ''', ' + CAST(ISNULL(S.Cost, 0) AS varchar) + ', ' + CAST(ISNULL(S.Price, 0) AS varchar) + ', ''' +
+       J.UniversalId + ''', 0, ' + CAST(ISNULL(S.Quantity, 0) AS varchar) + ', ' +
+       CAST(ISNULL(S.Price * S.Quantity * S.PercentDiscount / 100, 0) AS varchar) + ', ' + CAST(ISNULL(S.Price * S.Quantity, 0) AS varchar) + ', ' +
+       CAST(ISNULL(S.Price * S.Quantity * (100 - ISNULL(S.PercentDiscount, 0)) / 100, 0) AS varchar) + ', ' +
+       CAST(ISNULL(S.Price * S.Quantity * (100 - ISNULL(S.PercentDiscount, 0)) / 100 - S.Cost * S.Quantity, 0) AS varchar) + ', ' +
+       CAST(ISNULL(S.Cost * S.Quantity, 0) AS varchar) + ');' AS [UploadScript]
+FROM dbo.JournalServices AS S
+INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+LEFT OUTER JOIN dbo.Services AS V ON V.ServiceId = S.ServiceId
+WHERE J.JournalId IN (SELECT TOP(100) X.JournalId FROM dbo.Journals AS X WHERE X.Synced = 0 AND X.UniversalId <> '' ORDER BY X.EnteredOn DESC);
 GO
 
 -- vw_Consultations: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Consultations and the tables its ...Id columns name; the rest are constants.
@@ -3236,13 +3344,14 @@ FROM dbo.Infractions AS B
 LEFT OUTER JOIN dbo.Users AS J5 ON J5.UserId = B.UserId;
 GO
 
--- vw_IntegratedOutlets: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_IntegratedOutlets: The outlets of the business (Outlets, which the cloud sync keeps), their id as text for the outlet
+-- filter of the customers list.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_IntegratedOutlets]
 AS
-SELECT CAST('' AS varchar(250)) AS [Id],
-       CAST('' AS varchar(250)) AS [Description]
-WHERE 1 = 0;
+SELECT CAST(B.[OutletId] AS varchar(250)) AS [Id],
+       B.[Description] AS [Description]
+FROM dbo.Outlets AS B;
 GO
 
 -- vw_InvoiceItemPicks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItemPicks and the tables its ...Id columns name; the rest are constants.
@@ -3384,40 +3493,45 @@ SELECT B.[StoreId] AS [StoreId],
 FROM dbo.Stores AS B;
 GO
 
--- vw_OnlineAttributeValues: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UserGroups and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineAttributeValues: The values of the product tags (CustomTagItems of the CustomTags of TypeId 0, CustomTagType
+-- Products), uploaded as the web store's attribute values of their tag.
 -- rows read as ValbeVan.Sync.Web.Models.AttributeValue
 CREATE VIEW dbo.[vw_OnlineAttributeValues]
 AS
 SELECT B.[Id] AS [Id],
-       0 AS [AttributeId],
-       B.[Description] AS [Description],
+       B.[TagId] AS [AttributeId],
+       ISNULL(B.[Description], '') AS [Description],
        B.[UniversalId] AS [UniversalId]
-FROM dbo.UserGroups AS B;
+FROM dbo.CustomTagItems AS B
+INNER JOIN dbo.CustomTags AS J1 ON J1.Id = B.TagId
+WHERE J1.TypeId = 0;
 GO
 
--- vw_OnlineAttributes: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UserGroups and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineAttributes: The product tags (CustomTags of TypeId 0, CustomTagType Products), uploaded as the web store's
+-- attributes; ControlType is 1 where the tag takes many values (Multi), else 0.
 -- rows read as ValbeVan.Sync.Web.Models.Attribute
 CREATE VIEW dbo.[vw_OnlineAttributes]
 AS
 SELECT B.[Id] AS [Id],
-       B.[Description] AS [Description],
-       0 AS [ControlType],
+       ISNULL(B.[Description], '') AS [Description],
+       CAST(ISNULL(B.[Multi], 0) AS int) AS [ControlType],
        B.[UniversalId] AS [UniversalId]
-FROM dbo.UserGroups AS B;
+FROM dbo.CustomTags AS B
+WHERE B.TypeId = 0;
 GO
 
--- vw_OnlineBrands: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Brands and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineBrands: Brands with their category's and manufacturer's universal ids and names, for the web store.
 -- rows read as ValbeVan.Sync.Web.Models.Brand
 CREATE VIEW dbo.[vw_OnlineBrands]
 AS
 SELECT B.[Id] AS [Id],
        B.[UniversalId] AS [UniversalId],
-       B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       B.[CategoryId] AS [CategoryId],
+       ISNULL(B.[Code], '') AS [Code],
+       ISNULL(B.[Description], '') AS [Description],
+       ISNULL(B.[CategoryId], 0) AS [CategoryId],
        J1.[UniversalId] AS [CategoryUId],
        J1.[Description] AS [Category],
-       B.[ManufacturerId] AS [ManufacturerId],
+       ISNULL(B.[ManufacturerId], 0) AS [ManufacturerId],
        J3.[UniversalId] AS [ManufacturerUId],
        J3.[Name] AS [Manufacturer]
 FROM dbo.Brands AS B
@@ -3425,7 +3539,7 @@ LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId;
 GO
 
--- vw_OnlineCategories: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Categories and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineCategories: Categories with their universal ids, for the web store.
 -- rows read as ValbeVan.Sync.Web.Models.Category
 CREATE VIEW dbo.[vw_OnlineCategories]
 AS
@@ -3435,7 +3549,7 @@ SELECT B.[CategoryId] AS [Id],
 FROM dbo.Categories AS B;
 GO
 
--- vw_OnlineManufacturers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Manufacturers and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineManufacturers: Manufacturers with their universal ids, for the web store.
 -- rows read as ValbeVan.Sync.Web.Models.Manufacturer
 CREATE VIEW dbo.[vw_OnlineManufacturers]
 AS
@@ -3445,29 +3559,38 @@ SELECT B.[ManufacturerId] AS [Id],
 FROM dbo.Manufacturers AS B;
 GO
 
--- vw_OnlinePrices: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PriceProfileItems and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlinePrices: The price of every online product (Products.Online) in every price profile (AllPriceProfileProducts,
+-- which SqlFactory fills from the profiles), with the profile's description, for the web store.
 -- rows read as ValbeVan.Sync.Web.Models.PriceItem
 CREATE VIEW dbo.[vw_OnlinePrices]
 AS
 SELECT B.[ProfileId] AS [ProfileId],
-       B.[Description] AS [Description],
+       ISNULL(J2.[Description], '') AS [Description],
        B.[ProductId] AS [ProductId],
        J1.[UniversalId] AS [ProductUId],
-       B.[Price] AS [Price]
-FROM dbo.PriceProfileItems AS B
-LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId;
+       ISNULL(B.[Price], CAST(0 AS money)) AS [Price]
+FROM dbo.AllPriceProfileProducts AS B
+INNER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+INNER JOIN dbo.PriceProfiles AS J2 ON J2.ProfileId = B.ProfileId
+WHERE J1.Online = 1;
 GO
 
--- vw_OnlineProductAttributes: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_OnlineProductAttributes: The tag values of every online product (ProductTags of the product tags, as
+-- vw_OnlineAttributeValues), uploaded as the web store's product-attribute links.
 -- rows read as ValbeVan.Sync.Web.Models.ProductAttribute
 CREATE VIEW dbo.[vw_OnlineProductAttributes]
 AS
-SELECT 0 AS [ProductId],
-       0 AS [AttributeId]
-WHERE 1 = 0;
+SELECT B.[ProductId] AS [ProductId],
+       B.[TagItemId] AS [AttributeId]
+FROM dbo.ProductTags AS B
+INNER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+INNER JOIN dbo.CustomTagItems AS J2 ON J2.Id = B.TagItemId
+INNER JOIN dbo.CustomTags AS J3 ON J3.Id = J2.TagId
+WHERE J1.Online = 1 AND J3.TypeId = 0;
 GO
 
--- vw_OnlineProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Products and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineProducts: The online products (Products.Online) with their brand, category and manufacturer, their stock
+-- (stock in less stock out in every store) and their code, description and generic name as search tags, for the web store.
 -- rows read as ValbeVan.Sync.Web.Models.Product
 CREATE VIEW dbo.[vw_OnlineProducts]
 AS
@@ -3478,7 +3601,7 @@ SELECT B.[ProductId] AS [Id],
        B.[GenericName] AS [GenericName],
        B.[BrandId] AS [BrandId],
        J4.[UniversalId] AS [BrandUId],
-       CAST('' AS varchar(250)) AS [BrandCode],
+       J4.[Code] AS [BrandCode],
        J4.[Description] AS [Brand],
        B.[CategoryId] AS [CategoryId],
        J2.[UniversalId] AS [CategoryUId],
@@ -3488,63 +3611,67 @@ SELECT B.[ProductId] AS [Id],
        J1.[Name] AS [Manufacturer],
        B.[Cost] AS [Cost],
        B.[Price] AS [Price],
-       0 AS [Quantity],
+       CAST(ISNULL(TS.[Quantity], 0) AS int) AS [Quantity],
        B.[Active] AS [Active],
        B.[Taxable] AS [Taxable],
        B.[Watched] AS [Watched],
-       CAST('' AS varchar(250)) AS [Tags]
+       B.[Code] + ' ' + B.[Description] + ' ' + B.[GenericName] AS [Tags]
 FROM dbo.Products AS B
 LEFT OUTER JOIN dbo.Manufacturers AS J1 ON J1.ManufacturerId = B.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = B.CategoryId
-LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId;
+LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Quantity FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId) AS TS
+WHERE B.Online = 1;
 GO
 
--- vw_OnlineWholesaleItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_OnlineWholesaleItems: The active wholesale items put online (WholeSales.Active and Online, as Products.cs
+-- GetNoneOnlineWS and SwitchOnlineWholeSaleItem read and set them) with their product's columns: Threshold is the
+-- wholesale quantity, CostPrice the product's cost, RetailPrice the item's retail price; Name is the full description.
 -- rows read as ValbeVan.Data.OnlineWholesaleItem
 CREATE VIEW dbo.[vw_OnlineWholesaleItems]
 AS
-SELECT B.[WholesaleItemId] AS [Id],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       B.[ProductId] AS [ProductId],
+SELECT B.[WholeSaleId] AS [Id],
+       B.[UniversalId] AS [UniversalId],
+       ISNULL(B.[ProductId], 0) AS [ProductId],
        J4.[UniversalId] AS [ProductUId],
-       CAST('' AS varchar(250)) AS [ProductCode],
-       B.[Code] AS [Code],
-       B.[Name] AS [Name],
-       B.[Description] AS [Description],
-       CAST(B.[Threshold] AS money) AS [Threshold],
-       B.[CostPrice] AS [CostPrice],
-       B.[Price] AS [Price],
-       ISNULL(J10.[RetailPrice], CAST(0 AS money)) AS [RetailPrice],
-       B.[Product] AS [Product],
+       J4.[Code] AS [ProductCode],
+       ISNULL(B.[Code], '') AS [Code],
+       ISNULL(NULLIF(B.[FullDescription], ''), ISNULL(B.[Description], '')) AS [Name],
+       ISNULL(B.[Description], '') AS [Description],
+       CAST(ISNULL(B.[Quantity], 0) AS money) AS [Threshold],
+       ISNULL(J4.[Cost], CAST(0 AS money)) AS [CostPrice],
+       ISNULL(B.[Price], CAST(0 AS money)) AS [Price],
+       ISNULL(B.[RetailPrice], CAST(0 AS money)) AS [RetailPrice],
+       J4.[Description] AS [Product],
        J4.[GenericName] AS [GenericName],
        J4.[Unit] AS [Unit],
        J4.[BrandId] AS [BrandId],
        J5.[UniversalId] AS [BrandUId],
-       CAST('' AS varchar(250)) AS [BrandCode],
+       J5.[Code] AS [BrandCode],
        J5.[Description] AS [Brand],
-       B.[ManufacturerId] AS [ManufacturerId],
+       ISNULL(J4.[ManufacturerId], 0) AS [ManufacturerId],
        J3.[UniversalId] AS [ManufacturerUId],
        J3.[Name] AS [Manufacturer],
-       B.[CategoryId] AS [CategoryId],
+       ISNULL(J4.[CategoryId], 0) AS [CategoryId],
        J1.[UniversalId] AS [CategoryUId],
        J1.[Description] AS [Category],
-       B.[DepartmentId] AS [DepartmentId],
+       ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
        J2.[UniversalId] AS [DepartmentUId],
        J2.[Description] AS [Department],
        ISNULL(J4.[RawMaterial], CAST(0 AS bit)) AS [RawMaterial],
-       B.[Taxable] AS [Taxable],
-       B.[Watched] AS [Watched],
-       B.[AllowFractions] AS [AllowFractions],
-       ISNULL(J4.[Online], CAST(0 AS bit)) AS [Online],
-       CAST(0 AS bit) AS [ProductOnline],
-       B.[Tags] AS [Tags]
-FROM dbo.WholesaleItems AS B
-LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
-LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
-LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId
+       ISNULL(J4.[Taxable], CAST(0 AS bit)) AS [Taxable],
+       ISNULL(J4.[Watched], CAST(0 AS bit)) AS [Watched],
+       ISNULL(J4.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
+       ISNULL(B.[Online], CAST(0 AS bit)) AS [Online],
+       ISNULL(J4.[Online], CAST(0 AS bit)) AS [ProductOnline],
+       ISNULL(B.[Code], '') + ' ' + ISNULL(B.[Description], '') + ' ' + ISNULL(J4.[Description], '') AS [Tags]
+FROM dbo.WholeSales AS B
 LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = J4.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = J4.ManufacturerId
 LEFT OUTER JOIN dbo.Brands AS J5 ON J5.Id = J4.BrandId
-LEFT OUTER JOIN dbo.WholeSales AS J10 ON J10.WholeSaleId = B.WholeSaleId;
+WHERE B.Active = 1 AND B.Online = 1;
 GO
 
 -- vw_OrderItems_: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OrderItems and the tables its ...Id columns name; the rest are constants.
@@ -3863,12 +3990,17 @@ SELECT B.[SalesAnalysisItemId] AS [Id],
 FROM dbo.SalesAnalysisItems AS B;
 GO
 
--- vw_StaleProfileIds: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_StaleProfileIds: The price profiles whose department, category, manufacturer or brand (ModeId, ProductSelectMode 1, 2,
+-- 3 and 5, with its CorrespondingId) no longer exists, as the merges leave them for GetCleanUpProfilesScript.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StaleProfileIds]
 AS
-SELECT 0 AS [ProfileId]
-WHERE 1 = 0;
+SELECT B.[ProfileId] AS [ProfileId]
+FROM dbo.PriceProfiles AS B
+WHERE (B.ModeId = 1 AND NOT EXISTS (SELECT * FROM dbo.Departments AS D WHERE D.DepartmentId = B.CorrespondingId))
+   OR (B.ModeId = 2 AND NOT EXISTS (SELECT * FROM dbo.Categories AS C WHERE C.CategoryId = B.CorrespondingId))
+   OR (B.ModeId = 3 AND NOT EXISTS (SELECT * FROM dbo.Manufacturers AS M WHERE M.ManufacturerId = B.CorrespondingId))
+   OR (B.ModeId = 5 AND NOT EXISTS (SELECT * FROM dbo.Brands AS R WHERE R.Id = B.CorrespondingId));
 GO
 
 -- vw_StockCountItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockCountItems and the tables its ...Id columns name; the rest are constants.
@@ -4122,7 +4254,7 @@ SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, C.Code
 FROM dbo.Customers AS C;
 GO
 
--- vw_ValbeVanGlobalProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ValbeVanGlobalProducts and the tables its ...Id columns name; the rest are constants.
+-- vw_ValbeVanGlobalProducts: The global product list (ValbeVanGlobalProducts, which GlobalProductsSqlGenerator merges in).
 -- rows read as ValbeVan.Data.ValbeVanGlobalProductView
 CREATE VIEW dbo.[vw_ValbeVanGlobalProducts]
 AS
@@ -4137,12 +4269,13 @@ SELECT B.[Id] AS [Id],
 FROM dbo.ValbeVanGlobalProducts AS B;
 GO
 
--- vw_ValidTransactorIds: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ValidTransactorIds: The transactors that carry a universal id, the key of their cloud rows (the sync uploads only these).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ValidTransactorIds]
 AS
-SELECT 0 AS [ValidId]
-WHERE 1 = 0;
+SELECT B.[TransactorId] AS [ValidId]
+FROM dbo.Transactors AS B
+WHERE B.UniversalId <> '';
 GO
 
 -- vw_WholesaleItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
@@ -4294,11 +4427,27 @@ CREATE PROCEDURE dbo.SetUniversalIds
 AS
 BEGIN
     SET NOCOUNT ON;
-    -- Gives products, transactors and accounts without one a universal id.
+    -- Gives every row the sync carries by universal id (the tables of the GetLocal...Id functions, and the account items,
+    -- brands, price levels, wholesale items and infractions SyncSqlGenerator sends) without one a universal id:
+    -- the outlet id and the local id, as SyncSqlGenerator.GetUniversalId writes them.
     DECLARE @outletid int = (SELECT TOP(1) OutletId FROM dbo.AppConfig);
     UPDATE dbo.Products SET UniversalId = dbo.GenerateUniversalId(ProductId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
     UPDATE dbo.Transactors SET UniversalId = dbo.GenerateUniversalId(TransactorId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
     UPDATE dbo.Accounts SET UniversalId = dbo.GenerateUniversalId(AccountId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.AccountItems SET UniversalId = dbo.GenerateUniversalId(ItemId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Departments SET UniversalId = dbo.GenerateUniversalId(DepartmentId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Categories SET UniversalId = dbo.GenerateUniversalId(CategoryId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Manufacturers SET UniversalId = dbo.GenerateUniversalId(ManufacturerId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Brands SET UniversalId = dbo.GenerateUniversalId(Id, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Designations SET UniversalId = dbo.GenerateUniversalId(DesignationId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Services SET UniversalId = dbo.GenerateUniversalId(ServiceId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.PriceProfiles SET UniversalId = dbo.GenerateUniversalId(ProfileId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Prices SET UniversalId = dbo.GenerateUniversalId(PriceId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.WholeSales SET UniversalId = dbo.GenerateUniversalId(WholeSaleId, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.CustomTags SET UniversalId = dbo.GenerateUniversalId(Id, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.CustomTagItems SET UniversalId = dbo.GenerateUniversalId(Id, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.UserGroups SET UniversalId = dbo.GenerateUniversalId(Id, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
+    UPDATE dbo.Infractions SET UniversalId = dbo.GenerateUniversalId(Id, @outletid) WHERE UniversalId IS NULL OR UniversalId = '';
     RETURN 0;
 END;
 GO

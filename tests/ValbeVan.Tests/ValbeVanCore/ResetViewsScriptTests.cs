@@ -94,5 +94,30 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Empty(missing);
         }
+
+        [Fact]
+        public void SetUniversalIds_FillsEveryTableAGetLocalIdFunctionReads()
+        {
+            var script = Parse(out _);
+            var functions = new Collector<CreateFunctionStatement>();
+            var procedures = new Collector<CreateProcedureStatement>();
+            script.Accept(functions);
+            script.Accept(procedures);
+
+            // The sync finds local rows by universal id through dbo.GetLocal...Id; a row without one is never found.
+            var read = new List<string>();
+            foreach (var function in functions.Items.Where(x => x.Name.BaseIdentifier.Value.StartsWith("GetLocal")))
+            {
+                var tables = new Collector<NamedTableReference>();
+                function.Accept(tables);
+                read.AddRange(tables.Items.Select(x => x.SchemaObject.BaseIdentifier.Value));
+            }
+            var updates = new Collector<UpdateSpecification>();
+            procedures.Items.Single(x => x.ProcedureReference.Name.BaseIdentifier.Value == "SetUniversalIds").Accept(updates);
+            var filled = updates.Items.Select(x => ((NamedTableReference)x.Target).SchemaObject.BaseIdentifier.Value);
+
+            Assert.NotEmpty(read);
+            Assert.Empty(read.Except(filled, StringComparer.OrdinalIgnoreCase));
+        }
     }
 }

@@ -3053,6 +3053,7 @@ GO
 -- confirms): TypeId 0 is the script that replaces the journal in the cloud Journals with its payments (JournalPayments,
 -- refreshed by the sync just before) and its transactor's and staff's universal ids, TypeId 1 a script per service line
 -- (JournalServices); Id is the journal's universal id. Stock lines go up through vw_CloudStocks.
+-- A service line's Tax is 0: JournalServices holds no tax (SqlGenerator's own journal upload sends 0 too).
 -- rows read as ValbeVan.Objects.TransactionUploadBatchModel
 CREATE VIEW dbo.[vw_CloudTranxUploadBatch]
 AS

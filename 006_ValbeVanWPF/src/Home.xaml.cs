@@ -292,7 +292,7 @@ namespace ValbeVan.WPF
         /// </summary>
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            ((UserControl)iFrame.Children[0]).Height = ActualHeight;
+            if (iFrame.Children.Count > 0) ((UserControl)iFrame.Children[0]).Height = ActualHeight;
         }
 
         /// <summary>

@@ -8,11 +8,12 @@ namespace ValbeVan.Common.Enums
         All = -1,
         Proforma,
         PreSales,
-        StockCount,
         Summary,
         Retail = PreSales,
         Sales = Proforma,
         SalesInvoice = Proforma,
-        Invoice = PreSales
+        Invoice = PreSales,
+        // the invoices Check Sales - Recount counts: the proforma sales ProformaDialog saves
+        StockCount = Proforma
     }
 }

@@ -12,10 +12,11 @@ namespace ValbeVan.Common.Enums
         Sold,
         Sent,
         Delivered,
-        Completed,
-        Served,
+        Served = 7,
         Proforma,
         OnHold = 10,
-        Pending = Processed
+        Pending = Processed,
+        // a proforma sale once saved (ProformaDialog), as the recount's invoice picker lists them
+        Completed = Delivered
     }
 }

@@ -48,7 +48,8 @@ namespace ValbeVan.Entities
         // a user's UserId is its staff member's StaffId (Staff.User)
         public int StaffId => UserId;
 
-        public string UserRoleString { get => RoleString; set => RoleString = value; }
+        // like CloudUserModel: the group's roles when a group is attached, else the user's own
+        public string UserRoleString { get => UserGroup?.RoleString ?? RoleString; set => RoleString = value; }
 
         [Column]
         public string Username { get; set; }
@@ -61,7 +62,11 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Transactor", ThisKey = "UserId", OtherKey = "TransactorId", IsForeignKey = true)]
         public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
 
-        public bool HasRole(Roles role) => IsAdmin || (!string.IsNullOrEmpty(RoleString) && RoleString.Split(',').Contains(((int)role).ToString()));
+        private EntityRef<UserGroup> _UserGroup;
+        [Association(Name = "UserGroup_User", Storage = "_UserGroup", ThisKey = "GroupId", OtherKey = "Id", IsForeignKey = true)]
+        public UserGroup UserGroup { get => _UserGroup.Entity; set => _UserGroup.Entity = value; }
+
+        public bool HasRole(Roles role) => IsAdmin || (!string.IsNullOrEmpty(UserRoleString) && UserRoleString.Split(',').Contains(((int)role).ToString()));
 
         public string GetUniversalId() => Transactor.UniversalId;
     }

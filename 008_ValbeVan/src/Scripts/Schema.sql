@@ -1672,6 +1672,13 @@ CREATE TABLE [dbo].[Outlets] (
     CONSTRAINT [PK_Outlets] PRIMARY KEY ([OutletId])
 )
 GO
+-- Shared.ConnectionOk accepts a database only when it holds an offices table; no code reads its rows.
+CREATE TABLE [dbo].[Offices] (
+    [OfficeId] INT IDENTITY(1,1) NOT NULL,
+    [Description] VARCHAR(50) NOT NULL CONSTRAINT [DF_Offices_Description] DEFAULT (''),
+    CONSTRAINT [PK_Offices] PRIMARY KEY ([OfficeId])
+)
+GO
 
 CREATE TABLE [dbo].[Users] (
     [UserId] INT NOT NULL,
@@ -2460,6 +2467,8 @@ CREATE TABLE [dbo].[InvoiceItems] (
     [Quantity] FLOAT NULL CONSTRAINT [DF_InvoiceItems_Quantity] DEFAULT (0),
     [StockValue] FLOAT NULL CONSTRAINT [DF_InvoiceItems_StockValue] DEFAULT (0),
     [WholeSaleId] INT NULL,
+    -- the quantity the recount (Stocks.Save of InvoiceItemView) counted; NULL until counted
+    [Counted] FLOAT NULL,
     CONSTRAINT [PK_InvoiceItems] PRIMARY KEY ([ItemId])
 )
 GO
@@ -2685,6 +2694,9 @@ CREATE TABLE [dbo].[BankDeposits] (
     [EnteredBy] NVARCHAR(MAX) NULL,
     [Remarks] NVARCHAR(MAX) NULL,
     [IsAuto] BIT NULL,
+    -- Shared.LockBankDeposit and ReleaseBankDeposits: who holds a deposit for a payment, and till when
+    [LockedTill] DATETIME NULL,
+    [LockedById] INT NULL,
     CONSTRAINT [PK_BankDeposits] PRIMARY KEY ([Id])
 )
 GO
@@ -3052,6 +3064,23 @@ INSERT INTO [dbo].[Transactors] ([TransactorId], [FirstName], [LastName], [FullN
 SET IDENTITY_INSERT [dbo].[Transactors] OFF
 GO
 INSERT INTO [dbo].[Customers] ([CustomerId], [TransactorId], [Active], [FullName]) VALUES (0, 0, 1, 'Cash Customer')
+GO
+-- The first login (LoginDialog, Shared.UserIsValid): user admin, the staff and transactor Admin (7, a user's
+-- UserId is its StaffId), active at any outlet (OutletId 0); password 'admin' in PasswordModel's plain form
+-- (Shared.EncodeSHA256 of it), to be changed under Change Password
+INSERT INTO [dbo].[Staffs] ([StaffId], [Active], [Disengaged], [OutletId]) VALUES (7, 1, 0, 0)
+GO
+INSERT INTO [dbo].[Users] ([UserId], [Username], [Password], [Active], [OpenTill], [RoleString]) VALUES (7, 'admin', 'dSPGKr23Yoxana2Pl9jYxcBA7eNlNeUxqKN0i2yufgA=', 1, 0, '')
+GO
+-- Point of sale 1 and store 1, 'Default' by admin, as the data migration's scripts (StoreGenerator,
+-- CashAccountGenerator) expect; the store sells, so MainWindow's CheckStore takes it as the one sales store
+SET IDENTITY_INSERT [dbo].[PointOfSales] ON
+INSERT INTO [dbo].[PointOfSales] ([PointOfSaleId], [Description], [UpdatedBy]) VALUES (1, 'Default', 'admin')
+SET IDENTITY_INSERT [dbo].[PointOfSales] OFF
+GO
+SET IDENTITY_INSERT [dbo].[Stores] ON
+INSERT INTO [dbo].[Stores] ([StoreId], [Name], [Active], [AllowSales], [IsControlled], [OutletId], [UpdatedBy]) VALUES (1, 'Default', 1, 1, 0, 0, 'admin')
+SET IDENTITY_INSERT [dbo].[Stores] OFF
 GO
 -- Attendance group 0 (Defaults.AttendanceGroups.None)
 SET IDENTITY_INSERT [dbo].[AttendanceGroups] ON

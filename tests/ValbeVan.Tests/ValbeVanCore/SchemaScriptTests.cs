@@ -35,6 +35,46 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
         }
 
+        // Each seeded row of the script: its table and its values by column.
+        internal class InsertCollector : TSqlFragmentVisitor
+        {
+            public readonly List<(string Table, Dictionary<string, string> Values)> Rows = new List<(string, Dictionary<string, string>)>();
+
+            public override void Visit(InsertStatement node)
+            {
+                var spec = node.InsertSpecification;
+                var columns = spec.Columns.Select(x => x.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+                foreach (var row in ((ValuesInsertSource)spec.InsertSource).RowValues)
+                    Rows.Add((((NamedTableReference)spec.Target).SchemaObject.BaseIdentifier.Value,
+                        columns.Select((c, i) => (c, ((Literal)row.ColumnValues[i]).Value)).ToDictionary(x => x.c, x => x.Value, StringComparer.OrdinalIgnoreCase)));
+            }
+        }
+
+        [Fact]
+        public void Schema_NewDatabase_PassesConnectionOkAndHoldsTheFirstLoginAndStore()
+        {
+            var tables = new CreateTableCollector();
+            var seeds = new InsertCollector();
+            var script = ParseSchema(out _);
+            script.Accept(tables);
+            script.Accept(seeds);
+
+            // the tables Shared.ConnectionOk asks for
+            Assert.All(new[] { "appconfig", "journals", "ledgers", "stocks", "stores", "offices" }, x => Assert.True(tables.Tables.ContainsKey(x), x));
+            Assert.Empty(seeds.Rows.SelectMany(r => r.Values.Keys.Where(c => !tables.Tables[r.Table].Contains(c)).Select(c => r.Table + "." + c)));
+
+            // Shared.UserIsValid: the user by name, its password through the program's own hashing, its active staff at any outlet
+            var admin = seeds.Rows.Single(x => x.Table == "Users" && x.Values["Username"] == "admin").Values;
+            var staff = seeds.Rows.Single(x => x.Table == "Staffs" && x.Values["StaffId"] == admin["UserId"]).Values;
+            Assert.True(new ValbeVan.Common.PasswordModel(admin["Password"], 0, DateTime.Now, new HashService()).IsValid("admin"));
+            Assert.Equal(("1", "1", "0", "0"), (admin["Active"], staff["Active"], staff["Disengaged"], staff["OutletId"]));
+            Assert.Contains(seeds.Rows, x => x.Table == "Transactors" && x.Values["TransactorId"] == admin["UserId"]);
+
+            // CheckStore takes the one store that sells (Shared.GetStores(true))
+            var store = seeds.Rows.Single(x => x.Table == "Stores").Values;
+            Assert.Equal(("1", "Default", "1", "1"), (store["StoreId"], store["Name"], store["Active"], store["AllowSales"]));
+        }
+
         [Fact]
         public void Schema_ParsesWithoutErrors()
         {

@@ -65,5 +65,18 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.False(stored.HasRole(Roles.TableManagement));
             Assert.True(stored.HasRole(Roles.CanSellPOS));
         }
+
+        [Fact]
+        public void User_InAGroup_HasTheGroupsRoles()
+        {
+            // UserDialog attaches a group (GroupId); the group's RoleString then stands for the user's own, as in CloudUserModel
+            var user = new User { UserId = 8, Username = "ben", RoleString = ((int)Roles.CanSellPOS).ToString(), GroupId = 2,
+                UserGroup = new UserGroup { Id = 2, RoleString = $"{(int)Roles.ReprintReceipt},{(int)Roles.TableManagement}" } };
+
+            Assert.True(user.HasRole(Roles.TableManagement));
+            Assert.False(user.HasRole(Roles.CanSellPOS));
+            // Home's role menu (MenuProvider) reads the same string
+            Assert.Equal(user.UserGroup.RoleString, user.UserRoleString);
+        }
     }
 }

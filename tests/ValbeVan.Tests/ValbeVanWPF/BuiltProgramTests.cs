@@ -72,5 +72,15 @@ namespace ValbeVan.Tests.ValbeVanWPF
 
             Assert.Equal(global::ValbeVan.Shared.AutoVersion, version.ToString());
         }
+
+        [Fact]
+        public void BuiltProgram_ShipsTmpAndKeepsItsSettingsWhereTheStartRecoveryLooks()
+        {
+            // Shared.ClearTemp and the receipt documents write to tmp beside the program
+            Assert.True(Directory.Exists(Path.Combine(ProgramFolder, "tmp")));
+            // .NET keeps the user settings under LocalApplicationData\<company>, the folder MainWindow's recovery deletes
+            var company = System.Diagnostics.FileVersionInfo.GetVersionInfo(Path.Combine(ProgramFolder, "ValbeVan.WPF.exe")).CompanyName;
+            Assert.Contains("LocalApplicationData) + @\"\\" + company + "\"", File.ReadAllText(Path.Combine(Root, "006_ValbeVanWPF", "src", "MainWindow.xaml.cs")));
+        }
     }
 }

@@ -457,6 +457,12 @@ namespace ValbeVan
                     sum.Main = items.Where(x => mids.Contains(x.ManufacturerId)).Sum(x => x.Net);
                     sum.Rest = total - sum.Main;
                     break;
+                case ProductSelectMode.SelectedProducts:
+                    var keys = (promo.SelectIds ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    var pids = db.Products.Where(x => keys.Contains(x.UniversalId)).Select(x => x.ProductId).ToList();
+                    sum.Main = items.Where(x => x.Type == CartItemType.Product && pids.Contains(x.Id)).Sum(x => x.Net);
+                    sum.Rest = total - sum.Main;
+                    break;
             }
             //Now proceed
             var sb = new StringBuilder();

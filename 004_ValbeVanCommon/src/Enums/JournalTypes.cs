@@ -60,7 +60,7 @@ namespace ValbeVan.Common.Enums
         Final = 49,
         UpdateLedger = 50,
         Expensing = 51,
-        Receipt = 52,
+        Receipt = Deposit,
         Payment = 53,
         TaxPayment = 54,
         InvoicePayment = 55,

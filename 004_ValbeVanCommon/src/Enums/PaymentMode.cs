@@ -23,7 +23,7 @@ namespace ValbeVan.Common.Enums
         Mpesa = 15,
         Deposit = Bank,
         PosDeposit = Card,
-        Account = 18,
+        Account = Credit,
         AutoBank = Web,
         InsuranceCover = 20,
         cash = Cash,

@@ -13,8 +13,8 @@ namespace ValbeVan.Common.Enums
         Sent,
         Delivered,
         Completed,
-        Served,
-        Proforma,
+        Served = Delivered,
+        Proforma = Delivered,
         OnHold = 10,
         Pending = Processed
     }

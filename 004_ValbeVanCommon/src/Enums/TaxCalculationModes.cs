@@ -8,10 +8,14 @@ namespace ValbeVan.Common.Enums
         None,
         PriceInclussive,
         PriceExclussive,
-        Normal,
-        AfterDiscount,
-        IncludedOutright,
-        ExcludedByDefault,
-        Inclusive = PriceInclussive
+        /// <summary>
+        /// The carts' names: Normal and ExcludedByDefault take the tax out of a price that holds
+        /// it; Inclusive, AfterDiscount and IncludedOutright add it on top of the price.
+        /// </summary>
+        Normal = PriceInclussive,
+        AfterDiscount = PriceExclussive,
+        IncludedOutright = PriceExclussive,
+        ExcludedByDefault = PriceInclussive,
+        Inclusive = PriceExclussive
     }
 }

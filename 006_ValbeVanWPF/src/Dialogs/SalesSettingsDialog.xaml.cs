@@ -48,6 +48,7 @@ namespace ValbeVan.WPF.Dialogs
 
             this.txtProfileRounding.Text = _model.ProfilePriceRounding.ToString("N0");
             this.txtTransferMarkup.Text = _model.TransferMarkup.ToString("N0");
+            // The tax modes are listed in TaxCalculationModes order, so the index is the stored mode.
             this.cmbTaxMode.SelectedIndex = _model.TaxCalculationMode;
             this.txtTaxRate.Text = _model.TaxRate.ToString("N2");
             this.txtInterestRate.Text = _model.InterestRate.ToString("N2");

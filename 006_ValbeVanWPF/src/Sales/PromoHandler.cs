@@ -35,6 +35,9 @@ namespace ValbeVan.WPF.Sales
                 case ProductSelectMode.Manufacturer:
                     main = items.Where(x => promo.SelectIds.Contains(x.ManufacturerId)).Sum(x => x.Net);
                     break;
+                case ProductSelectMode.SelectedProducts:
+                    main = items.Where(x => x.Type == CartItemType.Product && promo.SelectIds.Contains(x.Id)).Sum(x => x.Net);
+                    break;
                 default:
                     return cart;
             }

@@ -31,7 +31,7 @@ namespace ValbeVan.Repository
             db.ExecuteCommand("DELETE FROM Suppliers WHERE SupplierId = " + model.SupplierId);
             
             //generate sync row
-            Shared.SyncGenerator.Generate(model, SyncFunctions.Delete);
+            Shared.SyncGenerator.Generate(model, SyncFunctions.Remote);
         }
 
         /// <summary>

@@ -3018,7 +3018,14 @@ INSERT INTO [dbo].[JournalTypes] ([TypeId], [Description]) VALUES (0, 'ProductPu
     (22, 'RoomDowngrade'),
     (23, 'PrepaidExpenses'),
     (24, 'AssetPurchase'),
-    (25, 'Depreciation')
+    (25, 'Depreciation'),
+    (50, 'UpdateLedger'),
+    (51, 'Expensing'),
+    (53, 'Payment'),
+    (54, 'TaxPayment'),
+    (55, 'InvoicePayment'),
+    (56, 'GeneralPaymentJournal'),
+    (57, 'StockReturn')
 SET IDENTITY_INSERT [dbo].[JournalTypes] OFF
 GO
 -- Fixed accounts, ids as Defaults.Accounts (custom accounts follow from 21)

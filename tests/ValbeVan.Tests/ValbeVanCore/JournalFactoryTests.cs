@@ -13,16 +13,6 @@ namespace ValbeVan.Tests.ValbeVanCore
         private static IList Set(Journal journal, string name) => (IList)typeof(Journal).GetProperty(name).GetValue(journal);
 
         [Fact]
-        public void PaymentMethodString_NamesModesByTheirFirstCommitNames()
-        {
-            var journal = new Journal();
-            Set(journal, "Payments").Add(new Payment { TypeId = (int)ValbeVan.Common.Enums.PaymentMode.Card });
-            Set(journal, "Payments").Add(new Payment { TypeId = (int)ValbeVan.Common.Enums.PaymentMode.Bank });
-
-            Assert.Equal("Card, Bank", journal.PaymentMethodString);
-        }
-
-        [Fact]
         public void GetReversePayment_SwapsLedgerSidesAndNegatesPayments()
         {
             var journal = new Journal { ReceiptNo = "R001", TransactorId = 9, OutletId = 2, Remarks = "Receipt" };

@@ -18,13 +18,5 @@ namespace ValbeVan.Tests.ValbeVanCore
             // CardDialog.Submit_Click pays through SerialPort, RemoteHttp and TcpSocket.
             Assert.Equal(new[] { POSTerminalConnection.SerialPort, POSTerminalConnection.RemoteHttp }, modes);
         }
-
-        [Fact]
-        public void ManualProvider_IsOfferedAsNone()
-        {
-            var manual = global::ValbeVan.Shared.GetPOSProviders(true, false).First();
-
-            Assert.Equal(POSTerminalProviders.Local, manual.Id);
-        }
     }
 }

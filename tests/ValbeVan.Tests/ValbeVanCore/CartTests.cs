@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using ValbeVan.Common.Enums;
+using ValbeVan.Entities;
+using Xunit;
+
+namespace ValbeVan.Tests.ValbeVanCore
+{
+    public class CartTests
+    {
+        // As the till builds it (006 Common.GetCart, Sales Index): the mode and rate come from
+        // the stored sales settings.
+        private static Cart Sale(AppConfig config, decimal price)
+        {
+            var mode = (TaxCalculationModes)config.TaxCalculationMode;
+            var cart = new Cart(1, 0, new User(), new PointOfSale(), DateTime.Now, mode, config.TaxRate, false);
+            cart.AddItem(new CartItem(5, "Item", 1, price, false, 50, 1, 10, 10, false, true, false, mode, config.TaxRate, CartItemType.Product, 0, 0, 0),
+                Enumerable.Empty<Price>(), false, false, NegativeStockType.NegativeForAll);
+            return cart;
+        }
+
+        [Fact]
+        public void TotalWithTax_FollowsTheStoredTaxSetting()
+        {
+            // SalesSettingsDialog stores the index of its None / Inclusive / Exclusive choice.
+            var exclusive = Sale(new AppConfig { TaxCalculationMode = 2, TaxRate = 10 }, 100);
+            var inclusive = Sale(new AppConfig { TaxCalculationMode = 1, TaxRate = 10 }, 110);
+
+            Assert.Equal(10m, exclusive.TotalTax);
+            Assert.Equal(110m, exclusive.TotalWithTax);
+            Assert.Equal(110m, exclusive.Items.Single().TotalWithTax);
+            Assert.Equal(10m, Math.Round(inclusive.TotalTax, 2));
+            Assert.Equal(110m, inclusive.TotalWithTax);
+        }
+    }
+}

@@ -12,8 +12,8 @@ namespace ValbeVan.Common.Enums
         Sold,
         Sent,
         Delivered,
-        Served = 7,
-        Proforma,
+        Served = Delivered,
+        Proforma = Delivered,
         OnHold = 10,
         Pending = Processed,
         // a proforma sale once saved (ProformaDialog), as the recount's invoice picker lists them

@@ -26,7 +26,15 @@ namespace ValbeVan.Entities
 
         public IEnumerable<ProductionStock> Inputs => ProductionStocks.Where(x => !x.IsOutput);
 
-        public global::System.Collections.Generic.List<ValbeVan.Entities.ProductionItem> Items { get; set; }
+        /// <summary>
+        /// The production's lines as ProductionStocks rows: setting them adds one row per item, so
+        /// Save(Production) inserts them with the production.
+        /// </summary>
+        public global::System.Collections.Generic.List<ValbeVan.Entities.ProductionItem> Items
+        {
+            get => ProductionStocks.Select(x => new ProductionItem { Id = x.Id, ProductId = x.ProductId, Cost = x.Cost, Quantity = x.Quantity, IsOutput = x.IsOutput }).ToList();
+            set => ProductionStocks.AddRange(value.Select(x => new ProductionStock { ProductId = x.ProductId, Cost = x.Cost, Quantity = x.Quantity, IsOutput = x.IsOutput }));
+        }
 
         [Column]
         public int ProductionId { get; set; }

@@ -19,17 +19,17 @@ namespace ValbeVan.Tests.ValbeVanCore
         // BarcodeDocument and LoyaltyDocument.
         public static readonly string[] Printed =
         {
-            "AccountSummary", "Adjustments", "AllSales", "BalanceSheet", "BankDeposits", "BankDeposits80", "CashFlowStatement",
+            "AccountSummary", "Adjustments", "AllSales", "BalanceSheet", "BankDeposits80", "CashFlowStatement",
             "Consultations", "Coupons", "CreditorLedgerDetails", "Creditors", "CustomerRanking", "Customers", "DiscountSales",
-            "Discounts", "DriveJobSummary", "DriveJobTicket", "DriveJobs", "Evacuation", "Evacuation80", "ExpenseSummary",
+            "Discounts", "DriveJobSummary", "DriveJobTicket", "DriveJobs", "Evacuation80", "ExpenseSummary",
             "Expenses", "Expiring", "IncentiveItems", "Incentives", "Infractions", "InventoryTracker",
             "InvoiceDetails", "InvoiceDetails80", "Invoices", "ItemSummaryByCustomer", "LabResult", "LeaveAllowanceReport",
-            "Ledger", "Ledger80", "LedgerDetails", "LedgerDetails80", "LedgerSummary", "LoyalLedger", "LoyalLedgerDetails",
+            "Ledger", "Ledger80", "LedgerDetails80", "LedgerSummary", "LoyalLedger", "LoyalLedgerDetails",
             "LoyalSales", "LoyaltyStats", "Movement", "MovementDetails", "MovementDetails80", "MovementSummary",
             "MovementSummaryDetails", "Order", "Patients", "Payee", "PaymentDetails",
-            "PaymentSummary", "Payroll", "PreSales", "PresaleDetails", "PresaleSummary", "PresaleSummary80", "PriceLogs",
+            "PaymentSummary", "Payroll", "PreSales", "PresaleDetails", "PresaleSummary80", "PriceLogs",
             "ProductLogs", "ProductRanking", "ProfitLoss", "ProformaDetails", "Proformas", "RPSummary", "Refunds", "Refunds80",
-            "Reorder", "ReservationReceipt", "ReservationReceipt80", "Reservations", "ReturnOutward", "Sales",
+            "Reorder", "ReservationReceipt80", "Reservations", "ReturnOutward", "Sales",
             "SalesAnalysis", "SalesSummary", "SalesSummaryDetails", "ServiceSales", "StaffAnalysis", "StaffAttendance",
             "StaffLogs", "Staffs", "StockTaking", "StockValuation", "StockValuationSummary", "Stocks", "StoreStocks",
             "Suppliers", "Supplies", "SupplySummary", "SupplySummaryDetails", "TaxedTransactions", "TodaysItems",

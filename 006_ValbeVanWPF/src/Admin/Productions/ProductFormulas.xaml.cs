@@ -1,4 +1,5 @@
 using ValbeVan.Entities;
+using ValbeVan.WPF.Admin.Products;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,10 @@ using System.Windows.Input;
 namespace ValbeVan.WPF.Admin.Productions
 {
     /// <summary>
-    /// Interaction logic for ProductFormulas.xaml: the formulas of Products.GetProductFormulas;
+    /// Interaction logic for ProductFormulas.xaml: the formulas of Products.GetProductFormulas.
+    /// Add gives a product without a formula (GetNoneFormulas) one with the quantity it yields,
+    /// Edit Quantity changes that quantity (GetProductFormula, Save(ProductFormula)), Add Material
+    /// adds a material as the product details' formula tab does (Save(ProductFormulaMaterial)),
     /// Delete removes a formula with its materials (DeleteFormula).
     /// </summary>
     public partial class ProductFormulas : UserControl
@@ -55,6 +59,83 @@ namespace ValbeVan.WPF.Admin.Productions
         private void lmRefresh_Click(object sender, RoutedEventArgs e)
         {
             RefreshList();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var diag = new ServiceProductDialog(_rep.GetNoneFormulas()) { Title = "New Formula" };
+                diag.ShowDialog();
+                if (diag.DialogResult.GetValueOrDefault())
+                {
+                    // Formula rows share the product's id.
+                    var product = diag.ServiceProduct;
+                    _rep.Save(new ProductFormula { Id = product.ProductId, ProductId = product.ProductId, Quantity = product.Quantity });
+                    RefreshList();
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void lmEdit_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    var formula = _rep.GetProductFormula(((ProductFormulaView)lst.SelectedItem).Id);
+                    var diag = new ProductionQuantityDialog(_rep.GetProduct(formula.ProductId), formula.Quantity);
+                    diag.ShowDialog();
+                    if (diag.DialogResult.GetValueOrDefault())
+                    {
+                        // Save replaces the formula's materials with the model's, so they are carried over.
+                        var model = new ProductFormula { Id = formula.Id, ProductId = formula.ProductId, Quantity = diag.Quantity };
+                        model.ProductFormulaMaterials.AddRange(formula.ProductFormulaMaterials.Select(x => new ProductFormulaMaterial
+                        {
+                            MaterialId = x.MaterialId,
+                            Description = x.Description,
+                            FormulaId = x.FormulaId,
+                            ProductFormulaId = x.ProductFormulaId,
+                            ProductId = x.ProductId,
+                            Quantity = x.Quantity
+                        }));
+                        _rep.Save(model);
+                        RefreshList();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert("Item could not be updated, " + ex.Message);
+            }
+        }
+
+        private void lmAddMaterial_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    var formula = (ProductFormulaView)lst.SelectedItem;
+                    var diag = new ServiceProductDialog(_rep.GetProductViews().Where(x => x.ProductId != formula.Id));
+                    diag.ShowDialog();
+                    if (diag.DialogResult.GetValueOrDefault())
+                    {
+                        var material = diag.FormularProduct;
+                        material.FormulaId = formula.Id;
+                        _rep.Save(material);
+                        RefreshList();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void lmDelete_Click(object sender, RoutedEventArgs e)

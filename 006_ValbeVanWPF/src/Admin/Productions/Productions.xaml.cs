@@ -1,20 +1,27 @@
 using ValbeVan.Common.Enums;
+using ValbeVan.Entities;
+using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 
 namespace ValbeVan.WPF.Admin.Productions
 {
     /// <summary>
     /// Interaction logic for Productions.xaml: the recent core productions of
-    /// Stocks.GetRecentProductions; Start, Cancel and Delete call the repository's own steps.
+    /// Stocks.GetRecentProductions. New Production builds one from a product's formula as the
+    /// front desk's kitchen request does (ProductionQuantityDialog, ProductionModel.ToProduction,
+    /// Save); Start, Finalize (the quantities made of each output), Cancel and Delete call the
+    /// repository's own steps.
     /// </summary>
     public partial class Productions : UserControl
     {
         private readonly Repository.Stocks _rep = new Repository.Stocks();
+        protected List<ValbeVan.Entities.Production> _models;
 
         protected List<ValbeVan.Entities.Production> Models
         {
@@ -36,7 +43,8 @@ namespace ValbeVan.WPF.Admin.Productions
         {
             try
             {
-                Models = _rep.GetRecentProductions(ProductionType.Core).OrderByDescending(x => x.Date).ToList();
+                _models = _rep.GetRecentProductions(ProductionType.Core).OrderByDescending(x => x.Date).ToList();
+                Models = _models;
             }
             catch (Exception ex)
             {
@@ -45,6 +53,92 @@ namespace ValbeVan.WPF.Admin.Productions
         }
 
         private ValbeVan.Entities.Production Selected => lst.SelectedIndex >= 0 ? (ValbeVan.Entities.Production)lst.SelectedItem : null;
+
+        private void txtQ_KeyUp(object sender, KeyEventArgs e)
+        {
+            Models = _models.Where(x => (x.BatchNo + " " + x.Description).ToLower().Contains(txtQ.Text.ToLower())).ToList();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var diag = new AddItemsDialog(_rep.GetProductForProduction());
+                diag.ShowDialog();
+                if (diag.DialogResult.GetValueOrDefault() && diag.SelectedItems.Any())
+                {
+                    var product = _rep.GetProduct(diag.SelectedItems.First().Id);
+                    if (product.ProductFormula == null)
+                        throw new InvalidOperationException("Please setup raw materials for this product to continue");
+
+                    var formula = new ProductFormulaModel(product.ProductFormula);
+                    var qtyDiag = new ProductionQuantityDialog(product, formula.Quantity);
+                    qtyDiag.ShowDialog();
+                    if (!qtyDiag.DialogResult.GetValueOrDefault()) return;
+                    formula.SetQuantity(qtyDiag.Quantity);
+
+                    // The formula's materials are the inputs; the product at the chosen quantity is the output.
+                    var production = new ProductionModel()
+                    {
+                        BatchNo = Shared.GenerateCode(),
+                        Status = ProductionStatus.Initiated,
+                        Type = ProductionType.Core,
+                        Date = Shared.Now,
+                        Description = $"PRODUCTION OF {product.Description}".ToUpper(),
+                        Inputs = formula.Items.Select(x => new ProductionItem()
+                        {
+                            ProductId = x.MaterialId,
+                            Cost = x.Cost,
+                            Description = x.Description,
+                            Quantity = x.Quantity,
+                            IsOutput = false,
+                            Unit = x.Unit
+                        }).ToList(),
+                        Outputs = new List<ProductionItem>()
+                        {
+                            new ProductionItem()
+                            {
+                                ProductId = product.ProductId,
+                                Cost = product.Cost,
+                                Description = product.Description,
+                                Quantity = formula.Quantity,
+                                IsOutput = true,
+                                Unit = product.Unit
+                            }
+                        }
+                    }.ToProduction();
+                    _rep.Save(production);
+                    RefreshList();
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void lmFinalize_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (Selected == null) return;
+                // Each output's quantity made, asked with its planned quantity.
+                var stocks = new List<ProductionItem>();
+                foreach (var output in _rep.GetProduction(Selected.Id).ProductionStocks.Where(x => x.IsOutput))
+                {
+                    var diag = new ProductionQuantityDialog(_rep.GetProduct(output.ProductId), output.Quantity);
+                    diag.ShowDialog();
+                    if (!diag.DialogResult.GetValueOrDefault()) return;
+                    stocks.Add(new ProductionItem { Id = output.Id, ProductId = output.ProductId, Quantity = diag.Quantity, IsOutput = true });
+                }
+                _rep.FinalizeProduction(Selected.Id, App.AppSettings.Store.Id, stocks, App.CurrentUser);
+                RefreshList();
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
 
         private void lmRefresh_Click(object sender, RoutedEventArgs e)
         {
@@ -101,7 +195,7 @@ namespace ValbeVan.WPF.Admin.Productions
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 60;
+            lst.Height = ActualHeight - 108;
         }
     }
 }

@@ -11,7 +11,9 @@ namespace ValbeVan.WPF.HR.Payroll
 {
     /// <summary>
     /// Interaction logic for Staffs.xaml: the payroll staffs of the user's outlet
-    /// (Payrolls.GetPayrollStaffs); Remove takes a staff off the payroll (Payrolls.Delete).
+    /// (Payrolls.GetPayrollStaffs). Add puts a staff on the payroll and Edit changes one's bank,
+    /// shift and salary premiums, both through PayrollStaffDialog and Payrolls.Save(PayrollStaff);
+    /// Remove takes a staff off the payroll (Payrolls.Delete).
     /// </summary>
     public partial class Staffs : UserControl
     {
@@ -55,6 +57,45 @@ namespace ValbeVan.WPF.HR.Payroll
         private void lmRefresh_Click(object sender, RoutedEventArgs e)
         {
             RefreshList();
+        }
+
+        private void btnAdd_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var diag = new PayrollStaffDialog(_rep);
+                diag.ShowDialog();
+                if (diag.DialogResult.GetValueOrDefault())
+                {
+                    _rep.Save(diag.Model);
+                    RefreshList();
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
+
+        private void lmEdit_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    var diag = new PayrollStaffDialog(_rep, (PayrollStaff)lst.SelectedItem);
+                    diag.ShowDialog();
+                    if (diag.DialogResult.GetValueOrDefault())
+                    {
+                        _rep.Save(diag.Model);
+                        RefreshList();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert("Item could not be updated, " + ex.Message);
+            }
         }
 
         private void lmDelete_Click(object sender, RoutedEventArgs e)

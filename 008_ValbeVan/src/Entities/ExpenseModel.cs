@@ -32,12 +32,12 @@ namespace ValbeVan.Entities
                     Date = journal.Payments.First().Date
                 };
 
-            // ItemId and ExpenseId both take the expense id; AccountItem must be loaded.
+            // ItemId is the line's expense item, which Account.Save writes back; AccountItem must be loaded.
             Items = journal.Expenses.Select(x => new Expense
             {
                 Cost = x.Cost,
                 Description = x.AccountItem.Description,
-                ItemId = x.ExpenseId,
+                ItemId = x.ItemId,
                 ExpenseId = x.ExpenseId,
                 Quantity = x.Quantity
             }).ToList();

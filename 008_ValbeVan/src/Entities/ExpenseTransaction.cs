@@ -4,10 +4,14 @@ using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
 {
-    [Table(Name = "dbo.ExpenseTransactions")]
+    /// <summary>
+    /// An expense journal with the total of its lines (vw_ExpenseTransactions); the id is the
+    /// journal's.
+    /// </summary>
+    [Table(Name = "dbo.vw_ExpenseTransactions")]
     public class ExpenseTransaction
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(IsPrimaryKey = true)]
         public int ExpenseTransactionId { get; set; }
 
         [Column]
@@ -15,5 +19,17 @@ namespace ValbeVan.Entities
 
         [Column]
         public DateTime EnteredOn { get; set; }
+
+        [Column]
+        public string ReceiptNo { get; set; }
+
+        [Column]
+        public string Remarks { get; set; }
+
+        [Column]
+        public string EnteredBy { get; set; }
+
+        [Column]
+        public decimal Amount { get; set; }
     }
 }

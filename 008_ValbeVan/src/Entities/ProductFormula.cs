@@ -17,11 +17,12 @@ namespace ValbeVan.Entities
         public double Quantity { get; set; }
 
         private EntityRef<Product> _Product;
-        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        // A formula's Id is its product's id (DatabaseScripts' merge rule, Product.ProductFormula).
+        [Association(Storage = "_Product", ThisKey = "Id", OtherKey = "ProductId", IsForeignKey = true)]
         public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
 
         private EntitySet<ProductFormulaMaterial> _ProductFormulaMaterials = new EntitySet<ProductFormulaMaterial>();
-        [Association(Storage = "_ProductFormulaMaterials", ThisKey = "Id", OtherKey = "ProductFormulaId")]
+        [Association(Storage = "_ProductFormulaMaterials", ThisKey = "Id", OtherKey = "FormulaId")]
         public EntitySet<ProductFormulaMaterial> ProductFormulaMaterials { get => _ProductFormulaMaterials; set => _ProductFormulaMaterials.Assign(value); }
     }
 }

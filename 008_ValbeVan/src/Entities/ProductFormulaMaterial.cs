@@ -13,7 +13,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
-        [Column]
+        // A line is one material (a product) of one formula; Products.Delete(ProductFormulaMaterial) deletes by both.
+        [Column(IsPrimaryKey = true)]
         public int FormulaId { get; set; }
 
         [Column]
@@ -26,11 +27,11 @@ namespace ValbeVan.Entities
         public double Quantity { get; set; }
 
         private EntityRef<Product> _Product;
-        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
+        [Association(Storage = "_Product", ThisKey = "MaterialId", OtherKey = "ProductId", IsForeignKey = true)]
         public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
 
         private EntityRef<ProductFormula> _ProductFormula;
-        [Association(Storage = "_ProductFormula", ThisKey = "ProductFormulaId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_ProductFormula", ThisKey = "FormulaId", OtherKey = "Id", IsForeignKey = true)]
         public ProductFormula ProductFormula { get => _ProductFormula.Entity; set => _ProductFormula.Entity = value; }
     }
 }

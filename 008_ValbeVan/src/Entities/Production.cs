@@ -21,8 +21,9 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
+        // Empty until FinalizeProduction ends it; GetRecentProductions reads it.
         [Column]
-        public DateTime EndDate { get; set; }
+        public DateTime? EndDate { get; set; }
 
         public IEnumerable<ProductionStock> Inputs => ProductionStocks.Where(x => !x.IsOutput);
 

@@ -77,6 +77,9 @@ namespace ValbeVan.Repository
                         sb.AppendLine($"   VALUES (@journalid, {item.ItemId}, {item.Cost}, {item.Quantity});");
                     }
                     sb.AppendLine("   ");
+                    // The new total is recomputed from the reinserted lines as the sum of cost ×
+                    // quantity, before the payments and ledgers take it. For example, 2 × 50 + 1 × 30 = 130.
+                    sb.AppendLine("   SELECT @newtotal = SUM(Cost * Quantity) from expenses where JournalId = @journalid;");
                     sb.AppendLine("   UPDATE Payments SET Amount = (-1 * @newtotal) WHERE JournalId = @journalId;");
                     sb.AppendLine("   UPDATE Payments SET Cash = (-1 * @newtotal) WHERE JournalId = @journalId AND Cash > 0;");
                     sb.AppendLine("   DELETE FROM JournalPayments WHERE Id = @journalId;");
@@ -92,9 +95,6 @@ namespace ValbeVan.Repository
                     sb.AppendLine("   ");
                     sb.AppendLine("   END");
                     sb.AppendLine("   ");
-                    // The new total is recomputed from the reinserted lines as the sum of cost ×
-                    // quantity. For example, 2 × 50 + 1 × 30 = 130.
-                    sb.AppendLine("   SELECT @newtotal = SUM(Cost * Quantity) from expenses where JournalId = @journalid;");
                     // Only the non-zero side of each ledger line is changed, so each line keeps
                     // its credit or debit role.
                     sb.AppendLine("   UPDATE Ledgers SET Credit = @newtotal WHERE Credit > 0 AND JournalId = @journalid;");

@@ -880,6 +880,8 @@ IF OBJECT_ID(N'dbo.[vw_PaymentSchedules]', N'V') IS NOT NULL DROP VIEW dbo.[vw_P
 
 IF OBJECT_ID(N'dbo.[vw_TransactorAccounts]', N'V') IS NOT NULL DROP VIEW dbo.[vw_TransactorAccounts];
 
+IF OBJECT_ID(N'dbo.[vw_ExpenseTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ExpenseTransactions];
+
 IF OBJECT_ID(N'dbo.[vw_Expenses]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Expenses];
 
 IF OBJECT_ID(N'dbo.[vw_Supplies]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Supplies];
@@ -1054,6 +1056,22 @@ FROM dbo.Expenses AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+GO
+
+-- vw_ExpenseTransactions: Each expense journal (Account.Save(ExpenseModel) and Evacuate write TypeId Expenses, 6) with the
+-- total of its Expenses lines (cost times quantity, as that Save recomputes it).
+-- rows read as ExpenseTransaction
+CREATE VIEW dbo.[vw_ExpenseTransactions]
+AS
+SELECT J.[JournalId] AS [ExpenseTransactionId],
+       J.[Date] AS [Date],
+       J.[EnteredOn] AS [EnteredOn],
+       J.[ReceiptNo] AS [ReceiptNo],
+       J.[Remarks] AS [Remarks],
+       J.[EnteredBy] AS [EnteredBy],
+       ISNULL((SELECT SUM(E.[Cost] * E.[Quantity]) FROM dbo.Expenses AS E WHERE E.JournalId = J.JournalId), 0) AS [Amount]
+FROM dbo.Journals AS J
+WHERE J.[TypeId] = 6; -- JournalTypes.Expenses
 GO
 
 -- vw_TransactorAccounts: Each transactor with its totals on Receivables (2) and Payables (3); balance credit less debit.
@@ -1630,6 +1648,7 @@ OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks A
 GO
 
 -- vw_ProductFormulas: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
+-- A formula's Id is its product's id (Products.Save(ProductFormulaMaterial), GetNoneFormulas).
 -- rows read as ProductFormulaView
 CREATE VIEW dbo.[vw_ProductFormulas]
 AS
@@ -1658,7 +1677,7 @@ SELECT B.[Id] AS [Id],
        CAST('' AS varchar(250)) AS [UniversalId],
        CAST('' AS varchar(250)) AS [Tags]
 FROM dbo.ProductFormulas AS B
-LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.Id
 LEFT OUTER JOIN dbo.Manufacturers AS J2 ON J2.ManufacturerId = J1.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId;
 GO

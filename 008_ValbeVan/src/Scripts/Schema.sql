@@ -1238,11 +1238,11 @@ GO
 CREATE TABLE [dbo].[ProductFormulaMaterials] (
     [MaterialId] INT NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
-    [FormulaId] INT NULL CONSTRAINT [DF_ProductFormulaMaterials_FormulaId] DEFAULT (0),
+    [FormulaId] INT NOT NULL CONSTRAINT [DF_ProductFormulaMaterials_FormulaId] DEFAULT (0),
     [ProductFormulaId] INT NULL CONSTRAINT [DF_ProductFormulaMaterials_ProductFormulaId] DEFAULT (0),
     [ProductId] INT NULL CONSTRAINT [DF_ProductFormulaMaterials_ProductId] DEFAULT (0),
     [Quantity] FLOAT NULL CONSTRAINT [DF_ProductFormulaMaterials_Quantity] DEFAULT (0),
-    CONSTRAINT [PK_ProductFormulaMaterials] PRIMARY KEY ([MaterialId])
+    CONSTRAINT [PK_ProductFormulaMaterials] PRIMARY KEY ([FormulaId], [MaterialId])
 )
 GO
 
@@ -2260,14 +2260,6 @@ CREATE TABLE [dbo].[DiscountTransactions] (
     [Transactor] NVARCHAR(MAX) NULL,
     [Type] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_DiscountTransactions] PRIMARY KEY ([DiscountTransactionId])
-)
-GO
-
-CREATE TABLE [dbo].[ExpenseTransactions] (
-    [ExpenseTransactionId] INT IDENTITY(1,1) NOT NULL,
-    [Date] DATETIME NULL CONSTRAINT [DF_ExpenseTransactions_Date] DEFAULT (GETDATE()),
-    [EnteredOn] DATETIME NULL CONSTRAINT [DF_ExpenseTransactions_EnteredOn] DEFAULT (GETDATE()),
-    CONSTRAINT [PK_ExpenseTransactions] PRIMARY KEY ([ExpenseTransactionId])
 )
 GO
 

@@ -88,19 +88,17 @@ namespace ValbeVan.WPF.Admin.Productions
                 if (lst.SelectedIndex >= 0)
                 {
                     var formula = _rep.GetProductFormula(((ProductFormulaView)lst.SelectedItem).Id);
-                    var diag = new ProductionQuantityDialog(_rep.GetProduct(formula.ProductId), formula.Quantity);
+                    var diag = new ProductionQuantityDialog(_rep.GetProduct(formula.Id), formula.Quantity);
                     diag.ShowDialog();
                     if (diag.DialogResult.GetValueOrDefault())
                     {
                         // Save replaces the formula's materials with the model's, so they are carried over.
-                        var model = new ProductFormula { Id = formula.Id, ProductId = formula.ProductId, Quantity = diag.Quantity };
+                        var model = new ProductFormula { Id = formula.Id, ProductId = formula.Id, Quantity = diag.Quantity };
                         model.ProductFormulaMaterials.AddRange(formula.ProductFormulaMaterials.Select(x => new ProductFormulaMaterial
                         {
                             MaterialId = x.MaterialId,
                             Description = x.Description,
                             FormulaId = x.FormulaId,
-                            ProductFormulaId = x.ProductFormulaId,
-                            ProductId = x.ProductId,
                             Quantity = x.Quantity
                         }));
                         _rep.Save(model);

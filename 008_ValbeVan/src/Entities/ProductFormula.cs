@@ -17,9 +17,21 @@ namespace ValbeVan.Entities
         public double Quantity { get; set; }
 
         private EntityRef<Product> _Product;
-        // A formula's Id is its product's id (DatabaseScripts' merge rule, Product.ProductFormula).
+        /// <summary>
+        /// A formula's Id is its product's id (DatabaseScripts' merge rule, Product.ProductFormula):
+        /// setting the product, as Products.Save(ProductFormulaMaterial) gives a product its first
+        /// formula, writes that id as the formula's Id and ProductId.
+        /// </summary>
         [Association(Storage = "_Product", ThisKey = "Id", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                _Product.Entity = value;
+                if (value != null) Id = ProductId = value.ProductId;
+            }
+        }
 
         private EntitySet<ProductFormulaMaterial> _ProductFormulaMaterials = new EntitySet<ProductFormulaMaterial>();
         [Association(Storage = "_ProductFormulaMaterials", ThisKey = "Id", OtherKey = "FormulaId")]

@@ -1648,7 +1648,6 @@ OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks A
 GO
 
 -- vw_ProductFormulas: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
--- A formula's Id is its product's id (Products.Save(ProductFormulaMaterial), GetNoneFormulas).
 -- rows read as ProductFormulaView
 CREATE VIEW dbo.[vw_ProductFormulas]
 AS
@@ -1677,7 +1676,7 @@ SELECT B.[Id] AS [Id],
        CAST('' AS varchar(250)) AS [UniversalId],
        CAST('' AS varchar(250)) AS [Tags]
 FROM dbo.ProductFormulas AS B
-LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.Id
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
 LEFT OUTER JOIN dbo.Manufacturers AS J2 ON J2.ManufacturerId = J1.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId;
 GO

@@ -17,11 +17,24 @@ namespace ValbeVan.Entities
         public double Quantity { get; set; }
 
         private EntityRef<Product> _Product;
-        [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        /// <summary>
+        /// A formula's Id is its product's id (DatabaseScripts' merge rule, Product.ProductFormula):
+        /// setting the product, as Products.Save(ProductFormulaMaterial) gives a product its first
+        /// formula, writes that id as the formula's Id and ProductId.
+        /// </summary>
+        [Association(Storage = "_Product", ThisKey = "Id", OtherKey = "ProductId", IsForeignKey = true)]
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                _Product.Entity = value;
+                if (value != null) Id = ProductId = value.ProductId;
+            }
+        }
 
         private EntitySet<ProductFormulaMaterial> _ProductFormulaMaterials = new EntitySet<ProductFormulaMaterial>();
-        [Association(Storage = "_ProductFormulaMaterials", ThisKey = "Id", OtherKey = "ProductFormulaId")]
+        [Association(Storage = "_ProductFormulaMaterials", ThisKey = "Id", OtherKey = "FormulaId")]
         public EntitySet<ProductFormulaMaterial> ProductFormulaMaterials { get => _ProductFormulaMaterials; set => _ProductFormulaMaterials.Assign(value); }
     }
 }

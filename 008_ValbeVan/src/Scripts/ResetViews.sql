@@ -1278,35 +1278,43 @@ LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
 GO
 
--- vw_LocationProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_LocationProducts: The stock of each product in each store (its Stocks rows: stock in less stock out) at each of
+-- its locations in that store (ProductLocations, Locations), LocationId NULL where it has none there; the product's
+-- cost and price; Tags the words a search finds (code, description, location, groups and custom tag items).
 -- rows read as LocationProduct
 CREATE VIEW dbo.[vw_LocationProducts]
 AS
-SELECT B.[ProductId] AS [ProductId],
-       B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       J4.[Unit] AS [Unit],
-       B.[ManufacturerId] AS [ManufacturerId],
-       J3.[Name] AS [Manufacturer],
-       B.[CategoryId] AS [CategoryId],
-       J1.[Description] AS [Category],
-       B.[DepartmentId] AS [DepartmentId],
-       J2.[Description] AS [Department],
+SELECT P.[ProductId] AS [ProductId],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       P.[Unit] AS [Unit],
+       P.[ManufacturerId] AS [ManufacturerId],
+       ISNULL(J3.[Name], '') AS [Manufacturer],
+       P.[CategoryId] AS [CategoryId],
+       ISNULL(J1.[Description], '') AS [Category],
+       ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
+       ISNULL(J2.[Description], '') AS [Department],
        CAST(B.[Quantity] AS float) AS [Quantity],
-       B.[CostPrice] AS [CostPrice],
-       B.[Price] AS [Price],
+       P.[Cost] AS [CostPrice],
+       P.[Price] AS [Price],
        B.[StoreId] AS [StoreId],
-       J7.[Name] AS [Store],
-       B.[Tags] AS [Tags],
-       CAST('' AS varchar(250)) AS [Location],
-       CAST(NULL AS int) AS [LocationId]
-FROM dbo.WholesaleItems AS B
-LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
+       ISNULL(J7.[Name], '') AS [Store],
+       CONCAT(P.[Code], ' ', P.[Description], ' ', L.[Description], ' ', J1.[Description], ' ', J2.[Description], ' ', J3.[Name],
+              (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
+               WHERE PT.ProductId = P.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags],
+       L.[Description] AS [Location],
+       L.[LocationId] AS [LocationId]
+FROM (SELECT S.[ProductId], S.[StoreId], SUM(S.[StockIn] - S.[StockOut]) AS [Quantity]
+      FROM dbo.Stocks AS S
+      GROUP BY S.[ProductId], S.[StoreId]) AS B
+INNER JOIN dbo.Products AS P ON P.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
-LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId
-LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId
-LEFT OUTER JOIN dbo.Stocks AS J6 ON J6.StockId = B.StockId
-LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = J6.StoreId;
+LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = P.ManufacturerId
+LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = B.StoreId
+LEFT OUTER JOIN (SELECT PL.[ProductId], LO.[LocationId], LO.[StoreId], LO.[Description]
+                 FROM dbo.ProductLocations AS PL INNER JOIN dbo.Locations AS LO ON LO.LocationId = PL.LocationId) AS L
+    ON L.ProductId = B.ProductId AND L.StoreId = B.StoreId;
 GO
 
 -- vw_PresaleTransactions: the transactions (RPTTransactions) that have Presales rows, with the preseller those rows name.
@@ -1408,7 +1416,8 @@ LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
 GO
 
 -- vw_OutletStocks: The stock of each outlet (OutletStocks, whose ProductId holds the product's universal id, as
--- Stocks.4.cs joins it) with the product's columns; Margin is the category's, Profit the price less the cost.
+-- Stocks.4.cs joins it) with the product's columns; Margin is the category's, Profit the price less the cost; the
+-- last supplier and Validity (days since the last stock date) as vw_Products; Tags the words a search finds.
 -- rows read as OutletStockView
 CREATE VIEW dbo.[vw_OutletStocks]
 AS
@@ -1435,18 +1444,24 @@ SELECT J1.[Description] AS [Outlet],
        P.[Price] AS [Price],
        ISNULL(J2.[Margin], CAST(0 AS money)) AS [Margin],
        P.[Price] - P.[Cost] AS [Profit],
-       0 AS [Validity], -- no table holds a validity
+       ISNULL(DATEDIFF(DAY, J6.[Date], GETDATE()), 0) AS [Validity],
        CAST(0 AS float) AS [QtyInOrder], -- no table holds quantities on order
-       0 AS [LastSupplierId],
-       CAST('' AS varchar(250)) AS [LastSupplier], -- no table names the last supplier
-       P.[Code] + ' ' + P.[Description] AS [Tags]
+       ISNULL(J7.[SupplierId], 0) AS [LastSupplierId],
+       ISNULL(J9.[FullName], J8.[Name]) AS [LastSupplier],
+       CONCAT(P.[Code], ' ', P.[Description], ' ', P.[GenericName], ' ', J2.[Description], ' ', J3.[Description], ' ', J5.[Name], ' ', J4.[Description],
+              (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
+               WHERE PT.ProductId = P.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags]
 FROM dbo.OutletStocks AS B
 LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OutletId
-LEFT OUTER JOIN dbo.Products AS P ON P.UniversalId = CAST(B.ProductId AS varchar(20))
+LEFT OUTER JOIN dbo.Products AS P ON P.UniversalId = B.ProductId
 LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
 LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = P.BrandId
-LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = P.ManufacturerId;
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = P.ManufacturerId
+LEFT OUTER JOIN dbo.ProductLastDates AS J6 ON J6.Id = P.ProductId
+LEFT OUTER JOIN dbo.ProductLastSuppliers AS J7 ON J7.ProductId = P.ProductId
+LEFT OUTER JOIN dbo.Suppliers AS J8 ON J8.SupplierId = J7.SupplierId
+LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J8.TransactorId;
 GO
 
 -- vw_CashAudits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from CashAudits and the tables its ...Id columns name; the rest are constants.
@@ -1629,7 +1644,9 @@ LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId
 OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS;
 GO
 
--- vw_ProductFormulas: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
+-- vw_ProductFormulas: Each formula (ProductFormulas, whose Id is the product's) with its product's columns; CostPrice
+-- is what its materials cost for one unit (ProductFormulaMaterials of the formula: quantity per unit, as
+-- Stocks.GetPackPreview uses it, times each material's cost), Price the product's price.
 -- rows read as ProductFormulaView
 CREATE VIEW dbo.[vw_ProductFormulas]
 AS
@@ -1637,30 +1654,34 @@ SELECT B.[Id] AS [Id],
        J1.[Code] AS [Code],
        J1.[Description] AS [Description],
        B.[Quantity] AS [Quantity],
-       CAST(0 AS money) AS [CostPrice],
+       CAST(ISNULL(MC.[Cost], 0) AS money) AS [CostPrice],
        ISNULL(J1.[Markup], CAST(0 AS money)) AS [Markup],
-       CAST(0 AS money) AS [Price],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
        J1.[Unit] AS [Unit],
        ISNULL(J1.[ManufacturerId], 0) AS [ManufacturerId],
        J2.[Name] AS [Manufacturer],
        ISNULL(J1.[CategoryId], 0) AS [CategoryId],
        J3.[Description] AS [Category],
        ISNULL(J3.[DepartmentId], 0) AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [Department],
+       J4.[Description] AS [Department],
        ISNULL(J1.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
        J1.[GenericName] AS [GenericName],
        ISNULL(J1.[ReorderLevel], 0) AS [ReorderLevel],
        ISNULL(J1.[OrderQuantity], 0) AS [OrderQuantity],
-       CAST(0 AS bit) AS [Active],
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [Active],
        ISNULL(J1.[Taxable], CAST(0 AS bit)) AS [Taxable],
        ISNULL(J1.[Watched], CAST(0 AS bit)) AS [Watched],
        ISNULL(J1.[Online], CAST(0 AS bit)) AS [Online],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       CAST('' AS varchar(250)) AS [Tags]
+       J1.[UniversalId] AS [UniversalId],
+       CONCAT(J1.[Code], ' ', J1.[Description], ' ', J1.[GenericName], ' ', J3.[Description], ' ', J4.[Description], ' ', J2.[Name]) AS [Tags]
 FROM dbo.ProductFormulas AS B
 LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
 LEFT OUTER JOIN dbo.Manufacturers AS J2 ON J2.ManufacturerId = J1.ManufacturerId
-LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId;
+LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J4 ON J4.DepartmentId = J3.DepartmentId
+OUTER APPLY (SELECT SUM(M.Quantity * MP.Cost) AS [Cost]
+             FROM dbo.ProductFormulaMaterials AS M INNER JOIN dbo.Products AS MP ON MP.ProductId = M.MaterialId
+             WHERE M.FormulaId = B.Id) AS MC;
 GO
 
 -- vw_Accounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Accounts and the tables its ...Id columns name; the rest are constants.
@@ -1752,16 +1773,18 @@ LEFT OUTER JOIN dbo.Manufacturers AS J4 ON J4.ManufacturerId = J3.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J5 ON J5.CategoryId = J3.CategoryId;
 GO
 
--- vw_LastPriceDates: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LastPriceDates and the tables its ...Id columns name; the rest are constants.
+-- vw_LastPriceDates: The products whose price changed at another outlet and is not yet seen: LastPriceDates rows,
+-- whose Id holds the product's universal id (SyncSqlGenerator writes it), with the product's code, description and price.
 -- rows read as LastPriceDateView
 CREATE VIEW dbo.[vw_LastPriceDates]
 AS
 SELECT CAST(B.[Id] AS varchar(250)) AS [Id],
-       CAST('' AS varchar(250)) AS [Code],
-       CAST('' AS varchar(250)) AS [Description],
-       CAST(0 AS money) AS [Price],
-       0 AS [ProductId]
-FROM dbo.LastPriceDates AS B;
+       J1.[Code] AS [Code],
+       J1.[Description] AS [Description],
+       J1.[Price] AS [Price],
+       J1.[ProductId] AS [ProductId]
+FROM dbo.LastPriceDates AS B
+INNER JOIN dbo.Products AS J1 ON J1.UniversalId = CAST(B.[Id] AS varchar(20));
 GO
 
 -- vw_Attendance: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Staffs and the tables its ...Id columns name; the rest are constants.
@@ -2793,36 +2816,82 @@ LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
 LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId;
 GO
 
--- vw_CachedProductStatsThisOutlet: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CachedProductStatsThisOutlet: The demand and profit statistics of each product at this outlet (CachedProductStats
+-- of AppConfig's outlet, as SqlFactory.GetUpdateProductConsumptionScript caches them). Rate is the daily rate,
+-- StartDate the first day of the Days counted. Impact (CumulativeCategory) ranks by the running profit share:
+-- the products making the first 80% of profit are High, the next 15% Medium, the rest Low Performing, '-' without
+-- profit; Demand (DemandDaysCategory) is Stable on two days in three with demand or more, Moderate on one in
+-- three, else Unstable, '-' without demand: the code names these levels (Shared.GetProductImpactOptions,
+-- GetProductDemandOptions) but no table gives their bounds, so these are the view's.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CachedProductStatsThisOutlet]
 AS
-SELECT 0 AS [ProductId],
-       CAST('' AS varchar(250)) AS [ProductUId],
-       CAST(0 AS float) AS [Rate],
-       CAST(0 AS datetime) AS [StartDate],
-       0 AS [Days],
-       CAST(0 AS float) AS [DailyRate]
-WHERE 1 = 0;
+SELECT ISNULL(P.[ProductId], 0) AS [ProductId],
+       B.[ProductUId] AS [ProductUId],
+       ISNULL(B.[DailyRate], 0) AS [Rate],
+       DATEADD(DAY, -ISNULL(B.[Days], 0), B.[Date]) AS [StartDate],
+       ISNULL(B.[Days], 0) AS [Days],
+       ISNULL(B.[DailyRate], 0) AS [DailyRate],
+       B.[Date] AS [Date],
+       B.[OutletId] AS [OutletId],
+       CAST(CASE WHEN ISNULL(B.[TotalProfit], 0) <= 0 THEN '-'
+                 WHEN B.[AccumulatedPercentageProfit] <= 80 THEN 'High Performing'
+                 WHEN B.[AccumulatedPercentageProfit] <= 95 THEN 'Medium Performing'
+                 ELSE 'Low Performing' END AS varchar(20)) AS [CumulativeCategory],
+       CAST(CASE WHEN ISNULL(B.[Days], 0) <= 0 OR ISNULL(B.[DemandDays], 0) <= 0 THEN '-'
+                 WHEN B.[DemandDays] * 3 >= B.[Days] * 2 THEN 'Stable'
+                 WHEN B.[DemandDays] * 3 >= B.[Days] THEN 'Moderate'
+                 ELSE 'Unstable' END AS varchar(20)) AS [DemandDaysCategory],
+       ISNULL(B.[DemandDays], 0) AS [DemandDays],
+       ISNULL(B.[TotalDemand], 0) AS [TotalDemand],
+       ISNULL(B.[MaxDemand], 0) AS [MaxDemand],
+       ISNULL(B.[MeanDemand], 0) AS [MeanDemand],
+       ISNULL(B.[PercentageProfit], 0) AS [PercentageProfit],
+       CAST(CASE WHEN B.[Days] > 0 THEN 100.0 * ISNULL(B.[DemandDays], 0) / B.[Days] ELSE 0 END AS float) AS [DemandDaysPercent]
+FROM dbo.CachedProductStats AS B
+LEFT OUTER JOIN dbo.Products AS P ON P.UniversalId = B.ProductUId
+WHERE B.[OutletId] IN (SELECT TOP(1) C.OutletId FROM dbo.AppConfig AS C);
 GO
 
--- vw_CachedProductUniStats: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_CachedProductUniStats: The statistics of each product over every outlet (CachedProductStats of all outlets):
+-- the outlets' daily rates, demand and profit added up, the longest period counted, PercentageProfit the product's
+-- share of all profit; Impact and Demand ranked with the bounds of vw_CachedProductStatsThisOutlet.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CachedProductUniStats]
 AS
-SELECT CAST('' AS varchar(250)) AS [ProductUId],
-       CAST(0 AS float) AS [Rate],
-       CAST(0 AS datetime) AS [StartDate],
-       CAST('' AS varchar(250)) AS [CumulativeCategory],
-       CAST('' AS varchar(250)) AS [DemandDaysCategory],
-       0 AS [Days],
-       0 AS [DemandDays],
-       CAST(0 AS float) AS [TotalDemand],
-       CAST(0 AS float) AS [MaxDemand],
-       CAST(0 AS float) AS [MeanDemand],
-       CAST(0 AS float) AS [PercentageProfit],
-       CAST(0 AS float) AS [DemandDaysPercent]
-WHERE 1 = 0;
+SELECT U.[ProductUId] AS [ProductUId],
+       U.[Rate] AS [Rate],
+       U.[StartDate] AS [StartDate],
+       CAST(CASE WHEN U.[TotalProfit] <= 0 THEN '-'
+                 WHEN U.[AccumulatedPercentageProfit] <= 80 THEN 'High Performing'
+                 WHEN U.[AccumulatedPercentageProfit] <= 95 THEN 'Medium Performing'
+                 ELSE 'Low Performing' END AS varchar(20)) AS [CumulativeCategory],
+       CAST(CASE WHEN U.[Days] <= 0 OR U.[DemandDays] <= 0 THEN '-'
+                 WHEN U.[DemandDays] * 3 >= U.[Days] * 2 THEN 'Stable'
+                 WHEN U.[DemandDays] * 3 >= U.[Days] THEN 'Moderate'
+                 ELSE 'Unstable' END AS varchar(20)) AS [DemandDaysCategory],
+       U.[Days] AS [Days],
+       U.[DemandDays] AS [DemandDays],
+       U.[TotalDemand] AS [TotalDemand],
+       U.[MaxDemand] AS [MaxDemand],
+       U.[MeanDemand] AS [MeanDemand],
+       U.[PercentageProfit] AS [PercentageProfit],
+       CAST(CASE WHEN U.[Days] > 0 THEN 100.0 * U.[DemandDays] / U.[Days] ELSE 0 END AS float) AS [DemandDaysPercent]
+FROM (SELECT T.*,
+             SUM(T.[PercentageProfit]) OVER (ORDER BY T.[PercentageProfit] DESC, T.[ProductUId] ROWS UNBOUNDED PRECEDING) AS [AccumulatedPercentageProfit]
+      FROM (SELECT G.*,
+                   CAST(CASE WHEN SUM(G.[TotalProfit]) OVER () > 0 THEN 100.0 * G.[TotalProfit] / SUM(G.[TotalProfit]) OVER () ELSE 0 END AS float) AS [PercentageProfit]
+            FROM (SELECT B.[ProductUId],
+                         CAST(SUM(ISNULL(B.[DailyRate], 0)) AS float) AS [Rate],
+                         MIN(DATEADD(DAY, -ISNULL(B.[Days], 0), B.[Date])) AS [StartDate],
+                         MAX(ISNULL(B.[Days], 0)) AS [Days],
+                         MAX(ISNULL(B.[DemandDays], 0)) AS [DemandDays],
+                         CAST(SUM(ISNULL(B.[TotalDemand], 0)) AS float) AS [TotalDemand],
+                         CAST(MAX(ISNULL(B.[MaxDemand], 0)) AS float) AS [MaxDemand],
+                         CAST(SUM(ISNULL(B.[MeanDemand], 0)) AS float) AS [MeanDemand],
+                         SUM(CASE WHEN B.[TotalProfit] > 0 THEN B.[TotalProfit] ELSE 0 END) AS [TotalProfit]
+                  FROM dbo.CachedProductStats AS B
+                  GROUP BY B.[ProductUId]) AS G) AS T) AS U;
 GO
 
 -- vw_Categories: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Categories and the tables its ...Id columns name; the rest are constants.
@@ -3731,50 +3800,93 @@ SELECT CAST(0 AS datetime) AS [Date],
 WHERE 1 = 0;
 GO
 
--- vw_ProductStatCumulativeValues: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ProductStatCumulativeValues: The profit of each product at this outlet (AppConfig's): TotalProfit is what its
+-- sales stock rows (the sales types of SqlFactory.GetInsertDailyStockStatsScript) made over their cost (MarginCost,
+-- else the product's cost), OverallProfit that of every product, PercentageProfit its share and
+-- AccumulatedPercentageProfit the running share from the most profitable product down.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ProductStatCumulativeValues]
 AS
-SELECT 0 AS [ProductId],
-       CAST('' AS varchar(250)) AS [ProductUId],
-       0 AS [OutletId],
-       CAST(0 AS float) AS [TotalProfit],
-       CAST(0 AS float) AS [OverallProfit],
-       CAST(0 AS float) AS [PercentageProfit],
-       CAST(0 AS float) AS [AccumulatedPercentageProfit]
-WHERE 1 = 0;
+SELECT T.[ProductId] AS [ProductId],
+       T.[ProductUId] AS [ProductUId],
+       T.[OutletId] AS [OutletId],
+       T.[TotalProfit] AS [TotalProfit],
+       T.[OverallProfit] AS [OverallProfit],
+       T.[PercentageProfit] AS [PercentageProfit],
+       CAST(SUM(T.[PercentageProfit]) OVER (ORDER BY T.[PercentageProfit] DESC, T.[ProductId] ROWS UNBOUNDED PRECEDING) AS float) AS [AccumulatedPercentageProfit]
+FROM (SELECT G.*,
+             SUM(G.[TotalProfit]) OVER () AS [OverallProfit],
+             CAST(CASE WHEN G.[TotalProfit] > 0 AND SUM(CASE WHEN G.[TotalProfit] > 0 THEN G.[TotalProfit] ELSE 0 END) OVER () > 0
+                       THEN 100.0 * G.[TotalProfit] / SUM(CASE WHEN G.[TotalProfit] > 0 THEN G.[TotalProfit] ELSE 0 END) OVER () ELSE 0 END AS float) AS [PercentageProfit]
+      FROM (SELECT P.[ProductId], P.[UniversalId] AS [ProductUId], (SELECT TOP(1) C.OutletId FROM dbo.AppConfig AS C) AS [OutletId],
+                   CAST(ISNULL(SUM((S.[StockOut] - S.[StockIn]) * (S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) - ISNULL(S.[MarginCost], P.[Cost]))), 0) AS money) AS [TotalProfit]
+            FROM dbo.Products AS P
+            LEFT OUTER JOIN dbo.Stocks AS S ON S.ProductId = P.ProductId AND S.TypeId IN (4, 5, 11, 21, 22, 23)
+            GROUP BY P.[ProductId], P.[UniversalId]) AS G) AS T;
 GO
 
--- vw_ProductStatDailyRates: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ProductStatDailyRates: The demand of each product from its daily stock statistics (DailyStockStats, as
+-- SqlFactory.GetInsertDailyStockStatsScript fills them): a day's demand is what was sold less refunded plus what was
+-- consumed less returned. Days run from the product's first statistics day to today, DemandDays are the days with
+-- demand, DailyRate the demand per day, MeanDemand per demand day; FlatMode is the most frequent daily demand and
+-- FlatModeDays its days, FlatAverage the demand spread over every day and FlatMax the largest demand of a day at or
+-- below twice the mean (the spikes above it flattened out).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ProductStatDailyRates]
 AS
-SELECT 0 AS [ProductId],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       CAST(0 AS float) AS [DailyRate],
-       0 AS [Days],
-       0 AS [DemandDays],
-       CAST(0 AS float) AS [TotalDemand],
-       CAST(0 AS float) AS [MaxDemand],
-       CAST(0 AS float) AS [MeanDemand],
-       CAST(0 AS float) AS [FlatAverage],
-       CAST(0 AS float) AS [FlatMax],
-       CAST(0 AS float) AS [FlatMode],
-       0 AS [FlatModeDays]
-WHERE 1 = 0;
+SELECT D.[ProductId] AS [ProductId],
+       P.[UniversalId] AS [UniversalId],
+       CAST(D.[TotalDemand] / D.[Days] AS float) AS [DailyRate],
+       D.[Days] AS [Days],
+       D.[DemandDays] AS [DemandDays],
+       CAST(D.[TotalDemand] AS float) AS [TotalDemand],
+       CAST(D.[MaxDemand] AS float) AS [MaxDemand],
+       CAST(CASE WHEN D.[DemandDays] > 0 THEN D.[TotalDemand] / D.[DemandDays] ELSE 0 END AS float) AS [MeanDemand],
+       CAST(D.[TotalDemand] / D.[Days] AS float) AS [FlatAverage],
+       CAST(ISNULL(FM.[FlatMax], 0) AS float) AS [FlatMax],
+       CAST(ISNULL(MO.[Demand], 0) AS float) AS [FlatMode],
+       ISNULL(MO.[ModeDays], 0) AS [FlatModeDays]
+FROM (SELECT S.[ProductId],
+             DATEDIFF(DAY, MIN(S.[Date]), GETDATE()) + 1 AS [Days],
+             SUM(CASE WHEN S.[Demand] > 0 THEN 1 ELSE 0 END) AS [DemandDays],
+             SUM(CASE WHEN S.[Demand] > 0 THEN S.[Demand] ELSE 0 END) AS [TotalDemand],
+             MAX(S.[Demand]) AS [MaxDemand]
+      FROM (SELECT X.[ProductId], X.[Date], ISNULL(X.[TotalSold], 0) - ISNULL(X.[TotalRefunded], 0) + ISNULL(X.[TotalConsumed], 0) - ISNULL(X.[TotalReturned], 0) AS [Demand]
+            FROM dbo.DailyStockStats AS X) AS S
+      GROUP BY S.[ProductId]) AS D
+INNER JOIN dbo.Products AS P ON P.ProductId = D.ProductId
+OUTER APPLY (SELECT TOP(1) Y.[Demand], COUNT(*) AS [ModeDays]
+             FROM (SELECT ISNULL(Z.[TotalSold], 0) - ISNULL(Z.[TotalRefunded], 0) + ISNULL(Z.[TotalConsumed], 0) - ISNULL(Z.[TotalReturned], 0) AS [Demand]
+                   FROM dbo.DailyStockStats AS Z WHERE Z.ProductId = D.ProductId) AS Y
+             WHERE Y.[Demand] > 0
+             GROUP BY Y.[Demand]
+             ORDER BY COUNT(*) DESC, Y.[Demand] DESC) AS MO
+OUTER APPLY (SELECT MAX(Y.[Demand]) AS [FlatMax]
+             FROM (SELECT ISNULL(Z.[TotalSold], 0) - ISNULL(Z.[TotalRefunded], 0) + ISNULL(Z.[TotalConsumed], 0) - ISNULL(Z.[TotalReturned], 0) AS [Demand]
+                   FROM dbo.DailyStockStats AS Z WHERE Z.ProductId = D.ProductId) AS Y
+             WHERE Y.[Demand] > 0 AND D.[DemandDays] > 0 AND Y.[Demand] <= 2 * D.[TotalDemand] / D.[DemandDays]) AS FM;
 GO
 
--- vw_ProductTagPairs: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ProductTagPairs: The tag pairs of each product, "TagId=TagItemId" of its tag items (ProductTags, CustomTagItems)
+-- joined by commas in TagId order, as SqlFactory.GetCheckTagPairsByBrandScript builds them to compare.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ProductTagPairs]
 AS
-SELECT 0 AS [ProductId],
-       0 AS [BrandId],
-       CAST('' AS varchar(250)) AS [TagPairs]
-WHERE 1 = 0;
+SELECT B.[ProductId] AS [ProductId],
+       B.[BrandId] AS [BrandId],
+       STUFF((SELECT ',' + CAST(TI.TagId AS nvarchar(10)) + '=' + CAST(TI.Id AS nvarchar(10))
+              FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
+              WHERE PT.ProductId = B.ProductId ORDER BY TI.TagId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), 1, 1, '') AS [TagPairs]
+FROM dbo.Products AS B
+WHERE EXISTS (SELECT 1 FROM dbo.ProductTags AS PT WHERE PT.ProductId = B.ProductId);
 GO
 
--- vw_Products: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Products and the tables its ...Id columns name; the rest are constants.
+-- vw_Products: Each product with its manufacturer, category, department, brand and global product; its cost
+-- (Products.Cost), the category's margin, the profit (price less cost), the last stock date and supplier
+-- (ProductLastDates, ProductLastSuppliers, as Stocks.3.cs and SqlFactory keep them), Validity the days since that
+-- date, and Tags: the words a search finds (code, names, groups and the product's custom tag items, ProductTags).
+-- Formular is the cloud's serialized formula: the local database keeps formulas in ProductFormulas, not as text.
 -- rows read as ValbeVan.Data.ProductView
 CREATE VIEW dbo.[vw_Products]
 AS
@@ -3782,11 +3894,11 @@ SELECT B.[ProductId] AS [ProductId],
        B.[UniversalId] AS [UniversalId],
        B.[Code] AS [Code],
        B.[Description] AS [Description],
-       CAST(0 AS money) AS [CostPrice],
+       B.[Cost] AS [CostPrice],
        B.[Markup] AS [Markup],
        B.[Price] AS [Price],
        ISNULL(J2.[Margin], CAST(0 AS money)) AS [Margin],
-       CAST(0 AS money) AS [Profit],
+       B.[Price] - B.[Cost] AS [Profit],
        B.[Unit] AS [Unit],
        B.[ManufacturerId] AS [ManufacturerId],
        J1.[UniversalId] AS [ManufacturerUId],
@@ -3799,7 +3911,7 @@ SELECT B.[ProductId] AS [ProductId],
        J3.[Description] AS [Department],
        B.[BrandId] AS [BrandId],
        J4.[UniversalId] AS [BrandUId],
-       CAST('' AS varchar(250)) AS [BrandCode],
+       J4.[Code] AS [BrandCode],
        J4.[Description] AS [Brand],
        B.[AllowFractions] AS [AllowFractions],
        B.[GenericName] AS [GenericName],
@@ -3811,19 +3923,21 @@ SELECT B.[ProductId] AS [ProductId],
        B.[Online] AS [Online],
        B.[Produce] AS [Produce],
        B.[RecurringQty] AS [RecurringQty],
-       CAST(NULL AS datetime) AS [LastDate],
-       0 AS [Validity],
-       0 AS [LastSupplierId],
-       CAST('' AS varchar(250)) AS [LastSupplierUId],
-       CAST('' AS varchar(250)) AS [LastSupplier],
+       J5.[Date] AS [LastDate],
+       ISNULL(DATEDIFF(DAY, J5.[Date], GETDATE()), 0) AS [Validity],
+       ISNULL(J6.[SupplierId], 0) AS [LastSupplierId],
+       J8.[UniversalId] AS [LastSupplierUId],
+       ISNULL(J8.[FullName], J7.[Name]) AS [LastSupplier],
        B.[ValbeVanId] AS [ValbeVanId],
        B.[ValbeVanNum] AS [ValbeVanNum],
        B.[ValbeVanDen] AS [ValbeVanDen],
-       CAST('' AS varchar(250)) AS [GlobalDescription],
+       J9.[Description] AS [GlobalDescription],
        B.[Active] AS [Active],
        B.[UpdatedBy] AS [UpdatedBy],
        B.[UpdatedOn] AS [UpdatedOn],
-       CAST('' AS varchar(250)) AS [Tags],
+       CONCAT(B.[Code], ' ', B.[Description], ' ', B.[GenericName], ' ', J2.[Description], ' ', J3.[Description], ' ', J1.[Name], ' ', J4.[Description],
+              (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
+               WHERE PT.ProductId = B.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags],
        B.[ProductId] AS [Id],
        B.[Cost] AS [Cost],
        CAST('' AS varchar(250)) AS [Formular]
@@ -3831,7 +3945,12 @@ FROM dbo.Products AS B
 LEFT OUTER JOIN dbo.Manufacturers AS J1 ON J1.ManufacturerId = B.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
-LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId;
+LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId
+LEFT OUTER JOIN dbo.ProductLastDates AS J5 ON J5.Id = B.ProductId
+LEFT OUTER JOIN dbo.ProductLastSuppliers AS J6 ON J6.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Suppliers AS J7 ON J7.SupplierId = J6.SupplierId
+LEFT OUTER JOIN dbo.Transactors AS J8 ON J8.TransactorId = J7.TransactorId
+LEFT OUTER JOIN dbo.ValbeVanGlobalProducts AS J9 ON J9.Id = B.ValbeVanId;
 GO
 
 -- vw_RefundSalesStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.

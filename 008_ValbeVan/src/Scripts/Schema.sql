@@ -1181,7 +1181,8 @@ CREATE TABLE [dbo].[OutletStocks] (
     [OutletStockId] INT IDENTITY(1,1) NOT NULL,
     [DailyRate] MONEY NULL,
     [OutletId] INT NULL,
-    [ProductId] INT NULL,
+    -- The product's universal id (Products.UniversalId), as every writer stores it (sync, SqlFactory).
+    [ProductId] VARCHAR(20) NULL,
     [Quantity] MONEY NULL,
     CONSTRAINT [PK_OutletStocks] PRIMARY KEY ([OutletStockId])
 )

@@ -1417,7 +1417,8 @@ GO
 
 -- vw_OutletStocks: The stock of each outlet (OutletStocks, whose ProductId holds the product's universal id, as
 -- Stocks.4.cs joins it) with the product's columns; Margin is the category's, Profit the price less the cost; the
--- last supplier and Validity (days since the last stock date) as vw_Products; Tags the words a search finds.
+-- last supplier and Validity (days since the last stock date) as vw_Products; QtyInOrder what pending supplier orders
+-- (Orders of status Pending with SupplierOrders) ask of the product; Tags the words a search finds.
 -- rows read as OutletStockView
 CREATE VIEW dbo.[vw_OutletStocks]
 AS
@@ -1445,7 +1446,7 @@ SELECT J1.[Description] AS [Outlet],
        ISNULL(J2.[Margin], CAST(0 AS money)) AS [Margin],
        P.[Price] - P.[Cost] AS [Profit],
        ISNULL(DATEDIFF(DAY, J6.[Date], GETDATE()), 0) AS [Validity],
-       CAST(0 AS float) AS [QtyInOrder], -- no table holds quantities on order
+       CAST(ISNULL(QO.[Quantity], 0) AS float) AS [QtyInOrder],
        ISNULL(J7.[SupplierId], 0) AS [LastSupplierId],
        ISNULL(J9.[FullName], J8.[Name]) AS [LastSupplier],
        CONCAT(P.[Code], ' ', P.[Description], ' ', P.[GenericName], ' ', J2.[Description], ' ', J3.[Description], ' ', J5.[Name], ' ', J4.[Description],
@@ -1453,7 +1454,7 @@ SELECT J1.[Description] AS [Outlet],
                WHERE PT.ProductId = P.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags]
 FROM dbo.OutletStocks AS B
 LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OutletId
-LEFT OUTER JOIN dbo.Products AS P ON P.UniversalId = B.ProductId
+INNER JOIN dbo.Products AS P ON P.UniversalId = B.ProductId
 LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
 LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = P.BrandId
@@ -1461,7 +1462,9 @@ LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = P.ManufacturerId
 LEFT OUTER JOIN dbo.ProductLastDates AS J6 ON J6.Id = P.ProductId
 LEFT OUTER JOIN dbo.ProductLastSuppliers AS J7 ON J7.ProductId = P.ProductId
 LEFT OUTER JOIN dbo.Suppliers AS J8 ON J8.SupplierId = J7.SupplierId
-LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J8.TransactorId;
+LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J8.TransactorId
+OUTER APPLY (SELECT SUM(OI.Quantity) AS [Quantity] FROM dbo.OrderItems AS OI INNER JOIN dbo.Orders AS O ON O.OrderId = OI.OrderId
+             WHERE OI.ProductId = P.ProductId AND O.StatusId = 0 AND OI.OrderId IN (SELECT SO.OrderId FROM dbo.SupplierOrders AS SO)) AS QO;
 GO
 
 -- vw_CashAudits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from CashAudits and the tables its ...Id columns name; the rest are constants.
@@ -2018,7 +2021,7 @@ SELECT B.[Id] AS [Id],
 FROM dbo.ComboSales AS B;
 GO
 
--- vw_Prices: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Prices and the tables its ...Id columns name; the rest are constants.
+-- vw_Prices: The price levels of each product (Prices: a quantity and its value, bulk and retail price), as stored.
 -- rows read as PriceView
 CREATE VIEW dbo.[vw_Prices]
 AS
@@ -2100,11 +2103,13 @@ LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId
 LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
 GO
 
--- vw_Refills: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_Refills: The supplies (stock rows of type Supply, 0) of products that recur (Products.RecurringQty above 0), with
+-- the product, supplier (the journal's transactor) and user; NotifyDate is RecurringQty days after the supply, so a
+-- refill is announced for that many days (no code names the period otherwise).
 -- rows read as Refill
 CREATE VIEW dbo.[vw_Refills]
 AS
-SELECT CAST(0 AS datetime) AS [NotifyDate],
+SELECT DATEADD(DAY, J1.[RecurringQty], B.[EnteredOn]) AS [NotifyDate],
        B.[StockId] AS [StockId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
@@ -2118,23 +2123,38 @@ SELECT CAST(0 AS datetime) AS [NotifyDate],
        B.[EnteredBy] AS [EnteredBy],
        B.[EnteredOn] AS [EnteredOn],
        B.[MarginCost] AS [MarginCost],
-       B.[Complete] AS [Complete]
-FROM dbo.Stocks AS B;
+       B.[Complete] AS [Complete],
+       B.[EnteredOn] AS [Date],
+       J1.[Description] AS [Product],
+       B.[StockIn] - B.[StockOut] AS [Quantity],
+       B.[Price] AS [CostPrice],
+       J3.[FullName] AS [Supplier],
+       B.[EnteredBy] AS [User]
+FROM dbo.Stocks AS B
+INNER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Journals AS J2 ON J2.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J2.TransactorId
+WHERE B.[TypeId] = 0 AND J1.[RecurringQty] > 0;
 GO
 
--- vw_TempItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholeSales and the tables its ...Id columns name; the rest are constants.
+-- vw_TempItems: The lines of an imported scan file (TempItems) with the product of their code, its stock in the line's
+-- store when read and whether the product is active; the quantity and expiry as numbers and dates where the file
+-- gives them.
 -- rows read as TempItemView
 CREATE VIEW dbo.[vw_TempItems]
 AS
-SELECT B.[ProductId] AS [ProductId],
+SELECT ISNULL(J1.[ProductId], 0) AS [ProductId],
        B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       CAST(0 AS float) AS [CurrentStock],
-       B.[Quantity] AS [Quantity],
-       CAST(NULL AS datetime) AS [Expiry],
-       CAST(0 AS datetime) AS [TimeStamp],
-       B.[Active] AS [Active]
-FROM dbo.WholeSales AS B;
+       J1.[Description] AS [Description],
+       CAST(ISNULL(ST.[Quantity], 0) AS float) AS [CurrentStock],
+       ISNULL(TRY_CONVERT(float, B.[Quantity]), 0) AS [Quantity],
+       TRY_CONVERT(datetime, NULLIF(B.[Expiry], '')) AS [Expiry],
+       B.[TimeStamp] AS [TimeStamp],
+       CAST(ISNULL(J1.[Active], 0) AS bit) AS [Active],
+       B.[StoreId] AS [StoreId]
+FROM dbo.TempItems AS B
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.Code = B.Code
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS [Quantity] FROM dbo.Stocks AS S WHERE S.ProductId = J1.ProductId AND S.StoreId = B.StoreId) AS ST;
 GO
 
 -- vw_Rooms: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Rooms and the tables its ...Id columns name; the rest are constants.
@@ -2317,18 +2337,20 @@ LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = J1.ProductId
 LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId;
 GO
 
--- vw_Margins: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Margins and the tables its ...Id columns name; the rest are constants.
+-- vw_Margins: The cost lines of each stock out (Margins, as Shared.UpdateStockMarginCosts writes them: the stock-in
+-- row, its cost and the quantity taken from it); ProductId is the stock row's, which the writer leaves out.
 -- rows read as MarginView
 CREATE VIEW dbo.[vw_Margins]
 AS
 SELECT B.[MarginId] AS [MarginId],
        B.[Cost] AS [Cost],
-       B.[ProductId] AS [ProductId],
+       ISNULL(J1.[ProductId], B.[ProductId]) AS [ProductId],
        B.[StockId] AS [StockId],
        B.[StockIn] AS [StockIn],
        B.[StockInId] AS [StockInId],
        B.[StockOut] AS [StockOut]
-FROM dbo.Margins AS B;
+FROM dbo.Margins AS B
+LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId;
 GO
 
 -- vw_Sales: Sales lines: stock rows of type Sales (004 StockTypes 4), at their price less discount; profit over cost.
@@ -2633,19 +2655,42 @@ LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
 LEFT OUTER JOIN dbo.Users AS U ON U.UserId = B.StaffId;
 GO
 
--- vw_AllPriceProfileItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PriceProfileProducts and the tables its ...Id columns name; the rest are constants.
+-- vw_AllPriceProfileItems: The price of each product under each price profile, which SqlFactory copies into
+-- AllPriceProfileProducts for sales. A profile covers the products of its mode (ModeId, ProductSelectMode: all, the
+-- department, category, manufacturer or brand CorrespondingId names, or the products given in PriceProfileProducts);
+-- a manual profile (IsManual) covers its PriceProfileProducts rows at their preferred price. Otherwise a preferred
+-- price above 0 stands, else the price is the cost (Pricing 0) or selling price (Pricing 1, the dialog's combo index)
+-- marked up by Rate percent, rounded up to AppConfig.ProfilePriceRounding (as GeneralMarkupModel prices).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_AllPriceProfileItems]
 AS
 SELECT B.[ProfileId] AS [ProfileId],
-       B.[ProductId] AS [ProductId],
-       B.[Price] AS [Price]
-FROM dbo.PriceProfileProducts AS B;
+       P.[ProductId] AS [ProductId],
+       CAST(CASE WHEN B.[IsManual] = 1 OR PP.[PreferredPrice] > 0 THEN ISNULL(PP.[PreferredPrice], 0)
+                 WHEN ISNULL(R.[Rounding], 0) > 0
+                      THEN CEILING(CASE WHEN B.[Pricing] = 0 THEN P.[Cost] ELSE P.[Price] END * (1 + ISNULL(B.[Rate], 0) / 100) / R.[Rounding]) * R.[Rounding]
+                 ELSE CASE WHEN B.[Pricing] = 0 THEN P.[Cost] ELSE P.[Price] END * (1 + ISNULL(B.[Rate], 0) / 100) END AS money) AS [Price]
+FROM dbo.PriceProfiles AS B
+CROSS JOIN dbo.Products AS P
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+OUTER APPLY (SELECT TOP(1) X.[PreferredPrice], 1 AS [Found] FROM dbo.PriceProfileProducts AS X
+             WHERE X.ProfileId = B.ProfileId AND X.ProductId = P.ProductId ORDER BY X.Id DESC) AS PP
+OUTER APPLY (SELECT TOP(1) A.[ProfilePriceRounding] AS [Rounding] FROM dbo.AppConfig AS A) AS R
+WHERE CASE WHEN B.[IsManual] = 1 OR B.[ModeId] = 4 THEN ISNULL(PP.[Found], 0)
+           WHEN B.[ModeId] = 0 THEN 1
+           WHEN B.[ModeId] = 1 AND C.[DepartmentId] = B.[CorrespondingId] THEN 1
+           WHEN B.[ModeId] = 2 AND P.[CategoryId] = B.[CorrespondingId] THEN 1
+           WHEN B.[ModeId] = 3 AND P.[ManufacturerId] = B.[CorrespondingId] THEN 1
+           WHEN B.[ModeId] = 5 AND P.[BrandId] = B.[CorrespondingId] THEN 1
+           ELSE 0 END = 1;
 GO
 
--- vw_AutoReorders: Plainest definition: the code shows no logic for the usage rates. Products with their category,
--- department, brand, manufacturer, stock (every store) and last stock movement; no table holds usage, so the rates
--- are 0 and the proposed reorder levels and order quantities are the product's own (Shared.UpdateAutoReorder keeps them).
+-- vw_AutoReorders: Each product with its groups, stock and usage, and the reorder level and order quantity that usage
+-- gives under the reorder settings (AppConfig, as Shared.UpdateReorderSettings keeps them): usage is what the sales
+-- and consumption stock rows (the types SqlFactory.GetInsertDailyStockStatsScript counts) took in the ReorderThreshold
+-- days up to ReorderEndDate; the rate is usage per day, the daily average usage per day with usage; the reorder
+-- quantity covers ReorderSaferPeriod days at that rate and the order quantity OrderPeriod days. Other outlets' rates
+-- and stocks are their CachedProductStats and OutletStocks; universal figures add the local and the other ones.
 -- rows read as AutoReorderModel
 CREATE VIEW dbo.[vw_AutoReorders]
 AS
@@ -2665,43 +2710,62 @@ SELECT B.[ProductId] AS [ProductId],
        B.[Unit] AS [Unit],
        B.[Cost] AS [CostPrice],
        B.[Price] AS [SellingPrice],
-       0 AS [ReorderThreshold],
-       0 AS [ReorderSaferPeriod],
-       0 AS [OrderPeriod],
-       CAST(NULL AS datetime) AS [ReorderStartDate],
-       CAST(NULL AS datetime) AS [ReorderEndDate],
+       ISNULL(CF.[ReorderThreshold], 0) AS [ReorderThreshold],
+       ISNULL(CF.[ReorderSaferPeriod], 0) AS [ReorderSaferPeriod],
+       ISNULL(CF.[OrderPeriod], 0) AS [OrderPeriod],
+       CF.[StartDate] AS [ReorderStartDate],
+       CF.[EndDate] AS [ReorderEndDate],
        B.[AllowFractions] AS [AllowFractions],
        CAST(B.[ReorderLevel] AS money) AS [CurrentReorderLevel],
        CAST(B.[OrderQuantity] AS money) AS [CurrentOrderQuantity],
        SS.[LastDate] AS [LastDate],
-       0 AS [Validity],
-       0 AS [Days],
-       0 AS [UsageDays],
-       CAST(0 AS money) AS [TotalUsage],
-       CAST(0 AS money) AS [LocalRate],
-       CAST(0 AS money) AS [LocalDailyAvg],
-       CAST(B.[ReorderLevel] AS money) AS [LocalReorderQty],
-       CAST(B.[OrderQuantity] AS money) AS [LocalOrderQty],
+       ISNULL(DATEDIFF(DAY, SS.[LastDate], GETDATE()), 0) AS [Validity],
+       ISNULL(CF.[Days], 1) AS [Days],
+       ISNULL(U.[UsageDays], 0) AS [UsageDays],
+       CAST(ISNULL(U.[Usage], 0) AS money) AS [TotalUsage],
+       CAST(L.[Rate] AS money) AS [LocalRate],
+       CAST(L.[DailyAvg] AS money) AS [LocalDailyAvg],
+       CAST(CEILING(L.[Rate] * ISNULL(CF.[ReorderSaferPeriod], 0)) AS money) AS [LocalReorderQty],
+       CAST(CEILING(L.[Rate] * ISNULL(CF.[OrderPeriod], 0)) AS money) AS [LocalOrderQty],
        CAST(ISNULL(SS.[Stock], 0) AS money) AS [LocalStock],
-       CAST(0 AS money) AS [OtherOutletsRate],
-       CAST(0 AS money) AS [OtherDailyAvg],
-       CAST(0 AS money) AS [OtherReorderQty],
-       CAST(0 AS money) AS [OtherOrderQty],
-       CAST(0 AS money) AS [OtherStock],
-       CAST(0 AS money) AS [UniversalRate],
-       CAST(0 AS money) AS [UniversalDailyAvg],
-       CAST(B.[ReorderLevel] AS money) AS [UniversalReorderQty],
-       CAST(B.[OrderQuantity] AS money) AS [UniversalOrderQty],
-       CAST(ISNULL(SS.[Stock], 0) AS money) AS [UniversalStock],
-       0 AS [LastSupplierId],
-       CAST('' AS varchar(250)) AS [LastSupplier],
-       B.[Code] + ' ' + B.[Description] AS [Tags]
+       CAST(O.[Rate] AS money) AS [OtherOutletsRate],
+       CAST(O.[DailyAvg] AS money) AS [OtherDailyAvg],
+       CAST(CEILING(O.[Rate] * ISNULL(CF.[ReorderSaferPeriod], 0)) AS money) AS [OtherReorderQty],
+       CAST(CEILING(O.[Rate] * ISNULL(CF.[OrderPeriod], 0)) AS money) AS [OtherOrderQty],
+       CAST(O.[Stock] AS money) AS [OtherStock],
+       CAST(L.[Rate] + O.[Rate] AS money) AS [UniversalRate],
+       CAST(L.[DailyAvg] + O.[DailyAvg] AS money) AS [UniversalDailyAvg],
+       CAST(CEILING((L.[Rate] + O.[Rate]) * ISNULL(CF.[ReorderSaferPeriod], 0)) AS money) AS [UniversalReorderQty],
+       CAST(CEILING((L.[Rate] + O.[Rate]) * ISNULL(CF.[OrderPeriod], 0)) AS money) AS [UniversalOrderQty],
+       CAST(ISNULL(SS.[Stock], 0) + O.[Stock] AS money) AS [UniversalStock],
+       ISNULL(J5.[SupplierId], 0) AS [LastSupplierId],
+       ISNULL(J7.[FullName], J6.[Name]) AS [LastSupplier],
+       CONCAT(B.[Code], ' ', B.[Description], ' ', B.[GenericName], ' ', J2.[Description], ' ', J3.[Description], ' ', J1.[Name], ' ', J4.[Description],
+              (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
+               WHERE PT.ProductId = B.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags]
 FROM dbo.Products AS B
 LEFT OUTER JOIN dbo.Manufacturers AS J1 ON J1.ManufacturerId = B.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J2 ON J2.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
 LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId
-OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Stock, MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId) AS SS;
+LEFT OUTER JOIN dbo.ProductLastSuppliers AS J5 ON J5.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Suppliers AS J6 ON J6.SupplierId = J5.SupplierId
+LEFT OUTER JOIN dbo.Transactors AS J7 ON J7.TransactorId = J6.TransactorId
+OUTER APPLY (SELECT TOP(1) A.[OutletId], A.[ReorderThreshold], A.[ReorderSaferPeriod], A.[OrderPeriod],
+                    DATEADD(DAY, -ISNULL(A.[ReorderThreshold], 0), CAST(ISNULL(A.[ReorderEndDate], GETDATE()) AS date)) AS [StartDate],
+                    CAST(ISNULL(A.[ReorderEndDate], GETDATE()) AS date) AS [EndDate],
+                    CASE WHEN ISNULL(A.[ReorderThreshold], 0) > 0 THEN A.[ReorderThreshold] ELSE 1 END AS [Days]
+             FROM dbo.AppConfig AS A) AS CF
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS [Stock], MAX(S.EnteredOn) AS [LastDate] FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId) AS SS
+OUTER APPLY (SELECT SUM(S.StockOut - S.StockIn) AS [Usage], COUNT(DISTINCT CAST(S.EnteredOn AS date)) AS [UsageDays]
+             FROM dbo.Stocks AS S
+             WHERE S.ProductId = B.ProductId AND S.TypeId IN (4, 5, 11, 21, 22, 23, 10, 14, 16, 17)
+               AND S.EnteredOn >= CF.[StartDate] AND S.EnteredOn < DATEADD(DAY, 1, CF.[EndDate])) AS U
+OUTER APPLY (SELECT CAST(CASE WHEN ISNULL(U.[Usage], 0) > 0 THEN U.[Usage] / ISNULL(CF.[Days], 1) ELSE 0 END AS float) AS [Rate],
+                    CAST(CASE WHEN ISNULL(U.[Usage], 0) > 0 AND U.[UsageDays] > 0 THEN U.[Usage] / U.[UsageDays] ELSE 0 END AS float) AS [DailyAvg]) AS L
+OUTER APPLY (SELECT ISNULL((SELECT SUM(C.DailyRate) FROM dbo.CachedProductStats AS C WHERE C.ProductUId = B.UniversalId AND C.OutletId <> ISNULL(CF.[OutletId], 0)), 0) AS [Rate],
+                    ISNULL((SELECT SUM(C.MeanDemand) FROM dbo.CachedProductStats AS C WHERE C.ProductUId = B.UniversalId AND C.OutletId <> ISNULL(CF.[OutletId], 0)), 0) AS [DailyAvg],
+                    ISNULL((SELECT SUM(OS.Quantity) FROM dbo.OutletStocks AS OS WHERE OS.ProductId = B.UniversalId AND OS.OutletId <> ISNULL(CF.[OutletId], 0)), 0) AS [Stock]) AS O;
 GO
 
 -- vw_BadStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
@@ -2790,7 +2854,7 @@ LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.PointOfSales AS J10 ON J10.PointOfSaleId = J8.PointOfSaleId;
 GO
 
--- vw_Brands: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Brands and the tables its ...Id columns name; the rest are constants.
+-- vw_Brands: Each brand with its manufacturer, category and department; Tags the words a search finds (code, description and group names).
 -- rows read as ValbeVan.Data.BrandView
 CREATE VIEW dbo.[vw_Brands]
 AS
@@ -2809,7 +2873,7 @@ SELECT B.[Id] AS [Id],
        J2.[Description] AS [Department],
        B.[UpdatedBy] AS [UpdatedBy],
        B.[UpdatedOn] AS [UpdatedOn],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Code], ' ', B.[Description], ' ', J3.[Name], ' ', J1.[Description], ' ', J2.[Description]) AS [Tags]
 FROM dbo.Brands AS B
 LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
@@ -2894,7 +2958,7 @@ FROM (SELECT T.*,
                   GROUP BY B.[ProductUId]) AS G) AS T) AS U;
 GO
 
--- vw_Categories: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Categories and the tables its ...Id columns name; the rest are constants.
+-- vw_Categories: Each category with its department; Tags the words a search finds (its and its department's names).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Categories]
 AS
@@ -2904,12 +2968,12 @@ SELECT B.[CategoryId] AS [Id],
        B.[DepartmentId] AS [DepartmentId],
        J1.[Description] AS [Department],
        B.[Margin] AS [Margin],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Description], ' ', J1.[Description]) AS [Tags]
 FROM dbo.Categories AS B
 LEFT OUTER JOIN dbo.Departments AS J1 ON J1.DepartmentId = B.DepartmentId;
 GO
 
--- vw_Departments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Departments and the tables its ...Id columns name; the rest are constants.
+-- vw_Departments: Each department; Tags the words a search finds (its name).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Departments]
 AS
@@ -2918,25 +2982,25 @@ SELECT B.[DepartmentId] AS [Id],
        B.[Description] AS [Description],
        B.[Margin] AS [Margin],
        B.[Taxable] AS [Taxable],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Description], '') AS [Tags]
 FROM dbo.Departments AS B;
 GO
 
--- vw_Manufacturers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Manufacturers and the tables its ...Id columns name; the rest are constants.
+-- vw_Manufacturers: Each manufacturer; its name is its description (Manufacturers hold no other) and Tags the words a search finds.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Manufacturers]
 AS
 SELECT B.[ManufacturerId] AS [Id],
        B.[UniversalId] AS [UniversalId],
        B.[Name] AS [Name],
-       CAST('' AS varchar(250)) AS [Description],
+       B.[Name] AS [Description],
        B.[UpdatedBy] AS [UpdatedBy],
        B.[UpdatedOn] AS [UpdatedOn],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Name], '') AS [Tags]
 FROM dbo.Manufacturers AS B;
 GO
 
--- vw_Services: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Services and the tables its ...Id columns name; the rest are constants.
+-- vw_Services: Each service with its department; Tags the words a search finds (code, description and department).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Services]
 AS
@@ -2951,7 +3015,7 @@ SELECT B.[ServiceId] AS [Id],
        B.[Active] AS [Active],
        B.[UpdatedBy] AS [UpdatedBy],
        B.[UpdatedOn] AS [UpdatedOn],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Code], ' ', B.[Description], ' ', J1.[Description]) AS [Tags]
 FROM dbo.Services AS B
 LEFT OUTER JOIN dbo.Departments AS J1 ON J1.DepartmentId = B.DepartmentId;
 GO
@@ -3193,7 +3257,8 @@ LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId;
 GO
 
--- vw_EmptyCostStockProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Products and the tables its ...Id columns name; the rest are constants.
+-- vw_EmptyCostStockProducts: The products in stock (stock in less stock out above 0 over their Stocks rows) that have
+-- no cost (Products.Cost 0).
 -- rows read as ValbeVan.Data.EmptyCostStockProduct
 CREATE VIEW dbo.[vw_EmptyCostStockProducts]
 AS
@@ -3201,30 +3266,43 @@ SELECT B.[ProductId] AS [ProductId],
        B.[Code] AS [Code],
        B.[Description] AS [Description],
        B.[UniversalId] AS [UniversalId]
-FROM dbo.Products AS B;
+FROM dbo.Products AS B
+WHERE B.[Cost] = 0
+  AND (SELECT SUM(S.StockIn - S.StockOut) FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId) > 0;
 GO
 
--- vw_GenerateOrderItems: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_GenerateOrderItems: The reorder rows of vw_AutoReorders with the quantity each calls for, as Stocks.GenerateOrder
+-- for a store reckons it: a product at or below its reorder quantity and below its order quantity needs the order
+-- quantity less its stock (local, other outlets' and universal figures). StoreId is 0 and Factor 1: the order is for
+-- the whole outlet, and Stocks.GenerateOrder takes a store's TransferFactor (StoreProducts) itself when asked to.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_GenerateOrderItems]
 AS
-SELECT 0 AS [ProductId],
+SELECT A.*,
        0 AS [StoreId],
-       CAST(0 AS float) AS [Factor]
-WHERE 1 = 0;
+       CAST(1 AS float) AS [Factor],
+       CAST(CASE WHEN A.[LocalStock] <= A.[LocalReorderQty] AND A.[LocalStock] < A.[LocalOrderQty] THEN A.[LocalOrderQty] - A.[LocalStock] ELSE 0 END AS money) AS [LocalRequiredQty],
+       CAST(CASE WHEN A.[OtherStock] <= A.[OtherReorderQty] AND A.[OtherStock] < A.[OtherOrderQty] THEN A.[OtherOrderQty] - A.[OtherStock] ELSE 0 END AS money) AS [OtherRequiredQty],
+       CAST(CASE WHEN A.[UniversalStock] <= A.[UniversalReorderQty] AND A.[UniversalStock] < A.[UniversalOrderQty] THEN A.[UniversalOrderQty] - A.[UniversalStock] ELSE 0 END AS money) AS [UniversalRequiredQty]
+FROM dbo.vw_AutoReorders AS A;
 GO
 
--- vw_GroupedTempItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholeSales and the tables its ...Id columns name; the rest are constants.
+-- vw_GroupedTempItems: The imported scan lines (vw_TempItems) merged per product and store: quantities added, the
+-- earliest expiry and the latest read.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_GroupedTempItems]
 AS
 SELECT B.[ProductId] AS [ProductId],
-       0 AS [StoreId],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS float) AS [CurrentStock],
-       CAST(0 AS datetime) AS [Expiry],
-       B.[Active] AS [Active]
-FROM dbo.WholeSales AS B;
+       B.[StoreId] AS [StoreId],
+       MAX(B.[Code]) AS [Code],
+       MAX(B.[Description]) AS [Description],
+       CAST(SUM(B.[Quantity]) AS float) AS [Quantity],
+       MAX(B.[CurrentStock]) AS [CurrentStock],
+       MIN(B.[Expiry]) AS [Expiry],
+       MAX(B.[TimeStamp]) AS [TimeStamp],
+       CAST(MAX(CAST(B.[Active] AS int)) AS bit) AS [Active]
+FROM dbo.vw_TempItems AS B
+GROUP BY B.[ProductId], B.[StoreId];
 GO
 
 -- vw_Guests: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Guests and the tables its ...Id columns name; the rest are constants.
@@ -3314,49 +3392,131 @@ SELECT CAST('' AS varchar(250)) AS [Id],
 WHERE 1 = 0;
 GO
 
--- vw_InvoiceItemPicks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItemPicks and the tables its ...Id columns name; the rest are constants.
+-- vw_InvoiceItemPicks: Each pick of an invoice line (InvoiceItemPicks) with its line, invoice, product, store and the
+-- picking staff (named by the staff's transactor, as the other staff views name them); Stock is the picked quantity
+-- and InvoiceQuantity/InvoiceStock what the line asks for in packs and stock units.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_InvoiceItemPicks]
 AS
 SELECT B.[InvoiceItemPickId] AS [Id],
-       0 AS [InvoiceId],
-       0 AS [SalesItemId],
-       0 AS [SalesItemTypeId],
+       B.[ItemId] AS [ItemId],
+       ISNULL(J1.[InvoiceId], 0) AS [InvoiceId],
+       J2.[InvoiceNo] AS [InvoiceNo],
+       ISNULL(J2.[StatusId], 0) AS [StatusId],
+       ISNULL(J1.[ProductId], 0) AS [SalesItemId],
+       J3.[UniversalId] AS [SalesItemUId],
+       J3.[Description] AS [Description],
+       CASE WHEN ISNULL(J1.[CartItemType], 0) = 1 THEN 1 ELSE 0 END AS [SalesItemTypeId],
+       CAST(CASE WHEN ISNULL(J1.[CartItemType], 0) = 1 THEN 'Service' ELSE 'Product' END AS varchar(20)) AS [SalesItemType],
+       CAST(B.[Quantity] AS float) AS [Quantity],
+       CAST(B.[Quantity] AS float) AS [Stock],
+       CAST(ISNULL(J1.[Quantity], 0) AS float) AS [InvoiceQuantity],
+       CAST(ISNULL(J1.[Quantity], 0) * ISNULL(J4.[Quantity], 1) AS float) AS [InvoiceStock],
+       ISNULL(B.[StoreId], 0) AS [StoreId],
+       J5.[Name] AS [Store],
        B.[StaffId] AS [StaffId],
-       CAST('' AS varchar(250)) AS [Staff],
-       CAST(B.[Quantity] AS float) AS [Quantity]
-FROM dbo.InvoiceItemPicks AS B;
+       ST.[UniversalId] AS [StaffUId],
+       ST.[FullName] AS [Staff],
+       B.[Date] AS [Date],
+       CONCAT(J3.[Code], ' ', J3.[Description], ' ', J2.[InvoiceNo], ' ', ST.[FullName]) AS [Tags]
+FROM dbo.InvoiceItemPicks AS B
+LEFT OUTER JOIN dbo.InvoiceItems AS J1 ON J1.ItemId = B.ItemId
+LEFT OUTER JOIN dbo.Invoices AS J2 ON J2.InvoiceId = J1.InvoiceId
+LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = J1.ProductId
+LEFT OUTER JOIN dbo.WholeSales AS J4 ON J4.WholeSaleId = J1.WholeSaleId
+LEFT OUTER JOIN dbo.Stores AS J5 ON J5.StoreId = B.StoreId
+OUTER APPLY (SELECT TOP(1) X.[FullName], X.[UniversalId] FROM dbo.Transactors AS X WHERE X.StaffId = B.StaffId ORDER BY X.TransactorId) AS ST;
 GO
 
--- vw_InvoiceItemUnits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
--- rows read as the SQL that reads it
+-- vw_InvoiceItemUnits: The lines of each invoice (InvoiceItems) with the invoice, customer, product and wholesale pack
+-- (WholeSales) they name, for printing: a wholesale line is priced by its pack and counts Quantity packs of the
+-- pack's Quantity units; Stock says the quantity in stock units; tax is AppConfig's rate on taxable products.
+-- rows read as ValbeVan.Data.InvoiceItemUnit
 CREATE VIEW dbo.[vw_InvoiceItemUnits]
 AS
-SELECT B.[Id] AS [Id],
-       0 AS [InvoiceId],
-       B.[ProductId] AS [ProductId],
-       J1.[Description] AS [Description],
-       J1.[Unit] AS [Unit],
-       B.[Quantity] AS [Quantity]
-FROM dbo.ProductFormulas AS B
-LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId;
+SELECT B.[ItemId] AS [Id],
+       CAST(CASE WHEN ISNULL(B.[CartItemType], 0) = 1 THEN 'Service' ELSE 'Product' END AS varchar(20)) AS [SalesItemType],
+       CASE WHEN ISNULL(B.[CartItemType], 0) = 1 THEN 1 ELSE 0 END AS [SalesItemTypeId],
+       B.[InvoiceId] AS [InvoiceId],
+       V.[InvoiceNo] AS [InvoiceNo],
+       ISNULL(V.[CustomerId], 0) AS [CustomerId],
+       V.[Customer] AS [Customer],
+       T.[FullName] AS [Transactor],
+       ISNULL(V.[StatusId], 0) AS [StatusId],
+       P.[Description] AS [ProductDescription],
+       W.[Description] AS [WholesaleDescription],
+       B.[ProductId] AS [SalesItemId],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       ISNULL(B.[WholeSaleId], 0) AS [WholesaleId],
+       P.[Cost] AS [RetailCost],
+       P.[Price] AS [RetailPrice],
+       CAST(ISNULL(W.[Quantity], 1) AS int) AS [WSThreshold],
+       ISNULL(B.[WholeSaleId], 0) AS [PriceId],
+       W.[Description] AS [PackDescription],
+       P.[Unit] AS [UnitDescription],
+       CAST(ISNULL(W.[Quantity], 1) AS int) AS [Threshold],
+       CAST(B.[Quantity] AS money) AS [Quantity],
+       CAST(B.[Quantity] * ISNULL(W.[Quantity], 1) AS money) AS [UnitStock],
+       CAST(CASE WHEN B.[IsWholeSale] = 1 THEN B.[Quantity] ELSE 0 END AS money) AS [PackQuantity],
+       CAST(B.[Quantity] * ISNULL(W.[Quantity], 1) AS money) AS [UnitQuantity],
+       CASE WHEN B.[IsWholeSale] = 1 THEN CONCAT(CAST(B.[Quantity] AS varchar(20)), ' ', W.[Description], ' (', CAST(B.[Quantity] * ISNULL(W.[Quantity], 1) AS varchar(20)), ' ', P.[Unit], ')')
+            ELSE CONCAT(CAST(B.[Quantity] AS varchar(20)), ' ', P.[Unit]) END AS [Stock],
+       X.[Price] AS [Price],
+       ISNULL(B.[DealPrice], 0) AS [DealPrice],
+       CAST(B.[Quantity] * X.[Price] AS money) AS [Amount],
+       CAST(B.[Quantity] * ISNULL(B.[DealPrice], 0) AS money) AS [DealAmount],
+       CAST(CASE WHEN P.[Taxable] = 1 THEN B.[Quantity] * X.[Price] * ISNULL(C.[TaxRate], 0) / 100 ELSE 0 END AS money) AS [TotalTax],
+       CAST(CASE WHEN P.[Taxable] = 1 THEN B.[Quantity] * ISNULL(B.[DealPrice], 0) * ISNULL(C.[TaxRate], 0) / 100 ELSE 0 END AS money) AS [TotalDealTax],
+       CAST(NULL AS money) AS [Counted], -- Stocks.Save(InvoiceItemView...) writes InvoiceItems.Counted, a column Schema.sql's InvoiceItems lacks
+       P.[Unit] AS [Unit],
+       P.[Markup] AS [Markup],
+       ISNULL(V.[ProfileId], 0) AS [ProfileId],
+       ISNULL(V.[PrintCount], 0) AS [PrintCount],
+       V.[EnteredBy] AS [EnteredBy],
+       V.[EnteredOn] AS [EnteredOn],
+       CAST(ISNULL(B.[IsWholeSale], 0) AS bit) AS [IsWholesale],
+       ISNULL(B.[BoxId], 0) AS [BoxId],
+       ISNULL(B.[BatchNo], 0) AS [BatchNo]
+FROM dbo.InvoiceItems AS B
+INNER JOIN dbo.Invoices AS V ON V.InvoiceId = B.InvoiceId
+INNER JOIN dbo.Products AS P ON P.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.WholeSales AS W ON W.WholeSaleId = B.WholeSaleId
+LEFT OUTER JOIN dbo.Customers AS CU ON CU.CustomerId = V.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = CU.TransactorId
+OUTER APPLY (SELECT CASE WHEN B.[IsWholeSale] = 1 AND W.[WholeSaleId] IS NOT NULL THEN ISNULL(W.[Price], 0) ELSE P.[Price] END AS [Price]) AS X
+OUTER APPLY (SELECT TOP(1) A.[TaxRate] FROM dbo.AppConfig AS A) AS C;
 GO
 
--- vw_InvoiceItems: Invoice lines with their product, price (the deal price when set) and total.
+-- vw_InvoiceItems: Invoice lines (InvoiceItems) with their invoice, product and wholesale pack, price (the pack's for a
+-- wholesale line), deal price and totals; Stock is the line's quantity in stock units (packs times the pack's
+-- units), which Shared picks in full; Picked adds the line's InvoiceItemPicks (NULL before any pick) and PickComplete
+-- says it covers Stock. StoreId is the first shop (dbo.GetFirstShop), where an invoice without a store is served.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_InvoiceItems]
 AS
-SELECT I.ItemId AS Id, I.ItemId, I.InvoiceId, V.InvoiceNo, I.ProductId AS SalesItemId, 0 AS SalesItemTypeId, I.ProductId,
-       P.Code, P.Description, I.BatchNo, I.Quantity, P.Price, I.DealPrice,
-       CAST(I.Quantity * CASE WHEN I.DealPrice > 0 THEN I.DealPrice ELSE P.Price END AS money) AS Total,
-       ISNULL(T.StoreId, 0) AS StoreId, ISNULL(X.Quantity, 0) AS Stock,
-       CAST(0 AS float) AS Picked, I.IsWholeSale, I.WholeSaleId,
-       CAST('Product' AS varchar(20)) AS SalesItemType -- every line is a product (SalesItemTypeId 0)
+SELECT I.ItemId AS Id, I.ItemId, I.InvoiceId, V.InvoiceNo, ISNULL(V.CustomerId, 0) AS CustomerId, V.Customer, TR.FullName AS Transactor,
+       ISNULL(V.StatusId, 0) AS StatusId, I.ProductId AS SalesItemId, P.UniversalId AS SalesItemUId,
+       CASE WHEN ISNULL(I.CartItemType, 0) = 1 THEN 1 ELSE 0 END AS SalesItemTypeId, I.ProductId,
+       P.Code, P.Description, P.Description AS ProductDescription, W.Description AS WholesaleDescription, P.Unit, P.AllowFractions, P.Taxable, P.Markup,
+       P.Cost AS RetailCost, P.Price AS RetailPrice, CAST(ISNULL(W.Quantity, 1) AS money) AS Threshold,
+       I.BatchNo, I.BoxId, I.Quantity, X.Price, I.DealPrice,
+       CAST(I.Quantity * CASE WHEN I.DealPrice > 0 THEN I.DealPrice ELSE X.Price END AS money) AS Total,
+       CAST(I.Quantity * X.Price AS money) AS Amount, CAST(I.Quantity * ISNULL(I.DealPrice, 0) AS money) AS DealAmount,
+       ISNULL(T.StoreId, 0) AS StoreId, CAST(I.Quantity * ISNULL(W.Quantity, 1) AS money) AS Stock,
+       PK.Picked, PK.Picked AS PickedStock, CAST(CASE WHEN PK.Picked >= I.Quantity * ISNULL(W.Quantity, 1) THEN 1 ELSE 0 END AS bit) AS PickComplete,
+       I.IsWholeSale, I.IsWholeSale AS IsWholesale, I.WholeSaleId,
+       ISNULL(V.ProfileId, 0) AS ProfileId, ISNULL(V.PrintCount, 0) AS PrintCount, V.EnteredBy, V.EnteredOn,
+       CAST(CASE WHEN ISNULL(I.CartItemType, 0) = 1 THEN 'Service' ELSE 'Product' END AS varchar(20)) AS SalesItemType
 FROM dbo.InvoiceItems AS I
 INNER JOIN dbo.Invoices AS V ON I.InvoiceId = V.InvoiceId
 INNER JOIN dbo.Products AS P ON I.ProductId = P.ProductId
-OUTER APPLY (SELECT dbo.GetFirstShop() AS StoreId) AS T
-LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = I.ProductId AND X.StoreId = T.StoreId;
+LEFT OUTER JOIN dbo.WholeSales AS W ON W.WholeSaleId = I.WholeSaleId
+LEFT OUTER JOIN dbo.Customers AS CU ON CU.CustomerId = V.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS TR ON TR.TransactorId = CU.TransactorId
+OUTER APPLY (SELECT CASE WHEN I.IsWholeSale = 1 AND W.WholeSaleId IS NOT NULL THEN ISNULL(W.Price, 0) ELSE P.Price END AS Price) AS X
+OUTER APPLY (SELECT CAST(SUM(K.Quantity) AS money) AS Picked FROM dbo.InvoiceItemPicks AS K WHERE K.ItemId = I.ItemId) AS PK
+OUTER APPLY (SELECT dbo.GetFirstShop() AS StoreId) AS T;
 GO
 
 -- vw_Invoices: Invoices with their item count and total (the sum of their items).
@@ -3616,7 +3776,8 @@ LEFT OUTER JOIN dbo.Brands AS J5 ON J5.Id = J4.BrandId
 LEFT OUTER JOIN dbo.WholeSales AS J10 ON J10.WholeSaleId = B.WholeSaleId;
 GO
 
--- vw_OrderItems_: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OrderItems and the tables its ...Id columns name; the rest are constants.
+-- vw_OrderItems_: The products of each order (OrderItems) with the order's number. TransferNo is empty: no table ties
+-- an order to a transfer.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_OrderItems_]
 AS
@@ -3628,19 +3789,22 @@ FROM dbo.OrderItems AS B
 LEFT OUTER JOIN dbo.Orders AS J1 ON J1.OrderId = B.OrderId;
 GO
 
--- vw_OutletStocks_: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletStocks and the tables its ...Id columns name; the rest are constants.
+-- vw_OutletStocks_: The stock and daily rate of each product at each outlet (OutletStocks, whose ProductId holds the
+-- product's universal id) with the product's local id, code, description and cost and the outlet's name.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_OutletStocks_]
 AS
-SELECT 0 AS [OutletId],
-       CAST('' AS varchar(250)) AS [Outlet],
-       0 AS [ProductId],
-       CAST('' AS varchar(250)) AS [Code],
-       CAST('' AS varchar(250)) AS [Description],
-       CAST(0 AS money) AS [CostPrice],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS float) AS [DailyRate]
-FROM dbo.OutletStocks AS B;
+SELECT B.[OutletId] AS [OutletId],
+       J1.[Description] AS [Outlet],
+       P.[ProductId] AS [ProductId],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       P.[Cost] AS [CostPrice],
+       CAST(ISNULL(B.[Quantity], 0) AS float) AS [Quantity],
+       CAST(ISNULL(B.[DailyRate], 0) AS float) AS [DailyRate]
+FROM dbo.OutletStocks AS B
+INNER JOIN dbo.Products AS P ON P.UniversalId = B.ProductId
+LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OutletId;
 GO
 
 -- vw_Patients: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Patients and the tables its ...Id columns name; the rest are constants.
@@ -3751,33 +3915,40 @@ SELECT B.[StaffId] AS [StaffId],
 FROM dbo.JournalAssists AS B;
 GO
 
--- vw_PreThisOutletStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_PreThisOutletStocks: Each product with its daily rate at this outlet (vw_CachedProductStatsThisOutlet, 0 when not
+-- yet cached), one row a product as Stocks.GenerateTransfer joins it; StoreId is the outlet's first shop
+-- (dbo.GetFirstShop), the store that sells at the rate.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_PreThisOutletStocks]
 AS
-SELECT 0 AS [ProductId],
-       0 AS [StoreId],
-       0 AS [OutletId],
-       CAST(0 AS float) AS [DailyRate]
-WHERE 1 = 0;
+SELECT B.[ProductId] AS [ProductId],
+       ISNULL(dbo.GetFirstShop(), 0) AS [StoreId],
+       ISNULL((SELECT TOP(1) A.OutletId FROM dbo.AppConfig AS A), 0) AS [OutletId],
+       CAST(ISNULL(C.[DailyRate], 0) AS float) AS [DailyRate]
+FROM dbo.Products AS B
+LEFT OUTER JOIN dbo.vw_CachedProductStatsThisOutlet AS C ON C.ProductUId = B.UniversalId;
 GO
 
--- vw_PriceProfileProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PriceProfileProducts and the tables its ...Id columns name; the rest are constants.
+-- vw_PriceProfileProducts: Each product a price profile covers (vw_AllPriceProfileItems) with its profile price, the
+-- profile's name and the stored row (PriceProfileProducts: its id, preferred price and who set it).
 -- rows read as ValbeVan.Entities.PriceProfileItem
 CREATE VIEW dbo.[vw_PriceProfileProducts]
 AS
-SELECT 0 AS [PriceProfileItemId],
+SELECT ISNULL(B.[Id], 0) AS [PriceProfileItemId],
        J1.[Description] AS [Description],
-       B.[Price] AS [Price],
-       B.[ProductId] AS [ProductId],
-       CAST('' AS varchar(250)) AS [Profile],
-       B.[ProfileId] AS [ProfileId],
-       CAST('' AS varchar(250)) AS [Tags],
-       B.[PreferredPrice] AS [PreferredPrice],
+       A.[Price] AS [Price],
+       A.[ProductId] AS [ProductId],
+       J2.[Description] AS [Profile],
+       A.[ProfileId] AS [ProfileId],
+       CONCAT(J1.[Code], ' ', J1.[Description], ' ', J2.[Description]) AS [Tags],
+       ISNULL(B.[PreferredPrice], CAST(0 AS money)) AS [PreferredPrice],
        B.[UpdatedBy] AS [UpdatedBy],
        B.[UpdatedOn] AS [UpdatedOn]
-FROM dbo.PriceProfileProducts AS B
-LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId;
+FROM dbo.vw_AllPriceProfileItems AS A
+INNER JOIN dbo.Products AS J1 ON J1.ProductId = A.ProductId
+INNER JOIN dbo.PriceProfiles AS J2 ON J2.ProfileId = A.ProfileId
+OUTER APPLY (SELECT TOP(1) X.[Id], X.[PreferredPrice], X.[UpdatedBy], X.[UpdatedOn] FROM dbo.PriceProfileProducts AS X
+             WHERE X.ProfileId = A.ProfileId AND X.ProductId = A.ProductId ORDER BY X.Id DESC) AS B;
 GO
 
 -- vw_ProductLastDates: The last stock movement of each product.
@@ -4231,14 +4402,19 @@ AS
 SELECT DISTINCT ProductId FROM dbo.Stocks WHERE CAST(EnteredOn AS date) = CAST(GETDATE() AS date);
 GO
 
--- vw_UniversalBalances: Loyalty balance of each customer: credit less debit of its loyal sales.
+-- vw_UniversalBalances: The loyalty balance of each customer over every outlet: credit less debit of its loyal sales
+-- here, plus the balances other outlets hold for it (OutletLoyalBalances, which the sync keys by the customer's
+-- universal id).
 -- rows read as ValbeVan.Entities.UniversalLoyalBalance
 CREATE VIEW dbo.[vw_UniversalBalances]
 AS
-SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, C.Code AS Tags,
+SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, CONCAT(C.Code, ' ', C.FullName, ' ', T.MobileNo) AS Tags,
        ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
-               WHERE J.TransactorId = C.TransactorId), 0) AS Balance
-FROM dbo.Customers AS C;
+               WHERE J.TransactorId = C.TransactorId), 0)
+       + ISNULL((SELECT SUM(O.Balance) FROM dbo.OutletLoyalBalances AS O
+                 WHERE CAST(O.CustomerId AS nvarchar(50)) = T.UniversalId AND O.OutletId NOT IN (SELECT A.OutletId FROM dbo.AppConfig AS A)), 0) AS Balance
+FROM dbo.Customers AS C
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId;
 GO
 
 -- vw_ValbeVanGlobalProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ValbeVanGlobalProducts and the tables its ...Id columns name; the rest are constants.

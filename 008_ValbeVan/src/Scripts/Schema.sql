@@ -2119,6 +2119,19 @@ CREATE TABLE [dbo].[StockItemCounts] (
 )
 GO
 
+-- The lines of an imported scan file (Stocks.SaveAndGetTempItems: store, product code, counted quantity and expiry as
+-- the file gives them), read through vw_TempItems and vw_GroupedTempItems.
+CREATE TABLE [dbo].[TempItems] (
+    [Id] INT IDENTITY(1,1) NOT NULL,
+    [StoreId] INT NULL CONSTRAINT [DF_TempItems_StoreId] DEFAULT (0),
+    [Code] NVARCHAR(MAX) NULL,
+    [Quantity] NVARCHAR(50) NULL,
+    [Expiry] NVARCHAR(50) NULL,
+    [TimeStamp] DATETIME NULL CONSTRAINT [DF_TempItems_TimeStamp] DEFAULT (GETDATE()),
+    CONSTRAINT [PK_TempItems] PRIMARY KEY ([Id])
+)
+GO
+
 CREATE TABLE [dbo].[SalesSummaries] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,

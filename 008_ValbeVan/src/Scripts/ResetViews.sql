@@ -2944,7 +2944,7 @@ SELECT U.[ProductUId] AS [ProductUId],
 FROM (SELECT T.*,
              SUM(T.[PercentageProfit]) OVER (ORDER BY T.[PercentageProfit] DESC, T.[ProductUId] ROWS UNBOUNDED PRECEDING) AS [AccumulatedPercentageProfit]
       FROM (SELECT G.*,
-                   CAST(CASE WHEN SUM(G.[TotalProfit]) OVER () > 0 THEN 100.0 * G.[TotalProfit] / SUM(G.[TotalProfit]) OVER () ELSE 0 END AS float) AS [PercentageProfit]
+                   CAST(CASE WHEN SUM(G.[TotalProfit]) OVER () > 0 THEN 100.0 * G.[TotalProfit] / NULLIF(SUM(G.[TotalProfit]) OVER (), 0) ELSE 0 END AS float) AS [PercentageProfit]
             FROM (SELECT B.[ProductUId],
                          CAST(SUM(ISNULL(B.[DailyRate], 0)) AS float) AS [Rate],
                          MIN(DATEADD(DAY, -ISNULL(B.[Days], 0), B.[Date])) AS [StartDate],
@@ -3505,7 +3505,7 @@ SELECT I.ItemId AS Id, I.ItemId, I.InvoiceId, V.InvoiceNo, ISNULL(V.CustomerId, 
        CAST(I.Quantity * X.Price AS money) AS Amount, CAST(I.Quantity * ISNULL(I.DealPrice, 0) AS money) AS DealAmount,
        ISNULL(T.StoreId, 0) AS StoreId, CAST(I.Quantity * ISNULL(W.Quantity, 1) AS money) AS Stock,
        PK.Picked, PK.Picked AS PickedStock, CAST(CASE WHEN PK.Picked >= I.Quantity * ISNULL(W.Quantity, 1) THEN 1 ELSE 0 END AS bit) AS PickComplete,
-       I.IsWholeSale, I.IsWholeSale AS IsWholesale, I.WholeSaleId,
+       I.IsWholeSale, I.WholeSaleId,
        ISNULL(V.ProfileId, 0) AS ProfileId, ISNULL(V.PrintCount, 0) AS PrintCount, V.EnteredBy, V.EnteredOn,
        CAST(CASE WHEN ISNULL(I.CartItemType, 0) = 1 THEN 'Service' ELSE 'Product' END AS varchar(20)) AS SalesItemType
 FROM dbo.InvoiceItems AS I
@@ -3988,7 +3988,7 @@ SELECT T.[ProductId] AS [ProductId],
 FROM (SELECT G.*,
              SUM(G.[TotalProfit]) OVER () AS [OverallProfit],
              CAST(CASE WHEN G.[TotalProfit] > 0 AND SUM(CASE WHEN G.[TotalProfit] > 0 THEN G.[TotalProfit] ELSE 0 END) OVER () > 0
-                       THEN 100.0 * G.[TotalProfit] / SUM(CASE WHEN G.[TotalProfit] > 0 THEN G.[TotalProfit] ELSE 0 END) OVER () ELSE 0 END AS float) AS [PercentageProfit]
+                       THEN 100.0 * G.[TotalProfit] / NULLIF(SUM(CASE WHEN G.[TotalProfit] > 0 THEN G.[TotalProfit] ELSE 0 END) OVER (), 0) ELSE 0 END AS float) AS [PercentageProfit]
       FROM (SELECT P.[ProductId], P.[UniversalId] AS [ProductUId], (SELECT TOP(1) C.OutletId FROM dbo.AppConfig AS C) AS [OutletId],
                    CAST(ISNULL(SUM((S.[StockOut] - S.[StockIn]) * (S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) - ISNULL(S.[MarginCost], P.[Cost]))), 0) AS money) AS [TotalProfit]
             FROM dbo.Products AS P
@@ -4035,7 +4035,7 @@ OUTER APPLY (SELECT TOP(1) Y.[Demand], COUNT(*) AS [ModeDays]
 OUTER APPLY (SELECT MAX(Y.[Demand]) AS [FlatMax]
              FROM (SELECT ISNULL(Z.[TotalSold], 0) - ISNULL(Z.[TotalRefunded], 0) + ISNULL(Z.[TotalConsumed], 0) - ISNULL(Z.[TotalReturned], 0) AS [Demand]
                    FROM dbo.DailyStockStats AS Z WHERE Z.ProductId = D.ProductId) AS Y
-             WHERE Y.[Demand] > 0 AND D.[DemandDays] > 0 AND Y.[Demand] <= 2 * D.[TotalDemand] / D.[DemandDays]) AS FM;
+             WHERE Y.[Demand] > 0 AND D.[DemandDays] > 0 AND Y.[Demand] <= 2 * D.[TotalDemand] / NULLIF(D.[DemandDays], 0)) AS FM;
 GO
 
 -- vw_ProductTagPairs: The tag pairs of each product, "TagId=TagItemId" of its tag items (ProductTags, CustomTagItems)

@@ -1181,7 +1181,8 @@ CREATE TABLE [dbo].[OutletStocks] (
     [OutletStockId] INT IDENTITY(1,1) NOT NULL,
     [DailyRate] MONEY NULL,
     [OutletId] INT NULL,
-    [ProductId] INT NULL,
+    -- The product's universal id (Products.UniversalId), as every writer stores it (sync, SqlFactory).
+    [ProductId] VARCHAR(20) NULL,
     [Quantity] MONEY NULL,
     CONSTRAINT [PK_OutletStocks] PRIMARY KEY ([OutletStockId])
 )
@@ -2122,6 +2123,19 @@ CREATE TABLE [dbo].[StockItemCounts] (
     [Date] DATETIME NULL,
     [ExpiryDate] DATETIME NULL,
     CONSTRAINT [PK_StockItemCounts] PRIMARY KEY ([StockItemCountId])
+)
+GO
+
+-- The lines of an imported scan file (Stocks.SaveAndGetTempItems: store, product code, counted quantity and expiry as
+-- the file gives them), read through vw_TempItems and vw_GroupedTempItems.
+CREATE TABLE [dbo].[TempItems] (
+    [Id] INT IDENTITY(1,1) NOT NULL,
+    [StoreId] INT NULL CONSTRAINT [DF_TempItems_StoreId] DEFAULT (0),
+    [Code] NVARCHAR(MAX) NULL,
+    [Quantity] NVARCHAR(50) NULL,
+    [Expiry] NVARCHAR(50) NULL,
+    [TimeStamp] DATETIME NULL CONSTRAINT [DF_TempItems_TimeStamp] DEFAULT (GETDATE()),
+    CONSTRAINT [PK_TempItems] PRIMARY KEY ([Id])
 )
 GO
 

@@ -898,22 +898,20 @@ IF OBJECT_ID(N'dbo.[vw_LoyalBalances]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Loya
 
 GO
 
--- vw_LoyalBalances: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LoyalSales and the tables its ...Id columns name; the rest are constants.
+-- vw_LoyalBalances: one row per customer with loyal sales: its transactor's UniversalId and its loyalty balance, credit
+-- less debit of the loyal sales of its journals (as dbo.GetLoyaltyBalance). No OutletId: LoyaltyBalanceGenerator takes
+-- it from vw_ThisOutletId in the same select.
 -- rows read as LoyalBalance
 CREATE VIEW dbo.[vw_LoyalBalances]
 AS
-SELECT ISNULL(J2.[CustomerId], 0) AS [CustomerId],
-       ISNULL(J1.[OutletId], 0) AS [OutletId],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       CAST(0 AS money) AS [Balance],
-       B.[LoyalSaleId] AS [LoyalSaleId],
-       B.[JournalId] AS [JournalId],
-       B.[PromoId] AS [PromoId],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit]
-FROM dbo.LoyalSales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
+SELECT B.[CustomerId] AS [CustomerId],
+       J2.[UniversalId] AS [UniversalId],
+       CAST(X.[Balance] AS money) AS [Balance]
+FROM dbo.Customers AS B
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.TransactorId
+INNER JOIN (SELECT J.TransactorId, SUM(S.Credit - S.Debit) AS Balance
+            FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
+            GROUP BY J.TransactorId) AS X ON X.TransactorId = B.TransactorId;
 GO
 
 -- vw_FreeDaysSummary: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payables and the tables its ...Id columns name; the rest are constants.
@@ -999,7 +997,8 @@ FROM dbo.Suppliers AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
 GO
 
--- vw_CreditorSummaries: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
+-- vw_CreditorSummaries: each customer, named through its transactor (Customers.TransactorId), with the credits and
+-- debits of its journals on Receivables (account 2), as dbo.GetCustomerBalance sums them.
 -- rows read as CreditorSummary
 CREATE VIEW dbo.[vw_CreditorSummaries]
 AS
@@ -1009,11 +1008,13 @@ SELECT B.[CreatedOn] AS [CreatedOn],
        J3.[EmailAddress] AS [EmailAddress],
        B.[FullName] AS [FullName],
        J3.[MobileNo] AS [MobileNo],
-       CAST(0 AS money) AS [TotalCredit],
-       CAST(0 AS money) AS [TotalDebit]
+       CAST(ISNULL(X.[TotalCredit], 0) AS money) AS [TotalCredit],
+       CAST(ISNULL(X.[TotalDebit], 0) AS money) AS [TotalDebit]
 FROM dbo.Customers AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
-LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
+OUTER APPLY (SELECT SUM(L.[Credit]) AS [TotalCredit], SUM(L.[Debit]) AS [TotalDebit]
+             FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+             WHERE J.TransactorId = B.TransactorId AND L.AccountId = 2) AS X;
 GO
 
 -- vw_Supplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
@@ -1034,11 +1035,12 @@ SELECT B.[Amount] AS [Amount],
 FROM dbo.RPTTransactions AS B;
 GO
 
--- vw_Expenses: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Expenses and the tables its ...Id columns name; the rest are constants.
+-- vw_Expenses: the expense lines with their item (AccountItems), journal, transactor and staff (Journals.StaffId is the
+-- user's id, its transactor's id); Amount is the line's cost times its quantity.
 -- rows read as ExpenseView
 CREATE VIEW dbo.[vw_Expenses]
 AS
-SELECT CAST(0 AS money) AS [Amount],
+SELECT CAST(B.[Cost] * B.[Quantity] AS money) AS [Amount],
        B.[Cost] AS [Cost],
        ISNULL(J1.[Date], CAST(0 AS datetime)) AS [Date],
        J4.[Description] AS [Description],
@@ -1046,14 +1048,15 @@ SELECT CAST(0 AS money) AS [Amount],
        CAST(B.[Quantity] AS float) AS [Quantity],
        J1.[ReceiptNo] AS [ReceiptNo],
        J1.[Remarks] AS [Remarks],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[FullName] AS [Staff],
        J2.[FullName] AS [Transactor],
        J1.[StaffId] AS [StaffId],
        B.[ItemId] AS [ItemId]
 FROM dbo.Expenses AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.AccountItems AS J4 ON J4.ItemId = B.ItemId;
 GO
 
 -- vw_TransactorAccounts: Each transactor with its totals on Receivables (2) and Payables (3); balance credit less debit.
@@ -1087,15 +1090,17 @@ LEFT OUTER JOIN dbo.PaymentPlans AS J1 ON J1.PaymentPlanId = B.PaymentPlanId
 LEFT OUTER JOIN dbo.Customers AS J2 ON J2.CustomerId = J1.CustomerId;
 GO
 
--- vw_ProductSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_ProductSales: the sales lines (stock rows of type Sales, 4, as vw_Sales) of each product with its description:
+-- Quantity the stock out, Gross at the price, Discount at the line's percent, Net (also Amount) the rest, TotalCost
+-- at the margin cost (else the product's cost) and Profit Net less TotalCost.
 -- rows read as ProductSale
 CREATE VIEW dbo.[vw_ProductSales]
 AS
 SELECT B.[ProductId] AS [ProductId],
        J2.[Description] AS [Description],
        B.[EnteredOn] AS [EnteredOn],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS money) AS [Amount],
+       B.[StockOut] AS [Quantity],
+       CAST(B.[StockOut] * B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) AS money) AS [Amount],
        B.[StockId] AS [StockId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
@@ -1107,10 +1112,15 @@ SELECT B.[ProductId] AS [ProductId],
        B.[JournalId] AS [JournalId],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
-       B.[Complete] AS [Complete]
+       B.[Complete] AS [Complete],
+       CAST(B.[StockOut] * B.[Price] AS money) AS [Gross],
+       CAST(B.[StockOut] * B.[Price] * ISNULL(B.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       CAST(B.[StockOut] * B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       CAST(B.[StockOut] * ISNULL(B.[MarginCost], J2.[Cost]) AS money) AS [TotalCost],
+       CAST(B.[StockOut] * (B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) - ISNULL(B.[MarginCost], J2.[Cost])) AS money) AS [Profit]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
-LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = J1.OutletId;
+INNER JOIN dbo.Products AS J2 ON J2.ProductId = B.ProductId
+WHERE B.[TypeId] = 4;
 GO
 
 -- vw_ProductSupplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
@@ -1238,44 +1248,58 @@ SELECT B.[EnteredOn] AS [EnteredOn],
 FROM dbo.Movements AS B;
 GO
 
--- vw_Refunds: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Refunds and the tables its ...Id columns name; the rest are constants.
+-- vw_Refunds: the refund requests: the sale they refund (the journal of their items' stock rows: receipt, transactor,
+-- staff, till), Description the refunded products, Gross/Discount/Net from their items' price, quantity and percent
+-- discount; the rejection, authorization and payment from their RefundLogs (status 1, 2 and 3: who and when); the
+-- payment from the refund journal (Refunds.JournalId, its payments stored negative: paid is their negation).
 -- rows read as RefundView
 CREATE VIEW dbo.[vw_Refunds]
 AS
 SELECT B.[RefundId] AS [RefundId],
-       J1.[ReceiptNo] AS [ReceiptNo],
-       J4.[Description] AS [Description],
+       ISNULL(J1.[ReceiptNo], '') AS [ReceiptNo],
+       CAST(ISNULL(STUFF((SELECT ', ' + P.[Description] FROM dbo.RefundItems AS RI2 INNER JOIN dbo.Products AS P ON P.ProductId = RI2.ProductId
+                          WHERE RI2.RefundId = B.RefundId ORDER BY RI2.ItemId FOR XML PATH('')), 1, 2, ''), '') AS varchar(60)) AS [Description],
        B.[StatusId] AS [StatusId],
        B.[TypeId] AS [TypeId],
-       CAST(0 AS money) AS [Gross],
-       CAST(0 AS money) AS [Discount],
-       B.[Net] AS [Net],
+       CAST(ISNULL(X.[Gross], 0) AS float) AS [Gross],
+       CAST(ISNULL(X.[Discount], 0) AS float) AS [Discount],
+       CAST(ISNULL(X.[Gross], 0) - ISNULL(X.[Discount], 0) AS float) AS [Net],
        B.[EnteredBy] AS [EnteredBy],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Rejection],
-       CAST('' AS varchar(250)) AS [RejectedBy],
-       CAST(NULL AS datetime) AS [RejectedOn],
-       CAST('' AS varchar(250)) AS [Authorization],
-       CAST('' AS varchar(250)) AS [AuthorizedBy],
-       CAST(NULL AS datetime) AS [AuthorizedOn],
-       CAST('' AS varchar(250)) AS [Payment],
-       CAST('' AS varchar(250)) AS [PaidBy],
-       CAST(NULL AS datetime) AS [PaidOn],
+       CASE WHEN LR.[EnteredBy] IS NULL THEN NULL ELSE CONCAT('by ', LR.[EnteredBy], ' on ', CONVERT(varchar(20), LR.[EnteredOn], 106)) END AS [Rejection],
+       LR.[EnteredBy] AS [RejectedBy],
+       LR.[EnteredOn] AS [RejectedOn],
+       CASE WHEN LA.[EnteredBy] IS NULL THEN NULL ELSE CONCAT('by ', LA.[EnteredBy], ' on ', CONVERT(varchar(20), LA.[EnteredOn], 106)) END AS [Authorization],
+       LA.[EnteredBy] AS [AuthorizedBy],
+       LA.[EnteredOn] AS [AuthorizedOn],
+       CASE WHEN LP.[EnteredBy] IS NULL THEN NULL ELSE CONCAT('by ', LP.[EnteredBy], ' on ', CONVERT(varchar(20), LP.[EnteredOn], 106)) END AS [Payment],
+       LP.[EnteredBy] AS [PaidBy],
+       LP.[EnteredOn] AS [PaidOn],
        B.[JournalId] AS [JournalId],
-       CAST('' AS varchar(250)) AS [PaymentReceiptNo],
-       CAST(NULL AS money) AS [AmountPaid],
-       CAST(NULL AS money) AS [CashPaid],
+       J5.[ReceiptNo] AS [PaymentReceiptNo],
+       CAST(-PY.[Amount] AS money) AS [AmountPaid],
+       CAST(-PY.[Cash] AS money) AS [CashPaid],
        J1.[TransactorId] AS [TransactorId],
        J2.[FullName] AS [Transactor],
        J1.[StaffId] AS [StaffId],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[FullName] AS [Staff],
        J1.[PointOfSaleId] AS [PointOfSaleId],
        J4.[Description] AS [PointOfSale],
-       CAST('' AS varchar(250)) AS [PaymentRemarks]
+       J5.[Remarks] AS [PaymentRemarks]
 FROM dbo.Refunds AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+OUTER APPLY (SELECT SUM(RI.Price * RI.Quantity) AS Gross, SUM(RI.Price * RI.Quantity * ISNULL(RI.PercentageDiscount, 0) / 100) AS Discount,
+                    MIN(RI.StockId) AS StockId
+             FROM dbo.RefundItems AS RI WHERE RI.RefundId = B.RefundId) AS X
+LEFT OUTER JOIN dbo.Stocks AS S ON S.StockId = X.StockId
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId
+LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = B.JournalId
+OUTER APPLY (SELECT TOP(1) L.EnteredBy, L.EnteredOn FROM dbo.RefundLogs AS L WHERE L.RefundId = B.RefundId AND L.StatusId = 1 ORDER BY L.RefundLogId DESC) AS LR
+OUTER APPLY (SELECT TOP(1) L.EnteredBy, L.EnteredOn FROM dbo.RefundLogs AS L WHERE L.RefundId = B.RefundId AND L.StatusId = 2 ORDER BY L.RefundLogId DESC) AS LA
+OUTER APPLY (SELECT TOP(1) L.EnteredBy, L.EnteredOn FROM dbo.RefundLogs AS L WHERE L.RefundId = B.RefundId AND L.StatusId = 3 ORDER BY L.RefundLogId DESC) AS LP
+OUTER APPLY (SELECT SUM(PM.Amount) AS Amount, SUM(PM.Cash) AS Cash FROM dbo.Payments AS PM WHERE PM.JournalId = B.JournalId) AS PY;
 GO
 
 -- vw_LocationProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
@@ -1338,25 +1362,42 @@ INNER JOIN (SELECT JournalId, MAX(Preseller) AS Preseller FROM dbo.Presales GROU
 LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller;
 GO
 
--- vw_LoyalTransactions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payments and the tables its ...Id columns name; the rest are constants.
+-- vw_LoyalTransactions: a customer's loyalty movements: its loyal sales (TypeId 0, credit and debit as written, on its
+-- journals through Customers.TransactorId, Type the journal's type) and its coupons (TypeId 1), each a debit of the
+-- RawValue the coupon took from the loyalty balance when it was issued (Account.cs; Coupons.CustomerId holds the
+-- journal's TransactorId), its code the receipt.
 -- rows read as LoyalTransaction
 CREATE VIEW dbo.[vw_LoyalTransactions]
 AS
-SELECT B.[CustomerId] AS [CustomerId],
-       J3.[Code] AS [Code],
-       J3.[FullName] AS [FullName],
-       CAST(0 AS money) AS [Credit],
-       CAST(0 AS money) AS [Debit],
-       B.[Description] AS [Description],
-       B.[Date] AS [Date],
-       J8.[ReceiptNo] AS [ReceiptNo],
-       B.[JournalId] AS [JournalId],
-       0 AS [TypeId], -- the rows are payments (TypeId 0, transactions), none a coupon (1)
-       J9.[UniversalId] AS [CustomerUId]
-FROM dbo.Payments AS B
-LEFT OUTER JOIN dbo.Customers AS J3 ON J3.CustomerId = B.CustomerId
-LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J3.TransactorId;
+SELECT C.[CustomerId] AS [CustomerId],
+       C.[Code] AS [Code],
+       C.[FullName] AS [FullName],
+       S.[Credit] AS [Credit],
+       S.[Debit] AS [Debit],
+       ISNULL(JT.[Description], '') AS [Description],
+       J.[Date] AS [Date],
+       J.[ReceiptNo] AS [ReceiptNo],
+       S.[JournalId] AS [JournalId],
+       0 AS [TypeId],
+       T.[UniversalId] AS [CustomerUId],
+       S.[LoyalSaleId] AS [Id],
+       ISNULL(JT.[Description], '') AS [Type],
+       J.[ReceiptNo] AS [Ref],
+       J.[EnteredOn] AS [EnteredOn],
+       J.[EnteredBy] AS [EnteredBy],
+       CAST(NULL AS nvarchar(max)) AS [AuthorizedBy]
+FROM dbo.LoyalSales AS S
+INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+INNER JOIN dbo.Customers AS C ON C.TransactorId = J.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId
+UNION ALL
+SELECT C.[CustomerId], C.[Code], C.[FullName], CAST(0 AS money), ISNULL(K.[RawValue], 0),
+       'Coupon', K.[EnteredOn], K.[Code], K.[JournalId], 1, T.[UniversalId],
+       K.[CouponId], 'Coupon', K.[Code], K.[EnteredOn], K.[EnteredBy], K.[AuthorizedBy]
+FROM dbo.Coupons AS K
+INNER JOIN dbo.Customers AS C ON C.TransactorId = K.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId;
 GO
 
 -- vw_InventoryUnits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -1449,17 +1490,19 @@ LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = P.BrandId
 LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = P.ManufacturerId;
 GO
 
--- vw_CashAudits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from CashAudits and the tables its ...Id columns name; the rest are constants.
+-- vw_CashAudits: the cash audits with their journal; Amount is the journal's payments as the JournalPayments table
+-- holds them (GetCashAuditViews refreshes it first), Tags the text the screen searches.
 -- rows read as CashAuditView
 CREATE VIEW dbo.[vw_CashAudits]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(0 AS money) AS [Amount],
+       CAST(ISNULL(P.[Cash] + P.[Cheque] + P.[Card] + P.[Credit] + P.[Bank] + P.[Web], 0) AS money) AS [Amount],
        J1.[ReceiptNo] AS [ReceiptNo],
        B.[Resolved] AS [Resolved],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST(CONCAT(B.[Id], ' ', J1.[ReceiptNo], ' ', B.[Description], ' ', J1.[EnteredBy], ' ', B.[ResolvedBy]) AS varchar(250)) AS [Tags]
 FROM dbo.CashAudits AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.JournalPayments AS P ON P.Id = B.JournalId;
 GO
 
 -- vw_MovementItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from MovementItems and the tables its ...Id columns name; the rest are constants.
@@ -1509,7 +1552,8 @@ LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
 WHERE L.AccountId IN (2, 3);
 GO
 
--- vw_Ledgers: Ledger lines with their account and journal.
+-- vw_Ledgers: Ledger lines with their account, its nominal ledger (NominalLedgers.NominalId = Accounts.NominalId, the
+-- key the code writes accounts with) and account head, and the journal.
 -- rows read as LedgerView
 CREATE VIEW dbo.[vw_Ledgers]
 AS
@@ -1521,38 +1565,47 @@ SELECT L.Id, L.AccountId, A.Description AS Account, L.Credit, L.Debit, L.Journal
 FROM dbo.Ledgers AS L
 INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
 LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
-LEFT OUTER JOIN dbo.NominalLedgers AS N ON A.NominalLedgerId = N.NominalLedgerId
+OUTER APPLY (SELECT TOP(1) NL.Description, NL.AccountHeadId FROM dbo.NominalLedgers AS NL WHERE NL.NominalId = A.NominalId ORDER BY NL.NominalLedgerId) AS N
 LEFT OUTER JOIN dbo.AccountHeads AS H ON N.AccountHeadId = H.AccountHeadId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON J.TypeId = JT.TypeId
 LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId;
 GO
 
--- vw_DailyTransactorLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_DailyTransactorLedgers: the lines of vw_TransactorLedgers (Receivables and Payables, accounts 2 and 3) summed per
+-- transactor and journal day (Date at midnight); Count the journals of the day, EnteredOn the last entry.
 -- rows read as DailyTransactorLedger
 CREATE VIEW dbo.[vw_DailyTransactorLedgers]
 AS
-SELECT B.[Date] AS [Date],
-       0 AS [TransactorId],
-       CAST('' AS varchar(250)) AS [Transactor],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit],
-       0 AS [Count],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.PayrollAdjustments AS B;
+SELECT CAST(CAST(J.[Date] AS date) AS datetime) AS [Date],
+       J.[TransactorId] AS [TransactorId],
+       MAX(T.[FullName]) AS [Transactor],
+       SUM(L.[Credit]) AS [Credit],
+       SUM(L.[Debit]) AS [Debit],
+       COUNT(DISTINCT L.[JournalId]) AS [Count],
+       MAX(J.[EnteredOn]) AS [EnteredOn]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
+WHERE L.AccountId IN (2, 3)
+GROUP BY CAST(J.[Date] AS date), J.[TransactorId];
 GO
 
--- vw_DailyLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_DailyLedgers: the ledger lines (vw_Ledgers) summed per account and journal day (Date at midnight); Count the
+-- journals of the day, EnteredOn the last entry.
 -- rows read as DailyLedger
 CREATE VIEW dbo.[vw_DailyLedgers]
 AS
-SELECT B.[Date] AS [Date],
-       0 AS [AccountId],
-       CAST('' AS varchar(250)) AS [Account],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit],
-       0 AS [Count],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.PayrollAdjustments AS B;
+SELECT CAST(CAST(J.[Date] AS date) AS datetime) AS [Date],
+       L.[AccountId] AS [AccountId],
+       MAX(A.[Description]) AS [Account],
+       SUM(L.[Credit]) AS [Credit],
+       SUM(L.[Debit]) AS [Debit],
+       COUNT(DISTINCT L.[JournalId]) AS [Count],
+       MAX(J.[EnteredOn]) AS [EnteredOn]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
+GROUP BY CAST(J.[Date] AS date), L.[AccountId];
 GO
 
 -- vw_CashLedgers: Ledger lines on the cash account (Defaults.Accounts.Cash, 1) and every cash and bank account
@@ -1569,18 +1622,23 @@ LEFT OUTER JOIN dbo.JournalTypes AS T ON J.TypeId = T.TypeId
 WHERE L.AccountId = 1 OR A.TypeId IN (1, 2);
 GO
 
--- vw_DailyCashLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_DailyCashLedgers: the lines of vw_CashLedgers (the cash account 1 and every cash and bank account) summed per
+-- account and journal day (Date at midnight); Count the journals of the day, EnteredOn the last entry.
 -- rows read as DailyCashLedger
 CREATE VIEW dbo.[vw_DailyCashLedgers]
 AS
-SELECT B.[Date] AS [Date],
-       0 AS [AccountId],
-       CAST('' AS varchar(250)) AS [Account],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit],
-       0 AS [Count],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.PayrollAdjustments AS B;
+SELECT CAST(CAST(J.[Date] AS date) AS datetime) AS [Date],
+       L.[AccountId] AS [AccountId],
+       MAX(A.[Description]) AS [Account],
+       SUM(L.[Credit]) AS [Credit],
+       SUM(L.[Debit]) AS [Debit],
+       COUNT(DISTINCT L.[JournalId]) AS [Count],
+       MAX(J.[EnteredOn]) AS [EnteredOn]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
+WHERE L.AccountId = 1 OR A.TypeId IN (1, 2)
+GROUP BY CAST(J.[Date] AS date), L.[AccountId];
 GO
 
 -- vw_PackedItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItems and the tables its ...Id columns name; the rest are constants.
@@ -1663,14 +1721,15 @@ LEFT OUTER JOIN dbo.Manufacturers AS J2 ON J2.ManufacturerId = J1.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId;
 GO
 
--- vw_Accounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Accounts and the tables its ...Id columns name; the rest are constants.
+-- vw_Accounts: each account with its nominal ledger (NominalLedgers.NominalId, the value Accounts.NominalId is written
+-- with) and its balance: debit less credit of its ledger lines, the sign its payments carry (money in is positive).
 -- rows read as AccountView
 CREATE VIEW dbo.[vw_Accounts]
 AS
 SELECT B.[AccountId] AS [AccountId],
        B.[Description] AS [Description],
-       CAST(0 AS money) AS [Balance],
-       CAST('' AS varchar(250)) AS [Nominal],
+       CAST(ISNULL((SELECT SUM(L.[Debit] - L.[Credit]) FROM dbo.Ledgers AS L WHERE L.[AccountId] = B.[AccountId]), 0) AS money) AS [Balance],
+       ISNULL((SELECT TOP(1) N.[Description] FROM dbo.NominalLedgers AS N WHERE N.[NominalId] = B.[NominalId] ORDER BY N.[NominalLedgerId]), '') AS [Nominal],
        B.[NominalId] AS [NominalId],
        B.[TypeId] AS [TypeId],
        B.[UniversalId] AS [UniversalId]
@@ -1959,8 +2018,8 @@ SELECT B.[Description] AS [Description],
 FROM dbo.Payrolls AS B;
 GO
 
--- vw_Transactions: one row per journal with its type, receipt, staff, transactor, till and dates; Amount is the
--- journal's amount as the code's RPTTransactions update (SqlFactory.GetUpdateJournalPaymentsScripts) records it.
+-- vw_Transactions: one row per journal with its type, receipt, staff, transactor, till and dates; Amount is what the
+-- journal's payments add up to (as vw_Payments' TransactionAmount), Tags the text the screens search.
 -- rows read as Transaction
 CREATE VIEW dbo.[vw_Transactions]
 AS
@@ -1974,10 +2033,17 @@ SELECT J.[JournalId] AS [JournalId],
        J.[Date] AS [Date],
        J.[EnteredOn] AS [EnteredOn],
        J.[EnteredBy] AS [EnteredBy],
-       ISNULL(R.[Amount], CAST(0 AS money)) AS [Amount],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST(ISNULL((SELECT SUM(P.[Amount]) FROM dbo.Payments AS P WHERE P.[JournalId] = J.[JournalId]), 0) AS money) AS [Amount],
+       CAST(CONCAT(J.[ReceiptNo], ' ', T.[FullName], ' ', J.[Remarks], ' ', J.[EnteredBy], ' ', JT.[Description]) AS varchar(250)) AS [Tags],
+       J.[UniversalId] AS [UniversalId],
+       SF.[UniversalId] AS [StaffUId],
+       SF.[FullName] AS [Staff],
+       T.[FullName] AS [Transactor],
+       JT.[Description] AS [Type]
 FROM dbo.Journals AS J
-LEFT OUTER JOIN dbo.RPTTransactions AS R ON R.JournalId = J.JournalId;
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J.StaffId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId;
 GO
 
 -- vw_ComboSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ComboSales and the tables its ...Id columns name; the rest are constants.
@@ -2162,31 +2228,43 @@ SELECT B.[Id] AS [Id],
 FROM dbo.Reservations AS B;
 GO
 
--- vw_AccountBalances: Each account with its balance: credit less debit of its ledger lines.
+-- vw_AccountBalances: Each account with its balance: debit less credit of its ledger lines, the sign its payments
+-- carry and the opening balance is posted with (a debit), so an account holding money has a positive balance.
 -- rows read as AccountBalance
 CREATE VIEW dbo.[vw_AccountBalances]
 AS
 SELECT A.AccountId, A.Description, A.TypeId, A.UniversalId,
-       ISNULL((SELECT SUM(L.Credit - L.Debit) FROM dbo.Ledgers AS L WHERE L.AccountId = A.AccountId), 0) AS Balance,
+       ISNULL((SELECT SUM(L.Debit - L.Credit) FROM dbo.Ledgers AS L WHERE L.AccountId = A.AccountId), 0) AS Balance,
        CAST(CASE WHEN EXISTS (SELECT * FROM dbo.StaffAccounts AS S WHERE S.AccountId = A.AccountId) THEN 1 ELSE 0 END AS bit) AS IsStaffAccount
 FROM dbo.Accounts AS A;
 GO
 
--- vw_Incentives: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Incentives and the tables its ...Id columns name; the rest are constants.
+-- vw_Incentives: each incentive with its transactor and, from its stock lines (IncentiveStocks, as vw_IncentiveItems),
+-- the first line's entry, journal remarks, staff and store; Value the lines' quantity at their price.
 -- rows read as IncentiveView
 CREATE VIEW dbo.[vw_Incentives]
 AS
 SELECT B.[Id] AS [Id],
-       CAST('' AS varchar(250)) AS [EnteredBy],
-       CAST(0 AS datetime) AS [EnteredOn],
+       X.[EnteredBy] AS [EnteredBy],
+       ISNULL(X.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
        B.[No] AS [No],
-       CAST('' AS varchar(250)) AS [Remarks],
-       CAST('' AS varchar(250)) AS [Staff],
-       CAST('' AS varchar(250)) AS [Store],
+       X.[Remarks] AS [Remarks],
+       X.[Staff] AS [Staff],
+       X.[Store] AS [Store],
        J1.[FullName] AS [Transactor],
-       CAST(0 AS money) AS [Value]
+       CAST(ISNULL(V.[Value], 0) AS money) AS [Value]
 FROM dbo.Incentives AS B
-LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId
+OUTER APPLY (SELECT TOP(1) S.[EnteredBy], S.[EnteredOn], J.[Remarks], SF.[FullName] AS [Staff], St.[Name] AS [Store]
+             FROM dbo.IncentiveStocks AS I
+             INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId
+             LEFT OUTER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+             LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = S.StaffId
+             LEFT OUTER JOIN dbo.Stores AS St ON St.StoreId = S.StoreId
+             WHERE I.IncentiveId = B.Id ORDER BY S.StockId) AS X
+OUTER APPLY (SELECT SUM((S2.[StockIn] + S2.[StockOut]) * S2.[Price]) AS [Value]
+             FROM dbo.IncentiveStocks AS I2 INNER JOIN dbo.Stocks AS S2 ON S2.StockId = I2.StockId
+             WHERE I2.IncentiveId = B.Id) AS V;
 GO
 
 -- vw_IncentiveItems: the stock lines of each incentive (IncentiveStocks), with their product, store, journal
@@ -2365,60 +2443,76 @@ LEFT OUTER JOIN dbo.Transactors AS SF ON J.StaffId = SF.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS PS ON J.PointOfSaleId = PS.PointOfSaleId;
 GO
 
--- vw_DiscountSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_DiscountSales: the discounted sales lines (stock rows of type Sales, 4, with a percent discount), figures as in
+-- vw_Sales, with the journal's discounter (Discounts, written with the sale), staff, transactor, till and type.
 -- rows read as DiscountSale
 CREATE VIEW dbo.[vw_DiscountSales]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       CAST('' AS varchar(250)) AS [Discounter],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       B.[JournalId] AS [JournalId],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[MarkUp] AS [MarkUp],
-       B.[Net] AS [Net],
-       B.[Price] AS [Price],
-       B.[Profit] AS [Profit],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Staff] AS [Staff],
-       B.[TotalCost] AS [TotalCost],
-       CAST('' AS varchar(250)) AS [Type],
+SELECT C.[Description] AS [Category],
+       P.[Description] AS [Description],
+       CAST(S.[StockOut] * S.[Price] * S.[PercentDiscount] / 100 AS money) AS [Discount],
+       ISNULL(DI.[Discounter], '') AS [Discounter],
+       S.[EnteredOn] AS [EnteredOn],
+       CAST(S.[StockOut] * S.[Price] AS money) AS [Gross],
+       S.[JournalId] AS [JournalId],
+       M.[Name] AS [Manufacturer],
+       CAST(CASE WHEN ISNULL(S.[MarginCost], P.[Cost]) = 0 THEN 0 ELSE (S.[Price] - ISNULL(S.[MarginCost], P.[Cost])) * 100 / ISNULL(S.[MarginCost], P.[Cost]) END AS money) AS [MarkUp],
+       CAST(S.[StockOut] * S.[Price] * (1 - S.[PercentDiscount] / 100) AS money) AS [Net],
+       S.[Price] AS [Price],
+       CAST(S.[StockOut] * (S.[Price] * (1 - S.[PercentDiscount] / 100) - ISNULL(S.[MarginCost], P.[Cost])) AS money) AS [Profit],
+       S.[StockOut] AS [Quantity],
+       J1.[ReceiptNo] AS [ReceiptNo],
+       SF.[FullName] AS [Staff],
+       CAST(S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS money) AS [TotalCost],
+       JT.[Description] AS [Type],
        J1.[TransactorId] AS [TransactorId],
        J1.[PointOfSaleId] AS [PointOfSaleId],
-       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
-       CAST(NULL AS int) AS [ItemId] -- Presales hold no product id
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+       S.[StoreId] AS [StoreId],
+       S.[ProductId] AS [ItemId]
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
+INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J1.TypeId
+OUTER APPLY (SELECT TOP(1) D.[Discounter] FROM dbo.Discounts AS D WHERE D.[JournalId] = S.[JournalId] ORDER BY D.[DiscountId]) AS DI
+WHERE S.[TypeId] = 4 AND S.[PercentDiscount] > 0;
 GO
 
--- vw_PriceLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from JournalAssists and the tables its ...Id columns name; the rest are constants.
+-- vw_PriceLogs: the price changes of products, as the code logs them (Logs whose ItemUId is a product's UniversalId
+-- and whose text says a price "was changed from X to Y" or "was changed to Y": Products.cs, Stocks.3.cs,
+-- PriceChangeDialog); the prices are read from that text, TypeId is PriceTypes Cost (0) when it names the cost and
+-- Retail (1) otherwise, Username the user whose transactor has the log's StaffUId.
 -- rows read as PriceLogView
 CREATE VIEW dbo.[vw_PriceLogs]
 AS
-SELECT B.[Code] AS [Code],
+SELECT P.[Code] AS [Code],
        B.[Date] AS [Date],
-       J4.[Description] AS [Description],
-       CAST(0 AS money) AS [NewPrice],
-       CAST(0 AS money) AS [OldPrice],
-       0 AS [ProductId],
-       CAST(B.[Type] AS varchar(250)) AS [Type],
-       CAST('' AS varchar(250)) AS [Username],
-       B.[Type] AS [TypeId]
-FROM dbo.JournalAssists AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+       B.[Description] AS [Description],
+       CAST(ISNULL(TRY_CAST(SUBSTRING(X.[T], Y.[NewAt], CHARINDEX(' ', X.[T] + ' ', Y.[NewAt]) - Y.[NewAt]) AS money), 0) AS money) AS [NewPrice],
+       CAST(ISNULL(CASE WHEN X.[FromAt] > 0 THEN TRY_CAST(SUBSTRING(X.[T], X.[FromAt] + 14, CHARINDEX(' ', X.[T] + ' ', X.[FromAt] + 14) - X.[FromAt] - 14) AS money) END, 0) AS money) AS [OldPrice],
+       P.[ProductId] AS [ProductId],
+       CAST(CASE WHEN X.[T] LIKE '%COST%' THEN 'Cost' ELSE 'Retail' END AS varchar(250)) AS [Type],
+       U.[Username] AS [Username],
+       CASE WHEN X.[T] LIKE '%COST%' THEN 0 ELSE 1 END AS [TypeId]
+FROM dbo.Logs AS B
+INNER JOIN dbo.Products AS P ON P.UniversalId = B.ItemUId
+CROSS APPLY (SELECT UPPER(B.[Description]) AS [T], CHARINDEX(' CHANGED FROM ', UPPER(B.[Description])) AS [FromAt],
+                    CHARINDEX(' CHANGED TO ', UPPER(B.[Description])) AS [ToAt]) AS X
+CROSS APPLY (SELECT CASE WHEN X.[FromAt] > 0 THEN CHARINDEX(' TO ', X.[T], X.[FromAt] + 14) + 4 ELSE X.[ToAt] + 12 END AS [NewAt]) AS Y
+OUTER APPLY (SELECT TOP(1) US.[Username] FROM dbo.Transactors AS T INNER JOIN dbo.Users AS US ON US.UserId = T.TransactorId
+             WHERE T.[UniversalId] = B.[StaffUId] ORDER BY T.[TransactorId]) AS U
+WHERE X.[T] LIKE '%PRICE%' AND (X.[FromAt] > 0 OR X.[ToAt] > 0);
 GO
 
--- vw_NominalLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from NominalLedgers and the tables its ...Id columns name; the rest are constants.
+-- vw_NominalLedgers: the nominal ledgers, Id the NominalId that accounts name (Accounts.NominalId) and TypeId their account head.
 -- rows read as NominalLedgerView
 CREATE VIEW dbo.[vw_NominalLedgers]
 AS
-SELECT B.[NominalLedgerId] AS [Id],
+SELECT B.[NominalId] AS [Id],
        B.[Description] AS [Description],
-       0 AS [TypeId]
+       ISNULL(B.[AccountHeadId], 0) AS [TypeId]
 FROM dbo.NominalLedgers AS B;
 GO
 
@@ -2458,7 +2552,7 @@ OUTER APPLY (SELECT SUM(S.Amount) AS Total, SUM(CASE WHEN S.JournalId IS NULL TH
              FROM dbo.AmortizationSchedules AS S WHERE S.AmortizationId = B.Id) AS SC;
 GO
 
--- vw_Logs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Logs and the tables its ...Id columns name; the rest are constants.
+-- vw_Logs: the Logs rows as written (Products.cs, Stocks.3.cs, SyncSqlGenerator, PriceChangeDialog).
 -- rows read as LogView
 CREATE VIEW dbo.[vw_Logs]
 AS
@@ -3017,26 +3111,52 @@ LEFT OUTER JOIN dbo.Genotypes AS J5 ON J5.GenotypeId = J1.GenotypeId
 LEFT OUTER JOIN dbo.Maritals AS J6 ON J6.MaritalId = J1.MaritalId;
 GO
 
--- vw_Coupons: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Coupons and the tables its ...Id columns name; the rest are constants.
+-- vw_Coupons: the coupons with their customer (Coupons.CustomerId holds the journal's TransactorId, as Account.cs,
+-- Hotel.cs and JournalFactory write and match it) and the journal that redeemed them (Coupons.JournalId); as a
+-- loyalty movement each coupon is one debit of its RawValue.
 -- rows read as ValbeVan.Data.CouponStats
 CREATE VIEW dbo.[vw_Coupons]
 AS
-SELECT B.[CustomerId] AS [CustomerId],
-       CAST('' AS varchar(250)) AS [CustomerUId],
+SELECT ISNULL(J1.[CustomerId], B.[CustomerId]) AS [CustomerId],
+       J2.[UniversalId] AS [CustomerUId],
        B.[Code] AS [Code],
-       J1.[FullName] AS [FullName],
+       ISNULL(J1.[FullName], J2.[FullName]) AS [FullName],
        CAST(0 AS money) AS [Credit],
-       CAST(0 AS money) AS [Debit],
-       0 AS [Count],
+       ISNULL(B.[RawValue], CAST(0 AS money)) AS [Debit],
+       1 AS [Count],
        0 AS [TransactionCount],
-       0 AS [CouponCount],
-       CAST(0 AS datetime) AS [StartDate],
-       CAST(0 AS datetime) AS [EndDate],
+       1 AS [CouponCount],
+       B.[EnteredOn] AS [StartDate],
+       ISNULL(B.[RedeemedOn], B.[EnteredOn]) AS [EndDate],
        B.[CouponId] AS [Id],
        B.[EnteredOn] AS [EnteredOn],
-       B.[RedeemedOn] AS [RedeemedOn]
+       B.[RedeemedOn] AS [RedeemedOn],
+       B.[CouponId] AS [CouponId],
+       J1.[Code] AS [CustomerCode],
+       J2.[MobileNo] AS [MobileNo],
+       B.[Value] AS [Value],
+       B.[RawValue] AS [RawValue],
+       B.[PromoId] AS [PromoId],
+       B.[EnteredBy] AS [EnteredBy],
+       B.[AuthorizedBy] AS [AuthorizedBy],
+       B.[JournalId] AS [JournalId],
+       J3.[ReceiptNo] AS [ReceiptNo],
+       J3.[OutletId] AS [StoreId],
+       J3.[StaffId] AS [StaffId],
+       J4.[UniversalId] AS [StaffUId],
+       J4.[FullName] AS [Staff],
+       J3.[PointOfSaleId] AS [PointOfSaleId],
+       J5.[Description] AS [PointOfSale],
+       J3.[TypeId] AS [JournalTypeId],
+       J6.[Description] AS [JournalType],
+       CAST(CONCAT(B.[Code], ' ', ISNULL(J1.[FullName], J2.[FullName]), ' ', J1.[Code], ' ', J2.[MobileNo], ' ', J3.[ReceiptNo]) AS varchar(250)) AS [Tags]
 FROM dbo.Coupons AS B
-LEFT OUTER JOIN dbo.Customers AS J1 ON J1.CustomerId = B.CustomerId;
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.CustomerId
+OUTER APPLY (SELECT TOP(1) C.[CustomerId], C.[FullName], C.[Code] FROM dbo.Customers AS C WHERE C.[TransactorId] = B.[CustomerId] ORDER BY C.[CustomerId]) AS J1
+LEFT OUTER JOIN dbo.Journals AS J3 ON J3.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = J3.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS J5 ON J5.PointOfSaleId = J3.PointOfSaleId
+LEFT OUTER JOIN dbo.JournalTypes AS J6 ON J6.TypeId = J3.TypeId;
 GO
 
 -- vw_CustomerSalesSummary: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
@@ -3301,19 +3421,21 @@ FROM dbo.Invoices AS V
 LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId;
 GO
 
--- vw_JournalPayments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from TaxedTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_JournalPayments: each journal's payments summed by mode (Payments.TypeId as PaymentMode: Cash 0, Cheque 1, Card 2,
+-- Credit 3, Bank 4, Web 5), the figures GetUpdateJournalPaymentsScripts copies into JournalPayments. No Id column:
+-- that script joins this view to JournalPayments on "JournalId = Id".
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_JournalPayments]
 AS
-SELECT B.[TaxedTransactionId] AS [Id],
-       B.[JournalId] AS [JournalId],
-       B.[CashPayment] AS [CashPayment],
-       B.[CardPayment] AS [CardPayment],
-       B.[ChequePayment] AS [ChequePayment],
-       B.[BankPayment] AS [BankPayment],
-       B.[CreditPayment] AS [CreditPayment],
-       B.[WebPayment] AS [WebPayment]
-FROM dbo.TaxedTransactions AS B;
+SELECT B.[JournalId] AS [JournalId],
+       CAST(SUM(CASE WHEN B.[TypeId] = 0 THEN B.[Amount] ELSE 0 END) AS money) AS [CashPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 2 THEN B.[Amount] ELSE 0 END) AS money) AS [CardPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 1 THEN B.[Amount] ELSE 0 END) AS money) AS [ChequePayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 4 THEN B.[Amount] ELSE 0 END) AS money) AS [BankPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 3 THEN B.[Amount] ELSE 0 END) AS money) AS [CreditPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 5 THEN B.[Amount] ELSE 0 END) AS money) AS [WebPayment]
+FROM dbo.Payments AS B
+GROUP BY B.[JournalId];
 GO
 
 -- vw_OJournalServices: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
@@ -3718,17 +3840,21 @@ AS
 SELECT ProductId, MAX(EnteredOn) AS LastDate FROM dbo.Stocks GROUP BY ProductId;
 GO
 
--- vw_ProductLogs: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ProductLogs: the logs of products (Logs whose ItemUId is a product's UniversalId, as Products.cs and Stocks.3.cs
+-- write them): Description the product, Details the log text, Staff the transactor whose UniversalId is the log's
+-- StaffUId (its id the staff's id).
 -- rows read as ValbeVan.Data.ProductLogView
 CREATE VIEW dbo.[vw_ProductLogs]
 AS
-SELECT CAST(0 AS datetime) AS [Date],
-       CAST('' AS varchar(250)) AS [Description],
-       CAST('' AS varchar(250)) AS [Details],
-       CAST('' AS varchar(250)) AS [Staff],
-       0 AS [ProductId],
-       CAST(NULL AS int) AS [StaffId]
-WHERE 1 = 0;
+SELECT B.[Date] AS [Date],
+       P.[Description] AS [Description],
+       B.[Description] AS [Details],
+       T.[FullName] AS [Staff],
+       P.[ProductId] AS [ProductId],
+       T.[TransactorId] AS [StaffId]
+FROM dbo.Logs AS B
+INNER JOIN dbo.Products AS P ON P.UniversalId = B.ItemUId
+OUTER APPLY (SELECT TOP(1) X.[TransactorId], X.[FullName] FROM dbo.Transactors AS X WHERE X.[UniversalId] = B.[StaffUId] ORDER BY X.[TransactorId]) AS T;
 GO
 
 -- vw_ProductStatCumulativeValues: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
@@ -3834,33 +3960,49 @@ LEFT OUTER JOIN dbo.Departments AS J3 ON J3.DepartmentId = J2.DepartmentId
 LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId;
 GO
 
--- vw_RefundSalesStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_RefundSalesStocks: each refunded sales stock row (RefundItems.StockId) with the stock row the refund journal
+-- (Refunds.JournalId) returned it in: same product (JournalFactory.GetRefundJournal writes one per refund item).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_RefundSalesStocks]
 AS
-SELECT 0 AS [RefundStockId],
-       0 AS [SalesStockId]
-WHERE 1 = 0;
+SELECT S.[StockId] AS [RefundStockId],
+       RI.[StockId] AS [SalesStockId]
+FROM dbo.RefundItems AS RI
+INNER JOIN dbo.Refunds AS R ON R.RefundId = RI.RefundId
+INNER JOIN dbo.Stocks AS S ON S.JournalId = R.JournalId AND S.ProductId = RI.ProductId;
 GO
 
--- vw_SalesAnalysisItems_: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SalesAnalysisItems and the tables its ...Id columns name; the rest are constants.
+-- vw_SalesAnalysisItems_: the sales lines (stock rows of type Sales, 4, as vw_Sales) that Report.GetSalesAnalysis
+-- groups by product (Id) for two periods, with the product's category, department and manufacturer and the
+-- line's store; figures as in vw_Sales (Amount the net, Cost the total cost).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_SalesAnalysisItems_]
 AS
-SELECT B.[SalesAnalysisItemId] AS [Id],
-       CAST(0 AS datetime) AS [EnteredOn],
-       0 AS [ProductId],
-       B.[Description] AS [Description],
-       0 AS [CategoryId],
-       B.[Category] AS [Category],
-       0 AS [DepartmentId],
-       B.[Department] AS [Department],
-       0 AS [ManufacturerId],
-       B.[Manufacturer] AS [Manufacturer],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS money) AS [Amount],
-       CAST(0 AS money) AS [Cost]
-FROM dbo.SalesAnalysisItems AS B;
+SELECT S.[ProductId] AS [Id],
+       S.[EnteredOn] AS [EnteredOn],
+       S.[ProductId] AS [ProductId],
+       P.[Description] AS [Description],
+       P.[CategoryId] AS [CategoryId],
+       C.[Description] AS [Category],
+       C.[DepartmentId] AS [DepartmentId],
+       D.[Description] AS [Department],
+       P.[ManufacturerId] AS [ManufacturerId],
+       M.[Name] AS [Manufacturer],
+       S.[StockOut] AS [Quantity],
+       CAST(S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS money) AS [Amount],
+       CAST(S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS money) AS [Cost],
+       S.[StoreId] AS [StoreId],
+       CAST(S.[StockOut] * S.[Price] AS money) AS [Gross],
+       CAST(S.[StockOut] * S.[Price] * ISNULL(S.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       CAST(S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       CAST(S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS money) AS [TotalCost],
+       CAST(S.[StockOut] * (S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) - ISNULL(S.[MarginCost], P.[Cost])) AS money) AS [Profit]
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+WHERE S.[TypeId] = 4;
 GO
 
 -- vw_StaleProfileIds: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.

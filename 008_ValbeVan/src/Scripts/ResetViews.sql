@@ -2046,7 +2046,7 @@ LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J.StaffId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId;
 GO
 
--- vw_ComboSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ComboSales and the tables its ...Id columns name; the rest are constants.
+-- vw_ComboSales: the ComboSales rows as written.
 -- rows read as ComboSaleView
 CREATE VIEW dbo.[vw_ComboSales]
 AS
@@ -2105,42 +2105,57 @@ SELECT B.[Date] AS [Date],
 FROM dbo.StaffLogs AS B;
 GO
 
--- vw_StoreSalesItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreSalesItems: what each store sells: every active product (TypeId and CartItemType 0) with its stock in that
+-- store (vw_xStoreStocks) and in all stores (TotalStocks), and every active service (TypeId and CartItemType 1);
+-- Id the product's or service's id (AllPriceProfileProducts.ProductId and LabTests.Id name it), key as
+-- CartItem.Key ("type-id-0": retail, no wholesale), MonitorPackedInvoices the AppConfig setting. HideSalesQuantity
+-- is a constant: no table holds it.
 -- rows read as StoreSalesItem
 CREATE VIEW dbo.[vw_StoreSalesItems]
 AS
-SELECT B.[WholesaleItemId] AS [Id],
-       B.[AllowFractions] AS [AllowFractions],
-       B.[CartItemType] AS [CartItemType],
+SELECT B.[ProductId] AS [Id],
+       ISNULL(B.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
+       0 AS [CartItemType],
        J1.[Description] AS [Category],
        B.[CategoryId] AS [CategoryId],
        B.[Code] AS [Code],
-       B.[CostPrice] AS [CostPrice],
-       B.[DepartmentId] AS [DepartmentId],
+       B.[Cost] AS [CostPrice],
+       ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
        B.[Description] AS [Description],
        CAST(0 AS bit) AS [HideQuantity],
-       B.[IsSelected] AS [IsSelected],
+       CAST(0 AS bit) AS [IsSelected],
        J3.[Name] AS [Manufacturer],
        B.[ManufacturerId] AS [ManufacturerId],
-       CAST(0 AS bit) AS [MonitorPackedInvoices],
+       ISNULL((SELECT TOP(1) CF.[MonitorPackedInvoices] FROM dbo.AppConfig AS CF), CAST(0 AS bit)) AS [MonitorPackedInvoices],
        CAST(0 AS float) AS [PackedQuantity],
        B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
+       CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
        0 AS [SalesItemType],
-       B.[StoreId] AS [StoreId],
-       B.[Tags] AS [Tags],
-       B.[Taxable] AS [Taxable],
-       B.[TotalStocks] AS [TotalStocks],
+       T.[StoreId] AS [StoreId],
+       CAST(CONCAT(B.[Code], ' ', B.[Description], ' ', J1.[Description], ' ', J3.[Name]) AS varchar(250)) AS [Tags],
+       ISNULL(B.[Taxable], CAST(0 AS bit)) AS [Taxable],
+       CAST(ISNULL((SELECT SUM(A.[StockIn] - A.[StockOut]) FROM dbo.Stocks AS A WHERE A.[ProductId] = B.[ProductId]), 0) AS int) AS [TotalStocks],
        0 AS [TypeId],
-       J4.[Unit] AS [Unit],
-       B.[Watched] AS [Watched],
-       B.[key] AS [key],
+       B.[Unit] AS [Unit],
+       ISNULL(B.[Watched], CAST(0 AS bit)) AS [Watched],
+       CONCAT('0-', B.[ProductId], '-0') AS [key],
        B.[Price] AS [SellingPrice],
-       CAST(0 AS bit) AS [HideSalesQuantity] -- no table holds it
-FROM dbo.WholesaleItems AS B
+       CAST(0 AS bit) AS [HideSalesQuantity]
+FROM dbo.Products AS B
+CROSS JOIN dbo.Stores AS T
 LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId
-LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = B.ProductId AND X.StoreId = T.StoreId
+WHERE B.[Active] = 1
+UNION ALL
+SELECT V.[ServiceId], CAST(0 AS bit), 1, CAST(NULL AS nvarchar(max)), 0, V.[Code], V.[Cost], ISNULL(V.[DepartmentId], 0), V.[Description],
+       CAST(0 AS bit), CAST(0 AS bit), CAST(NULL AS nvarchar(max)), 0,
+       ISNULL((SELECT TOP(1) CF.[MonitorPackedInvoices] FROM dbo.AppConfig AS CF), CAST(0 AS bit)), CAST(0 AS float), V.[Price], 0, 1, T.[StoreId],
+       CAST(CONCAT(V.[Code], ' ', V.[Description]) AS varchar(250)), CAST(0 AS bit), 0, 1, CAST(NULL AS varchar(20)), CAST(0 AS bit),
+       CONCAT('1-', V.[ServiceId], '-0'), V.[Price], CAST(0 AS bit)
+FROM dbo.Services AS V
+CROSS JOIN dbo.Stores AS T
+WHERE V.[Active] = 1;
 GO
 
 -- vw_Refills: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -2518,7 +2533,8 @@ GO
 
 -- vw_Assets: Assets with their journal (Journal.Asset: Assets.Id is the journal's id; its ReceiptNo is the tag number) and
 -- amortization (Amortizations.Id, the same id): Amount is the scrap value plus every schedule, CurrentValue the scrap
--- value plus the schedules not yet posted (JournalId NULL, as Shared.Amortize leaves them) and Pending their count.
+-- value plus the schedules not yet posted (JournalId NULL, as Shared.Amortize leaves them) and Pending their count;
+-- TotalCount the number of schedules (the useful life Account.cs spreads the value over; NULL when none).
 -- rows read as AssetView
 CREATE VIEW dbo.[vw_Assets]
 AS
@@ -2533,7 +2549,7 @@ SELECT B.[Id] AS [Id],
        B.[ScrapValue] AS [ScrapValue],
        B.[StartDate] AS [StartDate],
        J3.[ReceiptNo] AS [TagNo],
-       CAST(NULL AS int) AS [TotalCount],
+       NULLIF(SC.[Count], 0) AS [TotalCount],
        ISNULL(J3.[TransactorId], 0) AS [TransactorId],
        CAST(ISNULL(B.[ScrapValue], 0) + ISNULL(SC.[Remaining], 0) AS money) AS [CurrentValue],
        ISNULL(SC.[Pending], 0) AS [Pending],
@@ -2548,7 +2564,7 @@ LEFT OUTER JOIN dbo.Amortizations AS J4 ON J4.Id = B.Id
 LEFT OUTER JOIN dbo.Transactors AS J5 ON J5.TransactorId = J3.TransactorId
 OUTER APPLY (SELECT TOP(1) X.UniversalId FROM dbo.Transactors AS X WHERE X.StaffId = J3.StaffId ORDER BY X.TransactorId) AS ST
 OUTER APPLY (SELECT SUM(S.Amount) AS Total, SUM(CASE WHEN S.JournalId IS NULL THEN S.Amount END) AS Remaining,
-                    COUNT(CASE WHEN S.JournalId IS NULL THEN 1 END) AS Pending
+                    COUNT(CASE WHEN S.JournalId IS NULL THEN 1 END) AS Pending, COUNT(*) AS [Count]
              FROM dbo.AmortizationSchedules AS S WHERE S.AmortizationId = B.Id) AS SC;
 GO
 
@@ -2568,26 +2584,53 @@ SELECT B.[LogId] AS [LogId],
 FROM dbo.Logs AS B;
 GO
 
--- vw_MonthlySalesTaxes: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SalesSummaries and the tables its ...Id columns name; the rest are constants.
+-- vw_MonthlySalesTaxes: the sales lines (stock rows of type Sales, 4, figures as vw_Sales) summed per product and month
+-- ("yyyy-MM", as MonthlySalesTax.GetMonth) for each TaxManageMode (ModeId): Transaction (0) takes the output tax the
+-- sales recorded (StockTaxes), Generated (1) works it out from the net as Shared.CalculateSalesTax does with
+-- AppConfig's TaxRate and TaxCalculationMode (Normal 3, Inclusive 1); InputTax is worked out so from the cost (no
+-- table records tax paid on supplies) and TaxPayable is output less input tax.
 -- rows read as MonthlySalesTax
 CREATE VIEW dbo.[vw_MonthlySalesTaxes]
 AS
-SELECT 0 AS [CategoryId],
-       0 AS [DepartmentId],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       B.[Gross] AS [Gross],
-       CAST(0 AS money) AS [InputTax],
-       0 AS [ManufacturerId],
-       B.[Net] AS [Net],
-       CAST(0 AS money) AS [OutputTax],
-       B.[Profit] AS [Profit],
-       CAST(0 AS money) AS [TaxPayable],
-       CAST(0 AS bit) AS [Taxable],
-       B.[TotalCost] AS [TotalCost],
-       CAST(NULL AS int) AS [ModeId], -- SalesSummaries hold no tax mode
-       CAST(NULL AS varchar(20)) AS [Month] -- SalesSummaries hold no date
-FROM dbo.SalesSummaries AS B;
+SELECT L.[CategoryId] AS [CategoryId],
+       L.[DepartmentId] AS [DepartmentId],
+       L.[Description] AS [Description],
+       CAST(SUM(L.[Discount]) AS money) AS [Discount],
+       CAST(SUM(L.[Gross]) AS money) AS [Gross],
+       CAST(SUM(L.[InputTax]) AS money) AS [InputTax],
+       L.[ManufacturerId] AS [ManufacturerId],
+       CAST(SUM(L.[Net]) AS money) AS [Net],
+       CAST(SUM(CASE WHEN M.[ModeId] = 0 THEN L.[Tax] ELSE L.[OutputTax] END) AS money) AS [OutputTax],
+       CAST(SUM(L.[Net] - L.[TotalCost]) AS money) AS [Profit],
+       CAST(SUM(CASE WHEN M.[ModeId] = 0 THEN L.[Tax] ELSE L.[OutputTax] END) - SUM(L.[InputTax]) AS money) AS [TaxPayable],
+       L.[Taxable] AS [Taxable],
+       CAST(SUM(L.[TotalCost]) AS money) AS [TotalCost],
+       M.[ModeId] AS [ModeId],
+       L.[Month] AS [Month]
+FROM (SELECT S.[ProductId], ISNULL(P.[CategoryId], 0) AS [CategoryId], ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
+             ISNULL(P.[ManufacturerId], 0) AS [ManufacturerId], P.[Description], ISNULL(P.[Taxable], CAST(0 AS bit)) AS [Taxable],
+             CAST(CONVERT(char(7), S.[EnteredOn], 126) AS varchar(20)) AS [Month],
+             S.[StockOut] * S.[Price] AS [Gross],
+             S.[StockOut] * S.[Price] * ISNULL(S.[PercentDiscount], 0) / 100 AS [Discount],
+             N.[Net],
+             N.[TotalCost],
+             ISNULL(ST.[Tax], 0) AS [Tax],
+             CASE WHEN P.[Taxable] = 1 AND CF.[TaxRate] > 0 THEN
+                  CASE CF.[TaxCalculationMode] WHEN 3 THEN N.[Net] - N.[Net] * 100 / (100 + CF.[TaxRate]) WHEN 1 THEN ROUND(N.[Net] * CF.[TaxRate] / 100, 2) ELSE 0 END
+                  ELSE 0 END AS [OutputTax],
+             CASE WHEN P.[Taxable] = 1 AND CF.[TaxRate] > 0 THEN
+                  CASE CF.[TaxCalculationMode] WHEN 3 THEN N.[TotalCost] - N.[TotalCost] * 100 / (100 + CF.[TaxRate]) WHEN 1 THEN ROUND(N.[TotalCost] * CF.[TaxRate] / 100, 2) ELSE 0 END
+                  ELSE 0 END AS [InputTax]
+      FROM dbo.Stocks AS S
+      INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+      LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+      OUTER APPLY (SELECT SUM(T.[Tax]) AS [Tax] FROM dbo.StockTaxes AS T WHERE T.[StockId] = S.[StockId]) AS ST
+      OUTER APPLY (SELECT TOP(1) A.[TaxRate], A.[TaxCalculationMode] FROM dbo.AppConfig AS A) AS CF
+      CROSS APPLY (SELECT S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS [Net],
+                          S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS [TotalCost]) AS N
+      WHERE S.[TypeId] = 4) AS L
+CROSS JOIN (VALUES (0), (1)) AS M([ModeId])
+GROUP BY L.[ProductId], L.[CategoryId], L.[DepartmentId], L.[ManufacturerId], L.[Description], L.[Taxable], L.[Month], M.[ModeId];
 GO
 
 -- vw_ClosingStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
@@ -2652,13 +2695,22 @@ LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
 LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId;
 GO
 
--- vw_SupplyRefunds: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SupplyRefunds and the tables its ...Id columns name; the rest are constants.
+-- vw_SupplyRefunds: the supply refunds with the stock row they return (product, store, quantity, price) and the date
+-- they were returned on (SupplyRefunds.ReturnedOn, as Stocks.UpdateSupplierRefund writes it).
 -- rows read as SupplyRefundView
 CREATE VIEW dbo.[vw_SupplyRefunds]
 AS
-SELECT CAST(NULL AS datetime) AS [ReturnedOn],
-       B.[StockId] AS [StockId]
-FROM dbo.SupplyRefunds AS B;
+SELECT B.[ReturnedOn] AS [ReturnedOn],
+       B.[StockId] AS [StockId],
+       J2.[Description] AS [Description],
+       J3.[Name] AS [Store],
+       J1.[StockOut] AS [Quantity],
+       J1.[Price] AS [Price],
+       B.[Remarks] AS [Remarks]
+FROM dbo.SupplyRefunds AS B
+LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
+LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId
+LEFT OUTER JOIN dbo.Stores AS J3 ON J3.StoreId = J1.StoreId;
 GO
 
 -- vw_Staffs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Staffs and the tables its ...Id columns name; the rest are constants.
@@ -2804,7 +2856,10 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.ServiceProducts AS B;
 GO
 
--- vw_BankDeposits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from BankDeposits and the tables its ...Id columns name; the rest are constants.
+-- vw_BankDeposits: the bank deposits with their account, customer (Customers.TransactorId names it) and the journal
+-- that took them up (BankDeposits.JournalId: its type, receipt, staff, till, outlet, dates and payments); EnteredOn is
+-- that journal's, else the deposit's date; LockedTill and LockedById as Shared.LockBankDeposit writes them.
+-- Flagged, InitiationSourceId and GatewayId are constants: no table holds them and no code writes them.
 -- rows read as ValbeVan.Data.BankDepositView
 CREATE VIEW dbo.[vw_BankDeposits]
 AS
@@ -2819,46 +2874,50 @@ SELECT B.[Id] AS [Id],
        B.[Date] AS [Date],
        B.[StatusId] AS [StatusId],
        B.[Remarks] AS [Remarks],
-       ISNULL(J8.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
+       ISNULL(J8.[EnteredOn], ISNULL(B.[Date], CAST(0 AS datetime))) AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy],
        B.[JournalId] AS [JournalId],
-       0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       ISNULL(J8.[TypeId], 0) AS [TypeId],
+       ISNULL(J9.[Description], '') AS [Type],
        J8.[ReceiptNo] AS [ReceiptNo],
-       CAST(0 AS money) AS [TransactionAmount],
-       CAST(0 AS money) AS [Cash],
+       CAST(ISNULL(PY.[Amount], 0) AS money) AS [TransactionAmount],
+       CAST(ISNULL(PY.[Cash], 0) AS money) AS [Cash],
        ISNULL(J3.[TransactorId], 0) AS [TransactorId],
        J7.[UniversalId] AS [TransactorUId],
        J7.[FullName] AS [Transactor],
-       CAST('' AS varchar(250)) AS [CustomerName],
-       ISNULL(J7.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[FullName] AS [CustomerName],
+       ISNULL(J8.[StaffId], 0) AS [StaffId],
+       J11.[UniversalId] AS [StaffUId],
+       J11.[FullName] AS [Staff],
        ISNULL(J8.[PointOfSaleId], 0) AS [PointOfSaleId],
        J10.[Description] AS [PointOfSale],
-       0 AS [StoreId],
-       CAST('' AS varchar(250)) AS [Store],
-       CAST(0 AS datetime) AS [TransactionDate],
-       CAST(0 AS datetime) AS [TransactionOn],
-       CAST('' AS varchar(250)) AS [TransactionBy],
+       ISNULL(J8.[OutletId], 0) AS [StoreId],
+       J12.[Description] AS [Store],
+       ISNULL(J8.[Date], CAST(0 AS datetime)) AS [TransactionDate],
+       ISNULL(J8.[EnteredOn], CAST(0 AS datetime)) AS [TransactionOn],
+       J8.[EnteredBy] AS [TransactionBy],
        J8.[UniversalId] AS [JournalUId],
        B.[GatewayRef] AS [GatewayRef],
        B.[PaymentType] AS [PaymentType],
        ISNULL(B.[IsAuto], CAST(0 AS bit)) AS [IsAuto],
        CAST(0 AS bit) AS [Flagged],
-       CAST(NULL AS datetime) AS [LockedTill],
-       CAST(NULL AS int) AS [LockedById],
+       B.[LockedTill] AS [LockedTill],
+       B.[LockedById] AS [LockedById],
        CAST(NULL AS int) AS [InitiationSourceId],
        CAST(NULL AS int) AS [GatewayId],
        B.[HashKey] AS [HashKey],
-       CAST('' AS varchar(250)) AS [Tags],
+       CAST(CONCAT(B.[Reference], ' ', B.[PaidBy], ' ', J1.[Description], ' ', J3.[FullName], ' ', J8.[ReceiptNo], ' ', B.[GatewayRef], ' ', B.[Remarks]) AS varchar(250)) AS [Tags],
        B.[StatusId] AS [Status]
 FROM dbo.BankDeposits AS B
 LEFT OUTER JOIN dbo.Accounts AS J1 ON J1.AccountId = B.AccountId
 LEFT OUTER JOIN dbo.Customers AS J3 ON J3.CustomerId = B.CustomerId
 LEFT OUTER JOIN dbo.Transactors AS J7 ON J7.TransactorId = J3.TransactorId
 LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.PointOfSales AS J10 ON J10.PointOfSaleId = J8.PointOfSaleId;
+LEFT OUTER JOIN dbo.JournalTypes AS J9 ON J9.TypeId = J8.TypeId
+LEFT OUTER JOIN dbo.PointOfSales AS J10 ON J10.PointOfSaleId = J8.PointOfSaleId
+LEFT OUTER JOIN dbo.Transactors AS J11 ON J11.TransactorId = J8.StaffId
+LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J8.OutletId
+OUTER APPLY (SELECT SUM(P.[Amount]) AS [Amount], SUM(P.[Cash]) AS [Cash] FROM dbo.Payments AS P WHERE P.[JournalId] = B.[JournalId]) AS PY;
 GO
 
 -- vw_Brands: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Brands and the tables its ...Id columns name; the rest are constants.
@@ -3159,23 +3218,27 @@ LEFT OUTER JOIN dbo.PointOfSales AS J5 ON J5.PointOfSaleId = J3.PointOfSaleId
 LEFT OUTER JOIN dbo.JournalTypes AS J6 ON J6.TypeId = J3.TypeId;
 GO
 
--- vw_CustomerSalesSummary: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
+-- vw_CustomerSalesSummary: each customer as vw_Customers shows it (names through Customers.TransactorId; IsLoyal the
+-- Active flag ChangeLoyaltyStatus toggles; CreatedOutletId the outlet part of its transactor's UniversalId,
+-- "outlet-id" as SyncSqlGenerator.GetUniversalId writes it) with its sales journals (type Sales, 1): the last date,
+-- the days since (Validity), their count, the amount their payments add up to and its average.
+-- The Base and Percent columns are constants: no code defines the base they compare against.
 -- rows read as ValbeVan.Data.CustomerSalesSummary
 CREATE VIEW dbo.[vw_CustomerSalesSummary]
 AS
-SELECT CAST(0 AS datetime) AS [LastDate],
-       0 AS [Validity],
-       CAST(0 AS money) AS [TotalAmount],
+SELECT ISNULL(X.[LastDate], CAST(0 AS datetime)) AS [LastDate],
+       ISNULL(DATEDIFF(day, X.[LastDate], GETDATE()), 0) AS [Validity],
+       CAST(ISNULL(X.[TotalAmount], 0) AS money) AS [TotalAmount],
        CAST(0 AS money) AS [BaseAmount],
        CAST(0 AS real) AS [AmountPercent],
-       0 AS [TotalCount],
+       ISNULL(X.[TotalCount], 0) AS [TotalCount],
        0 AS [BaseCount],
        CAST(0 AS real) AS [CountPercent],
-       CAST(0 AS money) AS [TotalAverage],
+       CAST(ISNULL(X.[TotalAmount] / NULLIF(X.[TotalCount], 0), 0) AS money) AS [TotalAverage],
        CAST(0 AS money) AS [BaseAverage],
        CAST(0 AS real) AS [AveragePercent],
        B.[CustomerId] AS [Id],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       J3.[UniversalId] AS [UniversalId],
        B.[Code] AS [Code],
        J3.[FirstName] AS [FirstName],
        J3.[LastName] AS [LastName],
@@ -3184,25 +3247,28 @@ SELECT CAST(0 AS datetime) AS [LastDate],
        J3.[MobileNo] AS [MobileNo],
        J3.[EmailAddress] AS [EmailAddress],
        B.[Birthday] AS [Birthday],
-       CAST('' AS varchar(250)) AS [BirthdayCode],
-       CAST('' AS varchar(250)) AS [BirthDayMonth],
-       CAST(NULL AS int) AS [BirthdayWeek],
-       CAST(NULL AS datetime) AS [BirthdayThisYear],
+       CAST(RIGHT('0' + CAST(MONTH(B.[Birthday]) AS varchar(2)), 2) + RIGHT('0' + CAST(DAY(B.[Birthday]) AS varchar(2)), 2) AS varchar(250)) AS [BirthdayCode],
+       CAST(DATENAME(month, B.[Birthday]) AS varchar(250)) AS [BirthDayMonth],
+       DATEPART(week, DATEADD(year, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday])) AS [BirthdayWeek],
+       DATEADD(year, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday]) AS [BirthdayThisYear],
        B.[CreditLimit] AS [CreditLimit],
        B.[DaysLimit] AS [DaysLimit],
        B.[ExemptTax] AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
-       CAST(0 AS bit) AS [IsCredit],
-       CAST('' AS varchar(250)) AS [CreatedOutletId],
-       CAST('' AS varchar(250)) AS [CreatedAt],
+       ISNULL(B.[IsCreditCustomer], CAST(0 AS bit)) AS [IsCredit],
+       CAST(CASE WHEN CHARINDEX('-', J3.[UniversalId]) > 1 THEN LEFT(J3.[UniversalId], CHARINDEX('-', J3.[UniversalId]) - 1) ELSE '' END AS varchar(250)) AS [CreatedOutletId],
+       O.[Description] AS [CreatedAt],
        B.[PriceProfileId] AS [PriceProfileId],
        J8.[Description] AS [PriceProfile],
-       CAST(0 AS bit) AS [IsLoyal],
-       CAST('' AS varchar(250)) AS [Tags]
+       ISNULL(B.[Active], CAST(0 AS bit)) AS [IsLoyal],
+       CAST(CONCAT(B.[Code], ' ', B.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS varchar(250)) AS [Tags]
 FROM dbo.Customers AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
-LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId
+LEFT OUTER JOIN dbo.Outlets AS O ON CAST(O.[OutletId] AS varchar(12)) = CASE WHEN CHARINDEX('-', J3.[UniversalId]) > 1 THEN LEFT(J3.[UniversalId], CHARINDEX('-', J3.[UniversalId]) - 1) END
+OUTER APPLY (SELECT MAX(J.[Date]) AS [LastDate], COUNT(DISTINCT J.[JournalId]) AS [TotalCount], SUM(P.[Amount]) AS [TotalAmount]
+             FROM dbo.Journals AS J LEFT OUTER JOIN dbo.Payments AS P ON P.[JournalId] = J.[JournalId]
+             WHERE J.[TransactorId] = B.[TransactorId] AND J.[TypeId] = 1) AS X;
 GO
 
 -- vw_Customers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
@@ -3410,15 +3476,24 @@ OUTER APPLY (SELECT dbo.GetFirstShop() AS StoreId) AS T
 LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = I.ProductId AND X.StoreId = T.StoreId;
 GO
 
--- vw_Invoices: Invoices with their item count and total (the sum of their items).
+-- vw_Invoices: Invoices with their lines (vw_InvoiceItems): the count of lines (ItemCount, ItemsCount) and of their
+-- batches, Total and DealAmount the lines at the deal price when set, Amount at the product's price; Processor the
+-- transactor of ProcessorId, Transactor the customer's (Customers.TransactorId).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Invoices]
 AS
 SELECT V.InvoiceId AS Id, V.InvoiceNo, V.TypeId, V.StatusId, V.StatusDescription AS Status, V.CustomerId, V.Customer,
        V.Description, V.EnteredBy, V.EnteredOn, V.IsWholeSale, V.Packed, V.PrintCount,
-       ISNULL(X.ItemCount, 0) AS ItemCount, ISNULL(X.Total, 0) AS Total, 0 AS CustomerRank
+       ISNULL(X.ItemCount, 0) AS ItemCount, ISNULL(X.Total, 0) AS Total,
+       V.StatusDescription, V.ProfileId, V.ProcessorId, PR.FullName AS Processor, V.CheckerIds, V.Location, V.Pages,
+       ISNULL(X.ItemCount, 0) AS ItemsCount, ISNULL(X.BatchCount, 0) AS BatchCount,
+       CAST(ISNULL(X.Amount, 0) AS money) AS Amount, CAST(ISNULL(X.Total, 0) AS money) AS DealAmount, CT.FullName AS Transactor
 FROM dbo.Invoices AS V
-LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId;
+LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total, SUM(Quantity * Price) AS Amount, COUNT(DISTINCT BatchNo) AS BatchCount
+                 FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId
+LEFT OUTER JOIN dbo.Transactors AS PR ON PR.TransactorId = V.ProcessorId
+LEFT OUTER JOIN dbo.Customers AS CU ON CU.CustomerId = V.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS CT ON CT.TransactorId = CU.TransactorId;
 GO
 
 -- vw_JournalPayments: each journal's payments summed by mode (Payments.TypeId as PaymentMode: Cash 0, Cheque 1, Card 2,
@@ -3438,23 +3513,26 @@ FROM dbo.Payments AS B
 GROUP BY B.[JournalId];
 GO
 
--- vw_OJournalServices: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_OJournalServices: the services sold on each journal (JournalServices), as the cloud upload (SqlGenerator) sends
+-- them: ServiceId the service's UniversalId, Cost its unit cost, Gross at the price, Discount at the line's percent,
+-- Net the rest, TotalCost the cost of the quantity and Profit Net less TotalCost.
 -- rows read as ValbeVan.Sync.Data.Local.Entities.OJournalService
 CREATE VIEW dbo.[vw_OJournalServices]
 AS
 SELECT B.[JournalId] AS [JournalId],
        J1.[UniversalId] AS [JournalUId],
-       CAST('' AS varchar(250)) AS [ServiceId],
-       CAST(0 AS money) AS [Cost],
+       J2.[UniversalId] AS [ServiceId],
+       ISNULL(B.[Cost], CAST(0 AS money)) AS [Cost],
        B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
-       B.[Discount] AS [Discount],
-       B.[Gross] AS [Gross],
-       B.[Net] AS [Net],
-       B.[Profit] AS [Profit],
-       B.[TotalCost] AS [TotalCost]
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+       CAST(B.[Quantity] AS float) AS [Quantity],
+       CAST(B.[Quantity] * B.[Price] * ISNULL(B.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       CAST(B.[Quantity] * B.[Price] AS money) AS [Gross],
+       CAST(B.[Quantity] * B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       CAST(B.[Quantity] * (B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) - ISNULL(B.[Cost], 0)) AS money) AS [Profit],
+       CAST(B.[Quantity] * ISNULL(B.[Cost], 0) AS money) AS [TotalCost]
+FROM dbo.JournalServices AS B
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Services AS J2 ON J2.ServiceId = B.ServiceId;
 GO
 
 -- vw_OStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -4227,17 +4305,39 @@ LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
 WHERE T.Active = 1;
 GO
 
--- vw_SupplyRefundProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholeSales and the tables its ...Id columns name; the rest are constants.
+-- vw_SupplyRefundProducts: the products a supplier supplied (stock rows of type Supply, 0, on journals whose
+-- TransactorId is the supplier, as the code keys suppliers), in each store: the stock there (vw_xStoreStocks) and
+-- in all stores, the last supply from that supplier and the supplier of the product's last supply.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_SupplyRefundProducts]
 AS
-SELECT 0 AS [SupplierId],
-       B.[ProductId] AS [ProductId],
-       B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       B.[Quantity] AS [Quantity],
-       B.[Price] AS [Price]
-FROM dbo.WholeSales AS B;
+SELECT X.[SupplierId] AS [SupplierId],
+       P.[ProductId] AS [ProductId],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       CAST(ISNULL(Q.[Quantity], 0) AS float) AS [Quantity],
+       P.[Price] AS [Price],
+       P.[UniversalId] AS [UniversalId],
+       P.[GenericName] AS [GenericName],
+       P.[Unit] AS [Unit],
+       P.[Cost] AS [CostPrice],
+       P.[Markup] AS [Markup],
+       CAST(P.[Price] - P.[Cost] AS money) AS [Profit],
+       ISNULL(P.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
+       T.[StoreId] AS [StoreId],
+       T.[Name] AS [Store],
+       CAST(ISNULL((SELECT SUM(A.[StockIn] - A.[StockOut]) FROM dbo.Stocks AS A WHERE A.[ProductId] = P.[ProductId]), 0) AS float) AS [TotalQuantity],
+       X.[LastDate] AS [LastDate],
+       DATEDIFF(day, X.[LastDate], GETDATE()) AS [Validity],
+       (SELECT TOP(1) J2.[TransactorId] FROM dbo.Stocks AS S2 INNER JOIN dbo.Journals AS J2 ON J2.JournalId = S2.JournalId
+        WHERE S2.[ProductId] = P.[ProductId] AND S2.[TypeId] = 0 ORDER BY J2.[Date] DESC, S2.[StockId] DESC) AS [LastSupplierId]
+FROM (SELECT J.[TransactorId] AS [SupplierId], S.[ProductId], MAX(J.[Date]) AS [LastDate]
+      FROM dbo.Stocks AS S INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+      WHERE S.[TypeId] = 0
+      GROUP BY J.[TransactorId], S.[ProductId]) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS Q ON Q.ProductId = P.ProductId AND Q.StoreId = T.StoreId;
 GO
 
 -- vw_ThisOutletId: The outlet of this database (AppConfig).

@@ -2685,6 +2685,8 @@ CREATE TABLE [dbo].[BankDeposits] (
     [EnteredBy] NVARCHAR(MAX) NULL,
     [Remarks] NVARCHAR(MAX) NULL,
     [IsAuto] BIT NULL,
+    [LockedTill] DATETIME NULL,
+    [LockedById] INT NULL,
     CONSTRAINT [PK_BankDeposits] PRIMARY KEY ([Id])
 )
 GO

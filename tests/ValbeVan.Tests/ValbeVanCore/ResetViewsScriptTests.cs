@@ -94,5 +94,40 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Empty(missing);
         }
+
+        [Fact]
+        public void ResetViews_ViewsGiveEachColumnTheCodesJoinsNameOnce()
+        {
+            // The columns each view and table gives (a UNION view names them in its first select).
+            var tables = new SchemaScriptTests.CreateTableCollector();
+            SchemaScriptTests.ParseSchema(out _).Accept(tables);
+            var sources = new Dictionary<string, HashSet<string>>(tables.Tables, StringComparer.OrdinalIgnoreCase);
+            var views = new Collector<CreateViewStatement>();
+            Parse(out _).Accept(views);
+            foreach (var view in views.Items)
+            {
+                var query = view.SelectStatement.QueryExpression;
+                while (query is BinaryQueryExpression union) query = union.FirstQueryExpression;
+                sources[view.SchemaObjectName.BaseIdentifier.Value] = new HashSet<string>(((QuerySpecification)query).SelectElements.OfType<SelectScalarExpression>()
+                    .Select(x => x.ColumnName?.Value ?? (x.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value), StringComparer.OrdinalIgnoreCase);
+            }
+
+            // SQL the code runs that joins views and names their columns unqualified: each must come from exactly one source.
+            var loyalty = (string)typeof(ValbeVan.DataMigration.Generators.LoyaltyBalanceGenerator).GetField("SelectQuery", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            var wrong = new List<string>();
+            foreach (var sql in new[] { ValbeVan.Objects.SqlFactory.GetUpdateJournalPaymentsScripts(), loyalty })
+            {
+                var fragment = new TSql150Parser(true).Parse(new StringReader(sql), out _);
+                var named = new Collector<NamedTableReference>();
+                var columns = new Collector<ColumnReferenceExpression>();
+                fragment.Accept(named);
+                fragment.Accept(columns);
+                var used = named.Items.Select(x => sources[x.SchemaObject.BaseIdentifier.Value]).Distinct().ToList();
+                wrong.AddRange(columns.Items.Where(x => x.MultiPartIdentifier?.Count == 1).Select(x => x.MultiPartIdentifier.Identifiers[0].Value)
+                    .Distinct().Where(c => used.Count(u => u.Contains(c)) != 1));
+            }
+
+            Assert.Empty(wrong);
+        }
     }
 }

@@ -1333,33 +1333,41 @@ LEFT OUTER JOIN dbo.Stocks AS J6 ON J6.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = J6.StoreId;
 GO
 
--- vw_PresaleTransactions: the transactions (RPTTransactions) that have Presales rows, with the preseller those rows name.
+-- vw_PresaleTransactions: the journals that have Presales rows, with the preseller those rows name (and that user's
+-- id), the journal's type, transactor, staff and till; Amount and Cash what its payments add up to, CustomerName as
+-- Journal.CustomerName gives it (the SalesExtras row's name when there is one, else the transactor's).
 -- rows read as PresaleTransaction
 CREATE VIEW dbo.[vw_PresaleTransactions]
 AS
 SELECT B.[JournalId] AS [JournalId],
        B.[TypeId] AS [TypeId],
-       B.[Type] AS [Type],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Amount] AS [Amount],
-       B.[Cash] AS [Cash],
+       ISNULL(JT.[Description], '') AS [Type],
+       ISNULL(B.[ReceiptNo], '') AS [ReceiptNo],
+       CAST(PY.[Amount] AS money) AS [Amount],
+       CAST(ISNULL(PY.[Cash], 0) AS money) AS [Cash],
        B.[TransactorId] AS [TransactorId],
-       B.[Transactor] AS [Transactor],
-       B.[CustomerName] AS [CustomerName],
+       T.[FullName] AS [Transactor],
+       CASE WHEN SE.[JournalId] IS NOT NULL THEN SE.[CustomerName] ELSE T.[FullName] END AS [CustomerName],
        ISNULL(U.[UserId], 0) AS [PresellerId],
        P.[Preseller] AS [Preseller],
        B.[StaffId] AS [StaffId],
-       B.[Staff] AS [Staff],
+       SF.[FullName] AS [Staff],
        B.[PointOfSaleId] AS [PointOfSaleId],
-       B.[PointOfSale] AS [PointOfSale],
-       B.[Remarks] AS [Remarks],
+       ISNULL(PS.[Description], '') AS [PointOfSale],
+       ISNULL(B.[Remarks], '') AS [Remarks],
        B.[Date] AS [Date],
        B.[EnteredOn] AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy]
-FROM dbo.RPTTransactions AS B
--- the transactions that were presold: those with Presales rows, and their preseller
+FROM dbo.Journals AS B
+-- the journals that were presold: those with Presales rows, and their preseller
 INNER JOIN (SELECT JournalId, MAX(Preseller) AS Preseller FROM dbo.Presales GROUP BY JournalId) AS P ON P.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller;
+LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS PS ON PS.PointOfSaleId = B.PointOfSaleId
+OUTER APPLY (SELECT TOP(1) X.[JournalId], X.[CustomerName] FROM dbo.SalesExtras AS X WHERE X.[JournalId] = B.[JournalId] ORDER BY X.[SalesExtraId]) AS SE
+OUTER APPLY (SELECT SUM(M.[Amount]) AS [Amount], SUM(M.[Cash]) AS [Cash] FROM dbo.Payments AS M WHERE M.[JournalId] = B.[JournalId]) AS PY;
 GO
 
 -- vw_LoyalTransactions: a customer's loyalty movements: its loyal sales (TypeId 0, credit and debit as written, on its
@@ -2108,8 +2116,9 @@ GO
 -- vw_StoreSalesItems: what each store sells: every active product (TypeId and CartItemType 0) with its stock in that
 -- store (vw_xStoreStocks) and in all stores (TotalStocks), and every active service (TypeId and CartItemType 1);
 -- Id the product's or service's id (AllPriceProfileProducts.ProductId and LabTests.Id name it), key as
--- CartItem.Key ("type-id-0": retail, no wholesale), MonitorPackedInvoices the AppConfig setting. HideSalesQuantity
--- is a constant: no table holds it.
+-- CartItem.Key ("type-id-0": retail, no wholesale), MonitorPackedInvoices the AppConfig setting. HideQuantity,
+-- IsSelected and PackedQuantity start at 0 (GetRetailItems and the sales screen set them); HideSalesQuantity is a
+-- constant: no table holds it.
 -- rows read as StoreSalesItem
 CREATE VIEW dbo.[vw_StoreSalesItems]
 AS

@@ -900,22 +900,20 @@ IF OBJECT_ID(N'dbo.[vw_LoyalBalances]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Loya
 
 GO
 
--- vw_LoyalBalances: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LoyalSales and the tables its ...Id columns name; the rest are constants.
+-- vw_LoyalBalances: one row per customer with loyal sales: its transactor's UniversalId and its loyalty balance, credit
+-- less debit of the loyal sales of its journals (as dbo.GetLoyaltyBalance). No OutletId: LoyaltyBalanceGenerator takes
+-- it from vw_ThisOutletId in the same select.
 -- rows read as LoyalBalance
 CREATE VIEW dbo.[vw_LoyalBalances]
 AS
-SELECT ISNULL(J2.[CustomerId], 0) AS [CustomerId],
-       ISNULL(J1.[OutletId], 0) AS [OutletId],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       CAST(0 AS money) AS [Balance],
-       B.[LoyalSaleId] AS [LoyalSaleId],
-       B.[JournalId] AS [JournalId],
-       B.[PromoId] AS [PromoId],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit]
-FROM dbo.LoyalSales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
+SELECT B.[CustomerId] AS [CustomerId],
+       J2.[UniversalId] AS [UniversalId],
+       CAST(X.[Balance] AS money) AS [Balance]
+FROM dbo.Customers AS B
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.TransactorId
+INNER JOIN (SELECT J.TransactorId, SUM(S.Credit - S.Debit) AS Balance
+            FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
+            GROUP BY J.TransactorId) AS X ON X.TransactorId = B.TransactorId;
 GO
 
 -- vw_FreeDaysSummary: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payables and the tables its ...Id columns name; the rest are constants.
@@ -1001,7 +999,8 @@ FROM dbo.Suppliers AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
 GO
 
--- vw_CreditorSummaries: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
+-- vw_CreditorSummaries: each customer, named through its transactor (Customers.TransactorId), with the credits and
+-- debits of its journals on Receivables (account 2), as dbo.GetCustomerBalance sums them.
 -- rows read as CreditorSummary
 CREATE VIEW dbo.[vw_CreditorSummaries]
 AS
@@ -1011,11 +1010,13 @@ SELECT B.[CreatedOn] AS [CreatedOn],
        J3.[EmailAddress] AS [EmailAddress],
        B.[FullName] AS [FullName],
        J3.[MobileNo] AS [MobileNo],
-       CAST(0 AS money) AS [TotalCredit],
-       CAST(0 AS money) AS [TotalDebit]
+       CAST(ISNULL(X.[TotalCredit], 0) AS money) AS [TotalCredit],
+       CAST(ISNULL(X.[TotalDebit], 0) AS money) AS [TotalDebit]
 FROM dbo.Customers AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
-LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
+OUTER APPLY (SELECT SUM(L.[Credit]) AS [TotalCredit], SUM(L.[Debit]) AS [TotalDebit]
+             FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+             WHERE J.TransactorId = B.TransactorId AND L.AccountId = 2) AS X;
 GO
 
 -- vw_Supplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
@@ -1036,11 +1037,12 @@ SELECT B.[Amount] AS [Amount],
 FROM dbo.RPTTransactions AS B;
 GO
 
--- vw_Expenses: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Expenses and the tables its ...Id columns name; the rest are constants.
+-- vw_Expenses: the expense lines with their item (AccountItems), journal, transactor and staff (Journals.StaffId is the
+-- user's id, its transactor's id); Amount is the line's cost times its quantity.
 -- rows read as ExpenseView
 CREATE VIEW dbo.[vw_Expenses]
 AS
-SELECT CAST(0 AS money) AS [Amount],
+SELECT CAST(B.[Cost] * B.[Quantity] AS money) AS [Amount],
        B.[Cost] AS [Cost],
        ISNULL(J1.[Date], CAST(0 AS datetime)) AS [Date],
        J4.[Description] AS [Description],
@@ -1048,14 +1050,15 @@ SELECT CAST(0 AS money) AS [Amount],
        CAST(B.[Quantity] AS float) AS [Quantity],
        J1.[ReceiptNo] AS [ReceiptNo],
        J1.[Remarks] AS [Remarks],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[FullName] AS [Staff],
        J2.[FullName] AS [Transactor],
        J1.[StaffId] AS [StaffId],
        B.[ItemId] AS [ItemId]
 FROM dbo.Expenses AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.AccountItems AS J4 ON J4.ItemId = B.ItemId;
 GO
 
 -- vw_ExpenseTransactions: Each expense journal (Account.Save(ExpenseModel) and Evacuate write TypeId Expenses, 6) with the
@@ -1105,15 +1108,17 @@ LEFT OUTER JOIN dbo.PaymentPlans AS J1 ON J1.PaymentPlanId = B.PaymentPlanId
 LEFT OUTER JOIN dbo.Customers AS J2 ON J2.CustomerId = J1.CustomerId;
 GO
 
--- vw_ProductSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_ProductSales: the sales lines (stock rows of type Sales, 4, as vw_Sales) of each product with its description:
+-- Quantity the stock out, Gross at the price, Discount at the line's percent, Net (also Amount) the rest, TotalCost
+-- at the margin cost (else the product's cost) and Profit Net less TotalCost.
 -- rows read as ProductSale
 CREATE VIEW dbo.[vw_ProductSales]
 AS
 SELECT B.[ProductId] AS [ProductId],
        J2.[Description] AS [Description],
        B.[EnteredOn] AS [EnteredOn],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS money) AS [Amount],
+       B.[StockOut] AS [Quantity],
+       CAST(B.[StockOut] * B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) AS money) AS [Amount],
        B.[StockId] AS [StockId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
@@ -1125,10 +1130,15 @@ SELECT B.[ProductId] AS [ProductId],
        B.[JournalId] AS [JournalId],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
-       B.[Complete] AS [Complete]
+       B.[Complete] AS [Complete],
+       CAST(B.[StockOut] * B.[Price] AS money) AS [Gross],
+       CAST(B.[StockOut] * B.[Price] * ISNULL(B.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       CAST(B.[StockOut] * B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       CAST(B.[StockOut] * ISNULL(B.[MarginCost], J2.[Cost]) AS money) AS [TotalCost],
+       CAST(B.[StockOut] * (B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) - ISNULL(B.[MarginCost], J2.[Cost])) AS money) AS [Profit]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
-LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = J1.OutletId;
+INNER JOIN dbo.Products AS J2 ON J2.ProductId = B.ProductId
+WHERE B.[TypeId] = 4;
 GO
 
 -- vw_ProductSupplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
@@ -1256,44 +1266,58 @@ SELECT B.[EnteredOn] AS [EnteredOn],
 FROM dbo.Movements AS B;
 GO
 
--- vw_Refunds: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Refunds and the tables its ...Id columns name; the rest are constants.
+-- vw_Refunds: the refund requests: the sale they refund (the journal of their items' stock rows: receipt, transactor,
+-- staff, till), Description the refunded products, Gross/Discount/Net from their items' price, quantity and percent
+-- discount; the rejection, authorization and payment from their RefundLogs (status 1, 2 and 3: who and when); the
+-- payment from the refund journal (Refunds.JournalId, its payments stored negative: paid is their negation).
 -- rows read as RefundView
 CREATE VIEW dbo.[vw_Refunds]
 AS
 SELECT B.[RefundId] AS [RefundId],
-       J1.[ReceiptNo] AS [ReceiptNo],
-       J4.[Description] AS [Description],
+       ISNULL(J1.[ReceiptNo], '') AS [ReceiptNo],
+       CAST(ISNULL(STUFF((SELECT ', ' + P.[Description] FROM dbo.RefundItems AS RI2 INNER JOIN dbo.Products AS P ON P.ProductId = RI2.ProductId
+                          WHERE RI2.RefundId = B.RefundId ORDER BY RI2.ItemId FOR XML PATH('')), 1, 2, ''), '') AS varchar(60)) AS [Description],
        B.[StatusId] AS [StatusId],
        B.[TypeId] AS [TypeId],
-       CAST(0 AS money) AS [Gross],
-       CAST(0 AS money) AS [Discount],
-       B.[Net] AS [Net],
+       CAST(ISNULL(X.[Gross], 0) AS float) AS [Gross],
+       CAST(ISNULL(X.[Discount], 0) AS float) AS [Discount],
+       CAST(ISNULL(X.[Gross], 0) - ISNULL(X.[Discount], 0) AS float) AS [Net],
        B.[EnteredBy] AS [EnteredBy],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Rejection],
-       CAST('' AS varchar(250)) AS [RejectedBy],
-       CAST(NULL AS datetime) AS [RejectedOn],
-       CAST('' AS varchar(250)) AS [Authorization],
-       CAST('' AS varchar(250)) AS [AuthorizedBy],
-       CAST(NULL AS datetime) AS [AuthorizedOn],
-       CAST('' AS varchar(250)) AS [Payment],
-       CAST('' AS varchar(250)) AS [PaidBy],
-       CAST(NULL AS datetime) AS [PaidOn],
+       CASE WHEN LR.[EnteredBy] IS NULL THEN NULL ELSE CONCAT('by ', LR.[EnteredBy], ' on ', CONVERT(varchar(20), LR.[EnteredOn], 106)) END AS [Rejection],
+       LR.[EnteredBy] AS [RejectedBy],
+       LR.[EnteredOn] AS [RejectedOn],
+       CASE WHEN LA.[EnteredBy] IS NULL THEN NULL ELSE CONCAT('by ', LA.[EnteredBy], ' on ', CONVERT(varchar(20), LA.[EnteredOn], 106)) END AS [Authorization],
+       LA.[EnteredBy] AS [AuthorizedBy],
+       LA.[EnteredOn] AS [AuthorizedOn],
+       CASE WHEN LP.[EnteredBy] IS NULL THEN NULL ELSE CONCAT('by ', LP.[EnteredBy], ' on ', CONVERT(varchar(20), LP.[EnteredOn], 106)) END AS [Payment],
+       LP.[EnteredBy] AS [PaidBy],
+       LP.[EnteredOn] AS [PaidOn],
        B.[JournalId] AS [JournalId],
-       CAST('' AS varchar(250)) AS [PaymentReceiptNo],
-       CAST(NULL AS money) AS [AmountPaid],
-       CAST(NULL AS money) AS [CashPaid],
+       J5.[ReceiptNo] AS [PaymentReceiptNo],
+       CAST(-PY.[Amount] AS money) AS [AmountPaid],
+       CAST(-PY.[Cash] AS money) AS [CashPaid],
        J1.[TransactorId] AS [TransactorId],
        J2.[FullName] AS [Transactor],
        J1.[StaffId] AS [StaffId],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[FullName] AS [Staff],
        J1.[PointOfSaleId] AS [PointOfSaleId],
        J4.[Description] AS [PointOfSale],
-       CAST('' AS varchar(250)) AS [PaymentRemarks]
+       J5.[Remarks] AS [PaymentRemarks]
 FROM dbo.Refunds AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+OUTER APPLY (SELECT SUM(RI.Price * RI.Quantity) AS Gross, SUM(RI.Price * RI.Quantity * ISNULL(RI.PercentageDiscount, 0) / 100) AS Discount,
+                    MIN(RI.StockId) AS StockId
+             FROM dbo.RefundItems AS RI WHERE RI.RefundId = B.RefundId) AS X
+LEFT OUTER JOIN dbo.Stocks AS S ON S.StockId = X.StockId
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId
+LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = B.JournalId
+OUTER APPLY (SELECT TOP(1) L.EnteredBy, L.EnteredOn FROM dbo.RefundLogs AS L WHERE L.RefundId = B.RefundId AND L.StatusId = 1 ORDER BY L.RefundLogId DESC) AS LR
+OUTER APPLY (SELECT TOP(1) L.EnteredBy, L.EnteredOn FROM dbo.RefundLogs AS L WHERE L.RefundId = B.RefundId AND L.StatusId = 2 ORDER BY L.RefundLogId DESC) AS LA
+OUTER APPLY (SELECT TOP(1) L.EnteredBy, L.EnteredOn FROM dbo.RefundLogs AS L WHERE L.RefundId = B.RefundId AND L.StatusId = 3 ORDER BY L.RefundLogId DESC) AS LP
+OUTER APPLY (SELECT SUM(PM.Amount) AS Amount, SUM(PM.Cash) AS Cash FROM dbo.Payments AS PM WHERE PM.JournalId = B.JournalId) AS PY;
 GO
 
 -- vw_LocationProducts: The stock of each product in each store (its Stocks rows: stock in less stock out) at each of
@@ -1335,54 +1359,79 @@ LEFT OUTER JOIN (SELECT PL.[ProductId], LO.[LocationId], LO.[StoreId], LO.[Descr
     ON L.ProductId = B.ProductId AND L.StoreId = B.StoreId;
 GO
 
--- vw_PresaleTransactions: the transactions (RPTTransactions) that have Presales rows, with the preseller those rows name.
+-- vw_PresaleTransactions: the journals that have Presales rows, with the preseller those rows name (and that user's
+-- id), the journal's type, transactor, staff and till; Amount and Cash what its payments add up to, CustomerName as
+-- Journal.CustomerName gives it (the SalesExtras row's name when there is one, else the transactor's).
 -- rows read as PresaleTransaction
 CREATE VIEW dbo.[vw_PresaleTransactions]
 AS
 SELECT B.[JournalId] AS [JournalId],
        B.[TypeId] AS [TypeId],
-       B.[Type] AS [Type],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Amount] AS [Amount],
-       B.[Cash] AS [Cash],
+       ISNULL(JT.[Description], '') AS [Type],
+       ISNULL(B.[ReceiptNo], '') AS [ReceiptNo],
+       CAST(PY.[Amount] AS money) AS [Amount],
+       CAST(ISNULL(PY.[Cash], 0) AS money) AS [Cash],
        B.[TransactorId] AS [TransactorId],
-       B.[Transactor] AS [Transactor],
-       B.[CustomerName] AS [CustomerName],
+       T.[FullName] AS [Transactor],
+       CASE WHEN SE.[JournalId] IS NOT NULL THEN SE.[CustomerName] ELSE T.[FullName] END AS [CustomerName],
        ISNULL(U.[UserId], 0) AS [PresellerId],
        P.[Preseller] AS [Preseller],
        B.[StaffId] AS [StaffId],
-       B.[Staff] AS [Staff],
+       SF.[FullName] AS [Staff],
        B.[PointOfSaleId] AS [PointOfSaleId],
-       B.[PointOfSale] AS [PointOfSale],
-       B.[Remarks] AS [Remarks],
+       ISNULL(PS.[Description], '') AS [PointOfSale],
+       ISNULL(B.[Remarks], '') AS [Remarks],
        B.[Date] AS [Date],
        B.[EnteredOn] AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy]
-FROM dbo.RPTTransactions AS B
--- the transactions that were presold: those with Presales rows, and their preseller
+FROM dbo.Journals AS B
+-- the journals that were presold: those with Presales rows, and their preseller
 INNER JOIN (SELECT JournalId, MAX(Preseller) AS Preseller FROM dbo.Presales GROUP BY JournalId) AS P ON P.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller;
+LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS PS ON PS.PointOfSaleId = B.PointOfSaleId
+OUTER APPLY (SELECT TOP(1) X.[JournalId], X.[CustomerName] FROM dbo.SalesExtras AS X WHERE X.[JournalId] = B.[JournalId] ORDER BY X.[SalesExtraId]) AS SE
+OUTER APPLY (SELECT SUM(M.[Amount]) AS [Amount], SUM(M.[Cash]) AS [Cash] FROM dbo.Payments AS M WHERE M.[JournalId] = B.[JournalId]) AS PY;
 GO
 
--- vw_LoyalTransactions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payments and the tables its ...Id columns name; the rest are constants.
+-- vw_LoyalTransactions: a customer's loyalty movements: its loyal sales (TypeId 0, credit and debit as written, on its
+-- journals through Customers.TransactorId, Type the journal's type) and its coupons (TypeId 1), each a debit of the
+-- RawValue the coupon took from the loyalty balance when it was issued (Account.cs; Coupons.CustomerId holds the
+-- journal's TransactorId), its code the receipt.
 -- rows read as LoyalTransaction
 CREATE VIEW dbo.[vw_LoyalTransactions]
 AS
-SELECT B.[CustomerId] AS [CustomerId],
-       J3.[Code] AS [Code],
-       J3.[FullName] AS [FullName],
-       CAST(0 AS money) AS [Credit],
-       CAST(0 AS money) AS [Debit],
-       B.[Description] AS [Description],
-       B.[Date] AS [Date],
-       J8.[ReceiptNo] AS [ReceiptNo],
-       B.[JournalId] AS [JournalId],
-       0 AS [TypeId], -- the rows are payments (TypeId 0, transactions), none a coupon (1)
-       J9.[UniversalId] AS [CustomerUId]
-FROM dbo.Payments AS B
-LEFT OUTER JOIN dbo.Customers AS J3 ON J3.CustomerId = B.CustomerId
-LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J3.TransactorId;
+SELECT C.[CustomerId] AS [CustomerId],
+       C.[Code] AS [Code],
+       C.[FullName] AS [FullName],
+       S.[Credit] AS [Credit],
+       S.[Debit] AS [Debit],
+       ISNULL(JT.[Description], '') AS [Description],
+       J.[Date] AS [Date],
+       J.[ReceiptNo] AS [ReceiptNo],
+       S.[JournalId] AS [JournalId],
+       0 AS [TypeId],
+       T.[UniversalId] AS [CustomerUId],
+       S.[LoyalSaleId] AS [Id],
+       ISNULL(JT.[Description], '') AS [Type],
+       J.[ReceiptNo] AS [Ref],
+       J.[EnteredOn] AS [EnteredOn],
+       J.[EnteredBy] AS [EnteredBy],
+       CAST(NULL AS nvarchar(max)) AS [AuthorizedBy]
+FROM dbo.LoyalSales AS S
+INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+INNER JOIN dbo.Customers AS C ON C.TransactorId = J.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId
+UNION ALL
+SELECT C.[CustomerId], C.[Code], C.[FullName], CAST(0 AS money), ISNULL(K.[RawValue], 0),
+       'Coupon', K.[EnteredOn], K.[Code], K.[JournalId], 1, T.[UniversalId],
+       K.[CouponId], 'Coupon', K.[Code], K.[EnteredOn], K.[EnteredBy], K.[AuthorizedBy]
+FROM dbo.Coupons AS K
+INNER JOIN dbo.Customers AS C ON C.TransactorId = K.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId;
 GO
 
 -- vw_InventoryUnits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -1485,17 +1534,19 @@ OUTER APPLY (SELECT SUM(OI.Quantity) AS [Quantity] FROM dbo.OrderItems AS OI INN
              WHERE OI.ProductId = P.ProductId AND O.StatusId = 0 AND OI.OrderId IN (SELECT SO.OrderId FROM dbo.SupplierOrders AS SO)) AS QO;
 GO
 
--- vw_CashAudits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from CashAudits and the tables its ...Id columns name; the rest are constants.
+-- vw_CashAudits: the cash audits with their journal; Amount is the journal's payments as the JournalPayments table
+-- holds them (GetCashAuditViews refreshes it first), Tags the text the screen searches.
 -- rows read as CashAuditView
 CREATE VIEW dbo.[vw_CashAudits]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(0 AS money) AS [Amount],
+       CAST(ISNULL(P.[Cash] + P.[Cheque] + P.[Card] + P.[Credit] + P.[Bank] + P.[Web], 0) AS money) AS [Amount],
        J1.[ReceiptNo] AS [ReceiptNo],
        B.[Resolved] AS [Resolved],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST(CONCAT(B.[Id], ' ', J1.[ReceiptNo], ' ', B.[Description], ' ', J1.[EnteredBy], ' ', B.[ResolvedBy]) AS varchar(250)) AS [Tags]
 FROM dbo.CashAudits AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.JournalPayments AS P ON P.Id = B.JournalId;
 GO
 
 -- vw_MovementItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from MovementItems and the tables its ...Id columns name; the rest are constants.
@@ -1545,7 +1596,8 @@ LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
 WHERE L.AccountId IN (2, 3);
 GO
 
--- vw_Ledgers: Ledger lines with their account and journal.
+-- vw_Ledgers: Ledger lines with their account, its nominal ledger (NominalLedgers.NominalId = Accounts.NominalId, the
+-- key the code writes accounts with) and account head, and the journal.
 -- rows read as LedgerView
 CREATE VIEW dbo.[vw_Ledgers]
 AS
@@ -1557,38 +1609,47 @@ SELECT L.Id, L.AccountId, A.Description AS Account, L.Credit, L.Debit, L.Journal
 FROM dbo.Ledgers AS L
 INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
 LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
-LEFT OUTER JOIN dbo.NominalLedgers AS N ON A.NominalLedgerId = N.NominalLedgerId
+OUTER APPLY (SELECT TOP(1) NL.Description, NL.AccountHeadId FROM dbo.NominalLedgers AS NL WHERE NL.NominalId = A.NominalId ORDER BY NL.NominalLedgerId) AS N
 LEFT OUTER JOIN dbo.AccountHeads AS H ON N.AccountHeadId = H.AccountHeadId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON J.TypeId = JT.TypeId
 LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId;
 GO
 
--- vw_DailyTransactorLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_DailyTransactorLedgers: the lines of vw_TransactorLedgers (Receivables and Payables, accounts 2 and 3) summed per
+-- transactor and journal day (Date at midnight); Count the journals of the day, EnteredOn the last entry.
 -- rows read as DailyTransactorLedger
 CREATE VIEW dbo.[vw_DailyTransactorLedgers]
 AS
-SELECT B.[Date] AS [Date],
-       0 AS [TransactorId],
-       CAST('' AS varchar(250)) AS [Transactor],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit],
-       0 AS [Count],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.PayrollAdjustments AS B;
+SELECT CAST(CAST(J.[Date] AS date) AS datetime) AS [Date],
+       J.[TransactorId] AS [TransactorId],
+       MAX(T.[FullName]) AS [Transactor],
+       SUM(L.[Credit]) AS [Credit],
+       SUM(L.[Debit]) AS [Debit],
+       COUNT(DISTINCT L.[JournalId]) AS [Count],
+       MAX(J.[EnteredOn]) AS [EnteredOn]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
+WHERE L.AccountId IN (2, 3)
+GROUP BY CAST(J.[Date] AS date), J.[TransactorId];
 GO
 
--- vw_DailyLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_DailyLedgers: the ledger lines (vw_Ledgers) summed per account and journal day (Date at midnight); Count the
+-- journals of the day, EnteredOn the last entry.
 -- rows read as DailyLedger
 CREATE VIEW dbo.[vw_DailyLedgers]
 AS
-SELECT B.[Date] AS [Date],
-       0 AS [AccountId],
-       CAST('' AS varchar(250)) AS [Account],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit],
-       0 AS [Count],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.PayrollAdjustments AS B;
+SELECT CAST(CAST(J.[Date] AS date) AS datetime) AS [Date],
+       L.[AccountId] AS [AccountId],
+       MAX(A.[Description]) AS [Account],
+       SUM(L.[Credit]) AS [Credit],
+       SUM(L.[Debit]) AS [Debit],
+       COUNT(DISTINCT L.[JournalId]) AS [Count],
+       MAX(J.[EnteredOn]) AS [EnteredOn]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
+GROUP BY CAST(J.[Date] AS date), L.[AccountId];
 GO
 
 -- vw_CashLedgers: Ledger lines on the cash account (Defaults.Accounts.Cash, 1) and every cash and bank account
@@ -1605,18 +1666,23 @@ LEFT OUTER JOIN dbo.JournalTypes AS T ON J.TypeId = T.TypeId
 WHERE L.AccountId = 1 OR A.TypeId IN (1, 2);
 GO
 
--- vw_DailyCashLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_DailyCashLedgers: the lines of vw_CashLedgers (the cash account 1 and every cash and bank account) summed per
+-- account and journal day (Date at midnight); Count the journals of the day, EnteredOn the last entry.
 -- rows read as DailyCashLedger
 CREATE VIEW dbo.[vw_DailyCashLedgers]
 AS
-SELECT B.[Date] AS [Date],
-       0 AS [AccountId],
-       CAST('' AS varchar(250)) AS [Account],
-       B.[Credit] AS [Credit],
-       B.[Debit] AS [Debit],
-       0 AS [Count],
-       B.[EnteredOn] AS [EnteredOn]
-FROM dbo.PayrollAdjustments AS B;
+SELECT CAST(CAST(J.[Date] AS date) AS datetime) AS [Date],
+       L.[AccountId] AS [AccountId],
+       MAX(A.[Description]) AS [Account],
+       SUM(L.[Credit]) AS [Credit],
+       SUM(L.[Debit]) AS [Debit],
+       COUNT(DISTINCT L.[JournalId]) AS [Count],
+       MAX(J.[EnteredOn]) AS [EnteredOn]
+FROM dbo.Ledgers AS L
+INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+LEFT OUTER JOIN dbo.Accounts AS A ON L.AccountId = A.AccountId
+WHERE L.AccountId = 1 OR A.TypeId IN (1, 2)
+GROUP BY CAST(J.[Date] AS date), L.[AccountId];
 GO
 
 -- vw_PackedItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItems and the tables its ...Id columns name; the rest are constants.
@@ -1705,14 +1771,15 @@ OUTER APPLY (SELECT SUM(M.Quantity * MP.Cost) AS [Cost]
              WHERE M.FormulaId = B.Id) AS MC;
 GO
 
--- vw_Accounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Accounts and the tables its ...Id columns name; the rest are constants.
+-- vw_Accounts: each account with its nominal ledger (NominalLedgers.NominalId, the value Accounts.NominalId is written
+-- with) and its balance: debit less credit of its ledger lines, the sign its payments carry (money in is positive).
 -- rows read as AccountView
 CREATE VIEW dbo.[vw_Accounts]
 AS
 SELECT B.[AccountId] AS [AccountId],
        B.[Description] AS [Description],
-       CAST(0 AS money) AS [Balance],
-       CAST('' AS varchar(250)) AS [Nominal],
+       CAST(ISNULL((SELECT SUM(L.[Debit] - L.[Credit]) FROM dbo.Ledgers AS L WHERE L.[AccountId] = B.[AccountId]), 0) AS money) AS [Balance],
+       ISNULL((SELECT TOP(1) N.[Description] FROM dbo.NominalLedgers AS N WHERE N.[NominalId] = B.[NominalId] ORDER BY N.[NominalLedgerId]), '') AS [Nominal],
        B.[NominalId] AS [NominalId],
        B.[TypeId] AS [TypeId],
        B.[UniversalId] AS [UniversalId]
@@ -2003,8 +2070,8 @@ SELECT B.[Description] AS [Description],
 FROM dbo.Payrolls AS B;
 GO
 
--- vw_Transactions: one row per journal with its type, receipt, staff, transactor, till and dates; Amount is the
--- journal's amount as the code's RPTTransactions update (SqlFactory.GetUpdateJournalPaymentsScripts) records it.
+-- vw_Transactions: one row per journal with its type, receipt, staff, transactor, till and dates; Amount is what the
+-- journal's payments add up to (as vw_Payments' TransactionAmount), Tags the text the screens search.
 -- rows read as Transaction
 CREATE VIEW dbo.[vw_Transactions]
 AS
@@ -2018,13 +2085,20 @@ SELECT J.[JournalId] AS [JournalId],
        J.[Date] AS [Date],
        J.[EnteredOn] AS [EnteredOn],
        J.[EnteredBy] AS [EnteredBy],
-       ISNULL(R.[Amount], CAST(0 AS money)) AS [Amount],
-       CAST('' AS varchar(250)) AS [Tags]
+       CAST(ISNULL((SELECT SUM(P.[Amount]) FROM dbo.Payments AS P WHERE P.[JournalId] = J.[JournalId]), 0) AS money) AS [Amount],
+       CAST(CONCAT(J.[ReceiptNo], ' ', T.[FullName], ' ', J.[Remarks], ' ', J.[EnteredBy], ' ', JT.[Description]) AS varchar(250)) AS [Tags],
+       J.[UniversalId] AS [UniversalId],
+       SF.[UniversalId] AS [StaffUId],
+       SF.[FullName] AS [Staff],
+       T.[FullName] AS [Transactor],
+       JT.[Description] AS [Type]
 FROM dbo.Journals AS J
-LEFT OUTER JOIN dbo.RPTTransactions AS R ON R.JournalId = J.JournalId;
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J.StaffId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId;
 GO
 
--- vw_ComboSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ComboSales and the tables its ...Id columns name; the rest are constants.
+-- vw_ComboSales: the ComboSales rows as written.
 -- rows read as ComboSaleView
 CREATE VIEW dbo.[vw_ComboSales]
 AS
@@ -2083,42 +2157,58 @@ SELECT B.[Date] AS [Date],
 FROM dbo.StaffLogs AS B;
 GO
 
--- vw_StoreSalesItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreSalesItems: what each store sells: every active product (TypeId and CartItemType 0) with its stock in that
+-- store (vw_xStoreStocks) and in all stores (TotalStocks), and every active service (TypeId and CartItemType 1);
+-- Id the product's or service's id (AllPriceProfileProducts.ProductId and LabTests.Id name it), key as
+-- CartItem.Key ("type-id-0": retail, no wholesale), MonitorPackedInvoices the AppConfig setting. HideQuantity,
+-- IsSelected and PackedQuantity start at 0 (GetRetailItems and the sales screen set them); HideSalesQuantity is a
+-- constant: no table holds it.
 -- rows read as StoreSalesItem
 CREATE VIEW dbo.[vw_StoreSalesItems]
 AS
-SELECT B.[WholesaleItemId] AS [Id],
-       B.[AllowFractions] AS [AllowFractions],
-       B.[CartItemType] AS [CartItemType],
+SELECT B.[ProductId] AS [Id],
+       ISNULL(B.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
+       0 AS [CartItemType],
        J1.[Description] AS [Category],
        B.[CategoryId] AS [CategoryId],
        B.[Code] AS [Code],
-       B.[CostPrice] AS [CostPrice],
-       B.[DepartmentId] AS [DepartmentId],
+       B.[Cost] AS [CostPrice],
+       ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
        B.[Description] AS [Description],
        CAST(0 AS bit) AS [HideQuantity],
-       B.[IsSelected] AS [IsSelected],
+       CAST(0 AS bit) AS [IsSelected],
        J3.[Name] AS [Manufacturer],
        B.[ManufacturerId] AS [ManufacturerId],
-       CAST(0 AS bit) AS [MonitorPackedInvoices],
+       ISNULL((SELECT TOP(1) CF.[MonitorPackedInvoices] FROM dbo.AppConfig AS CF), CAST(0 AS bit)) AS [MonitorPackedInvoices],
        CAST(0 AS float) AS [PackedQuantity],
        B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
+       CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
        0 AS [SalesItemType],
-       B.[StoreId] AS [StoreId],
-       B.[Tags] AS [Tags],
-       B.[Taxable] AS [Taxable],
-       B.[TotalStocks] AS [TotalStocks],
+       T.[StoreId] AS [StoreId],
+       CAST(CONCAT(B.[Code], ' ', B.[Description], ' ', J1.[Description], ' ', J3.[Name]) AS varchar(250)) AS [Tags],
+       ISNULL(B.[Taxable], CAST(0 AS bit)) AS [Taxable],
+       CAST(ISNULL((SELECT SUM(A.[StockIn] - A.[StockOut]) FROM dbo.Stocks AS A WHERE A.[ProductId] = B.[ProductId]), 0) AS int) AS [TotalStocks],
        0 AS [TypeId],
-       J4.[Unit] AS [Unit],
-       B.[Watched] AS [Watched],
-       B.[key] AS [key],
+       B.[Unit] AS [Unit],
+       ISNULL(B.[Watched], CAST(0 AS bit)) AS [Watched],
+       CONCAT('0-', B.[ProductId], '-0') AS [key],
        B.[Price] AS [SellingPrice],
-       CAST(0 AS bit) AS [HideSalesQuantity] -- no table holds it
-FROM dbo.WholesaleItems AS B
+       CAST(0 AS bit) AS [HideSalesQuantity]
+FROM dbo.Products AS B
+CROSS JOIN dbo.Stores AS T
 LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
 LEFT OUTER JOIN dbo.Manufacturers AS J3 ON J3.ManufacturerId = B.ManufacturerId
-LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = B.ProductId AND X.StoreId = T.StoreId
+WHERE B.[Active] = 1
+UNION ALL
+SELECT V.[ServiceId], CAST(0 AS bit), 1, CAST(NULL AS nvarchar(max)), 0, V.[Code], V.[Cost], ISNULL(V.[DepartmentId], 0), V.[Description],
+       CAST(0 AS bit), CAST(0 AS bit), CAST(NULL AS nvarchar(max)), 0,
+       ISNULL((SELECT TOP(1) CF.[MonitorPackedInvoices] FROM dbo.AppConfig AS CF), CAST(0 AS bit)), CAST(0 AS float), V.[Price], 0, 1, T.[StoreId],
+       CAST(CONCAT(V.[Code], ' ', V.[Description]) AS varchar(250)), CAST(0 AS bit), 0, 1, CAST(NULL AS varchar(20)), CAST(0 AS bit),
+       CONCAT('1-', V.[ServiceId], '-0'), V.[Price], CAST(0 AS bit)
+FROM dbo.Services AS V
+CROSS JOIN dbo.Stores AS T
+WHERE V.[Active] = 1;
 GO
 
 -- vw_Refills: The supplies (stock rows of type Supply, 0) of products that recur (Products.RecurringQty above 0), with
@@ -2223,31 +2313,43 @@ SELECT B.[Id] AS [Id],
 FROM dbo.Reservations AS B;
 GO
 
--- vw_AccountBalances: Each account with its balance: credit less debit of its ledger lines.
+-- vw_AccountBalances: Each account with its balance: debit less credit of its ledger lines, the sign its payments
+-- carry and the opening balance is posted with (a debit), so an account holding money has a positive balance.
 -- rows read as AccountBalance
 CREATE VIEW dbo.[vw_AccountBalances]
 AS
 SELECT A.AccountId, A.Description, A.TypeId, A.UniversalId,
-       ISNULL((SELECT SUM(L.Credit - L.Debit) FROM dbo.Ledgers AS L WHERE L.AccountId = A.AccountId), 0) AS Balance,
+       ISNULL((SELECT SUM(L.Debit - L.Credit) FROM dbo.Ledgers AS L WHERE L.AccountId = A.AccountId), 0) AS Balance,
        CAST(CASE WHEN EXISTS (SELECT * FROM dbo.StaffAccounts AS S WHERE S.AccountId = A.AccountId) THEN 1 ELSE 0 END AS bit) AS IsStaffAccount
 FROM dbo.Accounts AS A;
 GO
 
--- vw_Incentives: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Incentives and the tables its ...Id columns name; the rest are constants.
+-- vw_Incentives: each incentive with its transactor and, from its stock lines (IncentiveStocks, as vw_IncentiveItems),
+-- the first line's entry, journal remarks, staff and store; Value the lines' quantity at their price.
 -- rows read as IncentiveView
 CREATE VIEW dbo.[vw_Incentives]
 AS
 SELECT B.[Id] AS [Id],
-       CAST('' AS varchar(250)) AS [EnteredBy],
-       CAST(0 AS datetime) AS [EnteredOn],
+       X.[EnteredBy] AS [EnteredBy],
+       ISNULL(X.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
        B.[No] AS [No],
-       CAST('' AS varchar(250)) AS [Remarks],
-       CAST('' AS varchar(250)) AS [Staff],
-       CAST('' AS varchar(250)) AS [Store],
+       X.[Remarks] AS [Remarks],
+       X.[Staff] AS [Staff],
+       X.[Store] AS [Store],
        J1.[FullName] AS [Transactor],
-       CAST(0 AS money) AS [Value]
+       CAST(ISNULL(V.[Value], 0) AS money) AS [Value]
 FROM dbo.Incentives AS B
-LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId
+OUTER APPLY (SELECT TOP(1) S.[EnteredBy], S.[EnteredOn], J.[Remarks], SF.[FullName] AS [Staff], St.[Name] AS [Store]
+             FROM dbo.IncentiveStocks AS I
+             INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId
+             LEFT OUTER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+             LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = S.StaffId
+             LEFT OUTER JOIN dbo.Stores AS St ON St.StoreId = S.StoreId
+             WHERE I.IncentiveId = B.Id ORDER BY S.StockId) AS X
+OUTER APPLY (SELECT SUM((S2.[StockIn] + S2.[StockOut]) * S2.[Price]) AS [Value]
+             FROM dbo.IncentiveStocks AS I2 INNER JOIN dbo.Stocks AS S2 ON S2.StockId = I2.StockId
+             WHERE I2.IncentiveId = B.Id) AS V;
 GO
 
 -- vw_IncentiveItems: the stock lines of each incentive (IncentiveStocks), with their product, store, journal
@@ -2428,66 +2530,83 @@ LEFT OUTER JOIN dbo.Transactors AS SF ON J.StaffId = SF.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS PS ON J.PointOfSaleId = PS.PointOfSaleId;
 GO
 
--- vw_DiscountSales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_DiscountSales: the discounted sales lines (stock rows of type Sales, 4, with a percent discount), figures as in
+-- vw_Sales, with the journal's discounter (Discounts, written with the sale), staff, transactor, till and type.
 -- rows read as DiscountSale
 CREATE VIEW dbo.[vw_DiscountSales]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       CAST('' AS varchar(250)) AS [Discounter],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       B.[JournalId] AS [JournalId],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[MarkUp] AS [MarkUp],
-       B.[Net] AS [Net],
-       B.[Price] AS [Price],
-       B.[Profit] AS [Profit],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Staff] AS [Staff],
-       B.[TotalCost] AS [TotalCost],
-       CAST('' AS varchar(250)) AS [Type],
+SELECT C.[Description] AS [Category],
+       P.[Description] AS [Description],
+       CAST(S.[StockOut] * S.[Price] * S.[PercentDiscount] / 100 AS money) AS [Discount],
+       ISNULL(DI.[Discounter], '') AS [Discounter],
+       S.[EnteredOn] AS [EnteredOn],
+       CAST(S.[StockOut] * S.[Price] AS money) AS [Gross],
+       S.[JournalId] AS [JournalId],
+       M.[Name] AS [Manufacturer],
+       CAST(CASE WHEN ISNULL(S.[MarginCost], P.[Cost]) = 0 THEN 0 ELSE (S.[Price] - ISNULL(S.[MarginCost], P.[Cost])) * 100 / ISNULL(S.[MarginCost], P.[Cost]) END AS money) AS [MarkUp],
+       CAST(S.[StockOut] * S.[Price] * (1 - S.[PercentDiscount] / 100) AS money) AS [Net],
+       S.[Price] AS [Price],
+       CAST(S.[StockOut] * (S.[Price] * (1 - S.[PercentDiscount] / 100) - ISNULL(S.[MarginCost], P.[Cost])) AS money) AS [Profit],
+       S.[StockOut] AS [Quantity],
+       J1.[ReceiptNo] AS [ReceiptNo],
+       SF.[FullName] AS [Staff],
+       CAST(S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS money) AS [TotalCost],
+       JT.[Description] AS [Type],
        J1.[TransactorId] AS [TransactorId],
        J1.[PointOfSaleId] AS [PointOfSaleId],
-       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
-       CAST(NULL AS int) AS [ItemId] -- Presales hold no product id
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+       S.[StoreId] AS [StoreId],
+       S.[ProductId] AS [ItemId]
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
+INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J1.TypeId
+OUTER APPLY (SELECT TOP(1) D.[Discounter] FROM dbo.Discounts AS D WHERE D.[JournalId] = S.[JournalId] ORDER BY D.[DiscountId]) AS DI
+WHERE S.[TypeId] = 4 AND S.[PercentDiscount] > 0;
 GO
 
--- vw_PriceLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from JournalAssists and the tables its ...Id columns name; the rest are constants.
+-- vw_PriceLogs: the price changes of products, as the code logs them (Logs whose ItemUId is a product's UniversalId
+-- and whose text says a price "was changed from X to Y" or "was changed to Y": Products.cs, Stocks.3.cs,
+-- PriceChangeDialog); the prices are read from that text, TypeId is PriceTypes Cost (0) when it names the cost and
+-- Retail (1) otherwise, Username the user whose transactor has the log's StaffUId.
 -- rows read as PriceLogView
 CREATE VIEW dbo.[vw_PriceLogs]
 AS
-SELECT B.[Code] AS [Code],
+SELECT P.[Code] AS [Code],
        B.[Date] AS [Date],
-       J4.[Description] AS [Description],
-       CAST(0 AS money) AS [NewPrice],
-       CAST(0 AS money) AS [OldPrice],
-       0 AS [ProductId],
-       CAST(B.[Type] AS varchar(250)) AS [Type],
-       CAST('' AS varchar(250)) AS [Username],
-       B.[Type] AS [TypeId]
-FROM dbo.JournalAssists AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+       B.[Description] AS [Description],
+       CAST(ISNULL(TRY_CAST(SUBSTRING(X.[T], Y.[NewAt], CHARINDEX(' ', X.[T] + ' ', Y.[NewAt]) - Y.[NewAt]) AS money), 0) AS money) AS [NewPrice],
+       CAST(ISNULL(CASE WHEN X.[FromAt] > 0 THEN TRY_CAST(SUBSTRING(X.[T], X.[FromAt] + 14, CHARINDEX(' ', X.[T] + ' ', X.[FromAt] + 14) - X.[FromAt] - 14) AS money) END, 0) AS money) AS [OldPrice],
+       P.[ProductId] AS [ProductId],
+       CAST(CASE WHEN X.[T] LIKE '%COST%' THEN 'Cost' ELSE 'Retail' END AS varchar(250)) AS [Type],
+       U.[Username] AS [Username],
+       CASE WHEN X.[T] LIKE '%COST%' THEN 0 ELSE 1 END AS [TypeId]
+FROM dbo.Logs AS B
+INNER JOIN dbo.Products AS P ON P.UniversalId = B.ItemUId
+CROSS APPLY (SELECT UPPER(B.[Description]) AS [T], CHARINDEX(' CHANGED FROM ', UPPER(B.[Description])) AS [FromAt],
+                    CHARINDEX(' CHANGED TO ', UPPER(B.[Description])) AS [ToAt]) AS X
+CROSS APPLY (SELECT CASE WHEN X.[FromAt] > 0 THEN CHARINDEX(' TO ', X.[T], X.[FromAt] + 14) + 4 ELSE X.[ToAt] + 12 END AS [NewAt]) AS Y
+OUTER APPLY (SELECT TOP(1) US.[Username] FROM dbo.Transactors AS T INNER JOIN dbo.Users AS US ON US.UserId = T.TransactorId
+             WHERE T.[UniversalId] = B.[StaffUId] ORDER BY T.[TransactorId]) AS U
+WHERE X.[T] LIKE '%PRICE%' AND (X.[FromAt] > 0 OR X.[ToAt] > 0);
 GO
 
--- vw_NominalLedgers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from NominalLedgers and the tables its ...Id columns name; the rest are constants.
+-- vw_NominalLedgers: the nominal ledgers, Id the NominalId that accounts name (Accounts.NominalId) and TypeId their account head.
 -- rows read as NominalLedgerView
 CREATE VIEW dbo.[vw_NominalLedgers]
 AS
-SELECT B.[NominalLedgerId] AS [Id],
+SELECT B.[NominalId] AS [Id],
        B.[Description] AS [Description],
-       0 AS [TypeId]
+       ISNULL(B.[AccountHeadId], 0) AS [TypeId]
 FROM dbo.NominalLedgers AS B;
 GO
 
 -- vw_Assets: Assets with their journal (Journal.Asset: Assets.Id is the journal's id; its ReceiptNo is the tag number) and
 -- amortization (Amortizations.Id, the same id): Amount is the scrap value plus every schedule, CurrentValue the scrap
--- value plus the schedules not yet posted (JournalId NULL, as Shared.Amortize leaves them) and Pending their count.
+-- value plus the schedules not yet posted (JournalId NULL, as Shared.Amortize leaves them) and Pending their count;
+-- TotalCount the number of schedules (the useful life Account.cs spreads the value over; NULL when none).
 -- rows read as AssetView
 CREATE VIEW dbo.[vw_Assets]
 AS
@@ -2502,7 +2621,7 @@ SELECT B.[Id] AS [Id],
        B.[ScrapValue] AS [ScrapValue],
        B.[StartDate] AS [StartDate],
        J3.[ReceiptNo] AS [TagNo],
-       CAST(NULL AS int) AS [TotalCount],
+       NULLIF(SC.[Count], 0) AS [TotalCount],
        ISNULL(J3.[TransactorId], 0) AS [TransactorId],
        CAST(ISNULL(B.[ScrapValue], 0) + ISNULL(SC.[Remaining], 0) AS money) AS [CurrentValue],
        ISNULL(SC.[Pending], 0) AS [Pending],
@@ -2517,11 +2636,11 @@ LEFT OUTER JOIN dbo.Amortizations AS J4 ON J4.Id = B.Id
 LEFT OUTER JOIN dbo.Transactors AS J5 ON J5.TransactorId = J3.TransactorId
 OUTER APPLY (SELECT TOP(1) X.UniversalId FROM dbo.Transactors AS X WHERE X.StaffId = J3.StaffId ORDER BY X.TransactorId) AS ST
 OUTER APPLY (SELECT SUM(S.Amount) AS Total, SUM(CASE WHEN S.JournalId IS NULL THEN S.Amount END) AS Remaining,
-                    COUNT(CASE WHEN S.JournalId IS NULL THEN 1 END) AS Pending
+                    COUNT(CASE WHEN S.JournalId IS NULL THEN 1 END) AS Pending, COUNT(*) AS [Count]
              FROM dbo.AmortizationSchedules AS S WHERE S.AmortizationId = B.Id) AS SC;
 GO
 
--- vw_Logs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Logs and the tables its ...Id columns name; the rest are constants.
+-- vw_Logs: the Logs rows as written (Products.cs, Stocks.3.cs, SyncSqlGenerator, PriceChangeDialog).
 -- rows read as LogView
 CREATE VIEW dbo.[vw_Logs]
 AS
@@ -2537,26 +2656,53 @@ SELECT B.[LogId] AS [LogId],
 FROM dbo.Logs AS B;
 GO
 
--- vw_MonthlySalesTaxes: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SalesSummaries and the tables its ...Id columns name; the rest are constants.
+-- vw_MonthlySalesTaxes: the sales lines (stock rows of type Sales, 4, figures as vw_Sales) summed per product and month
+-- ("yyyy-MM", as MonthlySalesTax.GetMonth) for each TaxManageMode (ModeId): Transaction (0) takes the output tax the
+-- sales recorded (StockTaxes), Generated (1) works it out from the net as Shared.CalculateSalesTax does with
+-- AppConfig's TaxRate and TaxCalculationMode (Normal 3, Inclusive 1); InputTax is worked out so from the cost (no
+-- table records tax paid on supplies) and TaxPayable is output less input tax.
 -- rows read as MonthlySalesTax
 CREATE VIEW dbo.[vw_MonthlySalesTaxes]
 AS
-SELECT 0 AS [CategoryId],
-       0 AS [DepartmentId],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       B.[Gross] AS [Gross],
-       CAST(0 AS money) AS [InputTax],
-       0 AS [ManufacturerId],
-       B.[Net] AS [Net],
-       CAST(0 AS money) AS [OutputTax],
-       B.[Profit] AS [Profit],
-       CAST(0 AS money) AS [TaxPayable],
-       CAST(0 AS bit) AS [Taxable],
-       B.[TotalCost] AS [TotalCost],
-       CAST(NULL AS int) AS [ModeId], -- SalesSummaries hold no tax mode
-       CAST(NULL AS varchar(20)) AS [Month] -- SalesSummaries hold no date
-FROM dbo.SalesSummaries AS B;
+SELECT L.[CategoryId] AS [CategoryId],
+       L.[DepartmentId] AS [DepartmentId],
+       L.[Description] AS [Description],
+       CAST(SUM(L.[Discount]) AS money) AS [Discount],
+       CAST(SUM(L.[Gross]) AS money) AS [Gross],
+       CAST(SUM(L.[InputTax]) AS money) AS [InputTax],
+       L.[ManufacturerId] AS [ManufacturerId],
+       CAST(SUM(L.[Net]) AS money) AS [Net],
+       CAST(SUM(CASE WHEN M.[ModeId] = 0 THEN L.[Tax] ELSE L.[OutputTax] END) AS money) AS [OutputTax],
+       CAST(SUM(L.[Net] - L.[TotalCost]) AS money) AS [Profit],
+       CAST(SUM(CASE WHEN M.[ModeId] = 0 THEN L.[Tax] ELSE L.[OutputTax] END) - SUM(L.[InputTax]) AS money) AS [TaxPayable],
+       L.[Taxable] AS [Taxable],
+       CAST(SUM(L.[TotalCost]) AS money) AS [TotalCost],
+       M.[ModeId] AS [ModeId],
+       L.[Month] AS [Month]
+FROM (SELECT S.[ProductId], ISNULL(P.[CategoryId], 0) AS [CategoryId], ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
+             ISNULL(P.[ManufacturerId], 0) AS [ManufacturerId], P.[Description], ISNULL(P.[Taxable], CAST(0 AS bit)) AS [Taxable],
+             CAST(CONVERT(char(7), S.[EnteredOn], 126) AS varchar(20)) AS [Month],
+             S.[StockOut] * S.[Price] AS [Gross],
+             S.[StockOut] * S.[Price] * ISNULL(S.[PercentDiscount], 0) / 100 AS [Discount],
+             N.[Net],
+             N.[TotalCost],
+             ISNULL(ST.[Tax], 0) AS [Tax],
+             CASE WHEN P.[Taxable] = 1 AND CF.[TaxRate] > 0 THEN
+                  CASE CF.[TaxCalculationMode] WHEN 3 THEN N.[Net] - N.[Net] * 100 / (100 + CF.[TaxRate]) WHEN 1 THEN ROUND(N.[Net] * CF.[TaxRate] / 100, 2) ELSE 0 END
+                  ELSE 0 END AS [OutputTax],
+             CASE WHEN P.[Taxable] = 1 AND CF.[TaxRate] > 0 THEN
+                  CASE CF.[TaxCalculationMode] WHEN 3 THEN N.[TotalCost] - N.[TotalCost] * 100 / (100 + CF.[TaxRate]) WHEN 1 THEN ROUND(N.[TotalCost] * CF.[TaxRate] / 100, 2) ELSE 0 END
+                  ELSE 0 END AS [InputTax]
+      FROM dbo.Stocks AS S
+      INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+      LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+      OUTER APPLY (SELECT SUM(T.[Tax]) AS [Tax] FROM dbo.StockTaxes AS T WHERE T.[StockId] = S.[StockId]) AS ST
+      OUTER APPLY (SELECT TOP(1) A.[TaxRate], A.[TaxCalculationMode] FROM dbo.AppConfig AS A) AS CF
+      CROSS APPLY (SELECT S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS [Net],
+                          S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS [TotalCost]) AS N
+      WHERE S.[TypeId] = 4) AS L
+CROSS JOIN (VALUES (0), (1)) AS M([ModeId])
+GROUP BY L.[ProductId], L.[CategoryId], L.[DepartmentId], L.[ManufacturerId], L.[Description], L.[Taxable], L.[Month], M.[ModeId];
 GO
 
 -- vw_ClosingStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
@@ -2621,13 +2767,22 @@ LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
 LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId;
 GO
 
--- vw_SupplyRefunds: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SupplyRefunds and the tables its ...Id columns name; the rest are constants.
+-- vw_SupplyRefunds: the supply refunds with the stock row they return (product, store, quantity, price) and the date
+-- they were returned on (SupplyRefunds.ReturnedOn, as Stocks.UpdateSupplierRefund writes it).
 -- rows read as SupplyRefundView
 CREATE VIEW dbo.[vw_SupplyRefunds]
 AS
-SELECT CAST(NULL AS datetime) AS [ReturnedOn],
-       B.[StockId] AS [StockId]
-FROM dbo.SupplyRefunds AS B;
+SELECT B.[ReturnedOn] AS [ReturnedOn],
+       B.[StockId] AS [StockId],
+       J2.[Description] AS [Description],
+       J3.[Name] AS [Store],
+       J1.[StockOut] AS [Quantity],
+       J1.[Price] AS [Price],
+       B.[Remarks] AS [Remarks]
+FROM dbo.SupplyRefunds AS B
+LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
+LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId
+LEFT OUTER JOIN dbo.Stores AS J3 ON J3.StoreId = J1.StoreId;
 GO
 
 -- vw_Staffs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Staffs and the tables its ...Id columns name; the rest are constants.
@@ -2815,7 +2970,10 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.ServiceProducts AS B;
 GO
 
--- vw_BankDeposits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from BankDeposits and the tables its ...Id columns name; the rest are constants.
+-- vw_BankDeposits: the bank deposits with their account, customer (Customers.TransactorId names it) and the journal
+-- that took them up (BankDeposits.JournalId: its type, receipt, staff, till, outlet, dates and payments); EnteredOn is
+-- that journal's, else the deposit's date; LockedTill and LockedById as Shared.LockBankDeposit writes them.
+-- Flagged, InitiationSourceId and GatewayId are constants: no table holds them and no code writes them.
 -- rows read as ValbeVan.Data.BankDepositView
 CREATE VIEW dbo.[vw_BankDeposits]
 AS
@@ -2830,46 +2988,50 @@ SELECT B.[Id] AS [Id],
        B.[Date] AS [Date],
        B.[StatusId] AS [StatusId],
        B.[Remarks] AS [Remarks],
-       ISNULL(J8.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
+       ISNULL(J8.[EnteredOn], ISNULL(B.[Date], CAST(0 AS datetime))) AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy],
        B.[JournalId] AS [JournalId],
-       0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       ISNULL(J8.[TypeId], 0) AS [TypeId],
+       ISNULL(J9.[Description], '') AS [Type],
        J8.[ReceiptNo] AS [ReceiptNo],
-       CAST(0 AS money) AS [TransactionAmount],
-       CAST(0 AS money) AS [Cash],
+       CAST(ISNULL(PY.[Amount], 0) AS money) AS [TransactionAmount],
+       CAST(ISNULL(PY.[Cash], 0) AS money) AS [Cash],
        ISNULL(J3.[TransactorId], 0) AS [TransactorId],
        J7.[UniversalId] AS [TransactorUId],
        J7.[FullName] AS [Transactor],
-       CAST('' AS varchar(250)) AS [CustomerName],
-       ISNULL(J7.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[FullName] AS [CustomerName],
+       ISNULL(J8.[StaffId], 0) AS [StaffId],
+       J11.[UniversalId] AS [StaffUId],
+       J11.[FullName] AS [Staff],
        ISNULL(J8.[PointOfSaleId], 0) AS [PointOfSaleId],
        J10.[Description] AS [PointOfSale],
-       0 AS [StoreId],
-       CAST('' AS varchar(250)) AS [Store],
-       CAST(0 AS datetime) AS [TransactionDate],
-       CAST(0 AS datetime) AS [TransactionOn],
-       CAST('' AS varchar(250)) AS [TransactionBy],
+       ISNULL(J8.[OutletId], 0) AS [StoreId],
+       J12.[Description] AS [Store],
+       ISNULL(J8.[Date], CAST(0 AS datetime)) AS [TransactionDate],
+       ISNULL(J8.[EnteredOn], CAST(0 AS datetime)) AS [TransactionOn],
+       J8.[EnteredBy] AS [TransactionBy],
        J8.[UniversalId] AS [JournalUId],
        B.[GatewayRef] AS [GatewayRef],
        B.[PaymentType] AS [PaymentType],
        ISNULL(B.[IsAuto], CAST(0 AS bit)) AS [IsAuto],
        CAST(0 AS bit) AS [Flagged],
-       CAST(NULL AS datetime) AS [LockedTill],
-       CAST(NULL AS int) AS [LockedById],
+       B.[LockedTill] AS [LockedTill],
+       B.[LockedById] AS [LockedById],
        CAST(NULL AS int) AS [InitiationSourceId],
        CAST(NULL AS int) AS [GatewayId],
        B.[HashKey] AS [HashKey],
-       CAST('' AS varchar(250)) AS [Tags],
+       CAST(CONCAT(B.[Reference], ' ', B.[PaidBy], ' ', J1.[Description], ' ', J3.[FullName], ' ', J8.[ReceiptNo], ' ', B.[GatewayRef], ' ', B.[Remarks]) AS varchar(250)) AS [Tags],
        B.[StatusId] AS [Status]
 FROM dbo.BankDeposits AS B
 LEFT OUTER JOIN dbo.Accounts AS J1 ON J1.AccountId = B.AccountId
 LEFT OUTER JOIN dbo.Customers AS J3 ON J3.CustomerId = B.CustomerId
 LEFT OUTER JOIN dbo.Transactors AS J7 ON J7.TransactorId = J3.TransactorId
 LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.PointOfSales AS J10 ON J10.PointOfSaleId = J8.PointOfSaleId;
+LEFT OUTER JOIN dbo.JournalTypes AS J9 ON J9.TypeId = J8.TypeId
+LEFT OUTER JOIN dbo.PointOfSales AS J10 ON J10.PointOfSaleId = J8.PointOfSaleId
+LEFT OUTER JOIN dbo.Transactors AS J11 ON J11.TransactorId = J8.StaffId
+LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J8.OutletId
+OUTER APPLY (SELECT SUM(P.[Amount]) AS [Amount], SUM(P.[Cash]) AS [Cash] FROM dbo.Payments AS P WHERE P.[JournalId] = B.[JournalId]) AS PY;
 GO
 
 -- vw_Brands: Each brand with its manufacturer, category and department; Tags the words a search finds (code, description and group names).
@@ -3277,45 +3439,75 @@ LEFT OUTER JOIN dbo.Genotypes AS J5 ON J5.GenotypeId = J1.GenotypeId
 LEFT OUTER JOIN dbo.Maritals AS J6 ON J6.MaritalId = J1.MaritalId;
 GO
 
--- vw_Coupons: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Coupons and the tables its ...Id columns name; the rest are constants.
+-- vw_Coupons: the coupons with their customer (Coupons.CustomerId holds the journal's TransactorId, as Account.cs,
+-- Hotel.cs and JournalFactory write and match it) and the journal that redeemed them (Coupons.JournalId); as a
+-- loyalty movement each coupon is one debit of its RawValue.
 -- rows read as ValbeVan.Data.CouponStats
 CREATE VIEW dbo.[vw_Coupons]
 AS
-SELECT B.[CustomerId] AS [CustomerId],
-       CAST('' AS varchar(250)) AS [CustomerUId],
+SELECT ISNULL(J1.[CustomerId], B.[CustomerId]) AS [CustomerId],
+       J2.[UniversalId] AS [CustomerUId],
        B.[Code] AS [Code],
-       J1.[FullName] AS [FullName],
+       ISNULL(J1.[FullName], J2.[FullName]) AS [FullName],
        CAST(0 AS money) AS [Credit],
-       CAST(0 AS money) AS [Debit],
-       0 AS [Count],
+       ISNULL(B.[RawValue], CAST(0 AS money)) AS [Debit],
+       1 AS [Count],
        0 AS [TransactionCount],
-       0 AS [CouponCount],
-       CAST(0 AS datetime) AS [StartDate],
-       CAST(0 AS datetime) AS [EndDate],
+       1 AS [CouponCount],
+       B.[EnteredOn] AS [StartDate],
+       ISNULL(B.[RedeemedOn], B.[EnteredOn]) AS [EndDate],
        B.[CouponId] AS [Id],
        B.[EnteredOn] AS [EnteredOn],
-       B.[RedeemedOn] AS [RedeemedOn]
+       B.[RedeemedOn] AS [RedeemedOn],
+       B.[CouponId] AS [CouponId],
+       J1.[Code] AS [CustomerCode],
+       J2.[MobileNo] AS [MobileNo],
+       B.[Value] AS [Value],
+       B.[RawValue] AS [RawValue],
+       B.[PromoId] AS [PromoId],
+       B.[EnteredBy] AS [EnteredBy],
+       B.[AuthorizedBy] AS [AuthorizedBy],
+       B.[JournalId] AS [JournalId],
+       J3.[ReceiptNo] AS [ReceiptNo],
+       J3.[OutletId] AS [StoreId],
+       J3.[StaffId] AS [StaffId],
+       J4.[UniversalId] AS [StaffUId],
+       J4.[FullName] AS [Staff],
+       J3.[PointOfSaleId] AS [PointOfSaleId],
+       J5.[Description] AS [PointOfSale],
+       J3.[TypeId] AS [JournalTypeId],
+       J6.[Description] AS [JournalType],
+       CAST(CONCAT(B.[Code], ' ', ISNULL(J1.[FullName], J2.[FullName]), ' ', J1.[Code], ' ', J2.[MobileNo], ' ', J3.[ReceiptNo]) AS varchar(250)) AS [Tags]
 FROM dbo.Coupons AS B
-LEFT OUTER JOIN dbo.Customers AS J1 ON J1.CustomerId = B.CustomerId;
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.CustomerId
+OUTER APPLY (SELECT TOP(1) C.[CustomerId], C.[FullName], C.[Code] FROM dbo.Customers AS C WHERE C.[TransactorId] = B.[CustomerId] ORDER BY C.[CustomerId]) AS J1
+LEFT OUTER JOIN dbo.Journals AS J3 ON J3.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = J3.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS J5 ON J5.PointOfSaleId = J3.PointOfSaleId
+LEFT OUTER JOIN dbo.JournalTypes AS J6 ON J6.TypeId = J3.TypeId;
 GO
 
--- vw_CustomerSalesSummary: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
+-- vw_CustomerSalesSummary: each customer as vw_Customers shows it (names through Customers.TransactorId; IsLoyal the
+-- Active flag ChangeLoyaltyStatus toggles; CreatedOutletId the outlet part of its transactor's UniversalId,
+-- "outlet-id" as SyncSqlGenerator.GetUniversalId writes it) with its sales journals (type Sales, 1): the last date,
+-- the days since (Validity), their count, the amount their payments add up to and its average.
+-- The Base and Percent columns are constants: no code defines the base they compare against.
 -- rows read as ValbeVan.Data.CustomerSalesSummary
 CREATE VIEW dbo.[vw_CustomerSalesSummary]
 AS
-SELECT CAST(0 AS datetime) AS [LastDate],
-       0 AS [Validity],
-       CAST(0 AS money) AS [TotalAmount],
+SELECT ISNULL(X.[LastDate], CAST(0 AS datetime)) AS [LastDate],
+       ISNULL(DATEDIFF(day, X.[LastDate], GETDATE()), 0) AS [Validity],
+       CAST(ISNULL(X.[TotalAmount], 0) AS money) AS [TotalAmount],
        CAST(0 AS money) AS [BaseAmount],
        CAST(0 AS real) AS [AmountPercent],
-       0 AS [TotalCount],
+       ISNULL(X.[TotalCount], 0) AS [TotalCount],
        0 AS [BaseCount],
        CAST(0 AS real) AS [CountPercent],
-       CAST(0 AS money) AS [TotalAverage],
+       CAST(ISNULL(X.[TotalAmount] / NULLIF(X.[TotalCount], 0), 0) AS money) AS [TotalAverage],
        CAST(0 AS money) AS [BaseAverage],
        CAST(0 AS real) AS [AveragePercent],
        B.[CustomerId] AS [Id],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       J3.[UniversalId] AS [UniversalId],
        B.[Code] AS [Code],
        J3.[FirstName] AS [FirstName],
        J3.[LastName] AS [LastName],
@@ -3324,25 +3516,28 @@ SELECT CAST(0 AS datetime) AS [LastDate],
        J3.[MobileNo] AS [MobileNo],
        J3.[EmailAddress] AS [EmailAddress],
        B.[Birthday] AS [Birthday],
-       CAST('' AS varchar(250)) AS [BirthdayCode],
-       CAST('' AS varchar(250)) AS [BirthDayMonth],
-       CAST(NULL AS int) AS [BirthdayWeek],
-       CAST(NULL AS datetime) AS [BirthdayThisYear],
+       CAST(RIGHT('0' + CAST(MONTH(B.[Birthday]) AS varchar(2)), 2) + RIGHT('0' + CAST(DAY(B.[Birthday]) AS varchar(2)), 2) AS varchar(250)) AS [BirthdayCode],
+       CAST(DATENAME(month, B.[Birthday]) AS varchar(250)) AS [BirthDayMonth],
+       DATEPART(week, DATEADD(year, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday])) AS [BirthdayWeek],
+       DATEADD(year, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday]) AS [BirthdayThisYear],
        B.[CreditLimit] AS [CreditLimit],
        B.[DaysLimit] AS [DaysLimit],
        B.[ExemptTax] AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
-       CAST(0 AS bit) AS [IsCredit],
-       CAST('' AS varchar(250)) AS [CreatedOutletId],
-       CAST('' AS varchar(250)) AS [CreatedAt],
+       ISNULL(B.[IsCreditCustomer], CAST(0 AS bit)) AS [IsCredit],
+       CAST(CASE WHEN CHARINDEX('-', J3.[UniversalId]) > 1 THEN LEFT(J3.[UniversalId], CHARINDEX('-', J3.[UniversalId]) - 1) ELSE '' END AS varchar(250)) AS [CreatedOutletId],
+       O.[Description] AS [CreatedAt],
        B.[PriceProfileId] AS [PriceProfileId],
        J8.[Description] AS [PriceProfile],
-       CAST(0 AS bit) AS [IsLoyal],
-       CAST('' AS varchar(250)) AS [Tags]
+       ISNULL(B.[Active], CAST(0 AS bit)) AS [IsLoyal],
+       CAST(CONCAT(B.[Code], ' ', B.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS varchar(250)) AS [Tags]
 FROM dbo.Customers AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
-LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId
+LEFT OUTER JOIN dbo.Outlets AS O ON CAST(O.[OutletId] AS varchar(12)) = CASE WHEN CHARINDEX('-', J3.[UniversalId]) > 1 THEN LEFT(J3.[UniversalId], CHARINDEX('-', J3.[UniversalId]) - 1) END
+OUTER APPLY (SELECT MAX(J.[Date]) AS [LastDate], COUNT(DISTINCT J.[JournalId]) AS [TotalCount], SUM(P.[Amount]) AS [TotalAmount]
+             FROM dbo.Journals AS J LEFT OUTER JOIN dbo.Payments AS P ON P.[JournalId] = J.[JournalId]
+             WHERE J.[TransactorId] = B.[TransactorId] AND J.[TypeId] = 1) AS X;
 GO
 
 -- vw_Customers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
@@ -3647,49 +3842,63 @@ OUTER APPLY (SELECT CAST(SUM(K.Quantity) AS money) AS Picked FROM dbo.InvoiceIte
 OUTER APPLY (SELECT dbo.GetFirstShop() AS StoreId) AS T;
 GO
 
--- vw_Invoices: Invoices with their item count and total (the sum of their items).
+-- vw_Invoices: Invoices with their lines (vw_InvoiceItems): the count of lines (ItemCount, ItemsCount) and of their
+-- batches, Total and DealAmount the lines at the deal price when set, Amount at the product's price; Processor the
+-- transactor of ProcessorId, Transactor the customer's (Customers.TransactorId).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Invoices]
 AS
 SELECT V.InvoiceId AS Id, V.InvoiceNo, V.TypeId, V.StatusId, V.StatusDescription AS Status, V.CustomerId, V.Customer,
        V.Description, V.EnteredBy, V.EnteredOn, V.IsWholeSale, V.Packed, V.PrintCount,
-       ISNULL(X.ItemCount, 0) AS ItemCount, ISNULL(X.Total, 0) AS Total, 0 AS CustomerRank
+       ISNULL(X.ItemCount, 0) AS ItemCount, ISNULL(X.Total, 0) AS Total,
+       V.StatusDescription, V.ProfileId, V.ProcessorId, PR.FullName AS Processor, V.CheckerIds, V.Location, V.Pages,
+       ISNULL(X.ItemCount, 0) AS ItemsCount, ISNULL(X.BatchCount, 0) AS BatchCount,
+       CAST(ISNULL(X.Amount, 0) AS money) AS Amount, CAST(ISNULL(X.Total, 0) AS money) AS DealAmount, CT.FullName AS Transactor
 FROM dbo.Invoices AS V
-LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId;
+LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total, SUM(Quantity * Price) AS Amount, COUNT(DISTINCT BatchNo) AS BatchCount
+                 FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId
+LEFT OUTER JOIN dbo.Transactors AS PR ON PR.TransactorId = V.ProcessorId
+LEFT OUTER JOIN dbo.Customers AS CU ON CU.CustomerId = V.CustomerId
+LEFT OUTER JOIN dbo.Transactors AS CT ON CT.TransactorId = CU.TransactorId;
 GO
 
--- vw_JournalPayments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from TaxedTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_JournalPayments: each journal's payments summed by mode (Payments.TypeId as PaymentMode: Cash 0, Cheque 1, Card 2,
+-- Credit 3, Bank 4, Web 5), the figures GetUpdateJournalPaymentsScripts copies into JournalPayments. No Id column:
+-- that script joins this view to JournalPayments on "JournalId = Id".
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_JournalPayments]
 AS
-SELECT B.[TaxedTransactionId] AS [Id],
-       B.[JournalId] AS [JournalId],
-       B.[CashPayment] AS [CashPayment],
-       B.[CardPayment] AS [CardPayment],
-       B.[ChequePayment] AS [ChequePayment],
-       B.[BankPayment] AS [BankPayment],
-       B.[CreditPayment] AS [CreditPayment],
-       B.[WebPayment] AS [WebPayment]
-FROM dbo.TaxedTransactions AS B;
+SELECT B.[JournalId] AS [JournalId],
+       CAST(SUM(CASE WHEN B.[TypeId] = 0 THEN B.[Amount] ELSE 0 END) AS money) AS [CashPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 2 THEN B.[Amount] ELSE 0 END) AS money) AS [CardPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 1 THEN B.[Amount] ELSE 0 END) AS money) AS [ChequePayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 4 THEN B.[Amount] ELSE 0 END) AS money) AS [BankPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 3 THEN B.[Amount] ELSE 0 END) AS money) AS [CreditPayment],
+       CAST(SUM(CASE WHEN B.[TypeId] = 5 THEN B.[Amount] ELSE 0 END) AS money) AS [WebPayment]
+FROM dbo.Payments AS B
+GROUP BY B.[JournalId];
 GO
 
--- vw_OJournalServices: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_OJournalServices: the services sold on each journal (JournalServices), as the cloud upload (SqlGenerator) sends
+-- them: ServiceId the service's UniversalId, Cost its unit cost, Gross at the price, Discount at the line's percent,
+-- Net the rest, TotalCost the cost of the quantity and Profit Net less TotalCost.
 -- rows read as ValbeVan.Sync.Data.Local.Entities.OJournalService
 CREATE VIEW dbo.[vw_OJournalServices]
 AS
 SELECT B.[JournalId] AS [JournalId],
        J1.[UniversalId] AS [JournalUId],
-       CAST('' AS varchar(250)) AS [ServiceId],
-       CAST(0 AS money) AS [Cost],
+       J2.[UniversalId] AS [ServiceId],
+       ISNULL(B.[Cost], CAST(0 AS money)) AS [Cost],
        B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
-       B.[Discount] AS [Discount],
-       B.[Gross] AS [Gross],
-       B.[Net] AS [Net],
-       B.[Profit] AS [Profit],
-       B.[TotalCost] AS [TotalCost]
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+       CAST(B.[Quantity] AS float) AS [Quantity],
+       CAST(B.[Quantity] * B.[Price] * ISNULL(B.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       CAST(B.[Quantity] * B.[Price] AS money) AS [Gross],
+       CAST(B.[Quantity] * B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       CAST(B.[Quantity] * (B.[Price] * (1 - ISNULL(B.[PercentDiscount], 0) / 100) - ISNULL(B.[Cost], 0)) AS money) AS [Profit],
+       CAST(B.[Quantity] * ISNULL(B.[Cost], 0) AS money) AS [TotalCost]
+FROM dbo.JournalServices AS B
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Services AS J2 ON J2.ServiceId = B.ServiceId;
 GO
 
 -- vw_OStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -4104,17 +4313,21 @@ AS
 SELECT ProductId, MAX(EnteredOn) AS LastDate FROM dbo.Stocks GROUP BY ProductId;
 GO
 
--- vw_ProductLogs: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ProductLogs: the logs of products (Logs whose ItemUId is a product's UniversalId, as Products.cs and Stocks.3.cs
+-- write them): Description the product, Details the log text, Staff the transactor whose UniversalId is the log's
+-- StaffUId (its id the staff's id).
 -- rows read as ValbeVan.Data.ProductLogView
 CREATE VIEW dbo.[vw_ProductLogs]
 AS
-SELECT CAST(0 AS datetime) AS [Date],
-       CAST('' AS varchar(250)) AS [Description],
-       CAST('' AS varchar(250)) AS [Details],
-       CAST('' AS varchar(250)) AS [Staff],
-       0 AS [ProductId],
-       CAST(NULL AS int) AS [StaffId]
-WHERE 1 = 0;
+SELECT B.[Date] AS [Date],
+       P.[Description] AS [Description],
+       B.[Description] AS [Details],
+       T.[FullName] AS [Staff],
+       P.[ProductId] AS [ProductId],
+       T.[TransactorId] AS [StaffId]
+FROM dbo.Logs AS B
+INNER JOIN dbo.Products AS P ON P.UniversalId = B.ItemUId
+OUTER APPLY (SELECT TOP(1) X.[TransactorId], X.[FullName] FROM dbo.Transactors AS X WHERE X.[UniversalId] = B.[StaffUId] ORDER BY X.[TransactorId]) AS T;
 GO
 
 -- vw_ProductStatCumulativeValues: The profit of each product at this outlet (AppConfig's): TotalProfit is what its
@@ -4270,33 +4483,49 @@ LEFT OUTER JOIN dbo.Transactors AS J8 ON J8.TransactorId = J7.TransactorId
 LEFT OUTER JOIN dbo.ValbeVanGlobalProducts AS J9 ON J9.Id = B.ValbeVanId;
 GO
 
--- vw_RefundSalesStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_RefundSalesStocks: each refunded sales stock row (RefundItems.StockId) with the stock row the refund journal
+-- (Refunds.JournalId) returned it in: same product (JournalFactory.GetRefundJournal writes one per refund item).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_RefundSalesStocks]
 AS
-SELECT 0 AS [RefundStockId],
-       0 AS [SalesStockId]
-WHERE 1 = 0;
+SELECT S.[StockId] AS [RefundStockId],
+       RI.[StockId] AS [SalesStockId]
+FROM dbo.RefundItems AS RI
+INNER JOIN dbo.Refunds AS R ON R.RefundId = RI.RefundId
+INNER JOIN dbo.Stocks AS S ON S.JournalId = R.JournalId AND S.ProductId = RI.ProductId;
 GO
 
--- vw_SalesAnalysisItems_: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SalesAnalysisItems and the tables its ...Id columns name; the rest are constants.
+-- vw_SalesAnalysisItems_: the sales lines (stock rows of type Sales, 4, as vw_Sales) that Report.GetSalesAnalysis
+-- groups by product (Id) for two periods, with the product's category, department and manufacturer and the
+-- line's store; figures as in vw_Sales (Amount the net, Cost the total cost).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_SalesAnalysisItems_]
 AS
-SELECT B.[SalesAnalysisItemId] AS [Id],
-       CAST(0 AS datetime) AS [EnteredOn],
-       0 AS [ProductId],
-       B.[Description] AS [Description],
-       0 AS [CategoryId],
-       B.[Category] AS [Category],
-       0 AS [DepartmentId],
-       B.[Department] AS [Department],
-       0 AS [ManufacturerId],
-       B.[Manufacturer] AS [Manufacturer],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS money) AS [Amount],
-       CAST(0 AS money) AS [Cost]
-FROM dbo.SalesAnalysisItems AS B;
+SELECT S.[ProductId] AS [Id],
+       S.[EnteredOn] AS [EnteredOn],
+       S.[ProductId] AS [ProductId],
+       P.[Description] AS [Description],
+       P.[CategoryId] AS [CategoryId],
+       C.[Description] AS [Category],
+       C.[DepartmentId] AS [DepartmentId],
+       D.[Description] AS [Department],
+       P.[ManufacturerId] AS [ManufacturerId],
+       M.[Name] AS [Manufacturer],
+       S.[StockOut] AS [Quantity],
+       CAST(S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS money) AS [Amount],
+       CAST(S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS money) AS [Cost],
+       S.[StoreId] AS [StoreId],
+       CAST(S.[StockOut] * S.[Price] AS money) AS [Gross],
+       CAST(S.[StockOut] * S.[Price] * ISNULL(S.[PercentDiscount], 0) / 100 AS money) AS [Discount],
+       CAST(S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS money) AS [Net],
+       CAST(S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS money) AS [TotalCost],
+       CAST(S.[StockOut] * (S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) - ISNULL(S.[MarginCost], P.[Cost])) AS money) AS [Profit]
+FROM dbo.Stocks AS S
+INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+WHERE S.[TypeId] = 4;
 GO
 
 -- vw_StaleProfileIds: The price profiles whose department, category, manufacturer or brand (ModeId, ProductSelectMode 1, 2,
@@ -4526,17 +4755,39 @@ LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
 WHERE T.Active = 1;
 GO
 
--- vw_SupplyRefundProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholeSales and the tables its ...Id columns name; the rest are constants.
+-- vw_SupplyRefundProducts: the products a supplier supplied (stock rows of type Supply, 0, on journals whose
+-- TransactorId is the supplier, as the code keys suppliers), in each store: the stock there (vw_xStoreStocks) and
+-- in all stores, the last supply from that supplier and the supplier of the product's last supply.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_SupplyRefundProducts]
 AS
-SELECT 0 AS [SupplierId],
-       B.[ProductId] AS [ProductId],
-       B.[Code] AS [Code],
-       B.[Description] AS [Description],
-       B.[Quantity] AS [Quantity],
-       B.[Price] AS [Price]
-FROM dbo.WholeSales AS B;
+SELECT X.[SupplierId] AS [SupplierId],
+       P.[ProductId] AS [ProductId],
+       P.[Code] AS [Code],
+       P.[Description] AS [Description],
+       CAST(ISNULL(Q.[Quantity], 0) AS float) AS [Quantity],
+       P.[Price] AS [Price],
+       P.[UniversalId] AS [UniversalId],
+       P.[GenericName] AS [GenericName],
+       P.[Unit] AS [Unit],
+       P.[Cost] AS [CostPrice],
+       P.[Markup] AS [Markup],
+       CAST(P.[Price] - P.[Cost] AS money) AS [Profit],
+       ISNULL(P.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
+       T.[StoreId] AS [StoreId],
+       T.[Name] AS [Store],
+       CAST(ISNULL((SELECT SUM(A.[StockIn] - A.[StockOut]) FROM dbo.Stocks AS A WHERE A.[ProductId] = P.[ProductId]), 0) AS float) AS [TotalQuantity],
+       X.[LastDate] AS [LastDate],
+       DATEDIFF(day, X.[LastDate], GETDATE()) AS [Validity],
+       (SELECT TOP(1) J2.[TransactorId] FROM dbo.Stocks AS S2 INNER JOIN dbo.Journals AS J2 ON J2.JournalId = S2.JournalId
+        WHERE S2.[ProductId] = P.[ProductId] AND S2.[TypeId] = 0 ORDER BY J2.[Date] DESC, S2.[StockId] DESC) AS [LastSupplierId]
+FROM (SELECT J.[TransactorId] AS [SupplierId], S.[ProductId], MAX(J.[Date]) AS [LastDate]
+      FROM dbo.Stocks AS S INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
+      WHERE S.[TypeId] = 0
+      GROUP BY J.[TransactorId], S.[ProductId]) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS Q ON Q.ProductId = P.ProductId AND Q.StoreId = T.StoreId;
 GO
 
 -- vw_ThisOutletId: The outlet of this database (AppConfig).

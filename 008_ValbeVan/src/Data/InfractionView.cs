@@ -48,7 +48,7 @@ namespace ValbeVan.Data
 
         public int UserId { get; set; }
 
-        public int UserUId { get; set; }
+        public string UserUId { get; set; }
 
         public int Value { get; set; }
 

@@ -15,5 +15,14 @@ namespace ValbeVan.Entities
 
         [Column]
         public string Tags { get; set; }
+
+        [Column]
+        public string StaffName { get; set; }
+
+        [Column]
+        public string Category { get; set; }
+
+        [Column]
+        public string Description { get; set; }
     }
 }

@@ -25,7 +25,7 @@ namespace ValbeVan.Entities
         public int? GroupId { get; set; }
 
         [Column]
-        public int GroupUId { get; set; }
+        public string GroupUId { get; set; }
 
         [Column]
         public bool OpenTill { get; set; }

@@ -916,20 +916,23 @@ LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
 GO
 
--- vw_FreeDaysSummary: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payables and the tables its ...Id columns name; the rest are constants.
+-- vw_FreeDaysSummary: each staff's free days (FreeDays): days credited, days taken and the balance left,
+-- with the staff's name from its transactor (the same id).
 -- rows read as FreeDaysSummary
 CREATE VIEW dbo.[vw_FreeDaysSummary]
 AS
-SELECT ISNULL(J1.[StaffId], 0) AS [StaffId],
-       B.[FullName] AS [FullName],
-       CAST(B.[TotalCredit] AS int) AS [TotalCredit],
-       CAST(B.[TotalDebit] AS int) AS [TotalDebit],
-       CAST(B.[Balance] AS int) AS [Balance]
-FROM dbo.Payables AS B
-LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
+SELECT B.[StaffId] AS [StaffId],
+       J1.[FullName] AS [FullName],
+       B.[TotalCredit] AS [TotalCredit],
+       B.[TotalDebit] AS [TotalDebit],
+       B.[TotalCredit] - B.[TotalDebit] AS [Balance]
+FROM (SELECT F.[StaffId], SUM(F.[Credit]) AS [TotalCredit], SUM(F.[Debit]) AS [TotalDebit]
+      FROM dbo.FreeDays AS F
+      GROUP BY F.[StaffId]) AS B
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.StaffId;
 GO
 
--- vw_Transactors: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Transactors and the tables its ...Id columns name; the rest are constants.
+-- vw_Transactors: every transactor; Tags its names, phone, e-mail and tax number, the text searched.
 -- rows read as TransactorView
 CREATE VIEW dbo.[vw_Transactors]
 AS
@@ -939,7 +942,7 @@ SELECT B.[Address] AS [Address],
        B.[FullName] AS [FullName],
        B.[LastName] AS [LastName],
        B.[MobileNo] AS [MobileNo],
-       CAST('' AS varchar(250)) AS [Tags],
+       CONCAT(B.[FullName], ' ', B.[MobileNo], ' ', B.[EmailAddress], ' ', B.[TaxNumber]) AS [Tags],
        B.[TransactorId] AS [TransactorId],
        B.[UniversalId] AS [UniversalId],
        B.[TaxNumber] AS [TaxNumber],
@@ -947,41 +950,49 @@ SELECT B.[Address] AS [Address],
 FROM dbo.Transactors AS B;
 GO
 
--- vw_PayrollStaffs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollStaffs and the tables its ...Id columns name; the rest are constants.
+-- vw_PayrollStaffs: each payroll staff with its bank (PayrollBanks), attendance group (AttendanceGroups), and the
+-- staff's details (Staffs, and the transactor of the same id) as vw_Staffs gives them.
 -- rows read as PayrollStaffView
 CREATE VIEW dbo.[vw_PayrollStaffs]
 AS
 SELECT B.[StaffId] AS [StaffId],
        B.[BankId] AS [BankId],
-       CAST('' AS varchar(250)) AS [BankCode],
-       CAST('' AS varchar(250)) AS [Bank],
+       J1.[Code] AS [BankCode],
+       J1.[Name] AS [Bank],
        B.[AccountNo] AS [AccountNo],
        B.[GroupId] AS [GroupId],
-       CAST('' AS varchar(250)) AS [AttendanceGroup],
-       0 AS [MinutesOfGrace],
-       0 AS [NoOfSundays],
-       0 AS [NoOfSaturdays],
-       CAST('' AS varchar(250)) AS [FirstName],
-       CAST('' AS varchar(250)) AS [LastName],
-       CAST('' AS varchar(250)) AS [FullName],
-       CAST('' AS varchar(250)) AS [Address],
-       CAST('' AS varchar(250)) AS [MobileNo],
-       CAST('' AS varchar(250)) AS [EmailAddress],
-       CAST(NULL AS datetime) AS [DateOfBirth],
-       0 AS [QualificationId],
-       CAST('' AS varchar(250)) AS [Qualification],
-       0 AS [DesignationId],
-       CAST('' AS varchar(250)) AS [Designation],
-       CAST(0 AS datetime) AS [ResumedOn],
-       CAST(0 AS bit) AS [Active],
-       CAST(0 AS bit) AS [Disengaged],
-       CAST('' AS varchar(250)) AS [DisengagementRemarks],
-       CAST('' AS varchar(250)) AS [Tags],
-       CAST('' AS varchar(250)) AS [UniversalId]
-FROM dbo.PayrollStaffs AS B;
+       J2.[Description] AS [AttendanceGroup],
+       ISNULL(J2.[MinutesOfGrace], 0) AS [MinutesOfGrace],
+       ISNULL(J2.[NoOfSundays], 0) AS [NoOfSundays],
+       ISNULL(J2.[NoOfSaturdays], 0) AS [NoOfSaturdays],
+       T.[FirstName] AS [FirstName],
+       T.[LastName] AS [LastName],
+       T.[FullName] AS [FullName],
+       T.[Address] AS [Address],
+       T.[MobileNo] AS [MobileNo],
+       T.[EmailAddress] AS [EmailAddress],
+       S.[DateOfBirth] AS [DateOfBirth],
+       ISNULL(S.[QualificationId], 0) AS [QualificationId],
+       J3.[Description] AS [Qualification],
+       ISNULL(S.[DesignationId], 0) AS [DesignationId],
+       J4.[Description] AS [Designation],
+       ISNULL(S.[ResumedOn], CAST(0 AS datetime)) AS [ResumedOn],
+       ISNULL(S.[Active], CAST(0 AS bit)) AS [Active],
+       ISNULL(S.[Disengaged], CAST(0 AS bit)) AS [Disengaged],
+       S.[DisengagementRemarks] AS [DisengagementRemarks],
+       CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress], ' ', J4.[Description], ' ', J1.[Name], ' ', B.[AccountNo]) AS [Tags],
+       T.[UniversalId] AS [UniversalId]
+FROM dbo.PayrollStaffs AS B
+LEFT OUTER JOIN dbo.PayrollBanks AS J1 ON J1.BankId = B.BankId
+LEFT OUTER JOIN dbo.AttendanceGroups AS J2 ON J2.GroupId = B.GroupId
+LEFT OUTER JOIN dbo.Staffs AS S ON S.StaffId = B.StaffId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Qualifications AS J3 ON J3.QualificationId = S.QualificationId
+LEFT OUTER JOIN dbo.Designations AS J4 ON J4.DesignationId = S.DesignationId;
 GO
 
--- vw_Suppliers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Suppliers and the tables its ...Id columns name; the rest are constants.
+-- vw_Suppliers: each supplier with the names and universal id of its transactor (Suppliers.TransactorId);
+-- Tags its name, rep, phone and e-mail, the text searched.
 -- rows read as SupplierView
 CREATE VIEW dbo.[vw_Suppliers]
 AS
@@ -993,8 +1004,8 @@ SELECT J1.[Address] AS [Address],
        J1.[MobileNo] AS [MobileNo],
        B.[Rep] AS [Rep],
        B.[SupplierId] AS [SupplierId],
-       CAST('' AS varchar(250)) AS [Tags],
-       CAST('' AS varchar(250)) AS [UniversalId]
+       CONCAT(J1.[FullName], ' ', B.[Rep], ' ', J1.[MobileNo], ' ', J1.[EmailAddress]) AS [Tags],
+       J1.[UniversalId] AS [UniversalId]
 FROM dbo.Suppliers AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId;
 GO
@@ -1056,11 +1067,12 @@ LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
 GO
 
--- vw_TransactorAccounts: Each transactor with its totals on Receivables (2) and Payables (3); balance credit less debit.
+-- vw_TransactorAccounts: Each transactor with its totals on Receivables (2) and Payables (3); balance credit less debit;
+-- Tags its name, phone and e-mail, the text searched.
 -- rows read as TransactorAccount
 CREATE VIEW dbo.[vw_TransactorAccounts]
 AS
-SELECT T.TransactorId, T.FullName, T.MobileNo, T.EmailAddress, T.SearchText AS Tags,
+SELECT T.TransactorId, T.FullName, T.MobileNo, T.EmailAddress, CONCAT(T.FullName, ' ', T.MobileNo, ' ', T.EmailAddress) AS Tags,
        ISNULL(X.TotalCredit, 0) AS TotalCredit, ISNULL(X.TotalDebit, 0) AS TotalDebit,
        ISNULL(X.TotalCredit - X.TotalDebit, 0) AS Balance,
        ISNULL(X.Receivable, 0) AS Receivable, ISNULL(X.Payable, 0) AS Payable
@@ -1677,41 +1689,53 @@ SELECT B.[AccountId] AS [AccountId],
 FROM dbo.Accounts AS B;
 GO
 
--- vw_Wages: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Wages and the tables its ...Id columns name; the rest are constants.
+-- vw_Wages: each wage totalled from its WageItems by premium (WagePremiums), as Report.GetWages totals them:
+-- basic (premium 0) and miscellaneous (5) allowances, tax (Payee, 3) and pension (4) deductions, the rest as
+-- other allowances and deductions; the ids are those of ValbeVan.Common.Enums.Premiums.
 -- rows read as WageView
 CREATE VIEW dbo.[vw_Wages]
 AS
-SELECT CAST('' AS varchar(250)) AS [AccountNo],
-       CAST('' AS varchar(250)) AS [BankCode],
-       0 AS [BankId],
-       CAST(0 AS money) AS [BasicAllowance],
-       CAST('' AS varchar(250)) AS [FullName],
-       CAST(0 AS money) AS [MiscAllowance],
-       CAST(0 AS money) AS [OtherAllowance],
-       CAST(0 AS money) AS [OtherDeductions],
-       CAST(0 AS money) AS [Payee],
-       B.[Pension] AS [Pension],
-       CAST(0 AS money) AS [Total],
-       CAST(0 AS money) AS [TotalAllowance],
-       CAST(0 AS money) AS [TotalDeduction],
+SELECT PS.[AccountNo] AS [AccountNo],
+       J3.[Code] AS [BankCode],
+       ISNULL(PS.[BankId], 0) AS [BankId],
+       SUM(CASE WHEN WP.[PremiumId] = 0 THEN I.[Credit] ELSE 0 END) AS [BasicAllowance],
+       T.[FullName] AS [FullName],
+       SUM(CASE WHEN WP.[PremiumId] = 5 THEN I.[Credit] ELSE 0 END) AS [MiscAllowance],
+       SUM(CASE WHEN WP.[PremiumId] IS NULL OR WP.[PremiumId] NOT IN (0, 5) THEN I.[Credit] ELSE 0 END) AS [OtherAllowance],
+       SUM(CASE WHEN WP.[PremiumId] IS NULL OR WP.[PremiumId] NOT IN (3, 4) THEN I.[Debit] ELSE 0 END) AS [OtherDeductions],
+       SUM(CASE WHEN WP.[PremiumId] = 3 THEN I.[Debit] ELSE 0 END) AS [Payee],
+       SUM(CASE WHEN WP.[PremiumId] = 4 THEN I.[Debit] ELSE 0 END) AS [Pension],
+       SUM(I.[Credit] - I.[Debit]) AS [Total],
+       SUM(I.[Credit]) AS [TotalAllowance],
+       SUM(I.[Debit]) AS [TotalDeduction],
        ISNULL(J1.[ValueDate], CAST(0 AS datetime)) AS [ValueDate],
        B.[WageId] AS [WageId]
 FROM dbo.Wages AS B
-LEFT OUTER JOIN dbo.Payrolls AS J1 ON J1.PayrollId = B.PayrollId;
+LEFT OUTER JOIN dbo.Payrolls AS J1 ON J1.PayrollId = B.PayrollId
+LEFT OUTER JOIN dbo.PayrollStaffs AS PS ON PS.StaffId = B.StaffId
+LEFT OUTER JOIN dbo.PayrollBanks AS J3 ON J3.BankId = PS.BankId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
+INNER JOIN dbo.WageItems AS I ON I.WageId = B.WageId
+LEFT OUTER JOIN dbo.WagePremiums AS WP ON WP.ItemId = I.ItemId
+GROUP BY B.[WageId], T.[FullName], PS.[AccountNo], PS.[BankId], J3.[Code], J1.[ValueDate];
 GO
 
--- vw_WageItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WageItems and the tables its ...Id columns name; the rest are constants.
+-- vw_WageItems: the lines of each wage (WageItems) with the staff's name and bank account, as Report.GetWageItems
+-- reads them.
 -- rows read as WageItemView
 CREATE VIEW dbo.[vw_WageItems]
 AS
-SELECT CAST('' AS varchar(250)) AS [AccountNo],
-       0 AS [BankId],
+SELECT PS.[AccountNo] AS [AccountNo],
+       ISNULL(PS.[BankId], 0) AS [BankId],
        B.[Credit] AS [Credit],
        B.[Debit] AS [Debit],
-       CAST('' AS varchar(250)) AS [FullName],
+       T.[FullName] AS [FullName],
        B.[Remarks] AS [Remarks],
        B.[ValueDate] AS [ValueDate]
-FROM dbo.WageItems AS B;
+FROM dbo.WageItems AS B
+LEFT OUTER JOIN dbo.Wages AS W ON W.WageId = B.WageId
+LEFT OUTER JOIN dbo.PayrollStaffs AS PS ON PS.StaffId = W.StaffId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = W.StaffId;
 GO
 
 -- vw_Stocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
@@ -1764,7 +1788,8 @@ SELECT CAST(B.[Id] AS varchar(250)) AS [Id],
 FROM dbo.LastPriceDates AS B;
 GO
 
--- vw_Attendance: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Staffs and the tables its ...Id columns name; the rest are constants.
+-- vw_Attendance: each staff's day at work: the first uploaded clock time of the day (TimeIn) and the last
+-- (TimeOut), from AttendanceLogs matched as vw_AttendanceLogs matches them; names from the staff's transactor.
 -- rows read as AttendanceView
 CREATE VIEW dbo.[vw_Attendance]
 AS
@@ -1773,24 +1798,30 @@ SELECT B.[StaffId] AS [StaffId],
        T.[FirstName] AS [FirstName],
        T.[LastName] AS [LastName],
        T.[FullName] AS [FullName],
-       CAST(0 AS datetime) AS [TimeIn],
-       CAST(0 AS datetime) AS [TimeOut],
+       MIN(L.[Time]) AS [TimeIn],
+       MAX(L.[Time]) AS [TimeOut],
        B.[Active] AS [Active],
        B.[Disengaged] AS [Disengaged]
 FROM dbo.Staffs AS B
-LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId;
+INNER JOIN dbo.AttendanceLogs AS L ON L.StaffId = ISNULL(NULLIF(B.AttendanceId, ''), CAST(B.StaffId AS varchar(10)))
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
+GROUP BY B.[StaffId], B.[AttendanceId], T.[FirstName], T.[LastName], T.[FullName], B.[Active], B.[Disengaged], CAST(L.[Time] AS date);
 GO
 
--- vw_AttendanceLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from AttendanceLogs and the tables its ...Id columns name; the rest are constants.
+-- vw_AttendanceLogs: the uploaded clock times (AttendanceLogs) with the staff they belong to: the device writes
+-- its enrolment number, which is the staff's AttendanceId, or else the staff id itself.
 -- rows read as AttendanceLogView
 CREATE VIEW dbo.[vw_AttendanceLogs]
 AS
-SELECT CAST(B.[StaffId] AS int) AS [StaffId],
+SELECT ISNULL(S.[StaffId], TRY_CAST(B.[StaffId] AS int)) AS [StaffId],
        B.[Time] AS [Time]
-FROM dbo.AttendanceLogs AS B;
+FROM dbo.AttendanceLogs AS B
+LEFT OUTER JOIN dbo.Staffs AS S ON S.AttendanceId = B.StaffId;
 GO
 
--- vw_Users: Users with their staff (Staffs, by UserId) and the staff's transactor (the same id) for FullName and UniversalId; the rest are constants.
+-- vw_Users: Users with their staff (Staffs, by UserId) and the staff's transactor (the same id) for FullName and
+-- UniversalId; GroupUId the universal id of the user's group (the sync writes it as the cloud group's key); Tags
+-- the username and name, the text searched.
 -- rows read as UserView
 CREATE VIEW dbo.[vw_Users]
 AS
@@ -1799,21 +1830,22 @@ SELECT B.[Active] AS [Active],
        B.[EnteredOn] AS [EnteredOn],
        T.[FullName] AS [FullName],
        B.[GroupId] AS [GroupId],
-       0 AS [GroupUId],
+       G.[UniversalId] AS [GroupUId],
        B.[OpenTill] AS [OpenTill],
        ISNULL(J1.[OutletId], 0) AS [OutletId],
        B.[Password] AS [Password],
        B.[RoleString] AS [RoleString],
-       CAST('' AS varchar(250)) AS [Tags],
+       CONCAT(B.[Username], ' ', T.[FullName], ' ', G.[Description]) AS [Tags],
        T.[UniversalId] AS [UniversalId],
        B.[UserId] AS [UserId],
        B.[Username] AS [Username]
 FROM dbo.Users AS B
 LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.UserId
-LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.UserId;
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.UserId
+LEFT OUTER JOIN dbo.UserGroups AS G ON G.Id = B.GroupId;
 GO
 
--- vw_LabResultItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LabResultItems and the tables its ...Id columns name; the rest are constants.
+-- vw_LabResultItems: the lines of each lab result as stored (LabResultItems).
 -- rows read as LabResultItemView
 CREATE VIEW dbo.[vw_LabResultItems]
 AS
@@ -1826,7 +1858,7 @@ SELECT B.[LabResultItemId] AS [LabResultItemId],
 FROM dbo.LabResultItems AS B;
 GO
 
--- vw_LabResults: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LabResults and the tables its ...Id columns name; the rest are constants.
+-- vw_LabResults: the lab results as stored (LabResults): the id and date the test-results report reads.
 -- rows read as LabResultView
 CREATE VIEW dbo.[vw_LabResults]
 AS
@@ -1863,7 +1895,8 @@ SELECT B.[Date] AS [Date],
 FROM dbo.OutletTransfers AS B;
 GO
 
--- vw_ExternalLoans: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ExternalLoans and the tables its ...Id columns name; the rest are constants.
+-- vw_ExternalLoans: each external loan with its journal (type, receipt, transactor, staff, till, dates), the cash
+-- its payment took (Payments.Cash), the staff's name from its transactor; Tags the lower-case text searched.
 -- rows read as ExternalLoanView
 CREATE VIEW dbo.[vw_ExternalLoans]
 AS
@@ -1873,83 +1906,92 @@ SELECT B.[Id] AS [Id],
        B.[StartDate] AS [StartDate],
        B.[JournalId] AS [JournalId],
        J1.[ReceiptNo] AS [ReceiptNo],
-       0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       ISNULL(J1.[TypeId], 0) AS [TypeId],
+       J5.[Description] AS [Type],
        ISNULL(J1.[TransactorId], 0) AS [TransactorId],
        J2.[UniversalId] AS [TransactorUId],
        J2.[FullName] AS [Transactor],
        B.[Amount] AS [Amount],
-       CAST(0 AS money) AS [Cash],
+       ISNULL((SELECT SUM(P.[Cash]) FROM dbo.Payments AS P WHERE P.JournalId = B.JournalId), CAST(0 AS money)) AS [Cash],
        ISNULL(J1.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       CAST('' AS varchar(250)) AS [Staff],
+       J3.[UniversalId] AS [StaffUId],
+       J3.[FullName] AS [Staff],
        ISNULL(J1.[PointOfSaleId], 0) AS [PointOfSaleId],
        J4.[Description] AS [PointOfSale],
        J1.[Remarks] AS [Remarks],
        ISNULL(J1.[Date], CAST(0 AS datetime)) AS [Date],
        ISNULL(J1.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
        J1.[EnteredBy] AS [EnteredBy],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       J1.[UniversalId] AS [UniversalId],
        ISNULL(J1.[Synced], CAST(0 AS bit)) AS [Synced],
-       CAST('' AS varchar(250)) AS [Tags]
+       LOWER(CONCAT(J1.[ReceiptNo], ' ', J2.[FullName], ' ', J1.[Remarks], ' ', J3.[FullName])) AS [Tags]
 FROM dbo.ExternalLoans AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId;
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS J4 ON J4.PointOfSaleId = J1.PointOfSaleId
+LEFT OUTER JOIN dbo.JournalTypes AS J5 ON J5.TypeId = J1.TypeId;
 GO
 
--- vw_ConsultationItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ConsultationItems and the tables its ...Id columns name; the rest are constants.
+-- vw_ConsultationItems: each item of a consultation (its own ConsultationItems key as Id, which Medical.Delete
+-- and ClearConsultationOutstanding delete by) with the item's own description and flags: a product (TypeId 0,
+-- SalesItemType.Product) from Products, any other from Services; Gross quantity times price. IsSelected is 0: it
+-- is the screen's selection, which no table holds.
 -- rows read as ConsultationItemView
 CREATE VIEW dbo.[vw_ConsultationItems]
 AS
-SELECT B.[ItemId] AS [Id],
-       CAST(0 AS bit) AS [AllowFractions],
-       0 AS [CartItemType],
+SELECT B.[Id] AS [Id],
+       ISNULL(P.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
+       ISNULL(B.[TypeId], 0) AS [CartItemType],
        B.[ConsultationId] AS [ConsultationId],
-       CAST(0 AS money) AS [CostPrice],
-       J1.[Description] AS [Description],
-       CAST(0 AS money) AS [Gross],
+       ISNULL(P.[Cost], ISNULL(S.[Cost], CAST(0 AS money))) AS [CostPrice],
+       ISNULL(P.[Description], S.[Description]) AS [Description],
+       CAST(ISNULL(B.[Quantity], 0) * ISNULL(B.[Price], 0) AS money) AS [Gross],
        CAST(0 AS bit) AS [IsSelected],
        B.[ItemId] AS [ItemId],
        B.[Price] AS [Price],
        B.[Quantity] AS [Quantity],
-       CAST(0 AS bit) AS [Taxable],
+       ISNULL(P.[Taxable], CAST(0 AS bit)) AS [Taxable],
        B.[TypeId] AS [TypeId],
-       CAST(0 AS bit) AS [Watched]
+       ISNULL(P.[Watched], CAST(0 AS bit)) AS [Watched]
 FROM dbo.ConsultationItems AS B
-LEFT OUTER JOIN dbo.Consultations AS J1 ON J1.Id = B.ConsultationId;
+LEFT OUTER JOIN dbo.Products AS P ON B.TypeId = 0 AND P.ProductId = B.ItemId
+LEFT OUTER JOIN dbo.Services AS S ON B.TypeId <> 0 AND S.ServiceId = B.ItemId;
 GO
 
--- vw_DriveJobs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from DriveJobs and the tables its ...Id columns name; the rest are constants.
+-- vw_DriveJobs: each drive job with its driver's name and phone (the driver's transactor). A job not yet ended
+-- shows its planned end (start plus estimated time, as the job ticket prints it) and a zero actual time;
+-- Status is Completed once an end date is recorded, else Pending; Tags the text searched.
 -- rows read as DriveJobView
 CREATE VIEW dbo.[vw_DriveJobs]
 AS
 SELECT B.[Id] AS [Id],
-       B.[ActualTime] AS [ActualTime],
+       ISNULL(B.[ActualTime], CAST('00:00' AS time)) AS [ActualTime],
        B.[Description] AS [Description],
        B.[Destination] AS [Destination],
        CAST(B.[Distance] AS float) AS [Distance],
-       B.[EndDate] AS [EndDate],
+       ISNULL(B.[EndDate], DATEADD(MINUTE, DATEDIFF(MINUTE, CAST('00:00' AS time), B.[EstimatedTime]), B.[StartDate])) AS [EndDate],
        B.[Enteredon] AS [Enteredon],
        B.[EstimatedTime] AS [EstimatedTime],
-       CAST('' AS varchar(250)) AS [FullName],
-       CAST('' AS varchar(250)) AS [MobileNo],
+       T.[FullName] AS [FullName],
+       T.[MobileNo] AS [MobileNo],
        B.[NoOfCartons] AS [NoOfCartons],
        B.[PickUp] AS [PickUp],
        B.[StartDate] AS [StartDate],
-       CAST('' AS varchar(250)) AS [Status],
+       CAST(CASE WHEN B.[EndDate] IS NULL THEN 'Pending' ELSE 'Completed' END AS varchar(250)) AS [Status],
        CAST(B.[Stops] AS float) AS [Stops],
-       CAST('' AS varchar(250)) AS [Tags],
+       CONCAT(T.[FullName], ' ', B.[Description], ' ', B.[PickUp], ' ', B.[Destination]) AS [Tags],
        B.[DriverId] AS [DriverId],
-       CAST(NULL AS varchar(50)) AS [DriverUId], -- Staffs hold no universal id
+       T.[UniversalId] AS [DriverUId],
        B.[OdoAfter] AS [OdoAfter],
        0 AS [OdoBefore], -- DriveJobs hold only the reading after
        DATEDIFF(MINUTE, CAST('00:00' AS time), B.[EstimatedTime]) AS [EstimatedMinutes],
        DATEDIFF(MINUTE, CAST('00:00' AS time), B.[ActualTime]) AS [ActualMinutes]
-FROM dbo.DriveJobs AS B;
+FROM dbo.DriveJobs AS B
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.DriverId;
 GO
 
--- vw_Payrolls: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Payrolls and the tables its ...Id columns name; the rest are constants.
+-- vw_Payrolls: the payrolls as stored (Payrolls).
 -- rows read as PayrollView
 CREATE VIEW dbo.[vw_Payrolls]
 AS
@@ -2013,30 +2055,39 @@ SELECT B.[PriceId] AS [Id],
 FROM dbo.Prices AS B;
 GO
 
--- vw_Meals: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Meals and the tables its ...Id columns name; the rest are constants.
+-- vw_Meals: each meal with its combo sale's description and quantity and the sale journal's transactor and entry
+-- time; Status the MealStatus name of Meals.Status (the enum's first-declared names; no table names them).
 -- rows read as MealView
 CREATE VIEW dbo.[vw_Meals]
 AS
 SELECT B.[Id] AS [Id],
        J1.[Description] AS [Description],
-       CAST(0 AS float) AS [Quantity],
-       CAST(B.[Status] AS varchar(250)) AS [Status],
-       CAST('' AS varchar(250)) AS [Transactor],
+       CAST(ISNULL(J1.[Quantity], 0) AS float) AS [Quantity],
+       CAST(CASE B.[Status] WHEN 0 THEN 'Pending' WHEN 1 THEN 'Preparing' WHEN 2 THEN 'Done' WHEN 3 THEN 'Served' WHEN 4 THEN 'Packed'
+            ELSE CAST(B.[Status] AS varchar(12)) END AS varchar(250)) AS [Status],
+       J3.[FullName] AS [Transactor],
        J2.[EnteredOn] AS [EnteredOn]
 FROM dbo.Meals AS B
 LEFT OUTER JOIN dbo.ComboSales AS J1 ON J1.Id = B.ComboSaleId
-LEFT OUTER JOIN dbo.Journals AS J2 ON J2.JournalId = J1.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J2 ON J2.JournalId = J1.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J2.TransactorId;
 GO
 
--- vw_StaffLogs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StaffLogs and the tables its ...Id columns name; the rest are constants.
+-- vw_StaffLogs: each staff log with the staff's name (its transactor) and the log's category; Tags the text searched.
 -- rows read as StaffLogView
 CREATE VIEW dbo.[vw_StaffLogs]
 AS
 SELECT B.[Date] AS [Date],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Tags],
-       B.[StaffId] AS [StaffId]
-FROM dbo.StaffLogs AS B;
+       CONCAT(T.[FullName], ' ', C.[Description], ' ', B.[Description], ' ', B.[EnteredBy]) AS [Tags],
+       B.[StaffId] AS [StaffId],
+       T.[FullName] AS [StaffName],
+       C.[Description] AS [Category],
+       B.[Description] AS [Description],
+       B.[EnteredBy] AS [EnteredBy]
+FROM dbo.StaffLogs AS B
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.StaffLogCategories AS C ON C.CategoryId = B.CategoryId;
 GO
 
 -- vw_StoreSalesItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
@@ -2114,27 +2165,32 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.WholeSales AS B;
 GO
 
--- vw_Rooms: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Rooms and the tables its ...Id columns name; the rest are constants.
+-- vw_Rooms: each room with its type and the type's price (Room.Price falls back to it), its floor and building
+-- numbers (Floors, Buildings), and its status; StatusDescription as Room.StatusDescription words it (RoomStatus
+-- names; no table holds them).
 -- rows read as RoomView
 CREATE VIEW dbo.[vw_Rooms]
 AS
 SELECT B.[Id] AS [Id],
-       0 AS [BuildingNo],
+       ISNULL(J3.[No], 0) AS [BuildingNo],
        B.[Code] AS [Code],
        B.[Description] AS [Description],
-       0 AS [FloorNo],
+       ISNULL(J2.[No], 0) AS [FloorNo],
        B.[No] AS [No],
-       CAST(0 AS money) AS [Price],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
        J1.[Description] AS [RoomType],
        B.[RoomTypeId] AS [RoomTypeId],
-       0 AS [Status],
-       CAST('' AS varchar(250)) AS [StatusDescription],
+       B.[StatusId] AS [Status],
+       CAST(CASE B.[StatusId] WHEN 0 THEN 'Clean' WHEN 1 THEN 'Dirty' WHEN 2 THEN 'Out of Service' WHEN 3 THEN 'on house use'
+            WHEN 4 THEN 'Out of Order' WHEN 7 THEN 'Occupied' ELSE CAST(B.[StatusId] AS varchar(12)) END AS varchar(250)) AS [StatusDescription],
        B.[StatusId] AS [StatusId]
 FROM dbo.Rooms AS B
-LEFT OUTER JOIN dbo.RoomTypes AS J1 ON J1.Id = B.RoomTypeId;
+LEFT OUTER JOIN dbo.RoomTypes AS J1 ON J1.Id = B.RoomTypeId
+LEFT OUTER JOIN dbo.Floors AS J2 ON J2.Id = B.FloorId
+LEFT OUTER JOIN dbo.Buildings AS J3 ON J3.Id = J2.BuildingId;
 GO
 
--- vw_RoomBookings: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RoomBookings and the tables its ...Id columns name; the rest are constants.
+-- vw_RoomBookings: the room bookings as stored (RoomBookings).
 -- rows read as RoomBookingView
 CREATE VIEW dbo.[vw_RoomBookings]
 AS
@@ -2150,7 +2206,7 @@ SELECT B.[Id] AS [Id],
 FROM dbo.RoomBookings AS B;
 GO
 
--- vw_Reservations: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Reservations and the tables its ...Id columns name; the rest are constants.
+-- vw_Reservations: the reservations as stored (Reservations).
 -- rows read as ReservationView
 CREATE VIEW dbo.[vw_Reservations]
 AS
@@ -2513,7 +2569,7 @@ SELECT B.[Category] AS [Category],
 FROM dbo.StockItems AS B;
 GO
 
--- vw_UserGroups: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UserGroups and the tables its ...Id columns name; the rest are constants.
+-- vw_UserGroups: the user groups as stored (UserGroups); every column the code reads is a column of the table.
 -- rows read as UserGroupView
 CREATE VIEW dbo.[vw_UserGroups]
 AS
@@ -2524,7 +2580,11 @@ SELECT B.[Id] AS [Id],
 FROM dbo.UserGroups AS B;
 GO
 
--- vw_ReservedRooms: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ReservedRooms and the tables its ...Id columns name; the rest are constants.
+-- vw_ReservedRooms: each reserved room with its reservation's journal (date, receipt, staff, till), room, room
+-- type, guest and the guest's customer (GuestId is the customer's id; its price profile). TotalAmount is the
+-- night price, with the tax added on top in AfterDiscount mode (4) as BaseCart.TotalWithTax adds it, times the
+-- reservation's nights; Status the ReservationStatus name of StatusId (the enum's first-declared names; no table
+-- names them); Tags the text searched.
 -- rows read as ReservedRoomView
 CREATE VIEW dbo.[vw_ReservedRooms]
 AS
@@ -2532,30 +2592,35 @@ SELECT B.[Id] AS [Id],
        B.[CheckIn] AS [CheckIn],
        B.[CheckOut] AS [CheckOut],
        ISNULL(J6.[Date], CAST(0 AS datetime)) AS [Date],
-       J1.[FullName] AS [Guest],
+       ISNULL(J1.[FullName], C.[FullName]) AS [Guest],
        B.[GuestId] AS [GuestId],
-       CAST('' AS varchar(250)) AS [PointOfSale],
+       J9.[Description] AS [PointOfSale],
        B.[Price] AS [Price],
        J6.[ReceiptNo] AS [ReceiptNo],
        J7.[Description] AS [Room],
-       CAST('' AS varchar(250)) AS [RoomCode],
+       J7.[Code] AS [RoomCode],
        J8.[Description] AS [RoomType],
-       CAST('' AS varchar(250)) AS [Staff],
-       CAST('' AS varchar(250)) AS [Status],
-       CAST('' AS varchar(250)) AS [Tags],
+       T.[FullName] AS [Staff],
+       CAST(CASE B.[StatusId] WHEN 0 THEN 'Pending' WHEN 1 THEN 'CheckedIn' WHEN 2 THEN 'CheckedOut' WHEN 3 THEN 'Cancel' WHEN 4 THEN 'Booking'
+            ELSE CAST(B.[StatusId] AS varchar(12)) END AS varchar(250)) AS [Status],
+       CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J6.[ReceiptNo]) AS [Tags],
        B.[Tax] AS [Tax],
-       CAST(NULL AS money) AS [TotalAmount],
+       CAST((ISNULL(B.[Price], 0) + CASE WHEN B.[TaxModeId] = 4 THEN ISNULL(B.[Tax], 0) ELSE 0 END)
+            * ISNULL(DATEDIFF(DAY, J5.[CheckIn], J5.[CheckOut]), 0) AS money) AS [TotalAmount],
        J6.[StaffId] AS [StaffId],
        J6.[PointOfSaleId] AS [PointOfSaleId],
        B.[RoomId] AS [RoomId],
        B.[StatusId] AS [StatusId],
-       CAST(NULL AS int) AS [PriceProfileId] -- ReservedRooms and Rooms hold no price profile
+       C.[PriceProfileId] AS [PriceProfileId]
 FROM dbo.ReservedRooms AS B
 LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
+LEFT OUTER JOIN dbo.Customers AS C ON C.CustomerId = B.GuestId
 LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
 LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
 LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
-LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId;
+LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId
+LEFT OUTER JOIN dbo.PointOfSales AS J9 ON J9.PointOfSaleId = J6.PointOfSaleId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J6.StaffId;
 GO
 
 -- vw_SupplyRefunds: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from SupplyRefunds and the tables its ...Id columns name; the rest are constants.
@@ -2567,7 +2632,10 @@ SELECT CAST(NULL AS datetime) AS [ReturnedOn],
 FROM dbo.SupplyRefunds AS B;
 GO
 
--- vw_Staffs: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Staffs and the tables its ...Id columns name; the rest are constants.
+-- vw_Staffs: each staff with its transactor and user (the same id), qualification, designation and outlet. Age and
+-- YearsSpent are whole years since the birth date and resumption; YearsLeft the years spent since the last
+-- notified milestone (Shared.ResolveStaffNotification sets NotifiedYears); Tags the names, contacts, designation
+-- and username searched.
 -- rows read as StaffView
 CREATE VIEW dbo.[vw_Staffs]
 AS
@@ -2580,7 +2648,7 @@ SELECT T.[TaxNumber] AS [TaxNumber],
        T.[MobileNo] AS [MobileNo],
        T.[EmailAddress] AS [EmailAddress],
        B.[DateOfBirth] AS [DateOfBirth],
-       CAST(NULL AS int) AS [Age],
+       CAST(DATEDIFF(DAY, B.[DateOfBirth], GETDATE()) / 365.25 AS int) AS [Age],
        B.[QualificationId] AS [QualificationId],
        J1.[Description] AS [Qualification],
        B.[DesignationId] AS [DesignationId],
@@ -2590,16 +2658,16 @@ SELECT T.[TaxNumber] AS [TaxNumber],
        B.[Disengaged] AS [Disengaged],
        B.[DisengagementRemarks] AS [DisengagementRemarks],
        T.[UniversalId] AS [UniversalId],
-       CAST(NULL AS int) AS [YearsSpent],
+       CAST(DATEDIFF(DAY, B.[ResumedOn], GETDATE()) / 365.25 AS int) AS [YearsSpent],
        B.[NotifiedYears] AS [NotifiedYears],
-       CAST(NULL AS int) AS [YearsLeft],
+       CAST(DATEDIFF(DAY, B.[ResumedOn], GETDATE()) / 365.25 AS int) - B.[NotifiedYears] AS [YearsLeft],
        B.[AttendanceId] AS [AttendanceId],
        B.[Photo] AS [Photo],
        B.[FingerPrint] AS [FingerPrint],
        B.[OutletId] AS [OutletId],
        J3.[Description] AS [Outlet],
        U.[Username] AS [Username],
-       CAST('' AS varchar(250)) AS [Tags],
+       CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress], ' ', J2.[Description], ' ', U.[Username], ' ', B.[AttendanceId]) AS [Tags],
        J2.[UniversalId] AS [DesignationUId]
 FROM dbo.Staffs AS B
 LEFT OUTER JOIN dbo.Qualifications AS J1 ON J1.QualificationId = B.QualificationId
@@ -2982,7 +3050,10 @@ SELECT 0 AS [TypeId],
 WHERE 1 = 0;
 GO
 
--- vw_Consultations: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Consultations and the tables its ...Id columns name; the rest are constants.
+-- vw_Consultations: each consultation with its patient (Patients and the lookups its ids name), the doctor's name
+-- (DoctorId is a staff, whose transactor has the same id), Status as Report.GetAppointmentStatus words IsClosed,
+-- HasVitals from the Vitals flag Medical.Save(VitalsModel) sets, CurrentAge the patient's age today, and Tags the
+-- lower-case text searched.
 -- rows read as ValbeVan.Data.ConsultationView
 CREATE VIEW dbo.[vw_Consultations]
 AS
@@ -2990,19 +3061,19 @@ SELECT B.[Id] AS [Id],
        B.[Age] AS [Age],
        J2.[Description] AS [BloodGroup],
        B.[Code] AS [Code],
-       0 AS [CurrentAge],
+       ISNULL(CAST(DATEDIFF(DAY, J1.[BirthDate], GETDATE()) / 365.25 AS int), ISNULL(J1.[Age], 0)) AS [CurrentAge],
        B.[Description] AS [Description],
-       CAST('' AS varchar(250)) AS [Doctor],
+       J3.[FullName] AS [Doctor],
        B.[EndDate] AS [EndDate],
        J1.[FullName] AS [FullName],
        J4.[Description] AS [Gender],
        J5.[Description] AS [Genotype],
-       CAST('' AS varchar(250)) AS [HasVitals],
+       CAST(CASE WHEN B.[Vitals] = 1 THEN 'Yes' ELSE 'No' END AS varchar(250)) AS [HasVitals],
        J6.[Description] AS [Marital],
        B.[PatientId] AS [PatientId],
        B.[StartDate] AS [StartDate],
-       CAST('' AS varchar(250)) AS [Status],
-       CAST('' AS varchar(250)) AS [Tags],
+       CAST(CASE WHEN B.[IsClosed] = 1 THEN 'Closed' ELSE 'Open' END AS varchar(250)) AS [Status],
+       LOWER(CONCAT(B.[Code], ' ', J1.[FullName], ' ', B.[Description], ' ', J3.[FullName])) AS [Tags],
        J1.[GenderId] AS [GenderId],
        J1.[BloodGroupId] AS [BloodGroupId],
        J1.[MaritalId] AS [MaritalId],
@@ -3012,6 +3083,7 @@ SELECT B.[Id] AS [Id],
 FROM dbo.Consultations AS B
 LEFT OUTER JOIN dbo.Patients AS J1 ON J1.PatientId = B.PatientId
 LEFT OUTER JOIN dbo.BloodGroups AS J2 ON J2.BloodGroupId = J1.BloodGroupId
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.DoctorId
 LEFT OUTER JOIN dbo.Genders AS J4 ON J4.GenderId = J1.GenderId
 LEFT OUTER JOIN dbo.Genotypes AS J5 ON J5.GenotypeId = J1.GenotypeId
 LEFT OUTER JOIN dbo.Maritals AS J6 ON J6.MaritalId = J1.MaritalId;
@@ -3085,12 +3157,15 @@ LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId;
 GO
 
--- vw_Customers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Customers and the tables its ...Id columns name; the rest are constants.
+-- vw_Customers: each customer with the names of its own transactor (Customers.TransactorId). IsLoyal is
+-- Customers.Active (Customers.ChangeLoyaltyStatus toggles it); IsCredit a credit customer or one with a credit
+-- limit; Tags the code, names, phone and e-mail searched. CreatedOutletId and CreatedAt are NULL: no table
+-- records the outlet a customer was created at.
 -- rows read as ValbeVan.Data.CustomerView
 CREATE VIEW dbo.[vw_Customers]
 AS
 SELECT B.[CustomerId] AS [Id],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       J3.[UniversalId] AS [UniversalId],
        B.[Code] AS [Code],
        J3.[FirstName] AS [FirstName],
        J3.[LastName] AS [LastName],
@@ -3099,28 +3174,27 @@ SELECT B.[CustomerId] AS [Id],
        J3.[MobileNo] AS [MobileNo],
        J3.[EmailAddress] AS [EmailAddress],
        B.[Birthday] AS [Birthday],
-       CAST('' AS varchar(250)) AS [BirthdayCode],
-       CAST('' AS varchar(250)) AS [BirthDayMonth],
-       CAST(NULL AS int) AS [BirthdayWeek],
-       CAST(NULL AS datetime) AS [BirthdayThisYear],
+       CONVERT(varchar(5), B.[Birthday], 110) AS [BirthdayCode],
+       DATENAME(MONTH, B.[Birthday]) AS [BirthDayMonth],
+       DATEPART(WEEK, DATEADD(YEAR, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday])) AS [BirthdayWeek],
+       DATEADD(YEAR, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday]) AS [BirthdayThisYear],
        B.[CreditLimit] AS [CreditLimit],
        B.[DaysLimit] AS [DaysLimit],
        B.[ExemptTax] AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
-       CAST(0 AS bit) AS [IsCredit],
-       CAST('' AS varchar(250)) AS [CreatedOutletId],
-       CAST('' AS varchar(250)) AS [CreatedAt],
+       CAST(CASE WHEN B.[IsCreditCustomer] = 1 OR B.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],
+       CAST(NULL AS varchar(250)) AS [CreatedOutletId],
+       CAST(NULL AS varchar(250)) AS [CreatedAt],
        B.[PriceProfileId] AS [PriceProfileId],
        J8.[Description] AS [PriceProfile],
-       CAST(0 AS bit) AS [IsLoyal],
-       CAST('' AS varchar(250)) AS [Tags],
+       ISNULL(B.[Active], CAST(0 AS bit)) AS [IsLoyal],
+       CONCAT(B.[Code], ' ', B.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS [Tags],
        B.[CustomerId] AS [CustomerId],
        B.[TransactorId] AS [TransactorId],
        B.[Active] AS [Active],
-       CAST(0 AS datetime) AS [UpdatedOn]
+       ISNULL(J3.[UpdatedOn], B.[CreatedOn]) AS [UpdatedOn]
 FROM dbo.Customers AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
-LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
 LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId;
 GO
 
@@ -3158,7 +3232,9 @@ SELECT B.[ProductId] AS [ProductId],
 FROM dbo.WholeSales AS B;
 GO
 
--- vw_Guests: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Guests and the tables its ...Id columns name; the rest are constants.
+-- vw_Guests: each guest with its customer (Guests.CustomerId) and the names of the customer's transactor, as
+-- Hotel.Save writes them; IsLoyal, IsCredit and Tags as in vw_Customers. CreatedOutletId and CreatedAt are
+-- NULL: no table records the outlet a customer was created at.
 -- rows read as ValbeVan.Data.GuestView
 CREATE VIEW dbo.[vw_Guests]
 AS
@@ -3166,13 +3242,13 @@ SELECT B.[IdTypeId] AS [IdTypeId],
        B.[IdNo] AS [IdNo],
        B.[IssueDate] AS [IssueDate],
        B.[ExpiryDate] AS [ExpiryDate],
-       CAST('' AS varchar(250)) AS [LicensePlate],
+       B.[LicencePlate] AS [LicensePlate],
        B.[Nationality] AS [Nationality],
        B.[GenderId] AS [GenderId],
        J5.[Description] AS [Gender],
        B.[IdFileName] AS [IdFileName],
        B.[Id] AS [Id],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       J4.[UniversalId] AS [UniversalId],
        J1.[Code] AS [Code],
        J4.[FirstName] AS [FirstName],
        J4.[LastName] AS [LastName],
@@ -3181,21 +3257,21 @@ SELECT B.[IdTypeId] AS [IdTypeId],
        J4.[MobileNo] AS [MobileNo],
        J4.[EmailAddress] AS [EmailAddress],
        J1.[Birthday] AS [Birthday],
-       CAST('' AS varchar(250)) AS [BirthdayCode],
-       CAST('' AS varchar(250)) AS [BirthDayMonth],
-       CAST(NULL AS int) AS [BirthdayWeek],
-       CAST(NULL AS datetime) AS [BirthdayThisYear],
+       CONVERT(varchar(5), J1.[Birthday], 110) AS [BirthdayCode],
+       DATENAME(MONTH, J1.[Birthday]) AS [BirthDayMonth],
+       DATEPART(WEEK, DATEADD(YEAR, YEAR(GETDATE()) - YEAR(J1.[Birthday]), J1.[Birthday])) AS [BirthdayWeek],
+       DATEADD(YEAR, YEAR(GETDATE()) - YEAR(J1.[Birthday]), J1.[Birthday]) AS [BirthdayThisYear],
        ISNULL(J1.[CreditLimit], CAST(0 AS money)) AS [CreditLimit],
        ISNULL(J1.[DaysLimit], 0) AS [DaysLimit],
        ISNULL(J1.[ExemptTax], CAST(0 AS bit)) AS [ExemptTax],
        ISNULL(J1.[CreatedOn], CAST(0 AS datetime)) AS [CreatedOn],
-       CAST(0 AS bit) AS [IsCredit],
-       CAST('' AS varchar(250)) AS [CreatedOutletId],
-       CAST('' AS varchar(250)) AS [CreatedAt],
+       CAST(CASE WHEN J1.[IsCreditCustomer] = 1 OR J1.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],
+       CAST(NULL AS varchar(250)) AS [CreatedOutletId],
+       CAST(NULL AS varchar(250)) AS [CreatedAt],
        J1.[PriceProfileId] AS [PriceProfileId],
        J3.[Description] AS [PriceProfile],
-       CAST(0 AS bit) AS [IsLoyal],
-       CAST('' AS varchar(250)) AS [Tags]
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [IsLoyal],
+       CONCAT(J1.[Code], ' ', B.[FullName], ' ', J4.[MobileNo], ' ', J4.[EmailAddress], ' ', B.[IdNo]) AS [Tags]
 FROM dbo.Guests AS B
 LEFT OUTER JOIN dbo.Customers AS J1 ON J1.CustomerId = B.CustomerId
 LEFT OUTER JOIN dbo.PriceProfiles AS J3 ON J3.ProfileId = J1.PriceProfileId
@@ -3203,7 +3279,8 @@ LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = J1.TransactorId
 LEFT OUTER JOIN dbo.Genders AS J5 ON J5.GenderId = B.GenderId;
 GO
 
--- vw_Infractions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Infractions and the tables its ...Id columns name; the rest are constants.
+-- vw_Infractions: each infraction with its staff (name and universal id from the staff's transactor) and the user
+-- who entered it; Status and Type as stored; Tags the text searched.
 -- rows read as ValbeVan.Data.InfractionView
 CREATE VIEW dbo.[vw_Infractions]
 AS
@@ -3219,21 +3296,23 @@ SELECT B.[Id] AS [Id],
        B.[ReviewedBy] AS [ReviewedBy],
        B.[ReviewedId] AS [ReviewedId],
        B.[ReviewedOn] AS [ReviewedOn],
-       CAST('' AS varchar(250)) AS [Staff],
+       J1.[FullName] AS [Staff],
        B.[StaffId] AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       B.[Status] AS [Status],
-       0 AS [StatusId],
-       CAST('' AS varchar(250)) AS [Tags],
-       0 AS [Type],
+       J1.[UniversalId] AS [StaffUId],
+       ISNULL(B.[Status], 0) AS [Status],
+       ISNULL(B.[Status], 0) AS [StatusId],
+       CONCAT(J1.[FullName], ' ', B.[Description], ' ', B.[Remarks], ' ', J5.[Username]) AS [Tags],
+       ISNULL(B.[TypeId], 0) AS [Type],
        B.[TypeId] AS [TypeId],
        B.[UniversalId] AS [UniversalId],
        B.[UserId] AS [UserId],
-       0 AS [UserUId],
+       J6.[UniversalId] AS [UserUId],
        CAST(B.[Value] AS int) AS [Value],
        J5.[Username] AS [User]
 FROM dbo.Infractions AS B
-LEFT OUTER JOIN dbo.Users AS J5 ON J5.UserId = B.UserId;
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Users AS J5 ON J5.UserId = B.UserId
+LEFT OUTER JOIN dbo.Transactors AS J6 ON J6.TransactorId = B.UserId;
 GO
 
 -- vw_IntegratedOutlets: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
@@ -3574,7 +3653,9 @@ SELECT 0 AS [OutletId],
 FROM dbo.OutletStocks AS B;
 GO
 
--- vw_Patients: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Patients and the tables its ...Id columns name; the rest are constants.
+-- vw_Patients: each patient with its customer (Patients.CustomerId) and the names of the customer's transactor,
+-- as Medical.Save writes them; IsLoyal, IsCredit and Tags as in vw_Customers. CreatedOutletId and CreatedAt are
+-- NULL: no table records the outlet a customer was created at.
 -- rows read as ValbeVan.Data.PatientView
 CREATE VIEW dbo.[vw_Patients]
 AS
@@ -3592,7 +3673,7 @@ SELECT B.[Age] AS [Age],
        B.[NOKPhone] AS [NOKPhone],
        B.[NOKRelationship] AS [NOKRelationship],
        B.[PatientId] AS [Id],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       J5.[UniversalId] AS [UniversalId],
        B.[Code] AS [Code],
        J5.[FirstName] AS [FirstName],
        J5.[LastName] AS [LastName],
@@ -3601,21 +3682,21 @@ SELECT B.[Age] AS [Age],
        J5.[MobileNo] AS [MobileNo],
        J5.[EmailAddress] AS [EmailAddress],
        J2.[Birthday] AS [Birthday],
-       CAST('' AS varchar(250)) AS [BirthdayCode],
-       CAST('' AS varchar(250)) AS [BirthDayMonth],
-       CAST(NULL AS int) AS [BirthdayWeek],
-       CAST(NULL AS datetime) AS [BirthdayThisYear],
+       CONVERT(varchar(5), J2.[Birthday], 110) AS [BirthdayCode],
+       DATENAME(MONTH, J2.[Birthday]) AS [BirthDayMonth],
+       DATEPART(WEEK, DATEADD(YEAR, YEAR(GETDATE()) - YEAR(J2.[Birthday]), J2.[Birthday])) AS [BirthdayWeek],
+       DATEADD(YEAR, YEAR(GETDATE()) - YEAR(J2.[Birthday]), J2.[Birthday]) AS [BirthdayThisYear],
        ISNULL(J2.[CreditLimit], CAST(0 AS money)) AS [CreditLimit],
        ISNULL(J2.[DaysLimit], 0) AS [DaysLimit],
        ISNULL(J2.[ExemptTax], CAST(0 AS bit)) AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
-       CAST(0 AS bit) AS [IsCredit],
-       CAST('' AS varchar(250)) AS [CreatedOutletId],
-       CAST('' AS varchar(250)) AS [CreatedAt],
+       CAST(CASE WHEN J2.[IsCreditCustomer] = 1 OR J2.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],
+       CAST(NULL AS varchar(250)) AS [CreatedOutletId],
+       CAST(NULL AS varchar(250)) AS [CreatedAt],
        J2.[PriceProfileId] AS [PriceProfileId],
        J4.[Description] AS [PriceProfile],
-       CAST(0 AS bit) AS [IsLoyal],
-       CAST('' AS varchar(250)) AS [Tags],
+       ISNULL(J2.[Active], CAST(0 AS bit)) AS [IsLoyal],
+       CONCAT(B.[Code], ' ', B.[FullName], ' ', J5.[MobileNo], ' ', J5.[EmailAddress]) AS [Tags],
        B.[PatientId] AS [PatientId]
 FROM dbo.Patients AS B
 LEFT OUTER JOIN dbo.BloodGroups AS J1 ON J1.BloodGroupId = B.BloodGroupId
@@ -3627,33 +3708,34 @@ LEFT OUTER JOIN dbo.Genotypes AS J7 ON J7.GenotypeId = B.GenotypeId
 LEFT OUTER JOIN dbo.Maritals AS J8 ON J8.MaritalId = B.MaritalId;
 GO
 
--- vw_PayrollAdjustments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from PayrollAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_PayrollAdjustments: each payroll adjustment (its remarks as the description) with its staff: names and
+-- universal id from the staff's transactor, designation and outlet from Staffs; Tags the text searched.
 -- rows read as ValbeVan.Data.PayrollAdjustmentView
 CREATE VIEW dbo.[vw_PayrollAdjustments]
 AS
 SELECT B.[AdjustmentId] AS [Id],
-       J2.[Description] AS [Description],
+       B.[Remarks] AS [Description],
        B.[Credit] AS [Credit],
        B.[Debit] AS [Debit],
        B.[Date] AS [Date],
        B.[StaffId] AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       CAST('' AS varchar(250)) AS [FirstName],
-       CAST('' AS varchar(250)) AS [LastName],
-       CAST('' AS varchar(250)) AS [FullName],
+       J2.[UniversalId] AS [StaffUId],
+       J2.[FirstName] AS [FirstName],
+       J2.[LastName] AS [LastName],
+       J2.[FullName] AS [FullName],
        ISNULL(J1.[DesignationId], 0) AS [DesignationId],
        J3.[Description] AS [Designation],
        ISNULL(J1.[OutletId], 0) AS [OutletId],
        J4.[Description] AS [Outlet],
-       CAST(0 AS bit) AS [Active],
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [Active],
        ISNULL(J1.[Disengaged], CAST(0 AS bit)) AS [Disengaged],
        J1.[DisengagementRemarks] AS [DisengagementRemarks],
        B.[EnteredBy] AS [EnteredBy],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(J2.[FullName], ' ', B.[Remarks], ' ', J3.[Description], ' ', J4.[Description]) AS [Tags]
 FROM dbo.PayrollAdjustments AS B
 LEFT OUTER JOIN dbo.Staffs AS J1 ON J1.StaffId = B.StaffId
-LEFT OUTER JOIN dbo.Qualifications AS J2 ON J2.QualificationId = J1.QualificationId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.StaffId
 LEFT OUTER JOIN dbo.Designations AS J3 ON J3.DesignationId = J1.DesignationId
 LEFT OUTER JOIN dbo.Outlets AS J4 ON J4.OutletId = J1.OutletId;
 GO
@@ -3670,12 +3752,13 @@ FROM dbo.ProductLocations AS B
 INNER JOIN dbo.Locations AS J1 ON J1.LocationId = B.LocationId;
 GO
 
--- vw_PreStaffScores: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from JournalAssists and the tables its ...Id columns name; the rest are constants.
+-- vw_PreStaffScores: the staff's assists on journals (JournalAssists) with their score type (StaffScoreType, as
+-- the writers store it in Type), which the daily staff scores (Shared) total by type.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_PreStaffScores]
 AS
 SELECT B.[StaffId] AS [StaffId],
-       0 AS [TypeId],
+       ISNULL(B.[Type], 0) AS [TypeId],
        B.[Date] AS [Date],
        B.[Count] AS [Count],
        B.[Amount] AS [Amount]

@@ -221,6 +221,20 @@ CREATE TABLE [dbo].[Premiums] (
 )
 GO
 
+-- Premiums the code names: ids as ValbeVan.Common.Enums.Premiums, TypeId as PremiumTypes (Basic,
+-- Allowance, Deduction); taxable: every pay premium, as Shared.CalculateTax counts them (the tax
+-- engine leaves out 5 itself); pensionable: 1 and 2, the base of Shared.CalculatePension
+INSERT INTO [dbo].[Premiums] ([PremiumId], [Description], [TypeId], [IsTaxable], [IsPensionable]) VALUES (0, 'Basic Allowance', 0, 1, 0),
+    (1, 'Transport Allowance', 1, 1, 1),
+    (2, 'Housing Allowance', 1, 1, 1),
+    (3, 'Tax Deduction', 2, 0, 0),
+    (4, 'Pension Deduction', 2, 0, 0),
+    (5, 'Misc Allowances', 1, 1, 0),
+    (6, 'Extra', 1, 1, 0),
+    (7, 'Security Deposit', 2, 0, 0),
+    (8, 'Contributions', 2, 0, 0)
+GO
+
 CREATE TABLE [dbo].[PriceProfileProducts] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [PreferredPrice] MONEY NULL CONSTRAINT [DF_PriceProfileProducts_PreferredPrice] DEFAULT (0),

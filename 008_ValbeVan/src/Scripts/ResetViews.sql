@@ -1809,14 +1809,14 @@ GROUP BY B.[StaffId], B.[AttendanceId], T.[FirstName], T.[LastName], T.[FullName
 GO
 
 -- vw_AttendanceLogs: the uploaded clock times (AttendanceLogs) with the staff they belong to: the device writes
--- its enrolment number, which is the staff's AttendanceId, or else the staff id itself.
+-- its enrolment number, which is the staff's AttendanceId (a staff without one is enrolled under its id).
 -- rows read as AttendanceLogView
 CREATE VIEW dbo.[vw_AttendanceLogs]
 AS
-SELECT ISNULL(S.[StaffId], TRY_CAST(B.[StaffId] AS int)) AS [StaffId],
+SELECT S.[StaffId] AS [StaffId],
        B.[Time] AS [Time]
 FROM dbo.AttendanceLogs AS B
-LEFT OUTER JOIN dbo.Staffs AS S ON S.AttendanceId = B.StaffId;
+INNER JOIN dbo.Staffs AS S ON B.StaffId = ISNULL(NULLIF(S.AttendanceId, ''), CAST(S.StaffId AS varchar(10)));
 GO
 
 -- vw_Users: Users with their staff (Staffs, by UserId) and the staff's transactor (the same id) for FullName and
@@ -2083,8 +2083,7 @@ SELECT B.[Date] AS [Date],
        B.[StaffId] AS [StaffId],
        T.[FullName] AS [StaffName],
        C.[Description] AS [Category],
-       B.[Description] AS [Description],
-       B.[EnteredBy] AS [EnteredBy]
+       B.[Description] AS [Description]
 FROM dbo.StaffLogs AS B
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.StaffId
 LEFT OUTER JOIN dbo.StaffLogCategories AS C ON C.CategoryId = B.CategoryId;

@@ -94,5 +94,34 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Empty(missing);
         }
+        [Fact]
+        public void ResetViews_CustomersAndConsultationItemsReadTheirOwnRows()
+        {
+            var views = new Collector<CreateViewStatement>();
+            Parse(out _).Accept(views);
+
+            // "Table.Column" behind an alias.column of the named view.
+            Func<CreateViewStatement, MultiPartIdentifier, string> resolve = (view, ids) =>
+            {
+                var tables = new Collector<NamedTableReference>();
+                view.Accept(tables);
+                return tables.Items.First(t => t.Alias?.Value == ids[0].Value).SchemaObject.BaseIdentifier.Value + "." + ids[1].Value;
+            };
+            Func<string, CreateViewStatement> find = name => views.Items.First(v => v.SchemaObjectName.BaseIdentifier.Value == name);
+
+            // Medical.Delete and ClearConsultationOutstanding delete the ConsultationItems row whose key is the view's Id.
+            var items = find("vw_ConsultationItems");
+            var id = ((QuerySpecification)items.SelectStatement.QueryExpression).SelectElements.OfType<SelectScalarExpression>().First(e => e.ColumnName.Value == "Id");
+            Assert.Equal("ConsultationItems.Id", resolve(items, ((ColumnReferenceExpression)id.Expression).MultiPartIdentifier));
+
+            // A customer's names come from its own transactor, not its guest's.
+            var customers = find("vw_Customers");
+            var joins = new Collector<QualifiedJoin>();
+            customers.Accept(joins);
+            var transactors = joins.Items.Select(j => (BooleanComparisonExpression)j.SearchCondition)
+                .Select(c => new[] { c.FirstExpression, c.SecondExpression }.Cast<ColumnReferenceExpression>().Select(x => resolve(customers, x.MultiPartIdentifier)).ToList())
+                .First(c => c.Contains("Transactors.TransactorId"));
+            Assert.Contains("Customers.TransactorId", transactors);
+        }
     }
 }

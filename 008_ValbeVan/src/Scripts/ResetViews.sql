@@ -3158,8 +3158,8 @@ GO
 
 -- vw_Customers: each customer with the names of its own transactor (Customers.TransactorId). IsLoyal is
 -- Customers.Active (Customers.ChangeLoyaltyStatus toggles it); IsCredit a credit customer or one with a credit
--- limit; Tags the code, names, phone and e-mail searched. CreatedOutletId and CreatedAt are NULL: no table
--- records the outlet a customer was created at.
+-- limit; Tags the code, names, phone and e-mail searched.
+-- CreatedOutletId is the outlet whose id leads the transactor's universal id (dbo.GenerateUniversalId), CreatedAt its name.
 -- rows read as ValbeVan.Data.CustomerView
 CREATE VIEW dbo.[vw_Customers]
 AS
@@ -3182,8 +3182,8 @@ SELECT B.[CustomerId] AS [Id],
        B.[ExemptTax] AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
        CAST(CASE WHEN B.[IsCreditCustomer] = 1 OR B.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],
-       CAST(NULL AS varchar(250)) AS [CreatedOutletId],
-       CAST(NULL AS varchar(250)) AS [CreatedAt],
+       LEFT(J3.[UniversalId], NULLIF(CHARINDEX('-', J3.[UniversalId]), 0) - 1) AS [CreatedOutletId],
+       CO.[Description] AS [CreatedAt],
        B.[PriceProfileId] AS [PriceProfileId],
        J8.[Description] AS [PriceProfile],
        ISNULL(B.[Active], CAST(0 AS bit)) AS [IsLoyal],
@@ -3194,7 +3194,8 @@ SELECT B.[CustomerId] AS [Id],
        ISNULL(J3.[UpdatedOn], B.[CreatedOn]) AS [UpdatedOn]
 FROM dbo.Customers AS B
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
-LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId;
+LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId
+LEFT OUTER JOIN dbo.Outlets AS CO ON CAST(CO.OutletId AS varchar(12)) = LEFT(J3.[UniversalId], NULLIF(CHARINDEX('-', J3.[UniversalId]), 0) - 1);
 GO
 
 -- vw_EmptyCostStockProducts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Products and the tables its ...Id columns name; the rest are constants.
@@ -3232,8 +3233,8 @@ FROM dbo.WholeSales AS B;
 GO
 
 -- vw_Guests: each guest with its customer (Guests.CustomerId) and the names of the customer's transactor, as
--- Hotel.Save writes them; IsLoyal, IsCredit and Tags as in vw_Customers. CreatedOutletId and CreatedAt are
--- NULL: no table records the outlet a customer was created at.
+-- Hotel.Save writes them; IsLoyal, IsCredit and Tags as in vw_Customers.
+-- CreatedOutletId is the outlet whose id leads the transactor's universal id (dbo.GenerateUniversalId), CreatedAt its name.
 -- rows read as ValbeVan.Data.GuestView
 CREATE VIEW dbo.[vw_Guests]
 AS
@@ -3265,8 +3266,8 @@ SELECT B.[IdTypeId] AS [IdTypeId],
        ISNULL(J1.[ExemptTax], CAST(0 AS bit)) AS [ExemptTax],
        ISNULL(J1.[CreatedOn], CAST(0 AS datetime)) AS [CreatedOn],
        CAST(CASE WHEN J1.[IsCreditCustomer] = 1 OR J1.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],
-       CAST(NULL AS varchar(250)) AS [CreatedOutletId],
-       CAST(NULL AS varchar(250)) AS [CreatedAt],
+       LEFT(J4.[UniversalId], NULLIF(CHARINDEX('-', J4.[UniversalId]), 0) - 1) AS [CreatedOutletId],
+       CO.[Description] AS [CreatedAt],
        J1.[PriceProfileId] AS [PriceProfileId],
        J3.[Description] AS [PriceProfile],
        ISNULL(J1.[Active], CAST(0 AS bit)) AS [IsLoyal],
@@ -3275,7 +3276,8 @@ FROM dbo.Guests AS B
 LEFT OUTER JOIN dbo.Customers AS J1 ON J1.CustomerId = B.CustomerId
 LEFT OUTER JOIN dbo.PriceProfiles AS J3 ON J3.ProfileId = J1.PriceProfileId
 LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = J1.TransactorId
-LEFT OUTER JOIN dbo.Genders AS J5 ON J5.GenderId = B.GenderId;
+LEFT OUTER JOIN dbo.Genders AS J5 ON J5.GenderId = B.GenderId
+LEFT OUTER JOIN dbo.Outlets AS CO ON CAST(CO.OutletId AS varchar(12)) = LEFT(J4.[UniversalId], NULLIF(CHARINDEX('-', J4.[UniversalId]), 0) - 1);
 GO
 
 -- vw_Infractions: each infraction with its staff (name and universal id from the staff's transactor) and the user
@@ -3653,8 +3655,8 @@ FROM dbo.OutletStocks AS B;
 GO
 
 -- vw_Patients: each patient with its customer (Patients.CustomerId) and the names of the customer's transactor,
--- as Medical.Save writes them; IsLoyal, IsCredit and Tags as in vw_Customers. CreatedOutletId and CreatedAt are
--- NULL: no table records the outlet a customer was created at.
+-- as Medical.Save writes them; IsLoyal, IsCredit and Tags as in vw_Customers.
+-- CreatedOutletId is the outlet whose id leads the transactor's universal id (dbo.GenerateUniversalId), CreatedAt its name.
 -- rows read as ValbeVan.Data.PatientView
 CREATE VIEW dbo.[vw_Patients]
 AS
@@ -3690,8 +3692,8 @@ SELECT B.[Age] AS [Age],
        ISNULL(J2.[ExemptTax], CAST(0 AS bit)) AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
        CAST(CASE WHEN J2.[IsCreditCustomer] = 1 OR J2.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],
-       CAST(NULL AS varchar(250)) AS [CreatedOutletId],
-       CAST(NULL AS varchar(250)) AS [CreatedAt],
+       LEFT(J5.[UniversalId], NULLIF(CHARINDEX('-', J5.[UniversalId]), 0) - 1) AS [CreatedOutletId],
+       CO.[Description] AS [CreatedAt],
        J2.[PriceProfileId] AS [PriceProfileId],
        J4.[Description] AS [PriceProfile],
        ISNULL(J2.[Active], CAST(0 AS bit)) AS [IsLoyal],
@@ -3704,7 +3706,8 @@ LEFT OUTER JOIN dbo.PriceProfiles AS J4 ON J4.ProfileId = J2.PriceProfileId
 LEFT OUTER JOIN dbo.Transactors AS J5 ON J5.TransactorId = J2.TransactorId
 LEFT OUTER JOIN dbo.Genders AS J6 ON J6.GenderId = B.GenderId
 LEFT OUTER JOIN dbo.Genotypes AS J7 ON J7.GenotypeId = B.GenotypeId
-LEFT OUTER JOIN dbo.Maritals AS J8 ON J8.MaritalId = B.MaritalId;
+LEFT OUTER JOIN dbo.Maritals AS J8 ON J8.MaritalId = B.MaritalId
+LEFT OUTER JOIN dbo.Outlets AS CO ON CAST(CO.OutletId AS varchar(12)) = LEFT(J5.[UniversalId], NULLIF(CHARINDEX('-', J5.[UniversalId]), 0) - 1);
 GO
 
 -- vw_PayrollAdjustments: each payroll adjustment (its remarks as the description) with its staff: names and

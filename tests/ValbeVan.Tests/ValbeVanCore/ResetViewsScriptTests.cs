@@ -118,7 +118,8 @@ namespace ValbeVan.Tests.ValbeVanCore
             var customers = find("vw_Customers");
             var joins = new Collector<QualifiedJoin>();
             customers.Accept(joins);
-            var transactors = joins.Items.Select(j => (BooleanComparisonExpression)j.SearchCondition)
+            var transactors = joins.Items.Select(j => j.SearchCondition as BooleanComparisonExpression)
+                .Where(c => c?.FirstExpression is ColumnReferenceExpression && c.SecondExpression is ColumnReferenceExpression)
                 .Select(c => new[] { c.FirstExpression, c.SecondExpression }.Cast<ColumnReferenceExpression>().Select(x => resolve(customers, x.MultiPartIdentifier)).ToList())
                 .First(c => c.Contains("Transactors.TransactorId"));
             Assert.Contains("Customers.TransactorId", transactors);

@@ -3158,8 +3158,9 @@ GO
 
 -- vw_Customers: each customer with the names of its own transactor (Customers.TransactorId). IsLoyal is
 -- Customers.Active (Customers.ChangeLoyaltyStatus toggles it); IsCredit a credit customer or one with a credit
--- limit; Tags the code, names, phone and e-mail searched.
--- CreatedOutletId is the outlet whose id leads the transactor's universal id (dbo.GenerateUniversalId), CreatedAt its name.
+-- limit; Tags the code, names, phone and e-mail searched; an empty phone is NULL, so Customers.Save's phone check
+-- matches only a number in use. CreatedOutletId is the outlet whose id leads the transactor's universal id
+-- (dbo.GenerateUniversalId), CreatedAt its name.
 -- rows read as ValbeVan.Data.CustomerView
 CREATE VIEW dbo.[vw_Customers]
 AS
@@ -3170,7 +3171,7 @@ SELECT B.[CustomerId] AS [Id],
        J3.[LastName] AS [LastName],
        B.[FullName] AS [FullName],
        J3.[Address] AS [Address],
-       J3.[MobileNo] AS [MobileNo],
+       NULLIF(J3.[MobileNo], '') AS [MobileNo],
        J3.[EmailAddress] AS [EmailAddress],
        B.[Birthday] AS [Birthday],
        CONVERT(varchar(5), B.[Birthday], 110) AS [BirthdayCode],

@@ -1714,42 +1714,62 @@ SELECT CAST('' AS varchar(250)) AS [AccountNo],
 FROM dbo.WageItems AS B;
 GO
 
--- vw_Stocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_Stocks: Every stock line (Stocks) with its store, product (code, description, unit, manufacturer, category,
+-- department, prices, category margin), stock type name (StockTypes), staff name (the staff's transactor) and
+-- product tags (ProductTags' CustomTagItems); Quantity is stock in less stock out, Cost the line's margin cost
+-- or else the product's cost, StockTotal Quantity at Cost.
 -- rows read as StockView
 CREATE VIEW dbo.[vw_Stocks]
 AS
 SELECT B.[StockId] AS [StockId],
        B.[StoreId] AS [StoreId],
+       J1.[Name] AS [Store],
        B.[ProductId] AS [ProductId],
        J3.[UniversalId] AS [ProductUId],
        J3.[Code] AS [Code],
-       J2.[Description] AS [Description],
+       J3.[Description] AS [Description],
        J3.[Unit] AS [Unit],
-       J5.[Description] AS [Category],
-       CAST('' AS varchar(250)) AS [Department],
+       J3.[ManufacturerId] AS [ManufacturerId],
+       J4.[UniversalId] AS [ManufacturerUId],
        J4.[Name] AS [Manufacturer],
+       J3.[CategoryId] AS [CategoryId],
+       J5.[UniversalId] AS [CategoryUId],
+       J5.[Description] AS [Category],
+       ISNULL(J5.[DepartmentId], 0) AS [DepartmentId],
+       J6.[UniversalId] AS [DepartmentUId],
+       J6.[Description] AS [Department],
        B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       CAST(J7.[Description] AS varchar(50)) AS [Type],
        B.[StockIn] AS [StockIn],
        B.[StockOut] AS [StockOut],
-       CAST(0 AS float) AS [Quantity],
+       B.[StockIn] - B.[StockOut] AS [Quantity],
        B.[Price] AS [Price],
-       CAST(0 AS money) AS [Cost],
-       CAST(0 AS money) AS [StockTotal],
+       ISNULL(B.[MarginCost], J3.[Cost]) AS [Cost],
+       CAST((B.[StockIn] - B.[StockOut]) * ISNULL(B.[MarginCost], J3.[Cost]) AS money) AS [StockTotal],
+       J3.[Cost] AS [CostPrice],
+       J3.[Price] AS [SellingPrice],
+       J3.[Markup] AS [Markup],
+       ISNULL(J5.[Margin], CAST(0 AS money)) AS [Margin],
+       J3.[Price] - J3.[Cost] AS [Profit],
        B.[JournalId] AS [JournalId],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Tags],
+       J3.[Code] + ' ' + J3.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = B.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
        B.[PercentDiscount] AS [PercentDiscount],
        B.[StaffId] AS [StaffId],
+       J8.[FullName] AS [Staff],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
        B.[Complete] AS [Complete]
 FROM dbo.Stocks AS B
 LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
-LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = J1.OutletId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = B.ProductId
 LEFT OUTER JOIN dbo.Manufacturers AS J4 ON J4.ManufacturerId = J3.ManufacturerId
-LEFT OUTER JOIN dbo.Categories AS J5 ON J5.CategoryId = J3.CategoryId;
+LEFT OUTER JOIN dbo.Categories AS J5 ON J5.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J6 ON J6.DepartmentId = J5.DepartmentId
+LEFT OUTER JOIN dbo.StockTypes AS J7 ON J7.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS J8 ON J8.TransactorId = B.StaffId;
 GO
 
 -- vw_LastPriceDates: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from LastPriceDates and the tables its ...Id columns name; the rest are constants.

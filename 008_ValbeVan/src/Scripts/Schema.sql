@@ -307,6 +307,45 @@ CREATE TABLE [dbo].[StockTypes] (
     CONSTRAINT [PK_StockTypes] PRIMARY KEY ([TypeId])
 )
 GO
+-- Stock types, ids as ValbeVan.Common.Enums.StockTypes (the TypeId the code writes on Stocks; the
+-- Stock Types lists, vw_StockInTypes/vw_StockOutTypes and the stock views name them from here)
+SET IDENTITY_INSERT [dbo].[StockTypes] ON
+INSERT INTO [dbo].[StockTypes] ([TypeId], [Description]) VALUES (0, 'Supply'),
+    (1, 'SupplyRefund'),
+    (2, 'StockOut'),
+    (3, 'StockIn'),
+    (4, 'Sales'),
+    (5, 'SalesRefund'),
+    (6, 'AdjustIn'),
+    (7, 'AdjustOut'),
+    (8, 'TransferIn'),
+    (9, 'TransferOut'),
+    (10, 'ProductionOut'),
+    (11, 'ServiceOut'),
+    (12, 'IncentiveIn'),
+    (13, 'IncentiveOut'),
+    (14, 'ProductionIn'),
+    (15, 'PackingIn'),
+    (16, 'PackingOut'),
+    (17, 'UnpackingIn'),
+    (18, 'UnpackingOut'),
+    (19, 'GiftOut'),
+    (20, 'GiftIn'),
+    (21, 'ServiceIn'),
+    (22, 'ComboOut'),
+    (23, 'ComboIn'),
+    (24, 'ForwardingBalance'),
+    (25, 'SamplesIn'),
+    (26, 'SamplesOut'),
+    (27, 'ExpenseConsumableOut'),
+    (28, 'ExpenseConsumableIn'),
+    (29, 'Exchange'),
+    (30, 'Stock'),
+    (31, 'Adjustment'),
+    (32, 'Adjusted'),
+    (33, 'ServiceCombo')
+SET IDENTITY_INSERT [dbo].[StockTypes] OFF
+GO
 
 CREATE TABLE [dbo].[SupplierProducts] (
     [SupplierProductId] INT IDENTITY(1,1) NOT NULL,

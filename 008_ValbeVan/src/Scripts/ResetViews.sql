@@ -1476,25 +1476,40 @@ LEFT OUTER JOIN dbo.Movements AS J1 ON J1.MovementId = B.MovementId
 LEFT OUTER JOIN dbo.Stocks AS J2 ON J2.StockId = B.StockId;
 GO
 
--- vw_StockHistoryItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_StockHistoryItems: Every stock line with its store, product (code, description, cost and selling price), stock
+-- type name (StockTypes), staff name (the staff's transactor) and its journal's receipt no (StockNo) and remarks.
 -- rows read as StockHistoryItem
 CREATE VIEW dbo.[vw_StockHistoryItems]
 AS
 SELECT B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
+       J1.[Name] AS [Store],
+       J2.[Code] AS [Code],
+       J2.[Description] AS [Description],
+       J2.[Cost] AS [CostPrice],
+       J2.[Price] AS [SellingPrice],
        B.[EnteredOn] AS [EnteredOn],
        B.[StockIn] AS [StockIn],
        B.[StockOut] AS [StockOut],
        B.[StockId] AS [StockId],
        B.[TypeId] AS [TypeId],
+       CAST(J3.[Description] AS varchar(50)) AS [Type],
        B.[Price] AS [Price],
        B.[PercentDiscount] AS [PercentDiscount],
        B.[StaffId] AS [StaffId],
+       J4.[FullName] AS [Staff],
        B.[JournalId] AS [JournalId],
+       J5.[ReceiptNo] AS [StockNo],
+       J5.[Remarks] AS [Remarks],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
        B.[Complete] AS [Complete]
-FROM dbo.Stocks AS B;
+FROM dbo.Stocks AS B
+LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
+LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.StockTypes AS J3 ON J3.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = B.JournalId;
 GO
 
 -- vw_TransactorLedgers: Ledger lines of each transactor on Receivables and Payables (accounts 2 and 3).
@@ -2516,21 +2531,36 @@ SELECT 0 AS [CategoryId],
 FROM dbo.SalesSummaries AS B;
 GO
 
--- vw_ClosingStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
+-- vw_ClosingStocks: Stock of each product over all stores at the closing date (stock lines entered up to the end of the day that
+-- dbo.UpdateClosingDate keeps in AppConfig), valued at the product's cost (StockValue) and price (ProjectedValue).
 -- rows read as ClosingStock
 CREATE VIEW dbo.[vw_ClosingStocks]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Code] AS [Code],
-       CAST(0 AS money) AS [Cost],
-       CAST(0 AS money) AS [CurrentPrice],
-       B.[Description] AS [Description],
-       CAST(0 AS money) AS [EstimatedProfit],
-       B.[Manufacturer] AS [Manufacturer],
-       CAST(0 AS money) AS [ProjectedValue],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS money) AS [StockValue]
-FROM dbo.StockItems AS B;
+SELECT P.ProductId AS ProductId,
+       P.Code AS Code,
+       P.Description AS Description,
+       P.Unit AS Unit,
+       P.CategoryId AS CategoryId,
+       C.Description AS Category,
+       ISNULL(C.DepartmentId, 0) AS DepartmentId,
+       D.Description AS Department,
+       P.ManufacturerId AS ManufacturerId,
+       M.Name AS Manufacturer,
+       X.Quantity AS Quantity,
+       P.Cost AS Cost,
+       P.Price AS CurrentPrice,
+       CAST(X.Quantity * P.Cost AS money) AS StockValue,
+       CAST(X.Quantity * P.Price AS money) AS ProjectedValue,
+       CAST(X.Quantity * (P.Price - P.Cost) AS money) AS EstimatedProfit
+FROM (SELECT S.ProductId, SUM(S.StockIn - S.StockOut) AS Quantity
+      FROM dbo.Stocks AS S
+      CROSS JOIN (SELECT TOP(1) DailyTaskLastDate FROM dbo.AppConfig) AS A
+      WHERE S.EnteredOn < DATEADD(DAY, 1, CAST(A.DailyTaskLastDate AS date))
+      GROUP BY S.ProductId) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId;
 GO
 
 -- vw_UserGroups: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UserGroups and the tables its ...Id columns name; the rest are constants.
@@ -2701,33 +2731,40 @@ LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = B.BrandId
 OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Stock, MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId) AS SS;
 GO
 
--- vw_BadStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_BadStoreStocks: Products in stores whose stored balance (StockBalances) differs from their stock lines (stock in
+-- less stock out); Quantity is the stock lines' quantity.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_BadStoreStocks]
 AS
 SELECT B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
-       CAST(B.[Quantity] AS float) AS [Quantity]
-FROM dbo.WholesaleItems AS B;
+       SUM(B.[StockIn] - B.[StockOut]) AS [Quantity]
+FROM dbo.Stocks AS B
+GROUP BY B.[ProductId], B.[StoreId]
+HAVING SUM(B.[StockIn] - B.[StockOut]) <> ISNULL((SELECT SUM(SB.[Balance]) FROM dbo.StockBalances AS SB
+                                                 WHERE SB.ProductId = B.ProductId AND SB.StoreId = B.StoreId), 0);
 GO
 
--- vw_xStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_xStocks: Stock of each product over all stores: stock in less stock out.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_xStocks]
 AS
-SELECT 0 AS [ProductId],
-       CAST(0 AS float) AS [Quantity]
-WHERE 1 = 0;
+SELECT B.[ProductId] AS [ProductId],
+       SUM(B.[StockIn] - B.[StockOut]) AS [Quantity]
+FROM dbo.Stocks AS B
+GROUP BY B.[ProductId];
 GO
 
--- vw_PreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ServiceProducts and the tables its ...Id columns name; the rest are constants.
+-- vw_PreStocks: Stock of each product as the stored balances (StockBalances, written by the stock-balance script) give it.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_PreStocks]
 AS
 SELECT B.[ProductId] AS [ProductId],
-       B.[Description] AS [Description],
-       B.[Quantity] AS [Quantity]
-FROM dbo.ServiceProducts AS B;
+       J1.[Description] AS [Description],
+       SUM(B.[Balance]) AS [Quantity]
+FROM dbo.StockBalances AS B
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+GROUP BY B.[ProductId], J1.[Description];
 GO
 
 -- vw_BankDeposits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from BankDeposits and the tables its ...Id columns name; the rest are constants.
@@ -2907,12 +2944,12 @@ FROM dbo.Services AS B
 LEFT OUTER JOIN dbo.Departments AS J1 ON J1.DepartmentId = B.DepartmentId;
 GO
 
--- vw_ClosingStockDate: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ClosingStockDate: The closing date the stock valuation last set (dbo.UpdateClosingDate keeps it in AppConfig).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ClosingStockDate]
 AS
-SELECT CAST(0 AS datetime) AS [Date]
-WHERE 1 = 0;
+SELECT TOP(1) B.[DailyTaskLastDate] AS [Date]
+FROM dbo.AppConfig AS B;
 GO
 
 -- vw_CloudLedgerBalances: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
@@ -3355,38 +3392,46 @@ FROM dbo.Presales AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
 GO
 
--- vw_OStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_OStocks: The stock lines of each journal as the cloud upload (SqlGenerator) writes them: product, staff and
+-- journal by universal id; Gross the quantity moved at the line's price, Discount its percent discount, Net the
+-- rest, TotalCost the quantity at the line's margin cost (else the product's cost), Profit Net less TotalCost and
+-- Tax the line's StockTaxes.
 -- rows read as ValbeVan.Sync.Data.Local.Entities.OStock
 CREATE VIEW dbo.[vw_OStocks]
 AS
 SELECT B.[JournalId] AS [JournalId],
        J10.[UniversalId] AS [JournalUId],
        B.[TypeId] AS [TypeId],
-       CAST(B.[ProductId] AS varchar(250)) AS [ProductId],
+       CAST(J1.[UniversalId] AS varchar(250)) AS [ProductId],
        B.[StockIn] AS [StockIn],
        B.[StockOut] AS [StockOut],
-       CAST(0 AS money) AS [Gross],
-       CAST(0 AS money) AS [TotalCost],
-       CAST(B.[StaffId] AS varchar(250)) AS [StaffId],
-       CAST(0 AS money) AS [Discount],
-       CAST(0 AS money) AS [Net],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * B.[Price] AS money) AS [Gross],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * ISNULL(B.[MarginCost], J1.[Cost]) AS money) AS [TotalCost],
+       CAST(J2.[UniversalId] AS varchar(250)) AS [StaffId],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * B.[Price] * B.[PercentDiscount] / 100 AS money) AS [Discount],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * B.[Price] * (1 - B.[PercentDiscount] / 100) AS money) AS [Net],
        B.[Price] AS [Price],
-       CAST(0 AS money) AS [Profit],
-       CAST(0 AS money) AS [Tax]
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * (B.[Price] * (1 - B.[PercentDiscount] / 100) - ISNULL(B.[MarginCost], J1.[Cost])) AS money) AS [Profit],
+       ISNULL((SELECT SUM(T.[Tax]) FROM dbo.StockTaxes AS T WHERE T.StockId = B.StockId), CAST(0 AS money)) AS [Tax]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.StaffId;
 GO
 
--- vw_PreThisOutletStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_PreThisOutletStoreStocks: Every product in every store of this database with its universal id, its stock there
+-- (vw_xStoreStocks; 0 when none) and its cost.
 -- rows read as ValbeVan.Sync.Data.Local.Entities.ProductStoreStock
 CREATE VIEW dbo.[vw_PreThisOutletStoreStocks]
 AS
-SELECT B.[ProductId] AS [ProductId],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       B.[StoreId] AS [StoreId],
-       CAST(B.[Quantity] AS money) AS [Quantity],
-       B.[CostPrice] AS [CostPrice]
-FROM dbo.WholesaleItems AS B;
+SELECT P.[ProductId] AS [ProductId],
+       P.[UniversalId] AS [UniversalId],
+       T.[StoreId] AS [StoreId],
+       CAST(ISNULL(X.[Quantity], 0) AS money) AS [Quantity],
+       P.[Cost] AS [CostPrice]
+FROM dbo.Products AS P
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId;
 GO
 
 -- vw_StoresWithTransit: Plainest definition: the code shows no logic for a transit store; the view returns the stores.
@@ -3965,7 +4010,8 @@ FROM dbo.StockCountSessions AS B
 LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId;
 GO
 
--- vw_StockInItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_StockInItems: The open stock-in lines (stock-in types, as vw_StockInTypes lists them below; Complete = 0: Shared
+-- closes older ones) that the FIFO cost scripts (SqlFactory) draw on, dated by their journal or else their entry.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockInItems]
 AS
@@ -3973,15 +4019,18 @@ SELECT B.[StockId] AS [StockId],
        B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       CAST(J1.[Description] AS varchar(50)) AS [Type],
        B.[StockIn] AS [StockIn],
        B.[Price] AS [Price],
-       ISNULL(J10.[Date], CAST(0 AS datetime)) AS [Date]
+       ISNULL(J10.[Date], B.[EnteredOn]) AS [Date]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.StockTypes AS J1 ON J1.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId
+WHERE B.TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28) AND B.StockIn > 0 AND B.Complete = 0;
 GO
 
--- vw_StockInItemsAll: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_StockInItemsAll: Every stock-in line (stock-in types, as vw_StockInTypes lists them below), closed ones too,
+-- dated by its journal or else its entry.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockInItemsAll]
 AS
@@ -3989,12 +4038,14 @@ SELECT B.[StockId] AS [StockId],
        B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       CAST(J1.[Description] AS varchar(50)) AS [Type],
        B.[StockIn] AS [StockIn],
        B.[Price] AS [Price],
-       ISNULL(J10.[Date], CAST(0 AS datetime)) AS [Date]
+       ISNULL(J10.[Date], B.[EnteredOn]) AS [Date]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.StockTypes AS J1 ON J1.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId
+WHERE B.TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28) AND B.StockIn > 0;
 GO
 
 -- vw_StockInTypes: Stock types that bring stock in (004 StockTypes: Supply 0, StockIn 3, SalesRefund 5, AdjustIn 6, TransferIn 8, IncentiveIn 12, ProductionIn 14, PackingIn 15, UnpackingIn 17, GiftIn 20, ServiceIn 21, ComboIn 23, ForwardingBalance 24, SamplesIn 25, ExpenseConsumableIn 28).
@@ -4047,15 +4098,17 @@ SELECT B.[StockItemId] AS [StockItemId],
 FROM dbo.StockItems AS B;
 GO
 
--- vw_StockOutItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Margins and the tables its ...Id columns name; the rest are constants.
+-- vw_StockOutItems: The stock-out lines (types that are not stock-in types) with their FIFO cost (MarginCost; NULL
+-- until the margin is worked out).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockOutItems]
 AS
 SELECT B.[StockId] AS [StockId],
        B.[ProductId] AS [ProductId],
        B.[StockOut] AS [StockOut],
-       B.[Cost] AS [Cost]
-FROM dbo.Margins AS B;
+       B.[MarginCost] AS [Cost]
+FROM dbo.Stocks AS B
+WHERE B.StockOut > 0 AND B.TypeId NOT IN (SELECT TypeId FROM dbo.vw_StockInTypes);
 GO
 
 -- vw_StockOutTypes: Stock types that take stock out: those that are not stock-in types.
@@ -4065,12 +4118,39 @@ AS
 SELECT TypeId, Description FROM dbo.StockTypes WHERE TypeId NOT IN (SELECT TypeId FROM dbo.vw_StockInTypes);
 GO
 
--- vw_StoreClosingStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
--- rows read as the SQL that reads it
+-- vw_StoreClosingStocks: Stock of each product in each store at the closing date (stock lines entered up to the end of the day that
+-- dbo.UpdateClosingDate keeps in AppConfig), valued at the product's cost (StockValue) and price (ProjectedValue).
+-- rows read as ClosingStock
 CREATE VIEW dbo.[vw_StoreClosingStocks]
 AS
-SELECT 0 AS [StoreId]
-WHERE 1 = 0;
+SELECT P.ProductId AS ProductId,
+       X.StoreId AS StoreId,
+       T.Name AS Store,
+       P.Code AS Code,
+       P.Description AS Description,
+       P.Unit AS Unit,
+       P.CategoryId AS CategoryId,
+       C.Description AS Category,
+       ISNULL(C.DepartmentId, 0) AS DepartmentId,
+       D.Description AS Department,
+       P.ManufacturerId AS ManufacturerId,
+       M.Name AS Manufacturer,
+       X.Quantity AS Quantity,
+       P.Cost AS Cost,
+       P.Price AS CurrentPrice,
+       CAST(X.Quantity * P.Cost AS money) AS StockValue,
+       CAST(X.Quantity * P.Price AS money) AS ProjectedValue,
+       CAST(X.Quantity * (P.Price - P.Cost) AS money) AS EstimatedProfit
+FROM (SELECT S.ProductId, S.StoreId, SUM(S.StockIn - S.StockOut) AS Quantity
+      FROM dbo.Stocks AS S
+      CROSS JOIN (SELECT TOP(1) DailyTaskLastDate FROM dbo.AppConfig) AS A
+      WHERE S.EnteredOn < DATEADD(DAY, 1, CAST(A.DailyTaskLastDate AS date))
+      GROUP BY S.ProductId, S.StoreId) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+LEFT OUTER JOIN dbo.Stores AS T ON T.StoreId = X.StoreId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId;
 GO
 
 -- vw_StoreRequests: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StoreRequests and the tables its ...Id columns name; the rest are constants.

@@ -1870,32 +1870,39 @@ SELECT B.[Id] AS [Id],
 FROM dbo.LabResults AS B;
 GO
 
--- vw_OutletTransfers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletTransfers and the tables its ...Id columns name; the rest are constants.
+-- vw_OutletTransfers: Each outlet transfer with its originating and destination outlets (Outlets), its status named as
+-- ValbeVan.Common.Enums.TransferStatus (no table holds the names), its amount (the items' quantity at their price) and
+-- its universal id, the transfer no both outlets know it by. The receiving outlet writes its user into Username, so
+-- ReceivedBy is the Username of a received transfer; no table keeps when it was received.
 -- rows read as OutletTransferView
 CREATE VIEW dbo.[vw_OutletTransfers]
 AS
-SELECT B.[Date] AS [Date],
-       B.[DestinationId] AS [DestinationId],
-       CAST('' AS varchar(250)) AS [DestinationOutlet],
-       B.[OriginatingId] AS [OriginatingId],
-       CAST('' AS varchar(250)) AS [OriginatingOutlet],
-       CAST('' AS varchar(250)) AS [Status],
-       B.[StatusId] AS [StatusId],
+SELECT ISNULL(B.[Date], CAST(0 AS datetime)) AS [Date],
+       ISNULL(B.[DestinationId], 0) AS [DestinationId],
+       J2.[Description] AS [DestinationOutlet],
+       ISNULL(B.[OriginatingId], 0) AS [OriginatingId],
+       J1.[Description] AS [OriginatingOutlet],
+       CAST(CASE B.[StatusId] WHEN 0 THEN 'Pending' WHEN 1 THEN 'Sent' WHEN 2 THEN 'Downloaded' WHEN 3 THEN 'Received'
+            WHEN 5 THEN 'Closed' ELSE '' END AS varchar(20)) AS [Status],
+       ISNULL(B.[StatusId], 0) AS [StatusId],
        B.[TransferId] AS [TransferId],
        B.[TransferNo] AS [TransferNo],
        B.[Username] AS [Username],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       CAST(0 AS bit) AS [OriginatingIsFranchise],
-       CAST('' AS varchar(250)) AS [OriginatingCustomerId],
-       CAST(0 AS bit) AS [OriginatingOutletActive],
-       CAST(0 AS bit) AS [DestinationIsFranchise],
-       CAST('' AS varchar(250)) AS [DestinationCustomerId],
-       CAST(0 AS bit) AS [DestinationOutletActive],
-       CAST(0 AS money) AS [Amount],
+       B.[TransferNo] AS [UniversalId],
+       ISNULL(J1.[IsFranchise], CAST(0 AS bit)) AS [OriginatingIsFranchise],
+       J1.[CustomerId] AS [OriginatingCustomerId],
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [OriginatingOutletActive],
+       ISNULL(J2.[IsFranchise], CAST(0 AS bit)) AS [DestinationIsFranchise],
+       J2.[CustomerId] AS [DestinationCustomerId],
+       ISNULL(J2.[Active], CAST(0 AS bit)) AS [DestinationOutletActive],
+       ISNULL((SELECT CAST(SUM(ABS(S.StockIn - S.StockOut) * S.Price) AS money) FROM dbo.OutletTransferItems AS I
+               INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId WHERE I.TransferId = B.TransferId), CAST(0 AS money)) AS [Amount],
        B.[JournalId] AS [JournalId],
-       CAST('' AS varchar(250)) AS [ReceivedBy],
-       CAST(NULL AS datetime) AS [ReceivedOn]
-FROM dbo.OutletTransfers AS B;
+       CASE WHEN B.[StatusId] = 3 THEN B.[Username] END AS [ReceivedBy],
+       CAST(NULL AS datetime) AS [ReceivedOn] -- no table keeps the receiving date
+FROM dbo.OutletTransfers AS B
+LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OriginatingId
+LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = B.DestinationId;
 GO
 
 -- vw_ExternalLoans: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ExternalLoans and the tables its ...Id columns name; the rest are constants.
@@ -2271,62 +2278,76 @@ LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = I.TransactorId
 LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = S.StaffId;
 GO
 
--- vw_OutletTransferItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletTransferItems and the tables its ...Id columns name; the rest are constants.
+-- vw_OutletTransferItems: The stock lines of each outlet transfer with the transfer (no, outlets, status, user), the
+-- product (code, description, unit, manufacturer, category, department, selling price), the line's store, stock type
+-- (StockTypes) and staff (the staff's transactor); Quantity is the quantity moved, Gross it at the line's price less
+-- its percent discount for Net, CostPrice the line's margin cost or else the product's cost. Tags are the transfer no,
+-- product code, description and the product's tags (ProductTags' CustomTagItems), which the history search reads.
 -- rows read as OutletTransferItemView
 CREATE VIEW dbo.[vw_OutletTransferItems]
 AS
 SELECT J3.[Code] AS [Code],
-       ISNULL(J5.[Date], CAST(0 AS datetime)) AS [Date],
+       ISNULL(J6.[Date], CAST(0 AS datetime)) AS [Date],
        J3.[Description] AS [Description],
-       CAST(0 AS money) AS [Discount],
-       J5.[EnteredBy] AS [EnteredBy],
-       CAST(0 AS money) AS [Gross],
-       CAST(0 AS money) AS [Net],
+       CAST(ABS(J1.[StockIn] - J1.[StockOut]) * J1.[Price] * J1.[PercentDiscount] / 100 AS money) AS [Discount],
+       J1.[EnteredBy] AS [EnteredBy],
+       CAST(ABS(J1.[StockIn] - J1.[StockOut]) * J1.[Price] AS money) AS [Gross],
+       CAST(ABS(J1.[StockIn] - J1.[StockOut]) * J1.[Price] * (1 - J1.[PercentDiscount] / 100) AS money) AS [Net],
        ISNULL(J1.[PercentDiscount], CAST(0 AS money)) AS [PercentDiscount],
-       CAST(0 AS money) AS [Price],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
        ISNULL(J1.[ProductId], 0) AS [ProductId],
        J3.[UniversalId] AS [ProductUId],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS money) AS [SellingPrice],
-       CAST('' AS varchar(250)) AS [Staff],
+       ISNULL(ABS(J1.[StockIn] - J1.[StockOut]), CAST(0 AS float)) AS [Quantity],
+       ISNULL(J3.[Price], CAST(0 AS money)) AS [SellingPrice],
+       J7.[FullName] AS [Staff],
        ISNULL(J1.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       B.[StockId] AS [StockId],
+       J7.[UniversalId] AS [StaffUId],
+       ISNULL(B.[StockId], 0) AS [StockId],
        ISNULL(J1.[StockIn], CAST(0 AS float)) AS [StockIn],
        ISNULL(J1.[StockOut], CAST(0 AS float)) AS [StockOut],
        J2.[Name] AS [Store],
-       B.[TransferId] AS [TransferId],
+       ISNULL(B.[TransferId], 0) AS [TransferId],
        J3.[Unit] AS [Unit],
        B.[OutletTransferItemId] AS [Id],
        J5.[Remarks] AS [Remarks],
        ISNULL(J1.[StoreId], 0) AS [StoreId],
-       0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       ISNULL(J1.[TypeId], 0) AS [TypeId],
+       CAST(J8.[Description] AS varchar(50)) AS [Type],
        J3.[ManufacturerId] AS [ManufacturerId],
-       CAST('' AS varchar(250)) AS [Manufacturer],
+       J4.[Name] AS [Manufacturer],
        J3.[CategoryId] AS [CategoryId],
-       CAST('' AS varchar(250)) AS [Category],
-       CAST(NULL AS int) AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [Department],
-       CAST(0 AS money) AS [CostPrice],
-       ISNULL(J5.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [TransferUId],
-       CAST('' AS varchar(250)) AS [TransferNo],
-       0 AS [OriginatingId],
-       CAST('' AS varchar(250)) AS [OriginatingOutlet],
-       0 AS [DestinationId],
-       CAST('' AS varchar(250)) AS [DestinationOutlet],
-       0 AS [StatusId],
-       CAST('' AS varchar(250)) AS [Username],
-       CAST('' AS varchar(250)) AS [ReceivedBy],
-       CAST(NULL AS datetime) AS [ReceivedOn],
-       CAST('' AS varchar(250)) AS [Tags],
+       J9.[Description] AS [Category],
+       J9.[DepartmentId] AS [DepartmentId],
+       J11.[Description] AS [Department],
+       ISNULL(ISNULL(J1.[MarginCost], J3.[Cost]), CAST(0 AS money)) AS [CostPrice],
+       ISNULL(J1.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
+       J6.[TransferNo] AS [TransferUId],
+       J6.[TransferNo] AS [TransferNo],
+       ISNULL(J6.[OriginatingId], 0) AS [OriginatingId],
+       J12.[Description] AS [OriginatingOutlet],
+       ISNULL(J6.[DestinationId], 0) AS [DestinationId],
+       J13.[Description] AS [DestinationOutlet],
+       ISNULL(J6.[StatusId], 0) AS [StatusId],
+       J6.[Username] AS [Username],
+       CASE WHEN J6.[StatusId] = 3 THEN J6.[Username] END AS [ReceivedBy],
+       CAST(NULL AS datetime) AS [ReceivedOn], -- no table keeps the receiving date
+       J6.[TransferNo] + ' ' + J3.[Code] + ' ' + J3.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = J1.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
        J5.[TransactorId] AS [TransactorId]
 FROM dbo.OutletTransferItems AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = J1.StoreId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = J1.ProductId
-LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId;
+LEFT OUTER JOIN dbo.Manufacturers AS J4 ON J4.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId
+LEFT OUTER JOIN dbo.OutletTransfers AS J6 ON J6.TransferId = B.TransferId
+LEFT OUTER JOIN dbo.Transactors AS J7 ON J7.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.StockTypes AS J8 ON J8.TypeId = J1.TypeId
+LEFT OUTER JOIN dbo.Categories AS J9 ON J9.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J11 ON J11.DepartmentId = J9.DepartmentId
+LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J6.OriginatingId
+LEFT OUTER JOIN dbo.Outlets AS J13 ON J13.OutletId = J6.DestinationId;
 GO
 
 -- vw_Margins: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Margins and the tables its ...Id columns name; the rest are constants.
@@ -3936,30 +3957,34 @@ SELECT 0 AS [ProfileId]
 WHERE 1 = 0;
 GO
 
--- vw_StockCountItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockCountItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StockCountItems: Each product of a stock count session with the session (store, description, dates, state), the
+-- product (prices, category margin, brand, manufacturer, category, department), its last movement in the store
+-- (LastDate), its stock there now (CurrentStock, vw_xStoreStocks), the sum of its counts (CountedStock) and the stock
+-- recorded with its latest count (LastCurrentStock, StockItemCounts), and its location in the store (the session's,
+-- else the first of ProductLocations there). Validity is 0: no table holds a product validity.
 -- rows read as ValbeVan.Data.StockCountItemView
 CREATE VIEW dbo.[vw_StockCountItems]
 AS
 SELECT B.[Id] AS [Id],
-       0 AS [SessionId],
-       0 AS [StoreId],
-       CAST('' AS varchar(250)) AS [Store],
-       CAST('' AS varchar(250)) AS [Session],
-       CAST(0 AS datetime) AS [StartDate],
-       CAST(0 AS bit) AS [Completed],
-       CAST(NULL AS datetime) AS [EndDate],
-       B.[ProductId] AS [ProductId],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       ISNULL(B.[SessionId], 0) AS [SessionId],
+       ISNULL(J6.[StoreId], 0) AS [StoreId],
+       J7.[Name] AS [Store],
+       J6.[Description] AS [Session],
+       ISNULL(J6.[StartDate], CAST(0 AS datetime)) AS [StartDate],
+       ISNULL(J6.[Completed], CAST(0 AS bit)) AS [Completed],
+       J6.[EndDate] AS [EndDate],
+       ISNULL(B.[ProductId], 0) AS [ProductId],
+       J1.[UniversalId] AS [UniversalId],
        J1.[Code] AS [Code],
        J1.[Description] AS [Description],
-       CAST(0 AS money) AS [CostPrice],
+       ISNULL(J1.[Cost], CAST(0 AS money)) AS [CostPrice],
        ISNULL(J1.[Markup], CAST(0 AS money)) AS [Markup],
-       CAST(0 AS money) AS [Price],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
        ISNULL(J3.[Margin], CAST(0 AS money)) AS [Margin],
-       CAST(0 AS money) AS [Profit],
+       ISNULL(J1.[Price] - J1.[Cost], CAST(0 AS money)) AS [Profit],
        J1.[BrandId] AS [BrandId],
        J4.[UniversalId] AS [BrandUId],
-       CAST('' AS varchar(250)) AS [BrandCode],
+       J4.[Code] AS [BrandCode],
        J4.[Description] AS [Brand],
        ISNULL(J1.[ManufacturerId], 0) AS [ManufacturerId],
        J2.[UniversalId] AS [ManufacturerUId],
@@ -3968,46 +3993,59 @@ SELECT B.[Id] AS [Id],
        J3.[UniversalId] AS [CategoryUId],
        J3.[Description] AS [Category],
        ISNULL(J3.[DepartmentId], 0) AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [DepartmentUId],
-       CAST('' AS varchar(250)) AS [Department],
-       CAST(NULL AS datetime) AS [LastDate],
-       0 AS [Validity],
+       J5.[UniversalId] AS [DepartmentUId],
+       J5.[Description] AS [Department],
+       LD.[LastDate] AS [LastDate],
+       0 AS [Validity], -- no table holds a product validity
        ISNULL(J1.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
        CAST(J1.[ValbeVanId] AS varchar(250)) AS [ValbeVanId],
-       CAST(0 AS bit) AS [Active],
-       CAST(0 AS float) AS [InitialStock],
-       CAST(NULL AS float) AS [LastCurrentStock],
-       CAST(NULL AS float) AS [CountedStock],
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [Active],
+       CAST(ISNULL(B.[InitialStock], 0) AS float) AS [InitialStock],
+       CAST(LC.[CurrentStock] AS float) AS [LastCurrentStock],
+       CAST(SC.[CountedStock] AS float) AS [CountedStock],
        J1.[Unit] AS [Unit],
-       CAST(NULL AS int) AS [LocationId],
-       CAST('' AS varchar(250)) AS [Location],
-       CAST('' AS varchar(250)) AS [Tags],
-       CAST(NULL AS float) AS [CurrentStock]
+       LOC.[LocationId] AS [LocationId],
+       LOC.[Description] AS [Location],
+       CONCAT(J1.[Code], ' ', J1.[Description], ' ', LOC.[Description], ' ', J3.[Description], ' ', J5.[Description], ' ', J2.[Name]) AS [Tags],
+       X.[Quantity] AS [CurrentStock]
 FROM dbo.StockCountItems AS B
 LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
 LEFT OUTER JOIN dbo.Manufacturers AS J2 ON J2.ManufacturerId = J1.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId
-LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = J1.BrandId;
+LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = J1.BrandId
+LEFT OUTER JOIN dbo.Departments AS J5 ON J5.DepartmentId = J3.DepartmentId
+LEFT OUTER JOIN dbo.StockCountSessions AS J6 ON J6.Id = B.SessionId
+LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = J6.StoreId
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = B.ProductId AND X.StoreId = J6.StoreId
+OUTER APPLY (SELECT MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId AND S.StoreId = J6.StoreId) AS LD
+OUTER APPLY (SELECT SUM(C.CountedStock) AS CountedStock FROM dbo.StockItemCounts AS C WHERE C.ItemId = B.Id) AS SC
+OUTER APPLY (SELECT TOP(1) C2.CurrentStock FROM dbo.StockItemCounts AS C2 WHERE C2.ItemId = B.Id ORDER BY C2.StockItemCountId DESC) AS LC
+OUTER APPLY (SELECT TOP(1) L.LocationId, L.Description FROM dbo.ProductLocations AS PL
+             INNER JOIN dbo.Locations AS L ON L.LocationId = PL.LocationId
+             WHERE PL.ProductId = B.ProductId AND L.StoreId = J6.StoreId
+             ORDER BY CASE WHEN L.LocationId = J6.LocationId THEN 0 ELSE 1 END, PL.ProductLocationId) AS LOC;
 GO
 
--- vw_StockCountSessions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockCountSessions and the tables its ...Id columns name; the rest are constants.
+-- vw_StockCountSessions: Each stock count session with its store and location (Locations); Tags are its description,
+-- store and location.
 -- rows read as ValbeVan.Data.StockCountSessionView
 CREATE VIEW dbo.[vw_StockCountSessions]
 AS
 SELECT B.[Id] AS [Id],
-       B.[StoreId] AS [StoreId],
+       ISNULL(B.[StoreId], 0) AS [StoreId],
        J1.[Name] AS [Store],
        B.[Description] AS [Description],
-       CAST(0 AS datetime) AS [StartDate],
-       B.[Completed] AS [Completed],
-       CAST(NULL AS int) AS [LocationId],
-       CAST('' AS varchar(250)) AS [Location],
-       0 AS [SelectionMode],
-       CAST('' AS varchar(250)) AS [Selections],
+       ISNULL(B.[StartDate], CAST(0 AS datetime)) AS [StartDate],
+       ISNULL(B.[Completed], CAST(0 AS bit)) AS [Completed],
+       B.[LocationId] AS [LocationId],
+       J2.[Description] AS [Location],
+       ISNULL(B.[SelectionMode], 0) AS [SelectionMode],
+       B.[Selections] AS [Selections],
        B.[EndDate] AS [EndDate],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Description], ' ', J1.[Name], ' ', J2.[Description]) AS [Tags]
 FROM dbo.StockCountSessions AS B
-LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId;
+LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
+LEFT OUTER JOIN dbo.Locations AS J2 ON J2.LocationId = B.LocationId;
 GO
 
 -- vw_StockInItems: The open stock-in lines (stock-in types, as vw_StockInTypes lists them below; Complete = 0: Shared
@@ -4056,26 +4094,30 @@ SELECT TypeId, Description FROM dbo.StockTypes
 WHERE TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28);
 GO
 
--- vw_StockItemCounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItemCounts and the tables its ...Id columns name; the rest are constants.
+-- vw_StockItemCounts: Each count of a stock count item (StockItemCounts) with the item's session, product and
+-- initial stock. A StockItemCounts row is a saved count, so Saved is 1 and SavedOn its date; TypeId is 0: no
+-- table keeps a count's type.
 -- rows read as ValbeVan.Data.StockItemCountView
 CREATE VIEW dbo.[vw_StockItemCounts]
 AS
 SELECT B.[StockItemCountId] AS [Id],
-       B.[ItemId] AS [ItemId],
-       0 AS [SessionId],
-       0 AS [ProductId],
-       CAST(0 AS float) AS [InitialStock],
-       CAST('' AS varchar(250)) AS [Code],
-       CAST('' AS varchar(250)) AS [Description],
-       CAST('' AS varchar(250)) AS [Unit],
-       CAST(0 AS float) AS [CurrentStock],
-       CAST(0 AS float) AS [CountedStock],
-       CAST(NULL AS datetime) AS [ExpiryDate],
-       CAST(0 AS datetime) AS [Date],
-       CAST(0 AS bit) AS [Saved],
-       CAST(NULL AS datetime) AS [SavedOn],
-       0 AS [TypeId]
-FROM dbo.StockItemCounts AS B;
+       ISNULL(B.[ItemId], 0) AS [ItemId],
+       ISNULL(J1.[SessionId], 0) AS [SessionId],
+       ISNULL(J1.[ProductId], 0) AS [ProductId],
+       CAST(ISNULL(J1.[InitialStock], 0) AS float) AS [InitialStock],
+       J2.[Code] AS [Code],
+       J2.[Description] AS [Description],
+       J2.[Unit] AS [Unit],
+       CAST(ISNULL(B.[CurrentStock], 0) AS float) AS [CurrentStock],
+       CAST(ISNULL(B.[CountedStock], 0) AS float) AS [CountedStock],
+       B.[ExpiryDate] AS [ExpiryDate],
+       ISNULL(B.[Date], CAST(0 AS datetime)) AS [Date],
+       CAST(1 AS bit) AS [Saved],
+       B.[Date] AS [SavedOn],
+       0 AS [TypeId] -- no table keeps a count's type
+FROM dbo.StockItemCounts AS B
+LEFT OUTER JOIN dbo.StockCountItems AS J1 ON J1.Id = B.ItemId
+LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId;
 GO
 
 -- vw_StockItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.

@@ -1016,22 +1016,28 @@ LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = J1.TransactorId;
 GO
 
--- vw_Supplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_Supplies: Each supply (journals of type ProductPurchase, 0) with its supplier, staff (the staff's transactor),
+-- the store its lines went into and its amount (the lines' quantity at their price less discount).
 -- rows read as SupplyView
 CREATE VIEW dbo.[vw_Supplies]
 AS
-SELECT B.[Amount] AS [Amount],
+SELECT ISNULL(X.[Amount], CAST(0 AS money)) AS [Amount],
        B.[EnteredOn] AS [EnteredOn],
        B.[JournalId] AS [JournalId],
        B.[ReceiptNo] AS [ReceiptNo],
        B.[Remarks] AS [Remarks],
-       B.[Staff] AS [Staff],
-       B.[Transactor] AS [Transactor],
+       J2.[FullName] AS [Staff],
+       J1.[FullName] AS [Transactor],
        B.[StaffId] AS [StaffId],
        B.[TransactorId] AS [TransactorId],
        B.[PointOfSaleId] AS [PointOfSaleId],
-       CAST(NULL AS int) AS [StoreId] -- RPTTransactions hold no store
-FROM dbo.RPTTransactions AS B;
+       X.[StoreId] AS [StoreId]
+FROM dbo.Journals AS B
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.StaffId
+OUTER APPLY (SELECT CAST(SUM(S.StockIn * S.Price * (1 - S.PercentDiscount / 100)) AS money) AS Amount, MIN(S.StoreId) AS StoreId
+             FROM dbo.Stocks AS S WHERE S.JournalId = B.JournalId) AS X
+WHERE B.TypeId = 0;
 GO
 
 -- vw_Expenses: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Expenses and the tables its ...Id columns name; the rest are constants.
@@ -1113,40 +1119,50 @@ LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
 LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = J1.OutletId;
 GO
 
--- vw_ProductSupplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_ProductSupplies: The supplied lines (stock lines of type Supply, 0) with their supply journal (receipt no,
+-- supplier, staff, till), store and product (description, category, manufacturer); Gross is the quantity at the
+-- line's price, Discount its percent discount of it, Net the rest.
 -- rows read as ProductSupply
 CREATE VIEW dbo.[vw_ProductSupplies]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
+SELECT J4.[Description] AS [Category],
+       J3.[Description] AS [Description],
+       CAST(B.[StockIn] * B.[Price] * B.[PercentDiscount] / 100 AS money) AS [Discount],
        B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[Net] AS [Net],
+       CAST(B.[StockIn] * B.[Price] AS money) AS [Gross],
+       J5.[Name] AS [Manufacturer],
+       CAST(B.[StockIn] * B.[Price] * (1 - B.[PercentDiscount] / 100) AS money) AS [Net],
        B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Staff] AS [Staff],
-       0 AS [StockId],
+       B.[StockIn] AS [Quantity],
+       J1.[ReceiptNo] AS [ReceiptNo],
+       J6.[FullName] AS [Staff],
+       B.[StockId] AS [StockId],
        J2.[FullName] AS [Transactor],
        J1.[StaffId] AS [StaffId],
        J1.[TransactorId] AS [TransactorId],
        J1.[PointOfSaleId] AS [PointOfSaleId],
-       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
-       CAST(NULL AS int) AS [ProductId] -- Presales hold no product id
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
+       B.[StoreId] AS [StoreId],
+       B.[ProductId] AS [ProductId]
+FROM dbo.Stocks AS B
+INNER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
+LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Categories AS J4 ON J4.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Transactors AS J6 ON J6.TransactorId = J1.StaffId
+WHERE B.TypeId = 0;
 GO
 
--- vw_StockAdjustments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_StockAdjustments: Each stock adjustment with its stock line (store, outlet, product, quantities, cost as Price,
+-- Value the quantity gained less lost at it, date, staff), its adjustment type (StockAdjustmentTypes) and stock type
+-- (StockTypes), and the product's current location in the store (ProductLocations). No table names location groups
+-- or keeps the location at the time of the adjustment, so those columns are NULL.
 -- rows read as StockAdjustmentView
 CREATE VIEW dbo.[vw_StockAdjustments]
 AS
-SELECT B.[StockId] AS [StockId],
-       B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+SELECT ISNULL(B.[StockId], 0) AS [StockId],
+       ISNULL(B.[TypeId], 0) AS [TypeId],
+       J6.[Description] AS [Type],
        ISNULL(J1.[StoreId], 0) AS [StoreId],
        J2.[Name] AS [Store],
        ISNULL(J1.[ProductId], 0) AS [ProductId],
@@ -1154,72 +1170,87 @@ SELECT B.[StockId] AS [StockId],
        J3.[Code] AS [Code],
        J3.[Description] AS [Description],
        ISNULL(J3.[ManufacturerId], 0) AS [ManufacturerId],
-       CAST('' AS varchar(250)) AS [ManufacturerUId],
-       CAST('' AS varchar(250)) AS [Manufacturer],
+       J7.[UniversalId] AS [ManufacturerUId],
+       J7.[Name] AS [Manufacturer],
        ISNULL(J3.[CategoryId], 0) AS [CategoryId],
-       CAST('' AS varchar(250)) AS [CategoryUId],
-       CAST('' AS varchar(250)) AS [Category],
-       0 AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [DepartmentUId],
-       CAST('' AS varchar(250)) AS [Department],
+       J8.[UniversalId] AS [CategoryUId],
+       J8.[Description] AS [Category],
+       ISNULL(J8.[DepartmentId], 0) AS [DepartmentId],
+       J9.[UniversalId] AS [DepartmentUId],
+       J9.[Description] AS [Department],
        ISNULL(J1.[StockIn], CAST(0 AS float)) AS [StockIn],
        ISNULL(J1.[StockOut], CAST(0 AS float)) AS [StockOut],
-       CAST(0 AS money) AS [Price],
-       CAST(0 AS money) AS [Value],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
+       ISNULL(CAST((J1.[StockIn] - J1.[StockOut]) * J1.[Price] AS money), CAST(0 AS money)) AS [Value],
        B.[Remarks] AS [Remarks],
-       0 AS [StockTypeId],
-       CAST('' AS varchar(250)) AS [StockType],
+       ISNULL(J1.[TypeId], 0) AS [StockTypeId],
+       CAST(J10.[Description] AS varchar(50)) AS [StockType],
        ISNULL(J1.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [Staff],
-       ISNULL(J5.[Date], CAST(0 AS datetime)) AS [Date],
-       CAST('' AS varchar(250)) AS [UniqueKey],
+       J11.[FullName] AS [Staff],
+       ISNULL(J1.[EnteredOn], CAST(0 AS datetime)) AS [Date],
+       B.[UniqueKey] AS [UniqueKey],
        J2.[OutletId] AS [OutletId],
-       CAST('' AS varchar(250)) AS [Outlet],
+       J12.[Description] AS [Outlet],
        J3.[Unit] AS [Unit],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       J5.[EnteredBy] AS [EnteredBy],
-       CAST(NULL AS int) AS [CurrentLocationId],
-       CAST('' AS varchar(250)) AS [CurrentLocation],
-       CAST(NULL AS int) AS [CurrentLocationGroupId],
-       CAST('' AS varchar(250)) AS [CurrentLocationGroup],
-       CAST(NULL AS int) AS [SnapLocationId],
-       CAST('' AS varchar(250)) AS [SnapLocation],
+       J11.[UniversalId] AS [StaffUId],
+       J1.[EnteredBy] AS [EnteredBy],
+       LOC.[LocationId] AS [CurrentLocationId],
+       LOC.[Description] AS [CurrentLocation],
+       LOC.[LocationGroupId] AS [CurrentLocationGroupId],
+       CAST(NULL AS varchar(250)) AS [CurrentLocationGroup], -- no table names location groups
+       CAST(NULL AS int) AS [SnapLocationId], -- no table keeps the location at the time of the adjustment
+       CAST(NULL AS varchar(250)) AS [SnapLocation],
        CAST(NULL AS int) AS [SnapLocationGroupId],
-       CAST('' AS varchar(250)) AS [SnapLocationGroup]
+       CAST(NULL AS varchar(250)) AS [SnapLocationGroup]
 FROM dbo.StockAdjustments AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = J1.StoreId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = J1.ProductId
-LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId;
+LEFT OUTER JOIN dbo.StockAdjustmentTypes AS J6 ON J6.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Manufacturers AS J7 ON J7.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Categories AS J8 ON J8.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J9 ON J9.DepartmentId = J8.DepartmentId
+LEFT OUTER JOIN dbo.StockTypes AS J10 ON J10.TypeId = J1.TypeId
+LEFT OUTER JOIN dbo.Transactors AS J11 ON J11.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J2.OutletId
+OUTER APPLY (SELECT TOP(1) L.LocationId, L.Description, L.LocationGroupId FROM dbo.ProductLocations AS PL
+             INNER JOIN dbo.Locations AS L ON L.LocationId = PL.LocationId
+             WHERE PL.ProductId = J1.ProductId AND L.StoreId = J1.StoreId ORDER BY PL.ProductLocationId) AS LOC;
 GO
 
--- vw_Wholesales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_Wholesales: Stock lines sold in a wholesale unit (StockWholeSales) with their journal (receipt no, customer, staff,
+-- till), store, product and the unit's description; amounts as vw_Sales: quantity (out less in) at the line's price
+-- less discount, cost the line's margin cost or else the product's cost.
 -- rows read as Wholesale
 CREATE VIEW dbo.[vw_Wholesales]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       B.[JournalId] AS [JournalId],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[MarkUp] AS [MarkUp],
-       B.[Net] AS [Net],
-       B.[Price] AS [Price],
-       B.[Profit] AS [Profit],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[TotalCost] AS [TotalCost],
+SELECT J4.[Description] AS [Category],
+       ISNULL(W.[Description], J3.[Description]) AS [Description],
+       CAST((S.StockOut - S.StockIn) * S.Price * S.PercentDiscount / 100 AS money) AS [Discount],
+       S.[EnteredOn] AS [EnteredOn],
+       CAST((S.StockOut - S.StockIn) * S.Price AS money) AS [Gross],
+       ISNULL(S.[JournalId], 0) AS [JournalId],
+       J5.[Name] AS [Manufacturer],
+       CAST(CASE WHEN ISNULL(S.MarginCost, J3.Cost) = 0 THEN 0 ELSE (S.Price - ISNULL(S.MarginCost, J3.Cost)) * 100 / ISNULL(S.MarginCost, J3.Cost) END AS money) AS [MarkUp],
+       CAST((S.StockOut - S.StockIn) * S.Price * (1 - S.PercentDiscount / 100) AS money) AS [Net],
+       S.[Price] AS [Price],
+       CAST((S.StockOut - S.StockIn) * (S.Price * (1 - S.PercentDiscount / 100) - ISNULL(S.MarginCost, J3.Cost)) AS money) AS [Profit],
+       S.StockOut - S.StockIn AS [Quantity],
+       J1.[ReceiptNo] AS [ReceiptNo],
+       CAST((S.StockOut - S.StockIn) * ISNULL(S.MarginCost, J3.Cost) AS money) AS [TotalCost],
        J1.[StaffId] AS [StaffId],
        J1.[TransactorId] AS [TransactorId],
        J1.[PointOfSaleId] AS [PointOfSaleId],
-       J1.[TypeId] AS [TypeId],
-       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
-       CAST(NULL AS int) AS [ItemId], -- Presales hold no product id
-       CAST(NULL AS int) AS [WholeSaleId] -- Presales hold no wholesale id
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+       S.[TypeId] AS [TypeId],
+       S.[StoreId] AS [StoreId],
+       S.[ProductId] AS [ItemId],
+       W.[WholeSaleId] AS [WholeSaleId]
+FROM dbo.StockWholeSales AS W
+INNER JOIN dbo.Stocks AS S ON S.StockId = W.StockId
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
+LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS J4 ON J4.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId;
 GO
 
 -- vw_Movements: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Movements and the tables its ...Id columns name; the rest are constants.
@@ -4287,40 +4318,53 @@ SELECT 0 AS [ValidId]
 WHERE 1 = 0;
 GO
 
--- vw_WholesaleItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_WholesaleItems: Each wholesale unit (WholeSales: its product, pack size as Threshold, pack price and description as
+-- Name) in each store, with its product (code, description, cost, category, department, manufacturer, flags), the
+-- product's stock in the store (Quantity, Stock) and in every store (TotalStocks); key is the cart's
+-- Type-ProductId-WholeSaleId; Tags the product's code, description, the unit's description and the product's tags
+-- (ProductTags' CustomTagItems). HideSalesQuantity is 0: no table holds that setting.
 -- rows read as ValbeVan.Entities.WholesaleItem
 CREATE VIEW dbo.[vw_WholesaleItems]
 AS
-SELECT B.[WholesaleItemId] AS [WholesaleItemId],
-       B.[AllowFractions] AS [AllowFractions],
-       B.[CartItemType] AS [CartItemType],
-       B.[CategoryId] AS [CategoryId],
-       B.[Code] AS [Code],
-       B.[CostPrice] AS [CostPrice],
-       B.[DepartmentId] AS [DepartmentId],
-       B.[Description] AS [Description],
-       B.[IsSelected] AS [IsSelected],
-       B.[ManufacturerId] AS [ManufacturerId],
-       B.[Name] AS [Name],
-       B.[Price] AS [Price],
-       B.[ProductId] AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       B.[StockId] AS [StockId],
-       B.[StoreId] AS [StoreId],
-       B.[Tags] AS [Tags],
-       B.[Taxable] AS [Taxable],
-       B.[Threshold] AS [Threshold],
-       B.[TotalStocks] AS [TotalStocks],
-       B.[Watched] AS [Watched],
-       B.[WholeSaleId] AS [WholeSaleId],
-       B.[key] AS [key],
-       B.[Product] AS [Product],
-       B.[Stock] AS [Stock],
-       B.[WholesaleItemId] AS [Id],
-       CAST(0 AS bit) AS [Active],
-       CAST('' AS varchar(250)) AS [UpdatedBy],
-       CAST(0 AS datetime) AS [UpdatedOn]
-FROM dbo.WholesaleItems AS B;
+SELECT W.[WholeSaleId] AS [WholesaleItemId],
+       P.[AllowFractions] AS [AllowFractions],
+       0 AS [CartItemType], -- CartItemType.Products
+       P.[CategoryId] AS [CategoryId],
+       P.[Code] AS [Code],
+       P.[Cost] AS [CostPrice],
+       ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
+       P.[Description] AS [Description],
+       CAST(0 AS bit) AS [IsSelected],
+       P.[ManufacturerId] AS [ManufacturerId],
+       W.[Description] AS [Name],
+       ISNULL(W.[Price], CAST(0 AS money)) AS [Price],
+       P.[ProductId] AS [ProductId],
+       CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
+       0 AS [StockId],
+       T.[StoreId] AS [StoreId],
+       P.[Code] + ' ' + P.[Description] + ' ' + ISNULL(W.[Description], '') + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
+       P.[Taxable] AS [Taxable],
+       ISNULL(W.[Quantity], CAST(0 AS float)) AS [Threshold],
+       CAST(ISNULL(TS.[TotalStocks], 0) AS int) AS [TotalStocks],
+       P.[Watched] AS [Watched],
+       W.[WholeSaleId] AS [WholeSaleId],
+       CONCAT('0-', P.[ProductId], '-', W.[WholeSaleId]) AS [key],
+       P.[Description] AS [Product],
+       ISNULL(X.[Quantity], CAST(0 AS float)) AS [Stock],
+       W.[UniversalId] AS [Id],
+       ISNULL(W.[Active], CAST(0 AS bit)) AS [Active],
+       W.[UpdatedBy] AS [UpdatedBy],
+       ISNULL(W.[UpdatedOn], CAST(0 AS datetime)) AS [UpdatedOn],
+       CAST(0 AS bit) AS [HideSalesQuantity] -- no table holds it
+FROM dbo.WholeSales AS W
+INNER JOIN dbo.Products AS P ON P.ProductId = W.ProductId
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS
+WHERE W.Active = 1;
 GO
 
 IF OBJECT_ID(N'dbo.UpdateClosingDate', N'P') IS NOT NULL DROP PROCEDURE dbo.UpdateClosingDate;

@@ -290,6 +290,8 @@ CREATE TABLE [dbo].[StockAdjustments] (
     [Remarks] NVARCHAR(MAX) NULL,
     [StockId] INT NULL CONSTRAINT [DF_StockAdjustments_StockId] DEFAULT (0),
     [TypeId] INT NULL CONSTRAINT [DF_StockAdjustments_TypeId] DEFAULT (0),
+    -- The cloud command sync (002 CommandSyncService) writes and checks each adjustment's UniqueKey.
+    [UniqueKey] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_StockAdjustments] PRIMARY KEY ([StockAdjustmentId])
 )
 GO

@@ -1253,20 +1253,28 @@ LEFT OUTER JOIN dbo.Categories AS J4 ON J4.CategoryId = J3.CategoryId
 LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId;
 GO
 
--- vw_Movements: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Movements and the tables its ...Id columns name; the rest are constants.
+-- vw_Movements: Each movement between stores with its stores' names, who received it, the staff who moved it (the
+-- staff of its stock-out lines, by the staff's transactor) and its value (the stock-out lines' quantity at their
+-- price). MoveId is the movement's key (MovementId): no writer sets Movements.MoveId.
 -- rows read as MovementView
 CREATE VIEW dbo.[vw_Movements]
 AS
-SELECT B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [FromStore],
-       B.[MoveId] AS [MoveId],
+SELECT ISNULL(B.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
+       J1.[Name] AS [FromStore],
+       B.[MovementId] AS [MoveId],
        B.[MovementNo] AS [MovementNo],
-       CAST('' AS varchar(250)) AS [Received],
-       CAST('' AS varchar(250)) AS [Staff],
-       CAST('' AS varchar(250)) AS [ToStore],
-       CAST(0 AS money) AS [TotalValue],
-       CAST(NULL AS int) AS [StaffId] -- Movements hold no staff
-FROM dbo.Movements AS B;
+       B.[ReceivedBy] AS [Received],
+       J3.[FullName] AS [Staff],
+       J2.[Name] AS [ToStore],
+       ISNULL(X.[TotalValue], CAST(0 AS money)) AS [TotalValue],
+       X.[StaffId] AS [StaffId]
+FROM dbo.Movements AS B
+LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.FromStoreId
+LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = B.ToStoreId
+OUTER APPLY (SELECT CAST(SUM(S.StockOut * S.Price) AS money) AS TotalValue, MIN(S.StaffId) AS StaffId
+             FROM dbo.MovementItems AS I INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId
+             WHERE I.MovementId = B.MovementId AND S.StockOut > 0) AS X
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = X.StaffId;
 GO
 
 -- vw_Refunds: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Refunds and the tables its ...Id columns name; the rest are constants.
@@ -1390,13 +1398,17 @@ LEFT OUTER JOIN dbo.Journals AS J8 ON J8.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J9 ON J9.TransactorId = J3.TransactorId;
 GO
 
--- vw_InventoryUnits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_InventoryUnits: Each stock line with the text a receipt prints for its quantity (Stock): in wholesale units
+-- (StockWholeSales: quantity over the unit's size, and the unit's description) when sold so, else the quantity in the
+-- product's unit.
 -- rows read as InventoryUnit
 CREATE VIEW dbo.[vw_InventoryUnits]
 AS
 SELECT B.[StockId] AS [StockId],
        B.[JournalId] AS [JournalId],
-       CAST(0 AS float) AS [Stock],
+       CASE WHEN W.[StockWholeSaleId] IS NOT NULL AND W.[Quantity] > 0
+            THEN CONCAT(CONVERT(varchar(30), ABS(B.[StockIn] - B.[StockOut]) / W.[Quantity]), ' ', W.[Description])
+            ELSE CONCAT(CONVERT(varchar(30), ABS(B.[StockIn] - B.[StockOut])), ' ', J1.[Unit]) END AS [Stock],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
        B.[ProductId] AS [ProductId],
@@ -1409,33 +1421,42 @@ SELECT B.[StockId] AS [StockId],
        B.[EnteredOn] AS [EnteredOn],
        B.[MarginCost] AS [MarginCost],
        B.[Complete] AS [Complete]
-FROM dbo.Stocks AS B;
+FROM dbo.Stocks AS B
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.StockWholeSales AS W ON W.StockId = B.StockId;
 GO
 
--- vw_StoreItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreItems: Every product in every store with its stock there (stock in less stock out, whole units as the
+-- StoreItem mapping reads it), its stock in every store (TotalStocks), prices, reorder levels, category, department
+-- and tags (code, description and the product's ProductTags' CustomTagItems).
 -- rows read as StoreItem
 CREATE VIEW dbo.[vw_StoreItems]
 AS
 SELECT J1.[Description] AS [Category],
-       B.[Code] AS [Code],
-       B.[CostPrice] AS [CostPrice],
+       P.[Code] AS [Code],
+       P.[Cost] AS [CostPrice],
        J2.[Description] AS [Department],
-       B.[DepartmentId] AS [DepartmentId],
-       B.[Description] AS [Description],
-       ISNULL(J4.[OrderQuantity], 0) AS [OrderQuantity],
-       B.[Price] AS [Price],
-       B.[ProductId] AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       ISNULL(J4.[ReorderLevel], 0) AS [ReorderLevel],
-       B.[StoreId] AS [StoreId],
-       B.[Tags] AS [Tags],
-       B.[Taxable] AS [Taxable],
-       0 AS [Type],
-       B.[Watched] AS [Watched]
-FROM dbo.WholesaleItems AS B
-LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
+       ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
+       P.[Description] AS [Description],
+       P.[OrderQuantity] AS [OrderQuantity],
+       P.[Price] AS [Price],
+       P.[ProductId] AS [ProductId],
+       CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
+       P.[ReorderLevel] AS [ReorderLevel],
+       T.[StoreId] AS [StoreId],
+       P.[Code] + ' ' + P.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
+       P.[Taxable] AS [Taxable],
+       0 AS [Type], -- CartItemType.Products
+       P.[Watched] AS [Watched],
+       ISNULL(TS.[TotalStocks], CAST(0 AS float)) AS [TotalStocks]
+FROM dbo.Products AS P
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
-LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Quantity FROM dbo.Stocks AS S WHERE S.ProductId = P.ProductId AND S.StoreId = T.StoreId) AS X
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS;
 GO
 
 -- vw_OutletStocks: The stock of each outlet (OutletStocks, whose ProductId holds the product's universal id, as
@@ -1493,7 +1514,7 @@ FROM dbo.CashAudits AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
 GO
 
--- vw_MovementItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from MovementItems and the tables its ...Id columns name; the rest are constants.
+-- vw_MovementItems: The stock lines of each movement between stores with the movement's no and the line's product.
 -- rows read as MovementItemView
 CREATE VIEW dbo.[vw_MovementItems]
 AS
@@ -1629,15 +1650,21 @@ SELECT B.[Date] AS [Date],
 FROM dbo.PayrollAdjustments AS B;
 GO
 
--- vw_PackedItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItems and the tables its ...Id columns name; the rest are constants.
+-- vw_PackedItems: Each product's quantity on packed invoices (Invoices.Packed): Quantity as invoiced, StockValue in
+-- stock units (a wholesale line's quantity times its unit's size, WholeSales.Quantity), Threashold the largest unit
+-- size it was packed in (1 for single units).
 -- rows read as PackedItem
 CREATE VIEW dbo.[vw_PackedItems]
 AS
 SELECT B.[ProductId] AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS float) AS [Threashold],
-       B.[StockValue] AS [StockValue]
-FROM dbo.InvoiceItems AS B;
+       SUM(ISNULL(B.[Quantity], 0)) AS [Quantity],
+       MAX(CASE WHEN B.[IsWholeSale] = 1 THEN ISNULL(J2.[Quantity], 1) ELSE 1 END) AS [Threashold],
+       SUM(ISNULL(B.[Quantity], 0) * CASE WHEN B.[IsWholeSale] = 1 THEN ISNULL(J2.[Quantity], 1) ELSE 1 END) AS [StockValue]
+FROM dbo.InvoiceItems AS B
+INNER JOIN dbo.Invoices AS J1 ON J1.InvoiceId = B.InvoiceId
+LEFT OUTER JOIN dbo.WholeSales AS J2 ON J2.WholeSaleId = B.WholeSaleId
+WHERE J1.Packed = 1
+GROUP BY B.[ProductId];
 GO
 
 -- vw_xStoreStocks: Stock of each product in each store: stock in less stock out.
@@ -1651,7 +1678,10 @@ GROUP BY S.ProductId, S.StoreId, T.OutletId, T.Active;
 GO
 
 -- vw_StoreStocks: Stock of each product in each store (stock in less stock out) and its value at cost; TotalStocks is the
--- product's stock in every store. Margin is the category's (as vw_Products), Profit the price less the cost.
+-- product's stock in every store. Margin is the category's (as vw_Products), Profit the price less the cost. Validity
+-- is the days since the product last moved in the store; LastSupplier the supplier of its last supply (journals of
+-- its Supply lines); QtyInOrder what its pending orders (OrderStatus.Pending) ask; Tags its code, description and
+-- tags (ProductTags' CustomTagItems).
 -- rows read as StoreStock
 CREATE VIEW dbo.[vw_StoreStocks]
 AS
@@ -1659,11 +1689,13 @@ SELECT X.StoreId, T.Name AS Store, P.ProductId, P.CategoryId, C.DepartmentId, P.
        P.Price, X.Quantity, CAST(X.Quantity * P.Cost AS money) AS StockValue,
        P.Unit, D.Description AS Department, P.BrandId, BR.Description AS Brand, P.Cost AS CostPrice, P.Markup,
        ISNULL(C.Margin, CAST(0 AS money)) AS Margin, P.Price - P.Cost AS Profit,
-       0 AS Validity, -- no table holds a validity
+       ISNULL(DATEDIFF(DAY, LD.LastDate, GETDATE()), 0) AS Validity,
        TS.TotalStocks, P.ReorderLevel AS TotalReorderQty, P.OrderQuantity AS TotalOrderQty,
-       0 AS LastSupplierId, CAST('' AS varchar(250)) AS LastSupplier, -- no table names the last supplier
-       P.Code + ' ' + P.Description AS Tags, P.UniversalId,
-       CAST(0 AS float) AS QtyInOrder, -- no table holds quantities on order
+       ISNULL(LS.TransactorId, 0) AS LastSupplierId, LS.FullName AS LastSupplier,
+       P.Code + ' ' + P.Description + ISNULL((SELECT ' ' + TI.Description FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS Tags, P.UniversalId,
+       ISNULL(QO.QtyInOrder, CAST(0 AS float)) AS QtyInOrder,
        ISNULL(T.IsControlled, CAST(0 AS bit)) AS IsControlled
 FROM dbo.vw_xStoreStocks AS X
 INNER JOIN dbo.Products AS P ON X.ProductId = P.ProductId
@@ -1672,7 +1704,15 @@ LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
 LEFT OUTER JOIN dbo.Brands AS BR ON P.BrandId = BR.Id
 LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId
-OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS;
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS
+OUTER APPLY (SELECT MAX(SL.EnteredOn) AS LastDate FROM dbo.Stocks AS SL WHERE SL.ProductId = P.ProductId AND SL.StoreId = X.StoreId) AS LD
+OUTER APPLY (SELECT TOP(1) SJ.TransactorId, ST.FullName FROM dbo.Stocks AS SS
+             INNER JOIN dbo.Journals AS SJ ON SJ.JournalId = SS.JournalId
+             LEFT OUTER JOIN dbo.Transactors AS ST ON ST.TransactorId = SJ.TransactorId
+             WHERE SS.ProductId = P.ProductId AND SS.TypeId = 0 ORDER BY SS.StockId DESC) AS LS
+OUTER APPLY (SELECT SUM(OI.Quantity) AS QtyInOrder FROM dbo.OrderItems AS OI
+             INNER JOIN dbo.Orders AS O ON O.OrderId = OI.OrderId
+             WHERE OI.ProductId = P.ProductId AND O.StatusId = 0) AS QO;
 GO
 
 -- vw_ProductFormulas: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ProductFormulas and the tables its ...Id columns name; the rest are constants.
@@ -4226,35 +4266,42 @@ LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
 LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId;
 GO
 
--- vw_StoreRequests: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StoreRequests and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreRequests: Each request of a store (FromStoreId) for a product from another store (ToStoreId): Request is the
+-- quantity asked, Available the product's stock in the store asked (vw_xStoreStocks).
 -- rows read as ValbeVan.Data.StoreRequestView
 CREATE VIEW dbo.[vw_StoreRequests]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(0 AS float) AS [Available],
-       B.[FromStoreId] AS [FromStoreId],
-       B.[ProductId] AS [ProductId],
-       CAST(0 AS float) AS [Request],
-       B.[ToStoreId] AS [ToStoreId]
-FROM dbo.StoreRequests AS B;
+       ISNULL(X.[Quantity], CAST(0 AS float)) AS [Available],
+       ISNULL(B.[FromStoreId], 0) AS [FromStoreId],
+       ISNULL(B.[ProductId], 0) AS [ProductId],
+       ISNULL(B.[Quantity], CAST(0 AS float)) AS [Request],
+       ISNULL(B.[ToStoreId], 0) AS [ToStoreId]
+FROM dbo.StoreRequests AS B
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = B.ProductId AND X.StoreId = B.ToStoreId;
 GO
 
--- vw_StoreStocks_: Every product in every active store with its stock there (0 when none).
+-- vw_StoreStocks_: Every product in every active store with its stock there (0 when none), its last movement there
+-- (LastDate), its daily sales rate at this outlet (CachedProductStats.DailyRate, kept by the cloud sync for the
+-- outlet of AppConfig) and its tags (code, description and ProductTags' CustomTagItems).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StoreStocks_]
 AS
 SELECT P.ProductId, T.StoreId, T.OutletId, P.UniversalId, P.Code, P.Description, P.Unit, P.CategoryId,
        C.DepartmentId, D.Description AS Department, P.ManufacturerId, P.Cost AS CostPrice, P.Price,
        ISNULL(X.Quantity, 0) AS Quantity, P.AllowFractions, P.Active,
-       P.Code + ' ' + P.Description AS Tags,
+       P.Code + ' ' + P.Description + ISNULL((SELECT ' ' + TI.Description FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS Tags,
        LD.LastDate, -- the last stock movement of the product in the store
-       CAST(0 AS float) AS Rate -- no table holds a sales rate
+       ISNULL(CS.DailyRate, CAST(0 AS float)) AS Rate
 FROM dbo.Products AS P
 CROSS JOIN dbo.Stores AS T
 LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId
 OUTER APPLY (SELECT MAX(SL.EnteredOn) AS LastDate FROM dbo.Stocks AS SL WHERE SL.ProductId = P.ProductId AND SL.StoreId = T.StoreId) AS LD
 LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
+LEFT OUTER JOIN dbo.CachedProductStats AS CS ON CS.ProductUId = P.UniversalId AND CS.OutletId = (SELECT TOP(1) A.OutletId FROM dbo.AppConfig AS A)
 WHERE T.Active = 1;
 GO
 

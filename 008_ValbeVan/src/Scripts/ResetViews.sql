@@ -4191,24 +4191,32 @@ LEFT OUTER JOIN dbo.StockCountItems AS J1 ON J1.Id = B.ItemId
 LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId;
 GO
 
--- vw_StockItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StockItems: Every product with its stock over all stores (stock in less stock out), reorder levels, prices
+-- (Profit the price less the cost), category, department, manufacturer, first location (ProductLocations; 0 when
+-- none) and last stock movement (LastDate); StockItemId is the product's id.
 -- rows read as ValbeVan.Entities.StockItem
 CREATE VIEW dbo.[vw_StockItems]
 AS
-SELECT B.[StockItemId] AS [StockItemId],
-       B.[Category] AS [Category],
-       B.[Code] AS [Code],
-       B.[Department] AS [Department],
-       B.[Description] AS [Description],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[OrderQuantity] AS [OrderQuantity],
-       B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
-       B.[ReorderLevel] AS [ReorderLevel],
-       0 AS [ProductId],
-       0 AS [LocationId],
-       CAST(NULL AS datetime) AS [LastDate] -- StockItems hold no date
-FROM dbo.StockItems AS B;
+SELECT P.[ProductId] AS [StockItemId],
+       C.[Description] AS [Category],
+       P.[Code] AS [Code],
+       D.[Description] AS [Department],
+       P.[Description] AS [Description],
+       M.[Name] AS [Manufacturer],
+       P.[OrderQuantity] AS [OrderQuantity],
+       P.[Price] AS [Price],
+       ISNULL(SS.[Quantity], CAST(0 AS float)) AS [Quantity],
+       P.[ReorderLevel] AS [ReorderLevel],
+       P.[ProductId] AS [ProductId],
+       ISNULL((SELECT TOP(1) PL.LocationId FROM dbo.ProductLocations AS PL WHERE PL.ProductId = P.ProductId ORDER BY PL.ProductLocationId), 0) AS [LocationId],
+       SS.[LastDate] AS [LastDate],
+       P.[Cost] AS [CostPrice],
+       P.[Price] - P.[Cost] AS [Profit]
+FROM dbo.Products AS P
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Quantity, MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = P.ProductId) AS SS;
 GO
 
 -- vw_StockOutItems: The stock-out lines (types that are not stock-in types) with their FIFO cost (MarginCost; NULL

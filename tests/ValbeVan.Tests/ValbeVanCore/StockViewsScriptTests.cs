@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+using ValbeVan.Entities;
+using Xunit;
+
+namespace ValbeVan.Tests.ValbeVanCore
+{
+    public class StockViewsScriptTests
+    {
+        private class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
+        {
+            public readonly List<T> Items = new List<T>();
+            public override void Visit(TSqlFragment node) { if (node is T item) Items.Add(item); }
+        }
+
+        // The tables whose columns a view's output column is computed from (through the aliases of the view).
+        private static List<string> SourceTables(string view, string column)
+        {
+            var assembly = typeof(StoreDataContext).Assembly;
+            var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.resetviews.sql");
+            TSqlFragment script;
+            using (var reader = new StreamReader(assembly.GetManifestResourceStream(name)))
+                script = new TSql150Parser(true).Parse(reader, out _);
+            var views = new Collector<CreateViewStatement>();
+            script.Accept(views);
+            var statement = views.Items.Single(x => x.SchemaObjectName.BaseIdentifier.Value == view);
+            var tables = new Collector<NamedTableReference>();
+            statement.Accept(tables);
+            var aliases = tables.Items.Where(x => x.Alias != null).ToDictionary(x => x.Alias.Value, x => x.SchemaObject.BaseIdentifier.Value, StringComparer.OrdinalIgnoreCase);
+            var element = ((QuerySpecification)statement.SelectStatement.QueryExpression).SelectElements.OfType<SelectScalarExpression>()
+                .Single(x => x.ColumnName?.Value == column);
+            var columns = new Collector<ColumnReferenceExpression>();
+            element.Accept(columns);
+            return columns.Items.Where(x => x.MultiPartIdentifier?.Count >= 2)
+                .Select(x => aliases[x.MultiPartIdentifier.Identifiers[x.MultiPartIdentifier.Count - 2].Value]).Distinct().ToList();
+        }
+
+        [Theory]
+        [InlineData("vw_Stocks", "Description", "Products")]
+        [InlineData("vw_Stocks", "Type", "StockTypes")]
+        [InlineData("vw_Stocks", "Quantity", "Stocks")]
+        [InlineData("vw_OutletTransfers", "DestinationOutlet", "Outlets")]
+        [InlineData("vw_StockCountSessions", "StartDate", "StockCountSessions")]
+        public void StockViews_ComputeTheirColumnsFromTheTablesThatHoldThem(string view, string column, string table)
+        {
+            Assert.Contains(table, SourceTables(view, column));
+        }
+    }
+}

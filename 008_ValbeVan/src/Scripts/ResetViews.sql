@@ -4031,8 +4031,8 @@ GO
 -- vw_StockCountItems: Each product of a stock count session with the session (store, description, dates, state), the
 -- product (prices, category margin, brand, manufacturer, category, department), its last movement in the store
 -- (LastDate), its stock there now (CurrentStock, vw_xStoreStocks), the sum of its counts (CountedStock) and the stock
--- recorded with its latest count (LastCurrentStock, StockItemCounts), and its location in the store (the session's,
--- else the first of ProductLocations there). Validity is 0: no table holds a product validity.
+-- recorded with its latest count (LastCurrentStock, StockItemCounts), its location in the store (the session's, else
+-- the first of ProductLocations there) and Validity, the days since it last moved there (as vw_StoreStocks).
 -- rows read as ValbeVan.Data.StockCountItemView
 CREATE VIEW dbo.[vw_StockCountItems]
 AS
@@ -4067,7 +4067,7 @@ SELECT B.[Id] AS [Id],
        J5.[UniversalId] AS [DepartmentUId],
        J5.[Description] AS [Department],
        LD.[LastDate] AS [LastDate],
-       0 AS [Validity], -- no table holds a product validity
+       ISNULL(DATEDIFF(DAY, LD.[LastDate], GETDATE()), 0) AS [Validity],
        ISNULL(J1.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
        CAST(J1.[ValbeVanId] AS varchar(250)) AS [ValbeVanId],
        ISNULL(J1.[Active], CAST(0 AS bit)) AS [Active],
@@ -4389,13 +4389,13 @@ SELECT W.[WholeSaleId] AS [WholesaleItemId],
        P.[Cost] AS [CostPrice],
        ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
        P.[Description] AS [Description],
-       CAST(0 AS bit) AS [IsSelected],
+       CAST(0 AS bit) AS [IsSelected], -- the screen's selection, held by no table
        P.[ManufacturerId] AS [ManufacturerId],
        W.[Description] AS [Name],
        ISNULL(W.[Price], CAST(0 AS money)) AS [Price],
        P.[ProductId] AS [ProductId],
        CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
-       0 AS [StockId],
+       0 AS [StockId], -- a unit offered for sale has no stock line yet
        T.[StoreId] AS [StoreId],
        P.[Code] + ' ' + P.[Description] + ' ' + ISNULL(W.[Description], '') + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
               INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId

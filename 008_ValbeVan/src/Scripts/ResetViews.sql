@@ -1943,8 +1943,8 @@ GO
 
 -- vw_OutletTransfers: Each outlet transfer with its originating and destination outlets (Outlets), its status named as
 -- ValbeVan.Common.Enums.TransferStatus (no table holds the names), its amount (the items' quantity at their price) and
--- its universal id, the transfer no both outlets know it by. The receiving outlet writes its user into Username, so
--- ReceivedBy is the Username of a received transfer; no table keeps when it was received.
+-- its universal id, the transfer no both outlets know it by; ReceivedBy and ReceivedOn are as the transfer sync
+-- writes them.
 -- rows read as OutletTransferView
 CREATE VIEW dbo.[vw_OutletTransfers]
 AS
@@ -1969,8 +1969,8 @@ SELECT ISNULL(B.[Date], CAST(0 AS datetime)) AS [Date],
        ISNULL((SELECT CAST(SUM(ABS(S.StockIn - S.StockOut) * S.Price) AS money) FROM dbo.OutletTransferItems AS I
                INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId WHERE I.TransferId = B.TransferId), CAST(0 AS money)) AS [Amount],
        B.[JournalId] AS [JournalId],
-       CASE WHEN B.[StatusId] = 3 THEN B.[Username] END AS [ReceivedBy],
-       CAST(NULL AS datetime) AS [ReceivedOn] -- no table keeps the receiving date
+       B.[ReceivedBy] AS [ReceivedBy],
+       B.[ReceivedOn] AS [ReceivedOn]
 FROM dbo.OutletTransfers AS B
 LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OriginatingId
 LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = B.DestinationId;
@@ -2400,8 +2400,8 @@ SELECT J3.[Code] AS [Code],
        J13.[Description] AS [DestinationOutlet],
        ISNULL(J6.[StatusId], 0) AS [StatusId],
        J6.[Username] AS [Username],
-       CASE WHEN J6.[StatusId] = 3 THEN J6.[Username] END AS [ReceivedBy],
-       CAST(NULL AS datetime) AS [ReceivedOn], -- no table keeps the receiving date
+       J6.[ReceivedBy] AS [ReceivedBy],
+       J6.[ReceivedOn] AS [ReceivedOn],
        J6.[TransferNo] + ' ' + J3.[Code] + ' ' + J3.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
               INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = J1.ProductId
               FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],

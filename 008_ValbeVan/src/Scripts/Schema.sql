@@ -1766,6 +1766,9 @@ CREATE TABLE [dbo].[OutletTransfers] (
     [Total] MONEY NULL CONSTRAINT [DF_OutletTransfers_Total] DEFAULT (0),
     [TransferNo] NVARCHAR(MAX) NULL,
     [Username] NVARCHAR(MAX) NULL,
+    -- The transfer sync (002 TransferSyncService) writes who received a transfer and when.
+    [ReceivedBy] NVARCHAR(MAX) NULL,
+    [ReceivedOn] DATETIME NULL,
     CONSTRAINT [PK_OutletTransfers] PRIMARY KEY ([TransferId])
 )
 GO

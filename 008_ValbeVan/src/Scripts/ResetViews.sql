@@ -2624,7 +2624,8 @@ FROM dbo.SalesSummaries AS B;
 GO
 
 -- vw_ClosingStocks: Stock of each product over all stores at the closing date (stock lines entered up to the end of the day that
--- dbo.UpdateClosingDate keeps in AppConfig), valued at the product's cost (StockValue) and price (ProjectedValue).
+-- dbo.UpdateClosingDate keeps in AppConfig), at its cost then (the price of its last supply line up to that day, else
+-- the product's cost; StockValue) and its price (ProjectedValue).
 -- rows read as ClosingStock
 CREATE VIEW dbo.[vw_ClosingStocks]
 AS
@@ -2639,20 +2640,21 @@ SELECT P.ProductId AS ProductId,
        P.ManufacturerId AS ManufacturerId,
        M.Name AS Manufacturer,
        X.Quantity AS Quantity,
-       P.Cost AS Cost,
+       ISNULL(LC.Cost, P.Cost) AS Cost,
        P.Price AS CurrentPrice,
-       CAST(X.Quantity * P.Cost AS money) AS StockValue,
+       CAST(X.Quantity * ISNULL(LC.Cost, P.Cost) AS money) AS StockValue,
        CAST(X.Quantity * P.Price AS money) AS ProjectedValue,
-       CAST(X.Quantity * (P.Price - P.Cost) AS money) AS EstimatedProfit
-FROM (SELECT S.ProductId, SUM(S.StockIn - S.StockOut) AS Quantity
-      FROM dbo.Stocks AS S
-      CROSS JOIN (SELECT TOP(1) DailyTaskLastDate FROM dbo.AppConfig) AS A
-      WHERE S.EnteredOn < DATEADD(DAY, 1, CAST(A.DailyTaskLastDate AS date))
-      GROUP BY S.ProductId) AS X
+       CAST(X.Quantity * (P.Price - ISNULL(LC.Cost, P.Cost)) AS money) AS EstimatedProfit
+FROM (SELECT TOP(1) DATEADD(DAY, 1, CAST(DailyTaskLastDate AS date)) AS Cutoff FROM dbo.AppConfig) AS A
+CROSS APPLY (SELECT S.ProductId, SUM(S.StockIn - S.StockOut) AS Quantity
+             FROM dbo.Stocks AS S WHERE S.EnteredOn < A.Cutoff
+             GROUP BY S.ProductId) AS X
 INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
 LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
-LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId;
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+OUTER APPLY (SELECT TOP(1) SP.Price AS Cost FROM dbo.Stocks AS SP
+             WHERE SP.ProductId = P.ProductId AND SP.TypeId = 0 AND SP.EnteredOn < A.Cutoff ORDER BY SP.EnteredOn DESC) AS LC;
 GO
 
 -- vw_UserGroups: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from UserGroups and the tables its ...Id columns name; the rest are constants.
@@ -4240,7 +4242,8 @@ SELECT TypeId, Description FROM dbo.StockTypes WHERE TypeId NOT IN (SELECT TypeI
 GO
 
 -- vw_StoreClosingStocks: Stock of each product in each store at the closing date (stock lines entered up to the end of the day that
--- dbo.UpdateClosingDate keeps in AppConfig), valued at the product's cost (StockValue) and price (ProjectedValue).
+-- dbo.UpdateClosingDate keeps in AppConfig), at its cost then (the price of its last supply line up to that day, else
+-- the product's cost; StockValue) and its price (ProjectedValue).
 -- rows read as ClosingStock
 CREATE VIEW dbo.[vw_StoreClosingStocks]
 AS
@@ -4257,21 +4260,22 @@ SELECT P.ProductId AS ProductId,
        P.ManufacturerId AS ManufacturerId,
        M.Name AS Manufacturer,
        X.Quantity AS Quantity,
-       P.Cost AS Cost,
+       ISNULL(LC.Cost, P.Cost) AS Cost,
        P.Price AS CurrentPrice,
-       CAST(X.Quantity * P.Cost AS money) AS StockValue,
+       CAST(X.Quantity * ISNULL(LC.Cost, P.Cost) AS money) AS StockValue,
        CAST(X.Quantity * P.Price AS money) AS ProjectedValue,
-       CAST(X.Quantity * (P.Price - P.Cost) AS money) AS EstimatedProfit
-FROM (SELECT S.ProductId, S.StoreId, SUM(S.StockIn - S.StockOut) AS Quantity
-      FROM dbo.Stocks AS S
-      CROSS JOIN (SELECT TOP(1) DailyTaskLastDate FROM dbo.AppConfig) AS A
-      WHERE S.EnteredOn < DATEADD(DAY, 1, CAST(A.DailyTaskLastDate AS date))
-      GROUP BY S.ProductId, S.StoreId) AS X
+       CAST(X.Quantity * (P.Price - ISNULL(LC.Cost, P.Cost)) AS money) AS EstimatedProfit
+FROM (SELECT TOP(1) DATEADD(DAY, 1, CAST(DailyTaskLastDate AS date)) AS Cutoff FROM dbo.AppConfig) AS A
+CROSS APPLY (SELECT S.ProductId, S.StoreId, SUM(S.StockIn - S.StockOut) AS Quantity
+             FROM dbo.Stocks AS S WHERE S.EnteredOn < A.Cutoff
+             GROUP BY S.ProductId, S.StoreId) AS X
 INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
 LEFT OUTER JOIN dbo.Stores AS T ON T.StoreId = X.StoreId
 LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
-LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId;
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+OUTER APPLY (SELECT TOP(1) SP.Price AS Cost FROM dbo.Stocks AS SP
+             WHERE SP.ProductId = P.ProductId AND SP.TypeId = 0 AND SP.EnteredOn < A.Cutoff ORDER BY SP.EnteredOn DESC) AS LC;
 GO
 
 -- vw_StoreRequests: Each request of a store (FromStoreId) for a product from another store (ToStoreId): Request is the

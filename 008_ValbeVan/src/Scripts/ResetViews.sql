@@ -1030,22 +1030,28 @@ OUTER APPLY (SELECT SUM(L.[Credit]) AS [TotalCredit], SUM(L.[Debit]) AS [TotalDe
              WHERE J.TransactorId = B.TransactorId AND L.AccountId = 2) AS X;
 GO
 
--- vw_Supplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from RPTTransactions and the tables its ...Id columns name; the rest are constants.
+-- vw_Supplies: Each supply (journals of type ProductPurchase, 0) with its supplier, staff (the staff's transactor),
+-- the store its lines went into and its amount (the lines' quantity at their price less discount).
 -- rows read as SupplyView
 CREATE VIEW dbo.[vw_Supplies]
 AS
-SELECT B.[Amount] AS [Amount],
+SELECT ISNULL(X.[Amount], CAST(0 AS money)) AS [Amount],
        B.[EnteredOn] AS [EnteredOn],
        B.[JournalId] AS [JournalId],
        B.[ReceiptNo] AS [ReceiptNo],
        B.[Remarks] AS [Remarks],
-       B.[Staff] AS [Staff],
-       B.[Transactor] AS [Transactor],
+       J2.[FullName] AS [Staff],
+       J1.[FullName] AS [Transactor],
        B.[StaffId] AS [StaffId],
        B.[TransactorId] AS [TransactorId],
        B.[PointOfSaleId] AS [PointOfSaleId],
-       CAST(NULL AS int) AS [StoreId] -- RPTTransactions hold no store
-FROM dbo.RPTTransactions AS B;
+       X.[StoreId] AS [StoreId]
+FROM dbo.Journals AS B
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.StaffId
+OUTER APPLY (SELECT CAST(SUM(S.StockIn * S.Price * (1 - S.PercentDiscount / 100)) AS money) AS Amount, MIN(S.StoreId) AS StoreId
+             FROM dbo.Stocks AS S WHERE S.JournalId = B.JournalId) AS X
+WHERE B.TypeId = 0;
 GO
 
 -- vw_Expenses: the expense lines with their item (AccountItems), journal, transactor and staff (Journals.StaffId is the
@@ -1153,40 +1159,50 @@ INNER JOIN dbo.Products AS J2 ON J2.ProductId = B.ProductId
 WHERE B.[TypeId] = 4;
 GO
 
--- vw_ProductSupplies: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_ProductSupplies: The supplied lines (stock lines of type Supply, 0) with their supply journal (receipt no,
+-- supplier, staff, till), store and product (description, category, manufacturer); Gross is the quantity at the
+-- line's price, Discount its percent discount of it, Net the rest.
 -- rows read as ProductSupply
 CREATE VIEW dbo.[vw_ProductSupplies]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
+SELECT J4.[Description] AS [Category],
+       J3.[Description] AS [Description],
+       CAST(B.[StockIn] * B.[Price] * B.[PercentDiscount] / 100 AS money) AS [Discount],
        B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[Net] AS [Net],
+       CAST(B.[StockIn] * B.[Price] AS money) AS [Gross],
+       J5.[Name] AS [Manufacturer],
+       CAST(B.[StockIn] * B.[Price] * (1 - B.[PercentDiscount] / 100) AS money) AS [Net],
        B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[Staff] AS [Staff],
-       0 AS [StockId],
+       B.[StockIn] AS [Quantity],
+       J1.[ReceiptNo] AS [ReceiptNo],
+       J6.[FullName] AS [Staff],
+       B.[StockId] AS [StockId],
        J2.[FullName] AS [Transactor],
        J1.[StaffId] AS [StaffId],
        J1.[TransactorId] AS [TransactorId],
        J1.[PointOfSaleId] AS [PointOfSaleId],
-       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
-       CAST(NULL AS int) AS [ProductId] -- Presales hold no product id
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId;
+       B.[StoreId] AS [StoreId],
+       B.[ProductId] AS [ProductId]
+FROM dbo.Stocks AS B
+INNER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.TransactorId
+LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Categories AS J4 ON J4.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Transactors AS J6 ON J6.TransactorId = J1.StaffId
+WHERE B.TypeId = 0;
 GO
 
--- vw_StockAdjustments: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockAdjustments and the tables its ...Id columns name; the rest are constants.
+-- vw_StockAdjustments: Each stock adjustment with its stock line (store, outlet, product, quantities, cost as Price,
+-- Value the quantity gained less lost at it, date, staff), its adjustment type (StockAdjustmentTypes) and stock type
+-- (StockTypes), and the product's current location in the store (ProductLocations). No table names location groups
+-- or keeps the location at the time of the adjustment, so those columns are NULL.
 -- rows read as StockAdjustmentView
 CREATE VIEW dbo.[vw_StockAdjustments]
 AS
-SELECT B.[StockId] AS [StockId],
-       B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+SELECT ISNULL(B.[StockId], 0) AS [StockId],
+       ISNULL(B.[TypeId], 0) AS [TypeId],
+       J6.[Description] AS [Type],
        ISNULL(J1.[StoreId], 0) AS [StoreId],
        J2.[Name] AS [Store],
        ISNULL(J1.[ProductId], 0) AS [ProductId],
@@ -1194,88 +1210,111 @@ SELECT B.[StockId] AS [StockId],
        J3.[Code] AS [Code],
        J3.[Description] AS [Description],
        ISNULL(J3.[ManufacturerId], 0) AS [ManufacturerId],
-       CAST('' AS varchar(250)) AS [ManufacturerUId],
-       CAST('' AS varchar(250)) AS [Manufacturer],
+       J7.[UniversalId] AS [ManufacturerUId],
+       J7.[Name] AS [Manufacturer],
        ISNULL(J3.[CategoryId], 0) AS [CategoryId],
-       CAST('' AS varchar(250)) AS [CategoryUId],
-       CAST('' AS varchar(250)) AS [Category],
-       0 AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [DepartmentUId],
-       CAST('' AS varchar(250)) AS [Department],
+       J8.[UniversalId] AS [CategoryUId],
+       J8.[Description] AS [Category],
+       ISNULL(J8.[DepartmentId], 0) AS [DepartmentId],
+       J9.[UniversalId] AS [DepartmentUId],
+       J9.[Description] AS [Department],
        ISNULL(J1.[StockIn], CAST(0 AS float)) AS [StockIn],
        ISNULL(J1.[StockOut], CAST(0 AS float)) AS [StockOut],
-       CAST(0 AS money) AS [Price],
-       CAST(0 AS money) AS [Value],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
+       ISNULL(CAST((J1.[StockIn] - J1.[StockOut]) * J1.[Price] AS money), CAST(0 AS money)) AS [Value],
        B.[Remarks] AS [Remarks],
-       0 AS [StockTypeId],
-       CAST('' AS varchar(250)) AS [StockType],
+       ISNULL(J1.[TypeId], 0) AS [StockTypeId],
+       CAST(J10.[Description] AS varchar(50)) AS [StockType],
        ISNULL(J1.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [Staff],
-       ISNULL(J5.[Date], CAST(0 AS datetime)) AS [Date],
-       CAST('' AS varchar(250)) AS [UniqueKey],
+       J11.[FullName] AS [Staff],
+       ISNULL(J1.[EnteredOn], CAST(0 AS datetime)) AS [Date],
+       B.[UniqueKey] AS [UniqueKey],
        J2.[OutletId] AS [OutletId],
-       CAST('' AS varchar(250)) AS [Outlet],
+       J12.[Description] AS [Outlet],
        J3.[Unit] AS [Unit],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       J5.[EnteredBy] AS [EnteredBy],
-       CAST(NULL AS int) AS [CurrentLocationId],
-       CAST('' AS varchar(250)) AS [CurrentLocation],
-       CAST(NULL AS int) AS [CurrentLocationGroupId],
-       CAST('' AS varchar(250)) AS [CurrentLocationGroup],
-       CAST(NULL AS int) AS [SnapLocationId],
-       CAST('' AS varchar(250)) AS [SnapLocation],
+       J11.[UniversalId] AS [StaffUId],
+       J1.[EnteredBy] AS [EnteredBy],
+       LOC.[LocationId] AS [CurrentLocationId],
+       LOC.[Description] AS [CurrentLocation],
+       LOC.[LocationGroupId] AS [CurrentLocationGroupId],
+       CAST(NULL AS varchar(250)) AS [CurrentLocationGroup], -- no table names location groups
+       CAST(NULL AS int) AS [SnapLocationId], -- no table keeps the location at the time of the adjustment
+       CAST(NULL AS varchar(250)) AS [SnapLocation],
        CAST(NULL AS int) AS [SnapLocationGroupId],
-       CAST('' AS varchar(250)) AS [SnapLocationGroup]
+       CAST(NULL AS varchar(250)) AS [SnapLocationGroup]
 FROM dbo.StockAdjustments AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = J1.StoreId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = J1.ProductId
-LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId;
+LEFT OUTER JOIN dbo.StockAdjustmentTypes AS J6 ON J6.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Manufacturers AS J7 ON J7.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Categories AS J8 ON J8.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J9 ON J9.DepartmentId = J8.DepartmentId
+LEFT OUTER JOIN dbo.StockTypes AS J10 ON J10.TypeId = J1.TypeId
+LEFT OUTER JOIN dbo.Transactors AS J11 ON J11.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J2.OutletId
+OUTER APPLY (SELECT TOP(1) L.LocationId, L.Description, L.LocationGroupId FROM dbo.ProductLocations AS PL
+             INNER JOIN dbo.Locations AS L ON L.LocationId = PL.LocationId
+             WHERE PL.ProductId = J1.ProductId AND L.StoreId = J1.StoreId ORDER BY PL.ProductLocationId) AS LOC;
 GO
 
--- vw_Wholesales: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Presales and the tables its ...Id columns name; the rest are constants.
+-- vw_Wholesales: Stock lines sold in a wholesale unit (StockWholeSales) with their journal (receipt no, customer, staff,
+-- till), store, product and the unit's description; amounts as vw_Sales: quantity (out less in) at the line's price
+-- less discount, cost the line's margin cost or else the product's cost.
 -- rows read as Wholesale
 CREATE VIEW dbo.[vw_Wholesales]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Description] AS [Description],
-       B.[Discount] AS [Discount],
-       B.[EnteredOn] AS [EnteredOn],
-       B.[Gross] AS [Gross],
-       B.[JournalId] AS [JournalId],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[MarkUp] AS [MarkUp],
-       B.[Net] AS [Net],
-       B.[Price] AS [Price],
-       B.[Profit] AS [Profit],
-       B.[Quantity] AS [Quantity],
-       B.[ReceiptNo] AS [ReceiptNo],
-       B.[TotalCost] AS [TotalCost],
+SELECT J4.[Description] AS [Category],
+       ISNULL(W.[Description], J3.[Description]) AS [Description],
+       CAST((S.StockOut - S.StockIn) * S.Price * S.PercentDiscount / 100 AS money) AS [Discount],
+       S.[EnteredOn] AS [EnteredOn],
+       CAST((S.StockOut - S.StockIn) * S.Price AS money) AS [Gross],
+       ISNULL(S.[JournalId], 0) AS [JournalId],
+       J5.[Name] AS [Manufacturer],
+       CAST(CASE WHEN ISNULL(S.MarginCost, J3.Cost) = 0 THEN 0 ELSE (S.Price - ISNULL(S.MarginCost, J3.Cost)) * 100 / ISNULL(S.MarginCost, J3.Cost) END AS money) AS [MarkUp],
+       CAST((S.StockOut - S.StockIn) * S.Price * (1 - S.PercentDiscount / 100) AS money) AS [Net],
+       S.[Price] AS [Price],
+       CAST((S.StockOut - S.StockIn) * (S.Price * (1 - S.PercentDiscount / 100) - ISNULL(S.MarginCost, J3.Cost)) AS money) AS [Profit],
+       S.StockOut - S.StockIn AS [Quantity],
+       J1.[ReceiptNo] AS [ReceiptNo],
+       CAST((S.StockOut - S.StockIn) * ISNULL(S.MarginCost, J3.Cost) AS money) AS [TotalCost],
        J1.[StaffId] AS [StaffId],
        J1.[TransactorId] AS [TransactorId],
        J1.[PointOfSaleId] AS [PointOfSaleId],
-       J1.[TypeId] AS [TypeId],
-       CAST(NULL AS int) AS [StoreId], -- Presales and Journals hold no store
-       CAST(NULL AS int) AS [ItemId], -- Presales hold no product id
-       CAST(NULL AS int) AS [WholeSaleId] -- Presales hold no wholesale id
-FROM dbo.Presales AS B
-LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId;
+       S.[TypeId] AS [TypeId],
+       S.[StoreId] AS [StoreId],
+       S.[ProductId] AS [ItemId],
+       W.[WholeSaleId] AS [WholeSaleId]
+FROM dbo.StockWholeSales AS W
+INNER JOIN dbo.Stocks AS S ON S.StockId = W.StockId
+LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
+LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS J4 ON J4.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId;
 GO
 
--- vw_Movements: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Movements and the tables its ...Id columns name; the rest are constants.
+-- vw_Movements: Each movement between stores with its stores' names, who received it, the staff who moved it (the
+-- staff of its stock-out lines, by the staff's transactor) and its value (the stock-out lines' quantity at their
+-- price). MoveId is the movement's key (MovementId): no writer sets Movements.MoveId.
 -- rows read as MovementView
 CREATE VIEW dbo.[vw_Movements]
 AS
-SELECT B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [FromStore],
-       B.[MoveId] AS [MoveId],
+SELECT ISNULL(B.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
+       J1.[Name] AS [FromStore],
+       B.[MovementId] AS [MoveId],
        B.[MovementNo] AS [MovementNo],
-       CAST('' AS varchar(250)) AS [Received],
-       CAST('' AS varchar(250)) AS [Staff],
-       CAST('' AS varchar(250)) AS [ToStore],
-       CAST(0 AS money) AS [TotalValue],
-       CAST(NULL AS int) AS [StaffId] -- Movements hold no staff
-FROM dbo.Movements AS B;
+       B.[ReceivedBy] AS [Received],
+       J3.[FullName] AS [Staff],
+       J2.[Name] AS [ToStore],
+       ISNULL(X.[TotalValue], CAST(0 AS money)) AS [TotalValue],
+       X.[StaffId] AS [StaffId]
+FROM dbo.Movements AS B
+LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.FromStoreId
+LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = B.ToStoreId
+OUTER APPLY (SELECT CAST(SUM(S.StockOut * S.Price) AS money) AS TotalValue, MIN(S.StaffId) AS StaffId
+             FROM dbo.MovementItems AS I INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId
+             WHERE I.MovementId = B.MovementId AND S.StockOut > 0) AS X
+LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = X.StaffId;
 GO
 
 -- vw_Refunds: the refund requests: the sale they refund (the journal of their items' stock rows: receipt, transactor,
@@ -1446,13 +1485,17 @@ INNER JOIN dbo.Customers AS C ON C.TransactorId = K.CustomerId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId;
 GO
 
--- vw_InventoryUnits: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_InventoryUnits: Each stock line with the text a receipt prints for its quantity (Stock): in wholesale units
+-- (StockWholeSales: quantity over the unit's size, and the unit's description) when sold so, else the quantity in the
+-- product's unit.
 -- rows read as InventoryUnit
 CREATE VIEW dbo.[vw_InventoryUnits]
 AS
 SELECT B.[StockId] AS [StockId],
        B.[JournalId] AS [JournalId],
-       CAST(0 AS float) AS [Stock],
+       CASE WHEN W.[StockWholeSaleId] IS NOT NULL AND W.[Quantity] > 0
+            THEN CONCAT(CONVERT(varchar(30), ABS(B.[StockIn] - B.[StockOut]) / W.[Quantity]), ' ', W.[Description])
+            ELSE CONCAT(CONVERT(varchar(30), ABS(B.[StockIn] - B.[StockOut])), ' ', J1.[Unit]) END AS [Stock],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
        B.[ProductId] AS [ProductId],
@@ -1465,33 +1508,42 @@ SELECT B.[StockId] AS [StockId],
        B.[EnteredOn] AS [EnteredOn],
        B.[MarginCost] AS [MarginCost],
        B.[Complete] AS [Complete]
-FROM dbo.Stocks AS B;
+FROM dbo.Stocks AS B
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.StockWholeSales AS W ON W.StockId = B.StockId;
 GO
 
--- vw_StoreItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreItems: Every product in every store with its stock there (stock in less stock out, whole units as the
+-- StoreItem mapping reads it), its stock in every store (TotalStocks), prices, reorder levels, category, department
+-- and tags (code, description and the product's ProductTags' CustomTagItems).
 -- rows read as StoreItem
 CREATE VIEW dbo.[vw_StoreItems]
 AS
 SELECT J1.[Description] AS [Category],
-       B.[Code] AS [Code],
-       B.[CostPrice] AS [CostPrice],
+       P.[Code] AS [Code],
+       P.[Cost] AS [CostPrice],
        J2.[Description] AS [Department],
-       B.[DepartmentId] AS [DepartmentId],
-       B.[Description] AS [Description],
-       ISNULL(J4.[OrderQuantity], 0) AS [OrderQuantity],
-       B.[Price] AS [Price],
-       B.[ProductId] AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       ISNULL(J4.[ReorderLevel], 0) AS [ReorderLevel],
-       B.[StoreId] AS [StoreId],
-       B.[Tags] AS [Tags],
-       B.[Taxable] AS [Taxable],
-       0 AS [Type],
-       B.[Watched] AS [Watched]
-FROM dbo.WholesaleItems AS B
-LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = B.CategoryId
+       ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
+       P.[Description] AS [Description],
+       P.[OrderQuantity] AS [OrderQuantity],
+       P.[Price] AS [Price],
+       P.[ProductId] AS [ProductId],
+       CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
+       P.[ReorderLevel] AS [ReorderLevel],
+       T.[StoreId] AS [StoreId],
+       P.[Code] + ' ' + P.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
+       P.[Taxable] AS [Taxable],
+       0 AS [Type], -- CartItemType.Products
+       P.[Watched] AS [Watched],
+       ISNULL(TS.[TotalStocks], CAST(0 AS float)) AS [TotalStocks]
+FROM dbo.Products AS P
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.Categories AS J1 ON J1.CategoryId = P.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J2 ON J2.DepartmentId = J1.DepartmentId
-LEFT OUTER JOIN dbo.Products AS J4 ON J4.ProductId = B.ProductId;
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Quantity FROM dbo.Stocks AS S WHERE S.ProductId = P.ProductId AND S.StoreId = T.StoreId) AS X
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS;
 GO
 
 -- vw_OutletStocks: The stock of each outlet (OutletStocks, whose ProductId holds the product's universal id, as
@@ -1561,7 +1613,7 @@ LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.JournalPayments AS P ON P.Id = B.JournalId;
 GO
 
--- vw_MovementItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from MovementItems and the tables its ...Id columns name; the rest are constants.
+-- vw_MovementItems: The stock lines of each movement between stores with the movement's no and the line's product.
 -- rows read as MovementItemView
 CREATE VIEW dbo.[vw_MovementItems]
 AS
@@ -1575,25 +1627,40 @@ LEFT OUTER JOIN dbo.Movements AS J1 ON J1.MovementId = B.MovementId
 LEFT OUTER JOIN dbo.Stocks AS J2 ON J2.StockId = B.StockId;
 GO
 
--- vw_StockHistoryItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_StockHistoryItems: Every stock line with its store, product (code, description, cost and selling price), stock
+-- type name (StockTypes), staff name (the staff's transactor) and its journal's receipt no (StockNo) and remarks.
 -- rows read as StockHistoryItem
 CREATE VIEW dbo.[vw_StockHistoryItems]
 AS
 SELECT B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
+       J1.[Name] AS [Store],
+       J2.[Code] AS [Code],
+       J2.[Description] AS [Description],
+       J2.[Cost] AS [CostPrice],
+       J2.[Price] AS [SellingPrice],
        B.[EnteredOn] AS [EnteredOn],
        B.[StockIn] AS [StockIn],
        B.[StockOut] AS [StockOut],
        B.[StockId] AS [StockId],
        B.[TypeId] AS [TypeId],
+       CAST(J3.[Description] AS varchar(50)) AS [Type],
        B.[Price] AS [Price],
        B.[PercentDiscount] AS [PercentDiscount],
        B.[StaffId] AS [StaffId],
+       J4.[FullName] AS [Staff],
        B.[JournalId] AS [JournalId],
+       J5.[ReceiptNo] AS [StockNo],
+       J5.[Remarks] AS [Remarks],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
        B.[Complete] AS [Complete]
-FROM dbo.Stocks AS B;
+FROM dbo.Stocks AS B
+LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
+LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.StockTypes AS J3 ON J3.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = B.JournalId;
 GO
 
 -- vw_TransactorLedgers: Ledger lines of each transactor on Receivables and Payables (accounts 2 and 3).
@@ -1697,15 +1764,21 @@ WHERE L.AccountId = 1 OR A.TypeId IN (1, 2)
 GROUP BY CAST(J.[Date] AS date), L.[AccountId];
 GO
 
--- vw_PackedItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from InvoiceItems and the tables its ...Id columns name; the rest are constants.
+-- vw_PackedItems: Each product's quantity on packed invoices (Invoices.Packed): Quantity as invoiced, StockValue in
+-- stock units (a wholesale line's quantity times its unit's size, WholeSales.Quantity), Threashold the largest unit
+-- size it was packed in (1 for single units).
 -- rows read as PackedItem
 CREATE VIEW dbo.[vw_PackedItems]
 AS
 SELECT B.[ProductId] AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS float) AS [Threashold],
-       B.[StockValue] AS [StockValue]
-FROM dbo.InvoiceItems AS B;
+       SUM(ISNULL(B.[Quantity], 0)) AS [Quantity],
+       MAX(CASE WHEN B.[IsWholeSale] = 1 THEN ISNULL(J2.[Quantity], 1) ELSE 1 END) AS [Threashold],
+       SUM(ISNULL(B.[Quantity], 0) * CASE WHEN B.[IsWholeSale] = 1 THEN ISNULL(J2.[Quantity], 1) ELSE 1 END) AS [StockValue]
+FROM dbo.InvoiceItems AS B
+INNER JOIN dbo.Invoices AS J1 ON J1.InvoiceId = B.InvoiceId
+LEFT OUTER JOIN dbo.WholeSales AS J2 ON J2.WholeSaleId = B.WholeSaleId
+WHERE J1.Packed = 1
+GROUP BY B.[ProductId];
 GO
 
 -- vw_xStoreStocks: Stock of each product in each store: stock in less stock out.
@@ -1719,7 +1792,10 @@ GROUP BY S.ProductId, S.StoreId, T.OutletId, T.Active;
 GO
 
 -- vw_StoreStocks: Stock of each product in each store (stock in less stock out) and its value at cost; TotalStocks is the
--- product's stock in every store. Margin is the category's (as vw_Products), Profit the price less the cost.
+-- product's stock in every store. Margin is the category's (as vw_Products), Profit the price less the cost. Validity
+-- is the days since the product last moved in the store; LastSupplier the supplier of its last supply (journals of
+-- its Supply lines); QtyInOrder what its pending orders (OrderStatus.Pending) ask; Tags its code, description and
+-- tags (ProductTags' CustomTagItems).
 -- rows read as StoreStock
 CREATE VIEW dbo.[vw_StoreStocks]
 AS
@@ -1727,11 +1803,13 @@ SELECT X.StoreId, T.Name AS Store, P.ProductId, P.CategoryId, C.DepartmentId, P.
        P.Price, X.Quantity, CAST(X.Quantity * P.Cost AS money) AS StockValue,
        P.Unit, D.Description AS Department, P.BrandId, BR.Description AS Brand, P.Cost AS CostPrice, P.Markup,
        ISNULL(C.Margin, CAST(0 AS money)) AS Margin, P.Price - P.Cost AS Profit,
-       0 AS Validity, -- no table holds a validity
+       ISNULL(DATEDIFF(DAY, LD.LastDate, GETDATE()), 0) AS Validity,
        TS.TotalStocks, P.ReorderLevel AS TotalReorderQty, P.OrderQuantity AS TotalOrderQty,
-       0 AS LastSupplierId, CAST('' AS varchar(250)) AS LastSupplier, -- no table names the last supplier
-       P.Code + ' ' + P.Description AS Tags, P.UniversalId,
-       CAST(0 AS float) AS QtyInOrder, -- no table holds quantities on order
+       ISNULL(LS.TransactorId, 0) AS LastSupplierId, LS.FullName AS LastSupplier,
+       P.Code + ' ' + P.Description + ISNULL((SELECT ' ' + TI.Description FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS Tags, P.UniversalId,
+       ISNULL(QO.QtyInOrder, CAST(0 AS float)) AS QtyInOrder,
        ISNULL(T.IsControlled, CAST(0 AS bit)) AS IsControlled
 FROM dbo.vw_xStoreStocks AS X
 INNER JOIN dbo.Products AS P ON X.ProductId = P.ProductId
@@ -1740,7 +1818,15 @@ LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
 LEFT OUTER JOIN dbo.Brands AS BR ON P.BrandId = BR.Id
 LEFT OUTER JOIN dbo.Manufacturers AS M ON P.ManufacturerId = M.ManufacturerId
-OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS;
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS
+OUTER APPLY (SELECT MAX(SL.EnteredOn) AS LastDate FROM dbo.Stocks AS SL WHERE SL.ProductId = P.ProductId AND SL.StoreId = X.StoreId) AS LD
+OUTER APPLY (SELECT TOP(1) SJ.TransactorId, ST.FullName FROM dbo.Stocks AS SS
+             INNER JOIN dbo.Journals AS SJ ON SJ.JournalId = SS.JournalId
+             LEFT OUTER JOIN dbo.Transactors AS ST ON ST.TransactorId = SJ.TransactorId
+             WHERE SS.ProductId = P.ProductId AND SS.TypeId = 0 ORDER BY SS.StockId DESC) AS LS
+OUTER APPLY (SELECT SUM(OI.Quantity) AS QtyInOrder FROM dbo.OrderItems AS OI
+             INNER JOIN dbo.Orders AS O ON O.OrderId = OI.OrderId
+             WHERE OI.ProductId = P.ProductId AND O.StatusId = 0) AS QO;
 GO
 
 -- vw_ProductFormulas: Each formula (ProductFormulas, whose Id is the product's) with its product's columns; CostPrice
@@ -1847,42 +1933,62 @@ LEFT OUTER JOIN dbo.PayrollStaffs AS PS ON PS.StaffId = W.StaffId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = W.StaffId;
 GO
 
--- vw_Stocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_Stocks: Every stock line (Stocks) with its store, product (code, description, unit, manufacturer, category,
+-- department, prices, category margin), stock type name (StockTypes), staff name (the staff's transactor) and
+-- product tags (ProductTags' CustomTagItems); Quantity is stock in less stock out, Cost the line's margin cost
+-- or else the product's cost, StockTotal Quantity at Cost.
 -- rows read as StockView
 CREATE VIEW dbo.[vw_Stocks]
 AS
 SELECT B.[StockId] AS [StockId],
        B.[StoreId] AS [StoreId],
+       J1.[Name] AS [Store],
        B.[ProductId] AS [ProductId],
        J3.[UniversalId] AS [ProductUId],
        J3.[Code] AS [Code],
-       J2.[Description] AS [Description],
+       J3.[Description] AS [Description],
        J3.[Unit] AS [Unit],
-       J5.[Description] AS [Category],
-       CAST('' AS varchar(250)) AS [Department],
+       J3.[ManufacturerId] AS [ManufacturerId],
+       J4.[UniversalId] AS [ManufacturerUId],
        J4.[Name] AS [Manufacturer],
+       J3.[CategoryId] AS [CategoryId],
+       J5.[UniversalId] AS [CategoryUId],
+       J5.[Description] AS [Category],
+       ISNULL(J5.[DepartmentId], 0) AS [DepartmentId],
+       J6.[UniversalId] AS [DepartmentUId],
+       J6.[Description] AS [Department],
        B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       CAST(J7.[Description] AS varchar(50)) AS [Type],
        B.[StockIn] AS [StockIn],
        B.[StockOut] AS [StockOut],
-       CAST(0 AS float) AS [Quantity],
+       B.[StockIn] - B.[StockOut] AS [Quantity],
        B.[Price] AS [Price],
-       CAST(0 AS money) AS [Cost],
-       CAST(0 AS money) AS [StockTotal],
+       ISNULL(B.[MarginCost], J3.[Cost]) AS [Cost],
+       CAST((B.[StockIn] - B.[StockOut]) * ISNULL(B.[MarginCost], J3.[Cost]) AS money) AS [StockTotal],
+       J3.[Cost] AS [CostPrice],
+       J3.[Price] AS [SellingPrice],
+       J3.[Markup] AS [Markup],
+       ISNULL(J5.[Margin], CAST(0 AS money)) AS [Margin],
+       J3.[Price] - J3.[Cost] AS [Profit],
        B.[JournalId] AS [JournalId],
        B.[EnteredOn] AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [Tags],
+       J3.[Code] + ' ' + J3.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = B.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
        B.[PercentDiscount] AS [PercentDiscount],
        B.[StaffId] AS [StaffId],
+       J8.[FullName] AS [Staff],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
        B.[Complete] AS [Complete]
 FROM dbo.Stocks AS B
 LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
-LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = J1.OutletId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = B.ProductId
 LEFT OUTER JOIN dbo.Manufacturers AS J4 ON J4.ManufacturerId = J3.ManufacturerId
-LEFT OUTER JOIN dbo.Categories AS J5 ON J5.CategoryId = J3.CategoryId;
+LEFT OUTER JOIN dbo.Categories AS J5 ON J5.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J6 ON J6.DepartmentId = J5.DepartmentId
+LEFT OUTER JOIN dbo.StockTypes AS J7 ON J7.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS J8 ON J8.TransactorId = B.StaffId;
 GO
 
 -- vw_LastPriceDates: The products whose price changed at another outlet and is not yet seen: LastPriceDates rows,
@@ -1978,32 +2084,39 @@ SELECT B.[Id] AS [Id],
 FROM dbo.LabResults AS B;
 GO
 
--- vw_OutletTransfers: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletTransfers and the tables its ...Id columns name; the rest are constants.
+-- vw_OutletTransfers: Each outlet transfer with its originating and destination outlets (Outlets), its status named as
+-- ValbeVan.Common.Enums.TransferStatus (no table holds the names), its amount (the items' quantity at their price) and
+-- its universal id, the transfer no both outlets know it by; ReceivedBy and ReceivedOn are as the transfer sync
+-- writes them.
 -- rows read as OutletTransferView
 CREATE VIEW dbo.[vw_OutletTransfers]
 AS
-SELECT B.[Date] AS [Date],
-       B.[DestinationId] AS [DestinationId],
-       CAST('' AS varchar(250)) AS [DestinationOutlet],
-       B.[OriginatingId] AS [OriginatingId],
-       CAST('' AS varchar(250)) AS [OriginatingOutlet],
-       CAST('' AS varchar(250)) AS [Status],
-       B.[StatusId] AS [StatusId],
+SELECT ISNULL(B.[Date], CAST(0 AS datetime)) AS [Date],
+       ISNULL(B.[DestinationId], 0) AS [DestinationId],
+       J2.[Description] AS [DestinationOutlet],
+       ISNULL(B.[OriginatingId], 0) AS [OriginatingId],
+       J1.[Description] AS [OriginatingOutlet],
+       CAST(CASE B.[StatusId] WHEN 0 THEN 'Pending' WHEN 1 THEN 'Sent' WHEN 2 THEN 'Downloaded' WHEN 3 THEN 'Received'
+            WHEN 5 THEN 'Closed' ELSE '' END AS varchar(20)) AS [Status],
+       ISNULL(B.[StatusId], 0) AS [StatusId],
        B.[TransferId] AS [TransferId],
        B.[TransferNo] AS [TransferNo],
        B.[Username] AS [Username],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       CAST(0 AS bit) AS [OriginatingIsFranchise],
-       CAST('' AS varchar(250)) AS [OriginatingCustomerId],
-       CAST(0 AS bit) AS [OriginatingOutletActive],
-       CAST(0 AS bit) AS [DestinationIsFranchise],
-       CAST('' AS varchar(250)) AS [DestinationCustomerId],
-       CAST(0 AS bit) AS [DestinationOutletActive],
-       CAST(0 AS money) AS [Amount],
+       B.[TransferNo] AS [UniversalId],
+       ISNULL(J1.[IsFranchise], CAST(0 AS bit)) AS [OriginatingIsFranchise],
+       J1.[CustomerId] AS [OriginatingCustomerId],
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [OriginatingOutletActive],
+       ISNULL(J2.[IsFranchise], CAST(0 AS bit)) AS [DestinationIsFranchise],
+       J2.[CustomerId] AS [DestinationCustomerId],
+       ISNULL(J2.[Active], CAST(0 AS bit)) AS [DestinationOutletActive],
+       ISNULL((SELECT CAST(SUM(ABS(S.StockIn - S.StockOut) * S.Price) AS money) FROM dbo.OutletTransferItems AS I
+               INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId WHERE I.TransferId = B.TransferId), CAST(0 AS money)) AS [Amount],
        B.[JournalId] AS [JournalId],
-       CAST('' AS varchar(250)) AS [ReceivedBy],
-       CAST(NULL AS datetime) AS [ReceivedOn]
-FROM dbo.OutletTransfers AS B;
+       B.[ReceivedBy] AS [ReceivedBy],
+       B.[ReceivedOn] AS [ReceivedOn]
+FROM dbo.OutletTransfers AS B
+LEFT OUTER JOIN dbo.Outlets AS J1 ON J1.OutletId = B.OriginatingId
+LEFT OUTER JOIN dbo.Outlets AS J2 ON J2.OutletId = B.DestinationId;
 GO
 
 -- vw_ExternalLoans: each external loan with its journal (type, receipt, transactor, staff, till, dates), the cash
@@ -2454,62 +2567,76 @@ LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = I.TransactorId
 LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = S.StaffId;
 GO
 
--- vw_OutletTransferItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from OutletTransferItems and the tables its ...Id columns name; the rest are constants.
+-- vw_OutletTransferItems: The stock lines of each outlet transfer with the transfer (no, outlets, status, user), the
+-- product (code, description, unit, manufacturer, category, department, selling price), the line's store, stock type
+-- (StockTypes) and staff (the staff's transactor); Quantity is the quantity moved, Gross it at the line's price less
+-- its percent discount for Net, CostPrice the line's margin cost or else the product's cost. Tags are the transfer no,
+-- product code, description and the product's tags (ProductTags' CustomTagItems), which the history search reads.
 -- rows read as OutletTransferItemView
 CREATE VIEW dbo.[vw_OutletTransferItems]
 AS
 SELECT J3.[Code] AS [Code],
-       ISNULL(J5.[Date], CAST(0 AS datetime)) AS [Date],
+       ISNULL(J6.[Date], CAST(0 AS datetime)) AS [Date],
        J3.[Description] AS [Description],
-       CAST(0 AS money) AS [Discount],
-       J5.[EnteredBy] AS [EnteredBy],
-       CAST(0 AS money) AS [Gross],
-       CAST(0 AS money) AS [Net],
+       CAST(ABS(J1.[StockIn] - J1.[StockOut]) * J1.[Price] * J1.[PercentDiscount] / 100 AS money) AS [Discount],
+       J1.[EnteredBy] AS [EnteredBy],
+       CAST(ABS(J1.[StockIn] - J1.[StockOut]) * J1.[Price] AS money) AS [Gross],
+       CAST(ABS(J1.[StockIn] - J1.[StockOut]) * J1.[Price] * (1 - J1.[PercentDiscount] / 100) AS money) AS [Net],
        ISNULL(J1.[PercentDiscount], CAST(0 AS money)) AS [PercentDiscount],
-       CAST(0 AS money) AS [Price],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
        ISNULL(J1.[ProductId], 0) AS [ProductId],
        J3.[UniversalId] AS [ProductUId],
-       CAST(0 AS float) AS [Quantity],
-       CAST(0 AS money) AS [SellingPrice],
-       CAST('' AS varchar(250)) AS [Staff],
+       ISNULL(ABS(J1.[StockIn] - J1.[StockOut]), CAST(0 AS float)) AS [Quantity],
+       ISNULL(J3.[Price], CAST(0 AS money)) AS [SellingPrice],
+       J7.[FullName] AS [Staff],
        ISNULL(J1.[StaffId], 0) AS [StaffId],
-       CAST('' AS varchar(250)) AS [StaffUId],
-       B.[StockId] AS [StockId],
+       J7.[UniversalId] AS [StaffUId],
+       ISNULL(B.[StockId], 0) AS [StockId],
        ISNULL(J1.[StockIn], CAST(0 AS float)) AS [StockIn],
        ISNULL(J1.[StockOut], CAST(0 AS float)) AS [StockOut],
        J2.[Name] AS [Store],
-       B.[TransferId] AS [TransferId],
+       ISNULL(B.[TransferId], 0) AS [TransferId],
        J3.[Unit] AS [Unit],
        B.[OutletTransferItemId] AS [Id],
        J5.[Remarks] AS [Remarks],
        ISNULL(J1.[StoreId], 0) AS [StoreId],
-       0 AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       ISNULL(J1.[TypeId], 0) AS [TypeId],
+       CAST(J8.[Description] AS varchar(50)) AS [Type],
        J3.[ManufacturerId] AS [ManufacturerId],
-       CAST('' AS varchar(250)) AS [Manufacturer],
+       J4.[Name] AS [Manufacturer],
        J3.[CategoryId] AS [CategoryId],
-       CAST('' AS varchar(250)) AS [Category],
-       CAST(NULL AS int) AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [Department],
-       CAST(0 AS money) AS [CostPrice],
-       ISNULL(J5.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
-       CAST('' AS varchar(250)) AS [TransferUId],
-       CAST('' AS varchar(250)) AS [TransferNo],
-       0 AS [OriginatingId],
-       CAST('' AS varchar(250)) AS [OriginatingOutlet],
-       0 AS [DestinationId],
-       CAST('' AS varchar(250)) AS [DestinationOutlet],
-       0 AS [StatusId],
-       CAST('' AS varchar(250)) AS [Username],
-       CAST('' AS varchar(250)) AS [ReceivedBy],
-       CAST(NULL AS datetime) AS [ReceivedOn],
-       CAST('' AS varchar(250)) AS [Tags],
+       J9.[Description] AS [Category],
+       J9.[DepartmentId] AS [DepartmentId],
+       J11.[Description] AS [Department],
+       ISNULL(ISNULL(J1.[MarginCost], J3.[Cost]), CAST(0 AS money)) AS [CostPrice],
+       ISNULL(J1.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
+       J6.[TransferNo] AS [TransferUId],
+       J6.[TransferNo] AS [TransferNo],
+       ISNULL(J6.[OriginatingId], 0) AS [OriginatingId],
+       J12.[Description] AS [OriginatingOutlet],
+       ISNULL(J6.[DestinationId], 0) AS [DestinationId],
+       J13.[Description] AS [DestinationOutlet],
+       ISNULL(J6.[StatusId], 0) AS [StatusId],
+       J6.[Username] AS [Username],
+       J6.[ReceivedBy] AS [ReceivedBy],
+       J6.[ReceivedOn] AS [ReceivedOn],
+       J6.[TransferNo] + ' ' + J3.[Code] + ' ' + J3.[Description] + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = J1.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
        J5.[TransactorId] AS [TransactorId]
 FROM dbo.OutletTransferItems AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = J1.StoreId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = J1.ProductId
-LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId;
+LEFT OUTER JOIN dbo.Manufacturers AS J4 ON J4.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Journals AS J5 ON J5.JournalId = J1.JournalId
+LEFT OUTER JOIN dbo.OutletTransfers AS J6 ON J6.TransferId = B.TransferId
+LEFT OUTER JOIN dbo.Transactors AS J7 ON J7.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.StockTypes AS J8 ON J8.TypeId = J1.TypeId
+LEFT OUTER JOIN dbo.Categories AS J9 ON J9.CategoryId = J3.CategoryId
+LEFT OUTER JOIN dbo.Departments AS J11 ON J11.DepartmentId = J9.DepartmentId
+LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J6.OriginatingId
+LEFT OUTER JOIN dbo.Outlets AS J13 ON J13.OutletId = J6.DestinationId;
 GO
 
 -- vw_Margins: The cost lines of each stock out (Margins, as Shared.UpdateStockMarginCosts writes them: the stock-in
@@ -2760,21 +2887,38 @@ CROSS JOIN (VALUES (0), (1)) AS M([ModeId])
 GROUP BY L.[ProductId], L.[CategoryId], L.[DepartmentId], L.[ManufacturerId], L.[Description], L.[Taxable], L.[Month], M.[ModeId];
 GO
 
--- vw_ClosingStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
+-- vw_ClosingStocks: Stock of each product over all stores at the closing date (stock lines entered up to the end of the day that
+-- dbo.UpdateClosingDate keeps in AppConfig), at its cost then (the price of its last supply line up to that day, else
+-- the product's cost; StockValue) and its price (ProjectedValue).
 -- rows read as ClosingStock
 CREATE VIEW dbo.[vw_ClosingStocks]
 AS
-SELECT B.[Category] AS [Category],
-       B.[Code] AS [Code],
-       CAST(0 AS money) AS [Cost],
-       CAST(0 AS money) AS [CurrentPrice],
-       B.[Description] AS [Description],
-       CAST(0 AS money) AS [EstimatedProfit],
-       B.[Manufacturer] AS [Manufacturer],
-       CAST(0 AS money) AS [ProjectedValue],
-       B.[Quantity] AS [Quantity],
-       CAST(0 AS money) AS [StockValue]
-FROM dbo.StockItems AS B;
+SELECT P.ProductId AS ProductId,
+       P.Code AS Code,
+       P.Description AS Description,
+       P.Unit AS Unit,
+       P.CategoryId AS CategoryId,
+       C.Description AS Category,
+       ISNULL(C.DepartmentId, 0) AS DepartmentId,
+       D.Description AS Department,
+       P.ManufacturerId AS ManufacturerId,
+       M.Name AS Manufacturer,
+       X.Quantity AS Quantity,
+       ISNULL(LC.Cost, P.Cost) AS Cost,
+       P.Price AS CurrentPrice,
+       CAST(X.Quantity * ISNULL(LC.Cost, P.Cost) AS money) AS StockValue,
+       CAST(X.Quantity * P.Price AS money) AS ProjectedValue,
+       CAST(X.Quantity * (P.Price - ISNULL(LC.Cost, P.Cost)) AS money) AS EstimatedProfit
+FROM (SELECT TOP(1) DATEADD(DAY, 1, CAST(DailyTaskLastDate AS date)) AS Cutoff FROM dbo.AppConfig) AS A
+CROSS APPLY (SELECT S.ProductId, SUM(S.StockIn - S.StockOut) AS Quantity
+             FROM dbo.Stocks AS S WHERE S.EnteredOn < A.Cutoff
+             GROUP BY S.ProductId) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+OUTER APPLY (SELECT TOP(1) SP.Price AS Cost FROM dbo.Stocks AS SP
+             WHERE SP.ProductId = P.ProductId AND SP.TypeId = 0 AND SP.EnteredOn < A.Cutoff ORDER BY SP.EnteredOn DESC) AS LC;
 GO
 
 -- vw_UserGroups: the user groups as stored (UserGroups); every column the code reads is a column of the table.
@@ -3008,33 +3152,40 @@ OUTER APPLY (SELECT ISNULL((SELECT SUM(C.DailyRate) FROM dbo.CachedProductStats 
                     ISNULL((SELECT SUM(OS.Quantity) FROM dbo.OutletStocks AS OS WHERE OS.ProductId = B.UniversalId AND OS.OutletId <> ISNULL(CF.[OutletId], 0)), 0) AS [Stock]) AS O;
 GO
 
--- vw_BadStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_BadStoreStocks: Products in stores whose stored balance (StockBalances) differs from their stock lines (stock in
+-- less stock out); Quantity is the stock lines' quantity.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_BadStoreStocks]
 AS
 SELECT B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
-       CAST(B.[Quantity] AS float) AS [Quantity]
-FROM dbo.WholesaleItems AS B;
+       SUM(B.[StockIn] - B.[StockOut]) AS [Quantity]
+FROM dbo.Stocks AS B
+GROUP BY B.[ProductId], B.[StoreId]
+HAVING SUM(B.[StockIn] - B.[StockOut]) <> ISNULL((SELECT SUM(SB.[Balance]) FROM dbo.StockBalances AS SB
+                                                 WHERE SB.ProductId = B.ProductId AND SB.StoreId = B.StoreId), 0);
 GO
 
--- vw_xStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_xStocks: Stock of each product over all stores: stock in less stock out.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_xStocks]
 AS
-SELECT 0 AS [ProductId],
-       CAST(0 AS float) AS [Quantity]
-WHERE 1 = 0;
+SELECT B.[ProductId] AS [ProductId],
+       SUM(B.[StockIn] - B.[StockOut]) AS [Quantity]
+FROM dbo.Stocks AS B
+GROUP BY B.[ProductId];
 GO
 
--- vw_PreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from ServiceProducts and the tables its ...Id columns name; the rest are constants.
+-- vw_PreStocks: Stock of each product as the stored balances (StockBalances, written by the stock-balance script) give it.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_PreStocks]
 AS
 SELECT B.[ProductId] AS [ProductId],
-       B.[Description] AS [Description],
-       B.[Quantity] AS [Quantity]
-FROM dbo.ServiceProducts AS B;
+       J1.[Description] AS [Description],
+       SUM(B.[Balance]) AS [Quantity]
+FROM dbo.StockBalances AS B
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+GROUP BY B.[ProductId], J1.[Description];
 GO
 
 -- vw_BankDeposits: the bank deposits with their account, customer (Customers.TransactorId names it) and the journal
@@ -3267,12 +3418,12 @@ FROM dbo.Services AS B
 LEFT OUTER JOIN dbo.Departments AS J1 ON J1.DepartmentId = B.DepartmentId;
 GO
 
--- vw_ClosingStockDate: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
+-- vw_ClosingStockDate: The closing date the stock valuation last set (dbo.UpdateClosingDate keeps it in AppConfig).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ClosingStockDate]
 AS
-SELECT CAST(0 AS datetime) AS [Date]
-WHERE 1 = 0;
+SELECT TOP(1) B.[DailyTaskLastDate] AS [Date]
+FROM dbo.AppConfig AS B;
 GO
 
 -- vw_CloudLedgerBalances: Each account's balance (credit less debit of its ledger lines, as vw_AccountBalances) as the
@@ -3982,38 +4133,46 @@ LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Services AS J2 ON J2.ServiceId = B.ServiceId;
 GO
 
--- vw_OStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_OStocks: The stock lines of each journal as the cloud upload (SqlGenerator) writes them: product, staff and
+-- journal by universal id; Gross the quantity moved at the line's price, Discount its percent discount, Net the
+-- rest, TotalCost the quantity at the line's margin cost (else the product's cost), Profit Net less TotalCost and
+-- Tax the line's StockTaxes.
 -- rows read as ValbeVan.Sync.Data.Local.Entities.OStock
 CREATE VIEW dbo.[vw_OStocks]
 AS
 SELECT B.[JournalId] AS [JournalId],
        J10.[UniversalId] AS [JournalUId],
        B.[TypeId] AS [TypeId],
-       CAST(B.[ProductId] AS varchar(250)) AS [ProductId],
+       CAST(J1.[UniversalId] AS varchar(250)) AS [ProductId],
        B.[StockIn] AS [StockIn],
        B.[StockOut] AS [StockOut],
-       CAST(0 AS money) AS [Gross],
-       CAST(0 AS money) AS [TotalCost],
-       CAST(B.[StaffId] AS varchar(250)) AS [StaffId],
-       CAST(0 AS money) AS [Discount],
-       CAST(0 AS money) AS [Net],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * B.[Price] AS money) AS [Gross],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * ISNULL(B.[MarginCost], J1.[Cost]) AS money) AS [TotalCost],
+       CAST(J2.[UniversalId] AS varchar(250)) AS [StaffId],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * B.[Price] * B.[PercentDiscount] / 100 AS money) AS [Discount],
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * B.[Price] * (1 - B.[PercentDiscount] / 100) AS money) AS [Net],
        B.[Price] AS [Price],
-       CAST(0 AS money) AS [Profit],
-       CAST(0 AS money) AS [Tax]
+       CAST(ABS(B.[StockIn] - B.[StockOut]) * (B.[Price] * (1 - B.[PercentDiscount] / 100) - ISNULL(B.[MarginCost], J1.[Cost])) AS money) AS [Profit],
+       ISNULL((SELECT SUM(T.[Tax]) FROM dbo.StockTaxes AS T WHERE T.StockId = B.StockId), CAST(0 AS money)) AS [Tax]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId
+LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.StaffId;
 GO
 
--- vw_PreThisOutletStoreStocks: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_PreThisOutletStoreStocks: Every product in every store of this database with its universal id, its stock there
+-- (vw_xStoreStocks; 0 when none) and its cost.
 -- rows read as ValbeVan.Sync.Data.Local.Entities.ProductStoreStock
 CREATE VIEW dbo.[vw_PreThisOutletStoreStocks]
 AS
-SELECT B.[ProductId] AS [ProductId],
-       CAST('' AS varchar(250)) AS [UniversalId],
-       B.[StoreId] AS [StoreId],
-       CAST(B.[Quantity] AS money) AS [Quantity],
-       B.[CostPrice] AS [CostPrice]
-FROM dbo.WholesaleItems AS B;
+SELECT P.[ProductId] AS [ProductId],
+       P.[UniversalId] AS [UniversalId],
+       T.[StoreId] AS [StoreId],
+       CAST(ISNULL(X.[Quantity], 0) AS money) AS [Quantity],
+       P.[Cost] AS [CostPrice]
+FROM dbo.Products AS P
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId;
 GO
 
 -- vw_StoresWithTransit: Plainest definition: the code shows no logic for a transit store; the view returns the stores.
@@ -4627,30 +4786,34 @@ WHERE (B.ModeId = 1 AND NOT EXISTS (SELECT * FROM dbo.Departments AS D WHERE D.D
    OR (B.ModeId = 5 AND NOT EXISTS (SELECT * FROM dbo.Brands AS R WHERE R.Id = B.CorrespondingId));
 GO
 
--- vw_StockCountItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockCountItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StockCountItems: Each product of a stock count session with the session (store, description, dates, state), the
+-- product (prices, category margin, brand, manufacturer, category, department), its last movement in the store
+-- (LastDate), its stock there now (CurrentStock, vw_xStoreStocks), the sum of its counts (CountedStock) and the stock
+-- recorded with its latest count (LastCurrentStock, StockItemCounts), its location in the store (the session's, else
+-- the first of ProductLocations there) and Validity, the days since it last moved there (as vw_StoreStocks).
 -- rows read as ValbeVan.Data.StockCountItemView
 CREATE VIEW dbo.[vw_StockCountItems]
 AS
 SELECT B.[Id] AS [Id],
-       0 AS [SessionId],
-       0 AS [StoreId],
-       CAST('' AS varchar(250)) AS [Store],
-       CAST('' AS varchar(250)) AS [Session],
-       CAST(0 AS datetime) AS [StartDate],
-       CAST(0 AS bit) AS [Completed],
-       CAST(NULL AS datetime) AS [EndDate],
-       B.[ProductId] AS [ProductId],
-       CAST('' AS varchar(250)) AS [UniversalId],
+       ISNULL(B.[SessionId], 0) AS [SessionId],
+       ISNULL(J6.[StoreId], 0) AS [StoreId],
+       J7.[Name] AS [Store],
+       J6.[Description] AS [Session],
+       ISNULL(J6.[StartDate], CAST(0 AS datetime)) AS [StartDate],
+       ISNULL(J6.[Completed], CAST(0 AS bit)) AS [Completed],
+       J6.[EndDate] AS [EndDate],
+       ISNULL(B.[ProductId], 0) AS [ProductId],
+       J1.[UniversalId] AS [UniversalId],
        J1.[Code] AS [Code],
        J1.[Description] AS [Description],
-       CAST(0 AS money) AS [CostPrice],
+       ISNULL(J1.[Cost], CAST(0 AS money)) AS [CostPrice],
        ISNULL(J1.[Markup], CAST(0 AS money)) AS [Markup],
-       CAST(0 AS money) AS [Price],
+       ISNULL(J1.[Price], CAST(0 AS money)) AS [Price],
        ISNULL(J3.[Margin], CAST(0 AS money)) AS [Margin],
-       CAST(0 AS money) AS [Profit],
+       ISNULL(J1.[Price] - J1.[Cost], CAST(0 AS money)) AS [Profit],
        J1.[BrandId] AS [BrandId],
        J4.[UniversalId] AS [BrandUId],
-       CAST('' AS varchar(250)) AS [BrandCode],
+       J4.[Code] AS [BrandCode],
        J4.[Description] AS [Brand],
        ISNULL(J1.[ManufacturerId], 0) AS [ManufacturerId],
        J2.[UniversalId] AS [ManufacturerUId],
@@ -4659,49 +4822,63 @@ SELECT B.[Id] AS [Id],
        J3.[UniversalId] AS [CategoryUId],
        J3.[Description] AS [Category],
        ISNULL(J3.[DepartmentId], 0) AS [DepartmentId],
-       CAST('' AS varchar(250)) AS [DepartmentUId],
-       CAST('' AS varchar(250)) AS [Department],
-       CAST(NULL AS datetime) AS [LastDate],
-       0 AS [Validity],
+       J5.[UniversalId] AS [DepartmentUId],
+       J5.[Description] AS [Department],
+       LD.[LastDate] AS [LastDate],
+       ISNULL(DATEDIFF(DAY, LD.[LastDate], GETDATE()), 0) AS [Validity],
        ISNULL(J1.[AllowFractions], CAST(0 AS bit)) AS [AllowFractions],
        CAST(J1.[ValbeVanId] AS varchar(250)) AS [ValbeVanId],
-       CAST(0 AS bit) AS [Active],
-       CAST(0 AS float) AS [InitialStock],
-       CAST(NULL AS float) AS [LastCurrentStock],
-       CAST(NULL AS float) AS [CountedStock],
+       ISNULL(J1.[Active], CAST(0 AS bit)) AS [Active],
+       CAST(ISNULL(B.[InitialStock], 0) AS float) AS [InitialStock],
+       CAST(LC.[CurrentStock] AS float) AS [LastCurrentStock],
+       CAST(SC.[CountedStock] AS float) AS [CountedStock],
        J1.[Unit] AS [Unit],
-       CAST(NULL AS int) AS [LocationId],
-       CAST('' AS varchar(250)) AS [Location],
-       CAST('' AS varchar(250)) AS [Tags],
-       CAST(NULL AS float) AS [CurrentStock]
+       LOC.[LocationId] AS [LocationId],
+       LOC.[Description] AS [Location],
+       CONCAT(J1.[Code], ' ', J1.[Description], ' ', LOC.[Description], ' ', J3.[Description], ' ', J5.[Description], ' ', J2.[Name]) AS [Tags],
+       X.[Quantity] AS [CurrentStock]
 FROM dbo.StockCountItems AS B
 LEFT OUTER JOIN dbo.Products AS J1 ON J1.ProductId = B.ProductId
 LEFT OUTER JOIN dbo.Manufacturers AS J2 ON J2.ManufacturerId = J1.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J3 ON J3.CategoryId = J1.CategoryId
-LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = J1.BrandId;
+LEFT OUTER JOIN dbo.Brands AS J4 ON J4.Id = J1.BrandId
+LEFT OUTER JOIN dbo.Departments AS J5 ON J5.DepartmentId = J3.DepartmentId
+LEFT OUTER JOIN dbo.StockCountSessions AS J6 ON J6.Id = B.SessionId
+LEFT OUTER JOIN dbo.Stores AS J7 ON J7.StoreId = J6.StoreId
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = B.ProductId AND X.StoreId = J6.StoreId
+OUTER APPLY (SELECT MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = B.ProductId AND S.StoreId = J6.StoreId) AS LD
+OUTER APPLY (SELECT SUM(C.CountedStock) AS CountedStock FROM dbo.StockItemCounts AS C WHERE C.ItemId = B.Id) AS SC
+OUTER APPLY (SELECT TOP(1) C2.CurrentStock FROM dbo.StockItemCounts AS C2 WHERE C2.ItemId = B.Id ORDER BY C2.StockItemCountId DESC) AS LC
+OUTER APPLY (SELECT TOP(1) L.LocationId, L.Description FROM dbo.ProductLocations AS PL
+             INNER JOIN dbo.Locations AS L ON L.LocationId = PL.LocationId
+             WHERE PL.ProductId = B.ProductId AND L.StoreId = J6.StoreId
+             ORDER BY CASE WHEN L.LocationId = J6.LocationId THEN 0 ELSE 1 END, PL.ProductLocationId) AS LOC;
 GO
 
--- vw_StockCountSessions: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockCountSessions and the tables its ...Id columns name; the rest are constants.
+-- vw_StockCountSessions: Each stock count session with its store and location (Locations); Tags are its description,
+-- store and location.
 -- rows read as ValbeVan.Data.StockCountSessionView
 CREATE VIEW dbo.[vw_StockCountSessions]
 AS
 SELECT B.[Id] AS [Id],
-       B.[StoreId] AS [StoreId],
+       ISNULL(B.[StoreId], 0) AS [StoreId],
        J1.[Name] AS [Store],
        B.[Description] AS [Description],
-       CAST(0 AS datetime) AS [StartDate],
-       B.[Completed] AS [Completed],
-       CAST(NULL AS int) AS [LocationId],
-       CAST('' AS varchar(250)) AS [Location],
-       0 AS [SelectionMode],
-       CAST('' AS varchar(250)) AS [Selections],
+       ISNULL(B.[StartDate], CAST(0 AS datetime)) AS [StartDate],
+       ISNULL(B.[Completed], CAST(0 AS bit)) AS [Completed],
+       B.[LocationId] AS [LocationId],
+       J2.[Description] AS [Location],
+       ISNULL(B.[SelectionMode], 0) AS [SelectionMode],
+       B.[Selections] AS [Selections],
        B.[EndDate] AS [EndDate],
-       CAST('' AS varchar(250)) AS [Tags]
+       CONCAT(B.[Description], ' ', J1.[Name], ' ', J2.[Description]) AS [Tags]
 FROM dbo.StockCountSessions AS B
-LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId;
+LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
+LEFT OUTER JOIN dbo.Locations AS J2 ON J2.LocationId = B.LocationId;
 GO
 
--- vw_StockInItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_StockInItems: The open stock-in lines (stock-in types, as vw_StockInTypes lists them below; Complete = 0: Shared
+-- closes older ones) that the FIFO cost scripts (SqlFactory) draw on, dated by their journal or else their entry.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockInItems]
 AS
@@ -4709,15 +4886,18 @@ SELECT B.[StockId] AS [StockId],
        B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       CAST(J1.[Description] AS varchar(50)) AS [Type],
        B.[StockIn] AS [StockIn],
        B.[Price] AS [Price],
-       ISNULL(J10.[Date], CAST(0 AS datetime)) AS [Date]
+       ISNULL(J10.[Date], B.[EnteredOn]) AS [Date]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.StockTypes AS J1 ON J1.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId
+WHERE B.TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28) AND B.StockIn > 0 AND B.Complete = 0;
 GO
 
--- vw_StockInItemsAll: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Stocks and the tables its ...Id columns name; the rest are constants.
+-- vw_StockInItemsAll: Every stock-in line (stock-in types, as vw_StockInTypes lists them below), closed ones too,
+-- dated by its journal or else its entry.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockInItemsAll]
 AS
@@ -4725,12 +4905,14 @@ SELECT B.[StockId] AS [StockId],
        B.[ProductId] AS [ProductId],
        B.[StoreId] AS [StoreId],
        B.[TypeId] AS [TypeId],
-       CAST('' AS varchar(250)) AS [Type],
+       CAST(J1.[Description] AS varchar(50)) AS [Type],
        B.[StockIn] AS [StockIn],
        B.[Price] AS [Price],
-       ISNULL(J10.[Date], CAST(0 AS datetime)) AS [Date]
+       ISNULL(J10.[Date], B.[EnteredOn]) AS [Date]
 FROM dbo.Stocks AS B
-LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId;
+LEFT OUTER JOIN dbo.StockTypes AS J1 ON J1.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Journals AS J10 ON J10.JournalId = B.JournalId
+WHERE B.TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28) AND B.StockIn > 0;
 GO
 
 -- vw_StockInTypes: Stock types that bring stock in (004 StockTypes: Supply 0, StockIn 3, SalesRefund 5, AdjustIn 6, TransferIn 8, IncentiveIn 12, ProductionIn 14, PackingIn 15, UnpackingIn 17, GiftIn 20, ServiceIn 21, ComboIn 23, ForwardingBalance 24, SamplesIn 25, ExpenseConsumableIn 28).
@@ -4741,57 +4923,71 @@ SELECT TypeId, Description FROM dbo.StockTypes
 WHERE TypeId IN (0, 3, 5, 6, 8, 12, 14, 15, 17, 20, 21, 23, 24, 25, 28);
 GO
 
--- vw_StockItemCounts: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItemCounts and the tables its ...Id columns name; the rest are constants.
+-- vw_StockItemCounts: Each count of a stock count item (StockItemCounts) with the item's session, product and
+-- initial stock. A StockItemCounts row is a saved count, so Saved is 1 and SavedOn its date; TypeId is 0: no
+-- table keeps a count's type.
 -- rows read as ValbeVan.Data.StockItemCountView
 CREATE VIEW dbo.[vw_StockItemCounts]
 AS
 SELECT B.[StockItemCountId] AS [Id],
-       B.[ItemId] AS [ItemId],
-       0 AS [SessionId],
-       0 AS [ProductId],
-       CAST(0 AS float) AS [InitialStock],
-       CAST('' AS varchar(250)) AS [Code],
-       CAST('' AS varchar(250)) AS [Description],
-       CAST('' AS varchar(250)) AS [Unit],
-       CAST(0 AS float) AS [CurrentStock],
-       CAST(0 AS float) AS [CountedStock],
-       CAST(NULL AS datetime) AS [ExpiryDate],
-       CAST(0 AS datetime) AS [Date],
-       CAST(0 AS bit) AS [Saved],
-       CAST(NULL AS datetime) AS [SavedOn],
-       0 AS [TypeId]
-FROM dbo.StockItemCounts AS B;
+       ISNULL(B.[ItemId], 0) AS [ItemId],
+       ISNULL(J1.[SessionId], 0) AS [SessionId],
+       ISNULL(J1.[ProductId], 0) AS [ProductId],
+       CAST(ISNULL(J1.[InitialStock], 0) AS float) AS [InitialStock],
+       J2.[Code] AS [Code],
+       J2.[Description] AS [Description],
+       J2.[Unit] AS [Unit],
+       CAST(ISNULL(B.[CurrentStock], 0) AS float) AS [CurrentStock],
+       CAST(ISNULL(B.[CountedStock], 0) AS float) AS [CountedStock],
+       B.[ExpiryDate] AS [ExpiryDate],
+       ISNULL(B.[Date], CAST(0 AS datetime)) AS [Date],
+       CAST(1 AS bit) AS [Saved],
+       B.[Date] AS [SavedOn],
+       0 AS [TypeId] -- no table keeps a count's type
+FROM dbo.StockItemCounts AS B
+LEFT OUTER JOIN dbo.StockCountItems AS J1 ON J1.Id = B.ItemId
+LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId;
 GO
 
--- vw_StockItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StockItems and the tables its ...Id columns name; the rest are constants.
+-- vw_StockItems: Every product with its stock over all stores (stock in less stock out), reorder levels, prices
+-- (Profit the price less the cost), category, department, manufacturer, first location (ProductLocations; 0 when
+-- none) and last stock movement (LastDate); StockItemId is the product's id.
 -- rows read as ValbeVan.Entities.StockItem
 CREATE VIEW dbo.[vw_StockItems]
 AS
-SELECT B.[StockItemId] AS [StockItemId],
-       B.[Category] AS [Category],
-       B.[Code] AS [Code],
-       B.[Department] AS [Department],
-       B.[Description] AS [Description],
-       B.[Manufacturer] AS [Manufacturer],
-       B.[OrderQuantity] AS [OrderQuantity],
-       B.[Price] AS [Price],
-       B.[Quantity] AS [Quantity],
-       B.[ReorderLevel] AS [ReorderLevel],
-       0 AS [ProductId],
-       0 AS [LocationId],
-       CAST(NULL AS datetime) AS [LastDate] -- StockItems hold no date
-FROM dbo.StockItems AS B;
+SELECT P.[ProductId] AS [StockItemId],
+       C.[Description] AS [Category],
+       P.[Code] AS [Code],
+       D.[Description] AS [Department],
+       P.[Description] AS [Description],
+       M.[Name] AS [Manufacturer],
+       P.[OrderQuantity] AS [OrderQuantity],
+       P.[Price] AS [Price],
+       ISNULL(SS.[Quantity], CAST(0 AS float)) AS [Quantity],
+       P.[ReorderLevel] AS [ReorderLevel],
+       P.[ProductId] AS [ProductId],
+       ISNULL((SELECT TOP(1) PL.LocationId FROM dbo.ProductLocations AS PL WHERE PL.ProductId = P.ProductId ORDER BY PL.ProductLocationId), 0) AS [LocationId],
+       SS.[LastDate] AS [LastDate],
+       P.[Cost] AS [CostPrice],
+       P.[Price] - P.[Cost] AS [Profit]
+FROM dbo.Products AS P
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+OUTER APPLY (SELECT SUM(S.StockIn - S.StockOut) AS Quantity, MAX(S.EnteredOn) AS LastDate FROM dbo.Stocks AS S WHERE S.ProductId = P.ProductId) AS SS;
 GO
 
--- vw_StockOutItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from Margins and the tables its ...Id columns name; the rest are constants.
+-- vw_StockOutItems: The stock-out lines (types that are not stock-in types) with their FIFO cost (MarginCost; NULL
+-- until the margin is worked out).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StockOutItems]
 AS
 SELECT B.[StockId] AS [StockId],
        B.[ProductId] AS [ProductId],
        B.[StockOut] AS [StockOut],
-       B.[Cost] AS [Cost]
-FROM dbo.Margins AS B;
+       B.[MarginCost] AS [Cost]
+FROM dbo.Stocks AS B
+WHERE B.StockOut > 0 AND B.TypeId NOT IN (SELECT TypeId FROM dbo.vw_StockInTypes);
 GO
 
 -- vw_StockOutTypes: Stock types that take stock out: those that are not stock-in types.
@@ -4801,43 +4997,79 @@ AS
 SELECT TypeId, Description FROM dbo.StockTypes WHERE TypeId NOT IN (SELECT TypeId FROM dbo.vw_StockInTypes);
 GO
 
--- vw_StoreClosingStocks: Plainest definition: the code shows no logic and no table for these rows; the view returns its columns and no row.
--- rows read as the SQL that reads it
+-- vw_StoreClosingStocks: Stock of each product in each store at the closing date (stock lines entered up to the end of the day that
+-- dbo.UpdateClosingDate keeps in AppConfig), at its cost then (the price of its last supply line up to that day, else
+-- the product's cost; StockValue) and its price (ProjectedValue).
+-- rows read as ClosingStock
 CREATE VIEW dbo.[vw_StoreClosingStocks]
 AS
-SELECT 0 AS [StoreId]
-WHERE 1 = 0;
+SELECT P.ProductId AS ProductId,
+       X.StoreId AS StoreId,
+       T.Name AS Store,
+       P.Code AS Code,
+       P.Description AS Description,
+       P.Unit AS Unit,
+       P.CategoryId AS CategoryId,
+       C.Description AS Category,
+       ISNULL(C.DepartmentId, 0) AS DepartmentId,
+       D.Description AS Department,
+       P.ManufacturerId AS ManufacturerId,
+       M.Name AS Manufacturer,
+       X.Quantity AS Quantity,
+       ISNULL(LC.Cost, P.Cost) AS Cost,
+       P.Price AS CurrentPrice,
+       CAST(X.Quantity * ISNULL(LC.Cost, P.Cost) AS money) AS StockValue,
+       CAST(X.Quantity * P.Price AS money) AS ProjectedValue,
+       CAST(X.Quantity * (P.Price - ISNULL(LC.Cost, P.Cost)) AS money) AS EstimatedProfit
+FROM (SELECT TOP(1) DATEADD(DAY, 1, CAST(DailyTaskLastDate AS date)) AS Cutoff FROM dbo.AppConfig) AS A
+CROSS APPLY (SELECT S.ProductId, S.StoreId, SUM(S.StockIn - S.StockOut) AS Quantity
+             FROM dbo.Stocks AS S WHERE S.EnteredOn < A.Cutoff
+             GROUP BY S.ProductId, S.StoreId) AS X
+INNER JOIN dbo.Products AS P ON P.ProductId = X.ProductId
+LEFT OUTER JOIN dbo.Stores AS T ON T.StoreId = X.StoreId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Manufacturers AS M ON M.ManufacturerId = P.ManufacturerId
+OUTER APPLY (SELECT TOP(1) SP.Price AS Cost FROM dbo.Stocks AS SP
+             WHERE SP.ProductId = P.ProductId AND SP.TypeId = 0 AND SP.EnteredOn < A.Cutoff ORDER BY SP.EnteredOn DESC) AS LC;
 GO
 
--- vw_StoreRequests: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from StoreRequests and the tables its ...Id columns name; the rest are constants.
+-- vw_StoreRequests: Each request of a store (FromStoreId) for a product from another store (ToStoreId): Request is the
+-- quantity asked, Available the product's stock in the store asked (vw_xStoreStocks).
 -- rows read as ValbeVan.Data.StoreRequestView
 CREATE VIEW dbo.[vw_StoreRequests]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(0 AS float) AS [Available],
-       B.[FromStoreId] AS [FromStoreId],
-       B.[ProductId] AS [ProductId],
-       CAST(0 AS float) AS [Request],
-       B.[ToStoreId] AS [ToStoreId]
-FROM dbo.StoreRequests AS B;
+       ISNULL(X.[Quantity], CAST(0 AS float)) AS [Available],
+       ISNULL(B.[FromStoreId], 0) AS [FromStoreId],
+       ISNULL(B.[ProductId], 0) AS [ProductId],
+       ISNULL(B.[Quantity], CAST(0 AS float)) AS [Request],
+       ISNULL(B.[ToStoreId], 0) AS [ToStoreId]
+FROM dbo.StoreRequests AS B
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = B.ProductId AND X.StoreId = B.ToStoreId;
 GO
 
--- vw_StoreStocks_: Every product in every active store with its stock there (0 when none).
+-- vw_StoreStocks_: Every product in every active store with its stock there (0 when none), its last movement there
+-- (LastDate), its daily sales rate at this outlet (CachedProductStats.DailyRate, kept by the cloud sync for the
+-- outlet of AppConfig) and its tags (code, description and ProductTags' CustomTagItems).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_StoreStocks_]
 AS
 SELECT P.ProductId, T.StoreId, T.OutletId, P.UniversalId, P.Code, P.Description, P.Unit, P.CategoryId,
        C.DepartmentId, D.Description AS Department, P.ManufacturerId, P.Cost AS CostPrice, P.Price,
        ISNULL(X.Quantity, 0) AS Quantity, P.AllowFractions, P.Active,
-       P.Code + ' ' + P.Description AS Tags,
+       P.Code + ' ' + P.Description + ISNULL((SELECT ' ' + TI.Description FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS Tags,
        LD.LastDate, -- the last stock movement of the product in the store
-       CAST(0 AS float) AS Rate -- no table holds a sales rate
+       ISNULL(CS.DailyRate, CAST(0 AS float)) AS Rate
 FROM dbo.Products AS P
 CROSS JOIN dbo.Stores AS T
 LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId
 OUTER APPLY (SELECT MAX(SL.EnteredOn) AS LastDate FROM dbo.Stocks AS SL WHERE SL.ProductId = P.ProductId AND SL.StoreId = T.StoreId) AS LD
 LEFT OUTER JOIN dbo.Categories AS C ON P.CategoryId = C.CategoryId
 LEFT OUTER JOIN dbo.Departments AS D ON C.DepartmentId = D.DepartmentId
+LEFT OUTER JOIN dbo.CachedProductStats AS CS ON CS.ProductUId = P.UniversalId AND CS.OutletId = (SELECT TOP(1) A.OutletId FROM dbo.AppConfig AS A)
 WHERE T.Active = 1;
 GO
 
@@ -4929,40 +5161,53 @@ FROM dbo.Transactors AS B
 WHERE B.UniversalId <> '';
 GO
 
--- vw_WholesaleItems: Plainest definition: the code shows no logic for these rows. Columns of the rows the code reads, taken from WholesaleItems and the tables its ...Id columns name; the rest are constants.
+-- vw_WholesaleItems: Each wholesale unit (WholeSales: its product, pack size as Threshold, pack price and description as
+-- Name) in each store, with its product (code, description, cost, category, department, manufacturer, flags), the
+-- product's stock in the store (Quantity, Stock) and in every store (TotalStocks); key is the cart's
+-- Type-ProductId-WholeSaleId; Tags the product's code, description, the unit's description and the product's tags
+-- (ProductTags' CustomTagItems). HideSalesQuantity is 0: no table holds that setting.
 -- rows read as ValbeVan.Entities.WholesaleItem
 CREATE VIEW dbo.[vw_WholesaleItems]
 AS
-SELECT B.[WholesaleItemId] AS [WholesaleItemId],
-       B.[AllowFractions] AS [AllowFractions],
-       B.[CartItemType] AS [CartItemType],
-       B.[CategoryId] AS [CategoryId],
-       B.[Code] AS [Code],
-       B.[CostPrice] AS [CostPrice],
-       B.[DepartmentId] AS [DepartmentId],
-       B.[Description] AS [Description],
-       B.[IsSelected] AS [IsSelected],
-       B.[ManufacturerId] AS [ManufacturerId],
-       B.[Name] AS [Name],
-       B.[Price] AS [Price],
-       B.[ProductId] AS [ProductId],
-       B.[Quantity] AS [Quantity],
-       B.[StockId] AS [StockId],
-       B.[StoreId] AS [StoreId],
-       B.[Tags] AS [Tags],
-       B.[Taxable] AS [Taxable],
-       B.[Threshold] AS [Threshold],
-       B.[TotalStocks] AS [TotalStocks],
-       B.[Watched] AS [Watched],
-       B.[WholeSaleId] AS [WholeSaleId],
-       B.[key] AS [key],
-       B.[Product] AS [Product],
-       B.[Stock] AS [Stock],
-       B.[WholesaleItemId] AS [Id],
-       CAST(0 AS bit) AS [Active],
-       CAST('' AS varchar(250)) AS [UpdatedBy],
-       CAST(0 AS datetime) AS [UpdatedOn]
-FROM dbo.WholesaleItems AS B;
+SELECT W.[WholeSaleId] AS [WholesaleItemId],
+       P.[AllowFractions] AS [AllowFractions],
+       0 AS [CartItemType], -- CartItemType.Products
+       P.[CategoryId] AS [CategoryId],
+       P.[Code] AS [Code],
+       P.[Cost] AS [CostPrice],
+       ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
+       P.[Description] AS [Description],
+       CAST(0 AS bit) AS [IsSelected], -- the screen's selection, held by no table
+       P.[ManufacturerId] AS [ManufacturerId],
+       W.[Description] AS [Name],
+       ISNULL(W.[Price], CAST(0 AS money)) AS [Price],
+       P.[ProductId] AS [ProductId],
+       CAST(ISNULL(X.[Quantity], 0) AS int) AS [Quantity],
+       0 AS [StockId], -- a unit offered for sale has no stock line yet
+       T.[StoreId] AS [StoreId],
+       P.[Code] + ' ' + P.[Description] + ' ' + ISNULL(W.[Description], '') + ISNULL((SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT
+              INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId WHERE PT.ProductId = P.ProductId
+              FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)'), '') AS [Tags],
+       P.[Taxable] AS [Taxable],
+       ISNULL(W.[Quantity], CAST(0 AS float)) AS [Threshold],
+       CAST(ISNULL(TS.[TotalStocks], 0) AS int) AS [TotalStocks],
+       P.[Watched] AS [Watched],
+       W.[WholeSaleId] AS [WholeSaleId],
+       CONCAT('0-', P.[ProductId], '-', W.[WholeSaleId]) AS [key],
+       P.[Description] AS [Product],
+       ISNULL(X.[Quantity], CAST(0 AS float)) AS [Stock],
+       W.[UniversalId] AS [Id],
+       ISNULL(W.[Active], CAST(0 AS bit)) AS [Active],
+       W.[UpdatedBy] AS [UpdatedBy],
+       ISNULL(W.[UpdatedOn], CAST(0 AS datetime)) AS [UpdatedOn],
+       CAST(0 AS bit) AS [HideSalesQuantity] -- no table holds it
+FROM dbo.WholeSales AS W
+INNER JOIN dbo.Products AS P ON P.ProductId = W.ProductId
+CROSS JOIN dbo.Stores AS T
+LEFT OUTER JOIN dbo.vw_xStoreStocks AS X ON X.ProductId = P.ProductId AND X.StoreId = T.StoreId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks AS Y WHERE Y.ProductId = P.ProductId) AS TS
+WHERE W.Active = 1;
 GO
 
 IF OBJECT_ID(N'dbo.UpdateClosingDate', N'P') IS NOT NULL DROP PROCEDURE dbo.UpdateClosingDate;

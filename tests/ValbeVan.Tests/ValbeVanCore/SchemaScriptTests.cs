@@ -115,6 +115,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Empty(missing);
             Assert.True(collector.Tables.Count > 230);
         }
+
         [Fact]
         public void Schema_SeedsThePremiumsPayrollAndThePensionReportRead()
         {

@@ -861,7 +861,7 @@ namespace ValbeVan
                 ObjectId = transfer.TransferId,
                 TypeId = (int)SyncObject.TransferStatus,
                 FunctionId = (int)SyncFunctions.Update,
-                Query = $"UPDATE OutletTransfers SET StatusId = {(int)MovementStatus.Received} WHERE TransferNo = '{Utils.SQLSerialize(transfer.TransferNo)}'",
+                Query = $"UPDATE OutletTransfers SET StatusId = {(int)TransferStatus.Received} WHERE TransferNo = '{Utils.SQLSerialize(transfer.TransferNo)}'",
                 Ref = transfer.TransferNo
             });
             this._db.SubmitChanges();
@@ -939,7 +939,7 @@ namespace ValbeVan
             sql.Append("DECLARE @transferid int;\n");
             sql.Append("DECLARE @storeid int = dbo.GetFirstShop();\n\n");
             sql.Append($"INSERT INTO OutletTransfers (DestinationId, OriginatingId, StatusId, TransferNo, Date, Username) " +
-                $@"VALUES ({transfer.Transfer.DestinationId}, {transfer.Transfer.OriginatingId}, {(int)MovementStatus.Received}," +
+                $@"VALUES ({transfer.Transfer.DestinationId}, {transfer.Transfer.OriginatingId}, {(int)TransferStatus.Received}," +
                 $" '{Utils.SQLSerialize(transfer.Transfer.TransferNo)}', GETDATE(), '{Utils.SQLSerialize(transfer.Transfer.Username)}');" + "\n\n");
             sql.Append($"SET @transferid = dbo.GetTransferId('{Utils.SQLSerialize(transfer.Transfer.TransferNo)}');" + "\n\n");
             foreach (var item in transfer.Items)

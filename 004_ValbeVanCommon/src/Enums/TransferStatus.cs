@@ -10,6 +10,6 @@ namespace ValbeVan.Common.Enums
         Downloaded,
         Received,
         Delivered = Sent,
-        Closed = 5
+        Closed = Received
     }
 }

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.LastPriceDates")]
     public class LastPriceDate
     {
-        [Column(Name = "Id", IsPrimaryKey = true, IsDbGenerated = true)]
-        public int LastPriceDateId { get; set; }
+        [Column(Name = "Id", IsPrimaryKey = true)]
+        public string LastPriceDateId { get; set; }
     }
 }

@@ -8,9 +8,6 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Movements")]
     public class Movement
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int MovementId { get; set; }
-
         [Column]
         public bool Downloaded { get; set; }
 
@@ -24,8 +21,8 @@ namespace ValbeVan.Entities
         [Column]
         public int FromStoreId { get; set; }
 
-        [Column]
-        public int? MoveId { get; set; }
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public int MoveId { get; set; }
 
         [Column]
         public string MovementNo { get; set; }
@@ -47,12 +44,12 @@ namespace ValbeVan.Entities
         public int ToStoreId { get; set; }
 
         private EntitySet<MovementItem> _MovementItems = new EntitySet<MovementItem>();
-        [Association(Storage = "_MovementItems", ThisKey = "MovementId", OtherKey = "MovementId")]
+        [Association(Storage = "_MovementItems", ThisKey = "MoveId", OtherKey = "MovementId")]
         public EntitySet<MovementItem> MovementItems { get => _MovementItems; set => _MovementItems.Assign(value); }
 
         public GeneralPendingTransfer ToGeneralPendingTransfer() => new GeneralPendingTransfer
         {
-            Id = MovementId,
+            Id = MoveId,
             No = MovementNo,
             Source = FromStore?.Name,
             Type = TransferType.Physical,

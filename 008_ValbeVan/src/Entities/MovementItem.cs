@@ -17,7 +17,7 @@ namespace ValbeVan.Entities
         public int StockId { get; set; }
 
         private EntityRef<Movement> _Movement;
-        [Association(Storage = "_Movement", ThisKey = "MovementId", OtherKey = "MovementId", IsForeignKey = true)]
+        [Association(Storage = "_Movement", ThisKey = "MovementId", OtherKey = "MoveId", IsForeignKey = true)]
         public Movement Movement { get => _Movement.Entity; set => _Movement.Entity = value; }
 
         private EntityRef<Stock> _Stock;

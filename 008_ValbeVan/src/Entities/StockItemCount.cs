@@ -12,5 +12,17 @@ namespace ValbeVan.Entities
 
         [Column]
         public int ItemId { get; set; }
+
+        [Column]
+        public decimal? CountedStock { get; set; }
+
+        [Column]
+        public decimal? CurrentStock { get; set; }
+
+        [Column]
+        public DateTime? Date { get; set; }
+
+        [Column]
+        public DateTime? ExpiryDate { get; set; }
     }
 }

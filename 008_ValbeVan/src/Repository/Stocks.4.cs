@@ -443,7 +443,7 @@ namespace ValbeVan.Repository
                 TransferNo = Shared.GenerateTransferCode(config.OutletId, model.Outlet.OutletId, pos.PointOfSaleId, index).Replace("--", "-"),
                 Username = user.Username,
                 Date = time,
-                StatusId = (int)MovementStatus.Pending
+                StatusId = (int)TransferStatus.Pending
             };
 
             outletTransfer.OutletTransferItems.AddRange(stocks.Select(x => new OutletTransferItem { Stock = x }));

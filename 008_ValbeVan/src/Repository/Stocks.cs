@@ -243,7 +243,7 @@ namespace ValbeVan.Repository
             // An empty list produces "IN ()", which SQL Server rejects.
             var ids = string.Join(",", transfers.Select(x => x.TransferId));
 
-            var query = $"UPDATE OutletTransfers SET StatusId = {(int)MovementStatus.Received} " + $"WHERE (TransferId IN ({ids}))";
+            var query = $"UPDATE OutletTransfers SET StatusId = {(int)TransferStatus.Received} " + $"WHERE (TransferId IN ({ids}))";
 
             Shared.DataContext.ExecuteCommand(query);
         }

@@ -1295,13 +1295,13 @@ GO
 
 -- vw_Movements: Each movement between stores with its stores' names, who received it, the staff who moved it (the
 -- staff of its stock-out lines, by the staff's transactor) and its value (the stock-out lines' quantity at their
--- price). MoveId is the movement's key (MovementId): no writer sets Movements.MoveId.
+-- price).
 -- rows read as MovementView
 CREATE VIEW dbo.[vw_Movements]
 AS
 SELECT ISNULL(B.[EnteredOn], CAST(0 AS datetime)) AS [EnteredOn],
        J1.[Name] AS [FromStore],
-       B.[MovementId] AS [MoveId],
+       B.[MoveId] AS [MoveId],
        B.[MovementNo] AS [MovementNo],
        B.[ReceivedBy] AS [Received],
        J3.[FullName] AS [Staff],
@@ -1313,7 +1313,7 @@ LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.FromStoreId
 LEFT OUTER JOIN dbo.Stores AS J2 ON J2.StoreId = B.ToStoreId
 OUTER APPLY (SELECT CAST(SUM(S.StockOut * S.Price) AS money) AS TotalValue, MIN(S.StaffId) AS StaffId
              FROM dbo.MovementItems AS I INNER JOIN dbo.Stocks AS S ON S.StockId = I.StockId
-             WHERE I.MovementId = B.MovementId AND S.StockOut > 0) AS X
+             WHERE I.MovementId = B.MoveId AND S.StockOut > 0) AS X
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = X.StaffId;
 GO
 
@@ -1623,7 +1623,7 @@ SELECT J1.[MovementNo] AS [MovementNo],
        B.[MovementId] AS [MovementId],
        B.[StockId] AS [StockId]
 FROM dbo.MovementItems AS B
-LEFT OUTER JOIN dbo.Movements AS J1 ON J1.MovementId = B.MovementId
+LEFT OUTER JOIN dbo.Movements AS J1 ON J1.MoveId = B.MovementId
 LEFT OUTER JOIN dbo.Stocks AS J2 ON J2.StockId = B.StockId;
 GO
 
@@ -1996,13 +1996,13 @@ GO
 -- rows read as LastPriceDateView
 CREATE VIEW dbo.[vw_LastPriceDates]
 AS
-SELECT CAST(B.[Id] AS varchar(250)) AS [Id],
+SELECT B.[Id] AS [Id],
        J1.[Code] AS [Code],
        J1.[Description] AS [Description],
        J1.[Price] AS [Price],
        J1.[ProductId] AS [ProductId]
 FROM dbo.LastPriceDates AS B
-INNER JOIN dbo.Products AS J1 ON J1.UniversalId = CAST(B.[Id] AS varchar(20));
+INNER JOIN dbo.Products AS J1 ON J1.UniversalId = B.[Id];
 GO
 
 -- vw_Attendance: each staff's day at work: the first uploaded clock time of the day (TimeIn) and the last
@@ -2097,7 +2097,7 @@ SELECT ISNULL(B.[Date], CAST(0 AS datetime)) AS [Date],
        ISNULL(B.[OriginatingId], 0) AS [OriginatingId],
        J1.[Description] AS [OriginatingOutlet],
        CAST(CASE B.[StatusId] WHEN 0 THEN 'Pending' WHEN 1 THEN 'Sent' WHEN 2 THEN 'Downloaded' WHEN 3 THEN 'Received'
-            WHEN 5 THEN 'Closed' ELSE '' END AS varchar(20)) AS [Status],
+            ELSE '' END AS varchar(20)) AS [Status],
        ISNULL(B.[StatusId], 0) AS [StatusId],
        B.[TransferId] AS [TransferId],
        B.[TransferNo] AS [TransferNo],
@@ -5132,7 +5132,7 @@ SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, CONCAT
        ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
                WHERE J.TransactorId = C.TransactorId), 0)
        + ISNULL((SELECT SUM(O.Balance) FROM dbo.OutletLoyalBalances AS O
-                 WHERE CAST(O.CustomerId AS nvarchar(50)) = T.UniversalId AND O.OutletId NOT IN (SELECT A.OutletId FROM dbo.AppConfig AS A)), 0) AS Balance
+                 WHERE O.CustomerId = T.UniversalId AND O.OutletId NOT IN (SELECT A.OutletId FROM dbo.AppConfig AS A)), 0) AS Balance
 FROM dbo.Customers AS C
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId;
 GO

@@ -130,17 +130,16 @@ CREATE TABLE [dbo].[MovementItems] (
 GO
 
 CREATE TABLE [dbo].[Movements] (
-    [MovementId] INT IDENTITY(1,1) NOT NULL,
     [Downloaded] BIT NULL CONSTRAINT [DF_Movements_Downloaded] DEFAULT (0),
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Movements_EnteredOn] DEFAULT (GETDATE()),
     [FromStoreId] INT NULL CONSTRAINT [DF_Movements_FromStoreId] DEFAULT (0),
-    [MoveId] INT NULL,
+    [MoveId] INT IDENTITY(1,1) NOT NULL,
     [MovementNo] NVARCHAR(MAX) NULL,
     [ReceivedBy] NVARCHAR(MAX) NULL,
     [ReceivedOn] DATETIME NULL CONSTRAINT [DF_Movements_ReceivedOn] DEFAULT (GETDATE()),
     [StatusId] INT NULL CONSTRAINT [DF_Movements_StatusId] DEFAULT (0),
     [ToStoreId] INT NULL CONSTRAINT [DF_Movements_ToStoreId] DEFAULT (0),
-    CONSTRAINT [PK_Movements] PRIMARY KEY ([MovementId])
+    CONSTRAINT [PK_Movements] PRIMARY KEY ([MoveId])
 )
 GO
 
@@ -932,7 +931,8 @@ GO
 CREATE TABLE [dbo].[OutletLoyalBalances] (
     [OutletLoyalBalanceId] INT IDENTITY(1,1) NOT NULL,
     [Balance] MONEY NULL,
-    [CustomerId] INT NULL,
+    -- The customer's universal id (Transactors.UniversalId), as every writer stores it (sync, data migration).
+    [CustomerId] NVARCHAR(50) NULL,
     [OutletId] INT NULL,
     CONSTRAINT [PK_OutletLoyalBalances] PRIMARY KEY ([OutletLoyalBalanceId])
 )
@@ -1674,7 +1674,8 @@ CREATE TABLE [dbo].[SalesExtras] (
 GO
 
 CREATE TABLE [dbo].[LastPriceDates] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    -- The product's universal id (Products.UniversalId), as SyncSqlGenerator writes it.
+    [Id] VARCHAR(20) NOT NULL,
     [Date] DATETIME NULL,
     CONSTRAINT [PK_LastPriceDates] PRIMARY KEY ([Id])
 )

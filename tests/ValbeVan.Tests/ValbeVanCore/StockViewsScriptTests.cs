@@ -16,8 +16,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             public override void Visit(TSqlFragment node) { if (node is T item) Items.Add(item); }
         }
 
-        // The tables whose columns a view's output column is computed from (through the aliases of the view).
-        private static List<string> SourceTables(string view, string column)
+        private static CreateViewStatement View(string view)
         {
             var assembly = typeof(StoreDataContext).Assembly;
             var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.resetviews.sql");
@@ -26,7 +25,13 @@ namespace ValbeVan.Tests.ValbeVanCore
                 script = new TSql150Parser(true).Parse(reader, out _);
             var views = new Collector<CreateViewStatement>();
             script.Accept(views);
-            var statement = views.Items.Single(x => x.SchemaObjectName.BaseIdentifier.Value == view);
+            return views.Items.Single(x => x.SchemaObjectName.BaseIdentifier.Value == view);
+        }
+
+        // The tables whose columns a view's output column is computed from (through the aliases of the view).
+        private static List<string> SourceTables(string view, string column)
+        {
+            var statement = View(view);
             var tables = new Collector<NamedTableReference>();
             statement.Accept(tables);
             var aliases = tables.Items.Where(x => x.Alias != null).ToDictionary(x => x.Alias.Value, x => x.SchemaObject.BaseIdentifier.Value, StringComparer.OrdinalIgnoreCase);
@@ -47,6 +52,25 @@ namespace ValbeVan.Tests.ValbeVanCore
         public void StockViews_ComputeTheirColumnsFromTheTablesThatHoldThem(string view, string column, string table)
         {
             Assert.Contains(table, SourceTables(view, column));
+        }
+
+        [Fact]
+        public void StockItemCountMapping_SavesEveryColumnTheCountViewReadsBack()
+        {
+            // A count saved through the mapping (Stocks.Save) is read back by vw_StockItemCounts (alias B).
+            var columns = new Collector<ColumnReferenceExpression>();
+            View("vw_StockItemCounts").Accept(columns);
+            var read = columns.Items.Where(x => x.MultiPartIdentifier?.Count == 2 && x.MultiPartIdentifier.Identifiers[0].Value == "B")
+                .Select(x => x.MultiPartIdentifier.Identifiers[1].Value).Distinct().ToList();
+            var linq = typeof(StoreDataContext).BaseType.Assembly;
+            var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
+            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
+            var rowType = model.GetType().GetMethod("GetMetaType").Invoke(model, new object[] { typeof(StockItemCount) });
+            var mapped = ((System.Collections.IEnumerable)rowType.GetType().GetProperty("PersistentDataMembers").GetValue(rowType)).Cast<object>()
+                .Select(x => (string)x.GetType().GetProperty("MappedName").GetValue(x)).ToList();
+
+            Assert.Contains("CountedStock", read);
+            Assert.Empty(read.Except(mapped));
         }
     }
 }

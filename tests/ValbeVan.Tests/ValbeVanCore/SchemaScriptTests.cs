@@ -115,23 +115,13 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Empty(missing);
             Assert.True(collector.Tables.Count > 230);
         }
-        private class InsertCollector : TSqlFragmentVisitor
-        {
-            public readonly List<InsertStatement> Items = new List<InsertStatement>();
-            public override void Visit(InsertStatement node) => Items.Add(node);
-        }
 
         [Fact]
         public void Schema_SeedsThePremiumsPayrollAndThePensionReportRead()
         {
-            var inserts = new InsertCollector();
-            ParseSchema(out _).Accept(inserts);
-            var insert = inserts.Items.Select(x => x.InsertSpecification)
-                .Single(x => ((NamedTableReference)x.Target).SchemaObject.BaseIdentifier.Value == "Premiums");
-            var columns = insert.Columns.Select(x => x.MultiPartIdentifier.Identifiers.Last().Value).ToList();
-            var rows = ((ValuesInsertSource)insert.InsertSource).RowValues
-                .Select(r => columns.Zip(r.ColumnValues, (c, v) => new { c, v }).ToDictionary(x => x.c, x => (x.v as Literal)?.Value))
-                .ToDictionary(r => int.Parse(r["PremiumId"]));
+            var seeds = new InsertCollector();
+            ParseSchema(out _).Accept(seeds);
+            var rows = seeds.Rows.Where(x => x.Table == "Premiums").ToDictionary(x => int.Parse(x.Values["PremiumId"]), x => x.Values);
 
             // GetPensionWages inner-joins Premiums on every wage line's premium, which payroll generation takes from this enum.
             foreach (int premium in Enum.GetValues(typeof(ValbeVan.Common.Enums.Premiums)))

@@ -30,5 +30,8 @@ namespace ValbeVan.Entities
 
         [Column]
         public decimal TotalDebit { get; set; }
+
+        // Credit less debit on Receivables, as dbo.GetCustomerBalance: negative while the customer owes.
+        public decimal Balance { get { return TotalCredit - TotalDebit; } }
     }
 }

@@ -112,9 +112,11 @@ CREATE FUNCTION dbo.GetLoyaltyBalance(@customerid int)
 RETURNS money
 AS
 BEGIN
-    -- Loyalty balance: credit less debit of the customer's loyal sales.
+    -- Loyalty balance: credit less debit of the customer's loyal sales, less the RawValue of its coupons (each coupon
+    -- takes its RawValue from the balance when issued, Account.cs; Coupons.CustomerId holds the transactor's id).
     RETURN ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
-                   WHERE J.TransactorId = @customerid), 0);
+                   WHERE J.TransactorId = @customerid), 0)
+         - ISNULL((SELECT SUM(K.RawValue) FROM dbo.Coupons AS K WHERE K.CustomerId = @customerid), 0);
 END;
 GO
 
@@ -124,8 +126,10 @@ CREATE FUNCTION dbo.GetLoyaltyOpeningBalance(@customerid int, @date datetime)
 RETURNS money
 AS
 BEGIN
+    -- The balance before @date of the rows vw_LoyalTransactions lists: loyal sales by journal date, coupons by entry.
     RETURN ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
-                   WHERE J.TransactorId = @customerid AND J.Date < @date), 0);
+                   WHERE J.TransactorId = @customerid AND J.Date < @date), 0)
+         - ISNULL((SELECT SUM(K.RawValue) FROM dbo.Coupons AS K WHERE K.CustomerId = @customerid AND K.EnteredOn < @date), 0);
 END;
 GO
 
@@ -901,14 +905,14 @@ IF OBJECT_ID(N'dbo.[vw_LoyalBalances]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Loya
 GO
 
 -- vw_LoyalBalances: one row per customer with loyal sales: its transactor's UniversalId and its loyalty balance, credit
--- less debit of the loyal sales of its journals (as dbo.GetLoyaltyBalance). No OutletId: LoyaltyBalanceGenerator takes
--- it from vw_ThisOutletId in the same select.
+-- less debit of the loyal sales of its journals less its coupons' RawValue (as dbo.GetLoyaltyBalance). No OutletId:
+-- LoyaltyBalanceGenerator takes it from vw_ThisOutletId in the same select.
 -- rows read as LoyalBalance
 CREATE VIEW dbo.[vw_LoyalBalances]
 AS
 SELECT B.[CustomerId] AS [CustomerId],
        J2.[UniversalId] AS [UniversalId],
-       CAST(X.[Balance] AS money) AS [Balance]
+       CAST(X.[Balance] - ISNULL((SELECT SUM(K.[RawValue]) FROM dbo.Coupons AS K WHERE K.[CustomerId] = B.[TransactorId]), 0) AS money) AS [Balance]
 FROM dbo.Customers AS B
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.TransactorId
 INNER JOIN (SELECT J.TransactorId, SUM(S.Credit - S.Debit) AS Balance
@@ -5123,14 +5127,15 @@ SELECT DISTINCT ProductId FROM dbo.Stocks WHERE CAST(EnteredOn AS date) = CAST(G
 GO
 
 -- vw_UniversalBalances: The loyalty balance of each customer over every outlet: credit less debit of its loyal sales
--- here, plus the balances other outlets hold for it (OutletLoyalBalances, which the sync keys by the customer's
--- universal id).
+-- here less its coupons' RawValue (as dbo.GetLoyaltyBalance), plus the balances other outlets hold for it
+-- (OutletLoyalBalances, which the sync keys by the customer's universal id).
 -- rows read as ValbeVan.Entities.UniversalLoyalBalance
 CREATE VIEW dbo.[vw_UniversalBalances]
 AS
 SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, CONCAT(C.Code, ' ', C.FullName, ' ', T.MobileNo) AS Tags,
        ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
                WHERE J.TransactorId = C.TransactorId), 0)
+       - ISNULL((SELECT SUM(K.RawValue) FROM dbo.Coupons AS K WHERE K.CustomerId = C.TransactorId), 0)
        + ISNULL((SELECT SUM(O.Balance) FROM dbo.OutletLoyalBalances AS O
                  WHERE CAST(O.CustomerId AS nvarchar(50)) = T.UniversalId AND O.OutletId NOT IN (SELECT A.OutletId FROM dbo.AppConfig AS A)), 0) AS Balance
 FROM dbo.Customers AS C

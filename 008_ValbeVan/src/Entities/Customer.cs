@@ -53,7 +53,7 @@ namespace ValbeVan.Entities
         public int TransactorId { get; set; }
 
         private EntitySet<Coupon> _Coupons = new EntitySet<Coupon>();
-        [Association(Storage = "_Coupons", ThisKey = "CustomerId", OtherKey = "CustomerId")]
+        [Association(Storage = "_Coupons", ThisKey = "TransactorId", OtherKey = "CustomerId")]
         public EntitySet<Coupon> Coupons { get => _Coupons; set => _Coupons.Assign(value); }
 
         private EntityRef<Guest> _Guest;

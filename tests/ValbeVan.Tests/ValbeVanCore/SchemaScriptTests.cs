@@ -130,5 +130,17 @@ namespace ValbeVan.Tests.ValbeVanCore
             // Without a pensionable premium every pensionable amount, and so the employer's part, is 0.
             Assert.Contains(rows.Values, r => r["IsPensionable"] == "1");
         }
+
+        [Fact]
+        public void Schema_SeedsEveryJournalTypeTheViewsNameJournalsBy()
+        {
+            var seeds = new InsertCollector();
+            ParseSchema(out _).Accept(seeds);
+            var ids = seeds.Rows.Where(x => x.Table == "JournalTypes").Select(x => int.Parse(x.Values["TypeId"])).ToList();
+
+            // vw_Transactions, vw_Coupons and the ledger views join JournalTypes for the type name of each journal written.
+            foreach (int type in Enum.GetValues(typeof(ValbeVan.Common.Enums.JournalTypes)))
+                Assert.Contains(type, ids);
+        }
     }
 }

@@ -1387,7 +1387,7 @@ SELECT P.[ProductId] AS [ProductId],
        ISNULL(J1.[Description], '') AS [Category],
        ISNULL(J1.[DepartmentId], 0) AS [DepartmentId],
        ISNULL(J2.[Description], '') AS [Department],
-       CAST(B.[Quantity] AS float) AS [Quantity],
+       CAST(B.[Quantity] AS money) AS [Quantity],
        P.[Cost] AS [CostPrice],
        P.[Price] AS [Price],
        B.[StoreId] AS [StoreId],
@@ -1420,7 +1420,7 @@ SELECT B.[JournalId] AS [JournalId],
        B.[TypeId] AS [TypeId],
        ISNULL(JT.[Description], '') AS [Type],
        ISNULL(B.[ReceiptNo], '') AS [ReceiptNo],
-       CAST(PY.[Amount] AS money) AS [Amount],
+       CAST(ISNULL(PY.[Amount], 0) AS money) AS [Amount],
        CAST(ISNULL(PY.[Cash], 0) AS money) AS [Cash],
        B.[TransactorId] AS [TransactorId],
        T.[FullName] AS [Transactor],
@@ -5274,8 +5274,13 @@ AS
 BEGIN
     SET NOCOUNT ON;
     -- The program reads point of sale 0 right after this: make sure it exists.
+    -- PointOfSaleId is an identity column: id 0 is given with IDENTITY_INSERT on.
     IF NOT EXISTS (SELECT * FROM dbo.PointOfSales WHERE PointOfSaleId = 0)
+    BEGIN
+        SET IDENTITY_INSERT dbo.PointOfSales ON;
         INSERT INTO dbo.PointOfSales (PointOfSaleId, Description, SerialNo, UpdatedOn) VALUES (0, 'WEB', '', GETDATE());
+        SET IDENTITY_INSERT dbo.PointOfSales OFF;
+    END;
     RETURN 0;
 END;
 GO

@@ -51,13 +51,31 @@ namespace ValbeVan.Tests.ValbeVanCore
             var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
             Func<string, string> bare = x => x.Substring(x.IndexOf('.') + 1);
-            var views = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null)
-                .Select(t => bare((string)Get(t, "TableName"))).Where(x => x.StartsWith("vw_", StringComparison.OrdinalIgnoreCase));
+            var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null)
+                .Where(t => bare((string)Get(t, "TableName")).StartsWith("vw_", StringComparison.OrdinalIgnoreCase)).ToList();
+            var views = tables.Select(t => bare((string)Get(t, "TableName")));
             var functions = ((IEnumerable)model.GetType().GetMethod("GetFunctions").Invoke(model, null)).Cast<object>()
                 .Select(f => bare((string)Get(f, "MappedName")));
 
             Assert.Empty(views.Where(x => !names.Views.Contains(x)));
             Assert.Empty(functions.Where(x => !names.Routines.Contains(x)));
+
+            // LINQ to SQL selects every column the entity maps: each must be one its view gives.
+            var created = new Collector<CreateViewStatement>();
+            Parse(out _).Accept(created);
+            var given = created.Items.ToDictionary(v => v.SchemaObjectName.BaseIdentifier.Value, ViewColumns, StringComparer.OrdinalIgnoreCase);
+            Assert.Empty(tables.SelectMany(t => ((IEnumerable)Get(Get(t, "RowType"), "PersistentDataMembers")).Cast<object>()
+                .Where(m => !(bool)Get(m, "IsAssociation")).Select(m => ((string)Get(m, "MappedName")).Trim('[', ']'))
+                .Where(c => !given[bare((string)Get(t, "TableName"))].Contains(c)).Select(c => bare((string)Get(t, "TableName")) + "." + c)));
+        }
+
+        // The columns a view gives (a UNION view names them in its first select).
+        private static HashSet<string> ViewColumns(CreateViewStatement view)
+        {
+            var query = view.SelectStatement.QueryExpression;
+            while (query is BinaryQueryExpression union) query = union.FirstQueryExpression;
+            return new HashSet<string>(((QuerySpecification)query).SelectElements.OfType<SelectScalarExpression>()
+                .Select(x => x.ColumnName?.Value ?? (x.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value), StringComparer.OrdinalIgnoreCase);
         }
 
         private class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
@@ -123,19 +141,13 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void ResetViews_ViewsGiveEachColumnTheCodesJoinsNameOnce()
         {
-            // The columns each view and table gives (a UNION view names them in its first select).
+            // The columns each view and table gives.
             var tables = new SchemaScriptTests.CreateTableCollector();
             SchemaScriptTests.ParseSchema(out _).Accept(tables);
             var sources = new Dictionary<string, HashSet<string>>(tables.Tables, StringComparer.OrdinalIgnoreCase);
             var views = new Collector<CreateViewStatement>();
             Parse(out _).Accept(views);
-            foreach (var view in views.Items)
-            {
-                var query = view.SelectStatement.QueryExpression;
-                while (query is BinaryQueryExpression union) query = union.FirstQueryExpression;
-                sources[view.SchemaObjectName.BaseIdentifier.Value] = new HashSet<string>(((QuerySpecification)query).SelectElements.OfType<SelectScalarExpression>()
-                    .Select(x => x.ColumnName?.Value ?? (x.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value), StringComparer.OrdinalIgnoreCase);
-            }
+            foreach (var view in views.Items) sources[view.SchemaObjectName.BaseIdentifier.Value] = ViewColumns(view);
 
             // SQL the code runs that joins views and names their columns unqualified: each must come from exactly one source.
             var loyalty = (string)typeof(ValbeVan.DataMigration.Generators.LoyaltyBalanceGenerator).GetField("SelectQuery", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);

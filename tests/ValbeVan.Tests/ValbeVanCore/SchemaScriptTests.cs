@@ -115,7 +115,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Empty(missing);
             Assert.True(collector.Tables.Count > 230);
         }
-        private class InsertCollector : TSqlFragmentVisitor
+        private class InsertStatements : TSqlFragmentVisitor
         {
             public readonly List<InsertStatement> Items = new List<InsertStatement>();
             public override void Visit(InsertStatement node) => Items.Add(node);
@@ -124,7 +124,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void Schema_SeedsThePremiumsPayrollAndThePensionReportRead()
         {
-            var inserts = new InsertCollector();
+            var inserts = new InsertStatements();
             ParseSchema(out _).Accept(inserts);
             var insert = inserts.Items.Select(x => x.InsertSpecification)
                 .Single(x => ((NamedTableReference)x.Target).SchemaObject.BaseIdentifier.Value == "Premiums");

@@ -16,11 +16,13 @@ namespace ValbeVan.Entities
         [Column]
         public decimal Amount { get; set; }
 
-        [Column]
-        public DateTime CheckIn { get; set; }
+        /// <summary>
+        /// The reservation's dates (ReservedRooms hold none); CheckOut is later by the nights the
+        /// stay was extended by (ExtendStay).
+        /// </summary>
+        public DateTime CheckIn => Reservation.CheckIn;
 
-        [Column]
-        public DateTime CheckOut { get; set; }
+        public DateTime CheckOut => Reservation.CheckOut.AddDays(ExtendBy);
 
         [Column]
         public int ExtendBy { get; set; }

@@ -667,6 +667,10 @@ IF OBJECT_ID(N'dbo.[vw_OStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_OStocks];
 
 IF OBJECT_ID(N'dbo.[vw_OJournalServices]', N'V') IS NOT NULL DROP VIEW dbo.[vw_OJournalServices];
 
+IF OBJECT_ID(N'dbo.[RPTTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[RPTTransactions];
+-- a database made by an earlier Schema.sql holds RPTTransactions as a table nothing wrote
+IF OBJECT_ID(N'dbo.[RPTTransactions]', N'U') IS NOT NULL DROP TABLE dbo.[RPTTransactions];
+
 IF OBJECT_ID(N'dbo.[vw_JournalPayments]', N'V') IS NOT NULL DROP VIEW dbo.[vw_JournalPayments];
 
 IF OBJECT_ID(N'dbo.[vw_Invoices]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Invoices];
@@ -2936,7 +2940,7 @@ SELECT B.[Id] AS [Id],
 FROM dbo.UserGroups AS B;
 GO
 
--- vw_ReservedRooms: each reserved room with its reservation's journal (date, receipt, staff, till), room, room
+-- vw_ReservedRooms: each reserved room with its reservation's dates and journal (date, receipt, staff, till), room, room
 -- type, guest and the guest's customer (GuestId is the customer's id; its price profile). TotalAmount is the
 -- night price, with the tax added on top in AfterDiscount mode (4) as BaseCart.TotalWithTax adds it, times the
 -- reservation's nights; Status the ReservationStatus name of StatusId (the enum's first-declared names; no table
@@ -2945,8 +2949,8 @@ GO
 CREATE VIEW dbo.[vw_ReservedRooms]
 AS
 SELECT B.[Id] AS [Id],
-       B.[CheckIn] AS [CheckIn],
-       B.[CheckOut] AS [CheckOut],
+       J5.[CheckIn] AS [CheckIn],
+       J5.[CheckOut] AS [CheckOut],
        ISNULL(J6.[Date], CAST(0 AS datetime)) AS [Date],
        ISNULL(J1.[FullName], C.[FullName]) AS [Guest],
        B.[GuestId] AS [GuestId],
@@ -4113,6 +4117,50 @@ SELECT B.[JournalId] AS [JournalId],
        CAST(SUM(CASE WHEN B.[TypeId] = 5 THEN B.[Amount] ELSE 0 END) AS money) AS [WebPayment]
 FROM dbo.Payments AS B
 GROUP BY B.[JournalId];
+GO
+
+-- RPTTransactions: one row per journal (as vw_Transactions) for the Transactions report, the staff summary
+-- (SqlFactory.GetEvacuationSummaryScripts), the insight summary and the cloud upload: Amount and Cash what its payments
+-- add up to, the payment-mode split as vw_JournalPayments sums it, CustomerName as vw_PresaleTransactions gives it, the
+-- universal ids of the journal, its transactor and staff, and the journal's Synced flag. A view under the name they read.
+-- rows read as RPTTransaction (and ValbeVan.Sync.Data.Local.Entities.RPTTransaction)
+CREATE VIEW dbo.[RPTTransactions]
+AS
+SELECT B.[JournalId] AS [JournalId],
+       B.[TypeId] AS [TypeId],
+       ISNULL(JT.[Description], '') AS [Type],
+       B.[ReceiptNo] AS [ReceiptNo],
+       CAST(ISNULL(PY.[Amount], 0) AS money) AS [Amount],
+       CAST(ISNULL(PY.[Cash], 0) AS money) AS [Cash],
+       CAST(ISNULL(JP.[CashPayment], 0) AS money) AS [CashPayment],
+       CAST(ISNULL(JP.[ChequePayment], 0) AS money) AS [ChequePayment],
+       CAST(ISNULL(JP.[CardPayment], 0) AS money) AS [CardPayment],
+       CAST(ISNULL(JP.[CreditPayment], 0) AS money) AS [CreditPayment],
+       CAST(ISNULL(JP.[BankPayment], 0) AS money) AS [BankPayment],
+       CAST(ISNULL(JP.[WebPayment], 0) AS money) AS [WebPayment],
+       B.[TransactorId] AS [TransactorId],
+       T.[FullName] AS [Transactor],
+       CASE WHEN SE.[JournalId] IS NOT NULL THEN SE.[CustomerName] ELSE T.[FullName] END AS [CustomerName],
+       B.[StaffId] AS [StaffId],
+       SF.[FullName] AS [Staff],
+       B.[PointOfSaleId] AS [PointOfSaleId],
+       ISNULL(PS.[Description], '') AS [PointOfSale],
+       B.[Remarks] AS [Remarks],
+       B.[Date] AS [Date],
+       B.[EnteredOn] AS [EnteredOn],
+       B.[EnteredBy] AS [EnteredBy],
+       B.[UniversalId] AS [UniversalId],
+       T.[UniversalId] AS [TransactorUId],
+       SF.[UniversalId] AS [StaffUId],
+       B.[Synced] AS [Synced]
+FROM dbo.Journals AS B
+LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = B.TypeId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.PointOfSales AS PS ON PS.PointOfSaleId = B.PointOfSaleId
+LEFT OUTER JOIN dbo.vw_JournalPayments AS JP ON JP.JournalId = B.JournalId
+OUTER APPLY (SELECT TOP(1) X.[JournalId], X.[CustomerName] FROM dbo.SalesExtras AS X WHERE X.[JournalId] = B.[JournalId] ORDER BY X.[SalesExtraId]) AS SE
+OUTER APPLY (SELECT SUM(M.[Amount]) AS [Amount], SUM(M.[Cash]) AS [Cash] FROM dbo.Payments AS M WHERE M.[JournalId] = B.[JournalId]) AS PY;
 GO
 
 -- vw_OJournalServices: the services sold on each journal (JournalServices), as the cloud upload (SqlGenerator) sends

@@ -999,33 +999,6 @@ CREATE TABLE [dbo].[Orders] (
 )
 GO
 
-CREATE TABLE [dbo].[RPTTransactions] (
-    [JournalId] INT NOT NULL CONSTRAINT [DF_RPTTransactions_JournalId] DEFAULT (0),
-    [TypeId] INT NOT NULL CONSTRAINT [DF_RPTTransactions_TypeId] DEFAULT (0),
-    [Type] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTTransactions_Type] DEFAULT (''),
-    [ReceiptNo] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTTransactions_ReceiptNo] DEFAULT (''),
-    [Amount] MONEY NULL CONSTRAINT [DF_RPTTransactions_Amount] DEFAULT (0),
-    [Cash] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_Cash] DEFAULT (0),
-    [CashPayment] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_CashPayment] DEFAULT (0),
-    [ChequePayment] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_ChequePayment] DEFAULT (0),
-    [CardPayment] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_CardPayment] DEFAULT (0),
-    [CreditPayment] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_CreditPayment] DEFAULT (0),
-    [BankPayment] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_BankPayment] DEFAULT (0),
-    [WebPayment] MONEY NOT NULL CONSTRAINT [DF_RPTTransactions_WebPayment] DEFAULT (0),
-    [TransactorId] INT NOT NULL CONSTRAINT [DF_RPTTransactions_TransactorId] DEFAULT (0),
-    [Transactor] VARCHAR(101) NULL,
-    [CustomerName] VARCHAR(150) NULL,
-    [StaffId] INT NOT NULL CONSTRAINT [DF_RPTTransactions_StaffId] DEFAULT (0),
-    [Staff] VARCHAR(101) NULL,
-    [PointOfSaleId] INT NOT NULL CONSTRAINT [DF_RPTTransactions_PointOfSaleId] DEFAULT (0),
-    [PointOfSale] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTTransactions_PointOfSale] DEFAULT (''),
-    [Remarks] VARCHAR(450) NOT NULL CONSTRAINT [DF_RPTTransactions_Remarks] DEFAULT (''),
-    [Date] DATETIME NOT NULL CONSTRAINT [DF_RPTTransactions_Date] DEFAULT (GETDATE()),
-    [EnteredOn] DATETIME NOT NULL CONSTRAINT [DF_RPTTransactions_EnteredOn] DEFAULT (GETDATE()),
-    [EnteredBy] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTTransactions_EnteredBy] DEFAULT ('')
-)
-GO
-
 CREATE TABLE [dbo].[CustomerExpenses] (
     [ExpenseJournalId] INT NOT NULL,
     [CreditJournalId] INT NOT NULL,
@@ -2122,8 +2095,6 @@ GO
 CREATE TABLE [dbo].[ReservedRooms] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [Amount] MONEY NULL CONSTRAINT [DF_ReservedRooms_Amount] DEFAULT (0),
-    [CheckIn] DATETIME NULL CONSTRAINT [DF_ReservedRooms_CheckIn] DEFAULT (GETDATE()),
-    [CheckOut] DATETIME NULL CONSTRAINT [DF_ReservedRooms_CheckOut] DEFAULT (GETDATE()),
     [ExtendBy] INT NULL CONSTRAINT [DF_ReservedRooms_ExtendBy] DEFAULT (0),
     [GuestId] INT NULL CONSTRAINT [DF_ReservedRooms_GuestId] DEFAULT (0),
     [HasCard] BIT NULL CONSTRAINT [DF_ReservedRooms_HasCard] DEFAULT (0),

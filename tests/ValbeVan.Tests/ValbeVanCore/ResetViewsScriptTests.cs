@@ -52,7 +52,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
             Func<string, string> bare = x => x.Substring(x.IndexOf('.') + 1);
             var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null)
-                .Where(t => bare((string)Get(t, "TableName")).StartsWith("vw_", StringComparison.OrdinalIgnoreCase)).ToList();
+                .Where(t => bare((string)Get(t, "TableName")).StartsWith("vw_", StringComparison.OrdinalIgnoreCase) || bare((string)Get(t, "TableName")) == "RPTTransactions").ToList();
             var views = tables.Select(t => bare((string)Get(t, "TableName")));
             var functions = ((IEnumerable)model.GetType().GetMethod("GetFunctions").Invoke(model, null)).Cast<object>()
                 .Select(f => bare((string)Get(f, "MappedName")));
@@ -162,6 +162,30 @@ namespace ValbeVan.Tests.ValbeVanCore
                 var used = named.Items.Select(x => sources[x.SchemaObject.BaseIdentifier.Value]).Distinct().ToList();
                 wrong.AddRange(columns.Items.Where(x => x.MultiPartIdentifier?.Count == 1).Select(x => x.MultiPartIdentifier.Identifiers[0].Value)
                     .Distinct().Where(c => used.Count(u => u.Contains(c)) != 1));
+            }
+
+            Assert.Empty(wrong);
+        }
+
+        [Fact]
+        public void AvailableRooms_JoinOfReservedRoomsAndReservationsNamesEachColumnOnce()
+        {
+            var tables = new SchemaScriptTests.CreateTableCollector();
+            SchemaScriptTests.ParseSchema(out _).Accept(tables);
+
+            // The availability SQL names CheckIn, CheckOut and RoomId unqualified over the join: SQL Server refuses a column both tables have.
+            var wrong = new List<string>();
+            foreach (var sql in new[] { ValbeVan.Objects.SqlFactory.GetAvailableRoomsScript(DateTime.Today, DateTime.Today.AddDays(1)), ValbeVan.Objects.SqlFactory.GetAvailableRoomTypesScript(DateTime.Today, DateTime.Today.AddDays(1)) })
+            {
+                var specs = new Collector<QuerySpecification>();
+                new TSql150Parser(true).Parse(new StringReader(sql), out _).Accept(specs);
+                var join = specs.Items.Single(q => q.FromClause?.TableReferences.Single() is QualifiedJoin);
+                var named = new Collector<NamedTableReference>();
+                var columns = new Collector<ColumnReferenceExpression>();
+                join.Accept(named);
+                join.Accept(columns);
+                wrong.AddRange(columns.Items.Where(x => x.MultiPartIdentifier?.Count == 1).Select(x => x.MultiPartIdentifier.Identifiers[0].Value).Distinct()
+                    .Where(c => named.Items.Count(t => tables.Tables[t.SchemaObject.BaseIdentifier.Value].Contains(c)) != 1));
             }
 
             Assert.Empty(wrong);

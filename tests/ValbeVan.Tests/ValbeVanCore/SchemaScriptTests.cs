@@ -90,7 +90,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             ParseSchema(out _).Accept(collector);
 
             // The mapping is read the way the context reads it (reflection keeps System.Data.Linq out
-            // of this project's references); vw_ names are views, made by ResetViews.sql.
+            // of this project's references); vw_ names and RPTTransactions are views, made by ResetViews.sql.
             var linq = typeof(StoreDataContext).BaseType.Assembly;
             var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
@@ -98,7 +98,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null))
             {
                 var name = ((string)Get(table, "TableName")).Replace("dbo.", string.Empty);
-                if (name.StartsWith("vw_")) continue;
+                if (name.StartsWith("vw_") || name == "RPTTransactions") continue;
                 if (!collector.Tables.TryGetValue(name, out var columns))
                 {
                     missing.Add(name);

@@ -49,19 +49,19 @@ namespace ValbeVan.Entities
         [Column]
         public int ProfileId { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int TransactorId { get; set; }
 
         private EntitySet<Coupon> _Coupons = new EntitySet<Coupon>();
-        [Association(Storage = "_Coupons", ThisKey = "TransactorId", OtherKey = "CustomerId")]
+        [Association(Storage = "_Coupons", ThisKey = "CustomerId", OtherKey = "CustomerId")]
         public EntitySet<Coupon> Coupons { get => _Coupons; set => _Coupons.Assign(value); }
 
         private EntityRef<Guest> _Guest;
-        [Association(Storage = "_Guest", ThisKey = "GuestId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_Guest", ThisKey = "CustomerId", OtherKey = "Id", IsUnique = true)]
         public Guest Guest { get => _Guest.Entity; set => _Guest.Entity = value; }
 
         private EntityRef<Patient> _Patient;
-        [Association(Storage = "_Patient", ThisKey = "PatientId", OtherKey = "PatientId", IsForeignKey = true)]
+        [Association(Storage = "_Patient", ThisKey = "CustomerId", OtherKey = "PatientId", IsUnique = true)]
         public Patient Patient { get => _Patient.Entity; set => _Patient.Entity = value; }
 
         private EntityRef<PriceProfile> _PriceProfile;
@@ -69,7 +69,7 @@ namespace ValbeVan.Entities
         public PriceProfile PriceProfile { get => _PriceProfile.Entity; set => _PriceProfile.Entity = value; }
 
         private EntityRef<Transactor> _Transactor;
-        [Association(Storage = "_Transactor", ThisKey = "TransactorId", OtherKey = "TransactorId", IsForeignKey = true)]
+        [Association(Storage = "_Transactor", ThisKey = "CustomerId", OtherKey = "TransactorId", IsForeignKey = true)]
         public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
     }
 }

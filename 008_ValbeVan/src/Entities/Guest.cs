@@ -10,7 +10,7 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int CustomerId { get; set; }
 
         [Column]
@@ -42,11 +42,11 @@ namespace ValbeVan.Entities
         [Column]
         public string Nationality { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int TransactorId { get; set; }
 
         private EntityRef<Customer> _Customer;
-        [Association(Storage = "_Customer", ThisKey = "CustomerId", OtherKey = "CustomerId", IsForeignKey = true)]
+        [Association(Storage = "_Customer", ThisKey = "Id", OtherKey = "CustomerId", IsForeignKey = true)]
         public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
     }
 }

@@ -25,7 +25,7 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime CreatedOn { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int CustomerId { get; set; }
 
         [Column]
@@ -60,7 +60,7 @@ namespace ValbeVan.Entities
         public EntitySet<Consultation> Consultations { get => _Consultations; set => _Consultations.Assign(value); }
 
         private EntityRef<Customer> _Customer;
-        [Association(Storage = "_Customer", ThisKey = "CustomerId", OtherKey = "CustomerId", IsForeignKey = true)]
+        [Association(Storage = "_Customer", ThisKey = "PatientId", OtherKey = "CustomerId", IsForeignKey = true)]
         public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
     }
 }

@@ -16,11 +16,11 @@ namespace ValbeVan.Entities
         [Column]
         public string Rep { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int TransactorId { get; set; }
 
         private EntityRef<Transactor> _Transactor;
-        [Association(Storage = "_Transactor", ThisKey = "TransactorId", OtherKey = "TransactorId", IsForeignKey = true)]
+        [Association(Storage = "_Transactor", ThisKey = "SupplierId", OtherKey = "TransactorId", IsForeignKey = true)]
         public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
     }
 }

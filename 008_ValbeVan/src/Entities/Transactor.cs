@@ -53,7 +53,7 @@ namespace ValbeVan.Entities
         public DateTime UpdatedOn { get; set; }
 
         private EntityRef<Customer> _Customer;
-        [Association(Storage = "_Customer", ThisKey = "CustomerId", OtherKey = "CustomerId", IsForeignKey = true)]
+        [Association(Storage = "_Customer", ThisKey = "TransactorId", OtherKey = "CustomerId", IsUnique = true)]
         public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
 
         private EntitySet<Journal> _Journals = new EntitySet<Journal>();
@@ -61,7 +61,7 @@ namespace ValbeVan.Entities
         public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
 
         private EntityRef<Staff> _Staff;
-        [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
+        [Association(Storage = "_Staff", ThisKey = "TransactorId", OtherKey = "StaffId", IsUnique = true)]
         public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
 
         private EntitySet<TransactorTag> _TransactorTags = new EntitySet<TransactorTag>();

@@ -423,7 +423,7 @@ namespace ValbeVan.Repository
 				// The guest details row is created when the customer does not have one yet.
 				if (item.Guest == null)
 				{
-					item.Guest = new Entities.Guest();
+					item.Guest = new Entities.Guest { Id = item.CustomerId };
 				}
 				item.Guest.IdTypeId = model.IdTypeId;
 				item.Guest.IdNo = model.IdNo;

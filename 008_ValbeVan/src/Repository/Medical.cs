@@ -111,7 +111,7 @@ namespace ValbeVan.Repository {
 				var now = Now;
 				// A customer without a patient record gets one here, stamped with the same time as
 				// UpdatedOn.
-				if (p.Patient == null) p.Patient = new Patient{ CreatedOn = now };
+				if (p.Patient == null) p.Patient = new Patient{ PatientId = p.CustomerId, CreatedOn = now };
 				
 				p.Patient.GenderId = model.GenderId;
 				p.Patient.MaritalId = model.MaritalId;

@@ -374,7 +374,8 @@ CREATE TABLE [dbo].[Suppliers] (
     [SupplierId] INT NOT NULL,
     [Name] NVARCHAR(MAX) NULL,
     [Rep] NVARCHAR(MAX) NULL,
-    [TransactorId] INT NULL CONSTRAINT [DF_Suppliers_TransactorId] DEFAULT (0),
+    -- A supplier row shares its transactor's id (the sync SQL and SupplierDialog key it so).
+    [TransactorId] AS ([SupplierId]),
     CONSTRAINT [PK_Suppliers] PRIMARY KEY ([SupplierId])
 )
 GO
@@ -1427,7 +1428,8 @@ CREATE TABLE [dbo].[Patients] (
     [BloodGroupId] INT NULL CONSTRAINT [DF_Patients_BloodGroupId] DEFAULT (0),
     [Code] NVARCHAR(MAX) NULL,
     [CreatedOn] DATETIME NULL CONSTRAINT [DF_Patients_CreatedOn] DEFAULT (GETDATE()),
-    [CustomerId] INT NULL CONSTRAINT [DF_Patients_CustomerId] DEFAULT (0),
+    -- A patient row shares its customer's and transactor's id (the sync SQL and Medical.Save key it so).
+    [CustomerId] AS ([PatientId]),
     [FullName] NVARCHAR(MAX) NULL,
     [GenderId] INT NULL CONSTRAINT [DF_Patients_GenderId] DEFAULT (0),
     [GenotypeId] INT NULL CONSTRAINT [DF_Patients_GenotypeId] DEFAULT (0),
@@ -1643,7 +1645,8 @@ GO
 
 CREATE TABLE [dbo].[Guests] (
     [Id] INT NOT NULL,
-    [CustomerId] INT NULL CONSTRAINT [DF_Guests_CustomerId] DEFAULT (0),
+    -- A guest row shares its customer's and transactor's id (GuestGenerator, Hotel.Save and the merges key it so).
+    [CustomerId] AS ([Id]),
     [ExpiryDate] DATETIME NULL,
     [FullName] NVARCHAR(MAX) NULL,
     [GenderId] INT NULL CONSTRAINT [DF_Guests_GenderId] DEFAULT (0),
@@ -1653,7 +1656,7 @@ CREATE TABLE [dbo].[Guests] (
     [IssueDate] DATETIME NULL,
     [LicencePlate] NVARCHAR(MAX) NULL,
     [Nationality] NVARCHAR(MAX) NULL,
-    [TransactorId] INT NULL CONSTRAINT [DF_Guests_TransactorId] DEFAULT (0),
+    [TransactorId] AS ([Id]),
     CONSTRAINT [PK_Guests] PRIMARY KEY ([Id])
 )
 GO
@@ -2602,7 +2605,8 @@ CREATE TABLE [dbo].[Customers] (
     [PatientId] INT NULL CONSTRAINT [DF_Customers_PatientId] DEFAULT (0),
     [PriceProfileId] INT NULL,
     [ProfileId] INT NULL CONSTRAINT [DF_Customers_ProfileId] DEFAULT (0),
-    [TransactorId] INT NULL CONSTRAINT [DF_Customers_TransactorId] DEFAULT (0),
+    -- A customer row shares its transactor's id (the sync SQL, Account.cs and the customer dialogs key it so).
+    [TransactorId] AS ([CustomerId]),
     CONSTRAINT [PK_Customers] PRIMARY KEY ([CustomerId])
 )
 GO
@@ -3157,7 +3161,7 @@ INSERT INTO [dbo].[Transactors] ([TransactorId], [FirstName], [LastName], [FullN
     (17, 'Open Market', '', 'Open Market')
 SET IDENTITY_INSERT [dbo].[Transactors] OFF
 GO
-INSERT INTO [dbo].[Customers] ([CustomerId], [TransactorId], [Active], [FullName]) VALUES (0, 0, 1, 'Cash Customer')
+INSERT INTO [dbo].[Customers] ([CustomerId], [Active], [FullName]) VALUES (0, 1, 'Cash Customer')
 GO
 -- The first login (LoginDialog, Shared.UserIsValid): user admin, the staff and transactor Admin (7, a user's
 -- UserId is its StaffId), active at any outlet (OutletId 0); password 'admin' in PasswordModel's plain form

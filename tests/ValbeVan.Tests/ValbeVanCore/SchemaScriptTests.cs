@@ -35,6 +35,19 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
         }
 
+        // Each computed column of the script ("Table.Column") and the column it repeats.
+        internal class ComputedColumnCollector : TSqlFragmentVisitor
+        {
+            public readonly Dictionary<string, string> Columns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+            public override void Visit(CreateTableStatement node)
+            {
+                foreach (var column in node.Definition.ColumnDefinitions.Where(x => x.ComputedColumnExpression != null))
+                    Columns[node.SchemaObjectName.BaseIdentifier.Value + "." + column.ColumnIdentifier.Value] =
+                        ((ColumnReferenceExpression)((ParenthesisExpression)column.ComputedColumnExpression).Expression).MultiPartIdentifier.Identifiers.Last().Value;
+            }
+        }
+
         // Each seeded row of the script: its table and its values by column.
         internal class InsertCollector : TSqlFragmentVisitor
         {
@@ -141,6 +154,39 @@ namespace ValbeVan.Tests.ValbeVanCore
             // vw_Transactions, vw_Coupons and the ledger views join JournalTypes for the type name of each journal written.
             foreach (int type in Enum.GetValues(typeof(ValbeVan.Common.Enums.JournalTypes)))
                 Assert.Contains(type, ids);
+        }
+
+        [Fact]
+        public void Schema_PeopleTakeTheirTransactorsIdAsKeyAndTheMappingWritesNoComputedColumn()
+        {
+            var computed = new ComputedColumnCollector();
+            ParseSchema(out _).Accept(computed);
+
+            // A person's row shares its key with its transactor (or its customer), as the sync SQL and the
+            // dialogs key it: the mapping fills the key from the parent's generated id on insert, and the
+            // Schema repeats the key in the columns the views join, which LINQ to SQL must not write.
+            var parents = new Dictionary<string, string> { ["Customers"] = "Transactors", ["Suppliers"] = "Transactors", ["Staffs"] = "Transactors", ["Guests"] = "Customers", ["Patients"] = "Customers" };
+            var linq = typeof(StoreDataContext).BaseType.Assembly;
+            var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
+            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
+            var keys = new List<string>();
+            foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null))
+            {
+                var name = ((string)Get(table, "TableName")).Replace("dbo.", string.Empty);
+                foreach (var member in ((IEnumerable)Get(Get(table, "RowType"), "DataMembers")).Cast<object>().Where(x => (bool)Get(x, "IsPersistent")))
+                {
+                    if (!(bool)Get(member, "IsAssociation") && computed.Columns.ContainsKey(name + "." + Get(member, "MappedName")))
+                        Assert.True((bool)Get(member, "IsDbGenerated"), name + "." + Get(member, "MappedName"));
+                    var association = (bool)Get(member, "IsAssociation") ? Get(member, "Association") : null;
+                    if (association != null && parents.ContainsKey(name) && (bool)Get(association, "IsForeignKey")
+                        && (string)Get(Get(Get(association, "OtherType"), "Table"), "TableName") == "dbo." + parents[name])
+                        keys.Add(name + "." + string.Join(",", ((IEnumerable)Get(association, "ThisKey")).Cast<object>().Select(x => Get(x, "MappedName"))));
+                }
+            }
+
+            Assert.Equal(new[] { "Customers.CustomerId", "Guests.Id", "Patients.PatientId", "Staffs.StaffId", "Suppliers.SupplierId" }, keys.OrderBy(x => x));
+            Assert.Equal(new[] { "Customers.TransactorId=CustomerId", "Guests.CustomerId=Id", "Guests.TransactorId=Id", "Patients.CustomerId=PatientId", "Suppliers.TransactorId=SupplierId" },
+                computed.Columns.Where(x => parents.ContainsKey(x.Key.Split('.')[0])).Select(x => x.Key + "=" + x.Value).OrderBy(x => x));
         }
     }
 }

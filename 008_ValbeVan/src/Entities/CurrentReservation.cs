@@ -31,7 +31,10 @@ namespace ValbeVan.Entities
         [Column]
         public string ReceiptNo { get; set; }
 
-        [Column]
+        /// <summary>
+        /// With Id the key: a reservation's Id is its ReservedRooms id, a booking's its RoomBookings id.
+        /// </summary>
+        [Column(IsPrimaryKey = true)]
         public global::ValbeVan.Common.Enums.CurrentReservationType ReservationType { get; set; }
 
         [Column]

@@ -753,6 +753,10 @@ IF OBJECT_ID(N'dbo.[vw_SupplyRefunds]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Supp
 
 IF OBJECT_ID(N'dbo.[vw_ReservedRooms]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ReservedRooms];
 
+IF OBJECT_ID(N'dbo.[CurrentReservations]', N'V') IS NOT NULL DROP VIEW dbo.[CurrentReservations];
+-- a database made by an earlier Schema.sql holds CurrentReservations as a table nothing wrote
+IF OBJECT_ID(N'dbo.[CurrentReservations]', N'U') IS NOT NULL DROP TABLE dbo.[CurrentReservations];
+
 IF OBJECT_ID(N'dbo.[vw_UserGroups]', N'V') IS NOT NULL DROP VIEW dbo.[vw_UserGroups];
 
 IF OBJECT_ID(N'dbo.[vw_ClosingStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ClosingStocks];
@@ -2981,6 +2985,56 @@ LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
 LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId
 LEFT OUTER JOIN dbo.PointOfSales AS J9 ON J9.PointOfSaleId = J6.PointOfSaleId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J6.StaffId;
+GO
+
+-- CurrentReservations: the front desk's open stays and bookings (Hotel.GetCurrrentReservations). ReservationType 1
+-- (Reservation): each reserved room not checked out or cancelled, Id the ReservedRooms id the desk's actions take, its
+-- reservation's dates with CheckOut later by the ExtendBy nights (as ReservedRoom.CheckOut), the guest as
+-- vw_ReservedRooms names it, the reservation journal's receipt, the room and its type, the night price and StatusId.
+-- ReservationType 0 (Booking): each RoomBooking whose stay has not ended, Id the RoomBookings id CancelBooking deletes,
+-- the room type's price and StatusId 4 (ReservationStatus.Booking: RoomBookings hold no status), no room, no card.
+-- CheckOutDue: the checkout date is today or past. Tags the text searched.
+-- rows read as CurrentReservation
+CREATE VIEW dbo.[CurrentReservations]
+AS
+SELECT B.[Id] AS [Id],
+       J5.[CheckIn] AS [CheckIn],
+       DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS [CheckOut],
+       CAST(CASE WHEN CAST(DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS date) <= CAST(GETDATE() AS date) THEN 1 ELSE 0 END AS bit) AS [CheckOutDue],
+       CAST(ISNULL(J1.[FullName], C.[FullName]) AS nvarchar(max)) AS [Guest],
+       ISNULL(B.[HasCard], 0) AS [HasCard],
+       ISNULL(B.[Price], 0) AS [Price],
+       CAST(J6.[ReceiptNo] AS nvarchar(max)) AS [ReceiptNo],
+       1 AS [ReservationType],
+       ISNULL(B.[RoomId], 0) AS [RoomId],
+       ISNULL(J7.[RoomTypeId], 0) AS [RoomTypeId],
+       ISNULL(B.[StatusId], 0) AS [StatusId],
+       CAST(CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J8.[Description], ' ', J6.[ReceiptNo]) AS nvarchar(max)) AS [Tags]
+FROM dbo.ReservedRooms AS B
+LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
+LEFT OUTER JOIN dbo.Customers AS C ON C.CustomerId = B.GuestId
+LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
+LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
+LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
+LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId
+WHERE ISNULL(B.[StatusId], 0) NOT IN (2, 3)
+UNION ALL
+SELECT K.[Id],
+       K.[CheckIn],
+       K.[CheckOut],
+       CAST(CASE WHEN CAST(K.[CheckOut] AS date) <= CAST(GETDATE() AS date) THEN 1 ELSE 0 END AS bit),
+       CAST(K.[Customer] AS nvarchar(max)),
+       CAST(0 AS bit),
+       ISNULL(K1.[Price], 0),
+       CAST(NULL AS nvarchar(max)),
+       0,
+       0,
+       ISNULL(K.[RoomTypeId], 0),
+       4,
+       CAST(CONCAT(K.[Customer], ' ', K1.[Description], ' ', K.[Phone], ' ', K.[Email]) AS nvarchar(max))
+FROM dbo.RoomBookings AS K
+LEFT OUTER JOIN dbo.RoomTypes AS K1 ON K1.Id = K.RoomTypeId
+WHERE CAST(K.[CheckOut] AS date) >= CAST(GETDATE() AS date);
 GO
 
 -- vw_SupplyRefunds: the supply refunds with the stock row they return (product, store, quantity, price) and the date

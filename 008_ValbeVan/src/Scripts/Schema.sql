@@ -2119,24 +2119,6 @@ CREATE TABLE [dbo].[ReservedRoomChanges] (
 )
 GO
 
-CREATE TABLE [dbo].[CurrentReservations] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [CheckIn] DATETIME NULL CONSTRAINT [DF_CurrentReservations_CheckIn] DEFAULT (GETDATE()),
-    [CheckOut] DATETIME NULL CONSTRAINT [DF_CurrentReservations_CheckOut] DEFAULT (GETDATE()),
-    [CheckOutDue] BIT NULL CONSTRAINT [DF_CurrentReservations_CheckOutDue] DEFAULT (0),
-    [Guest] NVARCHAR(MAX) NULL,
-    [HasCard] BIT NULL CONSTRAINT [DF_CurrentReservations_HasCard] DEFAULT (0),
-    [Price] MONEY NULL CONSTRAINT [DF_CurrentReservations_Price] DEFAULT (0),
-    [ReceiptNo] NVARCHAR(MAX) NULL,
-    [ReservationType] INT NULL CONSTRAINT [DF_CurrentReservations_ReservationType] DEFAULT (0),
-    [RoomId] INT NULL CONSTRAINT [DF_CurrentReservations_RoomId] DEFAULT (0),
-    [RoomTypeId] INT NULL CONSTRAINT [DF_CurrentReservations_RoomTypeId] DEFAULT (0),
-    [StatusId] INT NULL CONSTRAINT [DF_CurrentReservations_StatusId] DEFAULT (0),
-    [Tags] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_CurrentReservations] PRIMARY KEY ([Id])
-)
-GO
-
 CREATE TABLE [dbo].[TableTransactions] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [Completed] BIT NULL CONSTRAINT [DF_TableTransactions_Completed] DEFAULT (0),

@@ -13,7 +13,7 @@ namespace ValbeVan.Tests.ValbeVanCore
     {
         private static object Get(object target, string property) => target.GetType().GetProperty(property).GetValue(target);
 
-        private static TSqlFragment Parse(out IList<ParseError> errors)
+        internal static TSqlFragment Parse(out IList<ParseError> errors)
         {
             // The script is read as Shared.ResetDBViewsAndFunctionsAsync reads it.
             var assembly = typeof(StoreDataContext).Assembly;
@@ -24,7 +24,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
         }
 
-        private class CreatedNames : TSqlFragmentVisitor
+        internal class CreatedNames : TSqlFragmentVisitor
         {
             public readonly HashSet<string> Views = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public readonly HashSet<string> Routines = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -52,7 +52,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
             Func<string, string> bare = x => x.Substring(x.IndexOf('.') + 1);
             var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null)
-                .Where(t => bare((string)Get(t, "TableName")).StartsWith("vw_", StringComparison.OrdinalIgnoreCase) || bare((string)Get(t, "TableName")) == "RPTTransactions").ToList();
+                .Where(t => bare((string)Get(t, "TableName")).StartsWith("vw_", StringComparison.OrdinalIgnoreCase) || names.Views.Contains(bare((string)Get(t, "TableName")))).ToList();
             var views = tables.Select(t => bare((string)Get(t, "TableName")));
             var functions = ((IEnumerable)model.GetType().GetMethod("GetFunctions").Invoke(model, null)).Cast<object>()
                 .Select(f => bare((string)Get(f, "MappedName")));

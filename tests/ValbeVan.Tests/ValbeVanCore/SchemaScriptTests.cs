@@ -90,7 +90,9 @@ namespace ValbeVan.Tests.ValbeVanCore
             ParseSchema(out _).Accept(collector);
 
             // The mapping is read the way the context reads it (reflection keeps System.Data.Linq out
-            // of this project's references); vw_ names and RPTTransactions are views, made by ResetViews.sql.
+            // of this project's references); vw_ names and the other views ResetViews.sql makes are no tables.
+            var views = new ResetViewsScriptTests.CreatedNames();
+            ResetViewsScriptTests.Parse(out _).Accept(views);
             var linq = typeof(StoreDataContext).BaseType.Assembly;
             var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
@@ -98,7 +100,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null))
             {
                 var name = ((string)Get(table, "TableName")).Replace("dbo.", string.Empty);
-                if (name.StartsWith("vw_") || name == "RPTTransactions") continue;
+                if (name.StartsWith("vw_") || views.Views.Contains(name)) continue;
                 if (!collector.Tables.TryGetValue(name, out var columns))
                 {
                     missing.Add(name);

@@ -892,6 +892,12 @@ IF OBJECT_ID(N'dbo.[vw_PaymentSchedules]', N'V') IS NOT NULL DROP VIEW dbo.[vw_P
 
 IF OBJECT_ID(N'dbo.[vw_TransactorAccounts]', N'V') IS NOT NULL DROP VIEW dbo.[vw_TransactorAccounts];
 
+IF OBJECT_ID(N'dbo.[Receivables]', N'V') IS NOT NULL DROP VIEW dbo.[Receivables];
+IF OBJECT_ID(N'dbo.[Payables]', N'V') IS NOT NULL DROP VIEW dbo.[Payables];
+-- a database made by an earlier Schema.sql holds Receivables and Payables as tables nothing wrote
+IF OBJECT_ID(N'dbo.[Receivables]', N'U') IS NOT NULL DROP TABLE dbo.[Receivables];
+IF OBJECT_ID(N'dbo.[Payables]', N'U') IS NOT NULL DROP TABLE dbo.[Payables];
+
 IF OBJECT_ID(N'dbo.[vw_ExpenseTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ExpenseTransactions];
 
 IF OBJECT_ID(N'dbo.[vw_Expenses]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Expenses];
@@ -1122,6 +1128,46 @@ LEFT OUTER JOIN (SELECT J.TransactorId, SUM(L.Credit) AS TotalCredit, SUM(L.Debi
                  FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
                  WHERE L.AccountId IN (2, 3)
                  GROUP BY J.TransactorId) AS X ON X.TransactorId = T.TransactorId;
+GO
+
+-- Receivables: each transactor whose journals have lines on Receivables (account 2), for the Receivables screen and
+-- the debit transfer: credits and debits, Balance credit less debit (as dbo.GetCustomerBalance), Amount the debit
+-- still standing (debit less credit, vw_TransactorAccounts.Receivable). ReceivableId is the transactor's id.
+-- rows read as Receivable
+CREATE VIEW dbo.[Receivables]
+AS
+SELECT X.[TransactorId] AS [ReceivableId],
+       CAST(X.[TotalDebit] - X.[TotalCredit] AS money) AS [Amount],
+       CAST(X.[TotalCredit] - X.[TotalDebit] AS money) AS [Balance],
+       T.[FullName] AS [FullName],
+       CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress]) AS [SearchText],
+       CAST(X.[TotalCredit] AS money) AS [TotalCredit],
+       CAST(X.[TotalDebit] AS money) AS [TotalDebit],
+       X.[TransactorId] AS [TransactorId]
+FROM (SELECT J.[TransactorId], SUM(ISNULL(L.[Credit], 0)) AS [TotalCredit], SUM(ISNULL(L.[Debit], 0)) AS [TotalDebit]
+      FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+      WHERE L.AccountId = 2
+      GROUP BY J.[TransactorId]) AS X
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = X.TransactorId;
+GO
+
+-- Payables: each transactor whose journals have lines on Payables (account 3), for the Payables screen: credits and
+-- debits, Balance credit less debit (vw_TransactorAccounts.Payable). PayableId is the transactor's id.
+-- rows read as Payable
+CREATE VIEW dbo.[Payables]
+AS
+SELECT X.[TransactorId] AS [PayableId],
+       CAST(X.[TotalCredit] - X.[TotalDebit] AS money) AS [Balance],
+       T.[FullName] AS [FullName],
+       CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress]) AS [SearchText],
+       CAST(X.[TotalCredit] AS money) AS [TotalCredit],
+       CAST(X.[TotalDebit] AS money) AS [TotalDebit],
+       X.[TransactorId] AS [TransactorId]
+FROM (SELECT J.[TransactorId], SUM(ISNULL(L.[Credit], 0)) AS [TotalCredit], SUM(ISNULL(L.[Debit], 0)) AS [TotalDebit]
+      FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+      WHERE L.AccountId = 3
+      GROUP BY J.[TransactorId]) AS X
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = X.TransactorId;
 GO
 
 -- vw_PaymentSchedules: The installments of the payment plans (a paid installment is deleted), with the plan's customer.

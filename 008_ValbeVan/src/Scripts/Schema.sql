@@ -626,31 +626,6 @@ CREATE TABLE [dbo].[Notifications] (
 )
 GO
 
-CREATE TABLE [dbo].[Receivables] (
-    [ReceivableId] INT IDENTITY(1,1) NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_Receivables_Amount] DEFAULT (0),
-    [Balance] MONEY NULL CONSTRAINT [DF_Receivables_Balance] DEFAULT (0),
-    [FullName] NVARCHAR(MAX) NULL,
-    [SearchText] NVARCHAR(MAX) NULL,
-    [TotalCredit] MONEY NULL CONSTRAINT [DF_Receivables_TotalCredit] DEFAULT (0),
-    [TotalDebit] MONEY NULL CONSTRAINT [DF_Receivables_TotalDebit] DEFAULT (0),
-    [TransactorId] INT NULL CONSTRAINT [DF_Receivables_TransactorId] DEFAULT (0),
-    CONSTRAINT [PK_Receivables] PRIMARY KEY ([ReceivableId])
-)
-GO
-
-CREATE TABLE [dbo].[Payables] (
-    [PayableId] INT IDENTITY(1,1) NOT NULL,
-    [Balance] MONEY NULL CONSTRAINT [DF_Payables_Balance] DEFAULT (0),
-    [FullName] NVARCHAR(MAX) NULL,
-    [SearchText] NVARCHAR(MAX) NULL,
-    [TotalCredit] MONEY NULL CONSTRAINT [DF_Payables_TotalCredit] DEFAULT (0),
-    [TotalDebit] MONEY NULL CONSTRAINT [DF_Payables_TotalDebit] DEFAULT (0),
-    [TransactorId] INT NULL CONSTRAINT [DF_Payables_TransactorId] DEFAULT (0),
-    CONSTRAINT [PK_Payables] PRIMARY KEY ([PayableId])
-)
-GO
-
 CREATE TABLE [dbo].[DelistedReItems] (
     [DelistedReItemId] INT IDENTITY(1,1) NOT NULL,
     CONSTRAINT [PK_DelistedReItems] PRIMARY KEY ([DelistedReItemId])

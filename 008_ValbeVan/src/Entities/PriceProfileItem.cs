@@ -7,7 +7,11 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.PriceProfileItems")]
     public class PriceProfileItem
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        /// <summary>
+        /// The PriceProfileProducts row of the product, 0 where the profile covers it by its mode: the row is
+        /// keyed by ProfileId and ProductId.
+        /// </summary>
+        [Column]
         public int PriceProfileItemId { get; set; }
 
         [Column]
@@ -16,13 +20,13 @@ namespace ValbeVan.Entities
         [Column]
         public decimal Price { get; set; }
 
-        [Column]
+        [Column(IsPrimaryKey = true)]
         public int ProductId { get; set; }
 
         [Column]
         public string Profile { get; set; }
 
-        [Column]
+        [Column(IsPrimaryKey = true)]
         public int ProfileId { get; set; }
 
         [Column]

@@ -625,6 +625,10 @@ IF OBJECT_ID(N'dbo.[vw_ProductLogs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Produc
 
 IF OBJECT_ID(N'dbo.[vw_ProductLastDates]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ProductLastDates];
 
+IF OBJECT_ID(N'dbo.[PriceProfileItems]', N'V') IS NOT NULL DROP VIEW dbo.[PriceProfileItems];
+-- a database made by an earlier Schema.sql holds PriceProfileItems as a table nothing wrote
+IF OBJECT_ID(N'dbo.[PriceProfileItems]', N'U') IS NOT NULL DROP TABLE dbo.[PriceProfileItems];
+
 IF OBJECT_ID(N'dbo.[vw_PriceProfileProducts]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PriceProfileProducts];
 
 IF OBJECT_ID(N'dbo.[vw_PreThisOutletStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PreThisOutletStocks];
@@ -4701,6 +4705,21 @@ INNER JOIN dbo.Products AS J1 ON J1.ProductId = A.ProductId
 INNER JOIN dbo.PriceProfiles AS J2 ON J2.ProfileId = A.ProfileId
 OUTER APPLY (SELECT TOP(1) X.[Id], X.[PreferredPrice], X.[UpdatedBy], X.[UpdatedOn] FROM dbo.PriceProfileProducts AS X
              WHERE X.ProfileId = A.ProfileId AND X.ProductId = A.ProductId ORDER BY X.Id DESC) AS B;
+GO
+
+-- PriceProfileItems: the rows of vw_PriceProfileProducts (each product a price profile covers at its profile price)
+-- under the name the price profile screens and Shared.GetProfilePriceByProfile read them by.
+-- rows read as PriceProfileItem
+CREATE VIEW dbo.[PriceProfileItems]
+AS
+SELECT B.[PriceProfileItemId],
+       B.[Description],
+       B.[Price],
+       B.[ProductId],
+       B.[Profile],
+       B.[ProfileId],
+       B.[Tags]
+FROM dbo.vw_PriceProfileProducts AS B;
 GO
 
 -- vw_ProductLastDates: The last stock movement of each product.

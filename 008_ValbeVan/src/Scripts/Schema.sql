@@ -863,18 +863,6 @@ CREATE TABLE [dbo].[ProductRankings] (
 )
 GO
 
-CREATE TABLE [dbo].[PriceProfileItems] (
-    [PriceProfileItemId] INT IDENTITY(1,1) NOT NULL,
-    [Description] NVARCHAR(MAX) NULL,
-    [Price] MONEY NULL CONSTRAINT [DF_PriceProfileItems_Price] DEFAULT (0),
-    [ProductId] INT NULL CONSTRAINT [DF_PriceProfileItems_ProductId] DEFAULT (0),
-    [Profile] NVARCHAR(MAX) NULL,
-    [ProfileId] INT NULL CONSTRAINT [DF_PriceProfileItems_ProfileId] DEFAULT (0),
-    [Tags] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_PriceProfileItems] PRIMARY KEY ([PriceProfileItemId])
-)
-GO
-
 CREATE TABLE [dbo].[Presales] (
     [PresaleId] INT IDENTITY(1,1) NOT NULL,
     [Category] NVARCHAR(MAX) NULL,

@@ -775,6 +775,10 @@ IF OBJECT_ID(N'dbo.[vw_NominalLedgers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Nom
 
 IF OBJECT_ID(N'dbo.[vw_PriceLogs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PriceLogs];
 
+IF OBJECT_ID(N'dbo.[DiscountTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[DiscountTransactions];
+-- a database made by an earlier Schema.sql holds DiscountTransactions as a table nothing wrote
+IF OBJECT_ID(N'dbo.[DiscountTransactions]', N'U') IS NOT NULL DROP TABLE dbo.[DiscountTransactions];
+
 IF OBJECT_ID(N'dbo.[vw_DiscountSales]', N'V') IS NOT NULL DROP VIEW dbo.[vw_DiscountSales];
 
 IF OBJECT_ID(N'dbo.[vw_Sales]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Sales];
@@ -2809,6 +2813,30 @@ LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J1.StaffId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J1.TypeId
 OUTER APPLY (SELECT TOP(1) D.[Discounter] FROM dbo.Discounts AS D WHERE D.[JournalId] = S.[JournalId] ORDER BY D.[DiscountId]) AS DI
 WHERE S.[TypeId] = 4 AND S.[PercentDiscount] > 0;
+GO
+
+-- DiscountTransactions: the discounted sales of vw_DiscountSales added up per journal (the Discounts report, filtered
+-- by discounter): its gross, discount, net, cost and profit, first entry time, receipt, discounter, staff, type and
+-- the transactor's name. DiscountTransactionId is the journal's id.
+-- rows read as DiscountTransaction
+CREATE VIEW dbo.[DiscountTransactions]
+AS
+SELECT B.[JournalId] AS [DiscountTransactionId],
+       CAST(SUM(B.[Discount]) AS money) AS [Discount],
+       MAX(B.[Discounter]) AS [Discounter],
+       MIN(B.[EnteredOn]) AS [EnteredOn],
+       CAST(SUM(B.[Gross]) AS money) AS [Gross],
+       B.[JournalId] AS [JournalId],
+       CAST(SUM(B.[Net]) AS money) AS [Net],
+       CAST(SUM(B.[Profit]) AS money) AS [Profit],
+       MAX(B.[ReceiptNo]) AS [ReceiptNo],
+       MAX(B.[Staff]) AS [Staff],
+       CAST(SUM(B.[TotalCost]) AS money) AS [TotalCost],
+       MAX(T.[FullName]) AS [Transactor],
+       MAX(B.[Type]) AS [Type]
+FROM dbo.vw_DiscountSales AS B
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.TransactorId
+GROUP BY B.[JournalId];
 GO
 
 -- vw_PriceLogs: the price changes of products, as the code logs them (Logs whose ItemUId is a product's UniversalId

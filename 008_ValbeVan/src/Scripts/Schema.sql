@@ -2241,24 +2241,6 @@ CREATE TABLE [dbo].[Amortizations] (
 )
 GO
 
-CREATE TABLE [dbo].[DiscountTransactions] (
-    [DiscountTransactionId] INT IDENTITY(1,1) NOT NULL,
-    [Discount] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Discount] DEFAULT (0),
-    [Discounter] NVARCHAR(MAX) NULL,
-    [EnteredOn] DATETIME NULL CONSTRAINT [DF_DiscountTransactions_EnteredOn] DEFAULT (GETDATE()),
-    [Gross] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Gross] DEFAULT (0),
-    [JournalId] INT NULL CONSTRAINT [DF_DiscountTransactions_JournalId] DEFAULT (0),
-    [Net] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Net] DEFAULT (0),
-    [Profit] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Profit] DEFAULT (0),
-    [ReceiptNo] NVARCHAR(MAX) NULL,
-    [Staff] NVARCHAR(MAX) NULL,
-    [TotalCost] MONEY NULL CONSTRAINT [DF_DiscountTransactions_TotalCost] DEFAULT (0),
-    [Transactor] NVARCHAR(MAX) NULL,
-    [Type] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_DiscountTransactions] PRIMARY KEY ([DiscountTransactionId])
-)
-GO
-
 CREATE TABLE [dbo].[StockTaxes] (
     [StockTaxId] INT IDENTITY(1,1) NOT NULL,
     [JournalId] INT NULL CONSTRAINT [DF_StockTaxes_JournalId] DEFAULT (0),

@@ -755,6 +755,10 @@ IF OBJECT_ID(N'dbo.[vw_Staffs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Staffs];
 
 IF OBJECT_ID(N'dbo.[vw_SupplyRefunds]', N'V') IS NOT NULL DROP VIEW dbo.[vw_SupplyRefunds];
 
+IF OBJECT_ID(N'dbo.[RPTSupplyRefunds]', N'V') IS NOT NULL DROP VIEW dbo.[RPTSupplyRefunds];
+-- a database made by an earlier Schema.sql holds RPTSupplyRefunds as a table nothing wrote
+IF OBJECT_ID(N'dbo.[RPTSupplyRefunds]', N'U') IS NOT NULL DROP TABLE dbo.[RPTSupplyRefunds];
+
 IF OBJECT_ID(N'dbo.[vw_ReservedRooms]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ReservedRooms];
 
 IF OBJECT_ID(N'dbo.[CurrentReservations]', N'V') IS NOT NULL DROP VIEW dbo.[CurrentReservations];
@@ -3131,6 +3135,39 @@ FROM dbo.SupplyRefunds AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId
 LEFT OUTER JOIN dbo.Stores AS J3 ON J3.StoreId = J1.StoreId;
+GO
+
+-- RPTSupplyRefunds: each supply refund (SupplyRefunds, written with its Refund stock-out by SupplyRefundCart.GetStocks)
+-- for the Return Outward report: the stock row's product (code, description, category, department), price, quantity,
+-- amount, staff and entry; Returned 1 once Stocks.UpdateSupplierRefund set ReturnedOn, and who set it.
+-- rows read as RPTSupplyRefund
+CREATE VIEW dbo.[RPTSupplyRefunds]
+AS
+SELECT B.[StockId] AS [StockId],
+       ISNULL(S.[ProductId], 0) AS [ProductId],
+       ISNULL(P.[Code], '') AS [Code],
+       ISNULL(P.[Description], '') AS [Product],
+       ISNULL(P.[CategoryId], 0) AS [CategoryId],
+       ISNULL(C.[Description], '') AS [Category],
+       ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
+       ISNULL(D.[Description], '') AS [Department],
+       ISNULL(S.[Price], 0) AS [Price],
+       ISNULL(S.[StockOut], 0) AS [Quantity],
+       CAST(ISNULL(S.[StockOut], 0) * ISNULL(S.[Price], 0) AS float) AS [Amount],
+       ISNULL(B.[Remarks], '') AS [Remarks],
+       ISNULL(S.[StaffId], 0) AS [StaffId],
+       ISNULL(T.[FullName], '') AS [StaffName],
+       ISNULL(S.[EnteredBy], '') AS [EnteredBy],
+       S.[EnteredOn] AS [EnteredOn],
+       CASE WHEN B.[ReturnedOn] IS NULL THEN 0 ELSE 1 END AS [Returned],
+       B.[ReturnedOn] AS [ReturnedOn],
+       B.[UpdatedBy] AS [UpdatedBy]
+FROM dbo.SupplyRefunds AS B
+INNER JOIN dbo.Stocks AS S ON S.StockId = B.StockId
+LEFT OUTER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = S.StaffId;
 GO
 
 -- vw_Staffs: each staff with its transactor and user (the same id), qualification, designation and outlet. Age and

@@ -384,6 +384,7 @@ CREATE TABLE [dbo].[SupplyRefunds] (
     [Remarks] NVARCHAR(MAX) NULL,
     [StockId] INT NULL CONSTRAINT [DF_SupplyRefunds_StockId] DEFAULT (0),
     [ReturnedOn] DATETIME NULL,
+    [UpdatedBy] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_SupplyRefunds] PRIMARY KEY ([SupplyRefundId])
 )
 GO
@@ -906,29 +907,6 @@ CREATE TABLE [dbo].[UniversalLoyalBalances] (
     [FullName] NVARCHAR(MAX) NULL,
     [Tags] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_UniversalLoyalBalances] PRIMARY KEY ([UniversalLoyalBalanceId])
-)
-GO
-
-CREATE TABLE [dbo].[RPTSupplyRefunds] (
-    [StockId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_StockId] DEFAULT (0),
-    [ProductId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_ProductId] DEFAULT (0),
-    [Code] VARCHAR(20) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Code] DEFAULT (''),
-    [Product] VARCHAR(150) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Product] DEFAULT (''),
-    [CategoryId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_CategoryId] DEFAULT (0),
-    [Category] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Category] DEFAULT (''),
-    [DepartmentId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_DepartmentId] DEFAULT (0),
-    [Department] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Department] DEFAULT (''),
-    [Price] MONEY NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Price] DEFAULT (0),
-    [Quantity] FLOAT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Quantity] DEFAULT (0),
-    [Amount] FLOAT NULL CONSTRAINT [DF_RPTSupplyRefunds_Amount] DEFAULT (0),
-    [Remarks] VARCHAR(450) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Remarks] DEFAULT (''),
-    [StaffId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_StaffId] DEFAULT (0),
-    [StaffName] VARCHAR(101) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_StaffName] DEFAULT (''),
-    [EnteredBy] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_EnteredBy] DEFAULT (''),
-    [EnteredOn] DATETIME NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_EnteredOn] DEFAULT (GETDATE()),
-    [Returned] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Returned] DEFAULT (0),
-    [ReturnedOn] DATETIME NULL,
-    [UpdatedBy] VARCHAR(50) NULL
 )
 GO
 

@@ -7,7 +7,10 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.SalesItems")]
     public class SalesItem
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        /// <summary>
+        /// The product's or the service's id: with ItemType the key.
+        /// </summary>
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
@@ -16,7 +19,7 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
-        [Column]
+        [Column(IsPrimaryKey = true)]
         public global::ValbeVan.Common.Enums.SalesItemType ItemType { get; set; }
 
         [Column]

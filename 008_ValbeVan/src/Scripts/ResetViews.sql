@@ -727,6 +727,10 @@ IF OBJECT_ID(N'dbo.[vw_ClosingStockDate]', N'V') IS NOT NULL DROP VIEW dbo.[vw_C
 
 IF OBJECT_ID(N'dbo.[vw_Services]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Services];
 
+IF OBJECT_ID(N'dbo.[SalesItems]', N'V') IS NOT NULL DROP VIEW dbo.[SalesItems];
+-- a database made by an earlier Schema.sql holds SalesItems as a table nothing wrote
+IF OBJECT_ID(N'dbo.[SalesItems]', N'U') IS NOT NULL DROP TABLE dbo.[SalesItems];
+
 IF OBJECT_ID(N'dbo.[vw_Manufacturers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Manufacturers];
 
 IF OBJECT_ID(N'dbo.[vw_Departments]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Departments];
@@ -3593,6 +3597,25 @@ SELECT B.[ServiceId] AS [Id],
        CONCAT(B.[Code], ' ', B.[Description], ' ', J1.[Description]) AS [Tags]
 FROM dbo.Services AS B
 LEFT OUTER JOIN dbo.Departments AS J1 ON J1.DepartmentId = B.DepartmentId;
+GO
+
+-- SalesItems: the items a consultation can be given (Medical.GetAllItems, the medical item list): the active products
+-- (ItemType Product, 0) and services (Service, 1), as the sales list of products and services takes them, with their
+-- own id, code, description and the text searched.
+-- rows read as SalesItem
+CREATE VIEW dbo.[SalesItems]
+AS
+SELECT B.[ProductId] AS [Id],
+       CAST(B.[Code] AS nvarchar(max)) AS [Code],
+       CAST(B.[Description] AS nvarchar(max)) AS [Description],
+       0 AS [ItemType],
+       CAST(CONCAT(B.[Code], ' ', B.[Description]) AS nvarchar(max)) AS [Tags]
+FROM dbo.Products AS B
+WHERE B.[Active] = 1
+UNION ALL
+SELECT V.[ServiceId], V.[Code], V.[Description], 1, CAST(CONCAT(V.[Code], ' ', V.[Description]) AS nvarchar(max))
+FROM dbo.Services AS V
+WHERE V.[Active] = 1;
 GO
 
 -- vw_ClosingStockDate: The closing date the stock valuation last set (dbo.UpdateClosingDate keeps it in AppConfig).

@@ -1838,16 +1838,6 @@ CREATE TABLE [dbo].[Consultations] (
 )
 GO
 
-CREATE TABLE [dbo].[SalesItems] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [Code] NVARCHAR(MAX) NULL,
-    [Description] NVARCHAR(MAX) NULL,
-    [ItemType] INT NULL CONSTRAINT [DF_SalesItems_ItemType] DEFAULT (0),
-    [Tags] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_SalesItems] PRIMARY KEY ([Id])
-)
-GO
-
 CREATE TABLE [dbo].[DriveJobs] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [ActualTime] TIME NULL,

@@ -699,6 +699,10 @@ IF OBJECT_ID(N'dbo.[vw_EmptyCostStockProducts]', N'V') IS NOT NULL DROP VIEW dbo
 
 IF OBJECT_ID(N'dbo.[vw_Customers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Customers];
 
+IF OBJECT_ID(N'dbo.[CustomerTags]', N'V') IS NOT NULL DROP VIEW dbo.[CustomerTags];
+-- a database made by an earlier Schema.sql holds CustomerTags as a table nothing wrote
+IF OBJECT_ID(N'dbo.[CustomerTags]', N'U') IS NOT NULL DROP TABLE dbo.[CustomerTags];
+
 IF OBJECT_ID(N'dbo.[vw_CustomerSalesSummary]', N'V') IS NOT NULL DROP VIEW dbo.[vw_CustomerSalesSummary];
 
 IF OBJECT_ID(N'dbo.[vw_Coupons]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Coupons];
@@ -930,6 +934,10 @@ IF OBJECT_ID(N'dbo.[vw_Transactors]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Transa
 
 IF OBJECT_ID(N'dbo.[vw_FreeDaysSummary]', N'V') IS NOT NULL DROP VIEW dbo.[vw_FreeDaysSummary];
 
+IF OBJECT_ID(N'dbo.[AvailableFreeDays]', N'V') IS NOT NULL DROP VIEW dbo.[AvailableFreeDays];
+-- a database made by an earlier Schema.sql holds AvailableFreeDays as a table nothing wrote
+IF OBJECT_ID(N'dbo.[AvailableFreeDays]', N'U') IS NOT NULL DROP TABLE dbo.[AvailableFreeDays];
+
 IF OBJECT_ID(N'dbo.[vw_LoyalBalances]', N'V') IS NOT NULL DROP VIEW dbo.[vw_LoyalBalances];
 
 GO
@@ -964,6 +972,22 @@ FROM (SELECT F.[StaffId], SUM(F.[Credit]) AS [TotalCredit], SUM(F.[Debit]) AS [T
       FROM dbo.FreeDays AS F
       GROUP BY F.[StaffId]) AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.StaffId;
+GO
+
+-- AvailableFreeDays: the free days payroll may still give a staff's absences (Payrolls.GetAttendanceDeductions): each
+-- FreeDays row with days left, Id the free day WageFreeDays links a taken absence to, Balance its days credited less
+-- debited less the absences already linked to it, Date its expiry date (the day itself when IsSpecific).
+-- rows read as AvailableFreeDay
+CREATE VIEW dbo.[AvailableFreeDays]
+AS
+SELECT B.[Id] AS [Id],
+       CAST(B.[Credit] - B.[Debit] - ISNULL(W.[Taken], 0) AS money) AS [Balance],
+       B.[ExpiryDate] AS [Date],
+       B.[IsSpecific] AS [IsSpecific],
+       B.[StaffId] AS [StaffId]
+FROM dbo.FreeDays AS B
+OUTER APPLY (SELECT COUNT(*) AS [Taken] FROM dbo.WageFreeDays AS X WHERE X.[FreeDayId] = B.[Id]) AS W
+WHERE B.[Credit] - B.[Debit] - ISNULL(W.[Taken], 0) > 0;
 GO
 
 -- vw_Transactors: every transactor; Tags its names, phone, e-mail and tax number, the text searched.
@@ -4003,6 +4027,17 @@ FROM dbo.Customers AS B
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
 LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId
 LEFT OUTER JOIN dbo.Outlets AS CO ON CAST(CO.OutletId AS varchar(12)) = LEFT(J3.[UniversalId], NULLIF(CHARINDEX('-', J3.[UniversalId]), 0) - 1);
+GO
+
+-- CustomerTags: the tags of each customer (the TransactorTags of its own transactor, Customers.TransactorId), Id the
+-- customer's id as vw_Customers gives it and TagId the tag item, as the customers report filters by tag.
+-- rows read as the SQL that reads it
+CREATE VIEW dbo.[CustomerTags]
+AS
+SELECT C.[CustomerId] AS [Id],
+       T.[TagItemId] AS [TagId]
+FROM dbo.TransactorTags AS T
+INNER JOIN dbo.Customers AS C ON C.TransactorId = T.TransactorId;
 GO
 
 -- vw_EmptyCostStockProducts: The products in stock (stock in less stock out above 0 over their Stocks rows) that have

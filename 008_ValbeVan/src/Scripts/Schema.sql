@@ -661,16 +661,6 @@ CREATE TABLE [dbo].[Consents] (
 )
 GO
 
-CREATE TABLE [dbo].[AvailableFreeDays] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [Balance] MONEY NULL CONSTRAINT [DF_AvailableFreeDays_Balance] DEFAULT (0),
-    [Date] DATETIME NULL CONSTRAINT [DF_AvailableFreeDays_Date] DEFAULT (GETDATE()),
-    [IsSpecific] BIT NULL CONSTRAINT [DF_AvailableFreeDays_IsSpecific] DEFAULT (0),
-    [StaffId] INT NULL CONSTRAINT [DF_AvailableFreeDays_StaffId] DEFAULT (0),
-    CONSTRAINT [PK_AvailableFreeDays] PRIMARY KEY ([Id])
-)
-GO
-
 CREATE TABLE [dbo].[PendingStockMargins] (
     [PendingStockMarginId] INT IDENTITY(1,1) NOT NULL,
     CONSTRAINT [PK_PendingStockMargins] PRIMARY KEY ([PendingStockMarginId])
@@ -2899,13 +2889,6 @@ CREATE TABLE [dbo].[Streaks] (
     [Reed] INT NOT NULL,
     [Mode] INT NOT NULL,
     CONSTRAINT [PK_Streaks] PRIMARY KEY ([Reed], [Mode])
-)
-GO
-
-CREATE TABLE [dbo].[CustomerTags] (
-    [Id] INT NOT NULL,
-    [TagId] INT NOT NULL,
-    CONSTRAINT [PK_CustomerTags] PRIMARY KEY ([Id], [TagId])
 )
 GO
 

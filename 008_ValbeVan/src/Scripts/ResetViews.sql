@@ -625,6 +625,10 @@ IF OBJECT_ID(N'dbo.[vw_ProductLogs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Produc
 
 IF OBJECT_ID(N'dbo.[vw_ProductLastDates]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ProductLastDates];
 
+IF OBJECT_ID(N'dbo.[PriceProfileItems]', N'V') IS NOT NULL DROP VIEW dbo.[PriceProfileItems];
+-- a database made by an earlier Schema.sql holds PriceProfileItems as a table nothing wrote
+IF OBJECT_ID(N'dbo.[PriceProfileItems]', N'U') IS NOT NULL DROP TABLE dbo.[PriceProfileItems];
+
 IF OBJECT_ID(N'dbo.[vw_PriceProfileProducts]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PriceProfileProducts];
 
 IF OBJECT_ID(N'dbo.[vw_PreThisOutletStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PreThisOutletStocks];
@@ -695,6 +699,10 @@ IF OBJECT_ID(N'dbo.[vw_EmptyCostStockProducts]', N'V') IS NOT NULL DROP VIEW dbo
 
 IF OBJECT_ID(N'dbo.[vw_Customers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Customers];
 
+IF OBJECT_ID(N'dbo.[CustomerTags]', N'V') IS NOT NULL DROP VIEW dbo.[CustomerTags];
+-- a database made by an earlier Schema.sql holds CustomerTags as a table nothing wrote
+IF OBJECT_ID(N'dbo.[CustomerTags]', N'U') IS NOT NULL DROP TABLE dbo.[CustomerTags];
+
 IF OBJECT_ID(N'dbo.[vw_CustomerSalesSummary]', N'V') IS NOT NULL DROP VIEW dbo.[vw_CustomerSalesSummary];
 
 IF OBJECT_ID(N'dbo.[vw_Coupons]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Coupons];
@@ -722,6 +730,10 @@ IF OBJECT_ID(N'dbo.[vw_CloudLedgerBalances]', N'V') IS NOT NULL DROP VIEW dbo.[v
 IF OBJECT_ID(N'dbo.[vw_ClosingStockDate]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ClosingStockDate];
 
 IF OBJECT_ID(N'dbo.[vw_Services]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Services];
+
+IF OBJECT_ID(N'dbo.[SalesItems]', N'V') IS NOT NULL DROP VIEW dbo.[SalesItems];
+-- a database made by an earlier Schema.sql holds SalesItems as a table nothing wrote
+IF OBJECT_ID(N'dbo.[SalesItems]', N'U') IS NOT NULL DROP TABLE dbo.[SalesItems];
 
 IF OBJECT_ID(N'dbo.[vw_Manufacturers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Manufacturers];
 
@@ -751,7 +763,15 @@ IF OBJECT_ID(N'dbo.[vw_Staffs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Staffs];
 
 IF OBJECT_ID(N'dbo.[vw_SupplyRefunds]', N'V') IS NOT NULL DROP VIEW dbo.[vw_SupplyRefunds];
 
+IF OBJECT_ID(N'dbo.[RPTSupplyRefunds]', N'V') IS NOT NULL DROP VIEW dbo.[RPTSupplyRefunds];
+-- a database made by an earlier Schema.sql holds RPTSupplyRefunds as a table nothing wrote
+IF OBJECT_ID(N'dbo.[RPTSupplyRefunds]', N'U') IS NOT NULL DROP TABLE dbo.[RPTSupplyRefunds];
+
 IF OBJECT_ID(N'dbo.[vw_ReservedRooms]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ReservedRooms];
+
+IF OBJECT_ID(N'dbo.[CurrentReservations]', N'V') IS NOT NULL DROP VIEW dbo.[CurrentReservations];
+-- a database made by an earlier Schema.sql holds CurrentReservations as a table nothing wrote
+IF OBJECT_ID(N'dbo.[CurrentReservations]', N'U') IS NOT NULL DROP TABLE dbo.[CurrentReservations];
 
 IF OBJECT_ID(N'dbo.[vw_UserGroups]', N'V') IS NOT NULL DROP VIEW dbo.[vw_UserGroups];
 
@@ -766,6 +786,10 @@ IF OBJECT_ID(N'dbo.[vw_Assets]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Assets];
 IF OBJECT_ID(N'dbo.[vw_NominalLedgers]', N'V') IS NOT NULL DROP VIEW dbo.[vw_NominalLedgers];
 
 IF OBJECT_ID(N'dbo.[vw_PriceLogs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_PriceLogs];
+
+IF OBJECT_ID(N'dbo.[DiscountTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[DiscountTransactions];
+-- a database made by an earlier Schema.sql holds DiscountTransactions as a table nothing wrote
+IF OBJECT_ID(N'dbo.[DiscountTransactions]', N'U') IS NOT NULL DROP TABLE dbo.[DiscountTransactions];
 
 IF OBJECT_ID(N'dbo.[vw_DiscountSales]', N'V') IS NOT NULL DROP VIEW dbo.[vw_DiscountSales];
 
@@ -888,6 +912,12 @@ IF OBJECT_ID(N'dbo.[vw_PaymentSchedules]', N'V') IS NOT NULL DROP VIEW dbo.[vw_P
 
 IF OBJECT_ID(N'dbo.[vw_TransactorAccounts]', N'V') IS NOT NULL DROP VIEW dbo.[vw_TransactorAccounts];
 
+IF OBJECT_ID(N'dbo.[Receivables]', N'V') IS NOT NULL DROP VIEW dbo.[Receivables];
+IF OBJECT_ID(N'dbo.[Payables]', N'V') IS NOT NULL DROP VIEW dbo.[Payables];
+-- a database made by an earlier Schema.sql holds Receivables and Payables as tables nothing wrote
+IF OBJECT_ID(N'dbo.[Receivables]', N'U') IS NOT NULL DROP TABLE dbo.[Receivables];
+IF OBJECT_ID(N'dbo.[Payables]', N'U') IS NOT NULL DROP TABLE dbo.[Payables];
+
 IF OBJECT_ID(N'dbo.[vw_ExpenseTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[vw_ExpenseTransactions];
 
 IF OBJECT_ID(N'dbo.[vw_Expenses]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Expenses];
@@ -903,6 +933,10 @@ IF OBJECT_ID(N'dbo.[vw_PayrollStaffs]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Payr
 IF OBJECT_ID(N'dbo.[vw_Transactors]', N'V') IS NOT NULL DROP VIEW dbo.[vw_Transactors];
 
 IF OBJECT_ID(N'dbo.[vw_FreeDaysSummary]', N'V') IS NOT NULL DROP VIEW dbo.[vw_FreeDaysSummary];
+
+IF OBJECT_ID(N'dbo.[AvailableFreeDays]', N'V') IS NOT NULL DROP VIEW dbo.[AvailableFreeDays];
+-- a database made by an earlier Schema.sql holds AvailableFreeDays as a table nothing wrote
+IF OBJECT_ID(N'dbo.[AvailableFreeDays]', N'U') IS NOT NULL DROP TABLE dbo.[AvailableFreeDays];
 
 IF OBJECT_ID(N'dbo.[vw_LoyalBalances]', N'V') IS NOT NULL DROP VIEW dbo.[vw_LoyalBalances];
 
@@ -938,6 +972,22 @@ FROM (SELECT F.[StaffId], SUM(F.[Credit]) AS [TotalCredit], SUM(F.[Debit]) AS [T
       FROM dbo.FreeDays AS F
       GROUP BY F.[StaffId]) AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.StaffId;
+GO
+
+-- AvailableFreeDays: the free days payroll may still give a staff's absences (Payrolls.GetAttendanceDeductions): each
+-- FreeDays row with days left, Id the free day WageFreeDays links a taken absence to, Balance its days credited less
+-- debited less the absences already linked to it, Date its expiry date (the day itself when IsSpecific).
+-- rows read as AvailableFreeDay
+CREATE VIEW dbo.[AvailableFreeDays]
+AS
+SELECT B.[Id] AS [Id],
+       CAST(B.[Credit] - B.[Debit] - ISNULL(W.[Taken], 0) AS money) AS [Balance],
+       B.[ExpiryDate] AS [Date],
+       B.[IsSpecific] AS [IsSpecific],
+       B.[StaffId] AS [StaffId]
+FROM dbo.FreeDays AS B
+OUTER APPLY (SELECT COUNT(*) AS [Taken] FROM dbo.WageFreeDays AS X WHERE X.[FreeDayId] = B.[Id]) AS W
+WHERE B.[Credit] - B.[Debit] - ISNULL(W.[Taken], 0) > 0;
 GO
 
 -- vw_Transactors: every transactor; Tags its names, phone, e-mail and tax number, the text searched.
@@ -1118,6 +1168,46 @@ LEFT OUTER JOIN (SELECT J.TransactorId, SUM(L.Credit) AS TotalCredit, SUM(L.Debi
                  FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
                  WHERE L.AccountId IN (2, 3)
                  GROUP BY J.TransactorId) AS X ON X.TransactorId = T.TransactorId;
+GO
+
+-- Receivables: each transactor whose journals have lines on Receivables (account 2), for the Receivables screen and
+-- the debit transfer: credits and debits, Balance credit less debit (as dbo.GetCustomerBalance), Amount the debit
+-- still standing (debit less credit, vw_TransactorAccounts.Receivable). ReceivableId is the transactor's id.
+-- rows read as Receivable
+CREATE VIEW dbo.[Receivables]
+AS
+SELECT X.[TransactorId] AS [ReceivableId],
+       CAST(X.[TotalDebit] - X.[TotalCredit] AS money) AS [Amount],
+       CAST(X.[TotalCredit] - X.[TotalDebit] AS money) AS [Balance],
+       T.[FullName] AS [FullName],
+       CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress]) AS [SearchText],
+       CAST(X.[TotalCredit] AS money) AS [TotalCredit],
+       CAST(X.[TotalDebit] AS money) AS [TotalDebit],
+       X.[TransactorId] AS [TransactorId]
+FROM (SELECT J.[TransactorId], SUM(ISNULL(L.[Credit], 0)) AS [TotalCredit], SUM(ISNULL(L.[Debit], 0)) AS [TotalDebit]
+      FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+      WHERE L.AccountId = 2
+      GROUP BY J.[TransactorId]) AS X
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = X.TransactorId;
+GO
+
+-- Payables: each transactor whose journals have lines on Payables (account 3), for the Payables screen: credits and
+-- debits, Balance credit less debit (vw_TransactorAccounts.Payable). PayableId is the transactor's id.
+-- rows read as Payable
+CREATE VIEW dbo.[Payables]
+AS
+SELECT X.[TransactorId] AS [PayableId],
+       CAST(X.[TotalCredit] - X.[TotalDebit] AS money) AS [Balance],
+       T.[FullName] AS [FullName],
+       CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress]) AS [SearchText],
+       CAST(X.[TotalCredit] AS money) AS [TotalCredit],
+       CAST(X.[TotalDebit] AS money) AS [TotalDebit],
+       X.[TransactorId] AS [TransactorId]
+FROM (SELECT J.[TransactorId], SUM(ISNULL(L.[Credit], 0)) AS [TotalCredit], SUM(ISNULL(L.[Debit], 0)) AS [TotalDebit]
+      FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+      WHERE L.AccountId = 3
+      GROUP BY J.[TransactorId]) AS X
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = X.TransactorId;
 GO
 
 -- vw_PaymentSchedules: The installments of the payment plans (a paid installment is deleted), with the plan's customer.
@@ -2757,6 +2847,30 @@ OUTER APPLY (SELECT TOP(1) D.[Discounter] FROM dbo.Discounts AS D WHERE D.[Journ
 WHERE S.[TypeId] = 4 AND S.[PercentDiscount] > 0;
 GO
 
+-- DiscountTransactions: the discounted sales of vw_DiscountSales added up per journal (the Discounts report, filtered
+-- by discounter): its gross, discount, net, cost and profit, first entry time, receipt, discounter, staff, type and
+-- the transactor's name. DiscountTransactionId is the journal's id.
+-- rows read as DiscountTransaction
+CREATE VIEW dbo.[DiscountTransactions]
+AS
+SELECT B.[JournalId] AS [DiscountTransactionId],
+       CAST(SUM(B.[Discount]) AS money) AS [Discount],
+       MAX(B.[Discounter]) AS [Discounter],
+       MIN(B.[EnteredOn]) AS [EnteredOn],
+       CAST(SUM(B.[Gross]) AS money) AS [Gross],
+       B.[JournalId] AS [JournalId],
+       CAST(SUM(B.[Net]) AS money) AS [Net],
+       CAST(SUM(B.[Profit]) AS money) AS [Profit],
+       MAX(B.[ReceiptNo]) AS [ReceiptNo],
+       MAX(B.[Staff]) AS [Staff],
+       CAST(SUM(B.[TotalCost]) AS money) AS [TotalCost],
+       MAX(T.[FullName]) AS [Transactor],
+       MAX(B.[Type]) AS [Type]
+FROM dbo.vw_DiscountSales AS B
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.TransactorId
+GROUP BY B.[JournalId];
+GO
+
 -- vw_PriceLogs: the price changes of products, as the code logs them (Logs whose ItemUId is a product's UniversalId
 -- and whose text says a price "was changed from X to Y" or "was changed to Y": Products.cs, Stocks.3.cs,
 -- PriceChangeDialog); the prices are read from that text, TypeId is PriceTypes Cost (0) when it names the cost and
@@ -2983,6 +3097,56 @@ LEFT OUTER JOIN dbo.PointOfSales AS J9 ON J9.PointOfSaleId = J6.PointOfSaleId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J6.StaffId;
 GO
 
+-- CurrentReservations: the front desk's open stays and bookings (Hotel.GetCurrrentReservations). ReservationType 1
+-- (Reservation): each reserved room not checked out or cancelled, Id the ReservedRooms id the desk's actions take, its
+-- reservation's dates with CheckOut later by the ExtendBy nights (as ReservedRoom.CheckOut), the guest as
+-- vw_ReservedRooms names it, the reservation journal's receipt, the room and its type, the night price and StatusId.
+-- ReservationType 0 (Booking): each RoomBooking whose stay has not ended, Id the RoomBookings id CancelBooking deletes,
+-- the room type's price and StatusId 4 (ReservationStatus.Booking: RoomBookings hold no status), no room, no card.
+-- CheckOutDue: the checkout date is today or past. Tags the text searched.
+-- rows read as CurrentReservation
+CREATE VIEW dbo.[CurrentReservations]
+AS
+SELECT B.[Id] AS [Id],
+       J5.[CheckIn] AS [CheckIn],
+       DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS [CheckOut],
+       CAST(CASE WHEN CAST(DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS date) <= CAST(GETDATE() AS date) THEN 1 ELSE 0 END AS bit) AS [CheckOutDue],
+       CAST(ISNULL(J1.[FullName], C.[FullName]) AS nvarchar(max)) AS [Guest],
+       ISNULL(B.[HasCard], 0) AS [HasCard],
+       ISNULL(B.[Price], 0) AS [Price],
+       CAST(J6.[ReceiptNo] AS nvarchar(max)) AS [ReceiptNo],
+       1 AS [ReservationType],
+       ISNULL(B.[RoomId], 0) AS [RoomId],
+       ISNULL(J7.[RoomTypeId], 0) AS [RoomTypeId],
+       ISNULL(B.[StatusId], 0) AS [StatusId],
+       CAST(CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J8.[Description], ' ', J6.[ReceiptNo]) AS nvarchar(max)) AS [Tags]
+FROM dbo.ReservedRooms AS B
+LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
+LEFT OUTER JOIN dbo.Customers AS C ON C.CustomerId = B.GuestId
+LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
+LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
+LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
+LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId
+WHERE ISNULL(B.[StatusId], 0) NOT IN (2, 3)
+UNION ALL
+SELECT K.[Id],
+       K.[CheckIn],
+       K.[CheckOut],
+       CAST(CASE WHEN CAST(K.[CheckOut] AS date) <= CAST(GETDATE() AS date) THEN 1 ELSE 0 END AS bit),
+       CAST(K.[Customer] AS nvarchar(max)),
+       CAST(0 AS bit),
+       ISNULL(K1.[Price], 0),
+       CAST(NULL AS nvarchar(max)),
+       0,
+       0,
+       ISNULL(K.[RoomTypeId], 0),
+       4,
+       CAST(CONCAT(K.[Customer], ' ', K1.[Description], ' ', K.[Phone], ' ', K.[Email]) AS nvarchar(max))
+FROM dbo.RoomBookings AS K
+LEFT OUTER JOIN dbo.RoomTypes AS K1 ON K1.Id = K.RoomTypeId
+WHERE CAST(K.[CheckOut] AS date) >= CAST(GETDATE() AS date);
+GO
+
 -- vw_SupplyRefunds: the supply refunds with the stock row they return (product, store, quantity, price) and the date
 -- they were returned on (SupplyRefunds.ReturnedOn, as Stocks.UpdateSupplierRefund writes it).
 -- rows read as SupplyRefundView
@@ -2999,6 +3163,39 @@ FROM dbo.SupplyRefunds AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId
 LEFT OUTER JOIN dbo.Products AS J2 ON J2.ProductId = J1.ProductId
 LEFT OUTER JOIN dbo.Stores AS J3 ON J3.StoreId = J1.StoreId;
+GO
+
+-- RPTSupplyRefunds: each supply refund (SupplyRefunds, written with its Refund stock-out by SupplyRefundCart.GetStocks)
+-- for the Return Outward report: the stock row's product (code, description, category, department), price, quantity,
+-- amount, staff and entry; Returned 1 once Stocks.UpdateSupplierRefund set ReturnedOn, and who set it.
+-- rows read as RPTSupplyRefund
+CREATE VIEW dbo.[RPTSupplyRefunds]
+AS
+SELECT B.[StockId] AS [StockId],
+       ISNULL(S.[ProductId], 0) AS [ProductId],
+       ISNULL(P.[Code], '') AS [Code],
+       ISNULL(P.[Description], '') AS [Product],
+       ISNULL(P.[CategoryId], 0) AS [CategoryId],
+       ISNULL(C.[Description], '') AS [Category],
+       ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
+       ISNULL(D.[Description], '') AS [Department],
+       ISNULL(S.[Price], 0) AS [Price],
+       ISNULL(S.[StockOut], 0) AS [Quantity],
+       CAST(ISNULL(S.[StockOut], 0) * ISNULL(S.[Price], 0) AS float) AS [Amount],
+       ISNULL(B.[Remarks], '') AS [Remarks],
+       ISNULL(S.[StaffId], 0) AS [StaffId],
+       ISNULL(T.[FullName], '') AS [StaffName],
+       ISNULL(S.[EnteredBy], '') AS [EnteredBy],
+       S.[EnteredOn] AS [EnteredOn],
+       CASE WHEN B.[ReturnedOn] IS NULL THEN 0 ELSE 1 END AS [Returned],
+       B.[ReturnedOn] AS [ReturnedOn],
+       B.[UpdatedBy] AS [UpdatedBy]
+FROM dbo.SupplyRefunds AS B
+INNER JOIN dbo.Stocks AS S ON S.StockId = B.StockId
+LEFT OUTER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
+LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = S.StaffId;
 GO
 
 -- vw_Staffs: each staff with its transactor and user (the same id), qualification, designation and outlet. Age and
@@ -3426,6 +3623,25 @@ FROM dbo.Services AS B
 LEFT OUTER JOIN dbo.Departments AS J1 ON J1.DepartmentId = B.DepartmentId;
 GO
 
+-- SalesItems: the items a consultation can be given (Medical.GetAllItems, the medical item list): the active products
+-- (ItemType Product, 0) and services (Service, 1), as the sales list of products and services takes them, with their
+-- own id, code, description and the text searched.
+-- rows read as SalesItem
+CREATE VIEW dbo.[SalesItems]
+AS
+SELECT B.[ProductId] AS [Id],
+       CAST(B.[Code] AS nvarchar(max)) AS [Code],
+       CAST(B.[Description] AS nvarchar(max)) AS [Description],
+       0 AS [ItemType],
+       CAST(CONCAT(B.[Code], ' ', B.[Description]) AS nvarchar(max)) AS [Tags]
+FROM dbo.Products AS B
+WHERE B.[Active] = 1
+UNION ALL
+SELECT V.[ServiceId], V.[Code], V.[Description], 1, CAST(CONCAT(V.[Code], ' ', V.[Description]) AS nvarchar(max))
+FROM dbo.Services AS V
+WHERE V.[Active] = 1;
+GO
+
 -- vw_ClosingStockDate: The closing date the stock valuation last set (dbo.UpdateClosingDate keeps it in AppConfig).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_ClosingStockDate]
@@ -3811,6 +4027,17 @@ FROM dbo.Customers AS B
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
 LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId
 LEFT OUTER JOIN dbo.Outlets AS CO ON CAST(CO.OutletId AS varchar(12)) = LEFT(J3.[UniversalId], NULLIF(CHARINDEX('-', J3.[UniversalId]), 0) - 1);
+GO
+
+-- CustomerTags: the tags of each customer (the TransactorTags of its own transactor, Customers.TransactorId), Id the
+-- customer's id as vw_Customers gives it and TagId the tag item, as the customers report filters by tag.
+-- rows read as the SQL that reads it
+CREATE VIEW dbo.[CustomerTags]
+AS
+SELECT C.[CustomerId] AS [Id],
+       T.[TagItemId] AS [TagId]
+FROM dbo.TransactorTags AS T
+INNER JOIN dbo.Customers AS C ON C.TransactorId = T.TransactorId;
 GO
 
 -- vw_EmptyCostStockProducts: The products in stock (stock in less stock out above 0 over their Stocks rows) that have
@@ -4601,6 +4828,21 @@ INNER JOIN dbo.Products AS J1 ON J1.ProductId = A.ProductId
 INNER JOIN dbo.PriceProfiles AS J2 ON J2.ProfileId = A.ProfileId
 OUTER APPLY (SELECT TOP(1) X.[Id], X.[PreferredPrice], X.[UpdatedBy], X.[UpdatedOn] FROM dbo.PriceProfileProducts AS X
              WHERE X.ProfileId = A.ProfileId AND X.ProductId = A.ProductId ORDER BY X.Id DESC) AS B;
+GO
+
+-- PriceProfileItems: the rows of vw_PriceProfileProducts (each product a price profile covers at its profile price)
+-- under the name the price profile screens and Shared.GetProfilePriceByProfile read them by.
+-- rows read as PriceProfileItem
+CREATE VIEW dbo.[PriceProfileItems]
+AS
+SELECT B.[PriceProfileItemId],
+       B.[Description],
+       B.[Price],
+       B.[ProductId],
+       B.[Profile],
+       B.[ProfileId],
+       B.[Tags]
+FROM dbo.vw_PriceProfileProducts AS B;
 GO
 
 -- vw_ProductLastDates: The last stock movement of each product.

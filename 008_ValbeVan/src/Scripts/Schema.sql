@@ -385,6 +385,7 @@ CREATE TABLE [dbo].[SupplyRefunds] (
     [Remarks] NVARCHAR(MAX) NULL,
     [StockId] INT NULL CONSTRAINT [DF_SupplyRefunds_StockId] DEFAULT (0),
     [ReturnedOn] DATETIME NULL,
+    [UpdatedBy] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_SupplyRefunds] PRIMARY KEY ([SupplyRefundId])
 )
 GO
@@ -627,31 +628,6 @@ CREATE TABLE [dbo].[Notifications] (
 )
 GO
 
-CREATE TABLE [dbo].[Receivables] (
-    [ReceivableId] INT IDENTITY(1,1) NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_Receivables_Amount] DEFAULT (0),
-    [Balance] MONEY NULL CONSTRAINT [DF_Receivables_Balance] DEFAULT (0),
-    [FullName] NVARCHAR(MAX) NULL,
-    [SearchText] NVARCHAR(MAX) NULL,
-    [TotalCredit] MONEY NULL CONSTRAINT [DF_Receivables_TotalCredit] DEFAULT (0),
-    [TotalDebit] MONEY NULL CONSTRAINT [DF_Receivables_TotalDebit] DEFAULT (0),
-    [TransactorId] INT NULL CONSTRAINT [DF_Receivables_TransactorId] DEFAULT (0),
-    CONSTRAINT [PK_Receivables] PRIMARY KEY ([ReceivableId])
-)
-GO
-
-CREATE TABLE [dbo].[Payables] (
-    [PayableId] INT IDENTITY(1,1) NOT NULL,
-    [Balance] MONEY NULL CONSTRAINT [DF_Payables_Balance] DEFAULT (0),
-    [FullName] NVARCHAR(MAX) NULL,
-    [SearchText] NVARCHAR(MAX) NULL,
-    [TotalCredit] MONEY NULL CONSTRAINT [DF_Payables_TotalCredit] DEFAULT (0),
-    [TotalDebit] MONEY NULL CONSTRAINT [DF_Payables_TotalDebit] DEFAULT (0),
-    [TransactorId] INT NULL CONSTRAINT [DF_Payables_TransactorId] DEFAULT (0),
-    CONSTRAINT [PK_Payables] PRIMARY KEY ([PayableId])
-)
-GO
-
 CREATE TABLE [dbo].[DelistedReItems] (
     [DelistedReItemId] INT IDENTITY(1,1) NOT NULL,
     CONSTRAINT [PK_DelistedReItems] PRIMARY KEY ([DelistedReItemId])
@@ -683,16 +659,6 @@ CREATE TABLE [dbo].[Consents] (
     [Date] DATETIME NULL CONSTRAINT [DF_Consents_Date] DEFAULT (GETDATE()),
     [Serial] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Consents] PRIMARY KEY ([Id])
-)
-GO
-
-CREATE TABLE [dbo].[AvailableFreeDays] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [Balance] MONEY NULL CONSTRAINT [DF_AvailableFreeDays_Balance] DEFAULT (0),
-    [Date] DATETIME NULL CONSTRAINT [DF_AvailableFreeDays_Date] DEFAULT (GETDATE()),
-    [IsSpecific] BIT NULL CONSTRAINT [DF_AvailableFreeDays_IsSpecific] DEFAULT (0),
-    [StaffId] INT NULL CONSTRAINT [DF_AvailableFreeDays_StaffId] DEFAULT (0),
-    CONSTRAINT [PK_AvailableFreeDays] PRIMARY KEY ([Id])
 )
 GO
 
@@ -889,18 +855,6 @@ CREATE TABLE [dbo].[ProductRankings] (
 )
 GO
 
-CREATE TABLE [dbo].[PriceProfileItems] (
-    [PriceProfileItemId] INT IDENTITY(1,1) NOT NULL,
-    [Description] NVARCHAR(MAX) NULL,
-    [Price] MONEY NULL CONSTRAINT [DF_PriceProfileItems_Price] DEFAULT (0),
-    [ProductId] INT NULL CONSTRAINT [DF_PriceProfileItems_ProductId] DEFAULT (0),
-    [Profile] NVARCHAR(MAX) NULL,
-    [ProfileId] INT NULL CONSTRAINT [DF_PriceProfileItems_ProfileId] DEFAULT (0),
-    [Tags] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_PriceProfileItems] PRIMARY KEY ([PriceProfileItemId])
-)
-GO
-
 CREATE TABLE [dbo].[Presales] (
     [PresaleId] INT IDENTITY(1,1) NOT NULL,
     [Category] NVARCHAR(MAX) NULL,
@@ -944,29 +898,6 @@ CREATE TABLE [dbo].[UniversalLoyalBalances] (
     [FullName] NVARCHAR(MAX) NULL,
     [Tags] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_UniversalLoyalBalances] PRIMARY KEY ([UniversalLoyalBalanceId])
-)
-GO
-
-CREATE TABLE [dbo].[RPTSupplyRefunds] (
-    [StockId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_StockId] DEFAULT (0),
-    [ProductId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_ProductId] DEFAULT (0),
-    [Code] VARCHAR(20) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Code] DEFAULT (''),
-    [Product] VARCHAR(150) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Product] DEFAULT (''),
-    [CategoryId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_CategoryId] DEFAULT (0),
-    [Category] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Category] DEFAULT (''),
-    [DepartmentId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_DepartmentId] DEFAULT (0),
-    [Department] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Department] DEFAULT (''),
-    [Price] MONEY NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Price] DEFAULT (0),
-    [Quantity] FLOAT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Quantity] DEFAULT (0),
-    [Amount] FLOAT NULL CONSTRAINT [DF_RPTSupplyRefunds_Amount] DEFAULT (0),
-    [Remarks] VARCHAR(450) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Remarks] DEFAULT (''),
-    [StaffId] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_StaffId] DEFAULT (0),
-    [StaffName] VARCHAR(101) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_StaffName] DEFAULT (''),
-    [EnteredBy] VARCHAR(50) NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_EnteredBy] DEFAULT (''),
-    [EnteredOn] DATETIME NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_EnteredOn] DEFAULT (GETDATE()),
-    [Returned] INT NOT NULL CONSTRAINT [DF_RPTSupplyRefunds_Returned] DEFAULT (0),
-    [ReturnedOn] DATETIME NULL,
-    [UpdatedBy] VARCHAR(50) NULL
 )
 GO
 
@@ -1900,16 +1831,6 @@ CREATE TABLE [dbo].[Consultations] (
 )
 GO
 
-CREATE TABLE [dbo].[SalesItems] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [Code] NVARCHAR(MAX) NULL,
-    [Description] NVARCHAR(MAX) NULL,
-    [ItemType] INT NULL CONSTRAINT [DF_SalesItems_ItemType] DEFAULT (0),
-    [Tags] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_SalesItems] PRIMARY KEY ([Id])
-)
-GO
-
 CREATE TABLE [dbo].[DriveJobs] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [ActualTime] TIME NULL,
@@ -2122,24 +2043,6 @@ CREATE TABLE [dbo].[ReservedRoomChanges] (
 )
 GO
 
-CREATE TABLE [dbo].[CurrentReservations] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [CheckIn] DATETIME NULL CONSTRAINT [DF_CurrentReservations_CheckIn] DEFAULT (GETDATE()),
-    [CheckOut] DATETIME NULL CONSTRAINT [DF_CurrentReservations_CheckOut] DEFAULT (GETDATE()),
-    [CheckOutDue] BIT NULL CONSTRAINT [DF_CurrentReservations_CheckOutDue] DEFAULT (0),
-    [Guest] NVARCHAR(MAX) NULL,
-    [HasCard] BIT NULL CONSTRAINT [DF_CurrentReservations_HasCard] DEFAULT (0),
-    [Price] MONEY NULL CONSTRAINT [DF_CurrentReservations_Price] DEFAULT (0),
-    [ReceiptNo] NVARCHAR(MAX) NULL,
-    [ReservationType] INT NULL CONSTRAINT [DF_CurrentReservations_ReservationType] DEFAULT (0),
-    [RoomId] INT NULL CONSTRAINT [DF_CurrentReservations_RoomId] DEFAULT (0),
-    [RoomTypeId] INT NULL CONSTRAINT [DF_CurrentReservations_RoomTypeId] DEFAULT (0),
-    [StatusId] INT NULL CONSTRAINT [DF_CurrentReservations_StatusId] DEFAULT (0),
-    [Tags] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_CurrentReservations] PRIMARY KEY ([Id])
-)
-GO
-
 CREATE TABLE [dbo].[TableTransactions] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [Completed] BIT NULL CONSTRAINT [DF_TableTransactions_Completed] DEFAULT (0),
@@ -2296,24 +2199,6 @@ CREATE TABLE [dbo].[Amortizations] (
     [ItemId] INT NULL CONSTRAINT [DF_Amortizations_ItemId] DEFAULT (0),
     [JournalId] INT NULL CONSTRAINT [DF_Amortizations_JournalId] DEFAULT (0),
     CONSTRAINT [PK_Amortizations] PRIMARY KEY ([Id])
-)
-GO
-
-CREATE TABLE [dbo].[DiscountTransactions] (
-    [DiscountTransactionId] INT IDENTITY(1,1) NOT NULL,
-    [Discount] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Discount] DEFAULT (0),
-    [Discounter] NVARCHAR(MAX) NULL,
-    [EnteredOn] DATETIME NULL CONSTRAINT [DF_DiscountTransactions_EnteredOn] DEFAULT (GETDATE()),
-    [Gross] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Gross] DEFAULT (0),
-    [JournalId] INT NULL CONSTRAINT [DF_DiscountTransactions_JournalId] DEFAULT (0),
-    [Net] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Net] DEFAULT (0),
-    [Profit] MONEY NULL CONSTRAINT [DF_DiscountTransactions_Profit] DEFAULT (0),
-    [ReceiptNo] NVARCHAR(MAX) NULL,
-    [Staff] NVARCHAR(MAX) NULL,
-    [TotalCost] MONEY NULL CONSTRAINT [DF_DiscountTransactions_TotalCost] DEFAULT (0),
-    [Transactor] NVARCHAR(MAX) NULL,
-    [Type] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_DiscountTransactions] PRIMARY KEY ([DiscountTransactionId])
 )
 GO
 
@@ -3008,13 +2893,6 @@ CREATE TABLE [dbo].[Streaks] (
     [Reed] INT NOT NULL,
     [Mode] INT NOT NULL,
     CONSTRAINT [PK_Streaks] PRIMARY KEY ([Reed], [Mode])
-)
-GO
-
-CREATE TABLE [dbo].[CustomerTags] (
-    [Id] INT NOT NULL,
-    [TagId] INT NOT NULL,
-    CONSTRAINT [PK_CustomerTags] PRIMARY KEY ([Id], [TagId])
 )
 GO
 

@@ -3098,7 +3098,8 @@ LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = J6.StaffId;
 GO
 
 -- CurrentReservations: the front desk's open stays and bookings (Hotel.GetCurrrentReservations). ReservationType 1
--- (Reservation): each reserved room not checked out or cancelled, Id the ReservedRooms id the desk's actions take, its
+-- (Reservation): each reserved room not checked out or cancelled, and those whose checkout date has not passed (the
+-- desk counts and filters its checked-out and cancelled stays), Id the ReservedRooms id the desk's actions take, its
 -- reservation's dates with CheckOut later by the ExtendBy nights (as ReservedRoom.CheckOut), the guest as
 -- vw_ReservedRooms names it, the reservation journal's receipt, the room and its type, the night price and StatusId.
 -- ReservationType 0 (Booking): each RoomBooking whose stay has not ended, Id the RoomBookings id CancelBooking deletes,
@@ -3127,7 +3128,7 @@ LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
 LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
 LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
 LEFT OUTER JOIN dbo.RoomTypes AS J8 ON J8.Id = J7.RoomTypeId
-WHERE ISNULL(B.[StatusId], 0) NOT IN (2, 3)
+WHERE ISNULL(B.[StatusId], 0) NOT IN (2, 3) OR CAST(DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS date) >= CAST(GETDATE() AS date)
 UNION ALL
 SELECT K.[Id],
        K.[CheckIn],

@@ -17,6 +17,9 @@ namespace ValbeVan.Entities
         public string FullName { get; set; }
 
         [Column]
+        public string Phone { get; set; }
+
+        [Column]
         public string SearchText { get; set; }
 
         [Column]
@@ -27,5 +30,9 @@ namespace ValbeVan.Entities
 
         [Column]
         public int TransactorId { get; set; }
+
+        // the Payables screen's Debit and Credit columns
+        public decimal Debit => TotalDebit;
+        public decimal Credit => TotalCredit;
     }
 }

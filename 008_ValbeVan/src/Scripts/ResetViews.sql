@@ -1192,13 +1192,15 @@ LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = X.TransactorId;
 GO
 
 -- Payables: each transactor whose journals have lines on Payables (account 3), for the Payables screen: credits and
--- debits, Balance credit less debit (vw_TransactorAccounts.Payable). PayableId is the transactor's id.
+-- debits, Balance credit less debit (vw_TransactorAccounts.Payable), Phone the transactor's mobile number. PayableId is
+-- the transactor's id.
 -- rows read as Payable
 CREATE VIEW dbo.[Payables]
 AS
 SELECT X.[TransactorId] AS [PayableId],
        CAST(X.[TotalCredit] - X.[TotalDebit] AS money) AS [Balance],
        T.[FullName] AS [FullName],
+       T.[MobileNo] AS [Phone],
        CONCAT(T.[FullName], ' ', T.[MobileNo], ' ', T.[EmailAddress]) AS [SearchText],
        CAST(X.[TotalCredit] AS money) AS [TotalCredit],
        CAST(X.[TotalDebit] AS money) AS [TotalDebit],

@@ -151,6 +151,24 @@ CREATE TABLE [dbo].[NominalLedgers] (
     CONSTRAINT [PK_NominalLedgers] PRIMARY KEY ([NominalLedgerId])
 )
 GO
+-- Nominal ledgers, NominalId (and the key) as ValbeVan.Common.Enums.NominalLedgers, the value Accounts.NominalId is
+-- written with; AccountHeadId as AccountHeads: the cash accounts are current assets (CashAccountGenerator), asset
+-- accounts prepaid (GetAssetAccounts), fixed assets non-current, and 9 to 11 expense accounts (GetExpenseAccounts)
+SET IDENTITY_INSERT [dbo].[NominalLedgers] ON
+INSERT INTO [dbo].[NominalLedgers] ([NominalLedgerId], [NominalId], [Description], [AccountHeadId]) VALUES (0, 0, 'FinanceExpenses', 5),
+    (1, 1, 'DistributionExpenses', 5),
+    (2, 2, 'CurrentAssets', 2),
+    (3, 3, 'CurrentLiabilities', 6),
+    (4, 4, 'PrepaidAccounts', 0),
+    (5, 5, 'CostOfSales', 3),
+    (7, 7, 'NoneCurrentAssets', 0),
+    (8, 8, 'NoneCurrentLiabilities', 6),
+    (9, 9, 'OperatingExpenses', 5),
+    (10, 10, 'NonOperatingExpenses', 5),
+    (11, 11, 'AdministrativeExpenses', 5),
+    (12, 12, 'Revenue', 7)
+SET IDENTITY_INSERT [dbo].[NominalLedgers] OFF
+GO
 
 CREATE TABLE [dbo].[PaymentDates] (
     [JournalId] INT NOT NULL,
@@ -600,12 +618,27 @@ CREATE TABLE [dbo].[Genders] (
     CONSTRAINT [PK_Genders] PRIMARY KEY ([GenderId])
 )
 GO
+-- Genders, ids as ValbeVan.Common.Enums.Gender (Guests.GenderId, Patients.GenderId)
+SET IDENTITY_INSERT [dbo].[Genders] ON
+INSERT INTO [dbo].[Genders] ([GenderId], [Description]) VALUES (0, 'Male'),
+    (1, 'Female'),
+    (3, 'Unknown')
+SET IDENTITY_INSERT [dbo].[Genders] OFF
+GO
 
 CREATE TABLE [dbo].[Genotypes] (
     [GenotypeId] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Genotypes] PRIMARY KEY ([GenotypeId])
 )
+GO
+-- Genotypes, ids as ValbeVan.Common.Enums.Genotype (Patients.GenotypeId)
+SET IDENTITY_INSERT [dbo].[Genotypes] ON
+INSERT INTO [dbo].[Genotypes] ([GenotypeId], [Description]) VALUES (0, 'Unknown'),
+    (1, 'AA'),
+    (2, 'AS'),
+    (3, 'SS')
+SET IDENTITY_INSERT [dbo].[Genotypes] OFF
 GO
 
 CREATE TABLE [dbo].[BloodGroups] (
@@ -614,12 +647,34 @@ CREATE TABLE [dbo].[BloodGroups] (
     CONSTRAINT [PK_BloodGroups] PRIMARY KEY ([BloodGroupId])
 )
 GO
+-- Blood groups, ids as ValbeVan.Common.Enums.BloodGroup (Patients.BloodGroupId)
+SET IDENTITY_INSERT [dbo].[BloodGroups] ON
+INSERT INTO [dbo].[BloodGroups] ([BloodGroupId], [Description]) VALUES (0, 'Unknown'),
+    (1, 'APositive'),
+    (2, 'ANegative'),
+    (3, 'ABPositive'),
+    (4, 'ABNegative'),
+    (5, 'BPositive'),
+    (6, 'BNegative'),
+    (7, 'OPositive'),
+    (8, 'ONegative')
+SET IDENTITY_INSERT [dbo].[BloodGroups] OFF
+GO
 
 CREATE TABLE [dbo].[Maritals] (
     [MaritalId] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Maritals] PRIMARY KEY ([MaritalId])
 )
+GO
+-- Marital status, ids as ValbeVan.Common.Enums.Marital (Patients.MaritalId)
+SET IDENTITY_INSERT [dbo].[Maritals] ON
+INSERT INTO [dbo].[Maritals] ([MaritalId], [Description]) VALUES (0, 'Single'),
+    (1, 'Married'),
+    (2, 'Separated'),
+    (3, 'Divorced'),
+    (4, 'Widowed')
+SET IDENTITY_INSERT [dbo].[Maritals] OFF
 GO
 
 CREATE TABLE [dbo].[Notifications] (
@@ -754,6 +809,19 @@ CREATE TABLE [dbo].[AccountHeads] (
     [Description] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_AccountHeads] PRIMARY KEY ([AccountHeadId])
 )
+GO
+-- Account heads, ids as ValbeVan.Common.Enums.AccountHeads (NominalLedgers.AccountHeadId; the balance sheet and
+-- income statement select the ledger lines by them)
+SET IDENTITY_INSERT [dbo].[AccountHeads] ON
+INSERT INTO [dbo].[AccountHeads] ([AccountHeadId], [Description]) VALUES (0, 'Assets'),
+    (1, 'Capital'),
+    (2, 'Cash'),
+    (3, 'DirectCost'),
+    (4, 'Equity'),
+    (5, 'Expenses'),
+    (6, 'Liabilities'),
+    (7, 'Revenue')
+SET IDENTITY_INSERT [dbo].[AccountHeads] OFF
 GO
 
 CREATE TABLE [dbo].[Accounts] (

@@ -159,6 +159,21 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
+        public void Schema_SeedsTheNominalLedgerAndAccountHeadOfEveryNominalIdAnAccountTakes()
+        {
+            var seeds = new InsertCollector();
+            ParseSchema(out _).Accept(seeds);
+            var heads = seeds.Rows.Where(x => x.Table == "AccountHeads").Select(x => x.Values["AccountHeadId"]).ToList();
+            var ledgers = seeds.Rows.Where(x => x.Table == "NominalLedgers").ToDictionary(x => int.Parse(x.Values["NominalId"]), x => x.Values);
+
+            // vw_Accounts and vw_Ledgers name an account's ledger by Accounts.NominalId (written from this enum), and the
+            // balance sheet and income statement select the ledger lines by the ledger's account head.
+            foreach (int nominal in Enum.GetValues(typeof(ValbeVan.Common.Enums.NominalLedgers)))
+                Assert.Contains(ledgers[nominal]["AccountHeadId"], heads);
+            Assert.Equal(((int)ValbeVan.Common.Enums.AccountHeads.Expenses).ToString(), ledgers[(int)ValbeVan.Common.Enums.NominalLedgers.OperatingExpenses]["AccountHeadId"]);
+        }
+
+        [Fact]
         public void Schema_PeopleTakeTheirTransactorsIdAsKeyAndTheMappingWritesNoComputedColumn()
         {
             var computed = new ComputedColumnCollector();

@@ -28,6 +28,43 @@ namespace ValbeVan.Entities
             Date = date;
         }
 
+        /// <summary>
+        /// A new batch of the product at the formula's quantity: the formula's materials are the
+        /// inputs and the product the single output (the front desk's kitchen request, Productions).
+        /// </summary>
+        public static ProductionModel FromFormula(Product product, ProductFormulaModel formula, ProductionType type)
+        {
+            return new ProductionModel()
+            {
+                BatchNo = Shared.GenerateCode(),
+                Status = ProductionStatus.Initiated,
+                Type = type,
+                Date = Shared.Now,
+                Description = $"PRODUCTION OF {product.Description}".ToUpper(),
+                Inputs = formula.Items.Select(x => new ProductionItem()
+                {
+                    ProductId = x.MaterialId,
+                    Cost = x.Cost,
+                    Description = x.Description,
+                    Quantity = x.Quantity,
+                    IsOutput = false,
+                    Unit = x.Unit
+                }).ToList(),
+                Outputs = new List<ProductionItem>()
+                {
+                    new ProductionItem()
+                    {
+                        ProductId = product.ProductId,
+                        Cost = product.Cost,
+                        Description = product.Description,
+                        Quantity = formula.Quantity,
+                        IsOutput = true,
+                        Unit = product.Unit
+                    }
+                }
+            };
+        }
+
         public int Id { get; set; }
         public string BatchNo { get; set; }
         public string Description { get; set; }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using ValbeVan.Entities;
@@ -9,15 +8,9 @@ namespace ValbeVan.Tests.ValbeVanCore
 {
     public class ProductViewsScriptTests
     {
-        private class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
-        {
-            public readonly List<T> Items = new List<T>();
-            public override void Visit(TSqlFragment node) { if (node is T item) Items.Add(item); }
-        }
-
         private static List<string> TablesRead(TSqlFragment fragment)
         {
-            var tables = new Collector<NamedTableReference>();
+            var tables = new ResetViewsScriptTests.Collector<NamedTableReference>();
             fragment.Accept(tables);
             return tables.Items.Select(x => x.SchemaObject.BaseIdentifier.Value).ToList();
         }
@@ -25,11 +18,8 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void ProductViews_ReadTheTablesTheirWritersFill()
         {
-            var assembly = typeof(StoreDataContext).Assembly;
-            var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.resetviews.sql");
-            var views = new Collector<CreateViewStatement>();
-            using (var reader = new StreamReader(assembly.GetManifestResourceStream(name)))
-                new TSql150Parser(true).Parse(reader, out _).Accept(views);
+            var views = new ResetViewsScriptTests.Collector<CreateViewStatement>();
+            ResetViewsScriptTests.Parse(out _).Accept(views);
             CreateViewStatement View(string view) => views.Items.Single(x => x.SchemaObjectName.BaseIdentifier.Value == view);
 
             // The Tags the Products screen searches take the product's custom tag items.
@@ -43,7 +33,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Contains("CachedProductStats", TablesRead(View("vw_CachedProductUniStats")));
 
             // OutletStocks.ProductId holds the universal id ("3-125") the sync and SqlFactory write.
-            var tables = new Collector<CreateTableStatement>();
+            var tables = new ResetViewsScriptTests.Collector<CreateTableStatement>();
             SchemaScriptTests.ParseSchema(out _).Accept(tables);
             var productId = tables.Items.Single(x => x.SchemaObjectName.BaseIdentifier.Value == "OutletStocks")
                 .Definition.ColumnDefinitions.Single(x => x.ColumnIdentifier.Value == "ProductId");

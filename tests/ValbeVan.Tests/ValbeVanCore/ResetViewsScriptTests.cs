@@ -78,7 +78,7 @@ namespace ValbeVan.Tests.ValbeVanCore
                 .Select(x => x.ColumnName?.Value ?? (x.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value), StringComparer.OrdinalIgnoreCase);
         }
 
-        private class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
+        internal class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
         {
             public readonly List<T> Items = new List<T>();
             public override void Visit(TSqlFragment node) { if (node is T item) Items.Add(item); }

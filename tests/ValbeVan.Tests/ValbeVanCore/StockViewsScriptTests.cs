@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using ValbeVan.Entities;
@@ -10,21 +9,10 @@ namespace ValbeVan.Tests.ValbeVanCore
 {
     public class StockViewsScriptTests
     {
-        private class Collector<T> : TSqlFragmentVisitor where T : TSqlFragment
-        {
-            public readonly List<T> Items = new List<T>();
-            public override void Visit(TSqlFragment node) { if (node is T item) Items.Add(item); }
-        }
-
         private static CreateViewStatement View(string view)
         {
-            var assembly = typeof(StoreDataContext).Assembly;
-            var name = assembly.GetManifestResourceNames().First(x => x.ToLower() == "valbevan.scripts.resetviews.sql");
-            TSqlFragment script;
-            using (var reader = new StreamReader(assembly.GetManifestResourceStream(name)))
-                script = new TSql150Parser(true).Parse(reader, out _);
-            var views = new Collector<CreateViewStatement>();
-            script.Accept(views);
+            var views = new ResetViewsScriptTests.Collector<CreateViewStatement>();
+            ResetViewsScriptTests.Parse(out _).Accept(views);
             return views.Items.Single(x => x.SchemaObjectName.BaseIdentifier.Value == view);
         }
 
@@ -32,12 +20,12 @@ namespace ValbeVan.Tests.ValbeVanCore
         private static List<string> SourceTables(string view, string column)
         {
             var statement = View(view);
-            var tables = new Collector<NamedTableReference>();
+            var tables = new ResetViewsScriptTests.Collector<NamedTableReference>();
             statement.Accept(tables);
             var aliases = tables.Items.Where(x => x.Alias != null).ToDictionary(x => x.Alias.Value, x => x.SchemaObject.BaseIdentifier.Value, StringComparer.OrdinalIgnoreCase);
             var element = ((QuerySpecification)statement.SelectStatement.QueryExpression).SelectElements.OfType<SelectScalarExpression>()
                 .Single(x => x.ColumnName?.Value == column);
-            var columns = new Collector<ColumnReferenceExpression>();
+            var columns = new ResetViewsScriptTests.Collector<ColumnReferenceExpression>();
             element.Accept(columns);
             return columns.Items.Where(x => x.MultiPartIdentifier?.Count >= 2)
                 .Select(x => aliases[x.MultiPartIdentifier.Identifiers[x.MultiPartIdentifier.Count - 2].Value]).Distinct().ToList();
@@ -58,7 +46,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         public void StockItemCountMapping_SavesEveryColumnTheCountViewReadsBack()
         {
             // A count saved through the mapping (Stocks.Save) is read back by vw_StockItemCounts (alias B).
-            var columns = new Collector<ColumnReferenceExpression>();
+            var columns = new ResetViewsScriptTests.Collector<ColumnReferenceExpression>();
             View("vw_StockItemCounts").Accept(columns);
             var read = columns.Items.Where(x => x.MultiPartIdentifier?.Count == 2 && x.MultiPartIdentifier.Identifiers[0].Value == "B")
                 .Select(x => x.MultiPartIdentifier.Identifiers[1].Value).Distinct().ToList();

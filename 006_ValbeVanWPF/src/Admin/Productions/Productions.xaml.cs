@@ -78,35 +78,7 @@ namespace ValbeVan.WPF.Admin.Productions
                     formula.SetQuantity(qtyDiag.Quantity);
 
                     // The formula's materials are the inputs; the product at the chosen quantity is the output.
-                    var production = new ProductionModel()
-                    {
-                        BatchNo = Shared.GenerateCode(),
-                        Status = ProductionStatus.Initiated,
-                        Type = ProductionType.Core,
-                        Date = Shared.Now,
-                        Description = $"PRODUCTION OF {product.Description}".ToUpper(),
-                        Inputs = formula.Items.Select(x => new ProductionItem()
-                        {
-                            ProductId = x.MaterialId,
-                            Cost = x.Cost,
-                            Description = x.Description,
-                            Quantity = x.Quantity,
-                            IsOutput = false,
-                            Unit = x.Unit
-                        }).ToList(),
-                        Outputs = new List<ProductionItem>()
-                        {
-                            new ProductionItem()
-                            {
-                                ProductId = product.ProductId,
-                                Cost = product.Cost,
-                                Description = product.Description,
-                                Quantity = formula.Quantity,
-                                IsOutput = true,
-                                Unit = product.Unit
-                            }
-                        }
-                    }.ToProduction();
+                    var production = ProductionModel.FromFormula(product, formula, ProductionType.Core).ToProduction();
                     _rep.Save(production);
                     RefreshList();
                 }

@@ -477,35 +477,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
 
                     // The request has the formula's materials as inputs and a single output of the
                     // product at the chosen formula quantity.
-                    var production = new ProductionModel()
-                    {
-                        BatchNo = Shared.GenerateCode(),
-                        Status = ProductionStatus.Initiated,
-                        Type = ProductionType.Production,
-                        Date =Shared.Now,
-                        Description = $"PRODUCTION OF {product.Description}".ToUpper(),
-                        Inputs = formula.Items.Select(x => new ProductionItem()
-                        {
-                            ProductId = x.MaterialId,
-                            Cost = x.Cost,
-                            Description = x.Description,
-                            Quantity= x.Quantity,
-                            IsOutput = false,
-                            Unit = x.Unit
-                        }).ToList(),
-                        Outputs = new List<ProductionItem>()
-                        {
-                            new ProductionItem()
-                            {
-                                ProductId = product.ProductId,
-                                Cost = product.Cost,
-                                Description = product.Description,
-                                Quantity = formula.Quantity,
-                                IsOutput = true,
-                                Unit = product.Unit
-                            }
-                        }
-                    }.ToProduction();
+                    var production = ProductionModel.FromFormula(product, formula, ProductionType.Production).ToProduction();
                     production.RoomProduction = new RoomProduction() {RoomId = reservation.Id};
                     _stockRep.Save(production);
 

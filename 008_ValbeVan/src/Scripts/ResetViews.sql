@@ -3653,17 +3653,20 @@ SELECT TOP(1) B.[DailyTaskLastDate] AS [Date]
 FROM dbo.AppConfig AS B;
 GO
 
--- vw_CloudLedgerBalances: Each account's balance (credit less debit of its ledger lines, as vw_AccountBalances) as the
--- script that replaces this outlet's row of the cloud LedgerBalances (OutletId, AccountId as the account's universal id,
--- Balance); EnteredOn is the last journal entered on the account.
+-- vw_CloudLedgerBalances: Each account's balance (credit less debit of its ledger lines) as the script that replaces this
+-- outlet's row of the cloud LedgerBalances (OutletId, Id as the account's universal id, Credit, Debit, Balance, ReverseBal
+-- debit less credit, Date the time of the upload), the columns the sync downloads; EnteredOn is the last journal entered
+-- on the account.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudLedgerBalances]
 AS
 SELECT A.AccountId AS [LocalAccountId],
        MAX(J.EnteredOn) AS [EnteredOn],
-       'DELETE FROM LedgerBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND AccountId = ''' + REPLACE(A.UniversalId, '''', '''''') + '''; ' +
-       'INSERT INTO LedgerBalances (OutletId, AccountId, Balance) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(A.UniversalId, '''', '''''') + ''', ' +
-       CAST(SUM(ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0)) AS varchar) + ');' AS [UploadScript]
+       'DELETE FROM LedgerBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND Id = ''' + REPLACE(A.UniversalId, '''', '''''') + '''; ' +
+       'INSERT INTO LedgerBalances (OutletId, Id, Credit, Debit, Balance, ReverseBal, Date) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(A.UniversalId, '''', '''''') + ''', ' +
+       CAST(SUM(ISNULL(L.Credit, 0)) AS varchar) + ', ' + CAST(SUM(ISNULL(L.Debit, 0)) AS varchar) + ', ' +
+       CAST(SUM(ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0)) AS varchar) + ', ' + CAST(SUM(ISNULL(L.Debit, 0) - ISNULL(L.Credit, 0)) AS varchar) + ', ''' +
+       CONVERT(varchar(23), GETDATE(), 126) + ''');' AS [UploadScript]
 FROM dbo.Accounts AS A
 INNER JOIN dbo.Ledgers AS L ON L.AccountId = A.AccountId
 INNER JOIN dbo.Journals AS J ON J.JournalId = L.JournalId
@@ -3672,9 +3675,10 @@ WHERE A.UniversalId <> ''
 GROUP BY A.AccountId, A.UniversalId, O.OutletId;
 GO
 
--- vw_CloudLoyalBalances: Each customer's loyalty balance (credit less debit of the LoyalSales of its journals) as the script
--- that replaces this outlet's row of the cloud OutletLoyalBalances (OutletId, CustomerId as the customer's universal id,
--- Balance), as the sync downloads them; EnteredOn is the customer's last journal with loyalty.
+-- vw_CloudLoyalBalances: Each customer's loyalty balance (credit less debit of the LoyalSales of its journals, less its
+-- coupons' RawValue, as dbo.GetLoyaltyBalance) as the script that replaces this outlet's row of the cloud
+-- OutletLoyalBalances (OutletId, CustomerId as the customer's universal id, Balance), as the sync downloads them;
+-- EnteredOn is the customer's last journal with loyalty.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudLoyalBalances]
 AS
@@ -3682,7 +3686,8 @@ SELECT C.CustomerId AS [LocalCustomerId],
        MAX(J.EnteredOn) AS [EnteredOn],
        'DELETE FROM OutletLoyalBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND CustomerId = ''' + REPLACE(T.UniversalId, '''', '''''') + '''; ' +
        'INSERT INTO OutletLoyalBalances (OutletId, CustomerId, Balance) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(T.UniversalId, '''', '''''') + ''', ' +
-       CAST(SUM(ISNULL(S.Credit, 0) - ISNULL(S.Debit, 0)) AS varchar) + ');' AS [UploadScript]
+       CAST(SUM(ISNULL(S.Credit, 0) - ISNULL(S.Debit, 0))
+            - ISNULL((SELECT SUM(K.RawValue) FROM dbo.Coupons AS K WHERE K.CustomerId = C.CustomerId), 0) AS varchar) + ');' AS [UploadScript]
 FROM dbo.Customers AS C
 INNER JOIN dbo.Transactors AS T ON T.TransactorId = C.CustomerId
 INNER JOIN dbo.Journals AS J ON J.TransactorId = C.CustomerId
@@ -3789,16 +3794,21 @@ WHERE S.StockId > ISNULL(O.LastSyncedStockId, 0);
 GO
 
 -- vw_CloudTransactorBalances: Each transactor's balance on Receivables and Payables (accounts 2 and 3, credit less debit, as
--- vw_TransactorAccounts) as the script that replaces this outlet's row of the cloud TransactorBalances (OutletId,
--- TransactorId as the transactor's universal id, Balance); EnteredOn is its last journal on those accounts.
+-- vw_TransactorAccounts, with its Receivable and Payable) as the script that replaces this outlet's row of the cloud
+-- TransactorBalances (OutletId, Id as the transactor's universal id, Credit, Debit, Balance, Receivable, Payable, Date the
+-- time of the upload, LastActivityDate), the columns the sync downloads; EnteredOn is its last journal on those accounts.
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_CloudTransactorBalances]
 AS
 SELECT T.TransactorId AS [LocalTransactorId],
        MAX(J.EnteredOn) AS [EnteredOn],
-       'DELETE FROM TransactorBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND TransactorId = ''' + REPLACE(T.UniversalId, '''', '''''') + '''; ' +
-       'INSERT INTO TransactorBalances (OutletId, TransactorId, Balance) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(T.UniversalId, '''', '''''') + ''', ' +
-       CAST(SUM(ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0)) AS varchar) + ');' AS [UploadScript]
+       'DELETE FROM TransactorBalances WHERE OutletId = ' + CAST(O.OutletId AS varchar) + ' AND Id = ''' + REPLACE(T.UniversalId, '''', '''''') + '''; ' +
+       'INSERT INTO TransactorBalances (OutletId, Id, Credit, Debit, Balance, Receivable, Payable, Date, LastActivityDate) VALUES (' + CAST(O.OutletId AS varchar) + ', ''' + REPLACE(T.UniversalId, '''', '''''') + ''', ' +
+       CAST(SUM(ISNULL(L.Credit, 0)) AS varchar) + ', ' + CAST(SUM(ISNULL(L.Debit, 0)) AS varchar) + ', ' +
+       CAST(SUM(ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0)) AS varchar) + ', ' +
+       CAST(SUM(CASE WHEN L.AccountId = 2 THEN ISNULL(L.Debit, 0) - ISNULL(L.Credit, 0) ELSE 0 END) AS varchar) + ', ' +
+       CAST(SUM(CASE WHEN L.AccountId = 3 THEN ISNULL(L.Credit, 0) - ISNULL(L.Debit, 0) ELSE 0 END) AS varchar) + ', ''' +
+       CONVERT(varchar(23), GETDATE(), 126) + ''', ''' + CONVERT(varchar(23), MAX(J.EnteredOn), 126) + ''');' AS [UploadScript]
 FROM dbo.Ledgers AS L
 INNER JOIN dbo.Journals AS J ON J.JournalId = L.JournalId
 INNER JOIN dbo.Transactors AS T ON T.TransactorId = J.TransactorId

@@ -961,6 +961,36 @@ CREATE TABLE [dbo].[OutletLoyalBalances] (
 )
 GO
 
+-- Other outlets' ledger and transactor balances, as the sync downloads them from the cloud's LedgerBalances and
+-- TransactorBalances (002 BalanceSyncService), keyed as OutletLoyalBalances; Id is the account's or transactor's universal id.
+CREATE TABLE [dbo].[OutletLedgerBalances] (
+    [OutletLedgerBalanceId] INT IDENTITY(1,1) NOT NULL,
+    [OutletId] INT NULL,
+    [Id] NVARCHAR(50) NULL,
+    [Credit] MONEY NULL,
+    [Debit] MONEY NULL,
+    [Balance] MONEY NULL,
+    [ReverseBal] MONEY NULL,
+    [Date] DATETIME NULL,
+    CONSTRAINT [PK_OutletLedgerBalances] PRIMARY KEY ([OutletLedgerBalanceId])
+)
+GO
+
+CREATE TABLE [dbo].[OutletTransactorBalances] (
+    [OutletTransactorBalanceId] INT IDENTITY(1,1) NOT NULL,
+    [OutletId] INT NULL,
+    [Id] NVARCHAR(50) NULL,
+    [Credit] MONEY NULL,
+    [Debit] MONEY NULL,
+    [Balance] MONEY NULL,
+    [Receivable] MONEY NULL,
+    [Payable] MONEY NULL,
+    [Date] DATETIME NULL,
+    [LastActivityDate] DATETIME NULL,
+    CONSTRAINT [PK_OutletTransactorBalances] PRIMARY KEY ([OutletTransactorBalanceId])
+)
+GO
+
 CREATE TABLE [dbo].[UniversalLoyalBalances] (
     [UniversalLoyalBalanceId] INT IDENTITY(1,1) NOT NULL,
     [FullName] NVARCHAR(MAX) NULL,
@@ -1723,6 +1753,14 @@ CREATE TABLE [dbo].[Users] (
     [RoleString] NVARCHAR(MAX) NULL,
     [Username] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_Users] PRIMARY KEY ([UserId])
+)
+GO
+
+-- A user's roles as the sync's disengage statements clear them (SyncSqlGenerator) before the user itself.
+CREATE TABLE [dbo].[UserRoles] (
+    [UserId] INT NOT NULL,
+    [RoleId] INT NOT NULL,
+    CONSTRAINT [PK_UserRoles] PRIMARY KEY ([UserId], [RoleId])
 )
 GO
 

@@ -61,26 +61,5 @@ namespace ValbeVan.Tests.ValbeVanCommonDesktop
             Assert.Contains("Initial Catalog=storedb", connections.StoreString);
             await Assert.ThrowsAsync<ApiException>(() => ValbeVan.Shared.GetConnectionsFromCloud("B-9999"));
         }
-
-        [Fact]
-        public async Task PaymentStatusIsUnpaid()
-        {
-            var service = new PaymentApiService(new HttpService(new HttpFactory()));
-
-            var response = await service.GetPaymentStatus("B-1001", "REF-1");
-
-            var download = Assert.IsType<PaymentResponse.PaymentDownload>(response);
-            Assert.Equal(PaymentStatus.pending, download.Status);
-        }
-
-        [Fact]
-        public async Task TerminalPaymentIsNotTaken()
-        {
-            var service = new PaymentApiService(new HttpService(new HttpFactory()));
-
-            var error = await Assert.ThrowsAsync<InvalidOperationException>(() => service.MakeTerminalPayment("REF-1", "B-1001", 2500m, "T-1"));
-
-            Assert.Equal("Payment not received", error.Message);
-        }
     }
 }

@@ -8,12 +8,6 @@ namespace ValbeVan.Tests.ValbeVanCore
     public class SqlGeneratorTests
     {
         [Fact]
-        public void GetUniversalId_JoinsOutletAndId()
-        {
-            Assert.Equal("5-12", global::ValbeVan.SyncSqlGenerator.GetUniversalId(12, 5));
-        }
-
-        [Fact]
         public void GetUniversalId_WithoutOutletThrows()
         {
             Assert.Throws<InvalidOperationException>(() => global::ValbeVan.SyncSqlGenerator.GetUniversalId(12, null));

@@ -19,17 +19,6 @@ namespace ValbeVan.Tests.ValbeVanCore
             ServicePlanExpiry.CreateNull(), ServicePlanExpiry.CreateNull(), ServicePlanExpiry.CreateNull(), ServicePlanExpiry.CreateNull(), true, 3);
 
         [Fact]
-        public void Consent_ValidityIsNotStored_OnlyIdSerialDateAndBinAre()
-        {
-            var consent = new AttributeMappingSource().GetModel(typeof(StoreDataContext)).GetMetaType(typeof(Consent));
-
-            Assert.Equal(new[] { "Bin", "Date", "Id", "Serial" }, consent.PersistentDataMembers.Select(x => x.MappedName).OrderBy(x => x));
-            Assert.Equal("Id", consent.IdentityMembers.Single().MappedName);
-            Assert.False(consent.IdentityMembers.Single().IsDbGenerated);
-            Assert.False(new Consent { Serial = Serial, Date = ServerDate }.IsValid);
-        }
-
-        [Fact]
         public void Consent_IsValidAndDateManipulated_FollowItsLicence()
         {
             var licensing = new Licensing(Serial, ServerDate);

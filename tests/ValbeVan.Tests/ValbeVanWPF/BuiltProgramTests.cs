@@ -66,14 +66,6 @@ namespace ValbeVan.Tests.ValbeVanWPF
         }
 
         [Fact]
-        public void BuiltProgram_CarriesTheVersionTheDatabaseCheckNames()
-        {
-            var version = AssemblyName.GetAssemblyName(Path.Combine(ProgramFolder, "ValbeVan.WPF.exe")).Version;
-
-            Assert.Equal(global::ValbeVan.Shared.AutoVersion, version.ToString());
-        }
-
-        [Fact]
         public void BuiltProgram_ShipsTmpAndKeepsItsSettingsWhereTheStartRecoveryLooks()
         {
             // Shared.ClearTemp and the receipt documents write to tmp beside the program

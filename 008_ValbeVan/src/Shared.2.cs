@@ -507,12 +507,12 @@ namespace ValbeVan
         }
 
         /// <summary>
-        /// Pension is 8% of credits whose PremiumId lies between Housing and Transport inclusive,
-        /// so the enum values in that range decide what counts.
+        /// Pension is 8% of credits whose PremiumId lies between Transport and Housing inclusive
+        /// (premiums 1 and 2), so the enum values in that range decide what counts.
         /// </summary>
         public static decimal CalculatePension(params StaffPremium[] allowances)
         {
-            return 0.08M * allowances.Where(x => x.PremiumId >= (int)TaxAllowance.Housing && x.PremiumId <= (int)TaxAllowance.Transport).Sum(x => x.Credit);
+            return 0.08M * allowances.Where(x => x.PremiumId >= (int)TaxAllowance.Transport && x.PremiumId <= (int)TaxAllowance.Housing).Sum(x => x.Credit);
         }
 
         /// <summary>

@@ -61,6 +61,7 @@ namespace ValbeVan.WPF.Dialogs
                 {
                     Type = PaymentMode.Credit,
                     Amount = amount,
+                    AccountId = (int)Accounts.Receivables,
                     CustomerId = Customer.Id,
                     Description = string.Format("Credit {0}", Customer.FullName),
                     Date = Shared.Now

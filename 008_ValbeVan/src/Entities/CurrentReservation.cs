@@ -40,6 +40,12 @@ namespace ValbeVan.Entities
         [Column]
         public int RoomId { get; set; }
 
+        /// <summary>
+        /// The room type's description, as the desk's Room Type column and its messages show it.
+        /// </summary>
+        [Column]
+        public string RoomType { get; set; }
+
         [Column]
         public int RoomTypeId { get; set; }
 
@@ -55,8 +61,5 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Room", ThisKey = "RoomId", OtherKey = "Id", IsForeignKey = true)]
         public Room Room { get => _Room.Entity; set => _Room.Entity = value; }
 
-        private EntityRef<RoomType> _RoomType;
-        [Association(Storage = "_RoomType", ThisKey = "RoomTypeId", OtherKey = "Id", IsForeignKey = true)]
-        public RoomType RoomType { get => _RoomType.Entity; set => _RoomType.Entity = value; }
     }
 }

@@ -11,12 +11,6 @@ namespace ValbeVan.Entities
         public int LabResultItemId { get; set; }
 
         [Column]
-        public int LabReferenceId { get; set; }
-
-        [Column]
-        public int LabResultId { get; set; }
-
-        [Column]
         public int ReferenceId { get; set; }
 
         [Column]
@@ -26,11 +20,11 @@ namespace ValbeVan.Entities
         public string Value { get; set; }
 
         private EntityRef<LabReference> _LabReference;
-        [Association(Storage = "_LabReference", ThisKey = "LabReferenceId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_LabReference", ThisKey = "ReferenceId", OtherKey = "Id", IsForeignKey = true)]
         public LabReference LabReference { get => _LabReference.Entity; set => _LabReference.Entity = value; }
 
         private EntityRef<LabResult> _LabResult;
-        [Association(Storage = "_LabResult", ThisKey = "LabResultId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_LabResult", ThisKey = "ResultId", OtherKey = "Id", IsForeignKey = true)]
         public LabResult LabResult { get => _LabResult.Entity; set => _LabResult.Entity = value; }
     }
 }

@@ -7,7 +7,8 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Reservations")]
     public class Reservation
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        // The journal's id (Journal.Reservation keys it so); JournalId is the same value, computed by Schema.sql.
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
@@ -16,15 +17,15 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime CheckOut { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int JournalId { get; set; }
 
         [Column]
         public double NoOfNights { get; set; }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        [Association(Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set { _Journal.Entity = value; if (value != null) Id = value.JournalId; } }
 
         private EntitySet<ReservedRoom> _ReservedRooms = new EntitySet<ReservedRoom>();
         [Association(Storage = "_ReservedRooms", ThisKey = "Id", OtherKey = "ReservationId")]

@@ -26,9 +26,6 @@ namespace ValbeVan.Entities
         public string Description { get; set; }
 
         [Column]
-        public int LabTestId { get; set; }
-
-        [Column]
         public decimal Price { get; set; }
 
         [Column]
@@ -45,8 +42,8 @@ namespace ValbeVan.Entities
         public Department Department { get => _Department.Entity; set => _Department.Entity = value; }
 
         private EntityRef<LabTest> _LabTest;
-        [Association(Storage = "_LabTest", ThisKey = "LabTestId", OtherKey = "Id", IsForeignKey = true)]
-        public LabTest LabTest { get => _LabTest.Entity; set => _LabTest.Entity = value; }
+        [Association(Storage = "_LabTest", ThisKey = "ServiceId", OtherKey = "Id", IsUnique = true)]
+        public LabTest LabTest { get => _LabTest.Entity; set { _LabTest.Entity = value; if (value != null) value.Service = this; } }
 
         private EntitySet<ServiceProduct> _ServiceProducts = new EntitySet<ServiceProduct>();
         [Association(Storage = "_ServiceProducts", ThisKey = "ServiceId", OtherKey = "ServiceId")]

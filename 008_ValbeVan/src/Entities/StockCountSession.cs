@@ -22,8 +22,14 @@ namespace ValbeVan.Entities
         [Column]
         public int StoreId { get; set; }
 
-        private EntitySet<StockSessionAdjustment> _StockSessionAdjustments = new EntitySet<StockSessionAdjustment>();
-        [Association(Storage = "_StockSessionAdjustments", ThisKey = "Id", OtherKey = "StockCountSessionId")]
+        public StockCountSession()
+        {
+            // An adjustment added to the set takes this session as its StockCountSession, so it is saved with SessionId.
+            _StockSessionAdjustments = new EntitySet<StockSessionAdjustment>(x => x.StockCountSession = this, x => x.StockCountSession = null);
+        }
+
+        private EntitySet<StockSessionAdjustment> _StockSessionAdjustments;
+        [Association(Storage = "_StockSessionAdjustments", ThisKey = "Id", OtherKey = "SessionId")]
         public EntitySet<StockSessionAdjustment> StockSessionAdjustments { get => _StockSessionAdjustments; set => _StockSessionAdjustments.Assign(value); }
     }
 }

@@ -10,14 +10,19 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int StockSessionAdjustmentId { get; set; }
 
+        // The adjustment's stock id: SqlFactory.GetFetchStockIdsForCountSessionScript joins it to Stocks.StockId.
         [Column]
-        public int StockAdjustmentId { get; set; }
+        public int AdjustmentId { get; set; }
 
         [Column]
-        public int StockCountSessionId { get; set; }
+        public int SessionId { get; set; }
 
         private EntityRef<StockAdjustment> _StockAdjustment;
-        [Association(Storage = "_StockAdjustment", ThisKey = "StockAdjustmentId", OtherKey = "StockAdjustmentId", IsForeignKey = true)]
+        [Association(Storage = "_StockAdjustment", ThisKey = "AdjustmentId", OtherKey = "StockId", IsForeignKey = true)]
         public StockAdjustment StockAdjustment { get => _StockAdjustment.Entity; set => _StockAdjustment.Entity = value; }
+
+        private EntityRef<StockCountSession> _StockCountSession;
+        [Association(Storage = "_StockCountSession", ThisKey = "SessionId", OtherKey = "Id", IsForeignKey = true)]
+        public StockCountSession StockCountSession { get => _StockCountSession.Entity; set { _StockCountSession.Entity = value; if (value != null) SessionId = value.Id; } }
     }
 }

@@ -43,11 +43,12 @@ namespace ValbeVan
         NoTransactor = Defaults.Transactors.GeneralAccounts
     }
 
+    // The pay premiums the tax uses, with their ValbeVan.Common.Enums.Premiums ids.
     public enum TaxAllowance
     {
         Basic,
-        Housing,
         Transport,
+        Housing,
         Tax
     }
 

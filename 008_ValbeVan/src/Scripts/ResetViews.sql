@@ -1510,9 +1510,10 @@ LEFT OUTER JOIN (SELECT PL.[ProductId], LO.[LocationId], LO.[StoreId], LO.[Descr
     ON L.ProductId = B.ProductId AND L.StoreId = B.StoreId;
 GO
 
--- vw_PresaleTransactions: the journals that have Presales rows, with the preseller those rows name (and that user's
--- id), the journal's type, transactor, staff and till; Amount and Cash what its payments add up to, CustomerName as
--- Journal.CustomerName gives it (the SalesExtras row's name when there is one, else the transactor's).
+-- vw_PresaleTransactions: the journals made from presales, as JournalFactory saves them: the preseller's JournalAssists
+-- row (Type 1, StaffScoreType.Sales; PresellerId its StaffId, Preseller that staff's name) or the presale code in the
+-- SalesExtras row; the journal's type, transactor, staff and till; Amount and Cash what its payments add up to,
+-- CustomerName as Journal.CustomerName gives it (the SalesExtras row's name when there is one, else the transactor's).
 -- rows read as PresaleTransaction
 CREATE VIEW dbo.[vw_PresaleTransactions]
 AS
@@ -1525,8 +1526,8 @@ SELECT B.[JournalId] AS [JournalId],
        B.[TransactorId] AS [TransactorId],
        T.[FullName] AS [Transactor],
        CASE WHEN SE.[JournalId] IS NOT NULL THEN SE.[CustomerName] ELSE T.[FullName] END AS [CustomerName],
-       ISNULL(U.[UserId], 0) AS [PresellerId],
-       P.[Preseller] AS [Preseller],
+       ISNULL(JA.[StaffId], 0) AS [PresellerId],
+       PT.[FullName] AS [Preseller],
        B.[StaffId] AS [StaffId],
        SF.[FullName] AS [Staff],
        B.[PointOfSaleId] AS [PointOfSaleId],
@@ -1536,15 +1537,15 @@ SELECT B.[JournalId] AS [JournalId],
        B.[EnteredOn] AS [EnteredOn],
        B.[EnteredBy] AS [EnteredBy]
 FROM dbo.Journals AS B
--- the journals that were presold: those with Presales rows, and their preseller
-INNER JOIN (SELECT JournalId, MAX(Preseller) AS Preseller FROM dbo.Presales GROUP BY JournalId) AS P ON P.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.Users AS U ON U.Username = P.Preseller
+OUTER APPLY (SELECT TOP(1) A.[StaffId] FROM dbo.JournalAssists AS A WHERE A.[JournalId] = B.[JournalId] AND A.[Type] = 1 ORDER BY A.[JournalAssistId]) AS JA
+LEFT OUTER JOIN dbo.Transactors AS PT ON PT.TransactorId = JA.StaffId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = B.TypeId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = B.TransactorId
 LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = B.StaffId
 LEFT OUTER JOIN dbo.PointOfSales AS PS ON PS.PointOfSaleId = B.PointOfSaleId
-OUTER APPLY (SELECT TOP(1) X.[JournalId], X.[CustomerName] FROM dbo.SalesExtras AS X WHERE X.[JournalId] = B.[JournalId] ORDER BY X.[SalesExtraId]) AS SE
-OUTER APPLY (SELECT SUM(M.[Amount]) AS [Amount], SUM(M.[Cash]) AS [Cash] FROM dbo.Payments AS M WHERE M.[JournalId] = B.[JournalId]) AS PY;
+OUTER APPLY (SELECT TOP(1) X.[JournalId], X.[CustomerName], X.[Code] FROM dbo.SalesExtras AS X WHERE X.[JournalId] = B.[JournalId] ORDER BY X.[SalesExtraId]) AS SE
+OUTER APPLY (SELECT SUM(M.[Amount]) AS [Amount], SUM(M.[Cash]) AS [Cash] FROM dbo.Payments AS M WHERE M.[JournalId] = B.[JournalId]) AS PY
+WHERE JA.[StaffId] IS NOT NULL OR ISNULL(SE.[Code], '') <> '';
 GO
 
 -- vw_LoyalTransactions: a customer's loyalty movements: its loyal sales (TypeId 0, credit and debit as written, on its
@@ -2167,8 +2168,6 @@ GO
 CREATE VIEW dbo.[vw_LabResultItems]
 AS
 SELECT B.[LabResultItemId] AS [LabResultItemId],
-       B.[LabReferenceId] AS [LabReferenceId],
-       B.[LabResultId] AS [LabResultId],
        B.[ReferenceId] AS [ReferenceId],
        B.[ResultId] AS [ResultId],
        B.[Value] AS [Value]
@@ -3103,7 +3102,7 @@ GO
 -- (Reservation): each reserved room not checked out or cancelled, and those whose checkout date has not passed (the
 -- desk counts and filters its checked-out and cancelled stays), Id the ReservedRooms id the desk's actions take, its
 -- reservation's dates with CheckOut later by the ExtendBy nights (as ReservedRoom.CheckOut), the guest as
--- vw_ReservedRooms names it, the reservation journal's receipt, the room and its type, the night price and StatusId.
+-- vw_ReservedRooms names it, the reservation journal's receipt, the room and its type (RoomType its description), the night price and StatusId.
 -- ReservationType 0 (Booking): each RoomBooking whose stay has not ended, Id the RoomBookings id CancelBooking deletes,
 -- the room type's price and StatusId 4 (ReservationStatus.Booking: RoomBookings hold no status), no room, no card.
 -- CheckOutDue: the checkout date is today or past. Tags the text searched.
@@ -3120,6 +3119,7 @@ SELECT B.[Id] AS [Id],
        CAST(J6.[ReceiptNo] AS nvarchar(max)) AS [ReceiptNo],
        1 AS [ReservationType],
        ISNULL(B.[RoomId], 0) AS [RoomId],
+       CAST(J8.[Description] AS nvarchar(max)) AS [RoomType],
        ISNULL(J7.[RoomTypeId], 0) AS [RoomTypeId],
        ISNULL(B.[StatusId], 0) AS [StatusId],
        CAST(CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J8.[Description], ' ', J6.[ReceiptNo]) AS nvarchar(max)) AS [Tags]
@@ -3142,6 +3142,7 @@ SELECT K.[Id],
        CAST(NULL AS nvarchar(max)),
        0,
        0,
+       CAST(K1.[Description] AS nvarchar(max)),
        ISNULL(K.[RoomTypeId], 0),
        4,
        CAST(CONCAT(K.[Customer], ' ', K1.[Description], ' ', K.[Phone], ' ', K.[Email]) AS nvarchar(max))

@@ -372,7 +372,6 @@ INSERT INTO [dbo].[StockTypes] ([TypeId], [Description]) VALUES (0, 'Supply'),
     (26, 'SamplesOut'),
     (27, 'ExpenseConsumableOut'),
     (28, 'ExpenseConsumableIn'),
-    (29, 'Exchange'),
     (30, 'Stock'),
     (31, 'Adjustment'),
     (32, 'Adjusted'),
@@ -1021,7 +1020,6 @@ CREATE TABLE [dbo].[Services] (
     [Cost] MONEY NULL CONSTRAINT [DF_Services_Cost] DEFAULT (0),
     [DepartmentId] INT NULL CONSTRAINT [DF_Services_DepartmentId] DEFAULT (0),
     [Description] NVARCHAR(MAX) NULL,
-    [LabTestId] INT NULL CONSTRAINT [DF_Services_LabTestId] DEFAULT (0),
     [Price] MONEY NULL CONSTRAINT [DF_Services_Price] DEFAULT (0),
     [UniversalId] NVARCHAR(MAX) NULL,
     [UpdatedBy] NVARCHAR(MAX) NULL,
@@ -1092,8 +1090,7 @@ CREATE TABLE [dbo].[AssetCategories] (
 GO
 
 CREATE TABLE [dbo].[LabTests] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
-    [ServiceId] INT NULL CONSTRAINT [DF_LabTests_ServiceId] DEFAULT (0),
+    [Id] INT NOT NULL,
     CONSTRAINT [PK_LabTests] PRIMARY KEY ([Id])
 )
 GO
@@ -1238,10 +1235,11 @@ CREATE TABLE [dbo].[ReservedRoomLogs] (
 GO
 
 CREATE TABLE [dbo].[Reservations] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT NOT NULL,
     [CheckIn] DATETIME NULL CONSTRAINT [DF_Reservations_CheckIn] DEFAULT (GETDATE()),
     [CheckOut] DATETIME NULL CONSTRAINT [DF_Reservations_CheckOut] DEFAULT (GETDATE()),
-    [JournalId] INT NULL CONSTRAINT [DF_Reservations_JournalId] DEFAULT (0),
+    -- A reservation shares its journal's id (Journal.Reservation keys it so).
+    [JournalId] AS ([Id]),
     [NoOfNights] FLOAT NULL CONSTRAINT [DF_Reservations_NoOfNights] DEFAULT (0),
     CONSTRAINT [PK_Reservations] PRIMARY KEY ([Id])
 )
@@ -1299,8 +1297,8 @@ GO
 
 CREATE TABLE [dbo].[StockSessionAdjustments] (
     [StockSessionAdjustmentId] INT IDENTITY(1,1) NOT NULL,
-    [StockAdjustmentId] INT NULL CONSTRAINT [DF_StockSessionAdjustments_StockAdjustmentId] DEFAULT (0),
-    [StockCountSessionId] INT NULL CONSTRAINT [DF_StockSessionAdjustments_StockCountSessionId] DEFAULT (0),
+    [AdjustmentId] INT NULL CONSTRAINT [DF_StockSessionAdjustments_AdjustmentId] DEFAULT (0),
+    [SessionId] INT NULL CONSTRAINT [DF_StockSessionAdjustments_SessionId] DEFAULT (0),
     CONSTRAINT [PK_StockSessionAdjustments] PRIMARY KEY ([StockSessionAdjustmentId])
 )
 GO
@@ -1575,9 +1573,8 @@ CREATE TABLE [dbo].[PriceProfiles] (
 GO
 
 CREATE TABLE [dbo].[OldCosts] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT NOT NULL,
     [Cost] MONEY NULL CONSTRAINT [DF_OldCosts_Cost] DEFAULT (0),
-    [StockId] INT NULL CONSTRAINT [DF_OldCosts_StockId] DEFAULT (0),
     CONSTRAINT [PK_OldCosts] PRIMARY KEY ([Id])
 )
 GO
@@ -1686,8 +1683,6 @@ GO
 
 CREATE TABLE [dbo].[LabResultItems] (
     [LabResultItemId] INT IDENTITY(1,1) NOT NULL,
-    [LabReferenceId] INT NULL CONSTRAINT [DF_LabResultItems_LabReferenceId] DEFAULT (0),
-    [LabResultId] INT NULL CONSTRAINT [DF_LabResultItems_LabResultId] DEFAULT (0),
     [ReferenceId] INT NULL CONSTRAINT [DF_LabResultItems_ReferenceId] DEFAULT (0),
     [ResultId] INT NULL CONSTRAINT [DF_LabResultItems_ResultId] DEFAULT (0),
     [Value] NVARCHAR(MAX) NULL,

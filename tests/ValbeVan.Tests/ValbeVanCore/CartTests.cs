@@ -32,5 +32,14 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Equal(10m, Math.Round(inclusive.TotalTax, 2));
             Assert.Equal(110m, inclusive.TotalWithTax);
         }
+
+        [Fact]
+        public void GetStocks_BooksTheTillsLinesAsSales()
+        {
+            // JournalFactory saves these lines; Journal.AllItems, the receipt and vw_Sales read type Sales.
+            var stocks = Sale(new AppConfig { TaxCalculationMode = 0 }, 100).GetStocks();
+
+            Assert.Equal((int)StockTypes.Sales, Assert.Single(stocks).TypeId);
+        }
     }
 }

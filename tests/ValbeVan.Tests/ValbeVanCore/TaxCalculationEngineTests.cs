@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.Models.Payroll;
@@ -40,6 +43,23 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Equal(8640m, result.TaxableIncome);
             Assert.Equal(264m, result.AnnualTax);
             Assert.Equal(22m, result.MonthlyTax);
+        }
+
+        [Fact]
+        public void SharedCalculateTax_GivesTheHousingReliefOnTheHousingAllowance()
+        {
+            // Shared's lambdas share one compiler class, one of whose fields names System.Printing's PrintQueue
+            // (Shared.cs, the printer list); Mono has no System.Printing, so an empty one is made for loading it.
+            var printing = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("System.Printing"), AssemblyBuilderAccess.Run);
+            printing.DefineDynamicModule("System.Printing").DefineType("System.Printing.PrintQueue", TypeAttributes.Public).CreateType();
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => e.Name.StartsWith("System.Printing,") ? printing : null;
+
+            // As Payrolls.GeneratePayroll passes a staff's premiums: basic (0) 100,000 and housing (2) 50,000 a month.
+            var tax = Shared.CalculateTax(Premium(0, 100000, true, false), Premium(2, 50000, true, true));
+
+            // Annual 1,800,000; relief 20% (360,000) + 200,000 + pension 4,000 + 10% of housing 5,000 = 569,000;
+            // 1,231,000 taxed in bands: 21,000 + 33,000 + 75,000 + 24,890 = 153,890 a year.
+            Assert.Equal(12824.17m, Math.Round(tax, 2));
         }
 
         [Fact]

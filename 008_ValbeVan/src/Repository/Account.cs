@@ -81,7 +81,7 @@ namespace ValbeVan.Repository
                     // quantity, before the payments and ledgers take it. For example, 2 × 50 + 1 × 30 = 130.
                     sb.AppendLine("   SELECT @newtotal = SUM(Cost * Quantity) from expenses where JournalId = @journalid;");
                     sb.AppendLine("   UPDATE Payments SET Amount = (-1 * @newtotal) WHERE JournalId = @journalId;");
-                    sb.AppendLine("   UPDATE Payments SET Cash = (-1 * @newtotal) WHERE JournalId = @journalId AND Cash > 0;");
+                    sb.AppendLine("   UPDATE Payments SET Cash = (-1 * @newtotal) WHERE JournalId = @journalId AND Cash < 0;");
                     sb.AppendLine("   DELETE FROM JournalPayments WHERE Id = @journalId;");
                     sb.AppendLine("   ");
                     // When the expense was attached to a customer, the linked customer journal's

@@ -221,7 +221,7 @@ namespace ValbeVan.Repository
         {
             // One cheque can have many log rows in the range, so DISTINCT keeps each payment once.
             // Only TypeId 1 is listed.
-            var sql = "SELECT DISTINCT Payments.* FROM Cheques INNER JOIN ChequeLogs ON Cheques.ChequeId = ChequeLogs.ChequeId " +
+            var sql = "SELECT DISTINCT Payments.* FROM Payments INNER JOIN ChequeLogs ON Payments.PaymentId = ChequeLogs.ChequeId " +
                 string.Format("WHERE TypeId = 1 And (ChequeLogs.EnteredOn BETWEEN '{0:dd/MMM/yyy}' AND '{1:dd/MMM/yyy 23:59}') ", from, to);
             return Shared.DataContext.ExecuteQuery<Payment>(sql).ToList();
         }

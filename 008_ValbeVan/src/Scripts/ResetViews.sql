@@ -139,8 +139,8 @@ CREATE FUNCTION dbo.GetAmountPaidOnLoan(@loanid int)
 RETURNS money
 AS
 BEGIN
-    -- Loan payments are ledger lines: the credits of the payment items booked against the loan.
-    RETURN ISNULL((SELECT SUM(L.Credit) FROM dbo.LoanPayments AS P INNER JOIN dbo.Ledgers AS L ON L.Id = P.ItemId WHERE P.LoanId = @loanid), 0);
+    -- Loan payments are wage items (LoanPayments.ItemId, as payroll writes them): the debits deducted against the loan.
+    RETURN ISNULL((SELECT SUM(W.Debit) FROM dbo.LoanPayments AS P INNER JOIN dbo.WageItems AS W ON W.ItemId = P.ItemId WHERE P.LoanId = @loanid), 0);
 END;
 GO
 
@@ -359,8 +359,8 @@ CREATE FUNCTION dbo.GetOpeningCashBalance(@accountid int, @date datetime)
 RETURNS money
 AS
 BEGIN
-    -- Cash balance of an account before the date: debit less credit (cash in less cash out).
-    RETURN ISNULL((SELECT SUM(L.Debit - L.Credit) FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
+    -- Cash balance of an account before the date: credit less debit, the sign Report.GetCashLedger's rows run in.
+    RETURN ISNULL((SELECT SUM(L.Credit - L.Debit) FROM dbo.Ledgers AS L INNER JOIN dbo.Journals AS J ON L.JournalId = J.JournalId
                    WHERE L.AccountId = @accountid AND J.Date < @date), 0);
 END;
 GO
@@ -2755,21 +2755,25 @@ FROM dbo.Margins AS B
 LEFT OUTER JOIN dbo.Stocks AS J1 ON J1.StockId = B.StockId;
 GO
 
--- vw_Sales: Sales lines: stock rows of type Sales (004 StockTypes 4), at their price less discount; profit over cost.
+-- vw_Sales: Sales lines: stock rows of type Sales, SalesRefund and TransferOut (004 StockTypes 4, 5, 9: the sales
+-- reports' SalesTranx filters on TypeId), quantity out less in (as vw_Wholesales) at the line's price less discount,
+-- profit over cost, ItemId the product and ItemType/ItemTypeId 0 (SalesReportItemType.Product); and the service lines
+-- of JournalServices, TypeId 4 (sold) and ItemType/ItemTypeId 1 (SalesReportItemType.Service), ItemId the service, Id
+-- the line's id negated (stock rows keep their StockId), their department the service's.
 -- rows read as Sale
 CREATE VIEW dbo.[vw_Sales]
 AS
-SELECT S.StockId AS Id, S.StockId AS ItemId, S.JournalId, S.TypeId, J.ReceiptNo, S.EnteredOn,
+SELECT S.StockId AS Id, S.ProductId AS ItemId, S.JournalId, S.TypeId, J.ReceiptNo, S.EnteredOn,
        P.Description, C.Description AS Category, D.Description AS Department, M.Name AS Manufacturer,
-       S.StockOut AS Quantity, S.Price,
-       CAST(S.StockOut * S.Price AS money) AS Gross,
-       CAST(S.StockOut * S.Price * ISNULL(S.PercentDiscount, 0) / 100 AS money) AS Discount,
-       CAST(S.StockOut * S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) AS money) AS Net,
-       CAST(S.StockOut * ISNULL(S.MarginCost, P.Cost) AS money) AS TotalCost,
-       CAST(S.StockOut * (S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) - ISNULL(S.MarginCost, P.Cost)) AS money) AS Profit,
+       S.StockOut - S.StockIn AS Quantity, S.Price,
+       CAST((S.StockOut - S.StockIn) * S.Price AS money) AS Gross,
+       CAST((S.StockOut - S.StockIn) * S.Price * ISNULL(S.PercentDiscount, 0) / 100 AS money) AS Discount,
+       CAST((S.StockOut - S.StockIn) * S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) AS money) AS Net,
+       CAST((S.StockOut - S.StockIn) * ISNULL(S.MarginCost, P.Cost) AS money) AS TotalCost,
+       CAST((S.StockOut - S.StockIn) * (S.Price * (1 - ISNULL(S.PercentDiscount, 0) / 100) - ISNULL(S.MarginCost, P.Cost)) AS money) AS Profit,
        CAST(CASE WHEN ISNULL(S.MarginCost, P.Cost) = 0 THEN 0 ELSE (S.Price - ISNULL(S.MarginCost, P.Cost)) * 100 / ISNULL(S.MarginCost, P.Cost) END AS money) AS MarkUp,
        P.Code, P.Unit, P.CategoryId, C.DepartmentId, P.ManufacturerId,
-       0 AS ItemType, 0 AS ItemTypeId, -- stock rows are products (SalesReportItemType.Product)
+       0 AS ItemType, 0 AS ItemTypeId,
        S.StoreId, St.Name AS Store, J.TransactorId, T.FullName AS Transactor,
        J.StaffId, SF.FullName AS Staff, J.PointOfSaleId, PS.Description AS PointOfSale
 FROM dbo.Stocks AS S
@@ -2782,7 +2786,29 @@ LEFT OUTER JOIN dbo.Stores AS St ON S.StoreId = St.StoreId
 LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
 LEFT OUTER JOIN dbo.Transactors AS SF ON J.StaffId = SF.TransactorId
 LEFT OUTER JOIN dbo.PointOfSales AS PS ON J.PointOfSaleId = PS.PointOfSaleId
-WHERE S.TypeId = 4;
+WHERE S.TypeId IN (4, 5, 9)
+UNION ALL
+SELECT -V.Id, V.ServiceId, V.JournalId, 4, J.ReceiptNo, J.EnteredOn,
+       SV.Description, NULL, D.Description, NULL,
+       CAST(V.Quantity AS float), V.Price,
+       CAST(V.Quantity * V.Price AS money),
+       CAST(V.Quantity * V.Price * ISNULL(V.PercentDiscount, 0) / 100 AS money),
+       CAST(V.Quantity * V.Price * (1 - ISNULL(V.PercentDiscount, 0) / 100) AS money),
+       CAST(V.Quantity * ISNULL(V.Cost, 0) AS money),
+       CAST(V.Quantity * (V.Price * (1 - ISNULL(V.PercentDiscount, 0) / 100) - ISNULL(V.Cost, 0)) AS money),
+       CAST(CASE WHEN ISNULL(V.Cost, 0) = 0 THEN 0 ELSE (V.Price - V.Cost) * 100 / V.Cost END AS money),
+       SV.Code, NULL, 0, SV.DepartmentId, 0,
+       1, 1,
+       V.StoreId, St.Name, J.TransactorId, T.FullName,
+       J.StaffId, SF.FullName, J.PointOfSaleId, PS.Description
+FROM dbo.JournalServices AS V
+INNER JOIN dbo.Journals AS J ON V.JournalId = J.JournalId
+INNER JOIN dbo.Services AS SV ON V.ServiceId = SV.ServiceId
+LEFT OUTER JOIN dbo.Departments AS D ON SV.DepartmentId = D.DepartmentId
+LEFT OUTER JOIN dbo.Stores AS St ON V.StoreId = St.StoreId
+LEFT OUTER JOIN dbo.Transactors AS T ON J.TransactorId = T.TransactorId
+LEFT OUTER JOIN dbo.Transactors AS SF ON J.StaffId = SF.TransactorId
+LEFT OUTER JOIN dbo.PointOfSales AS PS ON J.PointOfSaleId = PS.PointOfSaleId;
 GO
 
 -- vw_Payments: payments with their journal, its type, transactor, staff and point of sale; Type names the
@@ -2965,8 +2991,8 @@ GO
 -- vw_MonthlySalesTaxes: the sales lines (stock rows of type Sales, 4, figures as vw_Sales) summed per product and month
 -- ("yyyy-MM", as MonthlySalesTax.GetMonth) for each TaxManageMode (ModeId): Transaction (0) takes the output tax the
 -- sales recorded (StockTaxes), Generated (1) works it out from the net as Shared.CalculateSalesTax does with
--- AppConfig's TaxRate and TaxCalculationMode (Normal 3, Inclusive 1); InputTax is worked out so from the cost (no
--- table records tax paid on supplies) and TaxPayable is output less input tax.
+-- AppConfig's TaxRate and TaxCalculationMode (Normal 1, Inclusive 2, as the sales settings store them); InputTax is
+-- worked out so from the cost (no table records tax paid on supplies) and TaxPayable is output less input tax.
 -- rows read as MonthlySalesTax
 CREATE VIEW dbo.[vw_MonthlySalesTaxes]
 AS
@@ -2994,10 +3020,10 @@ FROM (SELECT S.[ProductId], ISNULL(P.[CategoryId], 0) AS [CategoryId], ISNULL(C.
              N.[TotalCost],
              ISNULL(ST.[Tax], 0) AS [Tax],
              CASE WHEN P.[Taxable] = 1 AND CF.[TaxRate] > 0 THEN
-                  CASE CF.[TaxCalculationMode] WHEN 3 THEN N.[Net] - N.[Net] * 100 / (100 + CF.[TaxRate]) WHEN 1 THEN ROUND(N.[Net] * CF.[TaxRate] / 100, 2) ELSE 0 END
+                  CASE CF.[TaxCalculationMode] WHEN 1 THEN N.[Net] - N.[Net] * 100 / (100 + CF.[TaxRate]) WHEN 2 THEN ROUND(N.[Net] * CF.[TaxRate] / 100, 2) ELSE 0 END
                   ELSE 0 END AS [OutputTax],
              CASE WHEN P.[Taxable] = 1 AND CF.[TaxRate] > 0 THEN
-                  CASE CF.[TaxCalculationMode] WHEN 3 THEN N.[TotalCost] - N.[TotalCost] * 100 / (100 + CF.[TaxRate]) WHEN 1 THEN ROUND(N.[TotalCost] * CF.[TaxRate] / 100, 2) ELSE 0 END
+                  CASE CF.[TaxCalculationMode] WHEN 1 THEN N.[TotalCost] - N.[TotalCost] * 100 / (100 + CF.[TaxRate]) WHEN 2 THEN ROUND(N.[TotalCost] * CF.[TaxRate] / 100, 2) ELSE 0 END
                   ELSE 0 END AS [InputTax]
       FROM dbo.Stocks AS S
       INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
@@ -3058,9 +3084,9 @@ GO
 
 -- vw_ReservedRooms: each reserved room with its reservation's dates and journal (date, receipt, staff, till), room, room
 -- type, guest and the guest's customer (GuestId is the customer's id; its price profile). TotalAmount is the
--- night price, with the tax added on top in AfterDiscount mode (4) as BaseCart.TotalWithTax adds it, times the
--- reservation's nights; Status the ReservationStatus name of StatusId (the enum's first-declared names; no table
--- names them); Tags the text searched.
+-- night price, with the tax added on top in AfterDiscount mode (2, the value JournalFactory stores) as
+-- BaseCart.TotalWithTax adds it, times the reservation's nights; Status the ReservationStatus name of StatusId (the
+-- enum's first-declared names; no table names them); Tags the text searched.
 -- rows read as ReservedRoomView
 CREATE VIEW dbo.[vw_ReservedRooms]
 AS
@@ -3081,7 +3107,7 @@ SELECT B.[Id] AS [Id],
             ELSE CAST(B.[StatusId] AS varchar(12)) END AS varchar(250)) AS [Status],
        CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J6.[ReceiptNo]) AS [Tags],
        B.[Tax] AS [Tax],
-       CAST((ISNULL(B.[Price], 0) + CASE WHEN B.[TaxModeId] = 4 THEN ISNULL(B.[Tax], 0) ELSE 0 END)
+       CAST((ISNULL(B.[Price], 0) + CASE WHEN B.[TaxModeId] = 2 THEN ISNULL(B.[Tax], 0) ELSE 0 END)
             * ISNULL(DATEDIFF(DAY, J5.[CheckIn], J5.[CheckOut]), 0) AS money) AS [TotalAmount],
        J6.[StaffId] AS [StaffId],
        J6.[PointOfSaleId] AS [PointOfSaleId],

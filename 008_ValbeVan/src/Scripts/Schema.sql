@@ -3048,20 +3048,22 @@ INSERT INTO [dbo].[JournalTypes] ([TypeId], [Description]) VALUES (0, 'ProductPu
     (57, 'StockReturn')
 SET IDENTITY_INSERT [dbo].[JournalTypes] OFF
 GO
--- Fixed accounts, ids as Defaults.Accounts (custom accounts follow from 21)
+-- Fixed accounts, ids as Defaults.Accounts (custom accounts follow from 21), NominalId as Enums.NominalLedgers:
+-- CurrentAssets 2, CurrentLiabilities 3, CostOfSales 5, OperatingExpenses 9, AdministrativeExpenses 11, Revenue 12;
+-- Main, the migration's balancing account, keeps 0: NominalLedgers has no capital ledger
 SET IDENTITY_INSERT [dbo].[Accounts] ON
-INSERT INTO [dbo].[Accounts] ([AccountId], [Description]) VALUES (0, 'Main'),
-    (1, 'Cash'),
-    (2, 'Receivables'),
-    (3, 'Payables'),
-    (4, 'Purchases'),
-    (5, 'Sales'),
-    (6, 'Salary'),
-    (7, 'General Cost Of Sales'),
-    (8, 'Sales Tax'),
-    (9, 'Income'),
-    (10, 'Expenditure'),
-    (20, 'Operational Expenses')
+INSERT INTO [dbo].[Accounts] ([AccountId], [Description], [NominalId]) VALUES (0, 'Main', 0),
+    (1, 'Cash', 2),
+    (2, 'Receivables', 2),
+    (3, 'Payables', 3),
+    (4, 'Purchases', 5),
+    (5, 'Sales', 12),
+    (6, 'Salary', 11),
+    (7, 'General Cost Of Sales', 5),
+    (8, 'Sales Tax', 3),
+    (9, 'Income', 12),
+    (10, 'Expenditure', 9),
+    (20, 'Operational Expenses', 9)
 SET IDENTITY_INSERT [dbo].[Accounts] OFF
 GO
 -- System transactors, ids as Defaults.Transactors (ids up to 17 are reserved)

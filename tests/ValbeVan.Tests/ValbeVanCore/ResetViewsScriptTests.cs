@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using Xunit;
 
@@ -189,6 +190,28 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
 
             Assert.Empty(wrong);
+        }
+
+        [Fact]
+        public void ReservedRooms_TotalAmountCarriesTheTaxTheReservationCartAddsInEachStoredMode()
+        {
+            var views = new Collector<CreateViewStatement>();
+            Parse(out _).Accept(views);
+            var total = ((QuerySpecification)views.Items.Single(v => v.SchemaObjectName.BaseIdentifier.Value == "vw_ReservedRooms").SelectStatement.QueryExpression)
+                .SelectElements.OfType<SelectScalarExpression>().Single(x => x.ColumnName?.Value == "TotalAmount");
+            var tests = new Collector<BooleanComparisonExpression>();
+            total.Accept(tests);
+            // The TaxModeId value in which TotalAmount adds the room's tax to its price.
+            var added = int.Parse(tests.Items.Select(c => c.SecondExpression).OfType<IntegerLiteral>().Single().Value);
+
+            // The front desk's cart in each mode the sales settings store; JournalFactory saves the mode's value with each room.
+            foreach (var mode in new[] { TaxCalculationModes.PriceInclussive, TaxCalculationModes.PriceExclussive })
+            {
+                var cart = new ReservationCart(1, mode, 10) { NoOfNights = 1 };
+                var room = new ReservedRoomModel(new RoomView { Price = 100 }, mode, 10);
+                cart.Rooms.Add(room);
+                Assert.Equal(cart.TotalWithTax, room.Price + ((int)mode == added ? room.Tax : 0));
+            }
         }
 
         [Fact]

@@ -346,7 +346,7 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                var diag = new CustomerDialog();
+                var diag = new Admin.Transactors.CustomerDialog(new Repository.Customers());
                 diag.txtCode.Text = cmbCustomers.Text.ToLower() == "cash customer" ? "" : cmbCustomers.Text;
                 diag.ShowDialog();
                 if (diag.DialogResult.GetValueOrDefault())

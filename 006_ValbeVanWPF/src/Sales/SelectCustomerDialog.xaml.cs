@@ -79,7 +79,7 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                var dlg = new CustomerDialog();
+                var dlg = new Admin.Transactors.CustomerDialog(new Repository.Customers());
                 dlg.ShowDialog();
                 // Reloads only when the new customer was saved, so it shows in the list.
                 if (dlg.DialogResult.GetValueOrDefault()) LoadCustomers();

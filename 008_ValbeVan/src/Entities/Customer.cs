@@ -65,7 +65,7 @@ namespace ValbeVan.Entities
         public Patient Patient { get => _Patient.Entity; set => _Patient.Entity = value; }
 
         private EntityRef<PriceProfile> _PriceProfile;
-        [Association(Storage = "_PriceProfile", ThisKey = "ProfileId", OtherKey = "ProfileId", IsForeignKey = true)]
+        [Association(Storage = "_PriceProfile", ThisKey = "PriceProfileId", OtherKey = "ProfileId", IsForeignKey = true)]
         public PriceProfile PriceProfile { get => _PriceProfile.Entity; set => _PriceProfile.Entity = value; }
 
         private EntityRef<Transactor> _Transactor;

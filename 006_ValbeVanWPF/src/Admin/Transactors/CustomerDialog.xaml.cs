@@ -22,10 +22,17 @@ namespace ValbeVan.WPF.Admin.Transactors
 
         private readonly Repository.Customers _rep;
         private readonly int _customerId;
+        private readonly int? _priceProfileId;
+
+        /// <summary>
+        /// The saved customer's id, set by Submit (the till selects the new customer by it).
+        /// </summary>
+        public int CustomerId { get; private set; }
 
         public CustomerDialog(Repository.Customers rep, ICustomerView customer) : this(rep)
         {
             _customerId = customer.Id;
+            _priceProfileId = customer.PriceProfileId;
             Title = "Edit Customer";
             txtCode.Text = customer.Code;
             txtFirstName.Text = customer.FirstName;
@@ -48,10 +55,12 @@ namespace ValbeVan.WPF.Admin.Transactors
                     throw new InvalidOperationException("Please enter the customer's name");
                 if (!decimal.TryParse(txtCreditLimit.Text, out creditLimit) || !int.TryParse(txtDaysLimit.Text, out daysLimit))
                     throw new InvalidOperationException("Please enter valid credit and days limits");
-                _rep.Save(new Customer
+                CustomerId = _rep.Save(new Customer
                 {
                     CustomerId = _customerId,
-                    Code = txtCode.Text.Trim(),
+                    // A blank code is no code, so customers without one do not clash in Save's check.
+                    Code = string.IsNullOrWhiteSpace(txtCode.Text) ? null : txtCode.Text.Trim(),
+                    PriceProfileId = _priceProfileId,
                     Birthday = txtBirthday.SelectedDate,
                     CreditLimit = creditLimit,
                     DaysLimit = daysLimit,

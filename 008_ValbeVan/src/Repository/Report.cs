@@ -210,12 +210,12 @@ namespace ValbeVan.Repository
 
         public static List<TransactorAccountSummary> GetReceivables(DateTime? from, DateTime? to)
         {
-            return GetAccountSummary((int)LedgerSummaryType.Receivable, from, to);
+            return GetAccountSummary((int)Accounts.Receivables, from, to);
         }
 
         public static List<TransactorAccountSummary> GetPayables(DateTime? from, DateTime? to)
         {
-            return GetAccountSummary((int)LedgerSummaryType.Payable, from, to);
+            return GetAccountSummary((int)Accounts.Payables, from, to);
         }
 
         public static List<TransactorAccountSummary> GetAccountSummary(int accountId, DateTime? from, DateTime? to)

@@ -3993,7 +3993,7 @@ GO
 -- Customers.Active (Customers.ChangeLoyaltyStatus toggles it); IsCredit a credit customer or one with a credit
 -- limit; Tags the code, names, phone and e-mail searched; an empty phone is NULL, so Customers.Save's phone check
 -- matches only a number in use. CreatedOutletId is the outlet whose id leads the transactor's universal id
--- (dbo.GenerateUniversalId), CreatedAt its name.
+-- (dbo.GenerateUniversalId), CreatedAt its name. DaysLimit is decimal, as CustomerModel reads it (Shared.GetCustomerModel).
 -- rows read as ValbeVan.Data.CustomerView
 CREATE VIEW dbo.[vw_Customers]
 AS
@@ -4012,7 +4012,7 @@ SELECT B.[CustomerId] AS [Id],
        DATEPART(WEEK, DATEADD(YEAR, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday])) AS [BirthdayWeek],
        DATEADD(YEAR, YEAR(GETDATE()) - YEAR(B.[Birthday]), B.[Birthday]) AS [BirthdayThisYear],
        B.[CreditLimit] AS [CreditLimit],
-       B.[DaysLimit] AS [DaysLimit],
+       CAST(B.[DaysLimit] AS decimal(18, 0)) AS [DaysLimit],
        B.[ExemptTax] AS [ExemptTax],
        B.[CreatedOn] AS [CreatedOn],
        CAST(CASE WHEN B.[IsCreditCustomer] = 1 OR B.[CreditLimit] > 0 THEN 1 ELSE 0 END AS bit) AS [IsCredit],

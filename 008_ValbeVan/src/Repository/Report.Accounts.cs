@@ -16,7 +16,7 @@ namespace ValbeVan.Repository
         public static List<TrialBalanceItem> GetTrialBalance(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<TrialBalanceItem>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY AccountId) AS TrialBalanceItemId, MAX(Account) AS Account, MAX(Nominal) AS NominalLedger, " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY AccountId) AS INT) AS TrialBalanceItemId, MAX(Account) AS Account, MAX(Nominal) AS NominalLedger, " +
                 "SUM(Debit) AS TotalDebit, SUM(Credit) AS TotalCredit, SUM(Credit - Debit) AS Balance " +
                 "FROM vw_Ledgers WHERE Date >= {0} AND Date < {1} GROUP BY AccountId",
                 from.Date, to.Date.AddDays(1)).ToList();
@@ -30,7 +30,7 @@ namespace ValbeVan.Repository
         public static List<BalanceSheetItem> GetBalanceSheet(DateTime date)
         {
             return Shared.DataContext.ExecuteQuery<BalanceSheetItem>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY AccountId) AS BalanceSheetItemId, " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY AccountId) AS INT) AS BalanceSheetItemId, " +
                 "CASE WHEN MAX(AccountHeadId) = {1} THEN {0} ELSE MAX(AccountHeadId) END AS HeadingId, " +
                 "MAX(NominalId) AS NominalId, MAX(Nominal) AS NominalLedger, MAX(Account) AS Description, " +
                 "SUM(Debit) AS Debit, SUM(Credit) AS Credit, " +
@@ -49,14 +49,14 @@ namespace ValbeVan.Repository
             var dc = Shared.DataContext;
             var end = to.Date.AddDays(1);
             var items = dc.ExecuteQuery<IncomeStatementItem>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY DepartmentId) AS Id, MAX(Department) AS Description, " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY DepartmentId) AS INT) AS Id, MAX(Department) AS Description, " +
                 "SUM(Net) AS Sales, SUM(TotalCost) AS Cost, SUM(Net) AS Credit, CAST(0 AS money) AS Debit, SUM(Profit) AS Balance " +
                 "FROM vw_Sales WHERE EnteredOn >= {0} AND EnteredOn < {1} GROUP BY DepartmentId",
                 from.Date, end).ToList();
             items.ForEach(x => x.Type = IncomeStatementItemType.DepartmentSales);
 
             var ledgers = dc.ExecuteQuery<IncomeStatementItem>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY AccountId) AS Id, MAX(Account) AS Description, MAX(NominalId) AS NominalId, MAX(Nominal) AS NominalLedger, " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY AccountId) AS INT) AS Id, MAX(Account) AS Description, MAX(NominalId) AS NominalId, MAX(Nominal) AS NominalLedger, " +
                 "CASE WHEN MAX(AccountHeadId) = {2} THEN {3} ELSE {4} END AS Type, " +
                 "CAST(0 AS money) AS Sales, CAST(0 AS money) AS Cost, SUM(Credit) AS Credit, SUM(Debit) AS Debit, SUM(Credit - Debit) AS Balance " +
                 "FROM vw_Ledgers WHERE Date >= {0} AND Date < {1} AND (AccountHeadId = {2} OR (AccountHeadId = {5} AND AccountId <> {6})) " +
@@ -84,7 +84,7 @@ namespace ValbeVan.Repository
         public static List<CashFlowSummary> GetCashFlow(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<CashFlowSummary>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY Type) AS Id, Type AS Description, SUM(Credit) AS TotalCredit, SUM(Debit) AS TotalDebit, SUM(Credit - Debit) AS Balance " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY Type) AS INT) AS Id, Type AS Description, SUM(Credit) AS TotalCredit, SUM(Debit) AS TotalDebit, SUM(Credit - Debit) AS Balance " +
                 "FROM vw_CashLedgers WHERE Date >= {0} AND Date < {1} " +
                 "AND AccountId IN (SELECT AccountId FROM Accounts WHERE TypeId IN ({2}, {3})) GROUP BY Type",
                 from.Date, to.Date.AddDays(1), (int)AccountType.Cash, (int)AccountType.Bank).ToList();

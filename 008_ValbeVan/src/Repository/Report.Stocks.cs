@@ -70,7 +70,7 @@ namespace ValbeVan.Repository
         /// </summary>
         public static List<StockItem> GetReorderItems(SalesFilterList filterMode, List<int> filterIds, int locationId, int validityDays)
         {
-            var sql = new StringBuilder("SELECT ROW_NUMBER() OVER (ORDER BY Description) AS StockItemId, * FROM vw_StockItems WHERE Quantity <= ReorderLevel ");
+            var sql = new StringBuilder("SELECT CAST(ROW_NUMBER() OVER (ORDER BY Description) AS INT) AS StockItemId, * FROM vw_StockItems WHERE Quantity <= ReorderLevel ");
             sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "ProductId"));
             if (locationId >= 0) sql.Append("AND ProductId IN (SELECT ProductId FROM ProductLocations WHERE LocationId = {0}) ");
             if (validityDays > 0) sql.Append("AND ProductId IN (SELECT ProductId FROM vw_StoreStocks_ WHERE LastDate >= GETDATE() - {1}) ");

@@ -37,7 +37,7 @@ namespace ValbeVan.Repository
 
         public static List<TaxedTransaction> GetTaxedTransactions(DateTime from, DateTime to, int typeId, int transactorId, int staffId, int posId, int paymentId, string receipt)
         {
-            var sql = "SELECT ROW_NUMBER() OVER (ORDER BY EnteredOn) AS TaxedTransactionId, * FROM TaxedTransactions WHERE (EnteredOn BETWEEN {0} AND {1}) "
+            var sql = "SELECT CAST(ROW_NUMBER() OVER (ORDER BY EnteredOn) AS INT) AS TaxedTransactionId, * FROM TaxedTransactions WHERE (EnteredOn BETWEEN {0} AND {1}) "
                 + "AND JournalId IN (SELECT JournalId FROM RPTTransactions WHERE JournalId > 0 " + GetTransactionFilter(typeId, transactorId, staffId, posId, paymentId, receipt) + ") ORDER BY EnteredOn";
             return Shared.DataContext.ExecuteQuery<TaxedTransaction>(sql, from, to, typeId, transactorId, staffId, posId, "%" + receipt + "%").ToList();
         }
@@ -56,7 +56,7 @@ namespace ValbeVan.Repository
                 case TransactionSummaryKeys.Staff: column = "Staff"; break;
                 default: column = "Type"; break;
             }
-            var sql = $"SELECT ROW_NUMBER() OVER (ORDER BY {column}) AS TranxSummaryId, {column} AS Description, SUM(Amount) AS Amount, SUM(Cash) AS Cash, " +
+            var sql = $"SELECT CAST(ROW_NUMBER() OVER (ORDER BY {column}) AS INT) AS TranxSummaryId, {column} AS Description, SUM(Amount) AS Amount, SUM(Cash) AS Cash, " +
                 "SUM(CashPayment) AS CashPayment, SUM(ChequePayment) AS ChequePayment, SUM(CardPayment) AS CardPayment, SUM(CreditPayment) AS CreditPayment, " +
                 $"SUM(BankPayment) AS BankPayment, SUM(WebPayment) AS WebPayment FROM RPTTransactions WHERE (Date BETWEEN {{0}} AND {{1}}) GROUP BY {column}";
             return Shared.DataContext.ExecuteQuery<TranxSummary>(sql, from, to).ToList();
@@ -68,7 +68,7 @@ namespace ValbeVan.Repository
         public static List<PaymentSummary> GetPaymentSummary(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<PaymentSummary>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY Type) AS PaymentSummaryId, Type, SUM(Amount) AS Amount FROM vw_Payments " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY Type) AS INT) AS PaymentSummaryId, Type, SUM(Amount) AS Amount FROM vw_Payments " +
                 "WHERE (Date BETWEEN {0} AND {1}) GROUP BY Type", from.Date, to.Date.AddDays(1).AddSeconds(-1)).ToList();
         }
 
@@ -78,7 +78,7 @@ namespace ValbeVan.Repository
         public static List<ExpenseSummary> GetExpenseSummary(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<ExpenseSummary>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY Description) AS ExpenseSummaryId, Description, SUM(Quantity) AS Quantity, SUM(Amount) AS Amount, AVG(Cost) AS AverageCost " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY Description) AS INT) AS ExpenseSummaryId, Description, SUM(Quantity) AS Quantity, SUM(Amount) AS Amount, AVG(Cost) AS AverageCost " +
                 "FROM vw_Expenses WHERE ((Date BETWEEN {0} AND {1}) OR (EnteredOn BETWEEN {0} AND {1})) GROUP BY Description",
                 from.Date, to.Date.AddDays(1).AddSeconds(-1)).ToList();
         }
@@ -89,7 +89,7 @@ namespace ValbeVan.Repository
         /// </summary>
         public static List<Presale> GetPresales(DateTime from, DateTime to, SalesFilterList filterMode, List<int> filterIds, int staffId, int transactorId, int pointOfSaleId, int storeId)
         {
-            var sql = new StringBuilder("SELECT ROW_NUMBER() OVER (ORDER BY EnteredOn) AS PresaleId, *, " +
+            var sql = new StringBuilder("SELECT CAST(ROW_NUMBER() OVER (ORDER BY EnteredOn) AS INT) AS PresaleId, *, " +
                 "(SELECT TOP (1) Preseller FROM vw_PresaleTransactions WHERE vw_PresaleTransactions.JournalId = vw_Sales.JournalId) AS Preseller " +
                 "FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) AND JournalId IN (SELECT JournalId FROM vw_PresaleTransactions) ");
             sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "ItemId"));
@@ -108,7 +108,7 @@ namespace ValbeVan.Repository
         public static List<SalesSummary> GetPresaleSummary(DateTime from, DateTime to)
         {
             return Shared.DataContext.ExecuteQuery<SalesSummary>(
-                "SELECT ROW_NUMBER() OVER (ORDER BY P.Preseller) AS Id, P.Preseller AS Description, SUM(S.Quantity) AS Quantity, SUM(S.Gross) AS Gross, SUM(S.Discount) AS Discount, " +
+                "SELECT CAST(ROW_NUMBER() OVER (ORDER BY P.Preseller) AS INT) AS Id, P.Preseller AS Description, SUM(S.Quantity) AS Quantity, SUM(S.Gross) AS Gross, SUM(S.Discount) AS Discount, " +
                 "SUM(S.Net) AS Net, SUM(S.TotalCost) AS TotalCost, SUM(S.Profit) AS Profit, MIN(S.EnteredOn) AS StartDate, MAX(S.EnteredOn) AS EndDate " +
                 "FROM vw_Sales AS S INNER JOIN vw_PresaleTransactions AS P ON S.JournalId = P.JournalId " +
                 "WHERE (S.EnteredOn BETWEEN {0} AND {1}) GROUP BY P.Preseller", from.Date, to.Date.AddDays(1).AddSeconds(-1)).ToList();
@@ -120,7 +120,7 @@ namespace ValbeVan.Repository
         /// </summary>
         public static List<ProductRanking> GetProductRanking(DateTime from, DateTime to, SalesFilterList by, List<int> items, int storeId, SalesTranx salesTranx)
         {
-            var sql = new StringBuilder("SELECT ROW_NUMBER() OVER (ORDER BY SUM(Net) DESC) AS ProductRankingId, MAX(Description) AS Description, MAX(Category) AS Category, " +
+            var sql = new StringBuilder("SELECT CAST(ROW_NUMBER() OVER (ORDER BY SUM(Net) DESC) AS INT) AS ProductRankingId, MAX(Description) AS Description, MAX(Category) AS Category, " +
                 "MAX(Manufacturer) AS Manufacturer, SUM(Quantity) AS Quantity, SUM(Gross) AS Gross, SUM(Discount) AS Discount, SUM(Net) AS Net, " +
                 "SUM(TotalCost) AS TotalCost, SUM(Profit) AS Profit " +
                 "FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) ");

@@ -866,6 +866,7 @@ namespace ValbeVan.Repository
                 existing.Rate = model.Rate;
                 existing.ModeId = model.ModeId;
                 existing.Pricing = model.Pricing;
+                existing.IsManual = model.IsManual;
                 existing.CorrespondingId = model.CorrespondingId;
                 existing.UpdatedBy = model.UpdatedBy;
                 existing.UpdatedOn = model.UpdatedOn;

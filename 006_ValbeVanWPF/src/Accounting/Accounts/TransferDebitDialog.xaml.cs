@@ -87,32 +87,32 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     }
                     
                 };
-                // Each journal balances on its own. For 500: the source gets Savings Cr 500 and
-                // Debitors Dr 500, and the target gets the mirror entries, Debitors Cr 500 and
-                // Savings Dr 500.
+                // Each journal balances on its own. For 500: the source gets Receivables Cr 500 and
+                // Main Dr 500, and the target gets the mirror entries, Main Cr 500 and
+                // Receivables Dr 500, so the debt moves on Receivables and Main nets to nothing.
                 debit.CreditJournal.Ledgers.Add(new Ledger
-                {
-                    Credit = Convert.ToDecimal(this.txtAmount.Text),
-                    Debit = 0m,
-                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Payables
-                });
-                debit.CreditJournal.Ledgers.Add(new Ledger
-                {
-                    Debit = Convert.ToDecimal(this.txtAmount.Text),
-                    Credit = 0m,
-                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Receivables
-                });
-                debit.DebitJournal.Ledgers.Add(new Ledger
                 {
                     Credit = Convert.ToDecimal(this.txtAmount.Text),
                     Debit = 0m,
                     AccountId = (int)ValbeVan.Common.Enums.Accounts.Receivables
                 });
+                debit.CreditJournal.Ledgers.Add(new Ledger
+                {
+                    Debit = Convert.ToDecimal(this.txtAmount.Text),
+                    Credit = 0m,
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Main
+                });
+                debit.DebitJournal.Ledgers.Add(new Ledger
+                {
+                    Credit = Convert.ToDecimal(this.txtAmount.Text),
+                    Debit = 0m,
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Main
+                });
                 debit.DebitJournal.Ledgers.Add(new Ledger
                 {
                     Debit = Convert.ToDecimal(this.txtAmount.Text),
                     Credit = 0m,
-                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Payables
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Receivables
                 });
 
                 return debit;

@@ -506,6 +506,37 @@ namespace ValbeVan
         }
 
         /// <summary>
+        /// A buy-get-free promo (BuyGetFreeDialog: Threshold the quantity to buy, SelectMode and the
+        /// promo's SelectIds the products it covers): every whole Threshold units of a covered product
+        /// in the cart earn one more unit of it free. The free units go among the cart's automatic
+        /// free items, as the till's gift promo puts its gifts, so the sale books them through
+        /// GetFreeStocks.
+        /// </summary>
+        public static void AddBuyGetFreeItems(Cart cart, PromoModel promo, NegativeStockType negativeStockType)
+        {
+            if (promo?.Promo == null || !promo.Promo.Active || promo.Promo.Type != PromoType.BuyGetFree || promo.Promo.Threshold <= 0) return;
+            Func<CartItem, bool> covered;
+            switch (promo.Promo.SelectMode)
+            {
+                case ProductSelectMode.All: covered = x => true; break;
+                case ProductSelectMode.Department: covered = x => promo.SelectIds.Contains(x.DepartmentId); break;
+                case ProductSelectMode.Category: covered = x => promo.SelectIds.Contains(x.CategoryId); break;
+                case ProductSelectMode.Manufacturer: covered = x => promo.SelectIds.Contains(x.ManufacturerId); break;
+                case ProductSelectMode.SelectedProducts: covered = x => promo.SelectIds.Contains(x.Id); break;
+                default: return;
+            }
+            foreach (var bought in cart.GetProducts().Where(covered).GroupBy(x => x.Id))
+            {
+                var quantity = Math.Floor(bought.Sum(x => x.Stock) / (double)promo.Promo.Threshold);
+                if (quantity < 1) continue;
+                var x0 = bought.First();
+                cart.AddFreeItem(new CartItem(x0.Id, x0.Description, quantity, x0.RetailPrice, false, x0.Threshold > 0 ? x0.Cost / (decimal)x0.Threshold : x0.Cost, x0.StoreId, x0.AvailableQty, x0.TotalAvailableQty,
+                    x0.AllowFraction, x0.Taxable, x0.Watched, x0.TaxMode, x0.TaxRate, x0.Type, x0.ManufacturerId, x0.CategoryId, x0.DepartmentId) { Auto = true },
+                    true, false, negativeStockType);
+            }
+        }
+
+        /// <summary>
         /// Cashback loyalty: credits the sale's net amount and, once the balance reaches the
         /// threshold, issues a new coupon or tops up an existing one. New coupons are queued with
         /// InsertOnSubmit and redeemed coupons are changed in place; both are saved only by the

@@ -9,13 +9,15 @@ namespace ValbeVan.WPF.Sales
     /// <summary>
     /// Shows a gift promo's free items in the cart while it is built, the same way the sale is
     /// posted: the net total of the qualifying items earns whole multiples of Threshold of each
-    /// main gift, the rest of the cart multiples of RestThreshold of each rest gift.
+    /// main gift, the rest of the cart multiples of RestThreshold of each rest gift. A buy-get-free
+    /// promo's free units are put in the same way (JournalFactory.AddBuyGetFreeItems).
     /// </summary>
     public static class PromoHandler
     {
         public static Cart UpdatePromo(Cart cart, PromoModel promo, List<StoreSalesItem> salesItems)
         {
             cart.ClearAutoFreeItems();
+            JournalFactory.AddBuyGetFreeItems(cart, promo, App.Config.NegativeStockType);
             if (promo?.Promo == null || !promo.Promo.Active || promo.Promo.Type != PromoType.Gift) return cart;
 
             var items = cart.GetProductAndServices();

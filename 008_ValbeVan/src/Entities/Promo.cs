@@ -10,7 +10,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Promos")]
     public class Promo
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
         [Column]

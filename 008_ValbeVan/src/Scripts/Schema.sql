@@ -2217,7 +2217,7 @@ CREATE TABLE [dbo].[DriveJobSummaryItems] (
 GO
 
 CREATE TABLE [dbo].[Promos] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Active] BIT NULL CONSTRAINT [DF_Promos_Active] DEFAULT (0),
     [Description] NVARCHAR(MAX) NULL,
     [Discount] MONEY NULL CONSTRAINT [DF_Promos_Discount] DEFAULT (0),

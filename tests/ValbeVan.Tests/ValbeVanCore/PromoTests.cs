@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using ValbeVan.Common.Enums;
+using ValbeVan.Entities;
 using Xunit;
 
 namespace ValbeVan.Tests.ValbeVanCore
@@ -16,6 +19,25 @@ namespace ValbeVan.Tests.ValbeVanCore
             var list = global::ValbeVan.Shared.GetProductSelectList((ProductSelectMode)mode.Id, null, false);
 
             Assert.Equal("Selected Products", list.Single().Description);
+        }
+
+        [Fact]
+        public void BuyGetFree_PutsItsFreeUnitsInTheCartThatTheSaleBooks()
+        {
+            // BuyGetFreeDialog's promo: buy 2 of product 5, get one more free. The till applies it to
+            // the cart (PromoHandler) and the sale books the cart's free items (GetFreeStocks).
+            var cart = new Cart(1, 0, new User { UserId = 4, Username = "ann" }, new PointOfSale(), DateTime.Now, TaxCalculationModes.None, 0, false);
+            cart.AddItem(new CartItem(5, "Item", 5, 100, false, 50, 1, 10, 10, false, false, false, TaxCalculationModes.None, 0, CartItemType.Product, 0, 0, 0),
+                Enumerable.Empty<Price>(), false, false, NegativeStockType.NegativeForAll);
+            var promo = Promo.CreateBuyGetFreePromo("Buy 2 get 1 free", ProductSelectMode.SelectedProducts, 2, new List<string> { "1-5" });
+
+            global::ValbeVan.JournalFactory.AddBuyGetFreeItems(cart, new PromoModel(promo, new List<int> { 5 }, new List<int>(), new List<int>()), NegativeStockType.NegativeForAll);
+
+            var free = cart.GetFreeStocks().Single();
+            Assert.Equal(5, free.ProductId);
+            Assert.Equal(2d, free.StockOut);
+            Assert.Equal(100m, free.PercentDiscount);
+            Assert.Equal((int)StockTypes.InvoicedFreeAsPromo, free.TypeId);
         }
     }
 }

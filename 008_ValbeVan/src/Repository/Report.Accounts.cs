@@ -51,8 +51,8 @@ namespace ValbeVan.Repository
             var items = dc.ExecuteQuery<IncomeStatementItem>(
                 "SELECT CAST(ROW_NUMBER() OVER (ORDER BY DepartmentId) AS INT) AS Id, MAX(Department) AS Description, " +
                 "SUM(Net) AS Sales, SUM(TotalCost) AS Cost, SUM(Net) AS Credit, CAST(0 AS money) AS Debit, SUM(Profit) AS Balance " +
-                "FROM vw_Sales WHERE EnteredOn >= {0} AND EnteredOn < {1} GROUP BY DepartmentId",
-                from.Date, end).ToList();
+                "FROM vw_Sales WHERE EnteredOn >= {0} AND EnteredOn < {1} AND TypeId <> {2} GROUP BY DepartmentId",
+                from.Date, end, (int)StockTypes.TransferOut).ToList();
             items.ForEach(x => x.Type = IncomeStatementItemType.DepartmentSales);
 
             var ledgers = dc.ExecuteQuery<IncomeStatementItem>(

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.HealthRecords")]
     public class HealthRecord
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int RecordId { get; set; }
 
         [Column]

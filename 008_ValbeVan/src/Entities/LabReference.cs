@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.LabReferences")]
     public class LabReference
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
         [Column]

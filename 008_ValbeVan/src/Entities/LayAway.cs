@@ -9,7 +9,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.LayAways")]
     public class LayAway
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int LayAwayId { get; set; }
 
         [Column]

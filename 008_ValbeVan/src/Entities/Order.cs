@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Orders")]
     public class Order
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int OrderId { get; set; }
 
         [Column]

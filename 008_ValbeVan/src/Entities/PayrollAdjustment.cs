@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.PayrollAdjustments")]
     public class PayrollAdjustment
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int AdjustmentId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.PayrollBanks")]
     public class PayrollBank
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int BankId { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.RoomTypes")]
     public class RoomType
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
         [Column]

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.StockAdjustmentTypes")]
     public class StockAdjustmentType
     {
-        [Column(IsPrimaryKey = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int TypeId { get; set; }
 
         [Column]

@@ -178,7 +178,7 @@ CREATE TABLE [dbo].[PaymentDates] (
 GO
 
 CREATE TABLE [dbo].[PayrollAdjustments] (
-    [AdjustmentId] INT NOT NULL,
+    [AdjustmentId] INT IDENTITY(1,1) NOT NULL,
     [Amount] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Amount] DEFAULT (0),
     [Credit] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Credit] DEFAULT (0),
     [Date] DATETIME NULL CONSTRAINT [DF_PayrollAdjustments_Date] DEFAULT (GETDATE()),
@@ -193,7 +193,7 @@ CREATE TABLE [dbo].[PayrollAdjustments] (
 GO
 
 CREATE TABLE [dbo].[PayrollBanks] (
-    [BankId] INT NOT NULL,
+    [BankId] INT IDENTITY(1,1) NOT NULL,
     [Code] NVARCHAR(MAX) NULL,
     [Name] NVARCHAR(MAX) NULL,
     [UpdatedBy] NVARCHAR(MAX) NULL,
@@ -328,7 +328,7 @@ CREATE TABLE [dbo].[StockAdjustments] (
 GO
 
 CREATE TABLE [dbo].[StockAdjustmentTypes] (
-    [TypeId] INT NOT NULL,
+    [TypeId] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_StockAdjustmentTypes] PRIMARY KEY ([TypeId])
 )
@@ -550,7 +550,7 @@ CREATE TABLE [dbo].[OnlineUsers] (
 GO
 
 CREATE TABLE [dbo].[Locations] (
-    [LocationId] INT NOT NULL,
+    [LocationId] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     [LocationGroupId] INT NULL,
     [StoreId] INT NULL CONSTRAINT [DF_Locations_StoreId] DEFAULT (0),
@@ -574,7 +574,7 @@ CREATE TABLE [dbo].[PaymentExtras] (
 GO
 
 CREATE TABLE [dbo].[PayrollExemptions] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Date] DATETIME NULL CONSTRAINT [DF_PayrollExemptions_Date] DEFAULT (GETDATE()),
     [Description] NVARCHAR(MAX) NULL,
     [EnteredBy] NVARCHAR(MAX) NULL,
@@ -984,7 +984,7 @@ CREATE TABLE [dbo].[Beacons] (
 GO
 
 CREATE TABLE [dbo].[Orders] (
-    [OrderId] INT NOT NULL,
+    [OrderId] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Orders_EnteredOn] DEFAULT (GETDATE()),
@@ -1185,7 +1185,7 @@ CREATE TABLE [dbo].[ExpiringProducts] (
 GO
 
 CREATE TABLE [dbo].[StoreProducts] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [ProductId] INT NULL CONSTRAINT [DF_StoreProducts_ProductId] DEFAULT (0),
     [ReorderQuantity] INT NULL CONSTRAINT [DF_StoreProducts_ReorderQuantity] DEFAULT (0),
     [ShelfCapacity] INT NULL CONSTRAINT [DF_StoreProducts_ShelfCapacity] DEFAULT (0),
@@ -1217,7 +1217,7 @@ CREATE TABLE [dbo].[OutletStocks] (
 GO
 
 CREATE TABLE [dbo].[RoomTypes] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Code] NVARCHAR(MAX) NULL,
     [Description] NVARCHAR(MAX) NULL,
     [Price] MONEY NULL CONSTRAINT [DF_RoomTypes_Price] DEFAULT (0),
@@ -1480,7 +1480,7 @@ CREATE TABLE [dbo].[Rooms] (
 GO
 
 CREATE TABLE [dbo].[Floors] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [BuildingId] INT NULL CONSTRAINT [DF_Floors_BuildingId] DEFAULT (0),
     [Description] NVARCHAR(MAX) NULL,
     [No] INT NULL CONSTRAINT [DF_Floors_No] DEFAULT (0),
@@ -1489,7 +1489,7 @@ CREATE TABLE [dbo].[Floors] (
 GO
 
 CREATE TABLE [dbo].[Buildings] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     [No] INT NULL CONSTRAINT [DF_Buildings_No] DEFAULT (0),
     CONSTRAINT [PK_Buildings] PRIMARY KEY ([Id])
@@ -1546,7 +1546,7 @@ CREATE TABLE [dbo].[StockSummaries] (
 GO
 
 CREATE TABLE [dbo].[LayAways] (
-    [LayAwayId] INT NOT NULL,
+    [LayAwayId] INT IDENTITY(1,1) NOT NULL,
     [Amount] MONEY NULL CONSTRAINT [DF_LayAways_Amount] DEFAULT (0),
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_LayAways_EnteredOn] DEFAULT (GETDATE()),
     [JsonData] NVARCHAR(MAX) NULL,
@@ -1675,7 +1675,7 @@ CREATE TABLE [dbo].[Staffs] (
 GO
 
 CREATE TABLE [dbo].[LabReferences] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     [MaxValue] NVARCHAR(MAX) NULL,
     [MinValue] NVARCHAR(MAX) NULL,
@@ -1785,7 +1785,7 @@ CREATE TABLE [dbo].[JournalAssists] (
 GO
 
 CREATE TABLE [dbo].[HealthRecords] (
-    [RecordId] INT NOT NULL,
+    [RecordId] INT IDENTITY(1,1) NOT NULL,
     [ConsultationId] INT NULL CONSTRAINT [DF_HealthRecords_ConsultationId] DEFAULT (0),
     [Date] DATETIME NULL CONSTRAINT [DF_HealthRecords_Date] DEFAULT (GETDATE()),
     [Description] NVARCHAR(MAX) NULL,
@@ -1925,7 +1925,7 @@ CREATE TABLE [dbo].[DriveJobs] (
 GO
 
 CREATE TABLE [dbo].[ComboSales] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
     [JournalId] INT NULL CONSTRAINT [DF_ComboSales_JournalId] DEFAULT (0),
     [MealId] INT NULL CONSTRAINT [DF_ComboSales_MealId] DEFAULT (0),
@@ -1952,7 +1952,7 @@ CREATE TABLE [dbo].[Meals] (
 GO
 
 CREATE TABLE [dbo].[JournalServices] (
-    [Id] INT NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Cost] MONEY NULL CONSTRAINT [DF_JournalServices_Cost] DEFAULT (0),
     [JournalId] INT NULL CONSTRAINT [DF_JournalServices_JournalId] DEFAULT (0),
     [LabResultId] INT NULL CONSTRAINT [DF_JournalServices_LabResultId] DEFAULT (0),

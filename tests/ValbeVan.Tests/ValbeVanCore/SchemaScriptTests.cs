@@ -27,11 +27,14 @@ namespace ValbeVan.Tests.ValbeVanCore
         internal class CreateTableCollector : TSqlFragmentVisitor
         {
             public readonly Dictionary<string, HashSet<string>> Tables = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+            // "Table.Column" of each IDENTITY column
+            public readonly HashSet<string> Identities = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             public override void Visit(CreateTableStatement node)
             {
                 Tables[node.SchemaObjectName.BaseIdentifier.Value] = new HashSet<string>(
                     node.Definition.ColumnDefinitions.Select(x => x.ColumnIdentifier.Value), StringComparer.OrdinalIgnoreCase);
+                Identities.UnionWith(node.Definition.ColumnDefinitions.Where(x => x.IdentityOptions != null).Select(x => node.SchemaObjectName.BaseIdentifier.Value + "." + x.ColumnIdentifier.Value));
             }
         }
 
@@ -129,6 +132,33 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Empty(missing);
             Assert.True(collector.Tables.Count > 230);
+        }
+
+        [Fact]
+        public void Schema_GeneratesTheKeyOfEveryTableWhoseSaverInsertsKeyZero()
+        {
+            var collector = new CreateTableCollector();
+            ParseSchema(out _).Accept(collector);
+
+            // These savers insert a new row with its key left 0 ("0 or less is new"): unless the key is an
+            // IDENTITY that the mapping leaves to the database, the second row breaks the primary key.
+            var saved = new[] { "PayrollAdjustments", "PayrollBanks", "PayrollExemptions", "Orders", "Locations", "StoreProducts", "JournalServices",
+                "ComboSales", "LayAways", "HealthRecords", "LabReferences", "RoomTypes", "Floors", "Buildings", "StockAdjustmentTypes" };
+            var linq = typeof(StoreDataContext).BaseType.Assembly;
+            var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
+            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
+            var keys = new List<string>();
+            foreach (var table in ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null))
+            {
+                var name = ((string)Get(table, "TableName")).Replace("dbo.", string.Empty);
+                if (!saved.Contains(name)) continue;
+                foreach (var key in ((IEnumerable)Get(Get(table, "RowType"), "IdentityMembers")).Cast<object>())
+                    keys.Add(name + "." + Get(key, "MappedName") + ((bool)Get(key, "IsDbGenerated") ? "" : " not generated")
+                        + (collector.Identities.Contains(name + "." + Get(key, "MappedName")) ? "" : " not IDENTITY"));
+            }
+
+            Assert.Equal(saved.Length, keys.Count);
+            Assert.Empty(keys.Where(x => x.Contains(" not ")));
         }
 
         [Fact]

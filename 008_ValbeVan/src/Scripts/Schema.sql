@@ -310,7 +310,7 @@ CREATE TABLE [dbo].[StaffPremiums] (
     [StaffId] INT NOT NULL,
     [PremiumId] INT NOT NULL,
     [Credit] MONEY NOT NULL CONSTRAINT [DF_StaffPremiums_Credit] DEFAULT (0),
-    [id] INT IDENTITY(1,1) NULL,
+    [id] INT IDENTITY(1,1) NOT NULL,
     [Debit] MONEY NOT NULL CONSTRAINT [DF_StaffPremiums_Debit] DEFAULT (0),
     CONSTRAINT [PK_StaffPremiums] PRIMARY KEY ([StaffId], [PremiumId])
 )

@@ -48,19 +48,50 @@ namespace ValbeVan.Entities
         [Column]
         public int StatusId { get; set; }
 
-        [Column]
+        [Column(Name = "TypeId")]
         public global::ValbeVan.Common.Enums.ProductionType Type { get; set; }
 
         [Column]
         public double Yeild { get; set; }
 
-        private EntitySet<ProductionStock> _ProductionStocks = new EntitySet<ProductionStock>();
+        public Production()
+        {
+            // A line added to the set takes this production as its own, so LINQ to SQL copies the
+            // production's new Id into the line's ProductionId on insert.
+            _ProductionStocks = new EntitySet<ProductionStock>(attach_ProductionStocks, detach_ProductionStocks);
+        }
+
+        private EntitySet<ProductionStock> _ProductionStocks;
         [Association(Storage = "_ProductionStocks", ThisKey = "Id", OtherKey = "ProductionId")]
         public EntitySet<ProductionStock> ProductionStocks { get => _ProductionStocks; set => _ProductionStocks.Assign(value); }
 
         private EntityRef<RoomProduction> _RoomProduction;
         [Association(Storage = "_RoomProduction", ThisKey = "Id", OtherKey = "ProductionId")]
-        public RoomProduction RoomProduction { get => _RoomProduction.Entity; set => _RoomProduction.Entity = value; }
+        public RoomProduction RoomProduction
+        {
+            get => _RoomProduction.Entity;
+            set
+            {
+                // As the designer's one-to-one parent side: the row's own Production reference is
+                // set, so its ProductionId takes this production's Id on insert.
+                var previousValue = _RoomProduction.Entity;
+                if (previousValue != value || !_RoomProduction.HasLoadedOrAssignedValue)
+                {
+                    if (previousValue != null)
+                    {
+                        _RoomProduction.Entity = null;
+                        previousValue.Production = null;
+                    }
+                    _RoomProduction.Entity = value;
+                    if (value != null)
+                        value.Production = this;
+                }
+            }
+        }
+
+        private void attach_ProductionStocks(ProductionStock entity) => entity.Production = this;
+
+        private void detach_ProductionStocks(ProductionStock entity) => entity.Production = null;
 
         /// <summary>
         /// Stock received for the outputs against their planned quantity, in percent; 0 when

@@ -32,6 +32,10 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
         public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
 
+        private EntityRef<Production> _Production;
+        [Association(Storage = "_Production", ThisKey = "ProductionId", OtherKey = "Id", IsForeignKey = true)]
+        public Production Production { get => _Production.Entity; set => _Production.Entity = value; }
+
         private EntityRef<Stock> _Stock;
         [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
         public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }

@@ -1295,8 +1295,8 @@ GO
 
 -- vw_StockAdjustments: Each stock adjustment with its stock line (store, outlet, product, quantities, cost as Price,
 -- Value the quantity gained less lost at it, date, staff), its adjustment type (StockAdjustmentTypes) and stock type
--- (StockTypes), and the product's current location in the store (ProductLocations). No table names location groups
--- or keeps the location at the time of the adjustment, so those columns are NULL.
+-- (StockTypes), and the product's current location in the store (ProductLocations) with its group (LocationGroups).
+-- No table keeps the location at the time of the adjustment, so the Snap columns are NULL.
 -- rows read as StockAdjustmentView
 CREATE VIEW dbo.[vw_StockAdjustments]
 AS
@@ -1337,7 +1337,7 @@ SELECT ISNULL(B.[StockId], 0) AS [StockId],
        LOC.[LocationId] AS [CurrentLocationId],
        LOC.[Description] AS [CurrentLocation],
        LOC.[LocationGroupId] AS [CurrentLocationGroupId],
-       CAST(NULL AS varchar(250)) AS [CurrentLocationGroup], -- no table names location groups
+       CAST(LG.[Description] AS varchar(250)) AS [CurrentLocationGroup],
        CAST(NULL AS int) AS [SnapLocationId], -- no table keeps the location at the time of the adjustment
        CAST(NULL AS varchar(250)) AS [SnapLocation],
        CAST(NULL AS int) AS [SnapLocationGroupId],
@@ -1355,7 +1355,8 @@ LEFT OUTER JOIN dbo.Transactors AS J11 ON J11.TransactorId = J1.StaffId
 LEFT OUTER JOIN dbo.Outlets AS J12 ON J12.OutletId = J2.OutletId
 OUTER APPLY (SELECT TOP(1) L.LocationId, L.Description, L.LocationGroupId FROM dbo.ProductLocations AS PL
              INNER JOIN dbo.Locations AS L ON L.LocationId = PL.LocationId
-             WHERE PL.ProductId = J1.ProductId AND L.StoreId = J1.StoreId ORDER BY PL.ProductLocationId) AS LOC;
+             WHERE PL.ProductId = J1.ProductId AND L.StoreId = J1.StoreId ORDER BY PL.ProductLocationId) AS LOC
+LEFT OUTER JOIN dbo.LocationGroups AS LG ON LG.Id = LOC.LocationGroupId;
 GO
 
 -- vw_Wholesales: Stock lines sold in a wholesale unit (StockWholeSales) with their journal (receipt no, customer, staff,

@@ -558,6 +558,14 @@ CREATE TABLE [dbo].[Locations] (
 )
 GO
 
+CREATE TABLE [dbo].[LocationGroups] (
+    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Description] VARCHAR(50) NOT NULL,
+    [StoreId] INT NOT NULL,
+    CONSTRAINT [PK_LocationGroups] PRIMARY KEY ([Id])
+)
+GO
+
 CREATE TABLE [dbo].[ProductLocations] (
     [ProductLocationId] INT IDENTITY(1,1) NOT NULL,
     [LocationId] INT NULL CONSTRAINT [DF_ProductLocations_LocationId] DEFAULT (0),
@@ -1808,7 +1816,7 @@ CREATE TABLE [dbo].[Productions] (
     [ProductionId] INT NULL CONSTRAINT [DF_Productions_ProductionId] DEFAULT (0),
     [StartDate] DATETIME NULL,
     [StatusId] INT NULL CONSTRAINT [DF_Productions_StatusId] DEFAULT (0),
-    [Type] INT NULL CONSTRAINT [DF_Productions_Type] DEFAULT (0),
+    [TypeId] INT NULL CONSTRAINT [DF_Productions_TypeId] DEFAULT (0),
     [Yeild] FLOAT NULL CONSTRAINT [DF_Productions_Yeild] DEFAULT (0),
     CONSTRAINT [PK_Productions] PRIMARY KEY ([Id])
 )

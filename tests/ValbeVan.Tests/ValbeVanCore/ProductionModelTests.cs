@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using Xunit;
@@ -9,10 +10,16 @@ namespace ValbeVan.Tests.ValbeVanCore
 {
     public class ProductionModelTests
     {
+        private static object Call(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+
+        private static object Get(object target, string property) =>
+            target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+
         [Fact]
-        public void ToProduction_GivesTheInputsAndOutputsAsTheRowsStocksSaves()
+        public void SavedLines_TakeTheirProductionsId()
         {
-            // As the Productions screen and the front desk's kitchen request build one from a formula.
+            // As the Productions screen and the front desk's kitchen request build one for Stocks.Save(Production).
             var production = new ProductionModel
             {
                 BatchNo = "B1",
@@ -21,9 +28,22 @@ namespace ValbeVan.Tests.ValbeVanCore
                 Outputs = new List<ProductionItem> { new ProductionItem { ProductId = 9, Cost = 12M, Quantity = 2, IsOutput = true } }
             }.ToProduction();
 
-            // Stocks.Save(Production) inserts these rows; StartProduction and FinalizeProduction read them.
-            var rows = ((IEnumerable)typeof(Production).GetProperty("ProductionStocks").GetValue(production)).Cast<ProductionStock>().ToList();
-            Assert.Equal(new[] { (7, false, 4.0, 2.5M), (9, true, 2.0, 12M) }, rows.Select(x => (x.ProductId, x.IsOutput, x.Quantity, x.Cost)));
+            // Save inserts the production; LINQ to SQL finds its lines through the set and, once the
+            // production's IDENTITY Id is read back, copies it into each line before inserting it
+            // (its tracked objects' SynchDependentData, run here without a server).
+            var db = new StoreDataContext("Data Source=none");
+            db.Productions.InsertOnSubmit(production);
+            db.GetChangeSet();
+            production.Id = 41;
+            // (the context's own Services, not its table of that name)
+            var services = typeof(System.Data.Linq.DataContext).GetProperty("Services", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(db);
+            var tracker = Get(services, "ChangeTracker");
+            var rows = ((IEnumerable)production.ProductionStocks).Cast<ProductionStock>().ToList();
+            foreach (var row in rows)
+                Call(Call(tracker, "GetTrackedObject", row), "SynchDependentData");
+
+            // StartProduction and FinalizeProduction read the lines by their ProductionId.
+            Assert.Equal(new[] { (41, 7, false), (41, 9, true) }, rows.Select(x => (x.ProductionId, x.ProductId, x.IsOutput)));
         }
     }
 }

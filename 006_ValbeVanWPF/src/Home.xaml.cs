@@ -119,7 +119,11 @@ namespace ValbeVan.WPF
                 {
                     // Non-host users keep only the CanSellPOS role when the backup is overdue.
                     // This changes the in-memory user only; the constructor reloads the user the
-                    // next time a Home is created.
+                    // next time a Home is created. A user in a group has the group's roles
+                    // (UserRoleString): they are taken as the user's own and the group let go, so
+                    // the lockout holds for that user too.
+                    App.CurrentUser.RoleString = App.CurrentUser.UserRoleString;
+                    App.CurrentUser.UserGroup = null;
                     App.CurrentUser.Roles = App.CurrentUser.Roles.Where(x => x.RoleId == (int)Roles.CanSellPOS).ToList();
                 }
             }

@@ -82,6 +82,54 @@ namespace ValbeVan.WPF
             return false;
         }
 
+        /// <summary>
+        /// A new production of a product picked from those made to a formula, at the quantity
+        /// asked (the front desk's kitchen request, Productions); null when a dialog is cancelled.
+        /// </summary>
+        public static ValbeVan.Entities.Production NewProduction(Stocks rep, ProductionType type)
+        {
+            var diag = new AddItemsDialog(rep.GetProductForProduction());
+            diag.ShowDialog();
+            if (!diag.DialogResult.Value) return null;
+
+            var product = rep.GetProduct(diag.SelectedItems.First().Id);
+            if(product.ProductFormula == null)
+                throw  new InvalidOperationException("Please setup raw materials for this product to continue");
+
+            var formula = new ProductFormulaModel(product.ProductFormula);
+            // check for quantity
+            var qtyDiag = new Admin.Productions.ProductionQuantityDialog(product, formula.Quantity);
+            qtyDiag.ShowDialog();
+            // Cancelling the quantity dialog ends the request without saving anything.
+            if (qtyDiag.DialogResult.GetValueOrDefault())
+                formula.SetQuantity(qtyDiag.Quantity);
+            else return null;
+
+            // The formula's materials are the inputs and the product at the chosen quantity the
+            // single output.
+            return ProductionModel.FromFormula(product, formula, type).ToProduction();
+        }
+
+        /// <summary>
+        /// Adds a material to the product's formula (the product details' formula tab,
+        /// ProductFormulas); false when the dialog is cancelled.
+        /// </summary>
+        public static bool AddFormulaMaterial(Products rep, int productId)
+        {
+            // The product itself is left out of the choices, so it cannot be picked as its own
+            // component.
+            var d = new Admin.Products.ServiceProductDialog(rep.GetProductViews().Where(x => x.ProductId != productId));
+            d.ShowDialog();
+            if (!d.DialogResult.GetValueOrDefault()) return false;
+
+            var fp = d.FormularProduct;
+            // The new component is tied to this product by setting FormulaId to its ProductId
+            // before saving.
+            fp.FormulaId = productId;
+            rep.Save(fp);
+            return true;
+        }
+
         public static PaymentModel GetPayment(decimal amount, PaymentMode paymentMode, bool authorize = false, bool bypassBankControl = false, string customerName = null, int customerId = 0)
         {
             return GetPayment(amount, paymentMode, authorize, Shared.GetBankAccounts(), bypassBankControl, customerName, customerId);

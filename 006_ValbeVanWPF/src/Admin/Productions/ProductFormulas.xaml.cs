@@ -118,16 +118,8 @@ namespace ValbeVan.WPF.Admin.Productions
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var formula = (ProductFormulaView)lst.SelectedItem;
-                    var diag = new ServiceProductDialog(_rep.GetProductViews().Where(x => x.ProductId != formula.Id));
-                    diag.ShowDialog();
-                    if (diag.DialogResult.GetValueOrDefault())
-                    {
-                        var material = diag.FormularProduct;
-                        material.FormulaId = formula.Id;
-                        _rep.Save(material);
+                    if (Common.AddFormulaMaterial(_rep, ((ProductFormulaView)lst.SelectedItem).Id))
                         RefreshList();
-                    }
                 }
             }
             catch (Exception ex)

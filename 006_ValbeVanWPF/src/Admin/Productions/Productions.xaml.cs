@@ -1,6 +1,5 @@
 using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
-using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,9 +13,8 @@ namespace ValbeVan.WPF.Admin.Productions
     /// <summary>
     /// Interaction logic for Productions.xaml: the recent core productions of
     /// Stocks.GetRecentProductions. New Production builds one from a product's formula as the
-    /// front desk's kitchen request does (ProductionQuantityDialog, ProductionModel.ToProduction,
-    /// Save); Start, Finalize (the quantities made of each output), Cancel and Delete call the
-    /// repository's own steps.
+    /// front desk's kitchen request does (Common.NewProduction, Save); Start, Finalize (the
+    /// quantities made of each output), Cancel and Delete call the repository's own steps.
     /// </summary>
     public partial class Productions : UserControl
     {
@@ -63,22 +61,9 @@ namespace ValbeVan.WPF.Admin.Productions
         {
             try
             {
-                var diag = new AddItemsDialog(_rep.GetProductForProduction());
-                diag.ShowDialog();
-                if (diag.DialogResult.GetValueOrDefault() && diag.SelectedItems.Any())
+                var production = Common.NewProduction(_rep, ProductionType.Core);
+                if (production != null)
                 {
-                    var product = _rep.GetProduct(diag.SelectedItems.First().Id);
-                    if (product.ProductFormula == null)
-                        throw new InvalidOperationException("Please setup raw materials for this product to continue");
-
-                    var formula = new ProductFormulaModel(product.ProductFormula);
-                    var qtyDiag = new ProductionQuantityDialog(product, formula.Quantity);
-                    qtyDiag.ShowDialog();
-                    if (!qtyDiag.DialogResult.GetValueOrDefault()) return;
-                    formula.SetQuantity(qtyDiag.Quantity);
-
-                    // The formula's materials are the inputs; the product at the chosen quantity is the output.
-                    var production = ProductionModel.FromFormula(product, formula, ProductionType.Core).ToProduction();
                     _rep.Save(production);
                     RefreshList();
                 }

@@ -630,20 +630,8 @@ namespace ValbeVan.WPF.Admin.Products
         {
             try
             {
-                // The product itself is left out of the choices, so it cannot be picked as its own
-                // component.
-                var d = new ServiceProductDialog(_rep.GetProductViews().Where(x => x.ProductId != _product.ProductId));
-                d.ShowDialog();
-                if (d.DialogResult.GetValueOrDefault())
-                {
-                    var fp = d.FormularProduct;
-                    // The new component is tied to this product by setting FormulaId to its
-                    // ProductId before saving.
-                    fp.FormulaId = _product.ProductId;
-                    _rep.Save(fp);
-
+                if (Common.AddFormulaMaterial(_rep, _product.ProductId))
                     RefreshFormularProducts();
-                }
             }
             catch (Exception ex)
             {

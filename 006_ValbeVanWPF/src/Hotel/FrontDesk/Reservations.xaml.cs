@@ -456,28 +456,10 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 if (reservation.Status != ReservationStatus.CheckedIn)
                     throw new InvalidOperationException("Guest must be checked-in to make a request");
 
-                var diag = new AddItemsDialog(_stockRep.GetProductForProduction());
-                diag.ShowDialog();
-                if (diag.DialogResult.Value)
+                // create request
+                var production = Common.NewProduction(_stockRep, ProductionType.Production);
+                if (production != null)
                 {
-                    // create request
-                    var product = _stockRep.GetProduct(diag.SelectedItems.First().Id);
-                    if(product.ProductFormula == null)
-                        throw  new InvalidOperationException("Please setup raw materials for this product to continue");
-
-                    var formula = new ProductFormulaModel(product.ProductFormula);
-                    // check for quantity
-                    var qtyDiag = new Admin.Productions.ProductionQuantityDialog(product, formula.Quantity);
-                    qtyDiag.ShowDialog();
-                    // Cancelling the quantity dialog ends the request without saving anything.
-                    if (qtyDiag.DialogResult.GetValueOrDefault())
-                        formula.SetQuantity(qtyDiag.Quantity);
-                    else return;
-
-
-                    // The request has the formula's materials as inputs and a single output of the
-                    // product at the chosen formula quantity.
-                    var production = ProductionModel.FromFormula(product, formula, ProductionType.Production).ToProduction();
                     production.RoomProduction = new RoomProduction() {RoomId = reservation.Id};
                     _stockRep.Save(production);
 

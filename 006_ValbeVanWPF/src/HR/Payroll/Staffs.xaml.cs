@@ -1,3 +1,4 @@
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;
@@ -59,11 +60,44 @@ namespace ValbeVan.WPF.HR.Payroll
             RefreshList();
         }
 
+        /// <summary>
+        /// PayrollStaffDialog with the banks, shifts and premiums: a new payroll staff is picked
+        /// from staffs without one (GetNonePayrollStaffs); an existing one shows its own details
+        /// and premium amounts (GetStaffPremiums).
+        /// </summary>
+        private PayrollStaffDialog GetDialog(PayrollStaff model)
+        {
+            var dlg = new PayrollStaffDialog();
+            var banks = _rep.GetBanks();
+            var groups = _rep.GetAttendanceGroups();
+            dlg.cmbBanks.ItemsSource = banks;
+            dlg.cmbGroups.ItemsSource = groups;
+            var current = new List<StaffPremium>();
+            if (model == null)
+                dlg.cmbStaffs.ItemsSource = _rep.GetNonePayrollStaffs(App.CurrentUser.Staff.OutletId).OrderBy(x => x.FullName).ToList();
+            else
+            {
+                dlg.Heading.Text = "Update Payroll Staff";
+                dlg.cmbStaffs.ItemsSource = new List<Staff> { model.Staff };
+                dlg.cmbStaffs.SelectedIndex = 0;
+                dlg.cmbStaffs.IsEnabled = false;
+                dlg.cmbBanks.SelectedItem = banks.FirstOrDefault(x => x.BankId == model.BankId);
+                dlg.txtAccountNo.Text = model.AccountNo;
+                dlg.cmbGroups.SelectedItem = groups.FirstOrDefault(x => x.GroupId == model.GroupId);
+                current = _rep.GetStaffPremiums(model.StaffId);
+            }
+            var types = _rep.GetPremiumTypes();
+            foreach (var premium in _rep.GetPremiums())
+                dlg.AddPremium(premium, types.FirstOrDefault(x => x.Id == premium.TypeId)?.Description,
+                    current.Where(x => x.PremiumId == premium.PremiumId).Sum(x => premium.TypeId == (int)PremiumTypes.Deduction ? x.Debit : x.Credit));
+            return dlg;
+        }
+
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
             try
             {
-                var diag = new PayrollStaffDialog(_rep);
+                var diag = GetDialog(null);
                 diag.ShowDialog();
                 if (diag.DialogResult.GetValueOrDefault())
                 {
@@ -83,7 +117,7 @@ namespace ValbeVan.WPF.HR.Payroll
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var diag = new PayrollStaffDialog(_rep, (PayrollStaff)lst.SelectedItem);
+                    var diag = GetDialog((PayrollStaff)lst.SelectedItem);
                     diag.ShowDialog();
                     if (diag.DialogResult.GetValueOrDefault())
                     {

@@ -31,7 +31,7 @@ namespace ValbeVan.WPF.HR.Payroll
 		{
 			System.Windows.Controls.WrapPanel wp = new System.Windows.Controls.WrapPanel() { Margin = new System.Windows.Thickness(0, 0, 0, 5) };
 			wp.Children.Add(new System.Windows.Controls.Label() { Padding = new System.Windows.Thickness(5), Width = 120, Content = premium.Description, ToolTip = type });
-			var txt = new System.Windows.Controls.TextBox() { Width = 200, Tag = premium, ToolTip = premium.Description, Text = amount.ToString() };
+			var txt = new System.Windows.Controls.TextBox() { Width = 200, Tag = premium, ToolTip = premium.Description, Text = amount.ToString("N2") };
 			_txts.Add(txt);
 			wp.Children.Add(txt);
 			stkPremiums.Children.Add(wp);

@@ -7,7 +7,13 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Amortizations")]
     public class Amortization
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        public Amortization()
+        {
+            _AmortizationSchedules = new EntitySet<AmortizationSchedule>(x => x.Amortization = this, x => x.Amortization = null);
+        }
+
+        // The journal's id (Journal.Amortization, AssetRegisterGenerator, AuthorizeAmortizationSchedule key it so).
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
@@ -17,7 +23,7 @@ namespace ValbeVan.Entities
         public string ApprovedBy { get; set; }
 
         [Column]
-        public DateTime ApprovedOn { get; set; }
+        public DateTime? ApprovedOn { get; set; }
 
         [Column]
         public int CreditId { get; set; }
@@ -28,15 +34,12 @@ namespace ValbeVan.Entities
         [Column]
         public int ItemId { get; set; }
 
-        [Column]
-        public int JournalId { get; set; }
-
-        private EntitySet<AmortizationSchedule> _AmortizationSchedules = new EntitySet<AmortizationSchedule>();
+        private EntitySet<AmortizationSchedule> _AmortizationSchedules;
         [Association(Storage = "_AmortizationSchedules", ThisKey = "Id", OtherKey = "AmortizationId")]
         public EntitySet<AmortizationSchedule> AmortizationSchedules { get => _AmortizationSchedules; set => _AmortizationSchedules.Assign(value); }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        [Association(Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal { get => _Journal.Entity; set { _Journal.Entity = value; if (value != null) Id = value.JournalId; } }
     }
 }

@@ -19,11 +19,12 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime Date { get; set; }
 
+        // The journal that posted it (Shared.Amortize); none until then.
         [Column]
-        public int JournalId { get; set; }
+        public int? JournalId { get; set; }
 
         private EntityRef<Amortization> _Amortization;
         [Association(Storage = "_Amortization", ThisKey = "AmortizationId", OtherKey = "Id", IsForeignKey = true)]
-        public Amortization Amortization { get => _Amortization.Entity; set => _Amortization.Entity = value; }
+        public Amortization Amortization { get => _Amortization.Entity; set { _Amortization.Entity = value; if (value != null) AmortizationId = value.Id; } }
     }
 }

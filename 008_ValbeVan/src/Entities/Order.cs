@@ -1,17 +1,23 @@
 using System;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
+using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Entities
 {
     [Table(Name = "dbo.Orders")]
     public class Order
     {
+        public Order()
+        {
+            _OrderItems = new EntitySet<OrderItem>(x => x.Order = this, x => x.Order = null);
+        }
+
         [Column(IsPrimaryKey = true)]
         public int OrderId { get; set; }
 
-        [Column]
-        public string Description { get; set; }
+        // What the order screen writes (GenerateOrder sets Remarks).
+        public string Description => Remarks;
 
         [Column]
         public string EnteredBy { get; set; }
@@ -25,7 +31,10 @@ namespace ValbeVan.Entities
         [Column]
         public int OutletOrderId { get; set; }
 
-        public OrderRecipient Recipient { get; set; }
+        // The order's supplier (its transactor's name, address, phone and mail) or outlet.
+        public OrderRecipient Recipient => SupplierOrder?.Supplier?.Transactor is Transactor t
+            ? new OrderRecipient { Id = SupplierOrder.SupplierId, Name = SupplierOrder.Supplier.Name, Address = t.Address, Phone = t.MobileNo, Email = t.EmailAddress, Type = OrderRecipientType.Supplier }
+            : OutletOrder?.Outlet is Outlet o ? new OrderRecipient { Id = o.OutletId, Name = o.Description, Type = OrderRecipientType.Outlet } : null;
 
         [Column]
         public string Remarks { get; set; }
@@ -42,7 +51,7 @@ namespace ValbeVan.Entities
         [Column]
         public int SupplierOrderId { get; set; }
 
-        private EntitySet<OrderItem> _OrderItems = new EntitySet<OrderItem>();
+        private EntitySet<OrderItem> _OrderItems;
         [Association(Storage = "_OrderItems", ThisKey = "OrderId", OtherKey = "OrderId")]
         public EntitySet<OrderItem> OrderItems { get => _OrderItems; set => _OrderItems.Assign(value); }
 

@@ -13,14 +13,14 @@ namespace ValbeVan.Entities
         [Column]
         public decimal? AgreedPrice { get; set; }
 
-        [Column]
-        public string AgreedPriceString { get; set; }
+        public string AgreedPriceString => AgreedPrice.HasValue ? AgreedPrice.Value.ToString("N2") : "-";
 
         [Column]
         public int OrderId { get; set; }
 
-        [Column]
-        public string ProductDescription { get; set; }
+        // Stocks.GenerateOrder gives an unsaved item its product's description; a saved one reads its product's.
+        private string _ProductDescription;
+        public string ProductDescription { get => _ProductDescription ?? Product?.Description; set => _ProductDescription = value; }
 
         [Column]
         public int ProductId { get; set; }
@@ -30,7 +30,7 @@ namespace ValbeVan.Entities
 
         private EntityRef<Order> _Order;
         [Association(Storage = "_Order", ThisKey = "OrderId", OtherKey = "OrderId", IsForeignKey = true)]
-        public Order Order { get => _Order.Entity; set => _Order.Entity = value; }
+        public Order Order { get => _Order.Entity; set { _Order.Entity = value; if (value != null) OrderId = value.OrderId; } }
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]

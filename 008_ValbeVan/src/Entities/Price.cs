@@ -10,7 +10,8 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int PriceId { get; set; }
 
-        [Column]
+        // computed in Schema.sql: Value times Quantity
+        [Column(IsDbGenerated = true)]
         public decimal BulkPrice { get; set; }
 
         [Column]
@@ -22,7 +23,8 @@ namespace ValbeVan.Entities
         [Column]
         public double Quantity { get; set; }
 
-        [Column]
+        // computed in Schema.sql: Value
+        [Column(IsDbGenerated = true)]
         public decimal RetailPrice { get; set; }
 
         [Column]

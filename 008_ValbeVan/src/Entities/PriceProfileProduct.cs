@@ -13,8 +13,8 @@ namespace ValbeVan.Entities
         [Column]
         public decimal PreferredPrice { get; set; }
 
-        [Column]
-        public decimal Price { get; set; }
+        // The profile's price of the product (PriceProfileItems, as vw_AllPriceProfileItems prices it).
+        public decimal Price => PriceProfileItem?.Price ?? PreferredPrice;
 
         [Column]
         public int ProductId { get; set; }
@@ -31,6 +31,10 @@ namespace ValbeVan.Entities
         private EntityRef<PriceProfile> _PriceProfile;
         [Association(Storage = "_PriceProfile", ThisKey = "ProfileId", OtherKey = "ProfileId", IsForeignKey = true)]
         public PriceProfile PriceProfile { get => _PriceProfile.Entity; set => _PriceProfile.Entity = value; }
+
+        private EntityRef<PriceProfileItem> _PriceProfileItem;
+        [Association(Storage = "_PriceProfileItem", ThisKey = "ProfileId,ProductId", OtherKey = "ProfileId,ProductId")]
+        public PriceProfileItem PriceProfileItem { get => _PriceProfileItem.Entity; set => _PriceProfileItem.Entity = value; }
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]

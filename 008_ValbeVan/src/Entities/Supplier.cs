@@ -10,8 +10,8 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true)]
         public int SupplierId { get; set; }
 
-        [Column]
-        public string Name { get; set; }
+        // The supplier's transactor name (SupplierDialog writes it into FirstName, LastName empty).
+        public string Name => Transactor == null ? null : (Transactor.FirstName + " " + Transactor.LastName).Trim();
 
         [Column]
         public string Rep { get; set; }

@@ -13,7 +13,8 @@ namespace ValbeVan.Entities
         [Column]
         public bool Active { get; set; }
 
-        [Column]
+        // computed in Schema.sql: Price
+        [Column(IsDbGenerated = true)]
         public decimal BulkPrice { get; set; }
 
         [Column]
@@ -22,8 +23,7 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
-        [Column]
-        public string FullDescription { get; set; }
+        public string FullDescription => (Product?.Description + " " + Description).Trim();
 
         [Column]
         public bool Online { get; set; }
@@ -37,7 +37,8 @@ namespace ValbeVan.Entities
         [Column]
         public double Quantity { get; set; }
 
-        [Column]
+        // computed in Schema.sql: Price over Quantity
+        [Column(IsDbGenerated = true)]
         public decimal RetailPrice { get; set; }
 
         [Column]

@@ -1679,7 +1679,7 @@ SELECT J1.[Description] AS [Outlet],
        ISNULL(DATEDIFF(DAY, J6.[Date], GETDATE()), 0) AS [Validity],
        CAST(ISNULL(QO.[Quantity], 0) AS float) AS [QtyInOrder],
        ISNULL(J7.[SupplierId], 0) AS [LastSupplierId],
-       ISNULL(J9.[FullName], J8.[Name]) AS [LastSupplier],
+       J9.[FullName] AS [LastSupplier],
        CONCAT(P.[Code], ' ', P.[Description], ' ', P.[GenericName], ' ', J2.[Description], ' ', J3.[Description], ' ', J5.[Name], ' ', J4.[Description],
               (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
                WHERE PT.ProductId = P.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags]
@@ -3331,7 +3331,7 @@ SELECT B.[ProductId] AS [ProductId],
        CAST(CEILING((L.[Rate] + O.[Rate]) * ISNULL(CF.[OrderPeriod], 0)) AS money) AS [UniversalOrderQty],
        CAST(ISNULL(SS.[Stock], 0) + O.[Stock] AS money) AS [UniversalStock],
        ISNULL(J5.[SupplierId], 0) AS [LastSupplierId],
-       ISNULL(J7.[FullName], J6.[Name]) AS [LastSupplier],
+       J7.[FullName] AS [LastSupplier],
        CONCAT(B.[Code], ' ', B.[Description], ' ', B.[GenericName], ' ', J2.[Description], ' ', J3.[Description], ' ', J1.[Name], ' ', J4.[Description],
               (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
                WHERE PT.ProductId = B.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags]
@@ -4605,7 +4605,8 @@ GO
 
 -- vw_OnlineWholesaleItems: The active wholesale items put online (WholeSales.Active and Online, as Products.cs
 -- GetNoneOnlineWS and SwitchOnlineWholeSaleItem read and set them) with their product's columns: Threshold is the
--- wholesale quantity, CostPrice the product's cost, RetailPrice the item's retail price; Name is the full description.
+-- wholesale quantity, CostPrice the product's cost, RetailPrice the item's retail price; Name is the full description
+-- (the product's description and the item's, as WholeSale.FullDescription).
 -- rows read as ValbeVan.Data.OnlineWholesaleItem
 CREATE VIEW dbo.[vw_OnlineWholesaleItems]
 AS
@@ -4615,7 +4616,7 @@ SELECT B.[WholeSaleId] AS [Id],
        J4.[UniversalId] AS [ProductUId],
        J4.[Code] AS [ProductCode],
        ISNULL(B.[Code], '') AS [Code],
-       ISNULL(NULLIF(B.[FullDescription], ''), ISNULL(B.[Description], '')) AS [Name],
+       LTRIM(RTRIM(CONCAT(J4.[Description], ' ', B.[Description]))) AS [Name],
        ISNULL(B.[Description], '') AS [Description],
        CAST(ISNULL(B.[Quantity], 0) AS money) AS [Threshold],
        ISNULL(J4.[Cost], CAST(0 AS money)) AS [CostPrice],
@@ -4999,7 +5000,7 @@ SELECT B.[ProductId] AS [ProductId],
        ISNULL(DATEDIFF(DAY, J5.[Date], GETDATE()), 0) AS [Validity],
        ISNULL(J6.[SupplierId], 0) AS [LastSupplierId],
        J8.[UniversalId] AS [LastSupplierUId],
-       ISNULL(J8.[FullName], J7.[Name]) AS [LastSupplier],
+       J8.[FullName] AS [LastSupplier],
        B.[ValbeVanId] AS [ValbeVanId],
        B.[ValbeVanNum] AS [ValbeVanNum],
        B.[ValbeVanDen] AS [ValbeVanDen],

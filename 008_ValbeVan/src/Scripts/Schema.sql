@@ -255,7 +255,6 @@ GO
 CREATE TABLE [dbo].[PriceProfileProducts] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [PreferredPrice] MONEY NULL CONSTRAINT [DF_PriceProfileProducts_PreferredPrice] DEFAULT (0),
-    [Price] MONEY NULL CONSTRAINT [DF_PriceProfileProducts_Price] DEFAULT (0),
     [ProductId] INT NULL CONSTRAINT [DF_PriceProfileProducts_ProductId] DEFAULT (0),
     [ProfileId] INT NULL CONSTRAINT [DF_PriceProfileProducts_ProfileId] DEFAULT (0),
     [UpdatedBy] NVARCHAR(MAX) NULL,
@@ -390,7 +389,6 @@ GO
 
 CREATE TABLE [dbo].[Suppliers] (
     [SupplierId] INT NOT NULL,
-    [Name] NVARCHAR(MAX) NULL,
     [Rep] NVARCHAR(MAX) NULL,
     -- A supplier row shares its transactor's id (the sync SQL and SupplierDialog key it so).
     [TransactorId] AS ([SupplierId]),
@@ -510,7 +508,7 @@ CREATE TABLE [dbo].[Categories] (
     [Description] NVARCHAR(MAX) NULL,
     [Margin] MONEY NULL CONSTRAINT [DF_Categories_Margin] DEFAULT (0),
     [UniversalId] NVARCHAR(MAX) NULL,
-    [CategoryUId] NVARCHAR(50) NULL,
+    [CategoryUId] AS ([UniversalId]),
     CONSTRAINT [PK_Categories] PRIMARY KEY ([CategoryId])
 )
 GO
@@ -521,7 +519,7 @@ CREATE TABLE [dbo].[Manufacturers] (
     [UniversalId] NVARCHAR(MAX) NULL,
     [UpdatedBy] NVARCHAR(MAX) NULL,
     [UpdatedOn] DATETIME NULL CONSTRAINT [DF_Manufacturers_UpdatedOn] DEFAULT (GETDATE()),
-    [ManufacturerUId] NVARCHAR(50) NULL,
+    [ManufacturerUId] AS ([UniversalId]),
     CONSTRAINT [PK_Manufacturers] PRIMARY KEY ([ManufacturerId])
 )
 GO
@@ -601,7 +599,7 @@ CREATE TABLE [dbo].[Departments] (
     [Margin] MONEY NULL CONSTRAINT [DF_Departments_Margin] DEFAULT (0),
     [Taxable] BIT NULL CONSTRAINT [DF_Departments_Taxable] DEFAULT (0),
     [UniversalId] NVARCHAR(MAX) NULL,
-    [DepartmentUId] NVARCHAR(50) NULL,
+    [DepartmentUId] AS ([UniversalId]),
     CONSTRAINT [PK_Departments] PRIMARY KEY ([DepartmentId])
 )
 GO
@@ -985,7 +983,6 @@ GO
 
 CREATE TABLE [dbo].[Orders] (
     [OrderId] INT NOT NULL,
-    [Description] NVARCHAR(MAX) NULL,
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Orders_EnteredOn] DEFAULT (GETDATE()),
     [OrderNo] NVARCHAR(MAX) NULL,
@@ -1377,15 +1374,16 @@ GO
 CREATE TABLE [dbo].[WholeSales] (
     [WholeSaleId] INT IDENTITY(1,1) NOT NULL,
     [Active] BIT NULL CONSTRAINT [DF_WholeSales_Active] DEFAULT (0),
-    [BulkPrice] MONEY NULL CONSTRAINT [DF_WholeSales_BulkPrice] DEFAULT (0),
+    -- the pack's price: Price (WholesaleDialog and Stocks.UpdateProductPrices write BulkPrice into Price)
+    [BulkPrice] AS (ISNULL([Price], 0)),
     [Code] NVARCHAR(MAX) NULL,
     [Description] NVARCHAR(MAX) NULL,
-    [FullDescription] NVARCHAR(MAX) NULL,
     [Online] BIT NULL CONSTRAINT [DF_WholeSales_Online] DEFAULT (0),
     [Price] MONEY NULL CONSTRAINT [DF_WholeSales_Price] DEFAULT (0),
     [ProductId] INT NULL CONSTRAINT [DF_WholeSales_ProductId] DEFAULT (0),
     [Quantity] FLOAT NULL CONSTRAINT [DF_WholeSales_Quantity] DEFAULT (0),
-    [RetailPrice] MONEY NULL CONSTRAINT [DF_WholeSales_RetailPrice] DEFAULT (0),
+    -- the price of each unit (the pack's price over its quantity, as WholesaleDialog shows it)
+    [RetailPrice] AS (CAST(ISNULL([Price] / NULLIF([Quantity], 0), 0) AS MONEY)),
     [UniversalId] NVARCHAR(MAX) NULL,
     [UpdatedBy] NVARCHAR(MAX) NULL,
     [UpdatedOn] DATETIME NULL CONSTRAINT [DF_WholeSales_UpdatedOn] DEFAULT (GETDATE()),
@@ -2242,7 +2240,8 @@ CREATE TABLE [dbo].[AmortizationSchedules] (
     [AmortizationId] INT NULL CONSTRAINT [DF_AmortizationSchedules_AmortizationId] DEFAULT (0),
     [Amount] MONEY NULL CONSTRAINT [DF_AmortizationSchedules_Amount] DEFAULT (0),
     [Date] DATETIME NULL CONSTRAINT [DF_AmortizationSchedules_Date] DEFAULT (GETDATE()),
-    [JournalId] INT NULL CONSTRAINT [DF_AmortizationSchedules_JournalId] DEFAULT (0),
+    -- the journal that posted the schedule (Shared.Amortize); NULL until then
+    [JournalId] INT NULL,
     CONSTRAINT [PK_AmortizationSchedules] PRIMARY KEY ([AmortizationScheduleId])
 )
 GO
@@ -2258,14 +2257,14 @@ CREATE TABLE [dbo].[Expenses] (
 GO
 
 CREATE TABLE [dbo].[Amortizations] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    -- the journal's id (Journal.Amortization, AssetRegisterGenerator and AuthorizeAmortizationSchedule key it so)
+    [Id] INT NOT NULL,
     [Approved] BIT NULL CONSTRAINT [DF_Amortizations_Approved] DEFAULT (0),
     [ApprovedBy] NVARCHAR(MAX) NULL,
-    [ApprovedOn] DATETIME NULL CONSTRAINT [DF_Amortizations_ApprovedOn] DEFAULT (GETDATE()),
+    [ApprovedOn] DATETIME NULL,
     [CreditId] INT NULL CONSTRAINT [DF_Amortizations_CreditId] DEFAULT (0),
     [DebitId] INT NULL CONSTRAINT [DF_Amortizations_DebitId] DEFAULT (0),
     [ItemId] INT NULL CONSTRAINT [DF_Amortizations_ItemId] DEFAULT (0),
-    [JournalId] INT NULL CONSTRAINT [DF_Amortizations_JournalId] DEFAULT (0),
     CONSTRAINT [PK_Amortizations] PRIMARY KEY ([Id])
 )
 GO
@@ -2407,9 +2406,7 @@ GO
 CREATE TABLE [dbo].[OrderItems] (
     [OrderItemId] INT IDENTITY(1,1) NOT NULL,
     [AgreedPrice] MONEY NULL,
-    [AgreedPriceString] NVARCHAR(MAX) NULL,
     [OrderId] INT NULL CONSTRAINT [DF_OrderItems_OrderId] DEFAULT (0),
-    [ProductDescription] NVARCHAR(MAX) NULL,
     [ProductId] INT NULL CONSTRAINT [DF_OrderItems_ProductId] DEFAULT (0),
     [Quantity] FLOAT NULL CONSTRAINT [DF_OrderItems_Quantity] DEFAULT (0),
     CONSTRAINT [PK_OrderItems] PRIMARY KEY ([OrderItemId])
@@ -2480,11 +2477,13 @@ GO
 
 CREATE TABLE [dbo].[Prices] (
     [PriceId] INT IDENTITY(1,1) NOT NULL,
-    [BulkPrice] MONEY NULL CONSTRAINT [DF_Prices_BulkPrice] DEFAULT (0),
+    -- the pack's price (the value of each unit times the quantity, as PriceDialog shows it)
+    [BulkPrice] AS (CAST(ISNULL([Value], 0) * ISNULL([Quantity], 0) AS MONEY)),
     [Description] NVARCHAR(MAX) NULL,
     [ProductId] INT NULL CONSTRAINT [DF_Prices_ProductId] DEFAULT (0),
     [Quantity] FLOAT NULL CONSTRAINT [DF_Prices_Quantity] DEFAULT (0),
-    [RetailPrice] MONEY NULL CONSTRAINT [DF_Prices_RetailPrice] DEFAULT (0),
+    -- the price of each unit (Stocks.UpdateProductPrices writes a price level's RetailPrice into Value)
+    [RetailPrice] AS (ISNULL([Value], 0)),
     [UniversalId] NVARCHAR(MAX) NULL,
     [UpdatedBy] NVARCHAR(MAX) NULL,
     [UpdatedOn] DATETIME NULL CONSTRAINT [DF_Prices_UpdatedOn] DEFAULT (GETDATE()),

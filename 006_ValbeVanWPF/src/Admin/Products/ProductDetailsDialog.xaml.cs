@@ -192,7 +192,7 @@ namespace ValbeVan.WPF.Admin.Products
                         _rep.Save(new List<PriceItem>()
                         {
                             new PriceItem(){Type = PriceTypes.SellingPrice, ProductId = _product.ProductId, Price = dialog.Price,
-                                Description = "Selling Price", PriceId = _product.ProductId }
+                                Description = "Selling Price", PriceId = _product.ProductId, Markup = _product.Markup }
                         }, _product.Markup, _product.ProductId, new List<Log>()
                                 {
                                     new Log()

@@ -17,7 +17,7 @@ namespace ValbeVan.WPF.Admin.Products
             Buttons = new[] { new Button { Content = "Submit", IsDefault = true }, CancelButton };
             Buttons.First().Click += Submit_Click;
             _rep = rep;
-            _model = new Product { Active = true };
+            _model = new Product { Active = true, UniversalId = "" };
             Title = "New Product";
             cmbCategories.ItemsSource = rep.GetCategoriesAsListItems();
             cmbManufacturers.ItemsSource = rep.GetManufacturersAsListItems();
@@ -30,6 +30,9 @@ namespace ValbeVan.WPF.Admin.Products
         public ProductDialog(Repository.Products rep, Product product) : this(rep)
         {
             _model = product;
+            // Products.Save deletes the stored locations and tags before it adds the model's: hand it what the product holds now.
+            product.ProductLocations.Assign(product.ProductLocations.Select(x => new ProductLocation { LocationId = x.LocationId }).ToList());
+            product.ProductTags.Assign(product.ProductTags.Select(x => new ProductTag { TagItemId = x.TagItemId }).ToList());
             Title = "Edit Product";
             txtCode.Text = product.Code;
             txtDescription.Text = product.Description;

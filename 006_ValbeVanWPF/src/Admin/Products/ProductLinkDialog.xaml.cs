@@ -41,6 +41,9 @@ namespace ValbeVan.WPF.Admin.Products
                 if (global == null)
                     throw new InvalidOperationException("Please select the universal product to link");
                 var model = _rep.GetProduct(_product.ProductId);
+                // Products.Save deletes the stored locations and tags before it adds the model's: hand it what the product holds now.
+                model.ProductLocations.Assign(model.ProductLocations.Select(x => new ProductLocation { LocationId = x.LocationId }).ToList());
+                model.ProductTags.Assign(model.ProductTags.Select(x => new ProductTag { TagItemId = x.TagItemId }).ToList());
                 model.ValbeVanId = global.Id;
                 model.UpdatedBy = App.CurrentUser.Username;
                 model.UpdatedOn = Shared.Now;

@@ -34,7 +34,6 @@ namespace ValbeVan.WPF.Admin.Products
                 {
                     ProductId = ProductId,
                     ProfileId = ProfileId,
-                    Price = price,
                     PreferredPrice = price,
                     UpdatedBy = App.CurrentUser.Username,
                     UpdatedOn = Shared.Now

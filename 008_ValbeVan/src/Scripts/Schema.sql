@@ -3079,6 +3079,9 @@ SET IDENTITY_INSERT [dbo].[Transactors] OFF
 GO
 INSERT INTO [dbo].[Customers] ([CustomerId], [Active], [FullName]) VALUES (0, 1, 'Cash Customer')
 GO
+-- Open Market is a supplier: Shared.GetOrderRecipients offers it first (supplier 17), and an order's recipient is its supplier
+INSERT INTO [dbo].[Suppliers] ([SupplierId]) VALUES (17)
+GO
 -- The first login (LoginDialog, Shared.UserIsValid): user admin, the staff and transactor Admin (7, a user's
 -- UserId is its StaffId), active at any outlet (OutletId 0); password 'admin' in PasswordModel's plain form
 -- (Shared.EncodeSHA256 of it), to be changed under Change Password

@@ -39,7 +39,7 @@ namespace ValbeVan.Entities
         public EntitySet<AmortizationSchedule> AmortizationSchedules { get => _AmortizationSchedules; set => _AmortizationSchedules.Assign(value); }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
+        [Association(Name = "Journal_Amortization", Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
         public Journal Journal { get => _Journal.Entity; set { _Journal.Entity = value; if (value != null) Id = value.JournalId; } }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 
@@ -7,6 +8,15 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Consultations")]
     public class Consultation
     {
+        public Consultation()
+        {
+            _ConsultationItems = new EntitySet<ConsultationItem>(x => x.Consultation = this, x => x.Consultation = null);
+        }
+
+        private EntitySet<ConsultationItem> _ConsultationItems;
+        [Association(Storage = "_ConsultationItems", ThisKey = "Id", OtherKey = "ConsultationId")]
+        public EntitySet<ConsultationItem> ConsultationItems { get => _ConsultationItems; set => _ConsultationItems.Assign(value); }
+
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
@@ -37,8 +47,8 @@ namespace ValbeVan.Entities
         [Column]
         public bool IsClosed { get; set; }
 
-        [Column]
-        public decimal OutstandingBalance { get; set; }
+        // What the items not yet billed come to (billing deletes them: Medical.ClearConsultationOutstanding).
+        public decimal OutstandingBalance => ConsultationItems.Sum(x => x.Price * (decimal)x.Quantity);
 
         [Column]
         public int PatientId { get; set; }

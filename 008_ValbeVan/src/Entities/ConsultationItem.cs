@@ -24,5 +24,9 @@ namespace ValbeVan.Entities
 
         [Column]
         public int TypeId { get; set; }
+
+        private EntityRef<Consultation> _Consultation;
+        [Association(Storage = "_Consultation", ThisKey = "ConsultationId", OtherKey = "Id", IsForeignKey = true)]
+        public Consultation Consultation { get => _Consultation.Entity; set { _Consultation.Entity = value; if (value != null) ConsultationId = value.Id; } }
     }
 }

@@ -31,8 +31,8 @@ namespace ValbeVan.Entities
         [Column]
         public bool ExemptTax { get; set; }
 
-        [Column]
-        public string FullName { get; set; }
+        // The name of its transactor (the same id).
+        public string FullName => Transactor?.FullName;
 
         [Column]
         public int GuestId { get; set; }

@@ -16,8 +16,8 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime? ExpiryDate { get; set; }
 
-        [Column]
-        public string FullName { get; set; }
+        // The name of its customer's transactor (the same id).
+        public string FullName => Customer?.FullName;
 
         [Column]
         public int GenderId { get; set; }

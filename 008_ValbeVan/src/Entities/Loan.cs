@@ -16,8 +16,8 @@ namespace ValbeVan.Entities
         [Column]
         public decimal Amount { get; set; }
 
-        [Column]
-        public decimal AmountLeft { get; set; }
+        // What is still owed (AmountPaid is read from dbo.GetAmountPaidOnLoan before use).
+        public decimal AmountLeft => Amount - AmountPaid;
 
         [Column]
         public decimal AmountPaid { get; set; }

@@ -19,8 +19,8 @@ namespace ValbeVan.Entities
         [Column]
         public int BloodGroupId { get; set; }
 
-        [Column]
-        public string Code { get; set; }
+        // Its customer's code (the patient dialog writes it there).
+        public string Code => Customer?.Code;
 
         [Column]
         public DateTime CreatedOn { get; set; }
@@ -28,8 +28,8 @@ namespace ValbeVan.Entities
         [Column(IsDbGenerated = true)]
         public int CustomerId { get; set; }
 
-        [Column]
-        public string FullName { get; set; }
+        // The name of its customer's transactor (the same id).
+        public string FullName => Customer?.FullName;
 
         [Column]
         public int GenderId { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 
@@ -16,8 +17,10 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime ApprovedOn { get; set; }
 
-        [Column]
-        public string Description { get; set; }
+        // Computed by Schema.sql from ValueDate; LINQ to SQL never writes it.
+        private string _Description;
+        [Column(Storage = "_Description", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public string Description => string.Format("Payroll for {0:MMMM yyyy}", ValueDate);
 
         [Column]
         public string EnteredBy { get; set; }
@@ -31,8 +34,8 @@ namespace ValbeVan.Entities
         [Column]
         public int JournalId { get; set; }
 
-        [Column]
-        public decimal NetPayWithLoan { get; set; }
+        // What its wages pay out.
+        public decimal NetPayWithLoan => Wages.Sum(x => x.NetPayWithLoan);
 
         public global::ValbeVan.Common.Enums.PayrollStatus Status { get => (global::ValbeVan.Common.Enums.PayrollStatus)StatusId; set => StatusId = (int)value; }
 

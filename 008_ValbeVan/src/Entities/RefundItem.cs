@@ -40,8 +40,8 @@ namespace ValbeVan.Entities
         [Column]
         public int RefundId { get; set; }
 
-        [Column]
-        public double RefundedOrPending { get; set; }
+        // The quantity the line takes off its sale line's refundable quantity: all of it unless the refund was rejected.
+        public double RefundedOrPending => Refund.StatusId == (int)global::ValbeVan.Common.Enums.RefundStatus.Rejected ? 0 : Quantity;
 
         [Column]
         public int StockId { get; set; }

@@ -19,8 +19,10 @@ namespace ValbeVan.Entities
         [Column]
         public int JournalId { get; set; }
 
-        [Column]
-        public double NoOfNights { get; set; }
+        // Computed by Schema.sql from the dates (ReservationCart sets CheckOut NoOfNights days after CheckIn); LINQ to SQL never writes it.
+        private double _NoOfNights;
+        [Column(Storage = "_NoOfNights", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public double NoOfNights => (CheckOut.Date - CheckIn.Date).TotalDays;
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]

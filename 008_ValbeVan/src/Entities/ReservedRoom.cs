@@ -13,8 +13,9 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
-        [Column]
-        public decimal Amount { get; set; }
+        // The room's part of the reservation sale: the night price, with the tax added on top in AfterDiscount mode
+        // (as BaseCart.TotalWithTax adds it), times the reservation's nights.
+        public decimal Amount => (Price + (TaxModeId == (int)global::ValbeVan.Common.Enums.TaxCalculationModes.AfterDiscount ? Tax : 0)) * (decimal)Reservation.NoOfNights;
 
         /// <summary>
         /// The reservation's dates (ReservedRooms hold none); CheckOut is later by the nights the
@@ -38,8 +39,8 @@ namespace ValbeVan.Entities
         /// </summary>
         public List<Stock> Items => ReservedRoomJournals.SelectMany(x => x.Journal.Stocks).ToList();
 
-        [Column]
-        public decimal OutstandingBalance { get; set; }
+        // What the sales charged to the room and not yet paid (PayOutstanding removes their links) left on credit.
+        public decimal OutstandingBalance => ReservedRoomJournals.SelectMany(x => x.Journal.Payments).Where(x => x.TypeId == (int)global::ValbeVan.Common.Enums.PaymentMode.Credit).Sum(x => x.Amount);
 
         [Column]
         public decimal Price { get; set; }

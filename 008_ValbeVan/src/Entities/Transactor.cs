@@ -22,8 +22,10 @@ namespace ValbeVan.Entities
         [Column]
         public string FirstName { get; set; }
 
-        [Column]
-        public string FullName { get; set; }
+        // Computed by Schema.sql from the names, as Staff.FullName joins them; LINQ to SQL never writes it.
+        private string _FullName;
+        [Column(Storage = "_FullName", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public string FullName => string.Format("{0} {1}", FirstName, LastName).Trim();
 
         [Column]
         public DateTime LastActivityDate { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 
@@ -10,32 +11,34 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int WageId { get; set; }
 
-        [Column]
-        public decimal NetPayWithLoan { get; set; }
+        // What the wage pays out: its lines' credits less their debits, the loan repayments among them.
+        public decimal NetPayWithLoan => WageItems.Sum(x => x.Credit - x.Debit);
 
-        [Column]
-        public decimal PayeeNet { get; set; }
+        // The Payee report's net: the taxable allowance less the tax.
+        public decimal PayeeNet => TaxableAllowance - Tax;
 
         [Column]
         public int PayrollId { get; set; }
 
-        [Column]
-        public decimal Pension { get; set; }
+        // The pension deduction lines' debits.
+        public decimal Pension => WageItems.Where(x => x.WagePremium?.PremiumId == (int)global::ValbeVan.Common.Enums.Premiums.PensionDeduction).Sum(x => x.Debit);
 
-        [Column]
-        public decimal PremiumAllowance { get; set; }
+        // The premium lines' credits; misc allowances are left out while the payroll hides them (the Payee report).
+        public decimal PremiumAllowance => PremiumLines.Sum(x => x.Credit);
+
+        private System.Collections.Generic.IEnumerable<WageItem> PremiumLines => WageItems.Where(x => x.WagePremium != null
+            && !(Payroll.HideMiscAllowances && x.WagePremium.PremiumId == (int)global::ValbeVan.Common.Enums.Premiums.MiscAllowances));
 
         [Column]
         public int StaffId { get; set; }
 
-        [Column]
-        public string StaffName { get; set; }
+        public string StaffName => PayrollStaff?.FullName;
 
-        [Column]
-        public decimal Tax { get; set; }
+        // The tax deduction lines' debits.
+        public decimal Tax => WageItems.Where(x => x.WagePremium?.PremiumId == (int)global::ValbeVan.Common.Enums.Premiums.TaxDeduction).Sum(x => x.Debit);
 
-        [Column]
-        public decimal TaxableAllowance { get; set; }
+        // The taxable premiums' credits (as shown) less the pension, which the tax engine relieves.
+        public decimal TaxableAllowance => PremiumLines.Where(x => x.WagePremium.Premium.IsTaxable).Sum(x => x.Credit) - Pension;
 
         private EntityRef<Payroll> _Payroll;
         [Association(Storage = "_Payroll", ThisKey = "PayrollId", OtherKey = "PayrollId", IsForeignKey = true)]

@@ -86,12 +86,23 @@ namespace ValbeVan.Repository
 
             refund.RefundItems.AddRange(model.Select(x => new RefundItem
             {               
+                Description = x.Description,
+                DisplayQuantity = x.DisplayQuantity,
                 PercentageDiscount = x.PercentageDiscount,
                 Price = x.Price,
                 ProductId = x.ProductId,
                 Quantity = x.Quantity,               
-                StockId = x.StockId               
+                StockId = x.StockId,
+                // the line's figures as vw_Refunds gives them, and the refunded share of the sale line's tax
+                Gross = x.Price * (decimal)x.Quantity,
+                Discount = x.Price * (decimal)x.Quantity * x.PercentageDiscount / 100,
+                Net = x.Price * (decimal)x.Quantity * (100 - x.PercentageDiscount) / 100,
+                Tax = original.Stocks.First(s => s.StockId == x.StockId).Tax * (decimal)(x.Quantity / original.Stocks.First(s => s.StockId == x.StockId).Quantity)
             }));
+            refund.Net = refund.RefundItems.Sum(x => x.Net);
+            refund.Tax = refund.RefundItems.Sum(x => x.Tax);
+            // what is paid back: as BaseCart.TotalWithTax, the tax is on top only where the sale added it (AfterDiscount)
+            refund.NetWithTax = refund.Net + refund.RefundItems.Where(x => original.Stocks.First(s => s.StockId == x.StockId).StockTax?.TaxMode == TaxCalculationModes.AfterDiscount).Sum(x => x.Tax);
 
             db.Refunds.InsertOnSubmit(refund);
             db.SubmitChanges();

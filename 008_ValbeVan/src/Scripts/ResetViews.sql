@@ -1077,7 +1077,7 @@ SELECT B.[CreatedOn] AS [CreatedOn],
        B.[CreditLimit] AS [CreditLimit],
        B.[DaysLimit] AS [DaysLimit],
        J3.[EmailAddress] AS [EmailAddress],
-       B.[FullName] AS [FullName],
+       J3.[FullName] AS [FullName],
        J3.[MobileNo] AS [MobileNo],
        CAST(ISNULL(X.[TotalCredit], 0) AS money) AS [TotalCredit],
        CAST(ISNULL(X.[TotalDebit], 0) AS money) AS [TotalDebit]
@@ -1223,7 +1223,7 @@ SELECT B.[Id] AS [Id],
        B.[DueDate] AS [DueDate]
 FROM dbo.Installments AS B
 LEFT OUTER JOIN dbo.PaymentPlans AS J1 ON J1.PaymentPlanId = B.PaymentPlanId
-LEFT OUTER JOIN dbo.Customers AS J2 ON J2.CustomerId = J1.CustomerId;
+LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.CustomerId;
 GO
 
 -- vw_ProductSales: the sales lines (stock rows of type Sales, 4, as vw_Sales) of each product with its description:
@@ -1556,7 +1556,7 @@ CREATE VIEW dbo.[vw_LoyalTransactions]
 AS
 SELECT C.[CustomerId] AS [CustomerId],
        C.[Code] AS [Code],
-       C.[FullName] AS [FullName],
+       T.[FullName] AS [FullName],
        S.[Credit] AS [Credit],
        S.[Debit] AS [Debit],
        ISNULL(JT.[Description], '') AS [Description],
@@ -1577,7 +1577,7 @@ INNER JOIN dbo.Customers AS C ON C.TransactorId = J.TransactorId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId
 UNION ALL
-SELECT C.[CustomerId], C.[Code], C.[FullName], CAST(0 AS money), ISNULL(K.[RawValue], 0),
+SELECT C.[CustomerId], C.[Code], T.[FullName], CAST(0 AS money), ISNULL(K.[RawValue], 0),
        'Coupon', K.[EnteredOn], K.[Code], K.[JournalId], 1, T.[UniversalId],
        K.[CouponId], 'Coupon', K.[Code], K.[EnteredOn], K.[EnteredBy], K.[AuthorizedBy]
 FROM dbo.Coupons AS K
@@ -3068,7 +3068,7 @@ SELECT B.[Id] AS [Id],
        J5.[CheckIn] AS [CheckIn],
        J5.[CheckOut] AS [CheckOut],
        ISNULL(J6.[Date], CAST(0 AS datetime)) AS [Date],
-       ISNULL(J1.[FullName], C.[FullName]) AS [Guest],
+       J1.[FullName] AS [Guest],
        B.[GuestId] AS [GuestId],
        J9.[Description] AS [PointOfSale],
        B.[Price] AS [Price],
@@ -3079,7 +3079,7 @@ SELECT B.[Id] AS [Id],
        T.[FullName] AS [Staff],
        CAST(CASE B.[StatusId] WHEN 0 THEN 'Pending' WHEN 1 THEN 'CheckedIn' WHEN 2 THEN 'CheckedOut' WHEN 3 THEN 'Cancel' WHEN 4 THEN 'Booking'
             ELSE CAST(B.[StatusId] AS varchar(12)) END AS varchar(250)) AS [Status],
-       CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J6.[ReceiptNo]) AS [Tags],
+       CONCAT(J1.[FullName], ' ', J7.[Code], ' ', J7.[Description], ' ', J6.[ReceiptNo]) AS [Tags],
        B.[Tax] AS [Tax],
        CAST((ISNULL(B.[Price], 0) + CASE WHEN B.[TaxModeId] = 4 THEN ISNULL(B.[Tax], 0) ELSE 0 END)
             * ISNULL(DATEDIFF(DAY, J5.[CheckIn], J5.[CheckOut]), 0) AS money) AS [TotalAmount],
@@ -3089,7 +3089,7 @@ SELECT B.[Id] AS [Id],
        B.[StatusId] AS [StatusId],
        C.[PriceProfileId] AS [PriceProfileId]
 FROM dbo.ReservedRooms AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.GuestId
 LEFT OUTER JOIN dbo.Customers AS C ON C.CustomerId = B.GuestId
 LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
 LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
@@ -3114,7 +3114,7 @@ SELECT B.[Id] AS [Id],
        J5.[CheckIn] AS [CheckIn],
        DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS [CheckOut],
        CAST(CASE WHEN CAST(DATEADD(DAY, ISNULL(B.[ExtendBy], 0), J5.[CheckOut]) AS date) <= CAST(GETDATE() AS date) THEN 1 ELSE 0 END AS bit) AS [CheckOutDue],
-       CAST(ISNULL(J1.[FullName], C.[FullName]) AS nvarchar(max)) AS [Guest],
+       CAST(J1.[FullName] AS nvarchar(max)) AS [Guest],
        ISNULL(B.[HasCard], 0) AS [HasCard],
        ISNULL(B.[Price], 0) AS [Price],
        CAST(J6.[ReceiptNo] AS nvarchar(max)) AS [ReceiptNo],
@@ -3122,9 +3122,9 @@ SELECT B.[Id] AS [Id],
        ISNULL(B.[RoomId], 0) AS [RoomId],
        ISNULL(J7.[RoomTypeId], 0) AS [RoomTypeId],
        ISNULL(B.[StatusId], 0) AS [StatusId],
-       CAST(CONCAT(ISNULL(J1.[FullName], C.[FullName]), ' ', J7.[Code], ' ', J7.[Description], ' ', J8.[Description], ' ', J6.[ReceiptNo]) AS nvarchar(max)) AS [Tags]
+       CAST(CONCAT(J1.[FullName], ' ', J7.[Code], ' ', J7.[Description], ' ', J8.[Description], ' ', J6.[ReceiptNo]) AS nvarchar(max)) AS [Tags]
 FROM dbo.ReservedRooms AS B
-LEFT OUTER JOIN dbo.Guests AS J1 ON J1.Id = B.GuestId
+LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.GuestId
 LEFT OUTER JOIN dbo.Customers AS C ON C.CustomerId = B.GuestId
 LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
 LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
@@ -3425,7 +3425,7 @@ SELECT B.[Id] AS [Id],
        ISNULL(J3.[TransactorId], 0) AS [TransactorId],
        J7.[UniversalId] AS [TransactorUId],
        J7.[FullName] AS [Transactor],
-       J3.[FullName] AS [CustomerName],
+       J7.[FullName] AS [CustomerName],
        ISNULL(J8.[StaffId], 0) AS [StaffId],
        J11.[UniversalId] AS [StaffUId],
        J11.[FullName] AS [Staff],
@@ -3446,7 +3446,7 @@ SELECT B.[Id] AS [Id],
        CAST(NULL AS int) AS [InitiationSourceId],
        CAST(NULL AS int) AS [GatewayId],
        B.[HashKey] AS [HashKey],
-       CAST(CONCAT(B.[Reference], ' ', B.[PaidBy], ' ', J1.[Description], ' ', J3.[FullName], ' ', J8.[ReceiptNo], ' ', B.[GatewayRef], ' ', B.[Remarks]) AS varchar(250)) AS [Tags],
+       CAST(CONCAT(B.[Reference], ' ', B.[PaidBy], ' ', J1.[Description], ' ', J7.[FullName], ' ', J8.[ReceiptNo], ' ', B.[GatewayRef], ' ', B.[Remarks]) AS varchar(250)) AS [Tags],
        B.[StatusId] AS [Status]
 FROM dbo.BankDeposits AS B
 LEFT OUTER JOIN dbo.Accounts AS J1 ON J1.AccountId = B.AccountId
@@ -3864,7 +3864,7 @@ SELECT B.[Id] AS [Id],
        B.[Description] AS [Description],
        J3.[FullName] AS [Doctor],
        B.[EndDate] AS [EndDate],
-       J1.[FullName] AS [FullName],
+       JT.[FullName] AS [FullName],
        J4.[Description] AS [Gender],
        J5.[Description] AS [Genotype],
        CAST(CASE WHEN B.[Vitals] = 1 THEN 'Yes' ELSE 'No' END AS varchar(250)) AS [HasVitals],
@@ -3872,7 +3872,7 @@ SELECT B.[Id] AS [Id],
        B.[PatientId] AS [PatientId],
        B.[StartDate] AS [StartDate],
        CAST(CASE WHEN B.[IsClosed] = 1 THEN 'Closed' ELSE 'Open' END AS varchar(250)) AS [Status],
-       LOWER(CONCAT(B.[Code], ' ', J1.[FullName], ' ', B.[Description], ' ', J3.[FullName])) AS [Tags],
+       LOWER(CONCAT(B.[Code], ' ', JT.[FullName], ' ', B.[Description], ' ', J3.[FullName])) AS [Tags],
        J1.[GenderId] AS [GenderId],
        J1.[BloodGroupId] AS [BloodGroupId],
        J1.[MaritalId] AS [MaritalId],
@@ -3881,6 +3881,7 @@ SELECT B.[Id] AS [Id],
        B.[TypeId] AS [TypeId]
 FROM dbo.Consultations AS B
 LEFT OUTER JOIN dbo.Patients AS J1 ON J1.PatientId = B.PatientId
+LEFT OUTER JOIN dbo.Transactors AS JT ON JT.TransactorId = B.PatientId
 LEFT OUTER JOIN dbo.BloodGroups AS J2 ON J2.BloodGroupId = J1.BloodGroupId
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.DoctorId
 LEFT OUTER JOIN dbo.Genders AS J4 ON J4.GenderId = J1.GenderId
@@ -3897,7 +3898,7 @@ AS
 SELECT ISNULL(J1.[CustomerId], B.[CustomerId]) AS [CustomerId],
        J2.[UniversalId] AS [CustomerUId],
        B.[Code] AS [Code],
-       ISNULL(J1.[FullName], J2.[FullName]) AS [FullName],
+       J2.[FullName] AS [FullName],
        CAST(0 AS money) AS [Credit],
        ISNULL(B.[RawValue], CAST(0 AS money)) AS [Debit],
        1 AS [Count],
@@ -3926,10 +3927,10 @@ SELECT ISNULL(J1.[CustomerId], B.[CustomerId]) AS [CustomerId],
        J5.[Description] AS [PointOfSale],
        J3.[TypeId] AS [JournalTypeId],
        J6.[Description] AS [JournalType],
-       CAST(CONCAT(B.[Code], ' ', ISNULL(J1.[FullName], J2.[FullName]), ' ', J1.[Code], ' ', J2.[MobileNo], ' ', J3.[ReceiptNo]) AS varchar(250)) AS [Tags]
+       CAST(CONCAT(B.[Code], ' ', J2.[FullName], ' ', J1.[Code], ' ', J2.[MobileNo], ' ', J3.[ReceiptNo]) AS varchar(250)) AS [Tags]
 FROM dbo.Coupons AS B
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = B.CustomerId
-OUTER APPLY (SELECT TOP(1) C.[CustomerId], C.[FullName], C.[Code] FROM dbo.Customers AS C WHERE C.[TransactorId] = B.[CustomerId] ORDER BY C.[CustomerId]) AS J1
+OUTER APPLY (SELECT TOP(1) C.[CustomerId], C.[Code] FROM dbo.Customers AS C WHERE C.[TransactorId] = B.[CustomerId] ORDER BY C.[CustomerId]) AS J1
 LEFT OUTER JOIN dbo.Journals AS J3 ON J3.JournalId = B.JournalId
 LEFT OUTER JOIN dbo.Transactors AS J4 ON J4.TransactorId = J3.StaffId
 LEFT OUTER JOIN dbo.PointOfSales AS J5 ON J5.PointOfSaleId = J3.PointOfSaleId
@@ -3960,7 +3961,7 @@ SELECT ISNULL(X.[LastDate], CAST(0 AS datetime)) AS [LastDate],
        B.[Code] AS [Code],
        J3.[FirstName] AS [FirstName],
        J3.[LastName] AS [LastName],
-       B.[FullName] AS [FullName],
+       J3.[FullName] AS [FullName],
        J3.[Address] AS [Address],
        J3.[MobileNo] AS [MobileNo],
        J3.[EmailAddress] AS [EmailAddress],
@@ -3979,7 +3980,7 @@ SELECT ISNULL(X.[LastDate], CAST(0 AS datetime)) AS [LastDate],
        B.[PriceProfileId] AS [PriceProfileId],
        J8.[Description] AS [PriceProfile],
        ISNULL(B.[Active], CAST(0 AS bit)) AS [IsLoyal],
-       CAST(CONCAT(B.[Code], ' ', B.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS varchar(250)) AS [Tags]
+       CAST(CONCAT(B.[Code], ' ', J3.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS varchar(250)) AS [Tags]
 FROM dbo.Customers AS B
 LEFT OUTER JOIN dbo.Transactors AS J3 ON J3.TransactorId = B.TransactorId
 LEFT OUTER JOIN dbo.PriceProfiles AS J8 ON J8.ProfileId = B.PriceProfileId
@@ -4002,7 +4003,7 @@ SELECT B.[CustomerId] AS [Id],
        B.[Code] AS [Code],
        J3.[FirstName] AS [FirstName],
        J3.[LastName] AS [LastName],
-       B.[FullName] AS [FullName],
+       J3.[FullName] AS [FullName],
        J3.[Address] AS [Address],
        NULLIF(J3.[MobileNo], '') AS [MobileNo],
        J3.[EmailAddress] AS [EmailAddress],
@@ -4021,7 +4022,7 @@ SELECT B.[CustomerId] AS [Id],
        B.[PriceProfileId] AS [PriceProfileId],
        J8.[Description] AS [PriceProfile],
        ISNULL(B.[Active], CAST(0 AS bit)) AS [IsLoyal],
-       CONCAT(B.[Code], ' ', B.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS [Tags],
+       CONCAT(B.[Code], ' ', J3.[FullName], ' ', J3.[MobileNo], ' ', J3.[EmailAddress]) AS [Tags],
        B.[CustomerId] AS [CustomerId],
        B.[TransactorId] AS [TransactorId],
        B.[Active] AS [Active],
@@ -4111,7 +4112,7 @@ SELECT B.[IdTypeId] AS [IdTypeId],
        J1.[Code] AS [Code],
        J4.[FirstName] AS [FirstName],
        J4.[LastName] AS [LastName],
-       B.[FullName] AS [FullName],
+       J4.[FullName] AS [FullName],
        J4.[Address] AS [Address],
        J4.[MobileNo] AS [MobileNo],
        J4.[EmailAddress] AS [EmailAddress],
@@ -4130,7 +4131,7 @@ SELECT B.[IdTypeId] AS [IdTypeId],
        J1.[PriceProfileId] AS [PriceProfileId],
        J3.[Description] AS [PriceProfile],
        ISNULL(J1.[Active], CAST(0 AS bit)) AS [IsLoyal],
-       CONCAT(J1.[Code], ' ', B.[FullName], ' ', J4.[MobileNo], ' ', J4.[EmailAddress], ' ', B.[IdNo]) AS [Tags]
+       CONCAT(J1.[Code], ' ', J4.[FullName], ' ', J4.[MobileNo], ' ', J4.[EmailAddress], ' ', B.[IdNo]) AS [Tags]
 FROM dbo.Guests AS B
 LEFT OUTER JOIN dbo.Customers AS J1 ON J1.CustomerId = B.CustomerId
 LEFT OUTER JOIN dbo.PriceProfiles AS J3 ON J3.ProfileId = J1.PriceProfileId
@@ -4705,10 +4706,10 @@ SELECT B.[Age] AS [Age],
        B.[NOKRelationship] AS [NOKRelationship],
        B.[PatientId] AS [Id],
        J5.[UniversalId] AS [UniversalId],
-       B.[Code] AS [Code],
+       J2.[Code] AS [Code],
        J5.[FirstName] AS [FirstName],
        J5.[LastName] AS [LastName],
-       B.[FullName] AS [FullName],
+       J5.[FullName] AS [FullName],
        J5.[Address] AS [Address],
        J5.[MobileNo] AS [MobileNo],
        J5.[EmailAddress] AS [EmailAddress],
@@ -4727,7 +4728,7 @@ SELECT B.[Age] AS [Age],
        J2.[PriceProfileId] AS [PriceProfileId],
        J4.[Description] AS [PriceProfile],
        ISNULL(J2.[Active], CAST(0 AS bit)) AS [IsLoyal],
-       CONCAT(B.[Code], ' ', B.[FullName], ' ', J5.[MobileNo], ' ', J5.[EmailAddress]) AS [Tags],
+       CONCAT(J2.[Code], ' ', J5.[FullName], ' ', J5.[MobileNo], ' ', J5.[EmailAddress]) AS [Tags],
        B.[PatientId] AS [PatientId]
 FROM dbo.Patients AS B
 LEFT OUTER JOIN dbo.BloodGroups AS J1 ON J1.BloodGroupId = B.BloodGroupId
@@ -5425,7 +5426,7 @@ GO
 -- rows read as ValbeVan.Entities.UniversalLoyalBalance
 CREATE VIEW dbo.[vw_UniversalBalances]
 AS
-SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, C.FullName, CONCAT(C.Code, ' ', C.FullName, ' ', T.MobileNo) AS Tags,
+SELECT C.CustomerId AS UniversalLoyalBalanceId, C.CustomerId, T.FullName, CONCAT(C.Code, ' ', T.FullName, ' ', T.MobileNo) AS Tags,
        ISNULL((SELECT SUM(S.Credit - S.Debit) FROM dbo.LoyalSales AS S INNER JOIN dbo.Journals AS J ON S.JournalId = J.JournalId
                WHERE J.TransactorId = C.TransactorId), 0)
        - ISNULL((SELECT SUM(K.RawValue) FROM dbo.Coupons AS K WHERE K.CustomerId = C.TransactorId), 0)

@@ -101,7 +101,6 @@ CREATE TABLE [dbo].[Loans] (
     [LoanId] INT IDENTITY(1,1) NOT NULL,
     [Active] BIT NULL CONSTRAINT [DF_Loans_Active] DEFAULT (0),
     [Amount] MONEY NULL CONSTRAINT [DF_Loans_Amount] DEFAULT (0),
-    [AmountLeft] MONEY NULL CONSTRAINT [DF_Loans_AmountLeft] DEFAULT (0),
     [AmountPaid] MONEY NULL CONSTRAINT [DF_Loans_AmountPaid] DEFAULT (0),
     [ApprovedBy] NVARCHAR(MAX) NULL,
     [ApprovedOn] DATETIME NULL CONSTRAINT [DF_Loans_ApprovedOn] DEFAULT (GETDATE()),
@@ -206,12 +205,12 @@ CREATE TABLE [dbo].[Payrolls] (
     [PayrollId] INT NOT NULL,
     [ApprovedBy] NVARCHAR(MAX) NULL,
     [ApprovedOn] DATETIME NULL CONSTRAINT [DF_Payrolls_ApprovedOn] DEFAULT (GETDATE()),
-    [Description] NVARCHAR(MAX) NULL,
+    -- the month it pays, as Payroll.Description words it
+    [Description] AS (CONCAT('Payroll for ', DATENAME(MONTH, [ValueDate]), ' ', DATENAME(YEAR, [ValueDate]))),
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Payrolls_EnteredOn] DEFAULT (GETDATE()),
     [HideMiscAllowances] BIT NULL CONSTRAINT [DF_Payrolls_HideMiscAllowances] DEFAULT (0),
     [JournalId] INT NULL CONSTRAINT [DF_Payrolls_JournalId] DEFAULT (0),
-    [NetPayWithLoan] MONEY NULL CONSTRAINT [DF_Payrolls_NetPayWithLoan] DEFAULT (0),
     [StatusId] INT NULL CONSTRAINT [DF_Payrolls_StatusId] DEFAULT (0),
     [ValueDate] DATETIME NULL CONSTRAINT [DF_Payrolls_ValueDate] DEFAULT (GETDATE()),
     CONSTRAINT [PK_Payrolls] PRIMARY KEY ([PayrollId])
@@ -453,15 +452,8 @@ GO
 
 CREATE TABLE [dbo].[Wages] (
     [WageId] INT IDENTITY(1,1) NOT NULL,
-    [NetPayWithLoan] MONEY NULL CONSTRAINT [DF_Wages_NetPayWithLoan] DEFAULT (0),
-    [PayeeNet] MONEY NULL CONSTRAINT [DF_Wages_PayeeNet] DEFAULT (0),
     [PayrollId] INT NULL CONSTRAINT [DF_Wages_PayrollId] DEFAULT (0),
-    [Pension] MONEY NULL CONSTRAINT [DF_Wages_Pension] DEFAULT (0),
-    [PremiumAllowance] MONEY NULL CONSTRAINT [DF_Wages_PremiumAllowance] DEFAULT (0),
     [StaffId] INT NULL CONSTRAINT [DF_Wages_StaffId] DEFAULT (0),
-    [StaffName] NVARCHAR(MAX) NULL,
-    [Tax] MONEY NULL CONSTRAINT [DF_Wages_Tax] DEFAULT (0),
-    [TaxableAllowance] MONEY NULL CONSTRAINT [DF_Wages_TaxableAllowance] DEFAULT (0),
     CONSTRAINT [PK_Wages] PRIMARY KEY ([WageId])
 )
 GO
@@ -490,7 +482,8 @@ CREATE TABLE [dbo].[Transactors] (
     [CustomerId] INT NULL CONSTRAINT [DF_Transactors_CustomerId] DEFAULT (0),
     [EmailAddress] NVARCHAR(MAX) NULL,
     [FirstName] NVARCHAR(MAX) NULL,
-    [FullName] NVARCHAR(MAX) NULL,
+    -- the first and last names joined, as Staff.FullName joins them
+    [FullName] AS (LTRIM(RTRIM(CONCAT([FirstName], ' ', [LastName])))),
     [LastActivityDate] DATETIME NULL CONSTRAINT [DF_Transactors_LastActivityDate] DEFAULT (GETDATE()),
     [LastName] NVARCHAR(MAX) NULL,
     [MobileNo] NVARCHAR(MAX) NULL,
@@ -780,7 +773,6 @@ CREATE TABLE [dbo].[RefundItems] (
     [ProductId] INT NULL CONSTRAINT [DF_RefundItems_ProductId] DEFAULT (0),
     [Quantity] FLOAT NULL CONSTRAINT [DF_RefundItems_Quantity] DEFAULT (0),
     [RefundId] INT NULL CONSTRAINT [DF_RefundItems_RefundId] DEFAULT (0),
-    [RefundedOrPending] FLOAT NULL CONSTRAINT [DF_RefundItems_RefundedOrPending] DEFAULT (0),
     [StockId] INT NULL CONSTRAINT [DF_RefundItems_StockId] DEFAULT (0),
     [Tax] MONEY NULL CONSTRAINT [DF_RefundItems_Tax] DEFAULT (0),
     CONSTRAINT [PK_RefundItems] PRIMARY KEY ([ItemId])
@@ -1242,7 +1234,8 @@ CREATE TABLE [dbo].[Reservations] (
     [CheckIn] DATETIME NULL CONSTRAINT [DF_Reservations_CheckIn] DEFAULT (GETDATE()),
     [CheckOut] DATETIME NULL CONSTRAINT [DF_Reservations_CheckOut] DEFAULT (GETDATE()),
     [JournalId] INT NULL CONSTRAINT [DF_Reservations_JournalId] DEFAULT (0),
-    [NoOfNights] FLOAT NULL CONSTRAINT [DF_Reservations_NoOfNights] DEFAULT (0),
+    -- the nights between the dates (ReservationCart sets CheckOut NoOfNights days after CheckIn)
+    [NoOfNights] AS (CAST(DATEDIFF(DAY, [CheckIn], [CheckOut]) AS FLOAT)),
     CONSTRAINT [PK_Reservations] PRIMARY KEY ([Id])
 )
 GO
@@ -1398,11 +1391,9 @@ CREATE TABLE [dbo].[Patients] (
     [Age] INT NULL CONSTRAINT [DF_Patients_Age] DEFAULT (0),
     [BirthDate] DATETIME NULL,
     [BloodGroupId] INT NULL CONSTRAINT [DF_Patients_BloodGroupId] DEFAULT (0),
-    [Code] NVARCHAR(MAX) NULL,
     [CreatedOn] DATETIME NULL CONSTRAINT [DF_Patients_CreatedOn] DEFAULT (GETDATE()),
     -- A patient row shares its customer's and transactor's id (the sync SQL and Medical.Save key it so).
     [CustomerId] AS ([PatientId]),
-    [FullName] NVARCHAR(MAX) NULL,
     [GenderId] INT NULL CONSTRAINT [DF_Patients_GenderId] DEFAULT (0),
     [GenotypeId] INT NULL CONSTRAINT [DF_Patients_GenotypeId] DEFAULT (0),
     [Insurrance] BIT NULL CONSTRAINT [DF_Patients_Insurrance] DEFAULT (0),
@@ -1620,7 +1611,6 @@ CREATE TABLE [dbo].[Guests] (
     -- A guest row shares its customer's and transactor's id (GuestGenerator, Hotel.Save and the merges key it so).
     [CustomerId] AS ([Id]),
     [ExpiryDate] DATETIME NULL,
-    [FullName] NVARCHAR(MAX) NULL,
     [GenderId] INT NULL CONSTRAINT [DF_Guests_GenderId] DEFAULT (0),
     [IdFileName] NVARCHAR(MAX) NULL,
     [IdNo] NVARCHAR(MAX) NULL,
@@ -1890,7 +1880,6 @@ CREATE TABLE [dbo].[Consultations] (
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Consultations_EnteredOn] DEFAULT (GETDATE()),
     [IsAdmitted] BIT NULL CONSTRAINT [DF_Consultations_IsAdmitted] DEFAULT (0),
     [IsClosed] BIT NULL CONSTRAINT [DF_Consultations_IsClosed] DEFAULT (0),
-    [OutstandingBalance] MONEY NULL CONSTRAINT [DF_Consultations_OutstandingBalance] DEFAULT (0),
     [PatientId] INT NULL CONSTRAINT [DF_Consultations_PatientId] DEFAULT (0),
     [StartDate] DATETIME NULL CONSTRAINT [DF_Consultations_StartDate] DEFAULT (GETDATE()),
     [TypeId] INT NULL CONSTRAINT [DF_Consultations_TypeId] DEFAULT (0),
@@ -2086,11 +2075,9 @@ GO
 
 CREATE TABLE [dbo].[ReservedRooms] (
     [Id] INT IDENTITY(1,1) NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_ReservedRooms_Amount] DEFAULT (0),
     [ExtendBy] INT NULL CONSTRAINT [DF_ReservedRooms_ExtendBy] DEFAULT (0),
     [GuestId] INT NULL CONSTRAINT [DF_ReservedRooms_GuestId] DEFAULT (0),
     [HasCard] BIT NULL CONSTRAINT [DF_ReservedRooms_HasCard] DEFAULT (0),
-    [OutstandingBalance] MONEY NULL CONSTRAINT [DF_ReservedRooms_OutstandingBalance] DEFAULT (0),
     [Price] MONEY NULL CONSTRAINT [DF_ReservedRooms_Price] DEFAULT (0),
     [ReservationId] INT NULL CONSTRAINT [DF_ReservedRooms_ReservationId] DEFAULT (0),
     [RoomId] INT NULL CONSTRAINT [DF_ReservedRooms_RoomId] DEFAULT (0),
@@ -2523,7 +2510,6 @@ CREATE TABLE [dbo].[Customers] (
     [CreditLimit] MONEY NULL CONSTRAINT [DF_Customers_CreditLimit] DEFAULT (0),
     [DaysLimit] INT NULL CONSTRAINT [DF_Customers_DaysLimit] DEFAULT (0),
     [ExemptTax] BIT NULL CONSTRAINT [DF_Customers_ExemptTax] DEFAULT (0),
-    [FullName] NVARCHAR(MAX) NULL,
     [GuestId] INT NULL CONSTRAINT [DF_Customers_GuestId] DEFAULT (0),
     [IsCreditCustomer] BIT NULL CONSTRAINT [DF_Customers_IsCreditCustomer] DEFAULT (0),
     [PatientId] INT NULL CONSTRAINT [DF_Customers_PatientId] DEFAULT (0),
@@ -3066,19 +3052,19 @@ SET IDENTITY_INSERT [dbo].[Accounts] OFF
 GO
 -- System transactors, ids as Defaults.Transactors (ids up to 17 are reserved)
 SET IDENTITY_INSERT [dbo].[Transactors] ON
-INSERT INTO [dbo].[Transactors] ([TransactorId], [FirstName], [LastName], [FullName]) VALUES (0, 'Cash Customer', '', 'Cash Customer'),
-    (1, 'Expenses', '', 'Expenses'),
-    (2, 'General Accounts', '', 'General Accounts'),
-    (3, 'Host', '', 'Host'),
-    (7, 'Admin', '', 'Admin'),
-    (8, 'Outlets', '', 'Outlets'),
-    (9, 'Tax Agencies', '', 'Tax Agencies'),
-    (10, 'Archive Customer', '', 'Archive Customer'),
-    (11, 'integration', '', 'integration'),
-    (17, 'Open Market', '', 'Open Market')
+INSERT INTO [dbo].[Transactors] ([TransactorId], [FirstName], [LastName]) VALUES (0, 'Cash Customer', ''),
+    (1, 'Expenses', ''),
+    (2, 'General Accounts', ''),
+    (3, 'Host', ''),
+    (7, 'Admin', ''),
+    (8, 'Outlets', ''),
+    (9, 'Tax Agencies', ''),
+    (10, 'Archive Customer', ''),
+    (11, 'integration', ''),
+    (17, 'Open Market', '')
 SET IDENTITY_INSERT [dbo].[Transactors] OFF
 GO
-INSERT INTO [dbo].[Customers] ([CustomerId], [Active], [FullName]) VALUES (0, 1, 'Cash Customer')
+INSERT INTO [dbo].[Customers] ([CustomerId], [Active]) VALUES (0, 1)
 GO
 -- The first login (LoginDialog, Shared.UserIsValid): user admin, the staff and transactor Admin (7, a user's
 -- UserId is its StaffId), active at any outlet (OutletId 0); password 'admin' in PasswordModel's plain form

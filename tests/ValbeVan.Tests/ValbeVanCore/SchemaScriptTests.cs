@@ -35,7 +35,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
         }
 
-        // Each computed column of the script ("Table.Column") and the column it repeats.
+        // Each computed column of the script ("Table.Column") and the column it repeats (null for a figure of several).
         internal class ComputedColumnCollector : TSqlFragmentVisitor
         {
             public readonly Dictionary<string, string> Columns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -44,7 +44,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             {
                 foreach (var column in node.Definition.ColumnDefinitions.Where(x => x.ComputedColumnExpression != null))
                     Columns[node.SchemaObjectName.BaseIdentifier.Value + "." + column.ColumnIdentifier.Value] =
-                        ((ColumnReferenceExpression)((ParenthesisExpression)column.ComputedColumnExpression).Expression).MultiPartIdentifier.Identifiers.Last().Value;
+                        (((ParenthesisExpression)column.ComputedColumnExpression).Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value;
             }
         }
 

@@ -30,8 +30,8 @@ namespace ValbeVan.Entities
 
         public global::ValbeVan.Common.Enums.EvacuationPurpose Purpose { get => (global::ValbeVan.Common.Enums.EvacuationPurpose)PurposeId; set => PurposeId = (int)value; }
 
-        [Column]
-        public string PurposeDescription { get; set; }
+        // The purpose's name (EvacuationPurpose, first-declared names).
+        public string PurposeDescription => global::ValbeVan.Common.Extensions.EnumExtensions.GetName(Purpose);
 
         [Column]
         public int PurposeId { get; set; }

@@ -59,8 +59,10 @@ namespace ValbeVan.Entities
 
         public global::ValbeVan.Common.Enums.SalesStatus Status { get => (global::ValbeVan.Common.Enums.SalesStatus)StatusId; set => StatusId = (int)value; }
 
-        [Column]
-        public string StatusDescription { get; set; }
+        // The status's name (SalesStatus, first-declared names), computed by Schema.sql; LINQ to SQL never writes it.
+        private string _StatusDescription;
+        [Column(Storage = "_StatusDescription", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public string StatusDescription => global::ValbeVan.Common.Extensions.EnumExtensions.GetName(Status);
 
         [Column]
         public int StatusId { get; set; }

@@ -34,8 +34,8 @@ namespace ValbeVan.Entities
         [Column]
         public int StoreId { get; set; }
 
-        [Column]
-        public string TestDescription { get; set; }
+        // The lab test's description: its service's.
+        public string TestDescription => Service?.Description;
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]

@@ -19,7 +19,7 @@ namespace ValbeVan.Entities
         [Column]
         public string MinValue { get; set; }
 
-        [Column]
-        public string Range { get; set; }
+        // The reference range, from its bounds.
+        public string Range => $"{MinValue} - {MaxValue}";
     }
 }

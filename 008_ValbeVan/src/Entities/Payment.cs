@@ -43,8 +43,8 @@ namespace ValbeVan.Entities
         [Column]
         public int PaymentExtraId { get; set; }
 
-        [Column]
-        public string ReceiptDescription { get; set; }
+        // The payment's receipt line, as Journal's per-mode payment descriptions word it (cash: its description alone).
+        public string ReceiptDescription => TypeId == (int)global::ValbeVan.Common.Enums.PaymentMode.Cash ? Description : string.Format("{0:N2} - {1}", Amount, Description);
 
         [Column]
         public string Ref { get; set; }

@@ -36,8 +36,8 @@ namespace ValbeVan.Entities
         [Column]
         public string MobileNo { get; set; }
 
-        [Column]
-        public string SearchText { get; set; }
+        // The text searched: the name, phone and e-mail, as the views' SearchText joins them.
+        public string SearchText => string.Join(" ", FullName, MobileNo, EmailAddress);
 
         [Column]
         public int StaffId { get; set; }

@@ -487,7 +487,6 @@ CREATE TABLE [dbo].[Transactors] (
     [LastActivityDate] DATETIME NULL CONSTRAINT [DF_Transactors_LastActivityDate] DEFAULT (GETDATE()),
     [LastName] NVARCHAR(MAX) NULL,
     [MobileNo] NVARCHAR(MAX) NULL,
-    [SearchText] NVARCHAR(MAX) NULL,
     [StaffId] INT NULL CONSTRAINT [DF_Transactors_StaffId] DEFAULT (0),
     [TaxNumber] NVARCHAR(MAX) NULL,
     [UniversalId] NVARCHAR(MAX) NULL,
@@ -1314,7 +1313,6 @@ CREATE TABLE [dbo].[Evacuations] (
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Evacuations_EnteredOn] DEFAULT (GETDATE()),
     [JournalId] INT NULL CONSTRAINT [DF_Evacuations_JournalId] DEFAULT (0),
-    [PurposeDescription] NVARCHAR(MAX) NULL,
     [PurposeId] INT NULL CONSTRAINT [DF_Evacuations_PurposeId] DEFAULT (0),
     [StaffId] INT NULL CONSTRAINT [DF_Evacuations_StaffId] DEFAULT (0),
     CONSTRAINT [PK_Evacuations] PRIMARY KEY ([Id])
@@ -1359,7 +1357,9 @@ CREATE TABLE [dbo].[Invoices] (
     [PrintCount] INT NULL CONSTRAINT [DF_Invoices_PrintCount] DEFAULT (0),
     [ProcessorId] INT NULL CONSTRAINT [DF_Invoices_ProcessorId] DEFAULT (0),
     [ProfileId] INT NULL CONSTRAINT [DF_Invoices_ProfileId] DEFAULT (0),
-    [StatusDescription] NVARCHAR(MAX) NULL,
+    -- the SalesStatus name of StatusId (the enum's first-declared names)
+    [StatusDescription] AS (CASE [StatusId] WHEN 0 THEN 'Processed' WHEN 1 THEN 'Picked' WHEN 2 THEN 'Checked' WHEN 3 THEN 'Sold'
+        WHEN 4 THEN 'Sent' WHEN 5 THEN 'Delivered' WHEN 10 THEN 'OnHold' ELSE CAST([StatusId] AS VARCHAR(12)) END),
     [StatusId] INT NULL CONSTRAINT [DF_Invoices_StatusId] DEFAULT (0),
     [TypeId] INT NULL CONSTRAINT [DF_Invoices_TypeId] DEFAULT (0),
     [Counted] BIT NULL,
@@ -1669,7 +1669,6 @@ CREATE TABLE [dbo].[LabReferences] (
     [Description] NVARCHAR(MAX) NULL,
     [MaxValue] NVARCHAR(MAX) NULL,
     [MinValue] NVARCHAR(MAX) NULL,
-    [Range] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_LabReferences] PRIMARY KEY ([Id])
 )
 GO
@@ -1950,7 +1949,6 @@ CREATE TABLE [dbo].[JournalServices] (
     [Quantity] INT NULL CONSTRAINT [DF_JournalServices_Quantity] DEFAULT (0),
     [ServiceId] INT NULL CONSTRAINT [DF_JournalServices_ServiceId] DEFAULT (0),
     [StoreId] INT NULL CONSTRAINT [DF_JournalServices_StoreId] DEFAULT (0),
-    [TestDescription] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_JournalServices] PRIMARY KEY ([Id])
 )
 GO
@@ -2569,7 +2567,6 @@ CREATE TABLE [dbo].[Payments] (
     [GatewayRef] NVARCHAR(MAX) NULL,
     [JournalId] INT NULL CONSTRAINT [DF_Payments_JournalId] DEFAULT (0),
     [PaymentExtraId] INT NULL CONSTRAINT [DF_Payments_PaymentExtraId] DEFAULT (0),
-    [ReceiptDescription] NVARCHAR(MAX) NULL,
     [Ref] NVARCHAR(MAX) NULL,
     [TypeId] INT NULL CONSTRAINT [DF_Payments_TypeId] DEFAULT (0),
     CONSTRAINT [PK_Payments] PRIMARY KEY ([PaymentId])

@@ -16,8 +16,8 @@ namespace ValbeVan.Entities
         [Column]
         public int ComboSaleId { get; set; }
 
-        [Column]
-        public int Duration { get; set; }
+        // The minutes from its start to its end (MealDialog shows it once the meal has ended).
+        public int Duration => (int)((EndDate - StartDate)?.TotalMinutes ?? 0);
 
         [Column]
         public DateTime? EndDate { get; set; }

@@ -27,7 +27,7 @@ namespace ValbeVan.Entities
         public decimal PremiumAllowance => PremiumLines.Sum(x => x.Credit);
 
         private System.Collections.Generic.IEnumerable<WageItem> PremiumLines => WageItems.Where(x => x.WagePremium != null
-            && !(Payroll.HideMiscAllowances && x.WagePremium.PremiumId == (int)global::ValbeVan.Common.Enums.Premiums.MiscAllowances));
+            && !((Payroll?.HideMiscAllowances ?? false) && x.WagePremium.PremiumId == (int)global::ValbeVan.Common.Enums.Premiums.MiscAllowances));
 
         [Column]
         public int StaffId { get; set; }

@@ -1929,7 +1929,6 @@ CREATE TABLE [dbo].[Meals] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [ChefId] INT NULL CONSTRAINT [DF_Meals_ChefId] DEFAULT (0),
     [ComboSaleId] INT NULL CONSTRAINT [DF_Meals_ComboSaleId] DEFAULT (0),
-    [Duration] INT NULL CONSTRAINT [DF_Meals_Duration] DEFAULT (0),
     [EndDate] DATETIME NULL,
     [PackerId] INT NULL CONSTRAINT [DF_Meals_PackerId] DEFAULT (0),
     [ServerId] INT NULL CONSTRAINT [DF_Meals_ServerId] DEFAULT (0),

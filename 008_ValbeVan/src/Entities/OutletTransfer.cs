@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 
@@ -28,8 +29,8 @@ namespace ValbeVan.Entities
         [Column]
         public int StatusId { get; set; }
 
-        [Column]
-        public decimal Total { get; set; }
+        // The items' quantity at their price, as vw_OutletTransfers gives its Amount.
+        public decimal Total => OutletTransferItems.Sum(x => (decimal)Math.Abs(x.Stock.StockIn - x.Stock.StockOut) * x.Stock.Price);
 
         [Column]
         public string TransferNo { get; set; }

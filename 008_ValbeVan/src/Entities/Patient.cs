@@ -10,8 +10,10 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true)]
         public int PatientId { get; set; }
 
-        [Column]
-        public int Age { get; set; }
+        // Whole years from the birth date to today (0 without one), computed by Schema.sql; LINQ to SQL never writes it.
+        private int _Age;
+        [Column(Storage = "_Age", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public int Age => BirthDate.HasValue ? (int)((DateTime.Now - BirthDate.Value).TotalDays / 365.25) : 0;
 
         [Column]
         public DateTime? BirthDate { get; set; }

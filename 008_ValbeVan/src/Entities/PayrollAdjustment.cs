@@ -10,8 +10,8 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true)]
         public int AdjustmentId { get; set; }
 
-        [Column]
-        public decimal Amount { get; set; }
+        // The bonus or deduction: whichever of Credit and Debit the dialog set.
+        public decimal Amount => Credit + Debit;
 
         [Column]
         public decimal Credit { get; set; }
@@ -34,8 +34,8 @@ namespace ValbeVan.Entities
         [Column]
         public int StaffId { get; set; }
 
-        [Column]
-        public int TypeId { get; set; }
+        // 0 a bonus (Credit), 1 a deduction (Debit), as the dialog's type combo lists them.
+        public int TypeId => Debit > 0 ? 1 : 0;
 
         private EntityRef<PayrollStaff> _PayrollStaff;
         [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]

@@ -178,7 +178,6 @@ GO
 
 CREATE TABLE [dbo].[PayrollAdjustments] (
     [AdjustmentId] INT NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Amount] DEFAULT (0),
     [Credit] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Credit] DEFAULT (0),
     [Date] DATETIME NULL CONSTRAINT [DF_PayrollAdjustments_Date] DEFAULT (GETDATE()),
     [Debit] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Debit] DEFAULT (0),
@@ -186,7 +185,6 @@ CREATE TABLE [dbo].[PayrollAdjustments] (
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_PayrollAdjustments_EnteredOn] DEFAULT (GETDATE()),
     [Remarks] NVARCHAR(MAX) NULL,
     [StaffId] INT NULL CONSTRAINT [DF_PayrollAdjustments_StaffId] DEFAULT (0),
-    [TypeId] INT NULL CONSTRAINT [DF_PayrollAdjustments_TypeId] DEFAULT (0),
     CONSTRAINT [PK_PayrollAdjustments] PRIMARY KEY ([AdjustmentId])
 )
 GO
@@ -1388,7 +1386,8 @@ GO
 
 CREATE TABLE [dbo].[Patients] (
     [PatientId] INT NOT NULL,
-    [Age] INT NULL CONSTRAINT [DF_Patients_Age] DEFAULT (0),
+    -- whole years from the birth date to today (0 without one), as Patient.Age counts them
+    [Age] AS (ISNULL(CAST(DATEDIFF(DAY, [BirthDate], GETDATE()) / 365.25 AS INT), 0)),
     [BirthDate] DATETIME NULL,
     [BloodGroupId] INT NULL CONSTRAINT [DF_Patients_BloodGroupId] DEFAULT (0),
     [CreatedOn] DATETIME NULL CONSTRAINT [DF_Patients_CreatedOn] DEFAULT (GETDATE()),
@@ -1750,7 +1749,6 @@ CREATE TABLE [dbo].[OutletTransfers] (
     [OriginatingId] INT NULL CONSTRAINT [DF_OutletTransfers_OriginatingId] DEFAULT (0),
     [OutletId] INT NULL CONSTRAINT [DF_OutletTransfers_OutletId] DEFAULT (0),
     [StatusId] INT NULL CONSTRAINT [DF_OutletTransfers_StatusId] DEFAULT (0),
-    [Total] MONEY NULL CONSTRAINT [DF_OutletTransfers_Total] DEFAULT (0),
     [TransferNo] NVARCHAR(MAX) NULL,
     [Username] NVARCHAR(MAX) NULL,
     -- The transfer sync (002 TransferSyncService) writes who received a transfer and when.

@@ -203,7 +203,7 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Equal(new[] { "Customers.CustomerId", "Guests.Id", "Patients.PatientId", "Staffs.StaffId", "Suppliers.SupplierId" }, keys.OrderBy(x => x));
             Assert.Equal(new[] { "Customers.TransactorId=CustomerId", "Guests.CustomerId=Id", "Guests.TransactorId=Id", "Patients.CustomerId=PatientId", "Suppliers.TransactorId=SupplierId" },
-                computed.Columns.Where(x => parents.ContainsKey(x.Key.Split('.')[0])).Select(x => x.Key + "=" + x.Value).OrderBy(x => x));
+                computed.Columns.Where(x => x.Value != null && parents.ContainsKey(x.Key.Split('.')[0])).Select(x => x.Key + "=" + x.Value).OrderBy(x => x));
         }
     }
 }

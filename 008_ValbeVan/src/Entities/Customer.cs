@@ -37,8 +37,11 @@ namespace ValbeVan.Entities
         [Column]
         public int GuestId { get; set; }
 
-        [Column]
-        public bool IsCreditCustomer { get; set; }
+        // A customer with a credit limit buys on credit (as the views' IsCredit takes it), computed by Schema.sql;
+        // LINQ to SQL never writes it.
+        private bool _IsCreditCustomer;
+        [Column(Storage = "_IsCreditCustomer", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public bool IsCreditCustomer => CreditLimit > 0;
 
         [Column]
         public int PatientId { get; set; }

@@ -2506,7 +2506,8 @@ CREATE TABLE [dbo].[Customers] (
     [DaysLimit] INT NULL CONSTRAINT [DF_Customers_DaysLimit] DEFAULT (0),
     [ExemptTax] BIT NULL CONSTRAINT [DF_Customers_ExemptTax] DEFAULT (0),
     [GuestId] INT NULL CONSTRAINT [DF_Customers_GuestId] DEFAULT (0),
-    [IsCreditCustomer] BIT NULL CONSTRAINT [DF_Customers_IsCreditCustomer] DEFAULT (0),
+    -- a customer with a credit limit buys on credit, as Customer.IsCreditCustomer takes it
+    [IsCreditCustomer] AS (CAST(CASE WHEN [CreditLimit] > 0 THEN 1 ELSE 0 END AS BIT)),
     [PatientId] INT NULL CONSTRAINT [DF_Customers_PatientId] DEFAULT (0),
     [PriceProfileId] INT NULL,
     [ProfileId] INT NULL CONSTRAINT [DF_Customers_ProfileId] DEFAULT (0),

@@ -10,8 +10,10 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true)]
         public int PatientId { get; set; }
 
-        [Column]
-        public int Age { get; set; }
+        // Whole years from the birth date to today (0 without one), computed by Schema.sql; LINQ to SQL never writes it.
+        private int _Age;
+        [Column(Storage = "_Age", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public int Age => BirthDate.HasValue ? (int)((DateTime.Now - BirthDate.Value).TotalDays / 365.25) : 0;
 
         [Column]
         public DateTime? BirthDate { get; set; }
@@ -19,8 +21,8 @@ namespace ValbeVan.Entities
         [Column]
         public int BloodGroupId { get; set; }
 
-        [Column]
-        public string Code { get; set; }
+        // Its customer's code (the patient dialog writes it there).
+        public string Code => Customer?.Code;
 
         [Column]
         public DateTime CreatedOn { get; set; }
@@ -28,8 +30,8 @@ namespace ValbeVan.Entities
         [Column(IsDbGenerated = true)]
         public int CustomerId { get; set; }
 
-        [Column]
-        public string FullName { get; set; }
+        // The name of its customer's transactor (the same id).
+        public string FullName => Customer?.FullName;
 
         [Column]
         public int GenderId { get; set; }

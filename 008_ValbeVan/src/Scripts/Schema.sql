@@ -101,7 +101,6 @@ CREATE TABLE [dbo].[Loans] (
     [LoanId] INT IDENTITY(1,1) NOT NULL,
     [Active] BIT NULL CONSTRAINT [DF_Loans_Active] DEFAULT (0),
     [Amount] MONEY NULL CONSTRAINT [DF_Loans_Amount] DEFAULT (0),
-    [AmountLeft] MONEY NULL CONSTRAINT [DF_Loans_AmountLeft] DEFAULT (0),
     [AmountPaid] MONEY NULL CONSTRAINT [DF_Loans_AmountPaid] DEFAULT (0),
     [ApprovedBy] NVARCHAR(MAX) NULL,
     [ApprovedOn] DATETIME NULL CONSTRAINT [DF_Loans_ApprovedOn] DEFAULT (GETDATE()),
@@ -179,7 +178,6 @@ GO
 
 CREATE TABLE [dbo].[PayrollAdjustments] (
     [AdjustmentId] INT IDENTITY(1,1) NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Amount] DEFAULT (0),
     [Credit] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Credit] DEFAULT (0),
     [Date] DATETIME NULL CONSTRAINT [DF_PayrollAdjustments_Date] DEFAULT (GETDATE()),
     [Debit] MONEY NULL CONSTRAINT [DF_PayrollAdjustments_Debit] DEFAULT (0),
@@ -187,7 +185,6 @@ CREATE TABLE [dbo].[PayrollAdjustments] (
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_PayrollAdjustments_EnteredOn] DEFAULT (GETDATE()),
     [Remarks] NVARCHAR(MAX) NULL,
     [StaffId] INT NULL CONSTRAINT [DF_PayrollAdjustments_StaffId] DEFAULT (0),
-    [TypeId] INT NULL CONSTRAINT [DF_PayrollAdjustments_TypeId] DEFAULT (0),
     CONSTRAINT [PK_PayrollAdjustments] PRIMARY KEY ([AdjustmentId])
 )
 GO
@@ -206,12 +203,12 @@ CREATE TABLE [dbo].[Payrolls] (
     [PayrollId] INT NOT NULL,
     [ApprovedBy] NVARCHAR(MAX) NULL,
     [ApprovedOn] DATETIME NULL CONSTRAINT [DF_Payrolls_ApprovedOn] DEFAULT (GETDATE()),
-    [Description] NVARCHAR(MAX) NULL,
+    -- the month it pays, as Payroll.Description words it
+    [Description] AS (CONCAT('Payroll for ', DATENAME(MONTH, [ValueDate]), ' ', DATENAME(YEAR, [ValueDate]))),
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Payrolls_EnteredOn] DEFAULT (GETDATE()),
     [HideMiscAllowances] BIT NULL CONSTRAINT [DF_Payrolls_HideMiscAllowances] DEFAULT (0),
     [JournalId] INT NULL CONSTRAINT [DF_Payrolls_JournalId] DEFAULT (0),
-    [NetPayWithLoan] MONEY NULL CONSTRAINT [DF_Payrolls_NetPayWithLoan] DEFAULT (0),
     [StatusId] INT NULL CONSTRAINT [DF_Payrolls_StatusId] DEFAULT (0),
     [ValueDate] DATETIME NULL CONSTRAINT [DF_Payrolls_ValueDate] DEFAULT (GETDATE()),
     CONSTRAINT [PK_Payrolls] PRIMARY KEY ([PayrollId])
@@ -450,15 +447,8 @@ GO
 
 CREATE TABLE [dbo].[Wages] (
     [WageId] INT IDENTITY(1,1) NOT NULL,
-    [NetPayWithLoan] MONEY NULL CONSTRAINT [DF_Wages_NetPayWithLoan] DEFAULT (0),
-    [PayeeNet] MONEY NULL CONSTRAINT [DF_Wages_PayeeNet] DEFAULT (0),
     [PayrollId] INT NULL CONSTRAINT [DF_Wages_PayrollId] DEFAULT (0),
-    [Pension] MONEY NULL CONSTRAINT [DF_Wages_Pension] DEFAULT (0),
-    [PremiumAllowance] MONEY NULL CONSTRAINT [DF_Wages_PremiumAllowance] DEFAULT (0),
     [StaffId] INT NULL CONSTRAINT [DF_Wages_StaffId] DEFAULT (0),
-    [StaffName] NVARCHAR(MAX) NULL,
-    [Tax] MONEY NULL CONSTRAINT [DF_Wages_Tax] DEFAULT (0),
-    [TaxableAllowance] MONEY NULL CONSTRAINT [DF_Wages_TaxableAllowance] DEFAULT (0),
     CONSTRAINT [PK_Wages] PRIMARY KEY ([WageId])
 )
 GO
@@ -487,11 +477,11 @@ CREATE TABLE [dbo].[Transactors] (
     [CustomerId] INT NULL CONSTRAINT [DF_Transactors_CustomerId] DEFAULT (0),
     [EmailAddress] NVARCHAR(MAX) NULL,
     [FirstName] NVARCHAR(MAX) NULL,
-    [FullName] NVARCHAR(MAX) NULL,
+    -- the first and last names joined, as Staff.FullName joins them
+    [FullName] AS (LTRIM(RTRIM(CONCAT([FirstName], ' ', [LastName])))),
     [LastActivityDate] DATETIME NULL CONSTRAINT [DF_Transactors_LastActivityDate] DEFAULT (GETDATE()),
     [LastName] NVARCHAR(MAX) NULL,
     [MobileNo] NVARCHAR(MAX) NULL,
-    [SearchText] NVARCHAR(MAX) NULL,
     [StaffId] INT NULL CONSTRAINT [DF_Transactors_StaffId] DEFAULT (0),
     [TaxNumber] NVARCHAR(MAX) NULL,
     [UniversalId] NVARCHAR(MAX) NULL,
@@ -785,7 +775,6 @@ CREATE TABLE [dbo].[RefundItems] (
     [ProductId] INT NULL CONSTRAINT [DF_RefundItems_ProductId] DEFAULT (0),
     [Quantity] FLOAT NULL CONSTRAINT [DF_RefundItems_Quantity] DEFAULT (0),
     [RefundId] INT NULL CONSTRAINT [DF_RefundItems_RefundId] DEFAULT (0),
-    [RefundedOrPending] FLOAT NULL CONSTRAINT [DF_RefundItems_RefundedOrPending] DEFAULT (0),
     [StockId] INT NULL CONSTRAINT [DF_RefundItems_StockId] DEFAULT (0),
     [Tax] MONEY NULL CONSTRAINT [DF_RefundItems_Tax] DEFAULT (0),
     CONSTRAINT [PK_RefundItems] PRIMARY KEY ([ItemId])
@@ -1275,7 +1264,8 @@ CREATE TABLE [dbo].[Reservations] (
     [CheckOut] DATETIME NULL CONSTRAINT [DF_Reservations_CheckOut] DEFAULT (GETDATE()),
     -- A reservation shares its journal's id (Journal.Reservation keys it so).
     [JournalId] AS ([Id]),
-    [NoOfNights] FLOAT NULL CONSTRAINT [DF_Reservations_NoOfNights] DEFAULT (0),
+    -- the nights between the dates (ReservationCart sets CheckOut NoOfNights days after CheckIn)
+    [NoOfNights] AS (CAST(DATEDIFF(DAY, [CheckIn], [CheckOut]) AS FLOAT)),
     CONSTRAINT [PK_Reservations] PRIMARY KEY ([Id])
 )
 GO
@@ -1354,7 +1344,6 @@ CREATE TABLE [dbo].[Evacuations] (
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Evacuations_EnteredOn] DEFAULT (GETDATE()),
     [JournalId] INT NULL CONSTRAINT [DF_Evacuations_JournalId] DEFAULT (0),
-    [PurposeDescription] NVARCHAR(MAX) NULL,
     [PurposeId] INT NULL CONSTRAINT [DF_Evacuations_PurposeId] DEFAULT (0),
     [StaffId] INT NULL CONSTRAINT [DF_Evacuations_StaffId] DEFAULT (0),
     CONSTRAINT [PK_Evacuations] PRIMARY KEY ([Id])
@@ -1399,7 +1388,9 @@ CREATE TABLE [dbo].[Invoices] (
     [PrintCount] INT NULL CONSTRAINT [DF_Invoices_PrintCount] DEFAULT (0),
     [ProcessorId] INT NULL CONSTRAINT [DF_Invoices_ProcessorId] DEFAULT (0),
     [ProfileId] INT NULL CONSTRAINT [DF_Invoices_ProfileId] DEFAULT (0),
-    [StatusDescription] NVARCHAR(MAX) NULL,
+    -- the SalesStatus name of StatusId (the enum's first-declared names)
+    [StatusDescription] AS (CASE [StatusId] WHEN 0 THEN 'Processed' WHEN 1 THEN 'Picked' WHEN 2 THEN 'Checked' WHEN 3 THEN 'Sold'
+        WHEN 4 THEN 'Sent' WHEN 5 THEN 'Delivered' WHEN 10 THEN 'OnHold' ELSE CAST([StatusId] AS VARCHAR(12)) END),
     [StatusId] INT NULL CONSTRAINT [DF_Invoices_StatusId] DEFAULT (0),
     [TypeId] INT NULL CONSTRAINT [DF_Invoices_TypeId] DEFAULT (0),
     [Counted] BIT NULL,
@@ -1429,14 +1420,13 @@ GO
 
 CREATE TABLE [dbo].[Patients] (
     [PatientId] INT NOT NULL,
-    [Age] INT NULL CONSTRAINT [DF_Patients_Age] DEFAULT (0),
+    -- whole years from the birth date to today (0 without one), as Patient.Age counts them
+    [Age] AS (ISNULL(CAST(DATEDIFF(DAY, [BirthDate], GETDATE()) / 365.25 AS INT), 0)),
     [BirthDate] DATETIME NULL,
     [BloodGroupId] INT NULL CONSTRAINT [DF_Patients_BloodGroupId] DEFAULT (0),
-    [Code] NVARCHAR(MAX) NULL,
     [CreatedOn] DATETIME NULL CONSTRAINT [DF_Patients_CreatedOn] DEFAULT (GETDATE()),
     -- A patient row shares its customer's and transactor's id (the sync SQL and Medical.Save key it so).
     [CustomerId] AS ([PatientId]),
-    [FullName] NVARCHAR(MAX) NULL,
     [GenderId] INT NULL CONSTRAINT [DF_Patients_GenderId] DEFAULT (0),
     [GenotypeId] INT NULL CONSTRAINT [DF_Patients_GenotypeId] DEFAULT (0),
     [Insurrance] BIT NULL CONSTRAINT [DF_Patients_Insurrance] DEFAULT (0),
@@ -1653,7 +1643,6 @@ CREATE TABLE [dbo].[Guests] (
     -- A guest row shares its customer's and transactor's id (GuestGenerator, Hotel.Save and the merges key it so).
     [CustomerId] AS ([Id]),
     [ExpiryDate] DATETIME NULL,
-    [FullName] NVARCHAR(MAX) NULL,
     [GenderId] INT NULL CONSTRAINT [DF_Guests_GenderId] DEFAULT (0),
     [IdFileName] NVARCHAR(MAX) NULL,
     [IdNo] NVARCHAR(MAX) NULL,
@@ -1712,7 +1701,6 @@ CREATE TABLE [dbo].[LabReferences] (
     [Description] NVARCHAR(MAX) NULL,
     [MaxValue] NVARCHAR(MAX) NULL,
     [MinValue] NVARCHAR(MAX) NULL,
-    [Range] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_LabReferences] PRIMARY KEY ([Id])
 )
 GO
@@ -1800,7 +1788,6 @@ CREATE TABLE [dbo].[OutletTransfers] (
     [OriginatingId] INT NULL CONSTRAINT [DF_OutletTransfers_OriginatingId] DEFAULT (0),
     [OutletId] INT NULL CONSTRAINT [DF_OutletTransfers_OutletId] DEFAULT (0),
     [StatusId] INT NULL CONSTRAINT [DF_OutletTransfers_StatusId] DEFAULT (0),
-    [Total] MONEY NULL CONSTRAINT [DF_OutletTransfers_Total] DEFAULT (0),
     [TransferNo] NVARCHAR(MAX) NULL,
     [Username] NVARCHAR(MAX) NULL,
     -- The transfer sync (002 TransferSyncService) writes who received a transfer and when.
@@ -1929,7 +1916,6 @@ CREATE TABLE [dbo].[Consultations] (
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Consultations_EnteredOn] DEFAULT (GETDATE()),
     [IsAdmitted] BIT NULL CONSTRAINT [DF_Consultations_IsAdmitted] DEFAULT (0),
     [IsClosed] BIT NULL CONSTRAINT [DF_Consultations_IsClosed] DEFAULT (0),
-    [OutstandingBalance] MONEY NULL CONSTRAINT [DF_Consultations_OutstandingBalance] DEFAULT (0),
     [PatientId] INT NULL CONSTRAINT [DF_Consultations_PatientId] DEFAULT (0),
     [StartDate] DATETIME NULL CONSTRAINT [DF_Consultations_StartDate] DEFAULT (GETDATE()),
     [TypeId] INT NULL CONSTRAINT [DF_Consultations_TypeId] DEFAULT (0),
@@ -1980,7 +1966,6 @@ CREATE TABLE [dbo].[Meals] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [ChefId] INT NULL CONSTRAINT [DF_Meals_ChefId] DEFAULT (0),
     [ComboSaleId] INT NULL CONSTRAINT [DF_Meals_ComboSaleId] DEFAULT (0),
-    [Duration] INT NULL CONSTRAINT [DF_Meals_Duration] DEFAULT (0),
     [EndDate] DATETIME NULL,
     [PackerId] INT NULL CONSTRAINT [DF_Meals_PackerId] DEFAULT (0),
     [ServerId] INT NULL CONSTRAINT [DF_Meals_ServerId] DEFAULT (0),
@@ -2000,7 +1985,6 @@ CREATE TABLE [dbo].[JournalServices] (
     [Quantity] INT NULL CONSTRAINT [DF_JournalServices_Quantity] DEFAULT (0),
     [ServiceId] INT NULL CONSTRAINT [DF_JournalServices_ServiceId] DEFAULT (0),
     [StoreId] INT NULL CONSTRAINT [DF_JournalServices_StoreId] DEFAULT (0),
-    [TestDescription] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_JournalServices] PRIMARY KEY ([Id])
 )
 GO
@@ -2125,11 +2109,9 @@ GO
 
 CREATE TABLE [dbo].[ReservedRooms] (
     [Id] INT IDENTITY(1,1) NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_ReservedRooms_Amount] DEFAULT (0),
     [ExtendBy] INT NULL CONSTRAINT [DF_ReservedRooms_ExtendBy] DEFAULT (0),
     [GuestId] INT NULL CONSTRAINT [DF_ReservedRooms_GuestId] DEFAULT (0),
     [HasCard] BIT NULL CONSTRAINT [DF_ReservedRooms_HasCard] DEFAULT (0),
-    [OutstandingBalance] MONEY NULL CONSTRAINT [DF_ReservedRooms_OutstandingBalance] DEFAULT (0),
     [Price] MONEY NULL CONSTRAINT [DF_ReservedRooms_Price] DEFAULT (0),
     [ReservationId] INT NULL CONSTRAINT [DF_ReservedRooms_ReservationId] DEFAULT (0),
     [RoomId] INT NULL CONSTRAINT [DF_ReservedRooms_RoomId] DEFAULT (0),
@@ -2563,9 +2545,9 @@ CREATE TABLE [dbo].[Customers] (
     [CreditLimit] MONEY NULL CONSTRAINT [DF_Customers_CreditLimit] DEFAULT (0),
     [DaysLimit] INT NULL CONSTRAINT [DF_Customers_DaysLimit] DEFAULT (0),
     [ExemptTax] BIT NULL CONSTRAINT [DF_Customers_ExemptTax] DEFAULT (0),
-    [FullName] NVARCHAR(MAX) NULL,
     [GuestId] INT NULL CONSTRAINT [DF_Customers_GuestId] DEFAULT (0),
-    [IsCreditCustomer] BIT NULL CONSTRAINT [DF_Customers_IsCreditCustomer] DEFAULT (0),
+    -- a customer with a credit limit buys on credit, as Customer.IsCreditCustomer takes it
+    [IsCreditCustomer] AS (CAST(CASE WHEN [CreditLimit] > 0 THEN 1 ELSE 0 END AS BIT)),
     [PatientId] INT NULL CONSTRAINT [DF_Customers_PatientId] DEFAULT (0),
     [PriceProfileId] INT NULL,
     [ProfileId] INT NULL CONSTRAINT [DF_Customers_ProfileId] DEFAULT (0),
@@ -2623,7 +2605,6 @@ CREATE TABLE [dbo].[Payments] (
     [GatewayRef] NVARCHAR(MAX) NULL,
     [JournalId] INT NULL CONSTRAINT [DF_Payments_JournalId] DEFAULT (0),
     [PaymentExtraId] INT NULL CONSTRAINT [DF_Payments_PaymentExtraId] DEFAULT (0),
-    [ReceiptDescription] NVARCHAR(MAX) NULL,
     [Ref] NVARCHAR(MAX) NULL,
     [TypeId] INT NULL CONSTRAINT [DF_Payments_TypeId] DEFAULT (0),
     CONSTRAINT [PK_Payments] PRIMARY KEY ([PaymentId])
@@ -3108,19 +3089,19 @@ SET IDENTITY_INSERT [dbo].[Accounts] OFF
 GO
 -- System transactors, ids as Defaults.Transactors (ids up to 17 are reserved)
 SET IDENTITY_INSERT [dbo].[Transactors] ON
-INSERT INTO [dbo].[Transactors] ([TransactorId], [FirstName], [LastName], [FullName]) VALUES (0, 'Cash Customer', '', 'Cash Customer'),
-    (1, 'Expenses', '', 'Expenses'),
-    (2, 'General Accounts', '', 'General Accounts'),
-    (3, 'Host', '', 'Host'),
-    (7, 'Admin', '', 'Admin'),
-    (8, 'Outlets', '', 'Outlets'),
-    (9, 'Tax Agencies', '', 'Tax Agencies'),
-    (10, 'Archive Customer', '', 'Archive Customer'),
-    (11, 'integration', '', 'integration'),
-    (17, 'Open Market', '', 'Open Market')
+INSERT INTO [dbo].[Transactors] ([TransactorId], [FirstName], [LastName]) VALUES (0, 'Cash Customer', ''),
+    (1, 'Expenses', ''),
+    (2, 'General Accounts', ''),
+    (3, 'Host', ''),
+    (7, 'Admin', ''),
+    (8, 'Outlets', ''),
+    (9, 'Tax Agencies', ''),
+    (10, 'Archive Customer', ''),
+    (11, 'integration', ''),
+    (17, 'Open Market', '')
 SET IDENTITY_INSERT [dbo].[Transactors] OFF
 GO
-INSERT INTO [dbo].[Customers] ([CustomerId], [Active], [FullName]) VALUES (0, 1, 'Cash Customer')
+INSERT INTO [dbo].[Customers] ([CustomerId], [Active]) VALUES (0, 1)
 GO
 -- Open Market is a supplier: Shared.GetOrderRecipients offers it first (supplier 17), and an order's recipient is its supplier
 INSERT INTO [dbo].[Suppliers] ([SupplierId]) VALUES (17)

@@ -38,7 +38,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             }
         }
 
-        // Each computed column of the script ("Table.Column") and the column it repeats ("" when it computes more).
+        // Each computed column of the script ("Table.Column") and the column it repeats (null for a figure of several).
         internal class ComputedColumnCollector : TSqlFragmentVisitor
         {
             public readonly Dictionary<string, string> Columns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -47,7 +47,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             {
                 foreach (var column in node.Definition.ColumnDefinitions.Where(x => x.ComputedColumnExpression != null))
                     Columns[node.SchemaObjectName.BaseIdentifier.Value + "." + column.ColumnIdentifier.Value] =
-                        (((column.ComputedColumnExpression as ParenthesisExpression)?.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value ?? "");
+                        ((column.ComputedColumnExpression as ParenthesisExpression)?.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value;
             }
         }
 
@@ -274,7 +274,7 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Equal(new[] { "Customers.CustomerId", "Guests.Id", "Patients.PatientId", "Staffs.StaffId", "Suppliers.SupplierId" }, keys.OrderBy(x => x));
             Assert.Equal(new[] { "Customers.TransactorId=CustomerId", "Guests.CustomerId=Id", "Guests.TransactorId=Id", "Patients.CustomerId=PatientId", "Suppliers.TransactorId=SupplierId" },
-                computed.Columns.Where(x => parents.ContainsKey(x.Key.Split('.')[0])).Select(x => x.Key + "=" + x.Value).OrderBy(x => x));
+                computed.Columns.Where(x => x.Value != null && parents.ContainsKey(x.Key.Split('.')[0])).Select(x => x.Key + "=" + x.Value).OrderBy(x => x));
         }
     }
 }

@@ -31,7 +31,12 @@ namespace ValbeVan.Entities
         [Association(Storage = "_NominalLedger", ThisKey = "NominalLedgerId", OtherKey = "NominalLedgerId", IsForeignKey = true)]
         public NominalLedger NominalLedger { get => _NominalLedger.Entity; set => _NominalLedger.Entity = value; }
 
-        private EntitySet<StaffAccount> _StaffAccounts = new EntitySet<StaffAccount>();
+        public Account()
+        {
+            _StaffAccounts = new EntitySet<StaffAccount>(x => x.Account = this, x => x.Account = null);
+        }
+
+        private EntitySet<StaffAccount> _StaffAccounts;
         [Association(Storage = "_StaffAccounts", ThisKey = "AccountId", OtherKey = "AccountId")]
         public EntitySet<StaffAccount> StaffAccounts { get => _StaffAccounts; set => _StaffAccounts.Assign(value); }
     }

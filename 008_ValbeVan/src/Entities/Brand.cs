@@ -39,7 +39,12 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Manufacturer", ThisKey = "ManufacturerId", OtherKey = "ManufacturerId", IsForeignKey = true)]
         public Manufacturer Manufacturer { get => _Manufacturer.Entity; set => _Manufacturer.Entity = value; }
 
-        private EntitySet<Product> _Products = new EntitySet<Product>();
+        public Brand()
+        {
+            _Products = new EntitySet<Product>(x => x.Brand = this, x => x.Brand = null);
+        }
+
+        private EntitySet<Product> _Products;
         [Association(Storage = "_Products", ThisKey = "Id", OtherKey = "BrandId")]
         public EntitySet<Product> Products { get => _Products; set => _Products.Assign(value); }
     }

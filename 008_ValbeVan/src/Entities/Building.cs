@@ -16,7 +16,12 @@ namespace ValbeVan.Entities
         [Column]
         public int No { get; set; }
 
-        private EntitySet<Floor> _Floors = new EntitySet<Floor>();
+        public Building()
+        {
+            _Floors = new EntitySet<Floor>(x => x.Building = this, x => x.Building = null);
+        }
+
+        private EntitySet<Floor> _Floors;
         [Association(Storage = "_Floors", ThisKey = "Id", OtherKey = "BuildingId")]
         public EntitySet<Floor> Floors { get => _Floors; set => _Floors.Assign(value); }
     }

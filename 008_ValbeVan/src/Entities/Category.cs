@@ -26,7 +26,12 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Department", ThisKey = "DepartmentId", OtherKey = "DepartmentId", IsForeignKey = true)]
         public Department Department { get => _Department.Entity; set => _Department.Entity = value; }
 
-        private EntitySet<Product> _Products = new EntitySet<Product>();
+        public Category()
+        {
+            _Products = new EntitySet<Product>(x => x.Category = this, x => x.Category = null);
+        }
+
+        private EntitySet<Product> _Products;
         [Association(Storage = "_Products", ThisKey = "CategoryId", OtherKey = "CategoryId")]
         public EntitySet<Product> Products { get => _Products; set => _Products.Assign(value); }
     }

@@ -58,6 +58,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Patient> _Patient;
         [Association(Storage = "_Patient", ThisKey = "PatientId", OtherKey = "PatientId", IsForeignKey = true)]
-        public Patient Patient { get => _Patient.Entity; set => _Patient.Entity = value; }
+        public Patient Patient
+        {
+            get => _Patient.Entity;
+            set
+            {
+                var previous = _Patient.Entity;
+                if (previous == value && _Patient.HasLoadedOrAssignedValue) return;
+                _Patient.Entity = null;
+                previous?.Consultations.Remove(this);
+                _Patient.Entity = value;
+                value?.Consultations.Add(this);
+                PatientId = value?.PatientId ?? default(int);
+            }
+        }
     }
 }

@@ -24,7 +24,12 @@ namespace ValbeVan.Entities
         [Column]
         public string UniversalId { get; set; }
 
-        private EntitySet<CustomTagItem> _CustomTagItems = new EntitySet<CustomTagItem>();
+        public CustomTag()
+        {
+            _CustomTagItems = new EntitySet<CustomTagItem>(x => x.CustomTag = this, x => x.CustomTag = null);
+        }
+
+        private EntitySet<CustomTagItem> _CustomTagItems;
         [Association(Storage = "_CustomTagItems", ThisKey = "Id", OtherKey = "CustomTagId")]
         public EntitySet<CustomTagItem> CustomTagItems { get => _CustomTagItems; set => _CustomTagItems.Assign(value); }
     }

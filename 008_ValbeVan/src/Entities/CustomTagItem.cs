@@ -24,6 +24,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<CustomTag> _CustomTag;
         [Association(Storage = "_CustomTag", ThisKey = "CustomTagId", OtherKey = "Id", IsForeignKey = true)]
-        public CustomTag CustomTag { get => _CustomTag.Entity; set => _CustomTag.Entity = value; }
+        public CustomTag CustomTag
+        {
+            get => _CustomTag.Entity;
+            set
+            {
+                var previous = _CustomTag.Entity;
+                if (previous == value && _CustomTag.HasLoadedOrAssignedValue) return;
+                _CustomTag.Entity = null;
+                previous?.CustomTagItems.Remove(this);
+                _CustomTag.Entity = value;
+                value?.CustomTagItems.Add(this);
+                CustomTagId = value?.Id ?? default(int);
+            }
+        }
     }
 }

@@ -70,6 +70,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Transactor> _Transactor;
         [Association(Storage = "_Transactor", ThisKey = "CustomerId", OtherKey = "TransactorId", IsForeignKey = true)]
-        public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
+        public Transactor Transactor
+        {
+            get => _Transactor.Entity;
+            set
+            {
+                var previous = _Transactor.Entity;
+                if (previous == value && _Transactor.HasLoadedOrAssignedValue) return;
+                _Transactor.Entity = null;
+                if (previous != null) previous.Customer = null;
+                _Transactor.Entity = value;
+                if (value != null) value.Customer = this;
+                CustomerId = value?.TransactorId ?? default(int);
+            }
+        }
     }
 }

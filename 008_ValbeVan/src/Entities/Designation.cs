@@ -16,7 +16,12 @@ namespace ValbeVan.Entities
         [Column]
         public string UniversalId { get; set; }
 
-        private EntitySet<Staff> _Staffs = new EntitySet<Staff>();
+        public Designation()
+        {
+            _Staffs = new EntitySet<Staff>(x => x.Designation = this, x => x.Designation = null);
+        }
+
+        private EntitySet<Staff> _Staffs;
         [Association(Storage = "_Staffs", ThisKey = "DesignationId", OtherKey = "DesignationId")]
         public EntitySet<Staff> Staffs { get => _Staffs; set => _Staffs.Assign(value); }
     }

@@ -21,9 +21,27 @@ namespace ValbeVan.Entities
 
         private EntityRef<Building> _Building;
         [Association(Storage = "_Building", ThisKey = "BuildingId", OtherKey = "Id", IsForeignKey = true)]
-        public Building Building { get => _Building.Entity; set => _Building.Entity = value; }
+        public Building Building
+        {
+            get => _Building.Entity;
+            set
+            {
+                var previous = _Building.Entity;
+                if (previous == value && _Building.HasLoadedOrAssignedValue) return;
+                _Building.Entity = null;
+                previous?.Floors.Remove(this);
+                _Building.Entity = value;
+                value?.Floors.Add(this);
+                BuildingId = value?.Id ?? default(int);
+            }
+        }
 
-        private EntitySet<Room> _Rooms = new EntitySet<Room>();
+        public Floor()
+        {
+            _Rooms = new EntitySet<Room>(x => x.Floor = this, x => x.Floor = null);
+        }
+
+        private EntitySet<Room> _Rooms;
         [Association(Storage = "_Rooms", ThisKey = "Id", OtherKey = "FloorId")]
         public EntitySet<Room> Rooms { get => _Rooms; set => _Rooms.Assign(value); }
     }

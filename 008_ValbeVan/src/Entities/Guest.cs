@@ -47,6 +47,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Customer> _Customer;
         [Association(Storage = "_Customer", ThisKey = "Id", OtherKey = "CustomerId", IsForeignKey = true)]
-        public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
+        public Customer Customer
+        {
+            get => _Customer.Entity;
+            set
+            {
+                var previous = _Customer.Entity;
+                if (previous == value && _Customer.HasLoadedOrAssignedValue) return;
+                _Customer.Entity = null;
+                if (previous != null) previous.Guest = null;
+                _Customer.Entity = value;
+                if (value != null) value.Guest = this;
+                Id = value?.CustomerId ?? default(int);
+            }
+        }
     }
 }

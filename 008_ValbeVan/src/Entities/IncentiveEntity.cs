@@ -19,7 +19,12 @@ namespace ValbeVan.Entities
         [Column]
         public global::ValbeVan.Common.Enums.IncentiveType Type { get; set; }
 
-        private EntitySet<IncentiveStock> _IncentiveStocks = new EntitySet<IncentiveStock>();
+        public Incentive()
+        {
+            _IncentiveStocks = new EntitySet<IncentiveStock>(x => x.Incentive = this, x => x.Incentive = null);
+        }
+
+        private EntitySet<IncentiveStock> _IncentiveStocks;
         [Association(Storage = "_IncentiveStocks", ThisKey = "Id", OtherKey = "IncentiveId")]
         public EntitySet<IncentiveStock> IncentiveStocks { get => _IncentiveStocks; set => _IncentiveStocks.Assign(value); }
     }

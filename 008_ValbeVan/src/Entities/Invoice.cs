@@ -68,7 +68,12 @@ namespace ValbeVan.Entities
         [Column]
         public int TypeId { get; set; }
 
-        private EntitySet<InvoiceItem> _InvoiceItems = new EntitySet<InvoiceItem>();
+        public Invoice()
+        {
+            _InvoiceItems = new EntitySet<InvoiceItem>(x => x.Invoice = this, x => x.Invoice = null);
+        }
+
+        private EntitySet<InvoiceItem> _InvoiceItems;
         [Association(Storage = "_InvoiceItems", ThisKey = "InvoiceId", OtherKey = "InvoiceId")]
         public EntitySet<InvoiceItem> InvoiceItems { get => _InvoiceItems; set => _InvoiceItems.Assign(value); }
     }

@@ -42,6 +42,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Invoice> _Invoice;
         [Association(Storage = "_Invoice", ThisKey = "InvoiceId", OtherKey = "InvoiceId", IsForeignKey = true)]
-        public Invoice Invoice { get => _Invoice.Entity; set => _Invoice.Entity = value; }
+        public Invoice Invoice
+        {
+            get => _Invoice.Entity;
+            set
+            {
+                var previous = _Invoice.Entity;
+                if (previous == value && _Invoice.HasLoadedOrAssignedValue) return;
+                _Invoice.Entity = null;
+                previous?.InvoiceItems.Remove(this);
+                _Invoice.Entity = value;
+                value?.InvoiceItems.Add(this);
+                InvoiceId = value?.InvoiceId ?? default(int);
+            }
+        }
     }
 }

@@ -33,10 +33,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.JournalAssists.Remove(this);
+                _Journal.Entity = value;
+                value?.JournalAssists.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
         private EntityRef<Staff> _Staff;
         [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                previous?.JournalAssists.Remove(this);
+                _Staff.Entity = value;
+                value?.JournalAssists.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
     }
 }

@@ -39,7 +39,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.JournalServices.Remove(this);
+                _Journal.Entity = value;
+                value?.JournalServices.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
         private EntityRef<LabResult> _LabResult;
         [Association(Storage = "_LabResult", ThisKey = "LabResultId", OtherKey = "Id", IsForeignKey = true)]

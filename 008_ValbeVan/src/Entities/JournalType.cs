@@ -13,7 +13,12 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
-        private EntitySet<Journal> _Journals = new EntitySet<Journal>();
+        public JournalType()
+        {
+            _Journals = new EntitySet<Journal>(x => x.JournalType = this, x => x.JournalType = null);
+        }
+
+        private EntitySet<Journal> _Journals;
         [Association(Storage = "_Journals", ThisKey = "TypeId", OtherKey = "TypeId")]
         public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
     }

@@ -31,10 +31,23 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.Ledgers.Remove(this);
+                _Journal.Entity = value;
+                value?.Ledgers.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
         private EntityRef<Payment> _Payment;
         [Association(Storage = "_Payment", ThisKey = "PaymentId", OtherKey = "PaymentId", IsForeignKey = true)]
-        public Payment Payment { get => _Payment.Entity; set => _Payment.Entity = value; }
+        public Payment Payment { get => _Payment.Entity; set { _Payment.Entity = value; PaymentId = value?.PaymentId ?? default(int); } }
     }
 }

@@ -65,15 +65,46 @@ namespace ValbeVan.Entities
         public DateTime ValueDate { get; set; }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        [Association(Storage = "_Journal", ThisKey = "TransactionId", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.Loans.Remove(this);
+                _Journal.Entity = value;
+                value?.Loans.Add(this);
+                TransactionId = value?.JournalId ?? default(int);
+            }
+        }
 
-        private EntitySet<LoanPayment> _LoanPayments = new EntitySet<LoanPayment>();
+        public Loan()
+        {
+            _LoanPayments = new EntitySet<LoanPayment>(x => x.Loan = this, x => x.Loan = null);
+        }
+
+        private EntitySet<LoanPayment> _LoanPayments;
         [Association(Storage = "_LoanPayments", ThisKey = "LoanId", OtherKey = "LoanId")]
         public EntitySet<LoanPayment> LoanPayments { get => _LoanPayments; set => _LoanPayments.Assign(value); }
 
         private EntityRef<PayrollStaff> _PayrollStaff;
         [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public PayrollStaff PayrollStaff { get => _PayrollStaff.Entity; set => _PayrollStaff.Entity = value; }
+        public PayrollStaff PayrollStaff
+        {
+            get => _PayrollStaff.Entity;
+            set
+            {
+                var previous = _PayrollStaff.Entity;
+                if (previous == value && _PayrollStaff.HasLoadedOrAssignedValue) return;
+                _PayrollStaff.Entity = null;
+                previous?.Loans.Remove(this);
+                _PayrollStaff.Entity = value;
+                value?.Loans.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
     }
 }

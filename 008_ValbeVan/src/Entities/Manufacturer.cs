@@ -22,7 +22,12 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<Product> _Products = new EntitySet<Product>();
+        public Manufacturer()
+        {
+            _Products = new EntitySet<Product>(x => x.Manufacturer = this, x => x.Manufacturer = null);
+        }
+
+        private EntitySet<Product> _Products;
         [Association(Storage = "_Products", ThisKey = "ManufacturerId", OtherKey = "ManufacturerId")]
         public EntitySet<Product> Products { get => _Products; set => _Products.Assign(value); }
     }

@@ -36,6 +36,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<ComboSale> _ComboSale;
         [Association(Storage = "_ComboSale", ThisKey = "ComboSaleId", OtherKey = "Id", IsForeignKey = true)]
-        public ComboSale ComboSale { get => _ComboSale.Entity; set => _ComboSale.Entity = value; }
+        public ComboSale ComboSale
+        {
+            get => _ComboSale.Entity;
+            set
+            {
+                var previous = _ComboSale.Entity;
+                if (previous == value && _ComboSale.HasLoadedOrAssignedValue) return;
+                _ComboSale.Entity = null;
+                if (previous != null) previous.Meal = null;
+                _ComboSale.Entity = value;
+                if (value != null) value.Meal = this;
+                ComboSaleId = value?.Id ?? default(int);
+            }
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace ValbeVan.Entities
 
         private EntityRef<Store> _FromStore;
         [Association(Storage = "_FromStore", ThisKey = "FromStoreId", OtherKey = "StoreId", IsForeignKey = true)]
-        public Store FromStore { get => _FromStore.Entity; set => _FromStore.Entity = value; }
+        public Store FromStore { get => _FromStore.Entity; set { _FromStore.Entity = value; FromStoreId = value?.StoreId ?? default(int); } }
 
         [Column]
         public int FromStoreId { get; set; }
@@ -38,12 +38,17 @@ namespace ValbeVan.Entities
 
         private EntityRef<Store> _ToStore;
         [Association(Storage = "_ToStore", ThisKey = "ToStoreId", OtherKey = "StoreId", IsForeignKey = true)]
-        public Store ToStore { get => _ToStore.Entity; set => _ToStore.Entity = value; }
+        public Store ToStore { get => _ToStore.Entity; set { _ToStore.Entity = value; ToStoreId = value?.StoreId ?? default(int); } }
 
         [Column]
         public int ToStoreId { get; set; }
 
-        private EntitySet<MovementItem> _MovementItems = new EntitySet<MovementItem>();
+        public Movement()
+        {
+            _MovementItems = new EntitySet<MovementItem>(x => x.Movement = this, x => x.Movement = null);
+        }
+
+        private EntitySet<MovementItem> _MovementItems;
         [Association(Storage = "_MovementItems", ThisKey = "MoveId", OtherKey = "MovementId")]
         public EntitySet<MovementItem> MovementItems { get => _MovementItems; set => _MovementItems.Assign(value); }
 

@@ -18,10 +18,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Movement> _Movement;
         [Association(Storage = "_Movement", ThisKey = "MovementId", OtherKey = "MoveId", IsForeignKey = true)]
-        public Movement Movement { get => _Movement.Entity; set => _Movement.Entity = value; }
+        public Movement Movement
+        {
+            get => _Movement.Entity;
+            set
+            {
+                var previous = _Movement.Entity;
+                if (previous == value && _Movement.HasLoadedOrAssignedValue) return;
+                _Movement.Entity = null;
+                previous?.MovementItems.Remove(this);
+                _Movement.Entity = value;
+                value?.MovementItems.Add(this);
+                MovementId = value?.MoveId ?? default(int);
+            }
+        }
 
         private EntityRef<Stock> _Stock;
         [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
-        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+        public Stock Stock
+        {
+            get => _Stock.Entity;
+            set
+            {
+                var previous = _Stock.Entity;
+                if (previous == value && _Stock.HasLoadedOrAssignedValue) return;
+                _Stock.Entity = null;
+                previous?.MovementItems.Remove(this);
+                _Stock.Entity = value;
+                value?.MovementItems.Add(this);
+                StockId = value?.StockId ?? default(int);
+            }
+        }
     }
 }

@@ -39,13 +39,31 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.OutletTransfers.Remove(this);
+                _Journal.Entity = value;
+                value?.OutletTransfers.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
         private EntityRef<Outlet> _Outlet;
         [Association(Storage = "_Outlet", ThisKey = "OutletId", OtherKey = "OutletId", IsForeignKey = true)]
         public Outlet Outlet { get => _Outlet.Entity; set => _Outlet.Entity = value; }
 
-        private EntitySet<OutletTransferItem> _OutletTransferItems = new EntitySet<OutletTransferItem>();
+        public OutletTransfer()
+        {
+            _OutletTransferItems = new EntitySet<OutletTransferItem>(x => x.OutletTransfer = this, x => x.OutletTransfer = null);
+        }
+
+        private EntitySet<OutletTransferItem> _OutletTransferItems;
         [Association(Storage = "_OutletTransferItems", ThisKey = "TransferId", OtherKey = "TransferId")]
         public EntitySet<OutletTransferItem> OutletTransferItems { get => _OutletTransferItems; set => _OutletTransferItems.Assign(value); }
     }

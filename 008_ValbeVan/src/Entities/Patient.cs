@@ -55,12 +55,30 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<Consultation> _Consultations = new EntitySet<Consultation>();
+        public Patient()
+        {
+            _Consultations = new EntitySet<Consultation>(x => x.Patient = this, x => x.Patient = null);
+        }
+
+        private EntitySet<Consultation> _Consultations;
         [Association(Storage = "_Consultations", ThisKey = "PatientId", OtherKey = "PatientId")]
         public EntitySet<Consultation> Consultations { get => _Consultations; set => _Consultations.Assign(value); }
 
         private EntityRef<Customer> _Customer;
         [Association(Storage = "_Customer", ThisKey = "PatientId", OtherKey = "CustomerId", IsForeignKey = true)]
-        public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
+        public Customer Customer
+        {
+            get => _Customer.Entity;
+            set
+            {
+                var previous = _Customer.Entity;
+                if (previous == value && _Customer.HasLoadedOrAssignedValue) return;
+                _Customer.Entity = null;
+                if (previous != null) previous.Patient = null;
+                _Customer.Entity = value;
+                if (value != null) value.Patient = this;
+                PatientId = value?.CustomerId ?? default(int);
+            }
+        }
     }
 }

@@ -56,7 +56,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.Payments.Remove(this);
+                _Journal.Entity = value;
+                value?.Payments.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
         private EntityRef<PaymentExtra> _PaymentExtra;
         [Association(Storage = "_PaymentExtra", ThisKey = "PaymentExtraId", OtherKey = "PaymentExtraId", IsForeignKey = true)]

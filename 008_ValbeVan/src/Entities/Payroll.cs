@@ -44,9 +44,27 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.Payrolls.Remove(this);
+                _Journal.Entity = value;
+                value?.Payrolls.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
-        private EntitySet<Wage> _Wages = new EntitySet<Wage>();
+        public Payroll()
+        {
+            _Wages = new EntitySet<Wage>(x => x.Payroll = this, x => x.Payroll = null);
+        }
+
+        private EntitySet<Wage> _Wages;
         [Association(Storage = "_Wages", ThisKey = "PayrollId", OtherKey = "PayrollId")]
         public EntitySet<Wage> Wages { get => _Wages; set => _Wages.Assign(value); }
     }

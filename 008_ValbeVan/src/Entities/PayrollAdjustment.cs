@@ -39,7 +39,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<PayrollStaff> _PayrollStaff;
         [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public PayrollStaff PayrollStaff { get => _PayrollStaff.Entity; set => _PayrollStaff.Entity = value; }
+        public PayrollStaff PayrollStaff
+        {
+            get => _PayrollStaff.Entity;
+            set
+            {
+                var previous = _PayrollStaff.Entity;
+                if (previous == value && _PayrollStaff.HasLoadedOrAssignedValue) return;
+                _PayrollStaff.Entity = null;
+                previous?.PayrollAdjustments.Remove(this);
+                _PayrollStaff.Entity = value;
+                value?.PayrollAdjustments.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
 
         private EntitySet<WageAdjustment> _WageAdjustments = new EntitySet<WageAdjustment>();
         [Association(Storage = "_WageAdjustments", ThisKey = "AdjustmentId", OtherKey = "AdjustmentId")]

@@ -22,7 +22,12 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<PayrollStaff> _PayrollStaffs = new EntitySet<PayrollStaff>();
+        public PayrollBank()
+        {
+            _PayrollStaffs = new EntitySet<PayrollStaff>(x => x.PayrollBank = this, x => x.PayrollBank = null);
+        }
+
+        private EntitySet<PayrollStaff> _PayrollStaffs;
         [Association(Storage = "_PayrollStaffs", ThisKey = "BankId", OtherKey = "BankId")]
         public EntitySet<PayrollStaff> PayrollStaffs { get => _PayrollStaffs; set => _PayrollStaffs.Assign(value); }
     }

@@ -30,7 +30,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<PayrollStaff> _PayrollStaff;
         [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public PayrollStaff PayrollStaff { get => _PayrollStaff.Entity; set => _PayrollStaff.Entity = value; }
+        public PayrollStaff PayrollStaff
+        {
+            get => _PayrollStaff.Entity;
+            set
+            {
+                var previous = _PayrollStaff.Entity;
+                if (previous == value && _PayrollStaff.HasLoadedOrAssignedValue) return;
+                _PayrollStaff.Entity = null;
+                previous?.PayrollExemptions.Remove(this);
+                _PayrollStaff.Entity = value;
+                value?.PayrollExemptions.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
 
         private EntitySet<WageExemption> _WageExemptions = new EntitySet<WageExemption>();
         [Association(Storage = "_WageExemptions", ThisKey = "Id", OtherKey = "PayrollExemptionId")]

@@ -23,7 +23,12 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<Journal> _Journals = new EntitySet<Journal>();
+        public PointOfSale()
+        {
+            _Journals = new EntitySet<Journal>(x => x.PointOfSale = this, x => x.PointOfSale = null);
+        }
+
+        private EntitySet<Journal> _Journals;
         [Association(Storage = "_Journals", ThisKey = "PointOfSaleId", OtherKey = "PointOfSaleId")]
         public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
     }

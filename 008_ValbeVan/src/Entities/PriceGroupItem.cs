@@ -15,6 +15,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                var previous = _Product.Entity;
+                if (previous == value && _Product.HasLoadedOrAssignedValue) return;
+                _Product.Entity = null;
+                previous?.PriceGroupItems.Remove(this);
+                _Product.Entity = value;
+                value?.PriceGroupItems.Add(this);
+                ProductId = value?.ProductId ?? default(int);
+            }
+        }
     }
 }

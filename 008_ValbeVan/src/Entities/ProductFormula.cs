@@ -33,7 +33,12 @@ namespace ValbeVan.Entities
             }
         }
 
-        private EntitySet<ProductFormulaMaterial> _ProductFormulaMaterials = new EntitySet<ProductFormulaMaterial>();
+        public ProductFormula()
+        {
+            _ProductFormulaMaterials = new EntitySet<ProductFormulaMaterial>(x => x.ProductFormula = this, x => x.ProductFormula = null);
+        }
+
+        private EntitySet<ProductFormulaMaterial> _ProductFormulaMaterials;
         [Association(Storage = "_ProductFormulaMaterials", ThisKey = "Id", OtherKey = "FormulaId")]
         public EntitySet<ProductFormulaMaterial> ProductFormulaMaterials { get => _ProductFormulaMaterials; set => _ProductFormulaMaterials.Assign(value); }
     }

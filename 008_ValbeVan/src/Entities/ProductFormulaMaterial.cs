@@ -28,10 +28,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "MaterialId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                var previous = _Product.Entity;
+                if (previous == value && _Product.HasLoadedOrAssignedValue) return;
+                _Product.Entity = null;
+                previous?.ProductFormulaMaterials.Remove(this);
+                _Product.Entity = value;
+                value?.ProductFormulaMaterials.Add(this);
+                MaterialId = value?.ProductId ?? default(int);
+            }
+        }
 
         private EntityRef<ProductFormula> _ProductFormula;
         [Association(Storage = "_ProductFormula", ThisKey = "FormulaId", OtherKey = "Id", IsForeignKey = true)]
-        public ProductFormula ProductFormula { get => _ProductFormula.Entity; set => _ProductFormula.Entity = value; }
+        public ProductFormula ProductFormula
+        {
+            get => _ProductFormula.Entity;
+            set
+            {
+                var previous = _ProductFormula.Entity;
+                if (previous == value && _ProductFormula.HasLoadedOrAssignedValue) return;
+                _ProductFormula.Entity = null;
+                previous?.ProductFormulaMaterials.Remove(this);
+                _ProductFormula.Entity = value;
+                value?.ProductFormulaMaterials.Add(this);
+                FormulaId = value?.Id ?? default(int);
+            }
+        }
     }
 }

@@ -18,10 +18,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Location> _Location;
         [Association(Storage = "_Location", ThisKey = "LocationId", OtherKey = "LocationId", IsForeignKey = true)]
-        public Location Location { get => _Location.Entity; set => _Location.Entity = value; }
+        public Location Location
+        {
+            get => _Location.Entity;
+            set
+            {
+                var previous = _Location.Entity;
+                if (previous == value && _Location.HasLoadedOrAssignedValue) return;
+                _Location.Entity = null;
+                previous?.ProductLocations.Remove(this);
+                _Location.Entity = value;
+                value?.ProductLocations.Add(this);
+                LocationId = value?.LocationId ?? default(int);
+            }
+        }
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                var previous = _Product.Entity;
+                if (previous == value && _Product.HasLoadedOrAssignedValue) return;
+                _Product.Entity = null;
+                previous?.ProductLocations.Remove(this);
+                _Product.Entity = value;
+                value?.ProductLocations.Add(this);
+                ProductId = value?.ProductId ?? default(int);
+            }
+        }
     }
 }

@@ -13,7 +13,12 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
-        private EntitySet<Staff> _Staffs = new EntitySet<Staff>();
+        public Qualification()
+        {
+            _Staffs = new EntitySet<Staff>(x => x.Qualification = this, x => x.Qualification = null);
+        }
+
+        private EntitySet<Staff> _Staffs;
         [Association(Storage = "_Staffs", ThisKey = "QualificationId", OtherKey = "QualificationId")]
         public EntitySet<Staff> Staffs { get => _Staffs; set => _Staffs.Assign(value); }
     }

@@ -42,13 +42,32 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.Refunds.Remove(this);
+                _Journal.Entity = value;
+                value?.Refunds.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
 
-        private EntitySet<RefundItem> _RefundItems = new EntitySet<RefundItem>();
+        public Refund()
+        {
+            _RefundItems = new EntitySet<RefundItem>(x => x.Refund = this, x => x.Refund = null);
+            _RefundLogs = new EntitySet<RefundLog>(x => x.Refund = this, x => x.Refund = null);
+        }
+
+        private EntitySet<RefundItem> _RefundItems;
         [Association(Storage = "_RefundItems", ThisKey = "RefundId", OtherKey = "RefundId")]
         public EntitySet<RefundItem> RefundItems { get => _RefundItems; set => _RefundItems.Assign(value); }
 
-        private EntitySet<RefundLog> _RefundLogs = new EntitySet<RefundLog>();
+        private EntitySet<RefundLog> _RefundLogs;
         [Association(Storage = "_RefundLogs", ThisKey = "RefundId", OtherKey = "RefundId")]
         public EntitySet<RefundLog> RefundLogs { get => _RefundLogs; set => _RefundLogs.Assign(value); }
     }

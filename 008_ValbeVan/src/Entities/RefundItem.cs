@@ -51,14 +51,53 @@ namespace ValbeVan.Entities
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                var previous = _Product.Entity;
+                if (previous == value && _Product.HasLoadedOrAssignedValue) return;
+                _Product.Entity = null;
+                previous?.RefundItems.Remove(this);
+                _Product.Entity = value;
+                value?.RefundItems.Add(this);
+                ProductId = value?.ProductId ?? default(int);
+            }
+        }
 
         private EntityRef<Refund> _Refund;
         [Association(Storage = "_Refund", ThisKey = "RefundId", OtherKey = "RefundId", IsForeignKey = true)]
-        public Refund Refund { get => _Refund.Entity; set => _Refund.Entity = value; }
+        public Refund Refund
+        {
+            get => _Refund.Entity;
+            set
+            {
+                var previous = _Refund.Entity;
+                if (previous == value && _Refund.HasLoadedOrAssignedValue) return;
+                _Refund.Entity = null;
+                previous?.RefundItems.Remove(this);
+                _Refund.Entity = value;
+                value?.RefundItems.Add(this);
+                RefundId = value?.RefundId ?? default(int);
+            }
+        }
 
         private EntityRef<Stock> _Stock;
         [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
-        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+        public Stock Stock
+        {
+            get => _Stock.Entity;
+            set
+            {
+                var previous = _Stock.Entity;
+                if (previous == value && _Stock.HasLoadedOrAssignedValue) return;
+                _Stock.Entity = null;
+                previous?.RefundItems.Remove(this);
+                _Stock.Entity = value;
+                value?.RefundItems.Add(this);
+                StockId = value?.StockId ?? default(int);
+            }
+        }
     }
 }

@@ -21,5 +21,22 @@ namespace ValbeVan.Entities
 
         [Column]
         public int StatusId { get; set; }
+
+        private EntityRef<Refund> _Refund;
+        [Association(Storage = "_Refund", ThisKey = "RefundId", OtherKey = "RefundId", IsForeignKey = true)]
+        public Refund Refund
+        {
+            get => _Refund.Entity;
+            set
+            {
+                var previous = _Refund.Entity;
+                if (previous == value && _Refund.HasLoadedOrAssignedValue) return;
+                _Refund.Entity = null;
+                previous?.RefundLogs.Remove(this);
+                _Refund.Entity = value;
+                value?.RefundLogs.Add(this);
+                RefundId = value?.RefundId ?? default(int);
+            }
+        }
     }
 }

@@ -26,7 +26,12 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
         public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
 
-        private EntitySet<ReservedRoom> _ReservedRooms = new EntitySet<ReservedRoom>();
+        public Reservation()
+        {
+            _ReservedRooms = new EntitySet<ReservedRoom>(x => x.Reservation = this, x => x.Reservation = null);
+        }
+
+        private EntitySet<ReservedRoom> _ReservedRooms;
         [Association(Storage = "_ReservedRooms", ThisKey = "Id", OtherKey = "ReservationId")]
         public EntitySet<ReservedRoom> ReservedRooms { get => _ReservedRooms; set => _ReservedRooms.Assign(value); }
     }

@@ -73,23 +73,56 @@ namespace ValbeVan.Entities
 
         private EntityRef<Reservation> _Reservation;
         [Association(Storage = "_Reservation", ThisKey = "ReservationId", OtherKey = "Id", IsForeignKey = true)]
-        public Reservation Reservation { get => _Reservation.Entity; set => _Reservation.Entity = value; }
+        public Reservation Reservation
+        {
+            get => _Reservation.Entity;
+            set
+            {
+                var previous = _Reservation.Entity;
+                if (previous == value && _Reservation.HasLoadedOrAssignedValue) return;
+                _Reservation.Entity = null;
+                previous?.ReservedRooms.Remove(this);
+                _Reservation.Entity = value;
+                value?.ReservedRooms.Add(this);
+                ReservationId = value?.Id ?? default(int);
+            }
+        }
 
-        private EntitySet<ReservedRoomExtension> _ReservedRoomExtensions = new EntitySet<ReservedRoomExtension>();
+        public ReservedRoom()
+        {
+            _ReservedRoomExtensions = new EntitySet<ReservedRoomExtension>(x => x.ReservedRoom = this, x => x.ReservedRoom = null);
+            _ReservedRoomJournals = new EntitySet<ReservedRoomJournal>(x => x.ReservedRoom = this, x => x.ReservedRoom = null);
+            _ReservedRoomLogs = new EntitySet<ReservedRoomLog>(x => x.ReservedRoom = this, x => x.ReservedRoom = null);
+        }
+
+        private EntitySet<ReservedRoomExtension> _ReservedRoomExtensions;
         [Association(Storage = "_ReservedRoomExtensions", ThisKey = "Id", OtherKey = "ReservedRoomId")]
         public EntitySet<ReservedRoomExtension> ReservedRoomExtensions { get => _ReservedRoomExtensions; set => _ReservedRoomExtensions.Assign(value); }
 
-        private EntitySet<ReservedRoomJournal> _ReservedRoomJournals = new EntitySet<ReservedRoomJournal>();
+        private EntitySet<ReservedRoomJournal> _ReservedRoomJournals;
         [Association(Storage = "_ReservedRoomJournals", ThisKey = "Id", OtherKey = "ReservedRoomId")]
         public EntitySet<ReservedRoomJournal> ReservedRoomJournals { get => _ReservedRoomJournals; set => _ReservedRoomJournals.Assign(value); }
 
-        private EntitySet<ReservedRoomLog> _ReservedRoomLogs = new EntitySet<ReservedRoomLog>();
+        private EntitySet<ReservedRoomLog> _ReservedRoomLogs;
         [Association(Storage = "_ReservedRoomLogs", ThisKey = "Id", OtherKey = "ReservedRoomId")]
         public EntitySet<ReservedRoomLog> ReservedRoomLogs { get => _ReservedRoomLogs; set => _ReservedRoomLogs.Assign(value); }
 
         private EntityRef<Room> _Room;
         [Association(Storage = "_Room", ThisKey = "RoomId", OtherKey = "Id", IsForeignKey = true)]
-        public Room Room { get => _Room.Entity; set => _Room.Entity = value; }
+        public Room Room
+        {
+            get => _Room.Entity;
+            set
+            {
+                var previous = _Room.Entity;
+                if (previous == value && _Room.HasLoadedOrAssignedValue) return;
+                _Room.Entity = null;
+                previous?.ReservedRooms.Remove(this);
+                _Room.Entity = value;
+                value?.ReservedRooms.Add(this);
+                RoomId = value?.Id ?? default(int);
+            }
+        }
 
         private EntitySet<RoomProduction> _RoomProductions = new EntitySet<RoomProduction>();
         public EntitySet<RoomProduction> RoomProductions { get => _RoomProductions; set => _RoomProductions.Assign(value); }

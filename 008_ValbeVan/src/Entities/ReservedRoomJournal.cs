@@ -18,6 +18,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                if (previous != null) previous.ReservedRoomJournal = null;
+                _Journal.Entity = value;
+                if (value != null) value.ReservedRoomJournal = this;
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
+
+        private EntityRef<ReservedRoom> _ReservedRoom;
+        [Association(Storage = "_ReservedRoom", ThisKey = "ReservedRoomId", OtherKey = "Id", IsForeignKey = true)]
+        public ReservedRoom ReservedRoom
+        {
+            get => _ReservedRoom.Entity;
+            set
+            {
+                var previous = _ReservedRoom.Entity;
+                if (previous == value && _ReservedRoom.HasLoadedOrAssignedValue) return;
+                _ReservedRoom.Entity = null;
+                previous?.ReservedRoomJournals.Remove(this);
+                _ReservedRoom.Entity = value;
+                value?.ReservedRoomJournals.Add(this);
+                ReservedRoomId = value?.Id ?? default(int);
+            }
+        }
     }
 }

@@ -21,5 +21,22 @@ namespace ValbeVan.Entities
 
         [Column]
         public string Username { get; set; }
+
+        private EntityRef<ReservedRoom> _ReservedRoom;
+        [Association(Storage = "_ReservedRoom", ThisKey = "ReservedRoomId", OtherKey = "Id", IsForeignKey = true)]
+        public ReservedRoom ReservedRoom
+        {
+            get => _ReservedRoom.Entity;
+            set
+            {
+                var previous = _ReservedRoom.Entity;
+                if (previous == value && _ReservedRoom.HasLoadedOrAssignedValue) return;
+                _ReservedRoom.Entity = null;
+                previous?.ReservedRoomLogs.Remove(this);
+                _ReservedRoom.Entity = value;
+                value?.ReservedRoomLogs.Add(this);
+                ReservedRoomId = value?.Id ?? default(int);
+            }
+        }
     }
 }

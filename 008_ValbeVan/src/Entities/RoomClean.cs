@@ -30,10 +30,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Room> _Room;
         [Association(Storage = "_Room", ThisKey = "RoomId", OtherKey = "Id", IsForeignKey = true)]
-        public Room Room { get => _Room.Entity; set => _Room.Entity = value; }
+        public Room Room
+        {
+            get => _Room.Entity;
+            set
+            {
+                var previous = _Room.Entity;
+                if (previous == value && _Room.HasLoadedOrAssignedValue) return;
+                _Room.Entity = null;
+                previous?.RoomCleans.Remove(this);
+                _Room.Entity = value;
+                value?.RoomCleans.Add(this);
+                RoomId = value?.Id ?? default(int);
+            }
+        }
 
         private EntityRef<Staff> _Staff;
         [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                previous?.RoomCleans.Remove(this);
+                _Staff.Entity = value;
+                value?.RoomCleans.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
     }
 }

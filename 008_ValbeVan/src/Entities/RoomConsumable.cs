@@ -24,6 +24,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                var previous = _Product.Entity;
+                if (previous == value && _Product.HasLoadedOrAssignedValue) return;
+                _Product.Entity = null;
+                previous?.RoomConsumables.Remove(this);
+                _Product.Entity = value;
+                value?.RoomConsumables.Add(this);
+                ProductId = value?.ProductId ?? default(int);
+            }
+        }
+
+        private EntityRef<RoomType> _RoomType;
+        [Association(Storage = "_RoomType", ThisKey = "RoomTypeId", OtherKey = "Id", IsForeignKey = true)]
+        public RoomType RoomType
+        {
+            get => _RoomType.Entity;
+            set
+            {
+                var previous = _RoomType.Entity;
+                if (previous == value && _RoomType.HasLoadedOrAssignedValue) return;
+                _RoomType.Entity = null;
+                previous?.RoomConsumables.Remove(this);
+                _RoomType.Entity = value;
+                value?.RoomConsumables.Add(this);
+                RoomTypeId = value?.Id ?? default(int);
+            }
+        }
     }
 }

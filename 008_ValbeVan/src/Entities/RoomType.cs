@@ -25,15 +25,22 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<RoomConsumable> _RoomConsumables = new EntitySet<RoomConsumable>();
+        public RoomType()
+        {
+            _Rooms = new EntitySet<Room>(x => x.RoomType = this, x => x.RoomType = null);
+            _RoomConsumables = new EntitySet<RoomConsumable>(x => x.RoomType = this, x => x.RoomType = null);
+            _RoomTypeProfilePrices = new EntitySet<RoomTypeProfilePrice>(x => x.RoomType = this, x => x.RoomType = null);
+        }
+
+        private EntitySet<RoomConsumable> _RoomConsumables;
         [Association(Storage = "_RoomConsumables", ThisKey = "Id", OtherKey = "RoomTypeId")]
         public EntitySet<RoomConsumable> RoomConsumables { get => _RoomConsumables; set => _RoomConsumables.Assign(value); }
 
-        private EntitySet<RoomTypeProfilePrice> _RoomTypeProfilePrices = new EntitySet<RoomTypeProfilePrice>();
+        private EntitySet<RoomTypeProfilePrice> _RoomTypeProfilePrices;
         [Association(Storage = "_RoomTypeProfilePrices", ThisKey = "Id", OtherKey = "RoomTypeId")]
         public EntitySet<RoomTypeProfilePrice> RoomTypeProfilePrices { get => _RoomTypeProfilePrices; set => _RoomTypeProfilePrices.Assign(value); }
 
-        private EntitySet<Room> _Rooms = new EntitySet<Room>();
+        private EntitySet<Room> _Rooms;
         [Association(Storage = "_Rooms", ThisKey = "Id", OtherKey = "RoomTypeId")]
         public EntitySet<Room> Rooms { get => _Rooms; set => _Rooms.Assign(value); }
     }

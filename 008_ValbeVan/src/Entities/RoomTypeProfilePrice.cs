@@ -31,5 +31,22 @@ namespace ValbeVan.Entities
         private EntityRef<PriceProfile> _PriceProfile;
         [Association(Storage = "_PriceProfile", ThisKey = "ProfileId", OtherKey = "ProfileId", IsForeignKey = true)]
         public PriceProfile PriceProfile { get => _PriceProfile.Entity; set => _PriceProfile.Entity = value; }
+
+        private EntityRef<RoomType> _RoomType;
+        [Association(Storage = "_RoomType", ThisKey = "RoomTypeId", OtherKey = "Id", IsForeignKey = true)]
+        public RoomType RoomType
+        {
+            get => _RoomType.Entity;
+            set
+            {
+                var previous = _RoomType.Entity;
+                if (previous == value && _RoomType.HasLoadedOrAssignedValue) return;
+                _RoomType.Entity = null;
+                previous?.RoomTypeProfilePrices.Remove(this);
+                _RoomType.Entity = value;
+                value?.RoomTypeProfilePrices.Add(this);
+                RoomTypeId = value?.Id ?? default(int);
+            }
+        }
     }
 }

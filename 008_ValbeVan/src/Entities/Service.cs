@@ -48,7 +48,12 @@ namespace ValbeVan.Entities
         [Association(Storage = "_LabTest", ThisKey = "LabTestId", OtherKey = "Id", IsForeignKey = true)]
         public LabTest LabTest { get => _LabTest.Entity; set => _LabTest.Entity = value; }
 
-        private EntitySet<ServiceProduct> _ServiceProducts = new EntitySet<ServiceProduct>();
+        public Service()
+        {
+            _ServiceProducts = new EntitySet<ServiceProduct>(x => x.Service = this, x => x.Service = null);
+        }
+
+        private EntitySet<ServiceProduct> _ServiceProducts;
         [Association(Storage = "_ServiceProducts", ThisKey = "ServiceId", OtherKey = "ServiceId")]
         public EntitySet<ServiceProduct> ServiceProducts { get => _ServiceProducts; set => _ServiceProducts.Assign(value); }
     }

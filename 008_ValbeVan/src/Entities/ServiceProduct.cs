@@ -24,6 +24,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<Product> _Product;
         [Association(Storage = "_Product", ThisKey = "ProductId", OtherKey = "ProductId", IsForeignKey = true)]
-        public Product Product { get => _Product.Entity; set => _Product.Entity = value; }
+        public Product Product
+        {
+            get => _Product.Entity;
+            set
+            {
+                var previous = _Product.Entity;
+                if (previous == value && _Product.HasLoadedOrAssignedValue) return;
+                _Product.Entity = null;
+                previous?.ServiceProducts.Remove(this);
+                _Product.Entity = value;
+                value?.ServiceProducts.Add(this);
+                ProductId = value?.ProductId ?? default(int);
+            }
+        }
+
+        private EntityRef<Service> _Service;
+        [Association(Storage = "_Service", ThisKey = "ServiceId", OtherKey = "ServiceId", IsForeignKey = true)]
+        public Service Service
+        {
+            get => _Service.Entity;
+            set
+            {
+                var previous = _Service.Entity;
+                if (previous == value && _Service.HasLoadedOrAssignedValue) return;
+                _Service.Entity = null;
+                previous?.ServiceProducts.Remove(this);
+                _Service.Entity = value;
+                value?.ServiceProducts.Add(this);
+                ServiceId = value?.ServiceId ?? default(int);
+            }
+        }
     }
 }

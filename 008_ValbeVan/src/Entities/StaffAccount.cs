@@ -18,7 +18,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<Account> _Account;
         [Association(Storage = "_Account", ThisKey = "AccountId", OtherKey = "AccountId", IsForeignKey = true)]
-        public Account Account { get => _Account.Entity; set => _Account.Entity = value; }
+        public Account Account
+        {
+            get => _Account.Entity;
+            set
+            {
+                var previous = _Account.Entity;
+                if (previous == value && _Account.HasLoadedOrAssignedValue) return;
+                _Account.Entity = null;
+                previous?.StaffAccounts.Remove(this);
+                _Account.Entity = value;
+                value?.StaffAccounts.Add(this);
+                AccountId = value?.AccountId ?? default(int);
+            }
+        }
 
         private EntityRef<Staff> _Staff;
         [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]

@@ -48,6 +48,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Staff> _Staff;
         [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                previous?.StaffScores.Remove(this);
+                _Staff.Entity = value;
+                value?.StaffScores.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
     }
 }

@@ -19,7 +19,12 @@ namespace ValbeVan.Entities
 
 
 
-        private EntitySet<Stock> _Stocks = new EntitySet<Stock>();
+        public StockType()
+        {
+            _Stocks = new EntitySet<Stock>(x => x.StockType = this, x => x.StockType = null);
+        }
+
+        private EntitySet<Stock> _Stocks;
         [Association(Storage = "_Stocks", ThisKey = "TypeId", OtherKey = "TypeId")]
         public EntitySet<Stock> Stocks { get => _Stocks; set => _Stocks.Assign(value); }
     }

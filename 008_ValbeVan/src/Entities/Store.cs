@@ -36,11 +36,17 @@ namespace ValbeVan.Entities
         [Association(Storage = "_LocationGroups", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<LocationGroup> LocationGroups { get => _LocationGroups; set => _LocationGroups.Assign(value); }
 
-        private EntitySet<Location> _Locations = new EntitySet<Location>();
+        public Store()
+        {
+            _Locations = new EntitySet<Location>(x => x.Store = this, x => x.Store = null);
+            _Stocks = new EntitySet<Stock>(x => x.Store = this, x => x.Store = null);
+        }
+
+        private EntitySet<Location> _Locations;
         [Association(Storage = "_Locations", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<Location> Locations { get => _Locations; set => _Locations.Assign(value); }
 
-        private EntitySet<Stock> _Stocks = new EntitySet<Stock>();
+        private EntitySet<Stock> _Stocks;
         [Association(Storage = "_Stocks", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<Stock> Stocks { get => _Stocks; set => _Stocks.Assign(value); }
     }

@@ -21,6 +21,6 @@ namespace ValbeVan.Entities
 
         private EntityRef<Transactor> _Transactor;
         [Association(Storage = "_Transactor", ThisKey = "SupplierId", OtherKey = "TransactorId", IsForeignKey = true)]
-        public Transactor Transactor { get => _Transactor.Entity; set => _Transactor.Entity = value; }
+        public Transactor Transactor { get => _Transactor.Entity; set { _Transactor.Entity = value; SupplierId = value?.TransactorId ?? default(int); } }
     }
 }

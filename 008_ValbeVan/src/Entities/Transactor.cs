@@ -56,7 +56,13 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Customer", ThisKey = "TransactorId", OtherKey = "CustomerId", IsUnique = true)]
         public Customer Customer { get => _Customer.Entity; set => _Customer.Entity = value; }
 
-        private EntitySet<Journal> _Journals = new EntitySet<Journal>();
+        public Transactor()
+        {
+            _Journals = new EntitySet<Journal>(x => x.Transactor = this, x => x.Transactor = null);
+            _TransactorTags = new EntitySet<TransactorTag>(x => x.Transactor = this, x => x.Transactor = null);
+        }
+
+        private EntitySet<Journal> _Journals;
         [Association(Storage = "_Journals", ThisKey = "TransactorId", OtherKey = "TransactorId")]
         public EntitySet<Journal> Journals { get => _Journals; set => _Journals.Assign(value); }
 
@@ -64,7 +70,7 @@ namespace ValbeVan.Entities
         [Association(Storage = "_Staff", ThisKey = "TransactorId", OtherKey = "StaffId", IsUnique = true)]
         public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
 
-        private EntitySet<TransactorTag> _TransactorTags = new EntitySet<TransactorTag>();
+        private EntitySet<TransactorTag> _TransactorTags;
         [Association(Storage = "_TransactorTags", ThisKey = "TransactorId", OtherKey = "TransactorId")]
         public EntitySet<TransactorTag> TransactorTags { get => _TransactorTags; set => _TransactorTags.Assign(value); }
     }

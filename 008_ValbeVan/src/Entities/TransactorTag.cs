@@ -29,5 +29,22 @@ namespace ValbeVan.Entities
         private EntityRef<CustomTagItem> _CustomTagItem;
         [Association(Storage = "_CustomTagItem", ThisKey = "TagItemId", OtherKey = "Id", IsForeignKey = true)]
         public CustomTagItem CustomTagItem { get => _CustomTagItem.Entity; set => _CustomTagItem.Entity = value; }
+
+        private EntityRef<Transactor> _Transactor;
+        [Association(Storage = "_Transactor", ThisKey = "TransactorId", OtherKey = "TransactorId", IsForeignKey = true)]
+        public Transactor Transactor
+        {
+            get => _Transactor.Entity;
+            set
+            {
+                var previous = _Transactor.Entity;
+                if (previous == value && _Transactor.HasLoadedOrAssignedValue) return;
+                _Transactor.Entity = null;
+                previous?.TransactorTags.Remove(this);
+                _Transactor.Entity = value;
+                value?.TransactorTags.Add(this);
+                TransactorId = value?.TransactorId ?? default(int);
+            }
+        }
     }
 }

@@ -64,7 +64,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<UserGroup> _UserGroup;
         [Association(Name = "UserGroup_User", Storage = "_UserGroup", ThisKey = "GroupId", OtherKey = "Id", IsForeignKey = true)]
-        public UserGroup UserGroup { get => _UserGroup.Entity; set => _UserGroup.Entity = value; }
+        public UserGroup UserGroup
+        {
+            get => _UserGroup.Entity;
+            set
+            {
+                var previous = _UserGroup.Entity;
+                if (previous == value && _UserGroup.HasLoadedOrAssignedValue) return;
+                _UserGroup.Entity = null;
+                previous?.Users.Remove(this);
+                _UserGroup.Entity = value;
+                value?.Users.Add(this);
+                GroupId = value?.Id;
+            }
+        }
 
         public bool HasRole(Roles role) => IsAdmin || (!string.IsNullOrEmpty(UserRoleString) && UserRoleString.Split(',').Contains(((int)role).ToString()));
 

@@ -15,6 +15,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Activity> _Activity;
         [Association(Storage = "_Activity", ThisKey = "ActivityId", OtherKey = "ActivityId", IsForeignKey = true)]
-        public Activity Activity { get => _Activity.Entity; set => _Activity.Entity = value; }
+        public Activity Activity
+        {
+            get => _Activity.Entity;
+            set
+            {
+                var previous = _Activity.Entity;
+                if (previous == value && _Activity.HasLoadedOrAssignedValue) return;
+                _Activity.Entity = null;
+                previous?.UserActivities.Remove(this);
+                _Activity.Entity = value;
+                value?.UserActivities.Add(this);
+                ActivityId = value?.ActivityId ?? default(int);
+            }
+        }
     }
 }

@@ -28,7 +28,12 @@ namespace ValbeVan.Entities
         [Column]
         public string UniversalId { get; set; }
 
-        private EntitySet<User> _Users = new EntitySet<User>();
+        public UserGroup()
+        {
+            _Users = new EntitySet<User>(x => x.UserGroup = this, x => x.UserGroup = null);
+        }
+
+        private EntitySet<User> _Users;
         [Association(Storage = "_Users", ThisKey = "Id", OtherKey = "GroupId")]
         public EntitySet<User> Users { get => _Users; set => _Users.Assign(value); }
     }

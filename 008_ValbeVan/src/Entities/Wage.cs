@@ -39,13 +39,44 @@ namespace ValbeVan.Entities
 
         private EntityRef<Payroll> _Payroll;
         [Association(Storage = "_Payroll", ThisKey = "PayrollId", OtherKey = "PayrollId", IsForeignKey = true)]
-        public Payroll Payroll { get => _Payroll.Entity; set => _Payroll.Entity = value; }
+        public Payroll Payroll
+        {
+            get => _Payroll.Entity;
+            set
+            {
+                var previous = _Payroll.Entity;
+                if (previous == value && _Payroll.HasLoadedOrAssignedValue) return;
+                _Payroll.Entity = null;
+                previous?.Wages.Remove(this);
+                _Payroll.Entity = value;
+                value?.Wages.Add(this);
+                PayrollId = value?.PayrollId ?? default(int);
+            }
+        }
 
         private EntityRef<PayrollStaff> _PayrollStaff;
         [Association(Storage = "_PayrollStaff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public PayrollStaff PayrollStaff { get => _PayrollStaff.Entity; set => _PayrollStaff.Entity = value; }
+        public PayrollStaff PayrollStaff
+        {
+            get => _PayrollStaff.Entity;
+            set
+            {
+                var previous = _PayrollStaff.Entity;
+                if (previous == value && _PayrollStaff.HasLoadedOrAssignedValue) return;
+                _PayrollStaff.Entity = null;
+                previous?.Wages.Remove(this);
+                _PayrollStaff.Entity = value;
+                value?.Wages.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
 
-        private EntitySet<WageItem> _WageItems = new EntitySet<WageItem>();
+        public Wage()
+        {
+            _WageItems = new EntitySet<WageItem>(x => x.Wage = this, x => x.Wage = null);
+        }
+
+        private EntitySet<WageItem> _WageItems;
         [Association(Storage = "_WageItems", ThisKey = "WageId", OtherKey = "WageId")]
         public EntitySet<WageItem> WageItems { get => _WageItems; set => _WageItems.Assign(value); }
     }

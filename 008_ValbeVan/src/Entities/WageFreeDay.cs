@@ -21,7 +21,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<FreeDay> _FreeDay;
         [Association(Storage = "_FreeDay", ThisKey = "FreeDayId", OtherKey = "Id", IsForeignKey = true)]
-        public FreeDay FreeDay { get => _FreeDay.Entity; set => _FreeDay.Entity = value; }
+        public FreeDay FreeDay
+        {
+            get => _FreeDay.Entity;
+            set
+            {
+                var previous = _FreeDay.Entity;
+                if (previous == value && _FreeDay.HasLoadedOrAssignedValue) return;
+                _FreeDay.Entity = null;
+                previous?.WageFreeDays.Remove(this);
+                _FreeDay.Entity = value;
+                value?.WageFreeDays.Add(this);
+                FreeDayId = value?.Id ?? default(int);
+            }
+        }
 
         private EntityRef<WageItem> _WageItem;
         [Association(Storage = "_WageItem", ThisKey = "ItemId", OtherKey = "ItemId", IsForeignKey = true)]

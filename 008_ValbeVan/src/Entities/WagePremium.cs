@@ -18,7 +18,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<Premium> _Premium;
         [Association(Storage = "_Premium", ThisKey = "PremiumId", OtherKey = "PremiumId", IsForeignKey = true)]
-        public Premium Premium { get => _Premium.Entity; set => _Premium.Entity = value; }
+        public Premium Premium
+        {
+            get => _Premium.Entity;
+            set
+            {
+                var previous = _Premium.Entity;
+                if (previous == value && _Premium.HasLoadedOrAssignedValue) return;
+                _Premium.Entity = null;
+                previous?.WagePremiums.Remove(this);
+                _Premium.Entity = value;
+                value?.WagePremiums.Add(this);
+                PremiumId = value?.PremiumId ?? default(int);
+            }
+        }
 
         private EntityRef<WageItem> _WageItem;
         [Association(Storage = "_WageItem", ThisKey = "ItemId", OtherKey = "ItemId", IsForeignKey = true)]

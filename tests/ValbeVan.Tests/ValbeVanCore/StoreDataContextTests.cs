@@ -33,5 +33,47 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.True(tables.Count > 300);
         }
+            [Fact]
+        public void Mapping_ChildAddedToParentSet_TakesParentAndItsKey()
+        {
+            // LINQ to SQL gives a new child its parent's key only through the child's IsForeignKey
+            // reference; a child added to the parent's EntitySet gets that reference only from the
+            // set's attach handler. Each set whose child refers back is checked on new instances.
+            var linq = typeof(StoreDataContext).BaseType.Assembly;
+            var source = System.Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
+            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
+            var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null).ToList();
+            string Keys(object association, string side) => string.Join(",", ((IEnumerable)Get(association, side)).Cast<object>().Select(x => Get(x, "Name")));
+            var failures = new System.Collections.Generic.List<string>();
+            // These sets belong to issues 30 and 33 (orders, amortizations, productions, location
+            // groups), mended on their branches; drop this list once those are merged.
+            var elsewhere = new[] { "Order.OrderItems", "Amortization.AmortizationSchedules", "Store.LocationGroups", "Stock.ProductionStocks", "Product.ProductionStocks" };
+
+            foreach (var table in tables)
+            {
+                foreach (var set in ((IEnumerable)Get(Get(table, "RowType"), "Associations")).Cast<object>().Where(x => (bool)Get(x, "IsMany")))
+                {
+                    var parentType = (System.Type)Get(Get(Get(set, "ThisMember"), "DeclaringType"), "Type");
+                    var backs = ((IEnumerable)Get(Get(set, "OtherType"), "Associations")).Cast<object>()
+                        .Where(x => (bool)Get(x, "IsForeignKey") && ((System.Type)Get(Get(x, "OtherType"), "Type")).IsAssignableFrom(parentType)
+                            && Keys(x, "ThisKey") == Keys(set, "OtherKey") && Keys(x, "OtherKey") == Keys(set, "ThisKey")).ToList();
+                    if (backs.Count == 0 || ((ICollection)Get(set, "ThisKey")).Count != 1) continue;
+
+                    var parent = System.Activator.CreateInstance(parentType);
+                    var key = parentType.GetProperty(Keys(set, "ThisKey"));
+                    if (key.PropertyType != typeof(int)) continue;
+                    key.SetValue(parent, 7);
+                    var child = System.Activator.CreateInstance((System.Type)Get(Get(set, "OtherType"), "Type"));
+                    var children = Get(parent, (string)Get(Get(set, "ThisMember"), "Name"));
+                    children.GetType().GetMethod("Add").Invoke(children, new[] { child });
+
+                    var name = parentType.Name + "." + Get(Get(set, "ThisMember"), "Name");
+                    if (!backs.Any(x => Get(child, (string)Get(Get(x, "ThisMember"), "Name")) == parent && System.Convert.ToInt32(Get(child, Keys(x, "ThisKey"))) == 7) && !elsewhere.Contains(name))
+                        failures.Add(name);
+                }
+            }
+
+            Assert.True(failures.Count == 0, "A child added to the set does not take the parent and its key: " + string.Join(", ", failures));
+        }
     }
 }

@@ -26,7 +26,7 @@ namespace ValbeVan.Entities
         public string ResolvedBy { get; set; }
 
         [Column]
-        public DateTime ResolvedOn { get; set; }
+        public DateTime? ResolvedOn { get; set; }
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]

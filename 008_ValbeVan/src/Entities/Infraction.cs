@@ -32,7 +32,7 @@ namespace ValbeVan.Entities
         public string ResolvedBy { get; set; }
 
         [Column]
-        public DateTime ResolvedOn { get; set; }
+        public DateTime? ResolvedOn { get; set; }
 
         [Column]
         public string ReviewedBy { get; set; }
@@ -41,7 +41,7 @@ namespace ValbeVan.Entities
         public int? ReviewedId { get; set; }
 
         [Column]
-        public DateTime ReviewedOn { get; set; }
+        public DateTime? ReviewedOn { get; set; }
 
         [Column]
         public int StaffId { get; set; }

@@ -26,13 +26,13 @@ namespace ValbeVan.Entities
         public string ApprovedBy { get; set; }
 
         [Column]
-        public DateTime ApprovedOn { get; set; }
+        public DateTime? ApprovedOn { get; set; }
 
         [Column]
         public string DeletedBy { get; set; }
 
         [Column]
-        public DateTime DeletedOn { get; set; }
+        public DateTime? DeletedOn { get; set; }
 
         [Column]
         public string EnteredBy { get; set; }

@@ -31,7 +31,7 @@ namespace ValbeVan.Entities
         public string ReceivedBy { get; set; }
 
         [Column]
-        public DateTime ReceivedOn { get; set; }
+        public DateTime? ReceivedOn { get; set; }
 
         [Column]
         public int StatusId { get; set; }

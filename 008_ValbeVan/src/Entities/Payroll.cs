@@ -14,7 +14,7 @@ namespace ValbeVan.Entities
         public string ApprovedBy { get; set; }
 
         [Column]
-        public DateTime ApprovedOn { get; set; }
+        public DateTime? ApprovedOn { get; set; }
 
         [Column]
         public string Description { get; set; }

@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Assets")]
     public class Asset
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
@@ -32,7 +32,20 @@ namespace ValbeVan.Entities
         public DateTime StartDate { get; set; }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        [Association(Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                if (previous != null) previous.Asset = null;
+                _Journal.Entity = value;
+                if (value != null) value.Asset = this;
+                Id = value?.JournalId ?? default(int);
+            }
+        }
     }
 }

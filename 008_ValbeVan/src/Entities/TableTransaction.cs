@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.TableTransactions")]
     public class TableTransaction
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
@@ -17,7 +17,7 @@ namespace ValbeVan.Entities
         public int JournalId { get; set; }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        [Association(Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
         public Journal Journal
         {
             get => _Journal.Entity;
@@ -29,7 +29,7 @@ namespace ValbeVan.Entities
                 if (previous != null) previous.TableTransaction = null;
                 _Journal.Entity = value;
                 if (value != null) value.TableTransaction = this;
-                JournalId = value?.JournalId ?? default(int);
+                Id = value?.JournalId ?? default(int);
             }
         }
     }

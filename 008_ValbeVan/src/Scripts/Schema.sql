@@ -2112,7 +2112,7 @@ CREATE TABLE [dbo].[ReservedRoomChanges] (
 GO
 
 CREATE TABLE [dbo].[TableTransactions] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT NOT NULL,
     [Completed] BIT NULL CONSTRAINT [DF_TableTransactions_Completed] DEFAULT (0),
     [JournalId] INT NULL CONSTRAINT [DF_TableTransactions_JournalId] DEFAULT (0),
     CONSTRAINT [PK_TableTransactions] PRIMARY KEY ([Id])
@@ -2281,7 +2281,7 @@ CREATE TABLE [dbo].[StockTaxes] (
 GO
 
 CREATE TABLE [dbo].[Assets] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT NOT NULL,
     [CategoryId] INT NULL CONSTRAINT [DF_Assets_CategoryId] DEFAULT (0),
     [Description] NVARCHAR(MAX) NULL,
     [Existing] BIT NULL CONSTRAINT [DF_Assets_Existing] DEFAULT (0),

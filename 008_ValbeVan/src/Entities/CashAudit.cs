@@ -30,6 +30,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                if (previous != null) previous.CashAudit = null;
+                _Journal.Entity = value;
+                if (value != null) value.CashAudit = this;
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
     }
 }

@@ -35,6 +35,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Staff> _Staff;
         [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                if (previous != null) previous.StaffAccount = null;
+                _Staff.Entity = value;
+                if (value != null) value.StaffAccount = this;
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
     }
 }

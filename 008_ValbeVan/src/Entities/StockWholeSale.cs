@@ -27,6 +27,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Stock> _Stock;
         [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
-        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+        public Stock Stock
+        {
+            get => _Stock.Entity;
+            set
+            {
+                var previous = _Stock.Entity;
+                if (previous == value && _Stock.HasLoadedOrAssignedValue) return;
+                _Stock.Entity = null;
+                if (previous != null) previous.StockWholeSale = null;
+                _Stock.Entity = value;
+                if (value != null) value.StockWholeSale = this;
+                StockId = value?.StockId ?? default(int);
+            }
+        }
     }
 }

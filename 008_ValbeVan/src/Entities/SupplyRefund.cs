@@ -18,6 +18,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Stock> _Stock;
         [Association(Storage = "_Stock", ThisKey = "StockId", OtherKey = "StockId", IsForeignKey = true)]
-        public Stock Stock { get => _Stock.Entity; set => _Stock.Entity = value; }
+        public Stock Stock
+        {
+            get => _Stock.Entity;
+            set
+            {
+                var previous = _Stock.Entity;
+                if (previous == value && _Stock.HasLoadedOrAssignedValue) return;
+                _Stock.Entity = null;
+                if (previous != null) previous.SupplyRefund = null;
+                _Stock.Entity = value;
+                if (value != null) value.SupplyRefund = this;
+                StockId = value?.StockId ?? default(int);
+            }
+        }
     }
 }

@@ -56,7 +56,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<Staff> _Staff;
         [Association(Name = "Staff_User", Storage = "_Staff", ThisKey = "UserId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                if (previous != null) previous.User = null;
+                _Staff.Entity = value;
+                if (value != null) value.User = this;
+                UserId = value?.StaffId ?? default(int);
+            }
+        }
 
         private EntityRef<Transactor> _Transactor;
         [Association(Storage = "_Transactor", ThisKey = "UserId", OtherKey = "TransactorId", IsForeignKey = true)]

@@ -18,6 +18,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<WageItem> _WageItem;
         [Association(Storage = "_WageItem", ThisKey = "ItemId", OtherKey = "ItemId", IsForeignKey = true)]
-        public WageItem WageItem { get => _WageItem.Entity; set => _WageItem.Entity = value; }
+        public WageItem WageItem
+        {
+            get => _WageItem.Entity;
+            set
+            {
+                var previous = _WageItem.Entity;
+                if (previous == value && _WageItem.HasLoadedOrAssignedValue) return;
+                _WageItem.Entity = null;
+                if (previous != null) previous.WageAdjustment = null;
+                _WageItem.Entity = value;
+                if (value != null) value.WageAdjustment = this;
+                ItemId = value?.ItemId ?? default(int);
+            }
+        }
     }
 }

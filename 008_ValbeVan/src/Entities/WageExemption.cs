@@ -23,7 +23,20 @@ namespace ValbeVan.Entities
         public int WageItemId { get; set; }
 
         private EntityRef<WageItem> _WageItem;
-        [Association(Storage = "_WageItem", ThisKey = "ItemId", OtherKey = "ItemId", IsForeignKey = true)]
-        public WageItem WageItem { get => _WageItem.Entity; set => _WageItem.Entity = value; }
+        [Association(Storage = "_WageItem", ThisKey = "WageItemId", OtherKey = "ItemId", IsForeignKey = true)]
+        public WageItem WageItem
+        {
+            get => _WageItem.Entity;
+            set
+            {
+                var previous = _WageItem.Entity;
+                if (previous == value && _WageItem.HasLoadedOrAssignedValue) return;
+                _WageItem.Entity = null;
+                if (previous != null) previous.WageExemption = null;
+                _WageItem.Entity = value;
+                if (value != null) value.WageExemption = this;
+                WageItemId = value?.ItemId ?? default(int);
+            }
+        }
     }
 }

@@ -18,5 +18,22 @@ namespace ValbeVan.Entities
 
         [Column]
         public int PaymentPlanId { get; set; }
+
+        private EntityRef<PaymentPlan> _PaymentPlan;
+        [Association(Storage = "_PaymentPlan", ThisKey = "PaymentPlanId", OtherKey = "PaymentPlanId", IsForeignKey = true)]
+        public PaymentPlan PaymentPlan
+        {
+            get => _PaymentPlan.Entity;
+            set
+            {
+                var previous = _PaymentPlan.Entity;
+                if (previous == value && _PaymentPlan.HasLoadedOrAssignedValue) return;
+                _PaymentPlan.Entity = null;
+                previous?.Installments.Remove(this);
+                _PaymentPlan.Entity = value;
+                value?.Installments.Add(this);
+                PaymentPlanId = value?.PaymentPlanId ?? default(int);
+            }
+        }
     }
 }

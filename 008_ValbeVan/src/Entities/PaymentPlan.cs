@@ -28,7 +28,12 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime StartDate { get; set; }
 
-        private EntitySet<Installment> _Installments = new EntitySet<Installment>();
+        public PaymentPlan()
+        {
+            _Installments = new EntitySet<Installment>(x => x.PaymentPlan = this, x => x.PaymentPlan = null);
+        }
+
+        private EntitySet<Installment> _Installments;
         [Association(Storage = "_Installments", ThisKey = "PaymentPlanId", OtherKey = "PaymentPlanId")]
         public EntitySet<Installment> Installments { get => _Installments; set => _Installments.Assign(value); }
 

@@ -7,6 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Assets")]
     public class Asset
     {
+        // The journal's id (Journal.Asset keys it so); JournalId is the same value, computed by Schema.sql.
         [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
@@ -19,7 +20,7 @@ namespace ValbeVan.Entities
         [Column]
         public bool Existing { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int JournalId { get; set; }
 
         [Column]

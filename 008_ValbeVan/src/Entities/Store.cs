@@ -32,12 +32,13 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<LocationGroup> _LocationGroups = new EntitySet<LocationGroup>();
+        private EntitySet<LocationGroup> _LocationGroups;
         [Association(Storage = "_LocationGroups", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<LocationGroup> LocationGroups { get => _LocationGroups; set => _LocationGroups.Assign(value); }
 
         public Store()
         {
+            _LocationGroups = new EntitySet<LocationGroup>(x => x.Store = this, x => x.Store = null);
             _Locations = new EntitySet<Location>(x => x.Store = this, x => x.Store = null);
             _Stocks = new EntitySet<Stock>(x => x.Store = this, x => x.Store = null);
         }

@@ -7,13 +7,14 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.TableTransactions")]
     public class TableTransaction
     {
+        // The journal's id (Journal.TableTransaction keys it so); JournalId is the same value, computed by Schema.sql.
         [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
         public bool Completed { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int JournalId { get; set; }
 
         private EntityRef<Journal> _Journal;

@@ -2114,7 +2114,8 @@ GO
 CREATE TABLE [dbo].[TableTransactions] (
     [Id] INT NOT NULL,
     [Completed] BIT NULL CONSTRAINT [DF_TableTransactions_Completed] DEFAULT (0),
-    [JournalId] INT NULL CONSTRAINT [DF_TableTransactions_JournalId] DEFAULT (0),
+    -- A table transaction shares its journal's id (Journal.TableTransaction keys it so).
+    [JournalId] AS ([Id]),
     CONSTRAINT [PK_TableTransactions] PRIMARY KEY ([Id])
 )
 GO
@@ -2285,7 +2286,8 @@ CREATE TABLE [dbo].[Assets] (
     [CategoryId] INT NULL CONSTRAINT [DF_Assets_CategoryId] DEFAULT (0),
     [Description] NVARCHAR(MAX) NULL,
     [Existing] BIT NULL CONSTRAINT [DF_Assets_Existing] DEFAULT (0),
-    [JournalId] INT NULL CONSTRAINT [DF_Assets_JournalId] DEFAULT (0),
+    -- An asset shares its journal's id (Journal.Asset keys it so).
+    [JournalId] AS ([Id]),
     [PurchaseDate] DATETIME NULL CONSTRAINT [DF_Assets_PurchaseDate] DEFAULT (GETDATE()),
     [ScrapValue] MONEY NULL CONSTRAINT [DF_Assets_ScrapValue] DEFAULT (0),
     [StartDate] DATETIME NULL CONSTRAINT [DF_Assets_StartDate] DEFAULT (GETDATE()),

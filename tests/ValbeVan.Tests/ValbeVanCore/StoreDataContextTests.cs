@@ -45,8 +45,8 @@ namespace ValbeVan.Tests.ValbeVanCore
             var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null).ToList();
             string Keys(object association, string side) => string.Join(",", ((IEnumerable)Get(association, side)).Cast<object>().Select(x => Get(x, "Name")));
             var failures = new System.Collections.Generic.List<string>();
-            // Sets of issues 30 and 33 (orders, amortizations, productions), mended on their branches.
-            var elsewhere = new[] { "Order.OrderItems", "Amortization.AmortizationSchedules", "Production.ProductionStocks", "Stock.ProductionStocks", "Product.ProductionStocks" };
+            // Sets of issues 30, 32 and 33 (orders, amortizations, productions, lab results), mended on their branches.
+            var elsewhere = new[] { "Order.OrderItems", "Amortization.AmortizationSchedules", "Production.ProductionStocks", "Stock.ProductionStocks", "Product.ProductionStocks", "LabResult.LabResultItems" };
 
             foreach (var table in tables)
             {

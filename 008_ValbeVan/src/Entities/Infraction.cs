@@ -32,7 +32,7 @@ namespace ValbeVan.Entities
         public string ResolvedBy { get; set; }
 
         [Column]
-        public DateTime ResolvedOn { get; set; }
+        public DateTime? ResolvedOn { get; set; }
 
         [Column]
         public string ReviewedBy { get; set; }
@@ -41,7 +41,7 @@ namespace ValbeVan.Entities
         public int? ReviewedId { get; set; }
 
         [Column]
-        public DateTime ReviewedOn { get; set; }
+        public DateTime? ReviewedOn { get; set; }
 
         [Column]
         public int StaffId { get; set; }
@@ -63,6 +63,19 @@ namespace ValbeVan.Entities
 
         private EntityRef<Staff> _Staff;
         [Association(Storage = "_Staff", ThisKey = "StaffId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                previous?.Infractions.Remove(this);
+                _Staff.Entity = value;
+                value?.Infractions.Add(this);
+                StaffId = value?.StaffId ?? default(int);
+            }
+        }
     }
 }

@@ -28,12 +28,30 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime StartDate { get; set; }
 
-        private EntitySet<Installment> _Installments = new EntitySet<Installment>();
+        public PaymentPlan()
+        {
+            _Installments = new EntitySet<Installment>(x => x.PaymentPlan = this, x => x.PaymentPlan = null);
+        }
+
+        private EntitySet<Installment> _Installments;
         [Association(Storage = "_Installments", ThisKey = "PaymentPlanId", OtherKey = "PaymentPlanId")]
         public EntitySet<Installment> Installments { get => _Installments; set => _Installments.Assign(value); }
 
         private EntityRef<Journal> _Journal;
         [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
-        public Journal Journal { get => _Journal.Entity; set => _Journal.Entity = value; }
+        public Journal Journal
+        {
+            get => _Journal.Entity;
+            set
+            {
+                var previous = _Journal.Entity;
+                if (previous == value && _Journal.HasLoadedOrAssignedValue) return;
+                _Journal.Entity = null;
+                previous?.PaymentPlans.Remove(this);
+                _Journal.Entity = value;
+                value?.PaymentPlans.Add(this);
+                JournalId = value?.JournalId ?? default(int);
+            }
+        }
     }
 }

@@ -32,15 +32,22 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime UpdatedOn { get; set; }
 
-        private EntitySet<LocationGroup> _LocationGroups = new EntitySet<LocationGroup>();
+        private EntitySet<LocationGroup> _LocationGroups;
         [Association(Storage = "_LocationGroups", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<LocationGroup> LocationGroups { get => _LocationGroups; set => _LocationGroups.Assign(value); }
 
-        private EntitySet<Location> _Locations = new EntitySet<Location>();
+        public Store()
+        {
+            _LocationGroups = new EntitySet<LocationGroup>(x => x.Store = this, x => x.Store = null);
+            _Locations = new EntitySet<Location>(x => x.Store = this, x => x.Store = null);
+            _Stocks = new EntitySet<Stock>(x => x.Store = this, x => x.Store = null);
+        }
+
+        private EntitySet<Location> _Locations;
         [Association(Storage = "_Locations", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<Location> Locations { get => _Locations; set => _Locations.Assign(value); }
 
-        private EntitySet<Stock> _Stocks = new EntitySet<Stock>();
+        private EntitySet<Stock> _Stocks;
         [Association(Storage = "_Stocks", ThisKey = "StoreId", OtherKey = "StoreId")]
         public EntitySet<Stock> Stocks { get => _Stocks; set => _Stocks.Assign(value); }
     }

@@ -56,7 +56,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<Staff> _Staff;
         [Association(Name = "Staff_User", Storage = "_Staff", ThisKey = "UserId", OtherKey = "StaffId", IsForeignKey = true)]
-        public Staff Staff { get => _Staff.Entity; set => _Staff.Entity = value; }
+        public Staff Staff
+        {
+            get => _Staff.Entity;
+            set
+            {
+                var previous = _Staff.Entity;
+                if (previous == value && _Staff.HasLoadedOrAssignedValue) return;
+                _Staff.Entity = null;
+                if (previous != null) previous.User = null;
+                _Staff.Entity = value;
+                if (value != null) value.User = this;
+                UserId = value?.StaffId ?? default(int);
+            }
+        }
 
         private EntityRef<Transactor> _Transactor;
         [Association(Storage = "_Transactor", ThisKey = "UserId", OtherKey = "TransactorId", IsForeignKey = true)]
@@ -64,7 +77,20 @@ namespace ValbeVan.Entities
 
         private EntityRef<UserGroup> _UserGroup;
         [Association(Name = "UserGroup_User", Storage = "_UserGroup", ThisKey = "GroupId", OtherKey = "Id", IsForeignKey = true)]
-        public UserGroup UserGroup { get => _UserGroup.Entity; set => _UserGroup.Entity = value; }
+        public UserGroup UserGroup
+        {
+            get => _UserGroup.Entity;
+            set
+            {
+                var previous = _UserGroup.Entity;
+                if (previous == value && _UserGroup.HasLoadedOrAssignedValue) return;
+                _UserGroup.Entity = null;
+                previous?.Users.Remove(this);
+                _UserGroup.Entity = value;
+                value?.Users.Add(this);
+                GroupId = value?.Id;
+            }
+        }
 
         public bool HasRole(Roles role) => IsAdmin || (!string.IsNullOrEmpty(UserRoleString) && UserRoleString.Split(',').Contains(((int)role).ToString()));
 

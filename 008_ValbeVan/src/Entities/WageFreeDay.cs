@@ -21,10 +21,36 @@ namespace ValbeVan.Entities
 
         private EntityRef<FreeDay> _FreeDay;
         [Association(Storage = "_FreeDay", ThisKey = "FreeDayId", OtherKey = "Id", IsForeignKey = true)]
-        public FreeDay FreeDay { get => _FreeDay.Entity; set => _FreeDay.Entity = value; }
+        public FreeDay FreeDay
+        {
+            get => _FreeDay.Entity;
+            set
+            {
+                var previous = _FreeDay.Entity;
+                if (previous == value && _FreeDay.HasLoadedOrAssignedValue) return;
+                _FreeDay.Entity = null;
+                previous?.WageFreeDays.Remove(this);
+                _FreeDay.Entity = value;
+                value?.WageFreeDays.Add(this);
+                FreeDayId = value?.Id ?? default(int);
+            }
+        }
 
         private EntityRef<WageItem> _WageItem;
-        [Association(Storage = "_WageItem", ThisKey = "ItemId", OtherKey = "ItemId", IsForeignKey = true)]
-        public WageItem WageItem { get => _WageItem.Entity; set => _WageItem.Entity = value; }
+        [Association(Storage = "_WageItem", ThisKey = "WageItemId", OtherKey = "ItemId", IsForeignKey = true)]
+        public WageItem WageItem
+        {
+            get => _WageItem.Entity;
+            set
+            {
+                var previous = _WageItem.Entity;
+                if (previous == value && _WageItem.HasLoadedOrAssignedValue) return;
+                _WageItem.Entity = null;
+                if (previous != null) previous.WageFreeDay = null;
+                _WageItem.Entity = value;
+                if (value != null) value.WageFreeDay = this;
+                WageItemId = value?.ItemId ?? default(int);
+            }
+        }
     }
 }

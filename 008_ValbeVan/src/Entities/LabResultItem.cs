@@ -21,10 +21,23 @@ namespace ValbeVan.Entities
 
         private EntityRef<LabReference> _LabReference;
         [Association(Storage = "_LabReference", ThisKey = "ReferenceId", OtherKey = "Id", IsForeignKey = true)]
-        public LabReference LabReference { get => _LabReference.Entity; set => _LabReference.Entity = value; }
+        public LabReference LabReference { get => _LabReference.Entity; set { _LabReference.Entity = value; ReferenceId = value?.Id ?? default(int); } }
 
         private EntityRef<LabResult> _LabResult;
         [Association(Storage = "_LabResult", ThisKey = "ResultId", OtherKey = "Id", IsForeignKey = true)]
-        public LabResult LabResult { get => _LabResult.Entity; set => _LabResult.Entity = value; }
+        public LabResult LabResult
+        {
+            get => _LabResult.Entity;
+            set
+            {
+                var previous = _LabResult.Entity;
+                if (previous == value && _LabResult.HasLoadedOrAssignedValue) return;
+                _LabResult.Entity = null;
+                previous?.LabResultItems.Remove(this);
+                _LabResult.Entity = value;
+                value?.LabResultItems.Add(this);
+                ResultId = value?.Id ?? default(int);
+            }
+        }
     }
 }

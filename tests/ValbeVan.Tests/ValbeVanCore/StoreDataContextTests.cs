@@ -45,8 +45,6 @@ namespace ValbeVan.Tests.ValbeVanCore
             var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null).ToList();
             string Keys(object association, string side) => string.Join(",", ((IEnumerable)Get(association, side)).Cast<object>().Select(x => Get(x, "Name")));
             var failures = new System.Collections.Generic.List<string>();
-            // Sets of issues 30, 32 and 33 (orders, amortizations, productions, lab results), mended on their branches.
-            var elsewhere = new[] { "Order.OrderItems", "Amortization.AmortizationSchedules", "Production.ProductionStocks", "Stock.ProductionStocks", "Product.ProductionStocks", "LabResult.LabResultItems" };
 
             foreach (var table in tables)
             {
@@ -67,7 +65,7 @@ namespace ValbeVan.Tests.ValbeVanCore
                     children.GetType().GetMethod("Add").Invoke(children, new[] { child });
 
                     var name = parentType.Name + "." + Get(Get(set, "ThisMember"), "Name");
-                    if (!backs.Any(x => Get(child, (string)Get(Get(x, "ThisMember"), "Name")) == parent && System.Convert.ToInt32(Get(child, Keys(x, "ThisKey"))) == 7) && !elsewhere.Contains(name))
+                    if (!backs.Any(x => Get(child, (string)Get(Get(x, "ThisMember"), "Name")) == parent && System.Convert.ToInt32(Get(child, Keys(x, "ThisKey"))) == 7))
                         failures.Add(name);
                 }
             }

@@ -28,9 +28,6 @@ namespace ValbeVan.Entities
         [Column]
         public string OrderNo { get; set; }
 
-        [Column]
-        public int OutletOrderId { get; set; }
-
         // The order's supplier (its transactor's name, address, phone and mail) or outlet.
         public OrderRecipient Recipient => SupplierOrder?.Supplier?.Transactor is Transactor t
             ? new OrderRecipient { Id = SupplierOrder.SupplierId, Name = SupplierOrder.Supplier.Name, Address = t.Address, Phone = t.MobileNo, Email = t.EmailAddress, Type = OrderRecipientType.Supplier }
@@ -48,19 +45,17 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime? SuppliedOn { get; set; }
 
-        [Column]
-        public int SupplierOrderId { get; set; }
-
         private EntitySet<OrderItem> _OrderItems;
         [Association(Storage = "_OrderItems", ThisKey = "OrderId", OtherKey = "OrderId")]
         public EntitySet<OrderItem> OrderItems { get => _OrderItems; set => _OrderItems.Assign(value); }
 
+        // An order's outlet or supplier row refers to it by OrderId, as the order SQL reads them (Stocks.3.cs, Stocks.5.cs).
         private EntityRef<OutletOrder> _OutletOrder;
-        [Association(Storage = "_OutletOrder", ThisKey = "OutletOrderId", OtherKey = "OutletOrderId", IsForeignKey = true)]
-        public OutletOrder OutletOrder { get => _OutletOrder.Entity; set => _OutletOrder.Entity = value; }
+        [Association(Storage = "_OutletOrder", ThisKey = "OrderId", OtherKey = "OrderId", IsUnique = true, IsForeignKey = false)]
+        public OutletOrder OutletOrder { get => _OutletOrder.Entity; set { _OutletOrder.Entity = value; if (value != null) value.Order = this; } }
 
         private EntityRef<SupplierOrder> _SupplierOrder;
-        [Association(Storage = "_SupplierOrder", ThisKey = "SupplierOrderId", OtherKey = "SupplierOrderId", IsForeignKey = true)]
-        public SupplierOrder SupplierOrder { get => _SupplierOrder.Entity; set => _SupplierOrder.Entity = value; }
+        [Association(Storage = "_SupplierOrder", ThisKey = "OrderId", OtherKey = "OrderId", IsUnique = true, IsForeignKey = false)]
+        public SupplierOrder SupplierOrder { get => _SupplierOrder.Entity; set { _SupplierOrder.Entity = value; if (value != null) value.Order = this; } }
     }
 }

@@ -18,7 +18,7 @@ namespace ValbeVan.Entities
 
         private EntityRef<Order> _Order;
         [Association(Storage = "_Order", ThisKey = "OrderId", OtherKey = "OrderId", IsForeignKey = true)]
-        public Order Order { get => _Order.Entity; set => _Order.Entity = value; }
+        public Order Order { get => _Order.Entity; set { _Order.Entity = value; OrderId = value?.OrderId ?? default(int); } }
 
         private EntityRef<Supplier> _Supplier;
         [Association(Storage = "_Supplier", ThisKey = "SupplierId", OtherKey = "SupplierId", IsForeignKey = true)]

@@ -1012,12 +1012,10 @@ CREATE TABLE [dbo].[Orders] (
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Orders_EnteredOn] DEFAULT (GETDATE()),
     [OrderNo] NVARCHAR(MAX) NULL,
-    [OutletOrderId] INT NULL CONSTRAINT [DF_Orders_OutletOrderId] DEFAULT (0),
     [Remarks] NVARCHAR(MAX) NULL,
     [StatusId] INT NULL CONSTRAINT [DF_Orders_StatusId] DEFAULT (0),
     [SuppliedBy] NVARCHAR(MAX) NULL,
     [SuppliedOn] DATETIME NULL,
-    [SupplierOrderId] INT NULL CONSTRAINT [DF_Orders_SupplierOrderId] DEFAULT (0),
     CONSTRAINT [PK_Orders] PRIMARY KEY ([OrderId])
 )
 GO

@@ -353,8 +353,9 @@ FROM vw_Wholesales
         }
 
         /// <summary>
-        /// SalesTranx.All adds no filter. Retail keeps every TypeId except 9. Every other value
-        /// filters on TypeId equal to its enum number.
+        /// SalesTranx.All adds no filter. Retail keeps every TypeId except 9. SalesAndRefund keeps
+        /// the Sales and SalesRefund stock types (4, 5). Every other value filters on TypeId equal
+        /// to its enum number.
         /// </summary>
         private static string GetSalesTranxFilter(SalesTranx tranxType)
         {
@@ -364,6 +365,8 @@ FROM vw_Wholesales
                 case SalesTranx.All: return "";
                 case SalesTranx.Retail:
                     return string.Format("AND (TypeId <> {0}) ", 9);
+                case SalesTranx.SalesAndRefund:
+                    return string.Format("AND (TypeId IN ({0}, {1})) ", (int)StockTypes.Sales, (int)StockTypes.SalesRefund);
                 default:
                     return string.Format("AND (TypeId = {0}) ", (int)tranxType);
             }

@@ -27,7 +27,8 @@ namespace ValbeVan.Repository
             int pointOfSaleId, int storeId, SalesTranx tranxType, int typeId, bool transactorsOnly)
         {
             var sql = new StringBuilder(SqlFactory.GetUpdateStockCostScript() + "\nSELECT * FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) ");
-            sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "ItemId"));
+            // The filters pick product ids: a service line's ItemId is a service id, so only product lines (ItemTypeId 0) match them.
+            sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "CASE ItemTypeId WHEN 0 THEN ItemId END"));
             sql.Append(GetSalesTranxFilter(tranxType));
             if (staffId >= 0) sql.Append("AND StaffId = {2} ");
             if (transactorId >= 0) sql.Append("AND TransactorId = {3} ");

@@ -92,7 +92,7 @@ namespace ValbeVan.Repository
             var sql = new StringBuilder("SELECT CAST(ROW_NUMBER() OVER (ORDER BY EnteredOn) AS INT) AS PresaleId, *, " +
                 "(SELECT TOP (1) Preseller FROM vw_PresaleTransactions WHERE vw_PresaleTransactions.JournalId = vw_Sales.JournalId) AS Preseller " +
                 "FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) AND JournalId IN (SELECT JournalId FROM vw_PresaleTransactions) ");
-            sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "ItemId"));
+            sql.Append(GetSalesFilterListQuery(filterMode, filterIds, "CASE ItemTypeId WHEN 0 THEN ItemId END"));
             if (staffId >= 0) sql.Append("AND StaffId = {2} ");
             if (transactorId >= 0) sql.Append("AND TransactorId = {3} ");
             if (pointOfSaleId >= 0) sql.Append("AND PointOfSaleId = {4} ");
@@ -115,7 +115,7 @@ namespace ValbeVan.Repository
         }
 
         /// <summary>
-        /// Products ranked by net sales over vw_Sales, with the product and transaction filters of
+        /// Products ranked by net sales over vw_Sales' product lines (ItemTypeId 0), with the product and transaction filters of
         /// GetAllSales.
         /// </summary>
         public static List<ProductRanking> GetProductRanking(DateTime from, DateTime to, SalesFilterList by, List<int> items, int storeId, SalesTranx salesTranx)
@@ -123,7 +123,7 @@ namespace ValbeVan.Repository
             var sql = new StringBuilder("SELECT CAST(ROW_NUMBER() OVER (ORDER BY SUM(Net) DESC) AS INT) AS ProductRankingId, MAX(Description) AS Description, MAX(Category) AS Category, " +
                 "MAX(Manufacturer) AS Manufacturer, SUM(Quantity) AS Quantity, SUM(Gross) AS Gross, SUM(Discount) AS Discount, SUM(Net) AS Net, " +
                 "SUM(TotalCost) AS TotalCost, SUM(Profit) AS Profit " +
-                "FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) ");
+                "FROM vw_Sales WHERE (EnteredOn BETWEEN {0} AND {1}) AND ItemTypeId = 0 ");
             sql.Append(GetSalesFilterListQuery(by, items, "ItemId"));
             sql.Append(GetSalesTranxFilter(salesTranx));
             if (storeId >= 0) sql.Append("AND StoreId = {2} ");

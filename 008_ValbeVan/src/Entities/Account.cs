@@ -28,7 +28,7 @@ namespace ValbeVan.Entities
         public string UniversalId { get; set; }
 
         private EntityRef<NominalLedger> _NominalLedger;
-        [Association(Storage = "_NominalLedger", ThisKey = "NominalLedgerId", OtherKey = "NominalLedgerId", IsForeignKey = true)]
+        [Association(Storage = "_NominalLedger", ThisKey = "NominalId", OtherKey = "NominalId", IsForeignKey = true)]
         public NominalLedger NominalLedger { get => _NominalLedger.Entity; set => _NominalLedger.Entity = value; }
 
         public Account()

@@ -4030,15 +4030,15 @@ GO
 
 -- vw_Customers: each customer with the names of its own transactor (Customers.TransactorId). IsLoyal is
 -- Customers.Active (Customers.ChangeLoyaltyStatus toggles it); IsCredit a credit customer or one with a credit
--- limit; Tags the code, names, phone and e-mail searched; an empty phone is NULL, so Customers.Save's phone check
--- matches only a number in use. CreatedOutletId is the outlet whose id leads the transactor's universal id
+-- limit; Tags the code, names, phone and e-mail searched; an empty phone or code is NULL, so Customers.Save's check
+-- matches only a number or code in use. CreatedOutletId is the outlet whose id leads the transactor's universal id
 -- (dbo.GenerateUniversalId), CreatedAt its name. DaysLimit is decimal, as CustomerModel reads it (Shared.GetCustomerModel).
 -- rows read as ValbeVan.Data.CustomerView
 CREATE VIEW dbo.[vw_Customers]
 AS
 SELECT B.[CustomerId] AS [Id],
        J3.[UniversalId] AS [UniversalId],
-       B.[Code] AS [Code],
+       NULLIF(B.[Code], '') AS [Code],
        J3.[FirstName] AS [FirstName],
        J3.[LastName] AS [LastName],
        J3.[FullName] AS [FullName],

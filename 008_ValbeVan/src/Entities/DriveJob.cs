@@ -10,7 +10,7 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int Id { get; set; }
 
-        [Column]
+        [Column(DbType = "Time")]
         public TimeSpan? ActualTime { get; set; }
 
         [Column]
@@ -34,7 +34,7 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime Enteredon { get; set; }
 
-        [Column]
+        [Column(DbType = "Time")]
         public TimeSpan EstimatedTime { get; set; }
 
         [Column]

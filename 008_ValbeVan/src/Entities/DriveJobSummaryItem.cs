@@ -13,13 +13,13 @@ namespace ValbeVan.Entities
         [Column]
         public string FullName { get; set; }
 
-        [Column]
+        [Column(DbType = "Time")]
         public TimeSpan TotalActualTime { get; set; }
 
         [Column]
         public double TotalDistance { get; set; }
 
-        [Column]
+        [Column(DbType = "Time")]
         public TimeSpan TotalEstimatedTime { get; set; }
 
         [Column]

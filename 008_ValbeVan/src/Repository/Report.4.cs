@@ -95,7 +95,7 @@ namespace ValbeVan.Repository
 
         public static List<ListItem> GetLocations()
         {
-            var items = Shared.DataContext.Locations.Select(x => new ListItem { Description = x.Description, Id = x.LocationId }).OrderBy(x => x.Description).ToList();
+            var items = Shared.DataContext.Locations.Select(x => new ListItem { Description = x.Description, Id = x.LocationId, GroupId = x.LocationGroupId ?? 0 }).OrderBy(x => x.Description).ToList();
             items.Insert(0, new ListItem { Id = -1, Key = string.Empty, Description = "All Locations" });
             return items;
         }

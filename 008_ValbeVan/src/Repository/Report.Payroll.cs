@@ -50,9 +50,12 @@ namespace ValbeVan.Repository
                 enabled ? pension.EmployeeRatePercent : 0, enabled ? pension.EmployerRatePercent : 0, (int)Premiums.PensionDeduction).ToList();
         }
 
-        public static List<LocationGroup> GetLocationGroups()
+        public static List<ListItem> GetLocationGroups()
         {
-            return new Products().GetLocationGroups();
+            // The adjustments filter reads ListItems (an Id below 0 is "all", as GetLocations gives it).
+            var items = new Products().GetLocationGroups().Select(x => new ListItem { Id = x.Id, Description = x.Description }).ToList();
+            items.Insert(0, new ListItem { Id = -1, Key = string.Empty, Description = "All Location Groups" });
+            return items;
         }
     }
 }

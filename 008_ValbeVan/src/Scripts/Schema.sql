@@ -202,7 +202,8 @@ GO
 CREATE TABLE [dbo].[Payrolls] (
     [PayrollId] INT NOT NULL,
     [ApprovedBy] NVARCHAR(MAX) NULL,
-    [ApprovedOn] DATETIME NULL CONSTRAINT [DF_Payrolls_ApprovedOn] DEFAULT (GETDATE()),
+    -- set when the payroll is approved (Payrolls.Save and ApprovePayroll); NULL until then
+    [ApprovedOn] DATETIME NULL,
     -- the month it pays, as Payroll.Description words it
     [Description] AS (CONCAT('Payroll for ', DATENAME(MONTH, [ValueDate]), ' ', DATENAME(YEAR, [ValueDate]))),
     [EnteredBy] NVARCHAR(MAX) NULL,

@@ -7,7 +7,6 @@ using BusinessApi;
 using ValbeVan.Common.Desktop.Exceptions;
 using ValbeVan.Common.Desktop.Services;
 using ValbeVan.Common.Desktop.Utilities;
-using ValbeVan.Common.Enums;
 using ValbeVan.Desktop.Common.Services;
 using Xunit;
 

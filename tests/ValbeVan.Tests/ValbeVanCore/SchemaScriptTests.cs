@@ -27,14 +27,11 @@ namespace ValbeVan.Tests.ValbeVanCore
         internal class CreateTableCollector : TSqlFragmentVisitor
         {
             public readonly Dictionary<string, HashSet<string>> Tables = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
-            // "Table.Column" of each IDENTITY column
-            public readonly HashSet<string> Identities = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             public override void Visit(CreateTableStatement node)
             {
                 Tables[node.SchemaObjectName.BaseIdentifier.Value] = new HashSet<string>(
                     node.Definition.ColumnDefinitions.Select(x => x.ColumnIdentifier.Value), StringComparer.OrdinalIgnoreCase);
-                Identities.UnionWith(node.Definition.ColumnDefinitions.Where(x => x.IdentityOptions != null).Select(x => node.SchemaObjectName.BaseIdentifier.Value + "." + x.ColumnIdentifier.Value));
             }
         }
 
@@ -137,8 +134,8 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void Schema_GeneratesTheKeyOfEveryTableWhoseSaverInsertsKeyZero()
         {
-            var collector = new CreateTableCollector();
-            ParseSchema(out _).Accept(collector);
+            var columns = new ColumnDefinitionCollector();
+            ParseSchema(out _).Accept(columns);
 
             // These savers insert a new row with its key left 0 ("0 or less is new"): unless the key is an
             // IDENTITY that the mapping leaves to the database, the second row breaks the primary key.
@@ -154,7 +151,7 @@ namespace ValbeVan.Tests.ValbeVanCore
                 if (!saved.Contains(name)) continue;
                 foreach (var key in ((IEnumerable)Get(Get(table, "RowType"), "IdentityMembers")).Cast<object>())
                     keys.Add(name + "." + Get(key, "MappedName") + ((bool)Get(key, "IsDbGenerated") ? "" : " not generated")
-                        + (collector.Identities.Contains(name + "." + Get(key, "MappedName")) ? "" : " not IDENTITY"));
+                        + (columns.Columns[name + "." + Get(key, "MappedName")].IdentityOptions != null ? "" : " not IDENTITY"));
             }
 
             Assert.Equal(saved.Length, keys.Count);

@@ -33,7 +33,8 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.True(tables.Count > 300);
         }
-            [Fact]
+
+        [Fact]
         public void Mapping_ChildAddedToParentSet_TakesParentAndItsKey()
         {
             // LINQ to SQL gives a new child its parent's key only through the child's IsForeignKey

@@ -60,6 +60,5 @@ namespace ValbeVan.Entities
         private EntityRef<Room> _Room;
         [Association(Storage = "_Room", ThisKey = "RoomId", OtherKey = "Id", IsForeignKey = true)]
         public Room Room { get => _Room.Entity; set => _Room.Entity = value; }
-
     }
 }

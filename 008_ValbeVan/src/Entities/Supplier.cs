@@ -10,8 +10,8 @@ namespace ValbeVan.Entities
         [Column(IsPrimaryKey = true)]
         public int SupplierId { get; set; }
 
-        // The supplier's transactor name (SupplierDialog writes it into FirstName, LastName empty).
-        public string Name => Transactor == null ? null : (Transactor.FirstName + " " + Transactor.LastName).Trim();
+        // The name of its transactor (the same id); SupplierDialog writes it into FirstName, LastName empty.
+        public string Name => Transactor?.FullName;
 
         [Column]
         public string Rep { get; set; }

@@ -7,7 +7,8 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.CashAudits")]
     public class CashAudit
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        // The journal's id (Journal.CashAudit keys it so); JournalId is the same value, computed by Schema.sql.
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
@@ -16,7 +17,7 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int JournalId { get; set; }
 
         [Column]
@@ -29,7 +30,7 @@ namespace ValbeVan.Entities
         public DateTime? ResolvedOn { get; set; }
 
         private EntityRef<Journal> _Journal;
-        [Association(Storage = "_Journal", ThisKey = "JournalId", OtherKey = "JournalId", IsForeignKey = true)]
+        [Association(Storage = "_Journal", ThisKey = "Id", OtherKey = "JournalId", IsForeignKey = true)]
         public Journal Journal
         {
             get => _Journal.Entity;
@@ -41,7 +42,7 @@ namespace ValbeVan.Entities
                 if (previous != null) previous.CashAudit = null;
                 _Journal.Entity = value;
                 if (value != null) value.CashAudit = this;
-                JournalId = value?.JournalId ?? default(int);
+                Id = value?.JournalId ?? default(int);
             }
         }
     }

@@ -1350,10 +1350,11 @@ CREATE TABLE [dbo].[Evacuations] (
 GO
 
 CREATE TABLE [dbo].[CashAudits] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT NOT NULL,
     [Comment] NVARCHAR(MAX) NULL,
     [Description] NVARCHAR(MAX) NULL,
-    [JournalId] INT NULL CONSTRAINT [DF_CashAudits_JournalId] DEFAULT (0),
+    -- A cash audit shares its journal's id (Journal.CashAudit keys it so).
+    [JournalId] AS ([Id]),
     [Resolved] BIT NULL CONSTRAINT [DF_CashAudits_Resolved] DEFAULT (0),
     [ResolvedBy] NVARCHAR(MAX) NULL,
     [ResolvedOn] DATETIME NULL CONSTRAINT [DF_CashAudits_ResolvedOn] DEFAULT (GETDATE()),

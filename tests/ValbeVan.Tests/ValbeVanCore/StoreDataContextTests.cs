@@ -39,13 +39,15 @@ namespace ValbeVan.Tests.ValbeVanCore
         {
             // LINQ to SQL gives a new child its parent's key only through the child's IsForeignKey
             // reference; a child added to the parent's EntitySet gets that reference only from the
-            // set's attach handler. Each set whose child refers back is checked on new instances.
+            // set's attach handler. Each set's child must refer back, and is checked on new instances.
             var linq = typeof(StoreDataContext).BaseType.Assembly;
             var source = System.Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
             var tables = ((IEnumerable)model.GetType().GetMethod("GetTables").Invoke(model, null)).Cast<object>().Where(x => x != null).ToList();
             string Keys(object association, string side) => string.Join(",", ((IEnumerable)Get(association, side)).Cast<object>().Select(x => Get(x, "Name")));
             var failures = new System.Collections.Generic.List<string>();
+            // Sets the code only reads: no saver adds a child through them, so their child needs no reference back.
+            var readOnly = new[] { "Consultation.HealthRecords", "Customer.Coupons", "MealView.Logs", "PayrollAdjustment.WageAdjustments", "PayrollExemption.WageExemptions", "Staff.DriveJobs" };
 
             foreach (var table in tables)
             {
@@ -55,6 +57,8 @@ namespace ValbeVan.Tests.ValbeVanCore
                     var backs = ((IEnumerable)Get(Get(set, "OtherType"), "Associations")).Cast<object>()
                         .Where(x => (bool)Get(x, "IsForeignKey") && ((System.Type)Get(Get(x, "OtherType"), "Type")).IsAssignableFrom(parentType)
                             && Keys(x, "ThisKey") == Keys(set, "OtherKey") && Keys(x, "OtherKey") == Keys(set, "ThisKey")).ToList();
+                    var name = parentType.Name + "." + Get(Get(set, "ThisMember"), "Name");
+                    if (backs.Count == 0 && !readOnly.Contains(name)) failures.Add(name);
                     if (backs.Count == 0 || ((ICollection)Get(set, "ThisKey")).Count != 1) continue;
 
                     var parent = System.Activator.CreateInstance(parentType);
@@ -65,7 +69,6 @@ namespace ValbeVan.Tests.ValbeVanCore
                     var children = Get(parent, (string)Get(Get(set, "ThisMember"), "Name"));
                     children.GetType().GetMethod("Add").Invoke(children, new[] { child });
 
-                    var name = parentType.Name + "." + Get(Get(set, "ThisMember"), "Name");
                     if (!backs.Any(x => Get(child, (string)Get(Get(x, "ThisMember"), "Name")) == parent && System.Convert.ToInt32(Get(child, Keys(x, "ThisKey"))) == 7))
                         failures.Add(name);
                 }

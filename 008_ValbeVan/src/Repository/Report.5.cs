@@ -322,7 +322,7 @@ namespace ValbeVan.Repository
                     case SaleSummaryKeyType.CategoryTag:
                         // Product tags join through the sold item. The tag filter is added after
                         // the transaction filter, so both apply.
-                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", indentAppender + " INNER JOIN ProductTags ON vw_Sales.ItemId = ProductTags.ProductId INNER JOIN CustomTagItems ON ProductTags.TagItemId = CustomTagItems.Id ");
+                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", indentAppender + " INNER JOIN ProductTags ON vw_Sales.ItemTypeId = 0 AND vw_Sales.ItemId = ProductTags.ProductId INNER JOIN CustomTagItems ON ProductTags.TagItemId = CustomTagItems.Id ");
                         break;
                     case SaleSummaryKeyType.CategoryItemTag:
                         break;

@@ -1226,7 +1226,7 @@ LEFT OUTER JOIN dbo.PaymentPlans AS J1 ON J1.PaymentPlanId = B.PaymentPlanId
 LEFT OUTER JOIN dbo.Transactors AS J2 ON J2.TransactorId = J1.CustomerId;
 GO
 
--- vw_ProductSales: the sales lines (stock rows of type Sales, 4, as vw_Sales) of each product with its description:
+-- vw_ProductSales: the sales lines (stock rows of type Sales, 4) of each product with its description:
 -- Quantity the stock out, Gross at the price, Discount at the line's percent, Net (also Amount) the rest, TotalCost
 -- at the margin cost (else the product's cost) and Profit Net less TotalCost.
 -- rows read as ProductSale
@@ -3152,7 +3152,6 @@ SELECT B.[Id] AS [Id],
        CAST(CONCAT(J1.[FullName], ' ', J7.[Code], ' ', J7.[Description], ' ', J8.[Description], ' ', J6.[ReceiptNo]) AS nvarchar(max)) AS [Tags]
 FROM dbo.ReservedRooms AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.GuestId
-LEFT OUTER JOIN dbo.Customers AS C ON C.CustomerId = B.GuestId
 LEFT OUTER JOIN dbo.Reservations AS J5 ON J5.Id = B.ReservationId
 LEFT OUTER JOIN dbo.Journals AS J6 ON J6.JournalId = J5.JournalId
 LEFT OUTER JOIN dbo.Rooms AS J7 ON J7.Id = B.RoomId
@@ -5077,7 +5076,7 @@ INNER JOIN dbo.Refunds AS R ON R.RefundId = RI.RefundId
 INNER JOIN dbo.Stocks AS S ON S.JournalId = R.JournalId AND S.ProductId = RI.ProductId;
 GO
 
--- vw_SalesAnalysisItems_: the sales lines (stock rows of type Sales, 4, as vw_Sales) that Report.GetSalesAnalysis
+-- vw_SalesAnalysisItems_: the sales lines (stock rows of type Sales, 4) that Report.GetSalesAnalysis
 -- groups by product (Id) for two periods, with the product's category, department and manufacturer and the
 -- line's store; figures as in vw_Sales (Amount the net, Cost the total cost).
 -- rows read as the SQL that reads it

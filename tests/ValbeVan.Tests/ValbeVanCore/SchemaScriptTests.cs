@@ -216,24 +216,16 @@ namespace ValbeVan.Tests.ValbeVanCore
         {
             // The first commit keys an amortization by its journal: Journal.Amortization joins JournalId to
             // Amortizations.Id, AssetRegisterGenerator inserts Amortizations (Id, ...) with the journal's id, and
-            // Account.AuthorizeAmortizationSchedule finds it by Id == journalId. So Id is no IDENTITY and the
-            // mapping fills it from the journal on insert.
+            // Account.AuthorizeAmortizationSchedule finds it by Id == journalId. Account.Save hands the new
+            // amortization to its journal (journal.Amortization = ...): it takes the journal's id, no IDENTITY.
             var columns = new ColumnDefinitionCollector();
             ParseSchema(out _).Accept(columns);
             Assert.Null(columns.Columns["Amortizations.Id"].IdentityOptions);
-
-            var linq = typeof(StoreDataContext).BaseType.Assembly;
-            var source = Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
-            var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });
-            var meta = model.GetType().GetMethod("GetMetaType");
-            string Keys(object association, string side) => string.Join(",", ((IEnumerable)Get(association, side)).Cast<object>().Select(x => Get(x, "MappedName")));
-            var byJournal = ((IEnumerable)Get(meta.Invoke(model, new object[] { typeof(Journal) }), "Associations")).Cast<object>()
-                .Single(x => (string)Get(Get(x, "ThisMember"), "Name") == "Amortization");
-            var key = ((IEnumerable)Get(byJournal, "OtherKey")).Cast<object>().Single();
-            Assert.Equal(("Id", true, false), ((string)Get(key, "MappedName"), (bool)Get(key, "IsPrimaryKey"), (bool)Get(key, "IsDbGenerated")));
-            var toJournal = ((IEnumerable)Get(meta.Invoke(model, new object[] { typeof(Amortization) }), "Associations")).Cast<object>()
-                .Single(x => (bool)Get(x, "IsForeignKey") && (Type)Get(Get(x, "OtherType"), "Type") == typeof(Journal));
-            Assert.Equal(("Id", "JournalId"), (Keys(toJournal, "ThisKey"), Keys(toJournal, "OtherKey")));
+            var journal = new Journal { JournalId = 7 };
+            journal.Amortization = new Amortization();
+            Assert.Equal(7, journal.Amortization.Id);
+            Assert.False(new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext))
+                .GetMetaType(typeof(Amortization)).IdentityMembers.Single().IsDbGenerated);
 
             // Shared.Amortize joins the schedules to their amortization and posts those whose JournalId IS NULL:
             // the name is the schedule's alone, and a schedule not yet posted has none.

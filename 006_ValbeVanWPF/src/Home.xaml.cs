@@ -2153,7 +2153,7 @@ namespace ValbeVan.WPF
         {
             try
             {
-                var p = new PrinterDialog(Shared.GetPrinters(), App.AppSettings.BarcodePrinter?.Name, 0);
+                var p = new PrinterDialog(Shared.GetPrinters(), App.AppSettings.BarcodePrinter, true);
                 p.ShowDialog();
             }
             catch (Exception ex)

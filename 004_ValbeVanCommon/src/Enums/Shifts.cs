@@ -11,7 +11,7 @@ namespace ValbeVan.Common.Enums
         OffDay,
         Casual,
         FullDay,
-        DayOff = OffDay,
+        DayOff = Night,
         Nightly = Night
     }
 }

@@ -46,7 +46,7 @@ namespace ValbeVan.Entities
         [Column]
         public int StaffId { get; set; }
 
-        [Column]
+        [Column(Name = "StatusId")]
         public global::ValbeVan.Common.Enums.InfractionStatus Status { get; set; }
 
         [Column]

@@ -8,9 +8,6 @@ namespace ValbeVan.Entities
     public class StaffLogCategory
     {
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int StaffLogCategoryId { get; set; }
-
-        [Column]
         public int CategoryId { get; set; }
 
         [Column]

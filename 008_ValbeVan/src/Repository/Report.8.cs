@@ -26,10 +26,9 @@ namespace ValbeVan.Repository
                 // Logs are read up to one day past UDate so that an overnight window starting on
                 // the last day can still reach its morning logs.
                 var logs = db.AttendanceLogViews.Where(x => x.StaffId == staff.StaffId && x.Time >= LDate && x.Time <= UDate.AddDays(1)).ToList();
-                var groupSchedules = db.AttendanceSchedules.Where(x => x.GroupId == staff.GroupId && x.WeedDayId == (int)currentDate.DayOfWeek).ToList();
                 do
                 {
-                    currentDate = currentDate.AddDays(1);
+                    var groupSchedules = db.AttendanceSchedules.Where(x => x.GroupId == staff.GroupId && x.WeedDayId == (int)currentDate.DayOfWeek).ToList();
                     List<AttendanceLogView> dayLogs;
                     if (!staffShifts.Any(x => x.Date.Date == currentDate.Date) || staffShifts.First(x => x.Date.Date == currentDate.Date).Shift != Shifts.DayOff)
                     {
@@ -37,7 +36,7 @@ namespace ValbeVan.Repository
                     }
                     else
                     {
-                        // On a day-off date the logs are taken from 17:00 that evening to 11:00
+                        // On a night-shift date the logs are taken from 17:00 that evening to 11:00
                         // the next morning, so an overnight stint counts for the day it started
                         // on.
                         dayLogs = logs.Where(x => x.Time > currentDate.Date.AddHours(17) && x.Time < currentDate.Date.AddDays(1).AddHours(11)).ToList();
@@ -96,6 +95,7 @@ namespace ValbeVan.Repository
                         result.Add(attendance);
                     }
 
+                    currentDate = currentDate.AddDays(1);
                 }
                 while (currentDate <= UDate);
             }

@@ -455,10 +455,9 @@ CREATE TABLE [dbo].[Wages] (
 GO
 
 CREATE TABLE [dbo].[StaffLogCategories] (
-    [StaffLogCategoryId] INT IDENTITY(1,1) NOT NULL,
-    [CategoryId] INT NULL CONSTRAINT [DF_StaffLogCategories_CategoryId] DEFAULT (0),
+    [CategoryId] INT IDENTITY(1,1) NOT NULL,
     [Description] NVARCHAR(MAX) NULL,
-    CONSTRAINT [PK_StaffLogCategories] PRIMARY KEY ([StaffLogCategoryId])
+    CONSTRAINT [PK_StaffLogCategories] PRIMARY KEY ([CategoryId])
 )
 GO
 
@@ -2228,13 +2227,14 @@ CREATE TABLE [dbo].[StockItems] (
 GO
 
 CREATE TABLE [dbo].[DriveJobSummaryItems] (
-    [DriveJobSummaryItemId] INT IDENTITY(1,1) NOT NULL,
+    [DriverId] INT NOT NULL,
+    [DriverUId] NVARCHAR(MAX) NULL,
     [FullName] NVARCHAR(MAX) NULL,
-    [TotalActualTime] TIME NULL CONSTRAINT [DF_DriveJobSummaryItems_TotalActualTime] DEFAULT ('00:00'),
+    [TotalActualMinutes] INT NULL,
     [TotalDistance] FLOAT NULL CONSTRAINT [DF_DriveJobSummaryItems_TotalDistance] DEFAULT (0),
-    [TotalEstimatedTime] TIME NULL CONSTRAINT [DF_DriveJobSummaryItems_TotalEstimatedTime] DEFAULT ('00:00'),
+    [TotalEstimatedMinutes] INT NULL CONSTRAINT [DF_DriveJobSummaryItems_TotalEstimatedMinutes] DEFAULT (0),
     [TotalOdometer] INT NULL CONSTRAINT [DF_DriveJobSummaryItems_TotalOdometer] DEFAULT (0),
-    CONSTRAINT [PK_DriveJobSummaryItems] PRIMARY KEY ([DriveJobSummaryItemId])
+    CONSTRAINT [PK_DriveJobSummaryItems] PRIMARY KEY ([DriverId])
 )
 GO
 
@@ -2627,7 +2627,7 @@ CREATE TABLE [dbo].[Infractions] (
     [ReviewedId] INT NULL,
     [ReviewedOn] DATETIME NULL CONSTRAINT [DF_Infractions_ReviewedOn] DEFAULT (GETDATE()),
     [StaffId] INT NULL CONSTRAINT [DF_Infractions_StaffId] DEFAULT (0),
-    [Status] INT NULL CONSTRAINT [DF_Infractions_Status] DEFAULT (0),
+    [StatusId] INT NULL CONSTRAINT [DF_Infractions_StatusId] DEFAULT (0),
     [TypeId] INT NULL CONSTRAINT [DF_Infractions_TypeId] DEFAULT (0),
     [UniversalId] NVARCHAR(MAX) NULL,
     [UserId] INT NULL CONSTRAINT [DF_Infractions_UserId] DEFAULT (0),
@@ -2987,11 +2987,8 @@ CREATE TABLE [dbo].[Streaks] (
 )
 GO
 
-CREATE TABLE [dbo].[StaffCategories] (
-    [StaffId] INT NOT NULL,
-    [CategoryId] INT NOT NULL,
-    CONSTRAINT [PK_StaffCategories] PRIMARY KEY ([StaffId], [CategoryId])
-)
+-- Staffs.cs deletes a staff log category from StaffCategories; the table is StaffLogCategories.
+CREATE SYNONYM [dbo].[StaffCategories] FOR [dbo].[StaffLogCategories]
 GO
 
 CREATE TABLE [dbo].[PensionManagers] (

@@ -234,6 +234,20 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
+        public void Schema_AStaffLogCategoryIsKeyedByItsGeneratedCategoryId()
+        {
+            // The first commit keys a staff log category by CategoryId: Staffs.Save(StaffLogCategory) inserts one whose
+            // CategoryId is 0 and updates one by it, LogDialog writes it into StaffLog.CategoryId, and StaffLog's
+            // association and vw_StaffLogs join on it. The database gives a new category its CategoryId.
+            var columns = new ColumnDefinitionCollector();
+            ParseSchema(out _).Accept(columns);
+            var key = new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext))
+                .GetMetaType(typeof(StaffLogCategory)).IdentityMembers.Single();
+            Assert.Equal(("CategoryId", true), (key.MappedName, key.IsDbGenerated));
+            Assert.NotNull(columns.Columns["StaffLogCategories.CategoryId"].IdentityOptions);
+        }
+
+        [Fact]
         public void Schema_PeopleTakeTheirTransactorsIdAsKeyAndTheMappingWritesNoComputedColumn()
         {
             var computed = new ComputedColumnCollector();

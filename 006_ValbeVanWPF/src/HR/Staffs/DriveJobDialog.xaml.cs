@@ -100,7 +100,7 @@ namespace ValbeVan.WPF.HR.Staffs
                 var job = new Entities.DriveJob()
                 {
                     Description = txtDescription.Text,
-                    DriverId = ((Data.StaffView)cmbDrivers.SelectedItem).StaffId,
+                    DriverId = ((Entities.StaffView)cmbDrivers.SelectedItem).StaffId,
                     Distance = Convert.ToSingle(txtDistance.Text.Trim()),
                     StartDate = Convert.ToDateTime(txtStartDate.Text),
                     Stops = Convert.ToInt32(cmbStops.Text),

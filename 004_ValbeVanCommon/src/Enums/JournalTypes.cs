@@ -80,7 +80,7 @@ namespace ValbeVan.Common.Enums
         ReceiptReversal = Reversal,
         TaxJournal = SalesTax,
         NewAssetJournal = AssetPurchase,
-        AssetAccount = AssetPurchase,
+        AssetAccount = Payment,
         PrepaidExpenseJournal = PrepaidExpenses,
         TransferJournal = InternalTransfer,
         Returns = SupplyRefund,

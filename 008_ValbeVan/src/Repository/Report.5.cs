@@ -219,11 +219,10 @@ namespace ValbeVan.Repository
 
         public static List<Payment> GetCheques(DateTime from, DateTime to, int statusId)
         {
-            // One cheque can have many log rows in the range, so DISTINCT keeps each payment once.
-            // Only TypeId 1 is listed.
-            var sql = "SELECT DISTINCT Payments.* FROM Payments INNER JOIN ChequeLogs ON Payments.PaymentId = ChequeLogs.ChequeId " +
-                string.Format("WHERE TypeId = 1 And (ChequeLogs.EnteredOn BETWEEN '{0:dd/MMM/yyy}' AND '{1:dd/MMM/yyy 23:59}') ", from, to);
-            return Shared.DataContext.ExecuteQuery<Payment>(sql).ToList();
+            // The cheque payments of the range, in the status picked (-1, "All Cheques", takes every
+            // status); a status change (UpdateChequeLog) sets the payment's ChequeStatus.
+            var sql = "SELECT * FROM Payments WHERE TypeId = {0} AND Date >= {1} AND Date < {2} AND ({3} < 0 OR ChequeStatus = {3})";
+            return Shared.DataContext.ExecuteQuery<Payment>(sql, (int)PaymentMode.Cheque, from.Date, to.Date.AddDays(1), statusId).ToList();
         }
 
         public static List<SalesSummary> GetSalesSummary(DateTime from, DateTime to, SalesSummaryKeys key, SalesTranx tranxType)

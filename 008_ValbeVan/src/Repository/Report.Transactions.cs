@@ -37,7 +37,7 @@ namespace ValbeVan.Repository
 
         public static List<TaxedTransaction> GetTaxedTransactions(DateTime from, DateTime to, int typeId, int transactorId, int staffId, int posId, int paymentId, string receipt)
         {
-            var sql = "SELECT CAST(ROW_NUMBER() OVER (ORDER BY EnteredOn) AS INT) AS TaxedTransactionId, * FROM TaxedTransactions WHERE (EnteredOn BETWEEN {0} AND {1}) "
+            var sql = "SELECT * FROM TaxedTransactions WHERE (EnteredOn BETWEEN {0} AND {1}) "
                 + "AND JournalId IN (SELECT JournalId FROM RPTTransactions WHERE JournalId > 0 " + GetTransactionFilter(typeId, transactorId, staffId, posId, paymentId, receipt) + ") ORDER BY EnteredOn";
             return Shared.DataContext.ExecuteQuery<TaxedTransaction>(sql, from, to, typeId, transactorId, staffId, posId, "%" + receipt + "%").ToList();
         }

@@ -671,6 +671,10 @@ IF OBJECT_ID(N'dbo.[vw_OStocks]', N'V') IS NOT NULL DROP VIEW dbo.[vw_OStocks];
 
 IF OBJECT_ID(N'dbo.[vw_OJournalServices]', N'V') IS NOT NULL DROP VIEW dbo.[vw_OJournalServices];
 
+IF OBJECT_ID(N'dbo.[TaxedTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[TaxedTransactions];
+-- a database made by an earlier Schema.sql holds TaxedTransactions as a table nothing wrote
+IF OBJECT_ID(N'dbo.[TaxedTransactions]', N'U') IS NOT NULL DROP TABLE dbo.[TaxedTransactions];
+
 IF OBJECT_ID(N'dbo.[RPTTransactions]', N'V') IS NOT NULL DROP VIEW dbo.[RPTTransactions];
 -- a database made by an earlier Schema.sql holds RPTTransactions as a table nothing wrote
 IF OBJECT_ID(N'dbo.[RPTTransactions]', N'U') IS NOT NULL DROP TABLE dbo.[RPTTransactions];
@@ -1701,18 +1705,20 @@ OUTER APPLY (SELECT SUM(OI.Quantity) AS [Quantity] FROM dbo.OrderItems AS OI INN
 GO
 
 -- vw_CashAudits: the cash audits with their journal; Amount is the journal's payments as the JournalPayments table
--- holds them (GetCashAuditViews refreshes it first), Tags the text the screen searches.
+-- holds them (GetCashAuditViews refreshes it first), or, for a journal without payments (a cash-to-bank transfer,
+-- PostCashTransfer), its own amount, the debit of its ledger lines; Tags the text the screen searches.
 -- rows read as CashAuditView
 CREATE VIEW dbo.[vw_CashAudits]
 AS
 SELECT B.[Id] AS [Id],
-       CAST(ISNULL(P.[Cash] + P.[Cheque] + P.[Card] + P.[Credit] + P.[Bank] + P.[Web], 0) AS money) AS [Amount],
+       CAST(ISNULL(P.[Cash] + P.[Cheque] + P.[Card] + P.[Credit] + P.[Bank] + P.[Web], ISNULL(L.[Debit], 0)) AS money) AS [Amount],
        J1.[ReceiptNo] AS [ReceiptNo],
        B.[Resolved] AS [Resolved],
        CAST(CONCAT(B.[Id], ' ', J1.[ReceiptNo], ' ', B.[Description], ' ', J1.[EnteredBy], ' ', B.[ResolvedBy]) AS varchar(250)) AS [Tags]
 FROM dbo.CashAudits AS B
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = B.JournalId
-LEFT OUTER JOIN dbo.JournalPayments AS P ON P.Id = B.JournalId;
+LEFT OUTER JOIN dbo.JournalPayments AS P ON P.Id = B.JournalId
+OUTER APPLY (SELECT SUM(LG.[Debit]) AS [Debit] FROM dbo.Ledgers AS LG WHERE LG.[JournalId] = B.[JournalId]) AS L;
 GO
 
 -- vw_MovementItems: The stock lines of each movement between stores with the movement's no and the line's product.
@@ -4429,6 +4435,36 @@ LEFT OUTER JOIN dbo.PointOfSales AS PS ON PS.PointOfSaleId = B.PointOfSaleId
 LEFT OUTER JOIN dbo.vw_JournalPayments AS JP ON JP.JournalId = B.JournalId
 OUTER APPLY (SELECT TOP(1) X.[JournalId], X.[CustomerName] FROM dbo.SalesExtras AS X WHERE X.[JournalId] = B.[JournalId] ORDER BY X.[SalesExtraId]) AS SE
 OUTER APPLY (SELECT SUM(M.[Amount]) AS [Amount], SUM(M.[Cash]) AS [Cash] FROM dbo.Payments AS M WHERE M.[JournalId] = B.[JournalId]) AS PY;
+GO
+
+-- TaxedTransactions: the journals whose sales lines carry output tax (StockTaxes, which a sale writes with each taxed
+-- stock line), one row each as RPTTransactions gives it (payments and their split, type, names), TotalTax the tax of
+-- its lines and TaxedTransactionId its journal's id. A view under the name the Sales Tax report reads.
+-- rows read as TaxedTransaction
+CREATE VIEW dbo.[TaxedTransactions]
+AS
+SELECT R.[JournalId] AS [TaxedTransactionId],
+       R.[Amount] AS [Amount],
+       R.[BankPayment] AS [BankPayment],
+       R.[CardPayment] AS [CardPayment],
+       R.[Cash] AS [Cash],
+       R.[CashPayment] AS [CashPayment],
+       R.[ChequePayment] AS [ChequePayment],
+       R.[CreditPayment] AS [CreditPayment],
+       R.[EnteredOn] AS [EnteredOn],
+       R.[JournalId] AS [JournalId],
+       R.[PointOfSale] AS [PointOfSale],
+       R.[ReceiptNo] AS [ReceiptNo],
+       R.[Staff] AS [Staff],
+       CAST(TX.[TotalTax] AS money) AS [TotalTax],
+       R.[Transactor] AS [Transactor],
+       R.[Type] AS [Type],
+       R.[TypeId] AS [TypeId],
+       R.[WebPayment] AS [WebPayment]
+FROM dbo.RPTTransactions AS R
+INNER JOIN (SELECT S.[JournalId], SUM(T.[Tax]) AS [TotalTax]
+            FROM dbo.StockTaxes AS T INNER JOIN dbo.Stocks AS S ON S.[StockId] = T.[StockId]
+            GROUP BY S.[JournalId]) AS TX ON TX.[JournalId] = R.[JournalId];
 GO
 
 -- vw_OJournalServices: the services sold on each journal (JournalServices), as the cloud upload (SqlGenerator) sends

@@ -152,7 +152,9 @@ CREATE TABLE [dbo].[NominalLedgers] (
 GO
 -- Nominal ledgers, NominalId (and the key) as ValbeVan.Common.Enums.NominalLedgers, the value Accounts.NominalId is
 -- written with; AccountHeadId as AccountHeads: the cash accounts are current assets (CashAccountGenerator), asset
--- accounts prepaid (GetAssetAccounts), fixed assets non-current, and 9 to 11 expense accounts (GetExpenseAccounts)
+-- accounts prepaid (GetAssetAccounts), fixed assets non-current, and 9 to 11 expense accounts (GetExpenseAccounts);
+-- 13 Capital (head Capital) holds Main alone: no NominalLedgers member is a capital ledger, and each other ledger is
+-- read as expense, revenue, asset, cash or liability lines (income statement, balance sheet, account lists)
 SET IDENTITY_INSERT [dbo].[NominalLedgers] ON
 INSERT INTO [dbo].[NominalLedgers] ([NominalLedgerId], [NominalId], [Description], [AccountHeadId]) VALUES (0, 0, 'FinanceExpenses', 5),
     (1, 1, 'DistributionExpenses', 5),
@@ -165,7 +167,8 @@ INSERT INTO [dbo].[NominalLedgers] ([NominalLedgerId], [NominalId], [Description
     (9, 9, 'OperatingExpenses', 5),
     (10, 10, 'NonOperatingExpenses', 5),
     (11, 11, 'AdministrativeExpenses', 5),
-    (12, 12, 'Revenue', 7)
+    (12, 12, 'Revenue', 7),
+    (13, 13, 'Capital', 1)
 SET IDENTITY_INSERT [dbo].[NominalLedgers] OFF
 GO
 
@@ -2343,29 +2346,6 @@ CREATE TABLE [dbo].[StockTypeSummaries] (
 )
 GO
 
-CREATE TABLE [dbo].[TaxedTransactions] (
-    [TaxedTransactionId] INT IDENTITY(1,1) NOT NULL,
-    [Amount] MONEY NULL CONSTRAINT [DF_TaxedTransactions_Amount] DEFAULT (0),
-    [BankPayment] MONEY NULL CONSTRAINT [DF_TaxedTransactions_BankPayment] DEFAULT (0),
-    [CardPayment] MONEY NULL CONSTRAINT [DF_TaxedTransactions_CardPayment] DEFAULT (0),
-    [Cash] MONEY NULL CONSTRAINT [DF_TaxedTransactions_Cash] DEFAULT (0),
-    [CashPayment] MONEY NULL CONSTRAINT [DF_TaxedTransactions_CashPayment] DEFAULT (0),
-    [ChequePayment] MONEY NULL CONSTRAINT [DF_TaxedTransactions_ChequePayment] DEFAULT (0),
-    [CreditPayment] MONEY NULL CONSTRAINT [DF_TaxedTransactions_CreditPayment] DEFAULT (0),
-    [EnteredOn] DATETIME NULL CONSTRAINT [DF_TaxedTransactions_EnteredOn] DEFAULT (GETDATE()),
-    [JournalId] INT NULL CONSTRAINT [DF_TaxedTransactions_JournalId] DEFAULT (0),
-    [PointOfSale] NVARCHAR(MAX) NULL,
-    [ReceiptNo] NVARCHAR(MAX) NULL,
-    [Staff] NVARCHAR(MAX) NULL,
-    [TotalTax] MONEY NULL,
-    [Transactor] NVARCHAR(MAX) NULL,
-    [Type] NVARCHAR(MAX) NULL,
-    [TypeId] INT NULL CONSTRAINT [DF_TaxedTransactions_TypeId] DEFAULT (0),
-    [WebPayment] MONEY NULL CONSTRAINT [DF_TaxedTransactions_WebPayment] DEFAULT (0),
-    CONSTRAINT [PK_TaxedTransactions] PRIMARY KEY ([TaxedTransactionId])
-)
-GO
-
 CREATE TABLE [dbo].[SalesTaxes] (
     [SalesTaxId] INT IDENTITY(1,1) NOT NULL,
     CONSTRAINT [PK_SalesTaxes] PRIMARY KEY ([SalesTaxId])
@@ -3073,20 +3053,22 @@ SET IDENTITY_INSERT [dbo].[JournalTypes] OFF
 GO
 -- Fixed accounts, ids as Defaults.Accounts (custom accounts follow from 21), NominalId as Enums.NominalLedgers:
 -- CurrentAssets 2, CurrentLiabilities 3, CostOfSales 5, OperatingExpenses 9, AdministrativeExpenses 11, Revenue 12;
--- Main, the migration's balancing account, keeps 0: NominalLedgers has no capital ledger
+-- Main, the balancing account of existing assets, the migration's opening balances and debit transfers, the Capital
+-- ledger 13 (seeded above): the balance sheet's equity, neither income nor expense; TypeId as AccountType: Cash is
+-- the till's cash account (Cash), the others Operational
 SET IDENTITY_INSERT [dbo].[Accounts] ON
-INSERT INTO [dbo].[Accounts] ([AccountId], [Description], [NominalId]) VALUES (0, 'Main', 0),
-    (1, 'Cash', 2),
-    (2, 'Receivables', 2),
-    (3, 'Payables', 3),
-    (4, 'Purchases', 5),
-    (5, 'Sales', 12),
-    (6, 'Salary', 11),
-    (7, 'General Cost Of Sales', 5),
-    (8, 'Sales Tax', 3),
-    (9, 'Income', 12),
-    (10, 'Expenditure', 9),
-    (20, 'Operational Expenses', 9)
+INSERT INTO [dbo].[Accounts] ([AccountId], [Description], [NominalId], [TypeId]) VALUES (0, 'Main', 13, 0),
+    (1, 'Cash', 2, 1),
+    (2, 'Receivables', 2, 0),
+    (3, 'Payables', 3, 0),
+    (4, 'Purchases', 5, 0),
+    (5, 'Sales', 12, 0),
+    (6, 'Salary', 11, 0),
+    (7, 'General Cost Of Sales', 5, 0),
+    (8, 'Sales Tax', 3, 0),
+    (9, 'Income', 12, 0),
+    (10, 'Expenditure', 9, 0),
+    (20, 'Operational Expenses', 9, 0)
 SET IDENTITY_INSERT [dbo].[Accounts] OFF
 GO
 -- System transactors, ids as Defaults.Transactors (ids up to 17 are reserved)

@@ -56,7 +56,7 @@ namespace ValbeVan.Tests.ValbeVanCore
                         Assert.Equal(entity.GetProperty(id.Groups[3].Value).PropertyType, sqlType);
                         ids++;
                     }
-            Assert.Equal(13, ids);
+            Assert.Equal(12, ids);
         }
     }
 }

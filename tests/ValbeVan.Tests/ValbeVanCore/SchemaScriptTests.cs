@@ -200,6 +200,23 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Equal(((int)ValbeVan.Common.Enums.AccountHeads.Expenses).ToString(), ledgers[(int)ValbeVan.Common.Enums.NominalLedgers.OperatingExpenses]["AccountHeadId"]);
         }
 
+        [Fact]
+        public void Schema_SeedsMainOutOfTheIncomeStatementAndCashAsACashAccount()
+        {
+            var seeds = new InsertCollector();
+            ParseSchema(out _).Accept(seeds);
+            var accounts = seeds.Rows.Where(x => x.Table == "Accounts").ToDictionary(x => int.Parse(x.Values["AccountId"]), x => x.Values);
+            var heads = seeds.Rows.Where(x => x.Table == "NominalLedgers").ToDictionary(x => x.Values["NominalId"], x => int.Parse(x.Values["AccountHeadId"]));
+
+            // GetIncomeStatement takes the lines of the Expenses and Revenue heads, GetExpenseAccounts ledgers 9 to 11: Main's
+            // credits (an existing asset, opening balances) are neither.
+            var main = accounts[ValbeVan.Common.Configuration.Defaults.Accounts.Main];
+            Assert.DoesNotContain(heads[main["NominalId"]], new[] { (int)ValbeVan.Common.Enums.AccountHeads.Expenses, (int)ValbeVan.Common.Enums.AccountHeads.Revenue });
+            Assert.DoesNotContain(main["NominalId"], new[] { "9", "10", "11" });
+            // GetCashFlow and CashTransferDialog take the Cash and Bank type accounts; Common.GetPayment books till cash to Cash.
+            Assert.Equal(((int)ValbeVan.Common.Enums.AccountType.Cash).ToString(), accounts[ValbeVan.Common.Configuration.Defaults.Accounts.Cash]["TypeId"]);
+        }
+
         internal class ColumnDefinitionCollector : TSqlFragmentVisitor
         {
             public readonly Dictionary<string, ColumnDefinition> Columns = new Dictionary<string, ColumnDefinition>(StringComparer.OrdinalIgnoreCase);

@@ -1,3 +1,4 @@
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System;
 using System.Collections.Generic;
@@ -11,7 +12,8 @@ namespace ValbeVan.WPF.Accounting.Assets
 {
     /// <summary>
     /// Interaction logic for Assets.xaml: the assets of Account.GetAssets; AssetDialog saves new
-    /// and changed assets, DeleteAsset removes one.
+    /// and changed assets, DeleteAsset removes one; AuthorizeAmortizationSchedule approves one's
+    /// depreciation (Authorize Depreciation role), after which Shared.Amortize posts its schedules.
     /// </summary>
     public partial class Assets : UserControl
     {
@@ -31,6 +33,7 @@ namespace ValbeVan.WPF.Accounting.Assets
         public Assets()
         {
             InitializeComponent();
+            lmApprove.Visibility = App.CurrentUser.HasRole(Roles.AuthorizeAmortization) ? Visibility.Visible : Visibility.Collapsed;
             RefreshList();
         }
 
@@ -115,6 +118,27 @@ namespace ValbeVan.WPF.Accounting.Assets
             catch (Exception ex)
             {
                 App.Alert("Item could not be deleted, " + ex.Message);
+            }
+        }
+
+        private void lmApprove_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (lst.SelectedIndex >= 0)
+                {
+                    var model = (AssetView)lst.SelectedItem;
+                    if (App.Alert("Approve the depreciation of " + model.Description + "?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    {
+                        // an asset's id is its journal's, which keys its amortization
+                        _rep.AuthorizeAmortizationSchedule(model.Id, App.CurrentUser.Username);
+                        RefreshList();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
             }
         }
 

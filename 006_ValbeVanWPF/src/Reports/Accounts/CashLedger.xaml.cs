@@ -107,7 +107,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                     var x = (LedgerItem)lst.SelectedItem;
                     // Details are fetched for the row's own account and date, not for the filter
                     // range.
-                    var dlg = new LedgerDetails(Report.GetTransactorLedgers(x.AccountId, x.Date))
+                    var dlg = new LedgerDetails(Report.GetCashLedgers(x.AccountId, x.Date))
                     {
                         Title = string.Format("Transactions for {0:dd MMM yyy}", x.Date),
                         ReportTitle = string.Format("{0} Transactions for {1:dd MMM yyy}", Account.Description, x.Date)

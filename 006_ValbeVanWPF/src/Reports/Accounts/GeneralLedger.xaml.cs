@@ -102,7 +102,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                 {
                     var x = (LedgerItem)lst.SelectedItem;
                     // Details are loaded for the row's account and its single date.
-                    var w = new LedgerDetails(Report.GetTransactorLedgers(x.AccountId, x.Date));
+                    var w = new LedgerDetails(Report.GetLedgers(x.AccountId, x.Date));
                     w.Title = string.Format("Transactions for {0:dd MMM yyy}", x.Date);
                     w.ReportTitle = string.Format("{0} Transactions for {1:dd MMM yyy}", Account.Description, x.Date);
                     w.ShowDialog();

@@ -47,6 +47,15 @@ namespace ValbeVan.WPF
                 return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\ValbeVan\Logs";
             }
         }
+        public static string GuestIdFolder
+        {
+            get
+            {
+                // The guests' ID files go beside the logs unless AppConfig.GuestIdUploadPath names
+                // another folder.
+                return Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\ValbeVan\GuestIds";
+            }
+        }
         public static string LogPath
         {
             get

@@ -95,6 +95,7 @@ namespace ValbeVan.WPF
 
             // Makes sure the log folder exists before any later file logging writes to it.
             if (!Directory.Exists(App.LogFolder)) Directory.CreateDirectory(App.LogFolder);
+            if (!Directory.Exists(App.GuestIdFolder)) Directory.CreateDirectory(App.GuestIdFolder);
 
         }
 
@@ -136,6 +137,13 @@ namespace ValbeVan.WPF
                 catch (Exception ex)
                 {
                     throw new InvalidOperationException("A configuration error has occurred\n" + ex.Message + "\n\nPlease contact system administrator for setup.");
+                }
+
+                // At first start the guests' ID files (check-in, guest details) get their folder.
+                if (string.IsNullOrEmpty(App.Config.GuestIdUploadPath))
+                {
+                    Shared.UpdateConfigSetting("GuestIdUploadPath", App.GuestIdFolder);
+                    App.Config = Shared.GetConfig();
                 }
 
                 // Daily work runs when the last recorded run was on a different calendar day,

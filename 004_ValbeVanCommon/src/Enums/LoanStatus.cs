@@ -6,6 +6,6 @@ namespace ValbeVan.Common.Enums
         Approved,
         Paid,
         Returned,
-        Closed
+        Closed = Paid
     }
 }

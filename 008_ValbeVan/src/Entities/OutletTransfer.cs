@@ -56,7 +56,7 @@ namespace ValbeVan.Entities
         }
 
         private EntityRef<Outlet> _Outlet;
-        [Association(Storage = "_Outlet", ThisKey = "OutletId", OtherKey = "OutletId", IsForeignKey = true)]
+        [Association(Storage = "_Outlet", ThisKey = "DestinationId", OtherKey = "OutletId", IsForeignKey = true)]
         public Outlet Outlet { get => _Outlet.Entity; set => _Outlet.Entity = value; }
 
         public OutletTransfer()

@@ -46,7 +46,7 @@ namespace ValbeVan.Entities
         }
 
         private EntitySet<WageExemption> _WageExemptions = new EntitySet<WageExemption>();
-        [Association(Storage = "_WageExemptions", ThisKey = "Id", OtherKey = "PayrollExemptionId")]
+        [Association(Storage = "_WageExemptions", ThisKey = "Id", OtherKey = "ExemptionId")]
         public EntitySet<WageExemption> WageExemptions { get => _WageExemptions; set => _WageExemptions.Assign(value); }
     }
 }

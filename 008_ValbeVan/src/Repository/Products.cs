@@ -1166,6 +1166,7 @@ namespace ValbeVan.Repository
                 var existing = context.Locations.First(x => x.LocationId == model.LocationId);
                 existing.Description = model.Description;
                 existing.StoreId = model.StoreId;
+                existing.LocationGroupId = model.LocationGroupId;
             }
             else
             {

@@ -223,8 +223,11 @@ namespace ValbeVan.Repository
                 var sb = new StringBuilder(
                     "UPDATE Orders SET Remarks = {0} " +
                     $"WHERE ({"OrderId"} = {model.OrderId});\n" +
+                    (model.SupplierOrder == null ? string.Empty :
                     $"UPDATE SupplierOrders SET {"SupplierId"} = {model.SupplierOrder.SupplierId} " +
-                    $"WHERE (OrderId = {model.OrderId});\n");
+                    $"WHERE (OrderId = {model.OrderId});\n") +
+                    // An outlet order (one reopened with only OutletOrder set) updates its OutletOrders row.
+                    (model.OutletOrder == null ? string.Empty : "UPDATE OutletOrders SET OutletId = {1} WHERE (OrderId = {2});\n"));
 
                 sb.AppendLine($"DELETE FROM OrderItems WHERE OrderId = {model.OrderId};");
                 sb.AppendLine(string.Join("", model.OrderItems.Select(x =>
@@ -232,7 +235,7 @@ namespace ValbeVan.Repository
                     $"VALUES ({model.OrderId}, {x.ProductId}, {x.Quantity}, {(x.AgreedPrice.HasValue ? x.AgreedPrice.ToString() : "NULL")});\n"
                 ).ToArray()));
 
-                db.ExecuteCommand(sb.ToString(), model.Remarks ?? string.Empty);
+                db.ExecuteCommand(sb.ToString(), model.Remarks ?? string.Empty, model.OutletOrder?.OutletId ?? 0, model.OrderId);
             }
             else
             {

@@ -76,5 +76,24 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.True(failures.Count == 0, "A child added to the set does not take the parent and its key: " + string.Join(", ", failures));
         }
+
+        [Fact]
+        public void Mapping_ExemptionWagesAndTransferOutlet_AreKeyedOnTheColumnsTheirWritersSet()
+        {
+            // LINQ to SQL loads and counts an association through its keys: each must be the column the writer sets.
+            var model = new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext));
+            System.Data.Linq.Mapping.MetaAssociation Association(System.Type type, string member) =>
+                model.GetMetaType(type).Associations.Single(x => x.ThisMember.Name == member);
+
+            // An exempted overtime links its wage item to the exemption as Save(Payroll) writes WageExemptions.
+            var day = new System.DateTime(2024, 3, 15);
+            var exemption = new PayrollExemption { Id = 7, TypeId = (int)ValbeVan.Common.Enums.PayrollExemptionTypes.Overtime, Date = day };
+            var item = new ValbeVan.Repository.Payrolls().GetOvertimeWage(10, new System.Collections.Generic.List<PayrollExemption> { exemption }, day, day, "admin", day, "Overtime");
+            Assert.Equal(7, Association(typeof(PayrollExemption), "WageExemptions").OtherKey.Single().MemberAccessor.GetBoxedValue(item.WageExemption));
+
+            // Stocks.GenerateTransfer sends a transfer to its outlet through DestinationId; the transfer screens name it as Outlet.
+            var transfer = new OutletTransfer { DestinationId = 7 };
+            Assert.Equal(7, Association(typeof(OutletTransfer), "Outlet").ThisKey.Single().MemberAccessor.GetBoxedValue(transfer));
+        }
     }
 }

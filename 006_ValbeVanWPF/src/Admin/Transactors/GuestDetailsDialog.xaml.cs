@@ -31,9 +31,8 @@ namespace ValbeVan.WPF.Admin.Transactors
             Heading.Text = _guest.Code + " | ID: " + _guest.IdNo;
             txDesc.Text = $"{_guest.MobileNo} | {_guest.EmailAddress}";
 
-            // Path.Combine throws if IdFileName is null; a missing file just leaves the image
-            // empty.
-            System.IO.FileInfo FI = new System.IO.FileInfo(System.IO.Path.Combine(App.Config.GuestIdUploadPath, _guest.IdFileName));
+            // A guest with no ID file, or a missing file, just leaves the image empty.
+            System.IO.FileInfo FI = new System.IO.FileInfo(System.IO.Path.Combine(App.Config.GuestIdUploadPath, _guest.IdFileName ?? string.Empty));
             if (FI.Exists)
             {
                 imgId.Source = new BitmapImage(new Uri(FI.FullName));

@@ -110,6 +110,11 @@ namespace ValbeVan.WPF.HR.Payroll
                                 MessageBoxResult.No)
                                 throw new InvalidOperationException(
                                     "cannot continue with payroll generation for the selected date.");
+                            // The pending payroll goes before the new one is generated, which
+                            // refuses an existing payroll and would leave out the adjustments, loan
+                            // deductions and free days the pending one holds; the list drops it.
+                            _rep.DeletePayroll(id);
+                            Init();
                         }
                         else
                         {

@@ -36,11 +36,31 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 txtIssueDate.SelectedDate = guest.IssueDate;
                 txtExpiryDate.SelectedDate = guest.ExpiryDate;
                 txtLicencePlate.Text = guest.LicensePlate;
+                txtIdFile.Text = _idFileName = guest.IdFileName;
             }
         }
 
         private readonly Repository.Hotel _rep;
         private readonly CustomerView _customer;
+        // The stored ID file under App.Config.GuestIdUploadPath, kept unless another is picked.
+        private readonly string _idFileName;
+        private System.IO.FileInfo _idFile;
+
+        private void btnIdFile_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Images only: the guest details show the ID file as a picture.
+                var dlg = new Microsoft.Win32.OpenFileDialog { Filter = "Image files (*.jpg;*.jpeg;*.png;*.bmp)|*.jpg;*.jpeg;*.png;*.bmp" };
+                if (dlg.ShowDialog() != true) return;
+                _idFile = new System.IO.FileInfo(dlg.FileName);
+                txtIdFile.Text = dlg.FileName;
+            }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
+        }
 
         private void Submit_Click(object sender, RoutedEventArgs e)
         {
@@ -50,6 +70,8 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                     throw new InvalidOperationException("Please enter the guest's name and mobile number");
                 if (cmbIdType.SelectedItem == null || string.IsNullOrWhiteSpace(txtIdNo.Text))
                     throw new InvalidOperationException("Please enter the guest's identification");
+                // A picked file is copied into the upload folder under the customer's id.
+                var idFileName = _idFile == null ? _idFileName : _customer.Id + "_" + _idFile.Name;
                 _rep.Save(new Guest
                 {
                     Id = _customer.Id,
@@ -61,6 +83,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                     ExpiryDate = txtExpiryDate.SelectedDate,
                     Nationality = txtNationality.Text.Trim(),
                     LicencePlate = txtLicencePlate.Text.Trim(),
+                    IdFileName = idFileName,
                     Customer = new Customer
                     {
                         CustomerId = _customer.Id,
@@ -81,7 +104,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                             UpdatedOn = Shared.Now
                         }
                     }
-                }, null, null);
+                }, _idFile, _idFile == null ? null : System.IO.Path.Combine(App.Config.GuestIdUploadPath, idFileName));
                 DialogResult = true;
             }
             catch (Exception ex)

@@ -16,7 +16,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             Buttons = new[] { new Button { Content = "Submit", IsDefault = true }, CancelButton };
             Buttons.First().Click += Submit_Click;
             _rep = rep;
-            cmbGuests.ItemsSource = rep.GetGuests("");
+            cmbGuests.ItemsSource = new Repository.Customers().GetCustomers(true);
             cmbRoomTypes.ItemsSource = rep.GetRoomTypes();
             txtCheckIn.SelectedDate = Shared.Now.Date;
         }
@@ -40,7 +40,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         {
             try
             {
-                var guest = cmbGuests.SelectedItem as GuestView;
+                var guest = cmbGuests.SelectedItem as CustomerView;
                 var roomType = cmbRoomTypes.SelectedItem as RoomType;
                 if (guest == null || roomType == null)
                     throw new InvalidOperationException("Please select the guest and the room type");

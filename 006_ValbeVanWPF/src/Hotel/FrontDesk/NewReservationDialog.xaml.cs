@@ -18,7 +18,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             Buttons = new[] { new Button { Content = "Submit", IsDefault = true }, CancelButton };
             Buttons.First().Click += Submit_Click;
             _rep = rep;
-            cmbGuests.ItemsSource = rep.GetGuests("");
+            cmbGuests.ItemsSource = new Repository.Customers().GetCustomers(true);
             txtCheckIn.SelectedDate = Shared.Now.Date;
             cmbPaymentModes.ItemsSource = new[] { PaymentMode.Cash, PaymentMode.Card, PaymentMode.Transfer, PaymentMode.Cheque, PaymentMode.Credit };
             cmbPaymentModes.SelectedIndex = 0;
@@ -31,7 +31,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         {
             _reservation = reservation;
             Title = "Extend Stay";
-            var guests = (List<GuestView>)cmbGuests.ItemsSource;
+            var guests = (List<CustomerView>)cmbGuests.ItemsSource;
             cmbGuests.SelectedItem = guests.FirstOrDefault(x => x.FullName == reservation.Guest);
             cmbGuests.IsEnabled = false;
             txtCheckIn.SelectedDate = reservation.CheckOut.Date;
@@ -44,7 +44,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
 
         public NewReservationDialog(Repository.Hotel rep, ConsultationView consultation) : this(rep)
         {
-            var guests = (List<GuestView>)cmbGuests.ItemsSource;
+            var guests = (List<CustomerView>)cmbGuests.ItemsSource;
             cmbGuests.SelectedItem = guests.FirstOrDefault(x => x.Id == consultation.PatientId);
         }
 
@@ -78,7 +78,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             try
             {
                 TimeSpan checkOutTime;
-                var guest = cmbGuests.SelectedItem as GuestView;
+                var guest = cmbGuests.SelectedItem as CustomerView;
                 if (guest == null)
                     throw new InvalidOperationException("Please select the guest");
                 var rooms = lstRooms.SelectedItems.Cast<RoomView>().ToList();

@@ -34,7 +34,7 @@ namespace ValbeVan.WPF
                     ProductId = x.ProductId,
                     Description = x.Product.Description,
                     Price = x.Price,
-                    PercentageDiscount = 0
+                    PercentageDiscount = x.PercentDiscount
                 }).ToList();
             }
         }

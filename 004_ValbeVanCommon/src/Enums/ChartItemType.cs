@@ -5,9 +5,9 @@ namespace ValbeVan.Common.Enums
         Monthly,
         ThisMonth,
         Today,
-        Sales,
-        Department,
-        Invoice,
-        POS
+        Sales = Monthly,
+        Department = ThisMonth,
+        Invoice = Monthly,
+        POS = Today
     }
 }

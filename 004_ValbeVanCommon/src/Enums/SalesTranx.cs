@@ -12,7 +12,7 @@ namespace ValbeVan.Common.Enums
         RefundOnly = 5,
         OutletTransfer = 9,
         Wholesale,
-        Invoices,
-        Retail
+        Invoices = SalesOnly,
+        Retail = 12
     }
 }

@@ -37,7 +37,7 @@ namespace ValbeVan.Common.Enums
         Picking = PickItems,
         Checked = CheckItems,
         Checking = CheckItems,
-        PreSale = Presales,
+        PreSale = Sales,
         PreSales = Presales
     }
 }

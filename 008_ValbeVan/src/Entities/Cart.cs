@@ -158,7 +158,8 @@ namespace ValbeVan.Entities
                     InvoiceId = InvoiceId,
                     PriceProfileId = ProfileId,
                     Items = _items.Select(x => x.SimpleCartItem).ToList() ?? new List<SimpleCartItem>(),
-                    FreeItems = _freeItems.Select(x => x.SimpleCartItem).ToList() ?? new List<SimpleCartItem>()
+                    // The automatic free units are not kept: PromoHandler gives them again for the restored lines.
+                    FreeItems = _freeItems.Where(x => !x.Auto).Select(x => x.SimpleCartItem).ToList() ?? new List<SimpleCartItem>()
                 };
 
                 return simpleCart;

@@ -354,8 +354,9 @@ FROM vw_Wholesales
 
         /// <summary>
         /// SalesTranx.All adds no filter. Retail keeps every TypeId except 9. SalesAndRefund keeps
-        /// the Sales and SalesRefund stock types (4, 5). Every other value filters on TypeId equal
-        /// to its enum number.
+        /// the Sales and SalesRefund stock types (4, 5). Wholesale keeps the stock lines sold in a
+        /// wholesale unit (a StockWholeSales row; vw_Sales' Id is the stock row's). Every other
+        /// value filters on TypeId equal to its enum number.
         /// </summary>
         private static string GetSalesTranxFilter(SalesTranx tranxType)
         {
@@ -367,6 +368,8 @@ FROM vw_Wholesales
                     return string.Format("AND (TypeId <> {0}) ", 9);
                 case SalesTranx.SalesAndRefund:
                     return string.Format("AND (TypeId IN ({0}, {1})) ", (int)StockTypes.Sales, (int)StockTypes.SalesRefund);
+                case SalesTranx.Wholesale:
+                    return "AND (vw_Sales.Id IN (SELECT StockId FROM StockWholeSales)) ";
                 default:
                     return string.Format("AND (TypeId = {0}) ", (int)tranxType);
             }

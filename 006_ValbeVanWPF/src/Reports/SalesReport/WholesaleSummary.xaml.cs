@@ -119,9 +119,10 @@ namespace ValbeVan.WPF.Reports.SalesReport
                 {
                     var selected = (Entities.SalesSummary)lst.SelectedItem;
 
-                    // Details are fetched per item for wholesale transactions only, within the
-                    // same range, sorted by description.
-                    var summary = Report.GetSalesSummaryDetails(from, to, SalesSummaryKeys.Item, selected.Id, SalesTranx.Wholesale).OrderBy(x => x.Description).ToList();
+                    // Details are the wholesale lines of the unit's product (the summary's Id is the
+                    // wholesale unit's), over the summary's whole days, sorted by description.
+                    var productId = new Products().GetWholesales().First(x => x.WholeSaleId == selected.Id).ProductId;
+                    var summary = Report.GetSalesSummaryDetails(from.Date, to.Date.AddMinutes(1439), SalesSummaryKeys.Item, productId, SalesTranx.Wholesale).OrderBy(x => x.Description).ToList();
 
                     SalesSummaryDetails d = new SalesSummaryDetails(summary, string.Format("Sales summary for {0}", selected.Description), string.Format("{2} - {0:dd MMM yyy} to {1:dd MMM yyy}", from, to, selected.Description));
                     d.ShowDialog();

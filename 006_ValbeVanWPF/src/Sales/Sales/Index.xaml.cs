@@ -888,8 +888,9 @@ namespace ValbeVan.WPF.Sales.Sales
                 var c = Shared.StringToObject<SimpleCart>(lay.JsonData);
                 c.LayawayId = lay.LayAwayId;
                 App.Log($"[LAYAWAY-RETRIEVE] Deserialized cart - Items: {c.Items.Count}, InvoiceId: {c.InvoiceId}");
-                // A held cart is restored as is; an invoice Id inside it is not reloaded.
-                RetrieveSimpleCart(c, false);
+                // A held cart is restored as is; an invoice Id inside it is not reloaded. Its warning
+                // (lines that could not come back) is shown as the cached cart's is, and the hold is let go.
+                try { RetrieveSimpleCart(c, false); } catch (Exception ex) { App.Alert(ex.Message); }
                 App.Log($"[LAYAWAY-RETRIEVE] Resetting global App.LayAwayId from {App.LayAwayId} to 0");
                 App.LayAwayId = 0;
             }
@@ -1091,10 +1092,11 @@ namespace ValbeVan.WPF.Sales.Sales
                     {
                         var product = _salesItems.First(x => x.Id == itm.ProductId && x.CartItemType == itm.CartItemType);
                         // A cached manual price survives only when custom pricing is still
-                        // enabled. Otherwise the current list price applies.
+                        // enabled. Otherwise the current list price applies. Under NegativeStockType Limited
+                        // the line is held to the total stock, as in a fresh sale, so the promo's free units fit beside it.
                         w.AddItem(new CartItem(product.Id, product.Description, itm.Quantity,
                             _customPriceAllowed && itm.PriceAdjusted ? itm.Price : product.Price,
-                            _customPriceAllowed && itm.PriceAdjusted, product.CostPrice, product.StoreId, itm.Quantity, itm.Quantity,
+                            _customPriceAllowed && itm.PriceAdjusted, product.CostPrice, product.StoreId, itm.Quantity, product.TotalStocks,
                             product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, product.ManufacturerId, product.CategoryId, product.DepartmentId, 0),
                             itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(),
                                 _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
@@ -1131,6 +1133,8 @@ namespace ValbeVan.WPF.Sales.Sales
             }
             App.Log($"[CART-RETRIEVE] Free items processed - Added: {freeItemsAdded}, Skipped: {freeItemsSkipped}");
             Cart = w;
+            // The held cart keeps no automatic free units; the promo gives them for the restored lines, as for a fresh sale.
+            Cart = PromoHandler.UpdatePromo(w, _promo, _salesItems);
             App.Log($"[CART-RETRIEVE] Final cart state - Items: {Cart.Items.Count}, FreeItems: {Cart.FreeItems.Count}, Total: {Cart.Gross:N2}, InvoiceId: {Cart.InvoiceId}");
             DisplayPole();
             // The cart is set and shown before this throw, so the items that could be restored are

@@ -26,7 +26,7 @@ namespace ValbeVan.Common.Enums
         Packed = 18,
         Cooked = PrepareMeal,
         Generated = Presales,
-        PointOfSale = Presales,
+        PointOfSale = PickItems,
         Invoice = Sales,
         Topup = Sales,
         Delivery = 24,

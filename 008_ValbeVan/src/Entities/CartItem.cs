@@ -312,7 +312,7 @@ namespace ValbeVan.Entities
                         ProductId = x.ProductId,
                         StockOut = x.Quantity * Quantity, //compute for the total
                         StockIn = 0,
-                        TypeId = (int)StockTypes.Combo,
+                        TypeId = (int)StockTypes.ComboOut,
                         PercentDiscount = PercentDiscount
                     }
                 })));

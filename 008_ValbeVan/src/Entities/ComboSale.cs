@@ -58,7 +58,7 @@ namespace ValbeVan.Entities
         }
 
         private EntityRef<Meal> _Meal;
-        [Association(Storage = "_Meal", ThisKey = "Id", OtherKey = "ComboSaleId", IsUnique = true, IsForeignKey = false)]
+        [Association(Storage = "_Meal", ThisKey = "Id", OtherKey = "Id", IsUnique = true, IsForeignKey = false)]
         public Meal Meal
         {
             get => _Meal.Entity;

@@ -19,8 +19,10 @@ namespace ValbeVan.Entities
         [Column]
         public int CustomerId { get; set; }
 
-        [Column]
-        public string Description { get; set; }
+        // The invoice's number and customer (as InvoiceView.Description words them), computed by Schema.sql; LINQ to SQL never writes it.
+        private string _Description;
+        [Column(Storage = "_Description", IsDbGenerated = true, UpdateCheck = UpdateCheck.Never)]
+        public string Description => string.Format("{0} {1}", InvoiceNo, Customer).Trim();
 
         [Column]
         public string EnteredBy { get; set; }

@@ -7,13 +7,14 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.Meals")]
     public class Meal
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        // The combo sale's id (ComboSale.Meal keys it so); ComboSaleId is the same value, computed by Schema.sql.
+        [Column(IsPrimaryKey = true)]
         public int Id { get; set; }
 
         [Column]
         public int ChefId { get; set; }
 
-        [Column]
+        [Column(IsDbGenerated = true)]
         public int ComboSaleId { get; set; }
 
         // The minutes from its start to its end (MealDialog shows it once the meal has ended).
@@ -35,7 +36,7 @@ namespace ValbeVan.Entities
         public global::ValbeVan.Common.Enums.MealStatus Status { get; set; }
 
         private EntityRef<ComboSale> _ComboSale;
-        [Association(Storage = "_ComboSale", ThisKey = "ComboSaleId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_ComboSale", ThisKey = "Id", OtherKey = "Id", IsForeignKey = true)]
         public ComboSale ComboSale
         {
             get => _ComboSale.Entity;
@@ -47,7 +48,7 @@ namespace ValbeVan.Entities
                 if (previous != null) previous.Meal = null;
                 _ComboSale.Entity = value;
                 if (value != null) value.Meal = this;
-                ComboSaleId = value?.Id ?? default(int);
+                Id = value?.Id ?? default(int);
             }
         }
     }

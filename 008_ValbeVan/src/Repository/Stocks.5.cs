@@ -223,7 +223,7 @@ namespace ValbeVan.Repository
         public IEnumerable<Invoice> GetUnpackedProformas()
         {
             var db = Shared.DataContext;
-            return db.Invoices.Where(x => x.TypeId == (int)InvoiceTypes.Proforma && x.StatusId == (int)SalesStatus.Pending && !x.Packed);
+            return db.Invoices.Where(x => x.TypeId == (int)InvoiceTypes.Proforma && x.StatusId == (int)SalesStatus.Delivered && !x.Packed);
         }
 
         public string GetCheckers(string checkerIds)

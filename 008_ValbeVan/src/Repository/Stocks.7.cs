@@ -208,7 +208,7 @@ namespace ValbeVan.Repository {
 		}
 		ValidateTableTransaction(transaction);
 
-		foreach(var itm in transaction.Journal.Stocks) {
+		foreach(var itm in transaction.Journal.Stocks.Where(x => x.Type == StockTypes.Combo)) {
 		    if(cart.Items.Any(x => x.ExistingId == itm.StockId)) {
 			var citm = cart.Items.First(x => x.ExistingId == itm.StockId);
 			if(citm.Quantity < itm.Quantity) {
@@ -252,6 +252,7 @@ namespace ValbeVan.Repository {
 			}
 		    } else {
 			transaction.Journal.ComboSales.Add(item);
+			transaction.Journal.Stocks.AddRange(item.ComboStocks.Select(x => x.Stock));
 		    }
 		}
 	    } else {

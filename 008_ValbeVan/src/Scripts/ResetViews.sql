@@ -4351,8 +4351,9 @@ OUTER APPLY (SELECT dbo.GetFirstShop() AS StoreId) AS T;
 GO
 
 -- vw_Invoices: Invoices with their lines (vw_InvoiceItems): the count of lines (ItemCount, ItemsCount) and of their
--- batches, Total and DealAmount the lines at the deal price when set, Amount at the product's price; Processor the
--- transactor of ProcessorId, Transactor the customer's (Customers.TransactorId).
+-- batches, Total and DealAmount the lines at the deal price when set, Amount at the product's price; Tax the lines' tax
+-- at that price (AppConfig's rate on taxable products, as vw_InvoiceItemUnits computes it) and AmountWithTax Total with
+-- it, as the proforma prints them; Processor the transactor of ProcessorId, Transactor the customer's (Customers.TransactorId).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_Invoices]
 AS
@@ -4361,10 +4362,12 @@ SELECT V.InvoiceId AS Id, V.InvoiceNo, V.TypeId, V.StatusId, V.StatusDescription
        ISNULL(X.ItemCount, 0) AS ItemCount, ISNULL(X.Total, 0) AS Total,
        V.StatusDescription, V.ProfileId, V.ProcessorId, PR.FullName AS Processor, V.CheckerIds, V.Location, V.Pages,
        ISNULL(X.ItemCount, 0) AS ItemsCount, ISNULL(X.BatchCount, 0) AS BatchCount,
-       CAST(ISNULL(X.Amount, 0) AS money) AS Amount, CAST(ISNULL(X.Total, 0) AS money) AS DealAmount, CT.FullName AS Transactor
+       CAST(ISNULL(X.Amount, 0) AS money) AS Amount, CAST(ISNULL(X.Total, 0) AS money) AS DealAmount, CT.FullName AS Transactor,
+       CAST(ISNULL(X.Tax, 0) AS money) AS Tax, CAST(ISNULL(X.Total, 0) + ISNULL(X.Tax, 0) AS money) AS AmountWithTax
 FROM dbo.Invoices AS V
-LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total, SUM(Quantity * Price) AS Amount, COUNT(DISTINCT BatchNo) AS BatchCount
-                 FROM dbo.vw_InvoiceItems GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId
+LEFT OUTER JOIN (SELECT InvoiceId, COUNT(*) AS ItemCount, SUM(Total) AS Total, SUM(Quantity * Price) AS Amount, COUNT(DISTINCT BatchNo) AS BatchCount,
+                        SUM(CAST(CASE WHEN Taxable = 1 THEN Total * ISNULL(C.TaxRate, 0) / 100 ELSE 0 END AS money)) AS Tax
+                 FROM dbo.vw_InvoiceItems OUTER APPLY (SELECT TOP(1) A.TaxRate FROM dbo.AppConfig AS A) AS C GROUP BY InvoiceId) AS X ON X.InvoiceId = V.InvoiceId
 LEFT OUTER JOIN dbo.Transactors AS PR ON PR.TransactorId = V.ProcessorId
 LEFT OUTER JOIN dbo.Customers AS CU ON CU.CustomerId = V.CustomerId
 LEFT OUTER JOIN dbo.Transactors AS CT ON CT.TransactorId = CU.TransactorId;

@@ -371,8 +371,7 @@ INSERT INTO [dbo].[StockTypes] ([TypeId], [Description]) VALUES (0, 'Supply'),
     (28, 'ExpenseConsumableIn'),
     (30, 'Stock'),
     (31, 'Adjustment'),
-    (32, 'Adjusted'),
-    (33, 'ServiceCombo')
+    (32, 'Adjusted')
 SET IDENTITY_INSERT [dbo].[StockTypes] OFF
 GO
 
@@ -1376,7 +1375,8 @@ CREATE TABLE [dbo].[Invoices] (
     [CheckerIds] NVARCHAR(MAX) NULL,
     [Customer] NVARCHAR(MAX) NULL,
     [CustomerId] INT NULL CONSTRAINT [DF_Invoices_CustomerId] DEFAULT (0),
-    [Description] NVARCHAR(MAX) NULL,
+    -- the invoice's number and customer (as InvoiceView.Description words them; the pack list shows it)
+    [Description] AS (LTRIM(RTRIM(CONCAT([InvoiceNo], ' ', [Customer])))),
     [EnteredBy] NVARCHAR(MAX) NULL,
     [EnteredOn] DATETIME NULL CONSTRAINT [DF_Invoices_EnteredOn] DEFAULT (GETDATE()),
     [InvoiceNo] NVARCHAR(MAX) NULL,
@@ -1963,9 +1963,10 @@ CREATE TABLE [dbo].[ComboSales] (
 GO
 
 CREATE TABLE [dbo].[Meals] (
-    [Id] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT NOT NULL,
     [ChefId] INT NULL CONSTRAINT [DF_Meals_ChefId] DEFAULT (0),
-    [ComboSaleId] INT NULL CONSTRAINT [DF_Meals_ComboSaleId] DEFAULT (0),
+    -- A meal shares its combo sale's id (ComboSale.Meal keys it so, as CancelTableTransaction deletes it).
+    [ComboSaleId] AS ([Id]),
     [EndDate] DATETIME NULL,
     [PackerId] INT NULL CONSTRAINT [DF_Meals_PackerId] DEFAULT (0),
     [ServerId] INT NULL CONSTRAINT [DF_Meals_ServerId] DEFAULT (0),

@@ -41,5 +41,17 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Equal((int)StockTypes.Sales, Assert.Single(stocks).TypeId);
         }
+
+        [Fact]
+        public void TableTempJournal_HoldsWhatATablesLaterSaveCopiesToItsJournal()
+        {
+            // Stocks.UpdateTableSales copies from a later save's temporary journal the stocks of type Combo or
+            // ServiceCombo: the cart's product lines, and its services' stock (Shared.GetServiceStocks, which needs SQL Server).
+            var cart = Sale(new AppConfig { TaxCalculationMode = 0 }, 100);
+            var journal = global::ValbeVan.JournalFactory.GetTableTempJournal(cart, cart.User, null, DateTime.Now, new AppConfig { NegativeStockType = NegativeStockType.NoWarn });
+
+            Assert.Equal(StockTypes.Combo, Assert.Single(journal.Stocks).Type);
+            Assert.Equal(StockTypes.ServiceOut, StockTypes.ServiceCombo);
+        }
     }
 }

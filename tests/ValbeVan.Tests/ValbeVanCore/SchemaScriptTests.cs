@@ -234,6 +234,21 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
+        public void Schema_AMealIsKeyedByItsComboSale()
+        {
+            // The first commit's Stocks.CancelTableTransaction deletes "Meals WHERE Id IN (SELECT Id FROM ComboSales ...)":
+            // a meal shares its combo sale's id. JournalFactory hands a new meal to its combo sale (combo.Meal = ...).
+            var columns = new ColumnDefinitionCollector();
+            ParseSchema(out _).Accept(columns);
+            Assert.Null(columns.Columns["Meals.Id"].IdentityOptions);
+            var combo = new ComboSale { Id = 7 };
+            combo.Meal = new Meal();
+            Assert.Equal(7, combo.Meal.Id);
+            Assert.False(new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext))
+                .GetMetaType(typeof(Meal)).IdentityMembers.Single().IsDbGenerated);
+        }
+
+        [Fact]
         public void Schema_PeopleTakeTheirTransactorsIdAsKeyAndTheMappingWritesNoComputedColumn()
         {
             var computed = new ComputedColumnCollector();

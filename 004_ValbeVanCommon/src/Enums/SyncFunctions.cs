@@ -22,6 +22,6 @@ namespace ValbeVan.Common.Enums
         Remote = Delete,
         Local = 15,
         AddInvoice = Insert,
-        INSERT = Insert
+        INSERT = Update
     }
 }

@@ -8,7 +8,7 @@ namespace ValbeVan.Entities
     public class BatchQuery
     {
         [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int BatchQueryId { get; set; }
+        public int Id { get; set; }
 
         [Column]
         public DateTime Date { get; set; }

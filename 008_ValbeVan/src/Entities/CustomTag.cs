@@ -30,7 +30,7 @@ namespace ValbeVan.Entities
         }
 
         private EntitySet<CustomTagItem> _CustomTagItems;
-        [Association(Storage = "_CustomTagItems", ThisKey = "Id", OtherKey = "CustomTagId")]
+        [Association(Storage = "_CustomTagItems", ThisKey = "Id", OtherKey = "TagId")]
         public EntitySet<CustomTagItem> CustomTagItems { get => _CustomTagItems; set => _CustomTagItems.Assign(value); }
     }
 }

@@ -11,9 +11,6 @@ namespace ValbeVan.Entities
         public int Id { get; set; }
 
         [Column]
-        public int CustomTagId { get; set; }
-
-        [Column]
         public string Description { get; set; }
 
         [Column]
@@ -23,7 +20,7 @@ namespace ValbeVan.Entities
         public string UniversalId { get; set; }
 
         private EntityRef<CustomTag> _CustomTag;
-        [Association(Storage = "_CustomTag", ThisKey = "CustomTagId", OtherKey = "Id", IsForeignKey = true)]
+        [Association(Storage = "_CustomTag", ThisKey = "TagId", OtherKey = "Id", IsForeignKey = true)]
         public CustomTag CustomTag
         {
             get => _CustomTag.Entity;
@@ -35,7 +32,7 @@ namespace ValbeVan.Entities
                 previous?.CustomTagItems.Remove(this);
                 _CustomTag.Entity = value;
                 value?.CustomTagItems.Add(this);
-                CustomTagId = value?.Id ?? default(int);
+                TagId = value?.Id ?? default(int);
             }
         }
     }

@@ -531,7 +531,7 @@ namespace ValbeVan.Repository
                 context.SetUniversalIds();
                 // The boolean tells the sync generator whether any retail price changed in this
                 // batch.
-                Shared.SyncGenerator.Generate(context.Products.First(x => x.ProductId == productId), SyncObject.Products, SyncFunctions.Update,
+                Shared.SyncGenerator.Generate(context.Products.First(x => x.ProductId == productId), SyncObject.OutletPrices, SyncFunctions.Update,
                     prices.Any(x => x.Type == PriceTypes.Retail), logs);
             }
         }

@@ -998,6 +998,9 @@ CREATE TABLE [dbo].[PendingOutletTransfers] (
     [Id] INT IDENTITY(1,1) NOT NULL,
     [Ref] NVARCHAR(MAX) NULL,
     [Script] NVARCHAR(MAX) NULL,
+    -- the cloud query's date and SyncPayloadType, as 002 OutletTransferDownloadState stores them
+    [Date] DATETIME NOT NULL CONSTRAINT [DF_PendingOutletTransfers_Date] DEFAULT (GETDATE()),
+    [PayloadType] INT NOT NULL CONSTRAINT [DF_PendingOutletTransfers_PayloadType] DEFAULT (0),
     CONSTRAINT [PK_PendingOutletTransfers] PRIMARY KEY ([Id])
 )
 GO
@@ -1469,7 +1472,6 @@ GO
 
 CREATE TABLE [dbo].[CustomTagItems] (
     [Id] INT IDENTITY(1,1) NOT NULL,
-    [CustomTagId] INT NULL CONSTRAINT [DF_CustomTagItems_CustomTagId] DEFAULT (0),
     [Description] NVARCHAR(MAX) NULL,
     [TagId] INT NULL CONSTRAINT [DF_CustomTagItems_TagId] DEFAULT (0),
     [UniversalId] NVARCHAR(MAX) NULL,
@@ -2637,7 +2639,7 @@ CREATE TABLE [dbo].[Infractions] (
 GO
 
 CREATE TABLE [dbo].[BatchQueries] (
-    [BatchQueryId] INT IDENTITY(1,1) NOT NULL,
+    [Id] INT IDENTITY(1,1) NOT NULL,
     [Date] DATETIME NULL CONSTRAINT [DF_BatchQueries_Date] DEFAULT (GETDATE()),
     [FunctionId] INT NULL CONSTRAINT [DF_BatchQueries_FunctionId] DEFAULT (0),
     [ObjectId] INT NULL CONSTRAINT [DF_BatchQueries_ObjectId] DEFAULT (0),
@@ -2645,7 +2647,13 @@ CREATE TABLE [dbo].[BatchQueries] (
     [Query] NVARCHAR(MAX) NULL,
     [Ref] NVARCHAR(MAX) NULL,
     [TypeId] INT NULL CONSTRAINT [DF_BatchQueries_TypeId] DEFAULT (0),
-    CONSTRAINT [PK_BatchQueries] PRIMARY KEY ([BatchQueryId])
+    -- read and written by the sync (002 BatchQuery, BatchQueryService, UploadChangesAsync); a row queued without a
+    -- target (008, WebStoreSync, LogQuery) takes SyncTarget.Cloud (2), whose SQL UploadChangesAsync runs on the cloud
+    [Target] INT NOT NULL CONSTRAINT [DF_BatchQueries_Target] DEFAULT (2),
+    [PayloadType] INT NOT NULL CONSTRAINT [DF_BatchQueries_PayloadType] DEFAULT (0),
+    [RetryCount] INT NOT NULL CONSTRAINT [DF_BatchQueries_RetryCount] DEFAULT (0),
+    [LastError] NVARCHAR(MAX) NULL,
+    CONSTRAINT [PK_BatchQueries] PRIMARY KEY ([Id])
 )
 GO
 
@@ -2885,7 +2893,9 @@ CREATE TABLE [dbo].[AppConfig] (
     [LastSyncedReservationId] INT NULL CONSTRAINT [DF_AppConfig_LastSyncedReservationId] DEFAULT (0),
     [LastAIDataUploadDate] DATETIME NULL,
     [IgnoreUniversalPrice] BIT NULL CONSTRAINT [DF_AppConfig_IgnoreUniversalPrice] DEFAULT (0),
-    [SyncBatchSize] INT NULL CONSTRAINT [DF_AppConfig_SyncBatchSize] DEFAULT (0),
+    -- rows per batch of the cloud sync (002 SyncContext.BatchSize); nothing sets it: 1000, the batch the sync's own
+    -- command download takes (CloudSync.Run: DownloadCommandsAsync(10000, 1000, ...))
+    [SyncBatchSize] INT NULL CONSTRAINT [DF_AppConfig_SyncBatchSize] DEFAULT (1000),
     [Version] NVARCHAR(MAX) NULL,
     CONSTRAINT [PK_AppConfig] PRIMARY KEY ([SettingId])
 )
@@ -3009,8 +3019,10 @@ CREATE SYNONYM [dbo].[PayrollStaff] FOR [dbo].[PayrollStaffs]
 GO
 
 -- Rows the program reads before anything can enter them
--- The one AppConfig row (settings start at their defaults; the outlet and business are set later)
-INSERT INTO [dbo].[AppConfig] DEFAULT VALUES
+-- The one AppConfig row (settings start at their defaults; the outlet and business are set later). Version is the
+-- local database version the sync checks (002 StoreSync): its last part is the second part of ValbeVan.Sync's
+-- version (ValbeVan.Sync.csproj, 1.8.19.1) in two digits
+INSERT INTO [dbo].[AppConfig] ([Version]) VALUES ('1.08')
 GO
 -- Journal types, ids as ValbeVan.Common.Enums.JournalTypes
 SET IDENTITY_INSERT [dbo].[JournalTypes] ON

@@ -76,5 +76,18 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.True(failures.Count == 0, "A child added to the set does not take the parent and its key: " + string.Join(", ", failures));
         }
+
+        [Fact]
+        public void Mapping_TagItemsAreKeyedOnTheTagIdTheirWritersStore()
+        {
+            // CustomTagsDialog, the cloud download and the data migration store an item's tag in TagId, and the
+            // views and reports join on it: the tag's set reads its items by it, and an item added to it takes it.
+            var tag = new CustomTag { Id = 7 };
+            var item = new CustomTagItem();
+            tag.CustomTagItems.Add(item);
+            Assert.Equal(7, item.TagId);
+            Assert.Equal("TagId", new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext))
+                .GetMetaType(typeof(CustomTag)).Associations.Single().OtherKey.Single().MappedName);
+        }
     }
 }

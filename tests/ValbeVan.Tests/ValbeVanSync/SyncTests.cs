@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
 using ValbeVan.Common;
+using ValbeVan.Common.Enums;
 using ValbeVan.Common.Desktop.Models;
 using ValbeVan.Sync;
 using ValbeVan.Sync.Cloud;
@@ -12,6 +15,7 @@ using FileProvider = ValbeVan.Backup.FileProvider;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Local;
 using ValbeVan.Sync.Data.Local.Entities;
+using ValbeVan.Tests.ValbeVanCore;
 using Xunit;
 
 namespace ValbeVan.Tests.ValbeVanSync
@@ -68,6 +72,26 @@ namespace ValbeVan.Tests.ValbeVanSync
             await SyncUtilities.ExecuteCloudBatchScriptAndLog(cloud, NewLogger(), new[] { "s1", "s2", "s3", "s4", "s5" }, 2, "items", "DELETE FROM X;");
 
             Assert.Equal(new[] { "DELETE FROM X;\ns1", "s2\ns3", "s4\ns5" }, cloud.Executed);
+        }
+
+        [Fact]
+        public async Task AChangeQueuedWithoutATargetRunsOnTheCloudAndLeavesTheQueue()
+        {
+            // 008 queues its changes without a target: a row takes the table's default, and the upload reads
+            // the queue by the columns the table has.
+            var columns = new SchemaScriptTests.ColumnDefinitionCollector();
+            SchemaScriptTests.ParseSchema(out _).Accept(columns);
+            var target = (SyncTarget)int.Parse(((Literal)((ParenthesisExpression)columns.Columns["BatchQueries.Target"].DefaultConstraint.Expression).Expression).Value);
+            var local = NewLocal(new BatchQuery { Id = 5, Query = "UPDATE Products SET Cost = 2 WHERE Id = '1-4'", Target = target });
+            var cloud = NewCloud();
+
+            await new TransferSyncService(local, cloud, NewLogger(), NewContext(true), new BatchQueryService(1, local, 10), null, (q, e) => Task.CompletedTask).UploadChangesAsync();
+
+            Assert.Equal(new[] { "UPDATE Products SET Cost = 2 WHERE Id = '1-4';" }, cloud.Executed);
+            Assert.Equal(new[] { "DELETE FROM BatchQueries WHERE Id = 5;" }, local.Executed);
+            var read = new ResetViewsScriptTests.Collector<ColumnReferenceExpression>();
+            new TSql150Parser(true).Parse(new StringReader(local.Queried.Single()), out _).Accept(read);
+            Assert.All(read.Items.Where(x => x.MultiPartIdentifier != null), x => Assert.Contains("BatchQueries." + x.MultiPartIdentifier.Identifiers.Last().Value, columns.Columns.Keys));
         }
     }
 }

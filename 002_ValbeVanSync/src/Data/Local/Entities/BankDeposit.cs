@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations.Schema;
 using ValbeVan.Common.Enums;
 
 namespace ValbeVan.Sync.Data.Local.Entities;
@@ -22,6 +23,7 @@ public class BankDeposit
 
     public int PaymentType { get; set; }
 
+    [Column("StatusId")]
     public BankDepositStatus Status { get; set; }
 
     public string EnteredBy { get; set; }

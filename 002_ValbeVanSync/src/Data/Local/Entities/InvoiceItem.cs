@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace ValbeVan.Sync.Data.Local.Entities;
 
@@ -13,6 +14,7 @@ public class InvoiceItem
 
     public double Quantity { get; set; }
 
+    [Column("CartItemType")]
     public int TypeId { get; set; }
 
     public int? WholeSaleId { get; set; }

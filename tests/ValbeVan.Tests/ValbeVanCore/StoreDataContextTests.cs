@@ -78,7 +78,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
-        public void Mapping_ExemptionWagesAndTransferOutlet_AreKeyedOnTheColumnsTheirWritersSet()
+        public void Mapping_ExemptionWagesTransferOutletAndTagItems_AreKeyedOnTheColumnsTheirWritersSet()
         {
             // LINQ to SQL loads and counts an association through its keys: each must be the column the writer sets.
             var model = new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext));
@@ -94,6 +94,14 @@ namespace ValbeVan.Tests.ValbeVanCore
             // Stocks.GenerateTransfer sends a transfer to its outlet through DestinationId; the transfer screens name it as Outlet.
             var transfer = new OutletTransfer { DestinationId = 7 };
             Assert.Equal(7, Association(typeof(OutletTransfer), "Outlet").ThisKey.Single().MemberAccessor.GetBoxedValue(transfer));
+
+            // CustomTagsDialog, the cloud download and the data migration store an item's tag in TagId, and the
+            // views and reports join on it: the tag's set reads its items by it, and an item added to it takes it.
+            var tag = new CustomTag { Id = 7 };
+            var tagItem = new CustomTagItem();
+            tag.CustomTagItems.Add(tagItem);
+            Assert.Equal(7, tagItem.TagId);
+            Assert.Equal("TagId", Association(typeof(CustomTag), "CustomTagItems").OtherKey.Single().MappedName);
         }
     }
 }

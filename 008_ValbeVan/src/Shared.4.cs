@@ -447,7 +447,11 @@ namespace ValbeVan
             var stockIds = saleTrn.Stocks.Select(x => (object)x.StockId).ToArray();
             // Builds one numbered placeholder per stock id and passes the ids as parameters. For
             // three stocks the clause reads "IN ({0},{1},{2})".
-            var batches = DataContext.ExecuteQuery<ExpiryDate>("SELECT Margins.StockId, ExpiryDates.Date, ExpiryDates.Batch " +
+            // A line drawn from several batches gives a row per batch under its StockId (ExpiryDate's
+            // key): read untracked, so each row stays its own.
+            var db = DataContext;
+            db.ObjectTrackingEnabled = false;
+            var batches = db.ExecuteQuery<ExpiryDate>("SELECT Margins.StockId, ExpiryDates.Date, ExpiryDates.Batch " +
                          "FROM Margins INNER JOIN ExpiryDates ON Margins.StockInId = ExpiryDates.StockId " +
                          "WHERE (NOT (ExpiryDates.Batch IS NULL)) " +
                          "AND (dbo.Margins.StockId IN (" + string.Join(",", stockIds.Select((x, i) => "{" + i + "}")) + "))", stockIds).ToList();

@@ -10,7 +10,8 @@ namespace ValbeVan.Data
 
         public bool IsTotal { get; set; }
 
-        public decimal MarkUp { get; set; }
+        // Markup over cost, as Shared.GetPercentProfit reckons it.
+        public decimal MarkUp => Shared.GetPercentProfit(TotalNet, TotalCost);
 
         public decimal TotalCost { get; set; }
 

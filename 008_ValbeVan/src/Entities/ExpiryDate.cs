@@ -7,7 +7,7 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.ExpiryDates")]
     public class ExpiryDate
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
+        [Column(IsDbGenerated = true)]
         public int ExpiryDateId { get; set; }
 
         [Column]
@@ -16,7 +16,7 @@ namespace ValbeVan.Entities
         [Column]
         public DateTime Date { get; set; }
 
-        [Column]
+        [Column(IsPrimaryKey = true)]
         public int StockId { get; set; }
 
         private EntityRef<Stock> _Stock;

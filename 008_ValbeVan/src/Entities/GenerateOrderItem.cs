@@ -14,7 +14,8 @@ namespace ValbeVan.Entities
 
         public decimal SellingPrice { get; set; }
 
-        public double Quantity { get; set; }
+        // The quantity the order calls for: the required quantity of the figures it uses.
+        public double Quantity => UseUniversal ? UniversalRequiredQty : LocalRequiredQty;
 
         public string Unit { get; set; }
 
@@ -29,6 +30,8 @@ namespace ValbeVan.Entities
         public double UniversalStock { get; set; }
 
         public double UniversalRequiredQty { get; set; }
+
+        public double LocalRequiredQty { get; set; }
 
         public bool UseUniversal { get; set; }
 

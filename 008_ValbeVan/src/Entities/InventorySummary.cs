@@ -4,10 +4,8 @@ using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
 {
-    [Table(Name = "dbo.InventorySummaries")]
+    // A row of the pivot of Report.GetStockSummary: a query result, not a table (ExecuteQuery reads it by member name).
     public class InventorySummary
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int InventorySummaryId { get; set; }
     }
 }

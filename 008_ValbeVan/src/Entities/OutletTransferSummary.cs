@@ -4,12 +4,9 @@ using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
 {
-    [Table(Name = "dbo.OutletTransferSummaries")]
+    // A row of Report.GetTransferSummary: a query result, not a table (ExecuteQuery reads it by member name).
     public class OutletTransferSummary
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int OutletTransferSummaryId { get; set; }
-
         [Column]
         public string Description { get; set; }
 

@@ -25,8 +25,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Manufacturer { get; set; }
 
-        [Column]
-        public decimal MarkUp { get; set; }
+        // Markup over cost, as Shared.GetPercentProfit reckons it.
+        public decimal MarkUp => Shared.GetPercentProfit(Net, TotalCost);
 
         [Column]
         public decimal Net { get; set; }

@@ -179,7 +179,7 @@ namespace ValbeVan.Entities
         public int Id { get; private set; }
         public string Description { get; set; }
         public decimal Price { get; set; }
-        public double Quantity { get; set; }
+        public int Quantity { get; set; }
     }
     public class ListItem
     {

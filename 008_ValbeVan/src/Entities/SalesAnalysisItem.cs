@@ -7,8 +7,8 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.SalesAnalysisItems")]
     public class SalesAnalysisItem
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int SalesAnalysisItemId { get; set; }
+        [Column(IsPrimaryKey = true)]
+        public string Id { get; set; }
 
         [Column]
         public string Category { get; set; }
@@ -34,11 +34,10 @@ namespace ValbeVan.Entities
         [Column]
         public string Manufacturer { get; set; }
 
-        [Column]
-        public decimal MarkUpA { get; set; }
+        // Markup over cost in each period, as Shared.GetPercentProfit reckons it.
+        public decimal MarkUpA => Shared.GetPercentProfit(NetA, TotalCostA);
 
-        [Column]
-        public decimal MarkUpB { get; set; }
+        public decimal MarkUpB => Shared.GetPercentProfit(NetB, TotalCostB);
 
         [Column]
         public decimal NetA { get; set; }

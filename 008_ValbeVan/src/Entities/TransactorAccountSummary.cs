@@ -4,12 +4,9 @@ using System.Data.Linq.Mapping;
 
 namespace ValbeVan.Entities
 {
-    [Table(Name = "dbo.TransactorAccountSummaries")]
+    // A row of Report.GetAccountSummary: a query result, not a table (ExecuteQuery reads it by member name).
     public class TransactorAccountSummary
     {
-        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
-        public int TransactorAccountSummaryId { get; set; }
-
         [Column]
         public decimal Balance { get; set; }
 

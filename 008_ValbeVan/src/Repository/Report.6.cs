@@ -14,7 +14,7 @@ using System.Text;
 using System.Threading.Tasks;
 using SqlFactory = ValbeVan.Objects.SqlFactory;
 using OutletTransferView = ValbeVan.Data.OutletTransferView;
-using OutletTransferItemView = ValbeVan.Data.OutletTransferItemView;
+using OutletTransferItemView = ValbeVan.Entities.OutletTransferItemView;
 using LoyalTransaction = ValbeVan.Data.LoyalTransaction;
 
 namespace ValbeVan.Repository

@@ -1552,7 +1552,9 @@ GO
 -- vw_LoyalTransactions: a customer's loyalty movements: its loyal sales (TypeId 0, credit and debit as written, on its
 -- journals through Customers.TransactorId, Type the journal's type) and its coupons (TypeId 1), each a debit of the
 -- RawValue the coupon took from the loyalty balance when it was issued (Account.cs; Coupons.CustomerId holds the
--- journal's TransactorId), its code the receipt.
+-- journal's TransactorId), its code the receipt. A loyal sale was sold by its journal's staff on its date and has no
+-- Status (NULL: only coupons carry one); a coupon is Redeemed or Pending as CouponStats.Status reads it, sold on its
+-- RedeemedOn by the staff of the journal that redeemed it (Coupons.JournalId, as vw_Coupons' Staff).
 -- rows read as LoyalTransaction
 CREATE VIEW dbo.[vw_LoyalTransactions]
 AS
@@ -1572,19 +1574,26 @@ SELECT C.[CustomerId] AS [CustomerId],
        J.[ReceiptNo] AS [Ref],
        J.[EnteredOn] AS [EnteredOn],
        J.[EnteredBy] AS [EnteredBy],
-       CAST(NULL AS nvarchar(max)) AS [AuthorizedBy]
+       CAST(NULL AS nvarchar(max)) AS [AuthorizedBy],
+       CAST(NULL AS varchar(50)) AS [Status],
+       SF.[FullName] AS [SoldBy],
+       J.[Date] AS [SoldOn]
 FROM dbo.LoyalSales AS S
 INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
 INNER JOIN dbo.Customers AS C ON C.TransactorId = J.TransactorId
 LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId
 LEFT OUTER JOIN dbo.JournalTypes AS JT ON JT.TypeId = J.TypeId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = J.StaffId
 UNION ALL
 SELECT C.[CustomerId], C.[Code], T.[FullName], CAST(0 AS money), ISNULL(K.[RawValue], 0),
        'Coupon', K.[EnteredOn], K.[Code], K.[JournalId], 1, T.[UniversalId],
-       K.[CouponId], 'Coupon', K.[Code], K.[EnteredOn], K.[EnteredBy], K.[AuthorizedBy]
+       K.[CouponId], 'Coupon', K.[Code], K.[EnteredOn], K.[EnteredBy], K.[AuthorizedBy],
+       CASE WHEN K.[RedeemedOn] IS NULL THEN 'Pending' ELSE 'Redeemed' END, SF.[FullName], K.[RedeemedOn]
 FROM dbo.Coupons AS K
 INNER JOIN dbo.Customers AS C ON C.TransactorId = K.CustomerId
-LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId;
+LEFT OUTER JOIN dbo.Transactors AS T ON T.TransactorId = C.TransactorId
+LEFT OUTER JOIN dbo.Journals AS KJ ON KJ.JournalId = K.JournalId
+LEFT OUTER JOIN dbo.Transactors AS SF ON SF.TransactorId = KJ.StaffId;
 GO
 
 -- vw_InventoryUnits: Each stock line with the text a receipt prints for its quantity (Stock): in wholesale units
@@ -2038,7 +2047,8 @@ GO
 -- vw_Stocks: Every stock line (Stocks) with its store, product (code, description, unit, manufacturer, category,
 -- department, prices, category margin), stock type name (StockTypes), staff name (the staff's transactor) and
 -- product tags (ProductTags' CustomTagItems); Quantity is stock in less stock out, Cost the line's margin cost
--- or else the product's cost, StockTotal Quantity at Cost.
+-- or else the product's cost, StockTotal Quantity at Cost; TransactorId its journal's, which the reports' transactor
+-- filter (Report.GetSalesFilterListQuery) names.
 -- rows read as StockView
 CREATE VIEW dbo.[vw_Stocks]
 AS
@@ -2082,7 +2092,8 @@ SELECT B.[StockId] AS [StockId],
        J8.[FullName] AS [Staff],
        B.[EnteredBy] AS [EnteredBy],
        B.[MarginCost] AS [MarginCost],
-       B.[Complete] AS [Complete]
+       B.[Complete] AS [Complete],
+       J9.[TransactorId] AS [TransactorId]
 FROM dbo.Stocks AS B
 LEFT OUTER JOIN dbo.Stores AS J1 ON J1.StoreId = B.StoreId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = B.ProductId
@@ -2090,7 +2101,8 @@ LEFT OUTER JOIN dbo.Manufacturers AS J4 ON J4.ManufacturerId = J3.ManufacturerId
 LEFT OUTER JOIN dbo.Categories AS J5 ON J5.CategoryId = J3.CategoryId
 LEFT OUTER JOIN dbo.Departments AS J6 ON J6.DepartmentId = J5.DepartmentId
 LEFT OUTER JOIN dbo.StockTypes AS J7 ON J7.TypeId = B.TypeId
-LEFT OUTER JOIN dbo.Transactors AS J8 ON J8.TransactorId = B.StaffId;
+LEFT OUTER JOIN dbo.Transactors AS J8 ON J8.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Journals AS J9 ON J9.JournalId = B.JournalId;
 GO
 
 -- vw_LastPriceDates: The products whose price changed at another outlet and is not yet seen: LastPriceDates rows,
@@ -5411,7 +5423,8 @@ GO
 
 -- vw_SupplyRefundProducts: the products a supplier supplied (stock rows of type Supply, 0, on journals whose
 -- TransactorId is the supplier, as the code keys suppliers), in each store: the stock there (vw_xStoreStocks) and
--- in all stores, the last supply from that supplier and the supplier of the product's last supply.
+-- in all stores, the last supply from that supplier and the supplier of the product's last supply; Tags the
+-- product's code, description, generic name and tag items (StocksView searches them).
 -- rows read as the SQL that reads it
 CREATE VIEW dbo.[vw_SupplyRefundProducts]
 AS
@@ -5434,7 +5447,10 @@ SELECT X.[SupplierId] AS [SupplierId],
        X.[LastDate] AS [LastDate],
        DATEDIFF(day, X.[LastDate], GETDATE()) AS [Validity],
        (SELECT TOP(1) J2.[TransactorId] FROM dbo.Stocks AS S2 INNER JOIN dbo.Journals AS J2 ON J2.JournalId = S2.JournalId
-        WHERE S2.[ProductId] = P.[ProductId] AND S2.[TypeId] = 0 ORDER BY J2.[Date] DESC, S2.[StockId] DESC) AS [LastSupplierId]
+        WHERE S2.[ProductId] = P.[ProductId] AND S2.[TypeId] = 0 ORDER BY J2.[Date] DESC, S2.[StockId] DESC) AS [LastSupplierId],
+       CONCAT(P.[Code], ' ', P.[Description], ' ', P.[GenericName],
+              (SELECT ' ' + TI.[Description] FROM dbo.ProductTags AS PT INNER JOIN dbo.CustomTagItems AS TI ON TI.Id = PT.TagItemId
+               WHERE PT.ProductId = P.ProductId FOR XML PATH(''), TYPE).value('.', 'nvarchar(max)')) AS [Tags]
 FROM (SELECT J.[TransactorId] AS [SupplierId], S.[ProductId], MAX(J.[Date]) AS [LastDate]
       FROM dbo.Stocks AS S INNER JOIN dbo.Journals AS J ON J.JournalId = S.JournalId
       WHERE S.[TypeId] = 0

@@ -2180,7 +2180,7 @@ CREATE TABLE [dbo].[SalesSummaries] (
 GO
 
 CREATE TABLE [dbo].[SalesAnalysisItems] (
-    [SalesAnalysisItemId] INT IDENTITY(1,1) NOT NULL,
+    [Id] VARCHAR(50) NOT NULL,
     [Category] NVARCHAR(MAX) NULL,
     [Department] NVARCHAR(MAX) NULL,
     [Description] NVARCHAR(MAX) NULL,
@@ -2199,7 +2199,7 @@ CREATE TABLE [dbo].[SalesAnalysisItems] (
     [QuantityB] FLOAT NULL CONSTRAINT [DF_SalesAnalysisItems_QuantityB] DEFAULT (0),
     [TotalCostA] MONEY NULL CONSTRAINT [DF_SalesAnalysisItems_TotalCostA] DEFAULT (0),
     [TotalCostB] MONEY NULL CONSTRAINT [DF_SalesAnalysisItems_TotalCostB] DEFAULT (0),
-    CONSTRAINT [PK_SalesAnalysisItems] PRIMARY KEY ([SalesAnalysisItemId])
+    CONSTRAINT [PK_SalesAnalysisItems] PRIMARY KEY ([Id])
 )
 GO
 

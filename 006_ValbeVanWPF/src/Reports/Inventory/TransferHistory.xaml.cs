@@ -16,7 +16,7 @@ using System.ComponentModel;
 
 namespace ValbeVan.WPF.Reports.Inventory
 {
-    using OutletTransferItemView = ValbeVan.Data.OutletTransferItemView;
+    using OutletTransferItemView = ValbeVan.Entities.OutletTransferItemView;
     public partial class TransferHistoryFilter : ModernDialog
     {
         #region Filter Properties

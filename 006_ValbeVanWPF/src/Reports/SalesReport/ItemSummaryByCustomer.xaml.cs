@@ -166,7 +166,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
             {
                 var item = group.OrderBy(x => x.Transactor).ToList();
                 item.First().DisplayDescription = group.Key;
-                // The subtotal row leaves MarkUp unset; other figures are plain sums of the group.
+                // The subtotal row's figures are plain sums of the group; its MarkUp follows from them.
                 item.Add(new ItemSummaryByCustomerItem
                 {
                     Transactor = "Total", 

@@ -277,7 +277,7 @@ namespace ValbeVan
         /// </summary>
         public static List<Stock> GetServiceStocks(this IEnumerable<JournalService> services, DateTime date, User user, StoreDataContext db)
         {
-            return db.ExecuteQuery<ServiceProduct>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
+            return db.ExecuteQuery<StockModel>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
                                                                               string.Join("\nUNION ALL\n", services.Select(x =>
                                                                                                                                           string.Format("SELECT ProductId, (Quantity * {0}) AS Quantity from ServiceProducts WHERE ServiceId = {1}",
                                                                                                                                                         x.Quantity,
@@ -307,7 +307,7 @@ namespace ValbeVan
         /// </summary>
         public static List<Stock> GetStocks(IEnumerable<ComboSale> comboSales, DateTime date, User user, StoreDataContext db)
         {
-            return db.ExecuteQuery<ServiceProduct>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
+            return db.ExecuteQuery<StockModel>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
                                                                               string.Join("\nUNION ALL\n", comboSales.SelectMany(x => x.ComboStocks).Select(x =>
                                                                                                                                           string.Format("SELECT ProductId, {0} AS Quantity from Products WHERE ProductId = {1}",
                                                                                                                                                         x.Stock.StockOut,
@@ -337,7 +337,7 @@ namespace ValbeVan
         /// </summary>
         public static List<Stock> GetStocks(this IEnumerable<ComboItemModel> comboItems, double quantity, int storeId, DateTime date, User user, StoreDataContext db)
         {
-            return db.ExecuteQuery<ServiceProduct>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
+            return db.ExecuteQuery<StockModel>(string.Format("SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity FROM (\n{0} \n) AS Stocks ( ProductId, Quantity ) GROUP BY ProductId",
                                                                               string.Join("\nUNION ALL\n", comboItems.Select(x =>
                                                                                                                                           string.Format("SELECT ProductId, {0} AS Quantity from Products WHERE ProductId = {1}",
                                                                                                                                                         x.Quantity * quantity,

@@ -7,19 +7,19 @@ namespace ValbeVan.Entities
     [Table(Name = "dbo.ServiceProducts")]
     public class ServiceProduct
     {
-        [Column(IsDbGenerated = true)]
+        [Column(IsPrimaryKey = true, IsDbGenerated = true)]
         public int ServiceProductId { get; set; }
 
         [Column]
         public string Description { get; set; }
 
-        [Column(IsPrimaryKey = true)]
+        [Column]
         public int ProductId { get; set; }
 
         [Column]
         public double Quantity { get; set; }
 
-        [Column(IsPrimaryKey = true)]
+        [Column]
         public int ServiceId { get; set; }
 
         private EntityRef<Product> _Product;

@@ -27,15 +27,56 @@ namespace ValbeVan.Tests.ValbeVanCore
             return table.CreateDataReader();
         }
 
-        [Fact]
-        public void ServiceAndComboStocks_ReadTheirSummedLinesIntoServiceProduct()
+        // Answers every command with the next of the given results, as SQL Server would answer the query.
+        private class Answering : System.Data.Common.DbConnection
         {
-            // Shared.GetServiceStocks and both Shared.GetStocks of combos read "SELECT 0 AS ServiceId, ProductId,
-            // CAST(SUM(Quantity) AS float) AS Quantity ... GROUP BY ProductId" into ServiceProduct: one line per product.
-            var lines = new Reader().Translate<ServiceProduct>(Result(new[] { "ServiceId", "ProductId", "Quantity" },
-                new[] { typeof(int), typeof(int), typeof(double) }, new object[] { 0, 5, 2d }, new object[] { 0, 6, 1.5d })).ToList();
+            public readonly System.Collections.Generic.Queue<DataTableReader> Results = new System.Collections.Generic.Queue<DataTableReader>();
+            private class Command : System.Data.Common.DbCommand
+            {
+                public Answering Answers;
+                public override string CommandText { get; set; }
+                public override int CommandTimeout { get; set; }
+                public override CommandType CommandType { get; set; }
+                public override UpdateRowSource UpdatedRowSource { get; set; }
+                public override bool DesignTimeVisible { get; set; }
+                protected override System.Data.Common.DbConnection DbConnection { get; set; }
+                protected override System.Data.Common.DbTransaction DbTransaction { get; set; }
+                protected override System.Data.Common.DbParameterCollection DbParameterCollection { get; } = new OdbcCommand().Parameters;
+                protected override System.Data.Common.DbParameter CreateDbParameter() => new OdbcParameter();
+                protected override System.Data.Common.DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => Answers.Results.Dequeue();
+                public override int ExecuteNonQuery() => 0;
+                public override object ExecuteScalar() => null;
+                public override void Cancel() { }
+                public override void Prepare() { }
+            }
+            protected override System.Data.Common.DbCommand CreateDbCommand() => new Command { Answers = this };
+            public override string ConnectionString { get; set; } = "";
+            public override string Database => "storedb";
+            public override string DataSource => "";
+            public override string ServerVersion => "10.0";
+            public override ConnectionState State => ConnectionState.Open;
+            public override void ChangeDatabase(string databaseName) { }
+            public override void Open() { }
+            public override void Close() { }
+            protected override System.Data.Common.DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) => throw new NotSupportedException();
+        }
 
-            Assert.Equal(new[] { "5:2", "6:1.5" }, lines.Select(x => x.ProductId + ":" + x.Quantity));
+        [Fact]
+        public void ComboStocks_OfOneSaleEachTakeTheirOwnSummedQuantity()
+        {
+            // JournalFactory reads each combo's component stocks through Shared.GetStocks on the sale's one context:
+            // "SELECT 0 AS ServiceId, ProductId, CAST(SUM(Quantity) AS float) AS Quantity ... GROUP BY ProductId".
+            // Two combos holding the same product each take their own quantity of it.
+            var connection = new Answering();
+            var db = new StoreDataContext(connection);
+            var user = new User { UserId = 7, Username = "admin" };
+            foreach (var quantity in new[] { 2d, 3d })
+                connection.Results.Enqueue(Result(new[] { "ServiceId", "ProductId", "Quantity" }, new[] { typeof(int), typeof(int), typeof(double) }, new object[] { 0, 5, quantity }));
+
+            var first = new[] { new ComboItemModel { ProductId = 5, Quantity = 1 } }.GetStocks(2, 1, DateTime.Today, user, db).Single();
+            var second = new[] { new ComboItemModel { ProductId = 5, Quantity = 1 } }.GetStocks(3, 1, DateTime.Today, user, db).Single();
+
+            Assert.Equal((5, 2d, 5, 3d), (first.ProductId, first.StockOut, second.ProductId, second.StockOut));
         }
 
         [Fact]

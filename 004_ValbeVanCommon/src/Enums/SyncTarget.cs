@@ -7,7 +7,7 @@ namespace ValbeVan.Common.Enums
     {
         Database,
         Api,
-        Cloud,
-        CloudSync
+        Cloud = Database,
+        CloudSync = Api
     }
 }

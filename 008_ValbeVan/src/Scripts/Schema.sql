@@ -2629,8 +2629,8 @@ CREATE TABLE [dbo].[BatchQueries] (
     [Ref] NVARCHAR(MAX) NULL,
     [TypeId] INT NULL CONSTRAINT [DF_BatchQueries_TypeId] DEFAULT (0),
     -- read and written by the sync (002 BatchQuery, BatchQueryService, UploadChangesAsync); a row queued without a
-    -- target (008, WebStoreSync, LogQuery) takes SyncTarget.Cloud (2), whose SQL UploadChangesAsync runs on the cloud
-    [Target] INT NOT NULL CONSTRAINT [DF_BatchQueries_Target] DEFAULT (2),
+    -- target (008, WebStoreSync) takes SyncTarget.Database (0, Cloud), whose SQL UploadChangesAsync runs on the cloud
+    [Target] INT NOT NULL CONSTRAINT [DF_BatchQueries_Target] DEFAULT (0),
     [PayloadType] INT NOT NULL CONSTRAINT [DF_BatchQueries_PayloadType] DEFAULT (0),
     [RetryCount] INT NOT NULL CONSTRAINT [DF_BatchQueries_RetryCount] DEFAULT (0),
     [LastError] NVARCHAR(MAX) NULL,

@@ -161,10 +161,6 @@ public class LocalDbContext(DbContextOptions<LocalDbContext> options) : DbContex
 
         modelBuilder.Entity<OutletTransfer>(tb => { tb.ToTable(tb => tb.UseSqlOutputClause(false)); });
 
-        // A queued row left without a target (WebStoreSync's invoice) takes the table's default, SyncTarget.Cloud,
-        // as the rows 008 queues do: EF Core leaves the column out of the insert while it holds 0.
-        modelBuilder.Entity<BatchQuery>().Property(x => x.Target).ValueGeneratedOnAdd();
-
         modelBuilder.Entity<OutletTransferItem>(entity =>
         {
             entity.HasOne(d => d.OutletTransfer)

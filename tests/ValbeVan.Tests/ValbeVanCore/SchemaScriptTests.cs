@@ -229,7 +229,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
-        public void Schema_AnAmortizationIsKeyedByItsJournal()
+        public void Schema_AnAmortizationAndAMealAreKeyedByTheirParents()
         {
             // The first commit keys an amortization by its journal: Journal.Amortization joins JournalId to
             // Amortizations.Id, AssetRegisterGenerator inserts Amortizations (Id, ...) with the journal's id, and
@@ -248,6 +248,15 @@ namespace ValbeVan.Tests.ValbeVanCore
             // the name is the schedule's alone, and a schedule not yet posted has none.
             Assert.False(columns.Columns.ContainsKey("Amortizations.JournalId"));
             Assert.Null(columns.Columns["AmortizationSchedules.JournalId"].DefaultConstraint);
+
+            // The first commit's Stocks.CancelTableTransaction deletes "Meals WHERE Id IN (SELECT Id FROM ComboSales ...)":
+            // a meal shares its combo sale's id. JournalFactory hands a new meal to its combo sale (combo.Meal = ...).
+            Assert.Null(columns.Columns["Meals.Id"].IdentityOptions);
+            var combo = new ComboSale { Id = 7 };
+            combo.Meal = new Meal();
+            Assert.Equal(7, combo.Meal.Id);
+            Assert.False(new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext))
+                .GetMetaType(typeof(Meal)).IdentityMembers.Single().IsDbGenerated);
         }
 
         [Fact]
@@ -262,21 +271,6 @@ namespace ValbeVan.Tests.ValbeVanCore
                 .GetMetaType(typeof(StaffLogCategory)).IdentityMembers.Single();
             Assert.Equal(("CategoryId", true), (key.MappedName, key.IsDbGenerated));
             Assert.NotNull(columns.Columns["StaffLogCategories.CategoryId"].IdentityOptions);
-        }
-
-        [Fact]
-        public void Schema_AMealIsKeyedByItsComboSale()
-        {
-            // The first commit's Stocks.CancelTableTransaction deletes "Meals WHERE Id IN (SELECT Id FROM ComboSales ...)":
-            // a meal shares its combo sale's id. JournalFactory hands a new meal to its combo sale (combo.Meal = ...).
-            var columns = new ColumnDefinitionCollector();
-            ParseSchema(out _).Accept(columns);
-            Assert.Null(columns.Columns["Meals.Id"].IdentityOptions);
-            var combo = new ComboSale { Id = 7 };
-            combo.Meal = new Meal();
-            Assert.Equal(7, combo.Meal.Id);
-            Assert.False(new System.Data.Linq.Mapping.AttributeMappingSource().GetModel(typeof(StoreDataContext))
-                .GetMetaType(typeof(Meal)).IdentityMembers.Single().IsDbGenerated);
         }
 
         [Fact]

@@ -89,5 +89,21 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Equal((5, "Mug", 2d), (gift.Id, gift.Description, (double)gift.Quantity));
         }
+
+        [Fact]
+        public void StockSummary_PivotFillsTheMovementsAndOpeningTheScreenBinds()
+        {
+            // Report.GetStockSummary reads its pivot ("SELECT *, (...) AS Opening, (...) AS Closing FROM (...) PIVOT
+            // (SUM(Quantity) FOR [Type] IN ([Adjust_In],[Sales])) AS P", one column per seeded StockTypes description)
+            // into InventorySummary; a product with no sales line has NULL there. The screen binds members by name.
+            var connection = new Answering();
+            connection.Results.Enqueue(Result(new[] { "ProductId", "StoreId", "Store", "Code", "Description", "Unit", "Category", "Department", "Manufacturer", "Tags", "Adjust_In", "Sales", "Opening", "Closing" },
+                new[] { typeof(int), typeof(int), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(double), typeof(double), typeof(double), typeof(double) },
+                new object[] { 5, 1, "Main", "P1", "Mug", "pc", "Cups", "Home", "Acme", "P1 Mug", 3d, DBNull.Value, 10d, 13d }));
+
+            var row = new StoreDataContext(connection).ExecuteQuery<InventorySummary>("SELECT * FROM vw_Stocks PIVOT (SUM(Quantity) FOR [Type] IN ([Adjust_In],[Sales])) AS P").Single();
+
+            Assert.Equal(new object[] { "P1", 3d, null, 10d }, new[] { "Code", "Adjust_In", "Sales", "Opening" }.Select(x => typeof(InventorySummary).GetProperty(x)?.GetValue(row)));
+        }
     }
 }

@@ -73,7 +73,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     HideAllStockColumn();
                     foreach (var stockType in _stockTypes)
                     {
-                        // Header Uids 1 to 26 match StockType.TypeId. Types with no matching
+                        // Header Uids hold the StockTypes value (TypeId) of the type they head. Types with no matching
                         // column are skipped.
                         GridViewColumn gridViewColumn = FindGridViewColumnByName(stockType.TypeId);
                         if (gridViewColumn != null)

@@ -14,7 +14,11 @@ namespace ValbeVan.Data
 
         public decimal Price { get; set; }
 
+        public string Remarks { get; set; }
+
         public string Staff { get; set; }
+
+        public int StockId { get; set; }
 
         public double StockIn { get; set; }
 

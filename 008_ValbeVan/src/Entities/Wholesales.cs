@@ -47,6 +47,12 @@ namespace ValbeVan.Entities
         public string ReceiptNo { get; set; }
 
         [Column]
+        public string Staff { get; set; }
+
+        [Column]
         public decimal TotalCost { get; set; }
+
+        [Column]
+        public string Transactor { get; set; }
     }
 }

@@ -1384,7 +1384,9 @@ SELECT J4.[Description] AS [Category],
        J1.[ReceiptNo] AS [ReceiptNo],
        CAST((S.StockOut - S.StockIn) * ISNULL(S.MarginCost, J3.Cost) AS money) AS [TotalCost],
        J1.[StaffId] AS [StaffId],
+       J6.[FullName] AS [Staff],
        J1.[TransactorId] AS [TransactorId],
+       J7.[FullName] AS [Transactor],
        J1.[PointOfSaleId] AS [PointOfSaleId],
        S.[TypeId] AS [TypeId],
        S.[StoreId] AS [StoreId],
@@ -1395,7 +1397,9 @@ INNER JOIN dbo.Stocks AS S ON S.StockId = W.StockId
 LEFT OUTER JOIN dbo.Journals AS J1 ON J1.JournalId = S.JournalId
 LEFT OUTER JOIN dbo.Products AS J3 ON J3.ProductId = S.ProductId
 LEFT OUTER JOIN dbo.Categories AS J4 ON J4.CategoryId = J3.CategoryId
-LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId;
+LEFT OUTER JOIN dbo.Manufacturers AS J5 ON J5.ManufacturerId = J3.ManufacturerId
+LEFT OUTER JOIN dbo.Transactors AS J6 ON J6.TransactorId = J1.StaffId
+LEFT OUTER JOIN dbo.Transactors AS J7 ON J7.TransactorId = J1.TransactorId;
 GO
 
 -- vw_Movements: Each movement between stores with its stores' names, who received it, the staff who moved it (the

@@ -14,6 +14,9 @@ namespace ValbeVan.Entities
         public decimal Amount { get; set; }
 
         [Column]
+        public DateTime Date { get; set; }
+
+        [Column]
         public string ReceiptNo { get; set; }
 
         [Column]
@@ -21,5 +24,8 @@ namespace ValbeVan.Entities
 
         [Column]
         public string Tags { get; set; }
+
+        [Column]
+        public string Username { get; set; }
     }
 }

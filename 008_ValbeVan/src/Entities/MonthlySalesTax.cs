@@ -8,7 +8,13 @@ namespace ValbeVan.Entities
     public class MonthlySalesTax
     {
         [Column]
+        public string Category { get; set; }
+
+        [Column]
         public int CategoryId { get; set; }
+
+        [Column]
+        public string Department { get; set; }
 
         [Column]
         public int DepartmentId { get; set; }
@@ -26,6 +32,9 @@ namespace ValbeVan.Entities
         public decimal InputTax { get; set; }
 
         [Column]
+        public string Manufacturer { get; set; }
+
+        [Column]
         public int ManufacturerId { get; set; }
 
         [Column]
@@ -38,10 +47,16 @@ namespace ValbeVan.Entities
         public decimal Profit { get; set; }
 
         [Column]
+        public double Quantity { get; set; }
+
+        [Column]
         public decimal TaxPayable { get; set; }
 
         [Column]
         public bool Taxable { get; set; }
+
+        [Column]
+        public decimal TaxRate { get; set; }
 
         [Column]
         public decimal TotalCost { get; set; }

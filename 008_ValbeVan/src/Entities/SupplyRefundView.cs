@@ -8,9 +8,24 @@ namespace ValbeVan.Entities
     public class SupplyRefundView
     {
         [Column]
+        public string Description { get; set; }
+
+        [Column]
+        public decimal Price { get; set; }
+
+        [Column]
+        public double Quantity { get; set; }
+
+        [Column]
+        public string Remarks { get; set; }
+
+        [Column]
         public DateTime? ReturnedOn { get; set; }
 
         [Column]
         public int StockId { get; set; }
+
+        [Column]
+        public string Store { get; set; }
     }
 }

@@ -36,5 +36,8 @@ namespace ValbeVan.Entities
 
         [Column]
         public int TransactorId { get; set; }
+
+        [Column]
+        public string Type { get; set; }
     }
 }

@@ -15,5 +15,8 @@ namespace ValbeVan.Entities
 
         [Column]
         public string Tags { get; set; }
+
+        // vw_UniversalBalances.Balance, which GetLoyalBalances reads (no column of this table)
+        public decimal Balance { get; set; }
     }
 }

@@ -1157,11 +1157,14 @@ WHERE J.[TypeId] = 6; -- JournalTypes.Expenses
 GO
 
 -- vw_TransactorAccounts: Each transactor with its totals on Receivables (2) and Payables (3); balance credit less debit;
--- Tags its name, phone and e-mail, the text searched.
+-- Tags its name, phone and e-mail, the text searched; Type Customer, Supplier or Staff by the table that holds the transactor.
 -- rows read as TransactorAccount
 CREATE VIEW dbo.[vw_TransactorAccounts]
 AS
 SELECT T.TransactorId, T.FullName, T.MobileNo, T.EmailAddress, CONCAT(T.FullName, ' ', T.MobileNo, ' ', T.EmailAddress) AS Tags,
+       CASE WHEN EXISTS (SELECT 1 FROM dbo.Customers AS C WHERE C.CustomerId = T.TransactorId) THEN 'Customer'
+            WHEN EXISTS (SELECT 1 FROM dbo.Suppliers AS S WHERE S.SupplierId = T.TransactorId) THEN 'Supplier'
+            WHEN EXISTS (SELECT 1 FROM dbo.Staffs AS SF WHERE SF.StaffId = T.TransactorId) THEN 'Staff' END AS Type,
        ISNULL(X.TotalCredit, 0) AS TotalCredit, ISNULL(X.TotalDebit, 0) AS TotalDebit,
        ISNULL(X.TotalCredit - X.TotalDebit, 0) AS Balance,
        ISNULL(X.Receivable, 0) AS Receivable, ISNULL(X.Payable, 0) AS Payable
@@ -1715,12 +1718,15 @@ GO
 
 -- vw_CashAudits: the cash audits with their journal; Amount is the journal's payments as the JournalPayments table
 -- holds them (GetCashAuditViews refreshes it first), or, for a journal without payments (a cash-to-bank transfer,
--- PostCashTransfer), its own amount, the debit of its ledger lines; Tags the text the screen searches.
+-- PostCashTransfer), its own amount, the debit of its ledger lines; Tags the text the screen searches; Date and
+-- Username the journal's date and the user who entered it.
 -- rows read as CashAuditView
 CREATE VIEW dbo.[vw_CashAudits]
 AS
 SELECT B.[Id] AS [Id],
        CAST(ISNULL(P.[Cash] + P.[Cheque] + P.[Card] + P.[Credit] + P.[Bank] + P.[Web], ISNULL(L.[Debit], 0)) AS money) AS [Amount],
+       J1.[Date] AS [Date],
+       J1.[EnteredBy] AS [Username],
        J1.[ReceiptNo] AS [ReceiptNo],
        B.[Resolved] AS [Resolved],
        CAST(CONCAT(B.[Id], ' ', J1.[ReceiptNo], ' ', B.[Description], ' ', J1.[EnteredBy], ' ', B.[ResolvedBy]) AS varchar(250)) AS [Tags]
@@ -3011,26 +3017,35 @@ GO
 -- sales recorded (StockTaxes), Generated (1) works it out from the net as Shared.CalculateSalesTax does with
 -- AppConfig's TaxRate and TaxCalculationMode (Normal 1, Inclusive 2, as the sales settings store them); InputTax is
 -- worked out so from the cost (no table records tax paid on supplies) and TaxPayable is output less input tax.
+-- Quantity is the quantity sold, TaxRate AppConfig's rate on a taxable product (else 0); Department, Category and
+-- Manufacturer name the product's.
 -- rows read as MonthlySalesTax
 CREATE VIEW dbo.[vw_MonthlySalesTaxes]
 AS
-SELECT L.[CategoryId] AS [CategoryId],
+SELECT L.[Category] AS [Category],
+       L.[CategoryId] AS [CategoryId],
+       L.[Department] AS [Department],
        L.[DepartmentId] AS [DepartmentId],
        L.[Description] AS [Description],
        CAST(SUM(L.[Discount]) AS money) AS [Discount],
        CAST(SUM(L.[Gross]) AS money) AS [Gross],
        CAST(SUM(L.[InputTax]) AS money) AS [InputTax],
+       L.[Manufacturer] AS [Manufacturer],
        L.[ManufacturerId] AS [ManufacturerId],
        CAST(SUM(L.[Net]) AS money) AS [Net],
        CAST(SUM(CASE WHEN M.[ModeId] = 0 THEN L.[Tax] ELSE L.[OutputTax] END) AS money) AS [OutputTax],
        CAST(SUM(L.[Net] - L.[TotalCost]) AS money) AS [Profit],
+       CAST(SUM(L.[StockOut]) AS float) AS [Quantity],
        CAST(SUM(CASE WHEN M.[ModeId] = 0 THEN L.[Tax] ELSE L.[OutputTax] END) - SUM(L.[InputTax]) AS money) AS [TaxPayable],
        L.[Taxable] AS [Taxable],
+       CAST(L.[TaxRate] AS money) AS [TaxRate],
        CAST(SUM(L.[TotalCost]) AS money) AS [TotalCost],
        M.[ModeId] AS [ModeId],
        L.[Month] AS [Month]
 FROM (SELECT S.[ProductId], ISNULL(P.[CategoryId], 0) AS [CategoryId], ISNULL(C.[DepartmentId], 0) AS [DepartmentId],
              ISNULL(P.[ManufacturerId], 0) AS [ManufacturerId], P.[Description], ISNULL(P.[Taxable], CAST(0 AS bit)) AS [Taxable],
+             C.[Description] AS [Category], D.[Description] AS [Department], MF.[Name] AS [Manufacturer], S.[StockOut],
+             CASE WHEN P.[Taxable] = 1 THEN ISNULL(CF.[TaxRate], 0) ELSE 0 END AS [TaxRate],
              CAST(CONVERT(char(7), S.[EnteredOn], 126) AS varchar(20)) AS [Month],
              S.[StockOut] * S.[Price] AS [Gross],
              S.[StockOut] * S.[Price] * ISNULL(S.[PercentDiscount], 0) / 100 AS [Discount],
@@ -3046,13 +3061,16 @@ FROM (SELECT S.[ProductId], ISNULL(P.[CategoryId], 0) AS [CategoryId], ISNULL(C.
       FROM dbo.Stocks AS S
       INNER JOIN dbo.Products AS P ON P.ProductId = S.ProductId
       LEFT OUTER JOIN dbo.Categories AS C ON C.CategoryId = P.CategoryId
+      LEFT OUTER JOIN dbo.Departments AS D ON D.DepartmentId = C.DepartmentId
+      LEFT OUTER JOIN dbo.Manufacturers AS MF ON MF.ManufacturerId = P.ManufacturerId
       OUTER APPLY (SELECT SUM(T.[Tax]) AS [Tax] FROM dbo.StockTaxes AS T WHERE T.[StockId] = S.[StockId]) AS ST
       OUTER APPLY (SELECT TOP(1) A.[TaxRate], A.[TaxCalculationMode] FROM dbo.AppConfig AS A) AS CF
       CROSS APPLY (SELECT S.[StockOut] * S.[Price] * (1 - ISNULL(S.[PercentDiscount], 0) / 100) AS [Net],
                           S.[StockOut] * ISNULL(S.[MarginCost], P.[Cost]) AS [TotalCost]) AS N
       WHERE S.[TypeId] = 4) AS L
 CROSS JOIN (VALUES (0), (1)) AS M([ModeId])
-GROUP BY L.[ProductId], L.[CategoryId], L.[DepartmentId], L.[ManufacturerId], L.[Description], L.[Taxable], L.[Month], M.[ModeId];
+GROUP BY L.[ProductId], L.[CategoryId], L.[DepartmentId], L.[ManufacturerId], L.[Description], L.[Taxable], L.[Month], M.[ModeId],
+         L.[Category], L.[Department], L.[Manufacturer], L.[TaxRate];
 GO
 
 -- vw_ClosingStocks: Stock of each product over all stores at the closing date (stock lines entered up to the end of the day that

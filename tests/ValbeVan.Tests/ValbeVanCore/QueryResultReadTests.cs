@@ -89,5 +89,19 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Equal((5, "Mug", 2d), (gift.Id, gift.Description, (double)gift.Quantity));
         }
+
+        [Fact]
+        public void PaymentJournals_ReadEveryColumnTheListBinds()
+        {
+            // Account.GetPaymentJournals reads "SELECT * FROM vw_Transactions WHERE ..." into Transaction; the Payments
+            // list binds (and its headers sort by) these members.
+            var date = new DateTime(2024, 5, 2);
+            var row = new Reader().Translate<Transaction>(Result(new[] { "JournalId", "ReceiptNo", "Remarks", "Date", "EnteredBy", "Amount", "Tags", "Transactor", "Type" },
+                new[] { typeof(int), typeof(string), typeof(string), typeof(DateTime), typeof(string), typeof(decimal), typeof(string), typeof(string), typeof(string) },
+                new object[] { 9, "PV-9", "rent", date, "admin", 150m, "PV-9 Ade", "Ade", "Supplier Payment" })).Single();
+
+            Assert.Equal(new object[] { date, "PV-9", "Ade", "Supplier Payment", 150m, "rent", "admin" },
+                new[] { "Date", "ReceiptNo", "Transactor", "Type", "Amount", "Remarks", "EnteredBy" }.Select(x => typeof(Transaction).GetProperty(x)?.GetValue(row)));
+        }
     }
 }

@@ -104,17 +104,11 @@ namespace ValbeVan.WPF.Dialogs
                 if (lst.SelectedIndex < 0) return;
                 var model = (PaymentScheduleView)lst.SelectedItem;
 
-               var cs = new List<ListItem>
-               {
-                   new ListItem { Description = model.FullName, Id = model.CustomerId }
-               };
-
                 // The deposit dialog is limited to this schedule's customer: one transactor,
                 // preselected, with search hidden and the combo read-only.
-                var win = new Accounting.Accounts.DepositDialog(new Account(), false, (CustomerModel)null)
+                var win = new Accounting.Accounts.DepositDialog(new Account(), false, new CustomerModel { Description = model.FullName, Id = model.CustomerId })
                 {
-                    InstallmentId = model.Id,
-                    cmbTransactors = { ItemsSource = cs, SelectedIndex = 0 }
+                    InstallmentId = model.Id
                 };
 
                 win.txtAmount.Text = model.Amount.ToString("N2");

@@ -220,7 +220,7 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                var depositDialog = new DepositDialog(new Account(), false) { cmbTransactors = { ItemsSource = (new[] { new ListItem { Description = customer.Description, Id = customer.Id } }).ToList(), SelectedIndex = 0 }, txtRemarks = { Text = "Payment from " + customer.Description } };
+                var depositDialog = new DepositDialog(new Account(), false, customer) { txtRemarks = { Text = "Payment from " + customer.Description } };
                 // Locks the deposit to this customer: no search and no editing.
                 depositDialog.btnSearch.Visibility = Visibility.Collapsed;
                 depositDialog.cmbTransactors.IsEditable = false;

@@ -13,6 +13,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
+        public override string ToString() => Description;
+
         [Column]
         public string UniversalId { get; set; }
 

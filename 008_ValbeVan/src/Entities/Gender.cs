@@ -12,5 +12,7 @@ namespace ValbeVan.Entities
 
         [Column]
         public string Description { get; set; }
+
+        public override string ToString() => Description;
     }
 }

@@ -16,6 +16,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
+        public override string ToString() => Description;
+
         [Column]
         public bool IsManual { get; set; }
 

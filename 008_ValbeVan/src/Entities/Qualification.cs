@@ -13,6 +13,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
+        public override string ToString() => Description;
+
         public Qualification()
         {
             _Staffs = new EntitySet<Staff>(x => x.Qualification = this, x => x.Qualification = null);

@@ -16,6 +16,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
+        public override string ToString() => Description;
+
         [Column]
         public decimal Price { get; set; }
 

@@ -19,6 +19,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Description { get; set; }
 
+        public override string ToString() => Description;
+
         [Column(IsPrimaryKey = true)]
         public global::ValbeVan.Common.Enums.SalesItemType ItemType { get; set; }
 

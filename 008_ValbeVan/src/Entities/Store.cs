@@ -23,6 +23,8 @@ namespace ValbeVan.Entities
         [Column]
         public string Name { get; set; }
 
+        public override string ToString() => Name;
+
         [Column]
         public int OutletId { get; set; }
 

@@ -19,6 +19,8 @@ namespace ValbeVan.Entities
         [Column]
         public string FullName { get; set; }
 
+        public override string ToString() => FullName;
+
         [Column]
         public string LastName { get; set; }
 

@@ -409,6 +409,12 @@ namespace ValbeVan.Repository
 			if(db.PayrollStaffs.Count(x => x.BankId == model.BankId) > 0) throw new InvalidOperationException("the select payroll bank cannot be deleted");
 			db.ExecuteCommand("DELETE FROM PayrollBanks WHERE BankId = " + model.BankId);
 		}
+		public void Delete(AttendanceGroup model) => Delete(model, Shared.DataContext);
+		public void Delete(AttendanceGroup model, StoreDataContext db)
+		{
+			if(db.PayrollStaffs.Count(x => x.GroupId == model.GroupId) > 0) throw new InvalidOperationException("the select attendance group cannot be deleted");
+			db.ExecuteCommand("DELETE FROM AttendanceSchedules WHERE GroupId = {0};\nDELETE FROM AttendanceGroups WHERE GroupId = {0}", model.GroupId);
+		}
 		public void Delete(StaffPremium model)
 		{
 			Shared.DataContext.ExecuteCommand(string.Format("DELETE FROM StaffPremiums WHERE PremiumId = {0} AND StaffId = {1}", model.PremiumId, model.StaffId));

@@ -31,6 +31,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         private class Answering : System.Data.Common.DbConnection
         {
             public readonly System.Collections.Generic.Queue<DataTableReader> Results = new System.Collections.Generic.Queue<DataTableReader>();
+            public readonly System.Collections.Generic.List<System.Data.Common.DbCommand> Executed = new System.Collections.Generic.List<System.Data.Common.DbCommand>();
             private class Command : System.Data.Common.DbCommand
             {
                 public Answering Answers;
@@ -44,7 +45,7 @@ namespace ValbeVan.Tests.ValbeVanCore
                 protected override System.Data.Common.DbParameterCollection DbParameterCollection { get; } = new OdbcCommand().Parameters;
                 protected override System.Data.Common.DbParameter CreateDbParameter() => new OdbcParameter();
                 protected override System.Data.Common.DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => Answers.Results.Dequeue();
-                public override int ExecuteNonQuery() => 0;
+                public override int ExecuteNonQuery() { Answers.Executed.Add(this); return 0; }
                 public override object ExecuteScalar() => null;
                 public override void Cancel() { }
                 public override void Prepare() { }
@@ -59,6 +60,20 @@ namespace ValbeVan.Tests.ValbeVanCore
             public override void Open() { }
             public override void Close() { }
             protected override System.Data.Common.DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void AttendanceGroup_DeletedFromItsScreen_IsRemovedWithItsSchedules()
+        {
+            // AttendanceGroups' Delete hands its AttendanceGroup row to Payrolls.Delete; no payroll staff is in the group.
+            var connection = new Answering();
+            connection.Results.Enqueue(Result(new[] { "Count" }, new[] { typeof(int) }, new object[] { 0 }));
+
+            new ValbeVan.Repository.Payrolls().Delete(new AttendanceGroup { GroupId = 7, Description = "Day" }, new StoreDataContext(connection));
+
+            var command = connection.Executed.Single();
+            Assert.Equal(("DELETE FROM AttendanceSchedules WHERE GroupId = @p0;\nDELETE FROM AttendanceGroups WHERE GroupId = @p0", (object)7),
+                (command.CommandText, command.Parameters[0].Value));
         }
 
         [Fact]

@@ -158,7 +158,7 @@ namespace ValbeVan.WPF.Admin.Transactors
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    Supplier s = (Supplier)lst.SelectedItem;
+                    Supplier s = _rep.GetSupplier(((SupplierView)lst.SelectedItem).SupplierId);
                     if (App.Alert("Are you sure you want to delete " + s.Name, MessageBoxButton.YesNo).ToString().ToLower() == "yes")
                     {
                         _rep.Delete(s);

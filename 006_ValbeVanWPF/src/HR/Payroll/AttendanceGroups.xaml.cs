@@ -70,8 +70,8 @@ namespace ValbeVan.WPF.HR.Payroll
         {
             try {
                 if (lst.SelectedIndex >= 0) {
-                    var model = (PayrollBank)lst.SelectedItem;
-                    if (App.Alert($"Are you sure you want to delete {model.Name}", MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
+                    var model = (AttendanceGroup)lst.SelectedItem;
+                    if (App.Alert($"Are you sure you want to delete {model.Description}", MessageBoxButton.YesNo) == MessageBoxResult.Yes) {
                         _rep.Delete(model);
                         Models = _rep.GetAttendanceGroups().Where(x => x.GroupId > 0).ToList();
                     }

@@ -53,5 +53,7 @@ namespace ValbeVan.Data
         public int Value { get; set; }
 
         public string User { get; set; }
+
+        public string Outlet { get; set; }
     }
 }

@@ -23,6 +23,8 @@ public sealed class InvoiceItemPickModel
         NewPick = Picked;
         ShopLocation = item.CurrentLocation ?? item.ShopLocation;
         WarehouseLocation = item.WarehouseLocation;
+        BatchNo = item.BatchNo.GetValueOrDefault();
+        Tags = string.Join(" ", new[] { item.Code, item.Description });
     }
 
     public int Id { get; }

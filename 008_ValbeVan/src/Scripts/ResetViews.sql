@@ -4195,8 +4195,8 @@ LEFT OUTER JOIN dbo.Genders AS J5 ON J5.GenderId = B.GenderId
 LEFT OUTER JOIN dbo.Outlets AS CO ON CAST(CO.OutletId AS varchar(12)) = LEFT(J4.[UniversalId], NULLIF(CHARINDEX('-', J4.[UniversalId]), 0) - 1);
 GO
 
--- vw_Infractions: each infraction with its staff (name and universal id from the staff's transactor) and the user
--- who entered it; Status and Type as stored; Tags the text searched.
+-- vw_Infractions: each infraction with its staff (name and universal id from the staff's transactor, outlet from the
+-- staff's OutletId) and the user who entered it; Status and Type as stored; Tags the text searched.
 -- rows read as ValbeVan.Data.InfractionView
 CREATE VIEW dbo.[vw_Infractions]
 AS
@@ -4224,9 +4224,12 @@ SELECT B.[Id] AS [Id],
        B.[UserId] AS [UserId],
        J6.[UniversalId] AS [UserUId],
        CAST(B.[Value] AS int) AS [Value],
-       J5.[Username] AS [User]
+       J5.[Username] AS [User],
+       J3.[Description] AS [Outlet]
 FROM dbo.Infractions AS B
 LEFT OUTER JOIN dbo.Transactors AS J1 ON J1.TransactorId = B.StaffId
+LEFT OUTER JOIN dbo.Staffs AS J2 ON J2.StaffId = B.StaffId
+LEFT OUTER JOIN dbo.Outlets AS J3 ON J3.OutletId = J2.OutletId
 LEFT OUTER JOIN dbo.Users AS J5 ON J5.UserId = B.UserId
 LEFT OUTER JOIN dbo.Transactors AS J6 ON J6.TransactorId = B.UserId;
 GO

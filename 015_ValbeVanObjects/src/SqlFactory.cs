@@ -631,6 +631,15 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
             FROM InvoiceItems I
             JOIN NumberedRows NR ON I.ItemId = NR.Id;";
         }
+        /// <summary>
+        /// Run after an invoice's lines are saved, its id the one parameter ({0}): each line's StockValue in stock
+        /// units (packs times the pack's units) and the invoice's IsWholeSale when a line is sold by a pack.
+        /// </summary>
+        public static string GetInvoiceStockValuesScript()
+        {
+            return "UPDATE I SET StockValue = I.Quantity * ISNULL(W.Quantity, 1) FROM InvoiceItems AS I LEFT OUTER JOIN WholeSales AS W ON W.WholeSaleId = I.WholeSaleId WHERE (I.InvoiceId = {0});\n"
+                + "UPDATE Invoices SET IsWholeSale = CASE WHEN EXISTS(SELECT * FROM InvoiceItems WHERE (InvoiceId = {0}) AND (WholeSaleId IS NOT NULL)) THEN 1 ELSE 0 END WHERE (InvoiceId = {0})";
+        }
         public static string GetUpdatePickedInvoicesScript()
         {
             return $@"

@@ -249,6 +249,8 @@ namespace ValbeVan.Sync.Web
                                 // generated InvoiceId.
                                 await _localService.Context.SaveChangesAsync();
                                 await _localService.ExecuteAsync(SqlFactory.GetBatchInvoiceItemsScript(inv.InvoiceId, 20));
+                                // Its lines' StockValue and IsWholeSale, as the till's invoice save fills them.
+                                await _localService.Context.Database.ExecuteSqlRawAsync(SqlFactory.GetInvoiceStockValuesScript(), inv.InvoiceId);
 
 
                                 // The web order is marked downloaded only after the local save. If

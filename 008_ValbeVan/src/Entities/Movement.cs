@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ValbeVan.Common.Enums;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
@@ -59,7 +60,10 @@ namespace ValbeVan.Entities
             Source = FromStore?.Name,
             Type = TransferType.Physical,
             StoreId = ToStoreId,
-            Description = string.Format("{0} from {1}", MovementNo, FromStore?.Name)
+            Description = string.Format("{0} from {1}", MovementNo, FromStore?.Name),
+            // A pending movement holds its stock-out lines; ReceiveProducts takes each StockOut in.
+            Items = MovementItems.Select(x => new PendingTransferItem { ProductId = x.Stock.ProductId, Product = x.Stock.Product.Description,
+                Price = x.Stock.Price, Quantity = x.Stock.StockOut, CanReceive = StatusId == (int)MovementStatus.Pending }).ToList()
         };
     }
 }

@@ -67,8 +67,7 @@ namespace ValbeVan.Repository
             // What the wholesale and proforma screens take back on recall: each line's quantity in stock units (its
             // available quantity there; packs times the pack's units, as vw_InvoiceItems' Stock) and, when a line is
             // sold by a pack (WholeSaleId set), the invoice as wholesale (Home opens such an invoice on Wholesale).
-            dc.ExecuteCommand("UPDATE I SET StockValue = I.Quantity * ISNULL(W.Quantity, 1) FROM InvoiceItems AS I LEFT OUTER JOIN WholeSales AS W ON W.WholeSaleId = I.WholeSaleId WHERE (I.InvoiceId = {0});\n"
-                + "UPDATE Invoices SET IsWholeSale = CASE WHEN EXISTS(SELECT * FROM InvoiceItems WHERE (InvoiceId = {0}) AND (WholeSaleId IS NOT NULL)) THEN 1 ELSE 0 END WHERE (InvoiceId = {0})", model.Id);
+            dc.ExecuteCommand(ValbeVan.Objects.SqlFactory.GetInvoiceStockValuesScript(), model.Id);
             model.InvoiceNo = dc.ExecuteQuery<string>(string.Format("SELECT InvoiceNo FROM Invoices WHERE (InvoiceId = {0})", model.Id)).First();
             SendInvoiceToCloud(model.Id, storeId);
             return model.Id;

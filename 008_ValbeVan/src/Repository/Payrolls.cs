@@ -413,7 +413,7 @@ namespace ValbeVan.Repository
 		public void Delete(AttendanceGroup model, StoreDataContext db)
 		{
 			if(db.PayrollStaffs.Count(x => x.GroupId == model.GroupId) > 0) throw new InvalidOperationException("the select attendance group cannot be deleted");
-			db.ExecuteCommand("DELETE FROM AttendanceSchedules WHERE GroupId = {0};\nDELETE FROM AttendanceGroups WHERE GroupId = {0}", model.GroupId);
+			db.ExecuteCommand("DELETE FROM AttendanceGroups WHERE GroupId = {0}", model.GroupId);
 		}
 		public void Delete(StaffPremium model)
 		{

@@ -63,7 +63,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
-        public void AttendanceGroup_DeletedFromItsScreen_IsRemovedWithItsSchedules()
+        public void AttendanceGroup_DeletedFromItsScreen_IsRemoved()
         {
             // AttendanceGroups' Delete hands its AttendanceGroup row to Payrolls.Delete; no payroll staff is in the group.
             var connection = new Answering();
@@ -72,7 +72,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             new ValbeVan.Repository.Payrolls().Delete(new AttendanceGroup { GroupId = 7, Description = "Day" }, new StoreDataContext(connection));
 
             var command = connection.Executed.Single();
-            Assert.Equal(("DELETE FROM AttendanceSchedules WHERE GroupId = @p0;\nDELETE FROM AttendanceGroups WHERE GroupId = @p0", (object)7),
+            Assert.Equal(("DELETE FROM AttendanceGroups WHERE GroupId = @p0", (object)7),
                 (command.CommandText, command.Parameters[0].Value));
         }
 

@@ -633,11 +633,12 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
         }
         /// <summary>
         /// Run after an invoice's lines are saved, its id the one parameter ({0}): each line's StockValue in stock
-        /// units (packs times the pack's units) and the invoice's IsWholeSale when a line is sold by a pack.
+        /// units (packs times the pack's units) and IsWholeSale (sold by a pack, as the till's InvoiceItemModel sets it),
+        /// and the invoice's IsWholeSale when a line is sold by a pack.
         /// </summary>
         public static string GetInvoiceStockValuesScript()
         {
-            return "UPDATE I SET StockValue = I.Quantity * ISNULL(W.Quantity, 1) FROM InvoiceItems AS I LEFT OUTER JOIN WholeSales AS W ON W.WholeSaleId = I.WholeSaleId WHERE (I.InvoiceId = {0});\n"
+            return "UPDATE I SET StockValue = I.Quantity * ISNULL(W.Quantity, 1), IsWholeSale = CASE WHEN I.WholeSaleId IS NULL THEN 0 ELSE 1 END FROM InvoiceItems AS I LEFT OUTER JOIN WholeSales AS W ON W.WholeSaleId = I.WholeSaleId WHERE (I.InvoiceId = {0});\n"
                 + "UPDATE Invoices SET IsWholeSale = CASE WHEN EXISTS(SELECT * FROM InvoiceItems WHERE (InvoiceId = {0}) AND (WholeSaleId IS NOT NULL)) THEN 1 ELSE 0 END WHERE (InvoiceId = {0})";
         }
         public static string GetUpdatePickedInvoicesScript()

@@ -65,8 +65,9 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                // The customer comes from the DataContext of the row button that was clicked.
-                Customer = ((Button) e.Source).DataContext as CustomerModel;
+                // A row's button gives its own customer; the context menu's Select gives the
+                // list's selected row.
+                Customer = (e.Source is Button button ? button.DataContext : lst.SelectedItem) as CustomerModel;
                 DialogResult = true;
             }
             catch (Exception ex)

@@ -201,6 +201,7 @@ namespace DualConnector
             // A config may redirect to another location through its PATH node. Follow at most 10
             // redirects so a cycle of configs cannot loop forever; after 10 the result stays
             // CONFIG_REDIRECT.
+            settings.devices.Clear();
             for (int i = 0; i < 10; i++)
             {
                 // settings is shared across tries, and devices are appended to it, not replaced.
@@ -671,6 +672,7 @@ namespace DualConnector
                         return null;
                     }
                 }
+                else return null;
             }
             else return null;
 

@@ -72,7 +72,7 @@ namespace DualConnector
 
         /// <summary>
         /// Error starts as OK and is overwritten only by a single-device connect or exchange
-        /// failure, or by a print failure.
+        /// failure, by every one of several devices failing to connect or exchange, or by a print failure.
         /// </summary>
         private void Process()
         {
@@ -147,6 +147,11 @@ namespace DualConnector
                     }
                 }
                 Thread.Sleep(100);
+            }
+            if (processes.Count > 1 && processes.TrueForAll(x =>
+                x.Error == ProcessDevice.ERROR.ERR_DEVICE_CONNECT || x.Error == ProcessDevice.ERROR.ERR_DEVICE_EXCHANGE))
+            {
+                Error = DCLink.ErrCode.ERROR_CONNECT;
             }
             foreach (var p in processes)
             {

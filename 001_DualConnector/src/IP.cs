@@ -175,6 +175,7 @@ namespace DualConnector
 					{
 						Trace.TraceInformation("Terminal disconnected.");
 						_error = ERR.ERR_READ;
+						ResetClient();
 					}
 					else if (client.Available > 0)
 					{
@@ -201,6 +202,7 @@ namespace DualConnector
 				{
 					_error = ERR.ERR_READ;
 					addErrDescription = ex.Message;
+					ResetClient();
 				}
 			}
 
@@ -233,6 +235,7 @@ namespace DualConnector
 				{
 					_error = ERR.ERR_WRITE;
 					addErrDescription = ex.Message;
+					ResetClient();
 				}
 			}
 
@@ -258,11 +261,18 @@ namespace DualConnector
 					client.GetStream().Flush();         // Очищаем буфер
 					client.Client.Shutdown(SocketShutdown.Both);		// Выполняем инструкцию шатдаун
 				}
-				client.Close();					    // Закрываем сокет
+				ResetClient();					    // Закрываем сокет
 			}
 
 			// Returns 0 in every case.
 			return 0;
+		}
+
+		private void ResetClient()
+		{
+			client.Close();
+			client = new TcpClient();
+			isOpen = false;
 		}
 
 		/// <summary>

@@ -99,8 +99,14 @@ namespace DualConnector
                     return false;
                 }
 
-            // Корректируем ошибку связанную с получением сервером нашего сертификата, который дожен оставаться недоступным
-            sslPolicyErrors &= ~SslPolicyErrors.RemoteCertificateNotAvailable;
+            if (!needCheckServerName)
+                sslPolicyErrors &= ~SslPolicyErrors.RemoteCertificateNameMismatch;
+
+            if ((sslPolicyErrors & SslPolicyErrors.RemoteCertificateNotAvailable) == SslPolicyErrors.RemoteCertificateNotAvailable)
+            {
+                System.Diagnostics.Trace.TraceError("SslPolicyErrors: {0}. Validate failure.", sslPolicyErrors);
+                return false;
+            }
 
             // In case of RemoteCertificateChainErrors accept only a chain leading to one of the given certificates
             if ((sslPolicyErrors & SslPolicyErrors.RemoteCertificateChainErrors) == SslPolicyErrors.RemoteCertificateChainErrors)

@@ -354,7 +354,7 @@ namespace DualConnector
                                         {
                                             string sDatas = daResp.GetField(DecoderSA.ESAField.SAF_FILE_DATA);
                                             byte[] binRemData = DecoderSA.String2ByteArray(sDatas);
-                                            if (binRemData != null)
+                                            if (binRemData != null && tcpClients != null)
                                             {
                                                 blSuccess = true;
                                                 foreach (OutputClient item in tcpClients)
@@ -380,7 +380,7 @@ namespace DualConnector
                                         else
                                         {
                                             byte[] lengthR = null;
-                                            foreach (OutputClient item in tcpClients)
+                                            foreach (OutputClient item in tcpClients ?? new List<OutputClient>())
                                             {
                                                 try
                                                 {
@@ -388,7 +388,9 @@ namespace DualConnector
                                                     if (len > 0)
                                                     {
                                                         lengthR = new byte[len];
-                                                        item.Read(lengthR, 0, lengthR.Length);
+                                                        int cnt = item.Read(lengthR, 0, lengthR.Length);
+                                                        if (cnt < lengthR.Length)
+                                                            Array.Resize(ref lengthR, cnt);
                                                         blSuccess = true;
                                                         break;
                                                     }
@@ -398,7 +400,7 @@ namespace DualConnector
                                                 catch (Exception t)
                                                 {
                                                     Trace.TraceError("Error send to host {0}: {1}", 
-                                                        item.Client.Client.RemoteEndPoint.ToString(), t.Message);
+                                                        GetRemoteName(item), t.Message);
                                                     blSuccess = false;
                                                 }
 
@@ -630,10 +632,10 @@ namespace DualConnector
                         DecoderSA reqSa2 = new DecoderSA();
                         SAPacket resp2;
                         SAPacket req2 = new SAPacket();
-                        FillResponse(req2, sa);
+                        FillResponse(req2, daResp);
                         ProcessGUI(req2, out resp2);
 
-                        FillRequest(req2, reqSa2);
+                        FillRequest(resp2, reqSa2);
                         reqSa2.TraceFields();
 
                         byte[] binBody2;
@@ -1074,6 +1076,18 @@ namespace DualConnector
                 }
             }
             return 0;
+        }
+
+        private static string GetRemoteName(OutputClient item)
+        {
+            try
+            {
+                return item.Client.Client.RemoteEndPoint.ToString();
+            }
+            catch
+            {
+                return "";
+            }
         }
 
         private static List<IPEndPoint> ParseIpAddresses(string data)

@@ -69,6 +69,9 @@ namespace DualConnector
                 try
                 {
                     Name = dev.ComPort;
+                    if (serial != null)
+                        serial.Dispose();
+                    isOpen = false;
                     serial = new SerialPort(dev.ComPort, dev.bauderate);
                     serial.ReadTimeout = dev.readTimeout;
                     isInit = true;
@@ -183,8 +186,7 @@ namespace DualConnector
         }
 
         /// <summary>
-        /// Always returns 0. isOpen is not reset here, so a later Read or Write treats the port as
-        /// open.
+        /// Always returns 0. isOpen is reset here, so a later Read or Write reopens the port.
         /// </summary>
         public Int32 Close()
         {
@@ -195,6 +197,7 @@ namespace DualConnector
                 serial.BaseStream.Flush();
                 serial.Close();
             }
+            isOpen = false;
             return (Int32)0;
 
         }

@@ -531,7 +531,7 @@ namespace DualConnector
 			int pos = 0;
 			// Bytes before the first STX or SOH are skipped. All later offsets count from that
 			// marker.
-			while ((SASignals)request[pos] != SASignals.STX)
+			while (pos < request.Length - 2 && (SASignals)request[pos] != SASignals.STX)
 			{
 				if ((SASignals)request[pos] == SASignals.SOH)
 				{
@@ -539,6 +539,11 @@ namespace DualConnector
 					break;
 				}
 				pos++;
+			}
+
+			if (pos >= request.Length - 2)
+			{
+				return Error.IO_PENDING;	// Не полный транспортный пакет
 			}
 
 			var beginSaPacket = pos;					// Для COS сохраняем начало блока SA

@@ -641,7 +641,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         // The generated rows are plain INSERTs. Dates are written as text in a
                         // fixed day-month-year pattern with milliseconds, so the time of day
                         // survives into the literal. The outlet's local rows are cleared first
-                        // only when LastDate falls on an earlier day.
+                        // on every run.
                         var downloadOutlet = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
                         _logger.LogLine($"downloading ledger balances from other outlets-{downloadOutlet} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
@@ -666,7 +666,7 @@ namespace ValbeVan.Sync.Cloud.Services
 
                         // d. log download into the local    
                         await SyncUtilities.ExecuteLocalBatchScriptAndLog(_localService, _logger, downloadScript, _context.BatchSize, 
-                            "ledger balances",  _context.LastDate.Date != DateTime.Now.Date ? $"DELETE FROM OutletLedgerBalances WHERE OutletId = {outletId};\n" : "");
+                            "ledger balances",  $"DELETE FROM OutletLedgerBalances WHERE OutletId = {outletId};\n");
 
 
                         _logger.AddSpace();
@@ -703,7 +703,7 @@ namespace ValbeVan.Sync.Cloud.Services
                     {
                         // Like the ledger download, rows are plain INSERTs with Date and
                         // LastActivityDate written as fixed-pattern text with milliseconds. The
-                        // outlet-wide delete is sent only when LastDate falls on an earlier day.
+                        // outlet-wide delete is sent on every run.
                         var downloadOutlet = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
                         _logger.LogLine($"downloading transactor balances from outlet: {downloadOutlet} from {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
@@ -727,7 +727,7 @@ namespace ValbeVan.Sync.Cloud.Services
 
                         // d. log download into the local      
                         await SyncUtilities.ExecuteLocalBatchScriptAndLog(_localService, _logger, downloadScript,
-                                    _context.BatchSize, "transactor balances",  _context.LastDate.Date != DateTime.Now.Date ? $"DELETE FROM OutletTransactorBalances WHERE OutletId = {outlet};\n" : "");
+                                    _context.BatchSize, "transactor balances",  $"DELETE FROM OutletTransactorBalances WHERE OutletId = {outlet};\n");
 
                         _logger.AddSpace();
                         _logger.SaveLog();

@@ -101,12 +101,13 @@ namespace ValbeVan.Sync.Cloud.Services
                     foreach (var itm in batchQueries)
                     {
                         _logger.LogLine($"processing {itm.Id}...");
+                        Data.Cloud.Entities.Query cloudQuery = null;
 
                         try
                         {
                             _logger.LogLine($"preparing to upload update {itm.Id}...");
 
-                            _cloudService.Context.Queries.Add(new Data.Cloud.Entities.Query
+                            _cloudService.Context.Queries.Add(cloudQuery = new Data.Cloud.Entities.Query
                             {
                                 OutletId = itm.OutletId,
                                 Date = itm.Date,
@@ -125,6 +126,10 @@ namespace ValbeVan.Sync.Cloud.Services
                         }
                         catch (Exception ex)
                         {
+                            if (cloudQuery != null)
+                            {
+                                _cloudService.Context.Entry(cloudQuery).State = EntityState.Detached;
+                            }
                             _logger.LogLine($"error uploading changes - {itm.Id}.");
                             _logger.LogLine("error details - " + ex.Message + ".");
                             _logger.LogLine(itm.Query);
@@ -438,6 +443,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         journal.Ledgers.Add(new Ledger { AccountId = 3, Credit = amount, Debit = 0 });
 
                         //stock postings
+                        var productMissing = false;
                         foreach (var item in model.Items)
                         {
                             //find the mapped product
@@ -451,6 +457,7 @@ namespace ValbeVan.Sync.Cloud.Services
                                 command.ErrorMessage = $"One of the products {item.ProductId} was not found";
                                 _logger.LogLine($"The product {item.ProductId} not found, skipping command...");
                                 downloadProductIds.Add(item.ProductId);
+                                productMissing = true;
                                 continue;
                             }
 
@@ -492,6 +499,11 @@ namespace ValbeVan.Sync.Cloud.Services
 
                             //write stock postings
                             journal.Stocks.Add(stock);
+                        }
+
+                        if (productMissing)
+                        {
+                            continue;
                         }
 
                         //cache user
@@ -587,7 +599,8 @@ namespace ValbeVan.Sync.Cloud.Services
 
                         //validate mandatory references
                         _logger.LogLine($"fetching product for stock adjustment command - Q{command.Id}...");
-                        var product = products.ContainsKey(model.ProductId) ? products[model.ProductId] :
+                        var productKey = $"{model.ProductId}|{model.StoreId}";
+                        var product = products.ContainsKey(productKey) ? products[productKey] :
                             await localDb.Context.ProductStoreStocks.FirstOrDefaultAsync(x => x.UniversalId == model.ProductId && x.StoreId == model.StoreId);
                         if (product == null)
                         {
@@ -671,7 +684,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         product.Quantity = product.Quantity + model.Quantity;
 
                         //cache the product update
-                        products[model.ProductId] = product;
+                        products[productKey] = product;
 
                         //cache user
                         users[command.Username] = user;

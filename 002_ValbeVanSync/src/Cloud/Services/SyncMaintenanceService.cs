@@ -85,8 +85,8 @@ public class SyncMaintenanceService(
         {
             _logger.LogLine("Checking if cloud db is new...");
 
-            // Any row in vw_Transactors counts as an existing database. An error also returns
-            // false, so a failure cannot be told apart from an empty database.
+            // Any row in vw_Transactors counts as an existing database. An error is logged and
+            // rethrown, so a failure cannot be mistaken for an empty database.
             var count = await _cloudService.Context.vw_Transactors.AnyAsync();
 
             return count;
@@ -95,10 +95,9 @@ public class SyncMaintenanceService(
         {
             _logger.LogLine($"Error occurred while checking cloud db status: {ex.Message}.");
             _logger.AddSpace();
+            _logger.SaveLog();
+            throw;
         }
-        // Only the failure path reaches this line, because a successful check returns earlier.
-        _logger.SaveLog();
-        return false;
     }
 
     public async Task UpdateSyncDateAsync()

@@ -357,11 +357,11 @@ namespace ValbeVan.Sync.Cloud.Services
                     bool updateOpeningBalance = !_context.LastRunIsToday; // update on first run only
                     _logger.LogLine("fetching minimum stock ID from the cloud for opening balance...");
                     // This is read after the stale deletion and before this run's uploads. It
-                    // gives the lowest stock ID the cloud still holds for this outlet, or 0 if it
-                    // holds none.
+                    // gives the lowest stock ID the cloud still holds for this outlet, ignoring
+                    // opening-balance rows (TypeId 24), or 0 if it holds none.
                     var minimumStockIdResult = await _cloudService.QueryFirstOfDefaultAsync<InventoryRangeModel>(
                         $"SELECT ISNULL(MAX(Id),0) AS MaxId, ISNULL(MIN(Id),0) AS MinId " +
-                        $"FROM Stocks WHERE (OutletId = {_context.LocalConfig.OutletId})");
+                        $"FROM Stocks WHERE (OutletId = {_context.LocalConfig.OutletId}) AND TypeId <> 24");
 
                     // Local movements below this ID are no longer in the cloud, so they are
                     // summarised as opening balances. A value of 0 skips that step.

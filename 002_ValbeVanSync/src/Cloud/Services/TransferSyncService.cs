@@ -170,6 +170,8 @@ public class TransferSyncService : ITransferSyncService
                         _logger.LogLine($"error details - {e.Message}.");
                         _logger.LogLine(sql, true);
                         _logger.LogLine(e, true);
+                        foreach (var entry in _cloudService.Context.ChangeTracker.Entries().Where(x => x.State == EntityState.Added).ToList())
+                            entry.State = EntityState.Detached;
                         await _handleQueryFailure(itm, e);
                     }
 
@@ -313,6 +315,8 @@ public class TransferSyncService : ITransferSyncService
             }
             catch (Exception e)
             {
+                foreach (var entry in _cloudService.Context.ChangeTracker.Entries().Where(x => x.State == EntityState.Added).ToList())
+                    entry.State = EntityState.Detached;
                 _logger.LogLine("error uploading pending transfer updates to the cloud.");
                 _logger.AddSpace();
                 _logger.AddSpace();

@@ -265,8 +265,6 @@ public static class SyncUtilities
         {
             logger.LogLine($"compiling batch {batchIndex} with {batch.Count} {itemName}...");
             var batchQuery = SqlGenerator.GenerateQuery(batch);
-            if (batchIndex == 0 && !string.IsNullOrEmpty(prependToFirstBatch))
-                batchQuery = prependToFirstBatch + batchQuery;
             if (!string.IsNullOrEmpty(batchQuery))
             {
                 await ExecuteLocalScriptAndLog(localService, logger, batchQuery, $"downloading batch {batchIndex} {itemName}...");

@@ -37,8 +37,9 @@ namespace ValbeVan.Sync
 
             var stores = _localdb.Stores.ToList();
 
-            batchQueries.Add("Clear-Stale-Stores", String.Format("DELETE FROM Stores WHERE OutletId = {0} ", _localConfig.OutletId) +
-                                                   "AND Id NOT IN (" + String.Join(",", stores.Select(x => x.StoreId)) + ");\n");
+            if (stores.Count > 0)
+                batchQueries.Add("Clear-Stale-Stores", String.Format("DELETE FROM Stores WHERE OutletId = {0} ", _localConfig.OutletId) +
+                                                       "AND Id NOT IN (" + String.Join(",", stores.Select(x => x.StoreId)) + ");\n");
 
             for (var i = 0; i < Math.Ceiling((double)stores.Count / _batchSize); i++)
             {

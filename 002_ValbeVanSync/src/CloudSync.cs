@@ -335,6 +335,7 @@ namespace ValbeVan.Sync
                         }
                         catch (Exception exception)
                         {
+                            foreach (var pending in _clouddb.GetChangeSet().Inserts.OfType<Query>().ToList()) _clouddb.Queries.DeleteOnSubmit(pending);
                             _logger.LogLine($"error uploading changes - {batchQuery.Id}.");
                             _logger.LogLine("error details - " + exception.Message + ".");
                             _logger.LogLine(query);
@@ -478,6 +479,7 @@ namespace ValbeVan.Sync
                         }
                         catch (Exception exception)
                         {
+                            foreach (var pending in _clouddb.GetChangeSet().Inserts.OfType<Query>().ToList()) _clouddb.Queries.DeleteOnSubmit(pending);
                             _logger.LogLine($"error uploading changes - {batchQuery.Id}.");
                             _logger.LogLine("error details - " + exception.Message + ".");
                             _logger.LogLine(batchQuery.Query);

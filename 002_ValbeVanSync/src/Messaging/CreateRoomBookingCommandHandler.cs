@@ -27,9 +27,9 @@ public sealed class CreateRoomBookingCommandHandler
         Validate(payload);
 
         // These values are spliced into the SQL text, so each passes through SQLSerialize first;
-        // Validate has already bounded their lengths.
+        // Validate has already bounded their lengths, and the reference is cut to its 30-character column.
         var requestId = Utils.SQLSerialize(payload.RequestId);
-        var reference = Utils.SQLSerialize(payload.Reference);
+        var reference = Utils.SQLSerialize(payload.Reference is { Length: > 30 } longReference ? longReference[..30] : payload.Reference);
         var customer = Utils.SQLSerialize(payload.Customer);
         var phone = Utils.SQLSerialize(payload.Phone);
         var email = Utils.SQLSerialize(payload.Email ?? string.Empty);

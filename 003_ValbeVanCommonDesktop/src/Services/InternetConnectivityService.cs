@@ -81,12 +81,13 @@ namespace ValbeVan.Common.Desktop.Services
                 request.Method = "HEAD";
                 var stopwatch = System.Diagnostics.Stopwatch.StartNew();
 
-                // This token is never passed to the request, so the 5 second limit is not enforced
-                // by it; the request's own timeout applies.
+                // This token aborts the request after 5 seconds, since the request's own timeout
+                // does not apply to asynchronous calls.
                 using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5)))
                 {
                     try
                     {
+                        using (cts.Token.Register(() => request.Abort()))
                         using (var response = (HttpWebResponse)await Task.Factory.FromAsync(
                             request.BeginGetResponse, 
                             request.EndGetResponse, 
@@ -99,7 +100,7 @@ namespace ValbeVan.Common.Desktop.Services
                             result.ResponseTime = stopwatch.Elapsed;
                         }
                     }
-                    catch (OperationCanceledException) when (cts.Token.IsCancellationRequested)
+                    catch (Exception) when (cts.Token.IsCancellationRequested)
                     {
                         result.IsConnected = false;
                         // Every failure reports a fixed 5 seconds rather than the measured time.

@@ -163,20 +163,20 @@ public class StockActivitySummaryInsight
 
 public class StockSummaryInsight
 {
-    public int ProductCount { get; }
-    public int ProductWithStocksCount { get; }
-    public decimal ProductWithStocksValue { get; }
-    public int OutOfStockItemsCount { get; }
-    public decimal OutOfStockItemsValue { get; }
-    public int NegativeStockItemsCount { get; }
-    public decimal NegativeStockItemsValue { get; }
-    public int BelowReorderLevelCount { get; }
-    public decimal BelowReorderLevelValue { get; }
-    public decimal EstimatedLostSales { get; }
-    public int TotalCount { get; }
-    public decimal TotalValue { get; }
-    public decimal TotalProjectValue { get; }
-    public decimal TotalEstimatedProfit { get; }
+    public int ProductCount { get; set; }
+    public int ProductWithStocksCount { get; set; }
+    public decimal ProductWithStocksValue { get; set; }
+    public int OutOfStockItemsCount { get; set; }
+    public decimal OutOfStockItemsValue { get; set; }
+    public int NegativeStockItemsCount { get; set; }
+    public decimal NegativeStockItemsValue { get; set; }
+    public int BelowReorderLevelCount { get; set; }
+    public decimal BelowReorderLevelValue { get; set; }
+    public decimal EstimatedLostSales { get; set; }
+    public int TotalCount { get; set; }
+    public decimal TotalValue { get; set; }
+    public decimal TotalProjectValue { get; set; }
+    public decimal TotalEstimatedProfit { get; set; }
 }
 
 public class ExpiryInformationInsight

@@ -243,8 +243,9 @@ namespace ValbeVan.Common.AIModels.Data
                 if (accountItems == null || !accountItems.Any())
                     return null;
 
-                // Header fields, OpeningBalance, ClosingBalance and the item dates are copied from
-                // the first row only. Credit and debit totals are summed across all rows.
+                // Header fields, OpeningBalance and the item dates are copied from the first row
+                // only. Credit and debit totals are summed across all rows, and ClosingBalance adds
+                // their difference to OpeningBalance.
                 var first = accountItems.First();
 
                 return new Item
@@ -258,7 +259,8 @@ namespace ValbeVan.Common.AIModels.Data
                     OpeningBalance = first.OpeningBalance,
                     TotalCredit = accountItems.Sum(x => x.TotalCredit),
                     TotalDebit = accountItems.Sum(x => x.TotalDebit),
-                    ClosingBalance = first.ClosingBalance,
+                    ClosingBalance = first.OpeningBalance
+                        + accountItems.Sum(x => x.TotalCredit) - accountItems.Sum(x => x.TotalDebit),
                     ItemStartDate = first.ItemStartDate,
                     ItemEndDate = first.ItemEndDate,
                     Items = [.. accountItems.Select(x => SummaryItem.Create(

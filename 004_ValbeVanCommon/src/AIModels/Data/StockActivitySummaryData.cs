@@ -23,8 +23,8 @@ namespace ValbeVan.Common.AIModels.Data
         public override async Task<StockActivitySummaryData> LoadFromDb(IDataContext db)
         {
             // The dates are formatted straight into the SQL text as day-month-year with a month
-            // name, so the server has to read that month name in its own language.
-            string sql = $@"
+            // name, written with the invariant culture so the month name is always in English.
+            string sql = FormattableString.Invariant($@"
             DECLARE @StartDate DATETIME = '{this.StartDate:dd-MMM-yyy}';   -- report start date
             DECLARE @EndDate   DATETIME = '{this.EndDate.AddDays(1):dd-MMM-yyy}';  -- exclusive upper bound
 
@@ -56,7 +56,7 @@ namespace ValbeVan.Common.AIModels.Data
             WHERE sb.EnteredOn >= @StartDate AND sb.EnteredOn < @EndDate
             GROUP BY t.TypeId, t.Description
             ORDER BY t.TypeId;
-            ";
+            ");
 
             var data = await db.QueryAsync<Item>(sql);
             this.Data = data;

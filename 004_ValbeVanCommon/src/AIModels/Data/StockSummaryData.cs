@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using ValbeVan.Common.Extensions;
 using ValbeVan.Common.Abstractions;
 using ValbeVan.Common.Utilities;
+using System.Globalization;
 
 
 namespace ValbeVan.Common.AIModels.Data
@@ -24,10 +25,10 @@ namespace ValbeVan.Common.AIModels.Data
             // month, @D2 the start of the month before and @D3 the start of the month before that.
             // The argument order after the SQL must stay two months back, one month back, then
             // Date.
-            string sql = String.Format(@"
-            DECLARE @D3 DATETIME2 = '{0:01/MMM/yyyy}';
-            DECLARE @D2 DATETIME2 = '{1:01/MMM/yyyy}';
-            DECLARE @D1 DATETIME2 = '{2:01/MMM/yyyy}';
+            string sql = String.Format(CultureInfo.InvariantCulture, @"
+            DECLARE @D3 DATETIME2 = '{0:yyyyMM}01';
+            DECLARE @D2 DATETIME2 = '{1:yyyyMM}01';
+            DECLARE @D1 DATETIME2 = '{2:yyyyMM}01';
 
             WITH A3 AS (
                 SELECT 
@@ -89,25 +90,25 @@ namespace ValbeVan.Common.AIModels.Data
                 TotalValue = SUM(Quantity * CostPrice),
                 TotalProjectValue = SUM(Quantity * Price),
                 TotalEstimatedProfit = SUM(Quantity * Profit),
-                AsucCurrent = SUM(CostPrice * Quantity) / SUM(Quantity),
+                AsucCurrent = ISNULL(SUM(CostPrice * Quantity) / NULLIF(SUM(Quantity),0),0),
 
                 TotalQuantityAtStartOfTwoMonthsAgo = SUM(Quantity3),
                 TotalValueAtStartOfTwoMonthsAgo = SUM(Quantity3 * CostPrice),
                 TotalProjectValueAtStartOfTwoMonthsAgo = SUM(Quantity3 * Price),
                 TotalEstimatedProfitAtStartOfTwoMonthsAgo = SUM(Quantity3 * Profit),
-                AsucAtStartOfTwoMonthsAgo = SUM(CostPrice * Quantity3) / SUM(Quantity3),
+                AsucAtStartOfTwoMonthsAgo = ISNULL(SUM(CostPrice * Quantity3) / NULLIF(SUM(Quantity3),0),0),
 
                 TotalQuantityAtStartOfLastMonth = SUM(Quantity2),
                 TotalValueAtStartOfLastMonth = SUM(Quantity2 * CostPrice),
                 TotalProjectValueAtStartOfLastMonth = SUM(Quantity2 * Price),
                 TotalEstimatedProfitAtStartOfLastMonth = SUM(Quantity2 * Profit),
-                AsucAtStartOfLastMonth = SUM(CostPrice * Quantity2) / SUM(Quantity2),
+                AsucAtStartOfLastMonth = ISNULL(SUM(CostPrice * Quantity2) / NULLIF(SUM(Quantity2),0),0),
 
                 TotalQuantityAtStartOfThisMonth = SUM(Quantity1),
                 TotalValueAtStartOfThisMonth = SUM(Quantity1 * CostPrice),
                 TotalProjectValueAtStartOfThisMonth = SUM(Quantity1 * Price),
                 TotalEstimatedProfitAtStartOfThisMonth = SUM(Quantity1 * Profit),
-                AsucAtStartOfThisMonth = SUM(CostPrice * Quantity1) / SUM(Quantity1)
+                AsucAtStartOfThisMonth = ISNULL(SUM(CostPrice * Quantity1) / NULLIF(SUM(Quantity1),0),0)
 
             FROM StockItems;
             ", Date.AddMonths(-2), Date.AddMonths(-1), Date);

@@ -34,8 +34,8 @@ namespace ValbeVan.Common.AIModels.Insights
             var trendsData = new
             {
                 summary = "Summary of average stock unit cost trend showing how the average stock unit cost has changed over the last three months",
-                currentStockUnitCost = StockSummary.Data.AsucAtStartOfTwoMonthsAgo,
-                estimatedInflationReserve = changeInAsuc,
+                currentStockUnitCost = StockSummary.Data.AsucCurrent,
+                estimatedInflationReserve = inflation,
                 percentageInflation = percentageAsuc
             };
             var inputData = new
@@ -52,8 +52,8 @@ namespace ValbeVan.Common.AIModels.Insights
         {
             // Guards against division by zero when either cost is zero.
             if (currentAsuc == 0 || historicalAsuc == 0) return 0;
-            // Historical over current, e.g. 10 and 12 give about 83.33.
-            return (historicalAsuc / currentAsuc) * 100;
+            // Change relative to historical, e.g. 10 and 12 give 20.
+            return ((currentAsuc - historicalAsuc) / historicalAsuc) * 100;
         }
     }
 }

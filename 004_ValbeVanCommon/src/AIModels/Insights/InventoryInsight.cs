@@ -46,17 +46,16 @@ namespace ValbeVan.Common.AIModels.Insights
         {
             var stockOpening = StockSummary.Data.TotalQuantityAtStartOfThisMonth;
             var stockIn = GetStockInQuantity();
-            // Closing counts only inbound activity on top of opening; stock out is reported apart
-            // and never subtracted.
-            var stockClosing = stockOpening + stockIn;
+            // Closing counts inbound activity on top of opening, less net outbound stock.
+            var stockClosing = stockOpening + stockIn - GetStockOutQuantity();
 
             var stockOut = GetStockOutQuantity();
 
             var valueOpening = StockSummary.Data.TotalValueAtStartOfThisMonth;
             var valueIn = GetStockInValue();
             // Closing value follows the same rule as closing quantity: opening plus inbound value,
-            // outbound left out.
-            var valueClosing = valueOpening + valueIn;
+            // less net outbound value.
+            var valueClosing = valueOpening + valueIn - GetStockOutValue();
 
             var valueOut = GetStockOutValue();
 

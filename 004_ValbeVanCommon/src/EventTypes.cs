@@ -13,17 +13,17 @@ namespace ValbeVan.Common
 		/// <summary>
 		///  Command to adjust stock against a reason
 		/// </summary>
-		StockAdjustmentCommand = BusinessEventType.StockAdjustmentCommand,
+		StockAdjustmentCommand = (int)BusinessEventType.StockAdjustmentCommand,
 
 		/// <summary>
 		/// Count of product and adjust according
 		/// </summary>
-		StockCountCommand = BusinessEventType.CountStockCommand,
+		StockCountCommand = (int)BusinessEventType.CountStockCommand,
 
 		/// <summary>
 		/// Invoice (Sale) item was picked and stock adjusted automatically
 		/// </summary>
-		InvoiceItemPickedEvent = BusinessEventType.InvoiceItemPickedEvent,
+		InvoiceItemPickedEvent = (int)BusinessEventType.InvoiceItemPickedEvent,
 	}
 
 	public enum BusinessEventType

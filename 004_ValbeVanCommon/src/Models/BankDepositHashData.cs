@@ -1,5 +1,6 @@
 using ValbeVan.Common.Enums;
 using System;
+using System.Globalization;
 
 namespace ValbeVan.Common.Models
 {
@@ -24,12 +25,12 @@ namespace ValbeVan.Common.Models
         public DateTime Date { get; }
 
         /// <summary>
-        /// N2 uses the current culture's separators, which are then stripped. For example 1234.5
+        /// N2 uses the invariant culture's separators, which are then stripped. For example 1234.5
         /// gives "1,234.50" and then "123450". The year format yyy gives at least three digits,
         /// such as "2025".
         /// </summary>
         public string Serialize() =>
-            string.Format("{0:N2}{1}{2}{3}{4:yyyMMddHHmmss}", Amount, Reference, GatewayRef, (int)PaymentType, Date)
+            string.Format(CultureInfo.InvariantCulture, "{0:N2}{1}{2}{3}{4:yyyMMddHHmmss}", Amount, Reference, GatewayRef, (int)PaymentType, Date)
                 .Replace(",", string.Empty)
                 .Replace(".", string.Empty);
 

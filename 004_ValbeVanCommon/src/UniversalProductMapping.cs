@@ -16,7 +16,7 @@ namespace ValbeVan.Common
         {
             if (string.IsNullOrWhiteSpace(value)) throw new ArgumentNullException(nameof(value));
 
-            var values = value.Split('|').Select(x => sbyte.Parse(x)).ToArray();
+            var values = value.Split('|').Select(x => int.Parse(x)).ToArray();
 
             if (values.Length != 3) throw new ArgumentException("Invalid product value", nameof(value));
 

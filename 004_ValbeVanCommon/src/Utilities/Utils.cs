@@ -216,19 +216,19 @@ namespace ValbeVan.Common.Utilities {
         }
 
         public static string SerializeProductFormular (ProductFormularModel model) {
-            return string.Format ("{0}|{1}", string.Join (",", model.Items.Select (x => SerializeProductFormularItem (x))), model.Quantity);
+            return string.Format (CultureInfo.InvariantCulture, "{0}|{1}", string.Join (",", model.Items.Select (x => SerializeProductFormularItem (x))), model.Quantity);
         }
 
         public static string SerializeProductFormularItem (ProductFormularItem model) => SerializeProductFormularItem (model.Id, model.Quantity);
 
-        public static string SerializeProductFormularItem (string universalId, double quantity) => string.Format ("{0}={1}", universalId, quantity);
+        public static string SerializeProductFormularItem (string universalId, double quantity) => string.Format (CultureInfo.InvariantCulture, "{0}={1}", universalId, quantity);
 
         public static ProductFormularModel DeserializeProductFormular (string data) {
             var parts = data.Split ('|');
             var items = parts[0].Split (',').Select (x => DeserializeProductFormularItem (x)).ToList ();
             double quantity = 1;
             if (parts.Length > 1) {
-                quantity = double.Parse (parts[1]);
+                quantity = double.Parse (parts[1], CultureInfo.InvariantCulture);
                 if (quantity <= 0) {
                     quantity = 1;
                 }
@@ -238,7 +238,7 @@ namespace ValbeVan.Common.Utilities {
 
         public static ProductFormularItem DeserializeProductFormularItem (string data) {
             var parts = data.Split ('=');
-            return new ProductFormularItem (parts[0], double.Parse (parts[1]));
+            return new ProductFormularItem (parts[0], double.Parse (parts[1], CultureInfo.InvariantCulture));
         }
 
         public static string CreateItemKey (SalesItemType type, int itemId, int wholesaleId) => CreateItemKey ((int) type, itemId, wholesaleId);

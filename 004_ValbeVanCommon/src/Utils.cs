@@ -548,7 +548,7 @@ namespace ValbeVan.Common
 
         public static string SerializeProductFormularItem(string universalId, double quantity)
         {
-            return $"{universalId}={quantity}";
+            return $"{universalId}={quantity.ToString(CultureInfo.InvariantCulture)}";
         }
 
         public static ProductFormularModel DeserializeProductFormular(string data)
@@ -573,7 +573,7 @@ namespace ValbeVan.Common
         {
             var parts = data.Split('=');
 
-            return new ProductFormularItem(parts[0], double.Parse(parts[1]));
+            return new ProductFormularItem(parts[0], double.Parse(parts[1], CultureInfo.InvariantCulture));
         }
 
         public static string CreateItemKey(SalesItemType type, int itemId, int wholesaleId)

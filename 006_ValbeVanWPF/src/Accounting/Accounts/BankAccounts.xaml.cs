@@ -334,7 +334,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
         {
             // The list is sized to leave 150 pixels for the surrounding layout. For example, a
             // height of 600 gives a list 450 pixels high.
-            lst.Height = this.ActualHeight - 150;
+            lst.Height = Math.Max(0, this.ActualHeight - 150);
         }
         #endregion
     }

@@ -103,7 +103,8 @@ public partial class Posting
             win.ShowDialog();
             if (win.DialogResult.GetValueOrDefault())
             {
-                Models = _rep.GetRecentAccountPostings(100).ToList();
+                _tranx = _rep.GetRecentAccountPostings(100).OrderByDescending(x => x.Date).ToList();
+                Models = _tranx;
             }
         }
         catch (Exception ex)

@@ -280,7 +280,14 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
 		private void lmRefresh_Click(object sender, RoutedEventArgs e)
 		{
-			RefreshList();
+			try
+			{
+				RefreshList();
+			}
+			catch (Exception ex)
+			{
+				App.Alert(ex.Message);
+			}
 		}
 
 		private void btnSubmit_Click(object sender, RoutedEventArgs e)
@@ -325,7 +332,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
 				case "f12":
 					// The event args are not used by the handler, so null is passed.
-					btnSubmit_Click(this, null);
+					if (btnSubmit.IsEnabled) btnSubmit_Click(this, null);
 					break;
 			}
 		}

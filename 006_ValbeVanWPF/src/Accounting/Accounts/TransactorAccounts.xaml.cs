@@ -98,9 +98,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
             {
 
                 App.Alert("Account was successfully credited");
-                // This reload is not sorted by name and leaves _accounts as it was, so a later
-                // search filters the earlier data.
-                Models = _rep.GetTransactorAccounts().ToList();
+                // This reload is sorted by name and refreshes _accounts, so a later
+                // search filters the current data.
+                RefreshList();
             }
         }
 
@@ -155,8 +155,8 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // If the control is shorter than 105, the height would be negative.
-            lst.Height = ActualHeight - 105;
+            // If the control is shorter than 105, the height is held at zero.
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

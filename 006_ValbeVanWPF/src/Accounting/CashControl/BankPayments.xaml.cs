@@ -92,9 +92,14 @@ namespace ValbeVan.WPF.Accounting.CashControl
 
         void btnSearch_Click(object sender, RoutedEventArgs e)
         {
-            // This reloads from the repository and shows every payment. The query text stays in
-            // the box but is no longer applied.
+            // This reloads from the repository, then applies the query text in the box to the
+            // freshly loaded payments.
             RefreshList();
+            try
+            {
+                Models = _payments.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).ToList();
+            }
+            catch { }
         }
 
         void lmNew_Click(object sender, RoutedEventArgs e)

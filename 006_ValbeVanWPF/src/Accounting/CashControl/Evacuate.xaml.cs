@@ -115,7 +115,11 @@ namespace ValbeVan.WPF.Accounting.CashControl
             {
                 var x = (EvacuationSummary)this.lst.SelectedItem;
                 // Throws if nothing is selected; the catch turns that into an alert. The totals
-                // row can also be opened here, with whatever StaffId it carries.
+                // row is not opened here.
+                if (x != null && x == ((List<EvacuationSummary>)this.lst.ItemsSource).Last())
+                {
+                    return;
+                }
                 var dlg = new EvacuateDialog(x.StaffId, x.Balance, x.TotalCashPayment, x.FullName, Date, _rep.GetDailyEvacuations(x.StaffId, Date));
                 dlg.ShowDialog();
                 if (dlg.Updated)
@@ -236,7 +240,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
         private void this_unloaded(object sender, RoutedEventArgs e)
         {
             // Stops the timer so it does not keep reloading after the control leaves the screen.
-            _timer.Stop();
+            _timer?.Stop();
         }
     }
 

@@ -107,6 +107,8 @@ namespace ValbeVan.WPF.Accounting.CashControl
                 var chk = (System.Windows.Controls.CheckBox)sender;
                 // Each click saves straight away; there is no batch save on Close.
                 _rep.UpdateTill(chk.IsChecked.Value, Convert.ToInt32(chk.Uid));
+                var cashier = _cashiers.FirstOrDefault(x => x.UserId == Convert.ToInt32(chk.Uid));
+                if (cashier != null) cashier.OpenTill = chk.IsChecked.Value;
                 // Configuration is reloaded after every till change so this instance sees the new
                 // state.
                 App.Config = Shared.GetAppConfig();
@@ -128,6 +130,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
                 // The bulk update covers all cashiers from _cashiers, including any hidden by the
                 // current filter.
                 _rep.UpdateTill(chk.IsChecked.Value, _cashiers.Select(x => x.UserId).ToList());
+                _cashiers.ForEach(x => x.OpenTill = chk.IsChecked.Value);
             }
             catch (Exception ex)
             {

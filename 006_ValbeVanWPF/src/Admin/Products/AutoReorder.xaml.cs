@@ -164,7 +164,9 @@ namespace ValbeVan.WPF.Admin.Products
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
             // _path and _descending carry the last sorted column and direction between clicks.
-            Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+            var sorted = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+            lst.ItemsSource = null;
+            lst.ItemsSource = sorted;
         }
 
         private void lmRefresh_Click(object sender, RoutedEventArgs e)

@@ -108,6 +108,7 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // The search always filters the full ReItems set, not the list currently shown, so
             // deleting characters widens the results again.
+            if (ReItems == null) return;
             Models = ReItems
                 .Where(x => x.Tags.Search(txtQ.Text))
                 .ToList();

@@ -152,7 +152,12 @@ namespace ValbeVan.WPF.Admin.Products
         /// _path and _descending are passed by ref so the sort column and direction carry over
         /// between header clicks.
         /// </summary>
-        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) => Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
+        {
+            List<ProductView> sorted = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+            lst.ItemsSource = null;
+            lst.ItemsSource = sorted;
+        }
 
         private void lmNew_Click(object sender, RoutedEventArgs e)
         {

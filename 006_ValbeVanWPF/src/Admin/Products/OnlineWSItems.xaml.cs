@@ -29,8 +29,7 @@ namespace ValbeVan.WPF.Admin.Products
         #region Methos
         protected List<OnlineWholesaleItem> Models
         {
-            // The cast holds only while ItemsSource is set through Models, which always assigns a
-            // List.
+            // The cast holds only while ItemsSource is always assigned a List.
             get => (List<OnlineWholesaleItem>)lst.ItemsSource;
             set
             {
@@ -127,7 +126,7 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // The sort column and direction are kept in these fields between clicks so the helper
             // can toggle direction.
-            Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+            lst.ItemsSource = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
         #endregion
 

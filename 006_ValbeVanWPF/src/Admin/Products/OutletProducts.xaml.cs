@@ -70,6 +70,7 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // Filters the full cached list rather than the visible one, so each key press starts
             // from every product.
+            if (_products == null) return;
             Models = _products.Where(x => x.Tags.Search(txtQ.Text)).ToList();
         }
 
@@ -123,7 +124,9 @@ namespace ValbeVan.WPF.Admin.Products
         private bool _descending = false;
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
-            Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+            var sorted = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+            lst.ItemsSource = null;
+            lst.ItemsSource = sorted;
         }
         #endregion
 

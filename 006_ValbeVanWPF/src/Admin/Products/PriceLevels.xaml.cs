@@ -17,7 +17,7 @@ namespace ValbeVan.WPF.Admin.Products
     /// </summary>
     public partial class PriceLevels : UserControl
     {
-        public List<ProductView> _products;
+        public List<ProductView> _products = new List<ProductView>();
         private readonly ValbeVan.Repository.Products _rep = new ValbeVan.Repository.Products();
 
         /// <summary>
@@ -69,9 +69,9 @@ namespace ValbeVan.WPF.Admin.Products
                 txtQ.Text = "";
                 lstProducts.Focus();
             }
-            catch
+            catch (Exception ex)
             {
-                // ignored
+                App.Alert(ex.Message);
             }
         }
 

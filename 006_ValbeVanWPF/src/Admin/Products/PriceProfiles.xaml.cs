@@ -142,6 +142,8 @@ namespace ValbeVan.WPF.Admin.Products
 
 		private async void RefreshPriceProfiles()
 		{
+		  try
+		  {
 			// Stays hidden until the selection handler runs again and decides whether it
 			// reappears.
 			btnAddProduct.Visibility = Visibility.Collapsed;
@@ -166,6 +168,11 @@ namespace ValbeVan.WPF.Admin.Products
             await Task.Run(() => {
                 Shared.InsertProfilePrices();
             });
+		  }
+		  catch (Exception ex)
+		  {
+		      App.Alert(ex.Message);
+		  }
         }
 
         private void lmNewPriceProfile_Click(object sender, RoutedEventArgs e)

@@ -6,6 +6,7 @@ using ValbeVan.WPF.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -155,8 +156,7 @@ namespace ValbeVan.WPF.Admin.Products
             // regenerating the barcode.
             _barcodeImage = new System.Drawing.Bitmap(Shared.GenerateBarcode(_product.Code, true));
 
-            Img.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap((_barcodeImage).GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
-                 BitmapSizeOptions.FromEmptyOptions());
+            Img.Source = ToBitmapSource(_barcodeImage);
         }
         #endregion
         #region Price Change
@@ -503,11 +503,7 @@ namespace ValbeVan.WPF.Admin.Products
                         {
                             Img =
                             {
-                                Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                    (img).GetHbitmap(),
-                                    IntPtr.Zero,
-                                    Int32Rect.Empty,
-                                    BitmapSizeOptions.FromEmptyOptions()),
+                                Source = ToBitmapSource(img),
                             }
                         };
 
@@ -681,6 +677,23 @@ namespace ValbeVan.WPF.Admin.Products
         }
 
         #endregion
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
+        private static BitmapSource ToBitmapSource(System.Drawing.Bitmap bmp)
+        {
+            var hBitmap = bmp.GetHbitmap();
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
+        }
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -27,6 +28,10 @@ namespace ValbeVan.WPF.Admin.Products
         public List<BrandView> _brands;
         public List<ListItem> _categories;
         private bool _descending;
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         #endregion
 
@@ -185,7 +190,10 @@ namespace ValbeVan.WPF.Admin.Products
 
 
             }
-            catch { }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void RefreshList()
@@ -581,15 +589,17 @@ namespace ValbeVan.WPF.Admin.Products
                 {
                     var p = (ProductView)lst.SelectedItem;
                     var bitMap = new System.Drawing.Bitmap(Shared.GenerateBarcode(p.Code, true));
+                    var hBitmap = bitMap.GetHbitmap();
                     var barcode = new BarcodeDialog(p.Description ?? "", p.Description, p.Price, bitMap)
                     {
                         Img =
                         {
                             Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                bitMap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
+                                hBitmap, IntPtr.Zero, Int32Rect.Empty,
                                 BitmapSizeOptions.FromEmptyOptions())
                         }
                     };
+                    DeleteObject(hBitmap);
                     barcode.ShowDialog();
                     // The bitmap is disposed only after ShowDialog returns, because the dialog was
                     // given the same bitmap.

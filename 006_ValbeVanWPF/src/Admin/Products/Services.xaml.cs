@@ -17,7 +17,7 @@ namespace ValbeVan.WPF.Admin.Products
         /// Full list from the last refresh. The search box always filters this list, while Models
         /// holds what is shown.
         /// </summary>
-        protected List<Service> _models;
+        protected List<Service> _models = new List<Service>();
         private readonly ValbeVan.Repository.Products _rep = new ValbeVan.Repository.Products();
 
         public Services()
@@ -33,7 +33,9 @@ namespace ValbeVan.WPF.Admin.Products
         private bool _descending;
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
-            Models=Common.OrderGridView(Models, (System.Windows.Controls.GridViewColumnHeader)sender, ref _path, ref _descending);
+            var ordered = Common.OrderGridView(Models, (System.Windows.Controls.GridViewColumnHeader)sender, ref _path, ref _descending);
+            lst.ItemsSource = null;
+            lst.ItemsSource = ordered;
         }
 
 
@@ -68,8 +70,9 @@ namespace ValbeVan.WPF.Admin.Products
 
                 lst.Focus();
             }
-            catch
+            catch (Exception ex)
             {
+                App.Alert(ex.Message);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -26,6 +27,9 @@ namespace ValbeVan.WPF.Admin.Products
         /// currently shown.
         /// </summary>
         public IEnumerable<ValbeVan.Entities.Product> OProducts { get; set; }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         
         public WholeSales()
         {
@@ -115,14 +119,14 @@ namespace ValbeVan.WPF.Admin.Products
             try
             {
                 // Case-insensitive match on description, generic name, code, category, department,
-                // manufacturer or any location. A null in any of these throws, the catch swallows
-                // it, and the list stays unfiltered for that key press.
+                // manufacturer or any location. A null generic name, code, category, department or
+                // manufacturer counts as no match; other failures are swallowed by the catch.
                 var l = OProducts.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())
-                                             || x.GenericName.ToLower().Contains(txtQ.Text.ToLower())
-                                                         || x.Code.ToLower().Contains(txtQ.Text.ToLower())
-                                                         || x.Category.Description.ToLower().Contains(txtQ.Text.ToLower())
-                                                         || x.Category.Department.Description.ToLower().Contains(txtQ.Text.ToLower())
-                                                         || x.Manufacturer.Name.ToLower().Contains(txtQ.Text.ToLower())
+                                             || x.GenericName?.ToLower().Contains(txtQ.Text.ToLower()) == true
+                                                         || x.Code?.ToLower().Contains(txtQ.Text.ToLower()) == true
+                                                         || x.Category?.Description?.ToLower().Contains(txtQ.Text.ToLower()) == true
+                                                         || x.Category?.Department?.Description?.ToLower().Contains(txtQ.Text.ToLower()) == true
+                                                         || x.Manufacturer?.Name?.ToLower().Contains(txtQ.Text.ToLower()) == true
                                                          || string.Join(",", x.ProductLocations.Select(o => o.Location.Description).ToArray()).ToLower().Contains(txtQ.Text.ToLower()))
                                               .ToList();
                 Products = l;
@@ -208,20 +212,22 @@ namespace ValbeVan.WPF.Admin.Products
                 {
                     var wholesale = (Entities.WholeSale)lstWholesales.SelectedItem;
                     // The bitmap is converted to a WPF source for display and disposed once the
-                    // dialog closes. The HBITMAP from GetHbitmap is not released here.
+                    // dialog closes. The HBITMAP from GetHbitmap is released once the dialog closes.
                     var img = new System.Drawing.Bitmap(Shared.GenerateBarcode(wholesale.Code, true));
+                    var hBitmap = img.GetHbitmap();
                     var bc = new BarcodeDialog(wholesale.Description, wholesale.FullDescription, wholesale.Price, img)
                     {
                         Img =
                         {
                             Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                                img.GetHbitmap(),
+                                hBitmap,
                                 IntPtr.Zero,
                                 Int32Rect.Empty,
                                 BitmapSizeOptions.FromEmptyOptions())
                         }
                     };
                     bc.ShowDialog();
+                    DeleteObject(hBitmap);
                     img.Dispose();
                 }
             }

@@ -199,7 +199,7 @@ namespace ValbeVan.WPF.Admin.Properties
             int k = lstRooms.SelectedIndex;
 
             _buildings = _rep.GetBuildings();
-            Buildings = _buildings;
+            Buildings = _buildings.Where(x => x.Description.ToLower().Contains(txtBuildingQ.Text.ToLower())).ToList();
 
             // Restoring the building index rebuilds the floors, so the floor index is set only
             // after this line, and the room index only after that.
@@ -210,16 +210,16 @@ namespace ValbeVan.WPF.Admin.Properties
         }
 
         /// <summary>
-        /// Floors come from _rep.GetFloors() here, not from the selected building's Floors as in
-        /// lstBuildings_SelectionChanged.
+        /// Floors are reloaded from _rep.GetFloors() for the selected building only, as
+        /// lstBuildings_SelectionChanged shows them, so the rooms are read afresh too.
         /// </summary>
         private void RefreshFloors()
         {
             int j = lstFloors.SelectedIndex;
             int k = lstRooms.SelectedIndex;
 
-            _floors = _rep.GetFloors();
-            Floors = _floors;
+            _floors = _rep.GetFloors().Where(x => x.BuildingId == Building.Id).ToList();
+            Floors = _floors.Where(x => x.Description.ToLower().Contains(txtFloorQ.Text.ToLower())).ToList();
 
             lstFloors.SelectedIndex = j;
             lstRooms.SelectedIndex = k;
@@ -228,11 +228,13 @@ namespace ValbeVan.WPF.Admin.Properties
 
         private void RefreshRooms()
         {
+            int j = lstFloors.SelectedIndex;
             int k = lstRooms.SelectedIndex;
 
-            _floors = _rep.GetFloors();
-            Floors = _floors; 
+            _floors = _rep.GetFloors().Where(x => x.BuildingId == Building.Id).ToList();
+            Floors = _floors.Where(x => x.Description.ToLower().Contains(txtFloorQ.Text.ToLower())).ToList();
 
+            lstFloors.SelectedIndex = j;
             lstRooms.SelectedIndex = k;
 
         }

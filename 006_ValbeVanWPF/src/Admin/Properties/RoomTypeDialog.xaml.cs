@@ -141,7 +141,7 @@ namespace ValbeVan.WPF.Admin.Properties
         {
             try
             {
-                var f = new RoomTypePricingDialog(_rep, PriceProfiles);
+                var f = new RoomTypePricingDialog(_rep, PriceProfiles ?? new List<RoomTypeProfilePrice>());
                 f.ShowDialog();
                 if (f.DialogResult ?? false)
                 {

@@ -137,6 +137,7 @@ namespace ValbeVan.WPF.Admin.Properties
 					}
 					_roomPrices.First(x=>x.Id == roomId).ProfileId = mat.Id;
 					_roomPrices.First(x => x.Id == roomId).Description = mat.Description;
+					cmb.SelectionChanged -= cmb_SelectionChanged;
 					cmb.ItemsSource = new[] { _items.First(x => x.Id == mat.Id) }.ToList();
 					cmb.SelectedIndex = 0;
                     // Empty combos are refilled so the profile just taken drops out of their

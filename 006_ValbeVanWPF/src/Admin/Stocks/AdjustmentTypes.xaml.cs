@@ -165,7 +165,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         /// </summary>
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            this.lst.Height = this.ActualHeight - (TopPanel.ActualHeight + 60);
+            this.lst.Height = Math.Max(0, this.ActualHeight - (TopPanel.ActualHeight + 60));
         }
     }
 }

@@ -50,8 +50,15 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             try
             {
-                OrderItems = new List<OrderItem>();
-                cmbStores.ItemsSource = rep.GetStores(true);
+                if (cmbStores.ItemsSource != null && App.RequestStoreId < 0)
+                {
+                    return;
+                }
+                if (cmbStores.ItemsSource == null)
+                {
+                    OrderItems = new List<OrderItem>();
+                    cmbStores.ItemsSource = rep.GetStores(true);
+                }
                 // A non-negative App.RequestStoreId preselects that store and generates its list
                 // once. Resetting it to -1 stops later loads from repeating this. First throws if
                 // the store is absent, which ends in the alert.

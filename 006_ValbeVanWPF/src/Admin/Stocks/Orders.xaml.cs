@@ -60,12 +60,11 @@ namespace ValbeVan.WPF.Admin.Stocks
                 {
                     var selected = (Order)lst.SelectedItem;
                    
-                    // A null Description makes ToUpper throw. The catch below then shows the
-                    // message, and no dialog opens.
+                    // A null Description leaves the heading empty.
                     var d = new OrderDialog
                     {
                         Title = "Order Details - " + selected.OrderNo,
-                        Heading = { Text = selected.Description.ToUpper() }, 
+                        Heading = { Text = selected.Description?.ToUpper() }, 
                         lst = {
                             ItemsSource = selected.OrderItems }
                     };
@@ -83,7 +82,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             // The list fills the height left below the top panel, less 60. For example, 600 - (40
             // + 60) = 500.
-            lst.Height = ActualHeight - (TopPanel.ActualHeight + 60);
+            lst.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 60));
         }
     }
 }

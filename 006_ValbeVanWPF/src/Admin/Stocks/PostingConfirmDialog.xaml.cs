@@ -142,7 +142,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                              FromStore = move.FromStore.Name,
                              ToStore = move.ToStore.Name,
                              Cost = Shared.MaskCost(x.Stock.Price, _canViewCostPrice, App.Config.ShowCostOnPrint),
-                             SellingPrice = x.Stock.Price,
+                             SellingPrice = x.Stock.Product.Price,
                              Gross = x.Stock.Gross,
                              Date = x.Movement.EnteredOn,
                              Staff = x.Stock.Staff.FullName,

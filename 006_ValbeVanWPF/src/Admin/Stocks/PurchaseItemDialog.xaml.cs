@@ -432,6 +432,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                     else
                     {
                         var qty = Convert.ToDouble(txt.Text);
+                        if (qty < 0)
+                            tErrors.Add("Transfer quantity cannot be less than zero");
                         if (!_item.AllowFractions && Convert.ToInt32(qty) != qty)
                         {
                             tErrors.Add(
@@ -448,6 +450,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                     else
                     {
                         var qty = Convert.ToDouble(txt.Text);
+                        if (qty < 0)
+                            tErrors.Add("Transfer quantity cannot be less than zero");
                         if (!_item.AllowFractions && Convert.ToInt32(qty) != qty)
                         {
                             tErrors.Add(

@@ -277,9 +277,10 @@ namespace ValbeVan.WPF.Admin.Stocks
                 {
                     foreach (var itm in supply.Items)
                     {
-                        // First throws for a saved product not in this store's stock. The empty
-                        // catch then returns only the items restored before it.
-                        var product = Products.First(x => x.ProductId == itm.ProductId);
+                        // A saved product not in this store's stock is skipped and the rest are
+                        // still restored.
+                        var product = Products.FirstOrDefault(x => x.ProductId == itm.ProductId);
+                        if (product == null) continue;
                         savedSupply.AddItem(new SupplyItem
                         {
                             Index = savedSupply.Items.Count() + 1,
@@ -333,6 +334,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 var currStore = _storeId;
                 SelectStoreGetProduct(currStore);
+                if (currStore != _storeId) RefreshProducts();
 
                 // Transfer lines are built relative to the posting store, so a store change clears
                 // the list only when it holds store or outlet transfers.
@@ -538,7 +540,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                     });
 
                     App.Alert("Items successfully saved to cache");
-                    // After parking, the screen starts a new empty list. _layawayId is kept.
+                    // After parking, the screen starts a new empty list not tied to any parked list.
+                    _layawayId = 0;
                     Refresh();
                 }
             }

@@ -318,9 +318,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     // DefaultView.RowFilter.
                     stocks = data.Data;
                     // The XAML declares 29 columns, and one column is added per store key. Store
-                    // columns are added only while the grid has fewer than 31 columns, so a
-                    // refresh after two or more were added leaves them as they are.
-                    if (lstGrd.Columns.Count() < 31)
+                    // columns are added only while the grid has just its 29 declared columns, so
+                    // a refresh after any were added leaves them as they are.
+                    if (lstGrd.Columns.Count() <= 29)
                         foreach (string key in data.Keys.OrderByDescending(x => x))
                         {
                             var clmn = new GridViewColumn

@@ -118,9 +118,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     foreach(var item in suppy.Stocks.Where(x => x.Type == StockTypes.Supply))
                     {
                         
-                        // Matches against the supplier's stocks in every store, not only the store
-                        // being shown.
-                        var product = _stocks.FirstOrDefault(x => x.ProductId == item.ProductId);
+                        // Matches the supplier's stock in the supply line's own store, whichever
+                        // store is being shown.
+                        var product = _stocks.FirstOrDefault(x => x.ProductId == item.ProductId && x.StoreId == item.StoreId);
 
                         if(product == null)
                         {

@@ -375,6 +375,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         model.FromStore = from;
                         model.ToStore = to;
                         Model = model;
+                        _clearRequestAfter = false;
                         txHead.Text = string.Format("{0} to {1}", from, to);
                         return true;
                     }
@@ -462,6 +463,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             try
             {
                 Model = new Move();
+                _clearRequestAfter = false;
                 foreach(var stock in LeftStocks_.Where(x => x.Quantity>0).ToList())
                 {
                     MoveStocks((Store)cmbLeft.SelectedItem, ((Store)cmbRight.SelectedItem), stock, Movements.Store, stock.Quantity);
@@ -503,6 +505,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             try
             {
                 Model = new Move();
+                _clearRequestAfter = false;
                 foreach (var stock in RightStocks_.Where(x => x.Quantity > 0).ToList())
                 {
                     MoveStocks((Store)cmbRight.SelectedItem, (Store)cmbLeft.SelectedItem, stock, Movements.Unit, stock.Quantity);
@@ -652,9 +655,8 @@ namespace ValbeVan.WPF.Admin.Stocks
                 {
                     throw new InvalidOperationException("You don't have the priviledge to transfer items from shop to warehouse");
                 }
-                // The dialog receives the source store for Store moves and the destination store
-                // for Unit moves.
-                var imp = new ImportScanDialog(_rep, Model.Direction == Movements.Store ? @from.StoreId : to.StoreId, true);
+                // The dialog receives the source store, since the import moves stock out of it.
+                var imp = new ImportScanDialog(_rep, @from.StoreId, true);
                 imp.ShowDialog();
                 if (imp.DialogResult.GetValueOrDefault())
                 {

@@ -198,6 +198,10 @@ namespace ValbeVan.WPF.Admin.Stocks
 
         private void lmRefreshItems_Click(object sender, RoutedEventArgs e)
         {
+            if (SelectedProduct == null)
+            {
+                return;
+            }
             RefreshItems();
         }
 

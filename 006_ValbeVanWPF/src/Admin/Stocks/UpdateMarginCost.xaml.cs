@@ -102,16 +102,18 @@ namespace ValbeVan.WPF.Admin.Stocks
             // _products keeps the full unfiltered list that each search filters.
             _products = _rep.GetProducts().ToList();
 
+            var selectedProductId = _selectedProductId;
+
             Products = _products.ToList();
 
             // Reselects the last chosen product after a reload, overriding the first-item default.
-            // First throws if that product is no longer returned.
-            if (_selectedProductId > 0)
+            // A product no longer returned leaves the first item selected.
+            if (selectedProductId > 0 && Products.Any(x => x.ProductId == selectedProductId))
             {
                 //
                 // Show primary product as selected.
                 //
-                lstProducts.SelectedItem = Products.First(x => x.ProductId == _selectedProductId);
+                lstProducts.SelectedItem = Products.First(x => x.ProductId == selectedProductId);
             }
 
         }

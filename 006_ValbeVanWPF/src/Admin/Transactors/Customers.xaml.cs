@@ -160,6 +160,7 @@ namespace ValbeVan.WPF.Admin.Transactors
             // Nothing is reloaded from the repository.
             cmbOutlet.SelectedIndex = 0;
             cmbBirthday.SelectedIndex = 0;
+            cmbPriceProfile.SelectedIndex = 0;
             this.txtQ.Focus();
             txtQ.Text = string.Empty;
             Filter();

@@ -320,6 +320,12 @@ namespace ValbeVan.WPF.Admin.Transactors
                 {
                     patient.Customer.PriceProfileId = (cmbPriceProfiles.SelectedItem as PriceProfile).ProfileId;
                 }
+                else if (_patientId != 0 && Visibility.Visible != wrpPriceProfile.Visibility)
+                {
+                    var existing = _rep.GetCustomer(_patientId);
+                    if (existing != null)
+                        patient.Customer.PriceProfileId = existing.PriceProfileId;
+                }
                 else
                 {
                     patient.Customer.PriceProfileId = null;

@@ -194,7 +194,7 @@ namespace ValbeVan.WPF.Admin.Transactors
             // A StackPanel gives its children unlimited height, so the list needs a fixed height
             // to scroll. The 105 leaves room for the search row, so a 600 high control gives a 495
             // high list.
-            lst.Height = this.ActualHeight - 105;
+            lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

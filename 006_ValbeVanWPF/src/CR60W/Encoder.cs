@@ -363,9 +363,10 @@ namespace ValbeVan.WPF.CR60W
 
             var data = "";
            
-            // This read does not close the port afterwards. Unlike writes, only negative codes are
+            // This read closes the port afterwards, as writes do. Unlike writes, only negative codes are
             // errors here, and positive codes are returned as success.
             var code = _cmd.ReadCard(out var type, ref data);
+            ClosePort();
            
             App.Log($"CRW60 card read response: {code}, type: {type}, data: {data}");
             

@@ -72,10 +72,13 @@ namespace ValbeVan.WPF.Dialogs
             });
 
             // Show dialog on the UI thread (Dispatcher processes this while we await below)
+            var shownSource = new TaskCompletionSource<bool>();
+            ContentRendered += (s, e) => shownSource.TrySetResult(true);
             Task.Run(() => Dispatcher.Invoke(() => ShowDialog()));
 
             // Wait for the action to complete, then close the dialog on the Dispatcher
             await actionTask;
+            await shownSource.Task;
             Dispatcher.Invoke(() =>
             {
                 // Judged by the token, not by how the action ended: after a Cancel click this is

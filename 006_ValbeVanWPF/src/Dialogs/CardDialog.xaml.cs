@@ -93,11 +93,16 @@ namespace ValbeVan.WPF.Dialogs
             {
                 AmountPayable += payment.Amount;
                 txtAmount.Text = payment.Amount.ToString("N2");
-                // This expects Description to be "bank cardtype ...", the form HandleManualPayment
-                // builds. A bank name with a space, such as "Union Bank", splits at the wrong
-                // place, and a description with no space throws IndexOutOfRangeException on [1].
-                cmbBank.Text = payment.Description.Split(' ')[0];
-                cmbCardTypes.Text = payment.Description.Split(' ')[1];
+                // This expects Description to be "bank cardtype ref", the form HandleManualPayment
+                // builds. The ref is removed from the end, the last remaining word is the card type
+                // and the rest is the bank.
+                var details = payment.Description;
+                if (!string.IsNullOrEmpty(payment.Ref) && details.EndsWith(payment.Ref))
+                    details = details.Substring(0, details.Length - payment.Ref.Length);
+                details = details.Trim();
+                var cardTypeStart = details.LastIndexOf(' ');
+                cmbBank.Text = cardTypeStart < 0 ? "" : details.Substring(0, cardTypeStart);
+                cmbCardTypes.Text = cardTypeStart < 0 ? details : details.Substring(cardTypeStart + 1);
                 txtRef.Text = payment.Ref;
             }
         }
@@ -315,6 +320,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             pnStart.Visibility = Visibility.Collapsed;
             pnSerialWaiting.Visibility = Visibility.Visible;
+            CancelButton.IsEnabled = false;
         }
 
         private async void HandleSerialPortPayment()
@@ -335,6 +341,10 @@ namespace ValbeVan.WPF.Dialogs
                 App.Log($"CARD_DIALOG: Serial port payment error | Message: {ex.Message}", LogType.Error);
                 App.Alert($"Payment error: {ex.Message}");
             }
+            finally
+            {
+                CancelButton.IsEnabled = true;
+            }
         }
 
         private async void HandleTcpPayment()
@@ -353,6 +363,10 @@ namespace ValbeVan.WPF.Dialogs
             {
                 App.Log($"CARD_DIALOG: TCP payment setup error | Message: {setupEx.Message}", LogType.Error);
                 App.Alert($"Payment error: {setupEx.Message}");
+            }
+            finally
+            {
+                CancelButton.IsEnabled = true;
             }
         }
 

@@ -69,7 +69,13 @@ namespace ValbeVan.WPF.Dialogs
 
                 lstTags.Focus();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                if (_tags == null)
+                    _tags = new List<CustomTag>();
+
+                App.Alert(ex.Message);
+            }
         }
 
         /// <summary>

@@ -82,6 +82,10 @@ namespace ValbeVan.WPF.Dialogs
                 }
             }
 
+            var savedMode = ((List<ListItem>)cmbConnectionMode.ItemsSource).FirstOrDefault(x => x.Id == (int)App.PosTerminalSettings.ConnectionMode);
+            if (savedMode != null)
+                cmbConnectionMode.SelectedItem = savedMode;
+
             // The visibility is worked out once for the saved values, because setting the
             // selection above may not have raised the handlers with a final state.
             UpdateFieldVisibility();

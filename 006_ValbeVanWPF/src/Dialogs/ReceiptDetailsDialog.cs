@@ -76,6 +76,7 @@ namespace ValbeVan.WPF.Dialogs
             // Writing the same bytes back into a fixed-size stream built over that array leaves
             // the content unchanged and moves the position to the end.
             ms.Write(bite, 0, bite.Length);
+            ms.Position = 0;
             var bitmap = new System.Windows.Media.Imaging.BitmapImage();
             bitmap.BeginInit();
             bitmap.StreamSource = ms;

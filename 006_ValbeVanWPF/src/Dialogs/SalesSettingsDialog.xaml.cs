@@ -46,8 +46,8 @@ namespace ValbeVan.WPF.Dialogs
             // clicks.
             this.canvInterest.Visibility = _model.ChargeCreditInterest ? Visibility.Visible : Visibility.Collapsed;
 
-            this.txtProfileRounding.Text = _model.ProfilePriceRounding.ToString("N0");
-            this.txtTransferMarkup.Text = _model.TransferMarkup.ToString("N0");
+            this.txtProfileRounding.Text = _model.ProfilePriceRounding.ToString("0");
+            this.txtTransferMarkup.Text = _model.TransferMarkup.ToString("0");
             // The tax modes are listed in TaxCalculationModes order, so the index is the stored mode.
             this.cmbTaxMode.SelectedIndex = _model.TaxCalculationMode;
             this.txtTaxRate.Text = _model.TaxRate.ToString("N2");

@@ -127,9 +127,6 @@ namespace ValbeVan.WPF.Dialogs
                 var promo = this.SelectedPromo;
                 if (App.Alert($"Are you sure you want to connect to\nset {promo.Description} as current promo?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    // The selected index is stored, not the promo id, so it only stays right while
-                    // the list keeps the same order.
-                    App.AppSettings.ConnectionIndex = this.cmbConnections.SelectedIndex;
                     App.Config = Shared.SetCurrentPromo(promo);
                     this.DialogResult = true;
                 }

@@ -62,7 +62,8 @@ namespace ValbeVan.WPF.Dialogs
             }
 
             // Reliefs
-            lvReliefs.ItemsSource = _config.Reliefs ?? new List<TaxRelief>();
+            _config.Reliefs = _config.Reliefs ?? new List<TaxRelief>();
+            lvReliefs.ItemsSource = _config.Reliefs;
 
             // Tax bands
             _taxBands = _config.TaxBands ?? new List<TaxBand>();

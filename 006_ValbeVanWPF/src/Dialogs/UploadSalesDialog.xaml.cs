@@ -58,9 +58,10 @@ namespace ValbeVan.WPF.Dialogs
                     errors.Add("Please select or enter a printer name");
                 }
 
-                // App.IsNumeric passing does not guarantee Model can convert the width, for
-                // example a decimal or a value above 32767.
-                if (!App.IsNumeric(txtPageWidth.Text))
+                // The width must also parse as a whole number in the Int16 range so Model can
+                // convert it.
+                short pageWidth;
+                if (!App.IsNumeric(txtPageWidth.Text) || !short.TryParse(txtPageWidth.Text, out pageWidth))
                 {
                     errors.Add("Please enter a valid page width");
                 }

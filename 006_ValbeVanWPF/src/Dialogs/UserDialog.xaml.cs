@@ -149,11 +149,14 @@ namespace ValbeVan.WPF.Dialogs
                             App.Alert(ex.ToString());
                         }
 
-                        // The dialog result is never set on this path, so a code login alone does
-                        // not close the dialog.
+                        // A valid code login closes the dialog once the role check passes.
                         if (User != null && User.UserId > 0 && _ckeckRole && !User.HasRole(_role))
                         {
                             throw new InvalidOperationException("You do not have enough privilege to carry out this operation");
+                        }
+                        if (User != null && User.UserId > 0)
+                        {
+                            DialogResult = true;
                         }
                     }
                     

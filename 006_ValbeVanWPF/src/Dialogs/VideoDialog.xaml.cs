@@ -49,8 +49,9 @@ namespace ValbeVan.WPF.Dialogs
             {
                 pngEncoder.Save(ms);
                 byte[] bytes = ms.ToArray();
-                // The file name is the first 10 characters of a new Guid. The folder is not
-                // created here, so writing fails if it does not exist.
+                // The file name is the first 10 characters of a new Guid. The folder is
+                // created here if it does not exist.
+                Directory.CreateDirectory("c:/valbevan/photo/");
                 File.WriteAllBytes("c:/valbevan/photo/" + Guid.NewGuid().ToString().Substring(0, 10) + ".jpg", bytes);
             }
             // Pausing freezes the preview on the captured frame; Restart_Click resumes it.

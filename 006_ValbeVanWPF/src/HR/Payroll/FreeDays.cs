@@ -105,7 +105,7 @@ namespace ValbeVan.WPF.HR.Payroll
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list takes the height left after the top panel plus a 60 margin.
-            lst.Height = ActualHeight - (TopPanel.ActualHeight + 60);
+            lst.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 60));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using FirstFloor.ModernUI.Windows.Controls;
 
 namespace ValbeVan.WPF.HR.Payroll
@@ -17,9 +18,9 @@ namespace ValbeVan.WPF.HR.Payroll
         public DateTime Model
         {
             // The day is fixed at 28 so every month, February included, gives a valid date, e.g.
-            // month 2 and year 2024 give 28/2/2024. Parsing uses the current culture, so a culture
-            // that expects month before day reads this string in the wrong order.
-            get { return Convert.ToDateTime(string.Format("28/{0}/{1}", cmbMonths.Text, cmbYears.Text)); }
+            // month 2 and year 2024 give 28/2/2024. Parsing uses a fixed day-first culture, so the
+            // string is read the same way whatever the current culture is.
+            get { return Convert.ToDateTime(string.Format("28/{0}/{1}", cmbMonths.Text, cmbYears.Text), CultureInfo.GetCultureInfo("en-GB")); }
         }
 
         private void Submit_Click(object sender, System.Windows.RoutedEventArgs e)

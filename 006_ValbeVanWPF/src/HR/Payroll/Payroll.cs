@@ -32,13 +32,15 @@ namespace ValbeVan.WPF.HR.Payroll
 				Heading.Text = string.Format("Payroll for {0:MMMM yyy}", value.ValueDate).ToUpper();
 				lst.ItemsSource = value.Wages;
 				_payroll = value;
+				btn.Click -= Authorize;
+				btn.Click -= Pay;
 
 				switch ((PayrollStatus)value.StatusId)
 				{
 					case PayrollStatus.Pending:
 						btn.Content = "Approve this Payroll";
-						// Handlers are added with +=, so assigning payroll more than once attaches
-						// the click handler again.
+						// Earlier handlers are removed above, so assigning payroll again attaches
+						// only one click handler.
 						btn.Click += Authorize;
 						btn.Visibility = Visibility.Visible;
 						break;

@@ -189,7 +189,7 @@ namespace ValbeVan.WPF.HR.Payroll
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = this.ActualHeight - 150;
+            lst.Height = Math.Max(0, this.ActualHeight - 150);
         }
     }
 }

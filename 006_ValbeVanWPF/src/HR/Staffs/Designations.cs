@@ -40,7 +40,7 @@ namespace ValbeVan.WPF.HR.Staffs
             var dlg = new DesignationDialog(_rep);
             dlg.ShowDialog();
             // The list reloads only when the dialog reports a successful save.
-            if (dlg.DialogResult.Value) LoadDesignations();
+            if (dlg.DialogResult == true) LoadDesignations();
         }
 
         private void lmEdit_Click(object sender, RoutedEventArgs e)
@@ -50,7 +50,7 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 var dlg = new DesignationDialog(_rep, (Designation)lst.SelectedItem);
                 dlg.ShowDialog();
-                if (dlg.DialogResult.Value) LoadDesignations();
+                if (dlg.DialogResult == true) LoadDesignations();
             }
         }
 

@@ -65,8 +65,15 @@ namespace ValbeVan.WPF.HR.Staffs
 
                 lst.Focus();
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                if (_drivejobs == null)
+                {
+                    _drivejobs = new List<Entities.DriveJobView>();
+                }
+
+                App.Alert(ex.Message);
+            }
         }
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)

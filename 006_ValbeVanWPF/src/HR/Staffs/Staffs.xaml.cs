@@ -99,8 +99,9 @@ namespace ValbeVan.WPF.HR.Staffs
                 txtQ.Text = "";
                 lst.Focus();
             }
-            catch
+            catch (Exception ex)
             {
+                App.Alert(ex.Message);
             }
         }
 

@@ -1888,10 +1888,10 @@ namespace ValbeVan.WPF
             }
         }
 
-        private void BackupDatabase(object sender, RoutedEventArgs e)
+        private async void BackupDatabase(object sender, RoutedEventArgs e)
         {
-            // The async backup is waited on synchronously from the click handler.
-            BackupDatabaseNow().GetAwaiter().GetResult();
+            // The async backup is awaited from the click handler.
+            await BackupDatabaseNow();
         }
 
         private async Task BackupDatabaseNow()

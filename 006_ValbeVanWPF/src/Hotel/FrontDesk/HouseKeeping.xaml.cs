@@ -177,7 +177,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         {
             // The list height follows the control height, keeping 105 units free for the search
             // bar and margins.
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

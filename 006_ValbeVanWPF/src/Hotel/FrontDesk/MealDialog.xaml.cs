@@ -8,6 +8,7 @@ using ValbeVan.Entities;
 using ValbeVan.WPF.Dialogs;
 using ValbeVan.Data;
 using ValbeVan.Common.Enums;
+using ValbeVan.Common.Extensions;
 
 namespace ValbeVan.WPF.Hotel.FrontDesk
 {
@@ -30,8 +31,8 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
 
             _mealView = meal;
 
-            // The view supplies the quantity, description, customer, status and logs. The entity
-            // fetched here supplies dates, amount and items. The view is never reloaded, so those
+            // The view supplies the quantity, description, customer and logs. The entity
+            // fetched here supplies dates, amount, status and items. The view is never reloaded, so those
             // fields keep their values from when the dialog opened.
             _meal = _rep.GetMeal(meal.Id);
             // The staff list is loaded once per dialog and reused by both Serve and Pack.
@@ -111,7 +112,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             txCustomer.Text = _mealView.Transactor.ToUpper();
 
             txAmount.Text = _meal.ComboSale.Journal.Amount.ToString("N2");
-            txStatus.Text = _mealView.Status.ToString();
+            txStatus.Text = _meal.Status.GetName();
 
             lstItems.ItemsSource = _meal.ComboSale.ComboStocks;
             // The items panel stays hidden when the combo has no stock lines.

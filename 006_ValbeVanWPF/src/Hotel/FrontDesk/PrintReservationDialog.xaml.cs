@@ -60,9 +60,9 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         List<int> GetSelectItems()
         {
             List<int> ids = new();
-            // Every child is read, the disabled booking box too, and Convert.ToInt32 throws if a
-            // Uid is not numeric. Ids of zero or below are dropped.
-            foreach (CheckBox item in wrp.Children) ids.Add(Convert.ToInt32(item.Uid));
+            // Every ticked child is read, the disabled booking box too, and Convert.ToInt32 throws
+            // if a Uid is not numeric. Ids of zero or below are dropped.
+            foreach (CheckBox item in wrp.Children) if (item.IsChecked == true) ids.Add(Convert.ToInt32(item.Uid));
             return ids.Where(x => x > 0).ToList();
         }
         private void Submit_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -105,7 +105,7 @@ namespace ValbeVan.WPF
         /// step depends on state set by the earlier ones. Any exception shows a message and shuts
         /// the application down.
         /// </summary>
-        private void xWindow_Loaded(object sender, RoutedEventArgs e)
+        private async void xWindow_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -156,7 +156,7 @@ namespace ValbeVan.WPF
                     : true;
 
                 // setup business
-                SetBusinessOutlet(runDailyTask).ConfigureAwait(false);
+                await SetBusinessOutlet(runDailyTask);
 
 
                 // run all validation

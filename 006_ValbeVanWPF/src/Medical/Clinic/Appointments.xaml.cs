@@ -20,7 +20,7 @@ namespace ValbeVan.WPF.Medical.Clinic
         /// </summary>
         private readonly ValbeVan.Repository.Medical _rep = new ValbeVan.Repository.Medical();
         private string _path = string.Empty;
-        private List<HealthRecord> _appointments;
+        private List<HealthRecord> _appointments = new List<HealthRecord>();
         private bool _descending;
 
         public Appointments()
@@ -42,9 +42,8 @@ namespace ValbeVan.WPF.Medical.Clinic
             set
             {
                 lst.ItemsSource = null;
-                // Every assignment is ordered by Date before binding.
+                // Each assignment is bound in the order it is given.
                 lst.ItemsSource = value
-                    .OrderBy(x => x.Date)
                     .ToList();
 
                 System.Windows.Data.CollectionViewSource.GetDefaultView(lst.ItemsSource).Refresh();
@@ -60,7 +59,7 @@ namespace ValbeVan.WPF.Medical.Clinic
         {
             try
             {
-                _appointments = _rep.GetAppointments().ToList();
+                _appointments = _rep.GetAppointments().OrderBy(x => x.Date).ToList();
                 Models = _appointments;
 
                 // Setting Text in code does not raise KeyUp, so the full list from the line above
@@ -68,7 +67,10 @@ namespace ValbeVan.WPF.Medical.Clinic
                 txtQ.Text = "";
                 lst.Focus();
             }
-            catch{}
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void txtQ_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)

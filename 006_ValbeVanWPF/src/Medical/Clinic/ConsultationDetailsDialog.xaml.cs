@@ -42,6 +42,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 			// Collapses every action before re-deciding visibility, so rerunning SetView after
 			// Refresh hides buttons that no longer apply.
 			btnVitals.Visibility = Visibility.Collapsed;
+			btnAssignDoctor.Visibility = Visibility.Collapsed;
 			btnAddItem.Visibility = Visibility.Collapsed;
 			btnCheckIn.Visibility = Visibility.Collapsed;
 			btnBill.Visibility = Visibility.Collapsed;

@@ -71,13 +71,19 @@ namespace ValbeVan.WPF.Medical.Clinic
                 txtQ.Text = "";
                 lst.Focus();
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                App.Alert(ex.Message);
+            }
         }
 
         private void txtQ_KeyUp(object sender, KeyEventArgs e)
         {
             // Only the query is lower-cased; Tags are compared as stored.
+            if (_consultations == null)
+            {
+                return;
+            }
             Models = _consultations.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).ToList();
         }
 

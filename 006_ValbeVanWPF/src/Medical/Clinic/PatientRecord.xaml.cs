@@ -48,12 +48,13 @@ namespace ValbeVan.WPF.Medical.Clinic
 				// record. The values come from the first vitals record's JSON.
 				if (_consultation.Vitals || _consultation.HealthRecords.Any(x => x.Type == HealthRecordType.Vitals)) {
 					wrpVitals.Visibility = Visibility.Visible;
-					VitalsModel model = new VitalsModel(_consultation.HealthRecords.First(x => x.Type == HealthRecordType.Vitals).JsonData);
-					txTemperature.Text = model.Temperature;
-					txBloodPressure.Text = model.BloodPressure;
-					txBodyWeight.Text = model.Weight;
-					txBreathingRate.Text = model.Breathing;
-					txPulseRate.Text = model.PulseRate;
+					HealthRecord vitalsRecord = _consultation.HealthRecords.FirstOrDefault(x => x.Type == HealthRecordType.Vitals);
+					VitalsModel model = vitalsRecord != null ? new VitalsModel(vitalsRecord.JsonData) : null;
+					txTemperature.Text = model != null ? model.Temperature : string.Empty;
+					txBloodPressure.Text = model != null ? model.BloodPressure : string.Empty;
+					txBodyWeight.Text = model != null ? model.Weight : string.Empty;
+					txBreathingRate.Text = model != null ? model.Breathing : string.Empty;
+					txPulseRate.Text = model != null ? model.PulseRate : string.Empty;
 				}
 				else { wrpVitals.Visibility = Visibility.Collapsed; }
 				var hist = value.HealthRecords.Where(x => x.Type == HealthRecordType.ClinicalNote || x.Type == HealthRecordType.Prescription).OrderByDescending(x => x.Date).ToList();
@@ -241,7 +242,7 @@ namespace ValbeVan.WPF.Medical.Clinic
 				// record.
 				if(sender.GetType()==typeof(ListView) || string.IsNullOrWhiteSpace(((MenuItem)sender).Uid))
 				{
-					string name = ((ListView)sender).Name;
+					string name = sender is ListView ? ((ListView)sender).Name : lstRecords.Name;
 					if (name == lstRecords.Name) {
 						// When a row is selected, both its id and its type are taken from the row,
 						// so double-clicking edits that exact record.

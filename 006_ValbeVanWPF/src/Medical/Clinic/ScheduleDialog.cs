@@ -114,6 +114,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                 // come from the same picker text.
                 HealthRecord record = new HealthRecord
                 {
+                    RecordId = _recordId,
                     PatientId = this.SelectedPatient.Id,
                     TypeId = 1,
                     ConsultationId = ((ListItem)cmbType.SelectedItem).Id,

@@ -48,16 +48,17 @@ namespace ValbeVan.WPF.Medical.Laboratory
                 Models = OModels;
                 lst.Focus();
             }
-            catch
+            catch (Exception exception)
             {
-               
+                OModels = OModels ?? new List<LabReference>();
+                App.Alert(exception.Message);
             }
         }
 
         private void txtQ_KeyUp(object sender, KeyEventArgs e)
         {
             // Case-insensitive substring match on Description; an empty box matches every item.
-            // Throws if a Description is null or if the list has not loaded yet.
+            // Throws if a Description is null.
             Models =OModels.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList(); 
         }
 

@@ -142,13 +142,13 @@ namespace ValbeVan.WPF.Medical.Laboratory
             {
                 if (lstCart.SelectedIndex >= 0)
                 {
-                    // Clears the test selection before trying to select a reference object in the
-                    // tests list.
-                    lstTests.SelectedIndex = -1; 
+                    // Clears the reference selection before selecting the cart item's reference in
+                    // the references list.
+                    lstReferences.SelectedIndex = -1; 
                     TestResultModel itm = (TestResultModel)lstCart.SelectedItem;
                     LabReference lab= References.First(x=>x.Id == itm.ReferenceId); 
-                    lstTests.SelectedItem = lab;
-                    lstTests.ScrollIntoView(lab);
+                    lstReferences.SelectedItem = lab;
+                    lstReferences.ScrollIntoView(lab);
                 }
             }
             catch (Exception exception)

@@ -68,7 +68,8 @@ namespace ValbeVan.WPF.Medical.Laboratory
         private void txtQ_KeyUp(object sender, KeyEventArgs e)
         {
             // Matches on description only, case-insensitive, against the cached list. If the first
-            // load failed, _tests is null and this throws on key-up.
+            // load failed, _tests is null and there is nothing to filter.
+            if (_tests == null) return;
             Models = _tests.Where(x => x.Service.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
         }
 

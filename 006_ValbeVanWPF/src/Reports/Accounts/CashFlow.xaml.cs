@@ -30,10 +30,9 @@ namespace ValbeVan.WPF.Reports.Accounts
         }
 
         /// <summary>
-        /// Defaults the start to the first of January of the current year by formatting today's
-        /// year into a fixed day and month and parsing it back.
+        /// Defaults the start to the first of January of the current year.
         /// </summary>
-        System.DateTime from = Convert.ToDateTime(System.DateTime.Now.ToString("01/Jan/yyy"));
+        System.DateTime from = new System.DateTime(System.DateTime.Now.Year, 1, 1);
         System.DateTime to = System.DateTime.Now;
 
         public CashFlow()

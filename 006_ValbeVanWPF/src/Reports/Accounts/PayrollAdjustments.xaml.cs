@@ -65,7 +65,9 @@ namespace ValbeVan.WPF.Reports.Accounts
         #region Methods
         void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
-            // Sorting needs Models loaded; before the first filter it works on a null list.
+            // Sorting needs Models loaded; before the first filter there is nothing to sort.
+            if (Models == null)
+                return;
             Models = Common.OrderGridView<PayrollAdjustmentView>(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -98,6 +98,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         {
             // The header's sort path and direction persist between clicks so the helper can toggle
             // the order.
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -34,12 +34,14 @@ namespace ValbeVan.WPF.Reports.Accounts
         {
             // Reassigning through the setter rebinds the list and recomputes the totals for the
             // reordered rows.
+            if (Models == null)
+                return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 
         protected List<TransactorAccountSummary> Models
         {
-            // Null until the first confirmed filter; sorting, printing or exporting before then
+            // Null until the first confirmed filter; printing or exporting before then
             // passes null along.
             get { return (List<TransactorAccountSummary>)lst.ItemsSource; }
             set

@@ -35,7 +35,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
-            Models = Common.OrderGridView(Models, (GridViewColumnHeader) sender, ref _path, ref _descending);
+            Models = Common.OrderGridView(Models?.Where(x => !x.IsTotal).ToList(), (GridViewColumnHeader) sender, ref _path, ref _descending);
         }
 
         public ItemSummaryByCustomer()

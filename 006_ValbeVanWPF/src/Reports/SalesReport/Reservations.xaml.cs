@@ -136,7 +136,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
                     Status = x.Status.ToString(),
                     Price = x.Price,
                     Tax = x.Tax,
-                    Amount = x.TotalAmount.Value,
+                    Amount = x.TotalAmount.GetValueOrDefault(),
                     Customer = x.Guest,
                     Staff = x.Staff,
                     POS = x.PointOfSale,

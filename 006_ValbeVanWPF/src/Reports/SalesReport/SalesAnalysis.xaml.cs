@@ -159,8 +159,26 @@ namespace ValbeVan.WPF.Reports.SalesReport
                 if (p==PrintMode.Export)
                 {
                     // The export receives the raw models, including cost and profit fields,
-                    // whether or not the user may see profit.
-                    Common.ExportToExcel(Models, filter);
+                    // only when the user may see profit.
+                    if (_allowProfit)
+                        Common.ExportToExcel(Models, filter);
+                    else
+                        Common.ExportToExcel(Models.Select(x => new ReportData
+                        {
+                            Product = x.Description,
+                            QuantityA = x.QuantityA,
+                            QuantityB = x.QuantityB,
+                            GrossA = x.GrossA,
+                            GrossB = x.GrossB,
+                            DiscountA = x.DiscountA,
+                            DiscountB = x.DiscountB,
+                            NetA = x.NetA,
+                            NetB = x.NetB,
+                            Manufacturer = x.Manufacturer,
+                            Category = x.Category,
+                            Department = x.Department,
+                            Filter = filter
+                        }).ToList(), filter);
                 }
                 else
                 {

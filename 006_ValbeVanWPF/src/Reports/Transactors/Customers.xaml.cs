@@ -97,7 +97,7 @@ namespace ValbeVan.WPF.Reports.Transactors
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
     }

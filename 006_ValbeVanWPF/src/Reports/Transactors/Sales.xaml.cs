@@ -187,7 +187,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Subtracts 108 from the control's height for the rows above the list.
-            lst.Height = (ActualHeight - 108);
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 

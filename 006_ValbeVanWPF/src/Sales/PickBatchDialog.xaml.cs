@@ -56,7 +56,7 @@ namespace ValbeVan.WPF.Sales
         {
             this.Refresh();
             // If there are no items, the invoice number is blank in the title.
-            Title = $"Pick {_models.FirstOrDefault()?.InvoiceNo} Items - Batch {_batchNo}";
+            Title = $"Pick {_models?.FirstOrDefault()?.InvoiceNo} Items - Batch {_batchNo}";
         }
 
         private void Refresh()

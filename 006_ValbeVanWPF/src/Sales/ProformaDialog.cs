@@ -114,11 +114,11 @@ namespace ValbeVan.WPF.Sales
         {
             try
             {
-                // Checks run only on a selected list item; free text goes straight to saving with
-                // Customer Id 0.
-                if (cmbCustomers.SelectedItem != null)
+                // Checks run on a selected list item, and on free text in strict mode; otherwise free
+                // text goes straight to saving with Customer Id 0.
+                if (cmbCustomers.SelectedItem != null || App.Config.EnableStrictProforma)
                 {
-                    var customer = (CustomerModel)cmbCustomers.SelectedItem;
+                    var customer = Customer;
                     if (App.Config.EnableStrictProforma && customer.Id <= 0)
                     {
                         throw new InvalidOperationException("Please select a customer from the list");

@@ -612,6 +612,10 @@ namespace ValbeVan.WPF.Sales.Sales
                     StoreSalesItem itm = ((StoreSalesItem)dg.SelectedItem);
                     DosageDialog dlg = new DosageDialog();
                     dlg.ShowDialog();
+                    if (!dlg.DialogResult.GetValueOrDefault())
+                    {
+                        return;
+                    }
                     Shared.PrintPrescription(new BarcodeData
                     {
                         CompanyName = App.Config.CompanyName,
@@ -653,12 +657,12 @@ namespace ValbeVan.WPF.Sales.Sales
                     if (Cart.Items.Any(x => x.Id == TempProduct.Id))
                     {
                         // When the product is already in the cart, the prompt starts from the cart
-                        // line's price, formatted without decimals.
-                        dlg.txtPrice.Text = Cart.Items.First(x => x.Id == TempProduct.Id).Price.ToString("N0");
+                        // line's price.
+                        dlg.txtPrice.Text = Cart.Items.First(x => x.Id == TempProduct.Id).Price.ToString();
                     }
                     else
                     {
-                        dlg.txtPrice.Text = TempProduct.Price.ToString("N0");
+                        dlg.txtPrice.Text = TempProduct.Price.ToString();
                     }
                     dlg.ShowDialog();
                     if (dlg.DialogResult.GetValueOrDefault())

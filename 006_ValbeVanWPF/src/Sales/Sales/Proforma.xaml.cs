@@ -764,7 +764,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 DisplayAndSerialize();
                 if (_previousInvoiceId > 0 && App.Alert("You were editing an existing invoice, would you like to start a new invoice?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    Cart.SetCustomer(new SimpleCustomer());
+                    ResetCustomer();
                     // Clearing the invoice number makes the next save a new quote instead of an
                     // update to the old invoice.
                     _previousInvoiceId = 0; _previousInvoiceNo = "";
@@ -852,7 +852,7 @@ namespace ValbeVan.WPF.Sales.Sales
                                                      product.Threshold,
                                                      product.WholeSaleId,
                                                      product.Name, itm.ItemId),
-                                          itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.ProductId) : new List<Price>(), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
+                                          GetPrices(product.ProductId, itm.CartItemType), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                     }
                     catch { }
                 }
@@ -885,7 +885,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     cart.AddItem(new CartItem(product.ProductId, product.Description, itm.Quantity, _customPriceAllowed && itm.PriceAdjusted ? itm.Price : product.Price, _customPriceAllowed&& itm.PriceAdjusted, product.CostPrice, product.StoreId, itm.Quantity * product.Threshold, itm.Quantity * product.Threshold,
                                                  false, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate,
                                                  CartItemType.Product, product.ManufacturerId, product.CategoryId, product.DepartmentId, product.Threshold, product.WholeSaleId, product.Name, 0),
-                                          itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.ProductId) : new List<Price>(), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
+                                          GetPrices(product.ProductId, itm.CartItemType), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                 }
 
                 Cart = cart;

@@ -178,6 +178,8 @@ namespace ValbeVan.WPF.Sales.Sales
 
         private void txtQ_KeyUp(object sender, KeyEventArgs e)
         {
+            if (MasterList == null)
+                return;
             MasterList = MasterList;
         }
 
@@ -328,8 +330,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 var items = MasterList.Where(x => x.Code == _barcode);
                 if (items.Any())
                 {
-                    lst.SelectedIndex = -1;
-                    items.First();
+                    lst.SelectedIndex = Models.IndexOf(items.First());
                     e.Handled = true;
                     _barcode = string.Empty;
                     lst.Focus();

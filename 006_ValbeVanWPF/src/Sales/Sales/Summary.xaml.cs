@@ -91,9 +91,9 @@ namespace ValbeVan.WPF.Sales.Sales
         }
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 95;
-            cartWrp.Height = ActualHeight - 78;
-            cartScroll.MaxHeight = ActualHeight - 125;
+            lst.Height = Math.Max(0, ActualHeight - 95);
+            cartWrp.Height = Math.Max(0, ActualHeight - 78);
+            cartScroll.MaxHeight = Math.Max(0, ActualHeight - 125);
         }
     }
 }

@@ -268,7 +268,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         // False here adds the quantity rather than replacing it; SavedQuantity
                         // marks what was already stored so the cart can tell new quantity from
                         // saved quantity.
-                        cart.AddItem(citm, itm.Type == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(), false, !App.Config.AllowNegative, App.Config.NegativeStockType);
+                        cart.AddItem(citm, GetPrices(product.Id, itm.Type), false, !App.Config.AllowNegative, App.Config.NegativeStockType);
                     }
                 }
 
@@ -934,6 +934,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         ncart.Discounter = dialog.User;
                         ncart.Coupons = new List<Coupon>();
                         Cart = ncart;
+                        Cart.IsModified = true;
                         DisplayAndSerialize();
                     }
                 }
@@ -1051,12 +1052,12 @@ namespace ValbeVan.WPF.Sales.Sales
                     }
                     var transaction = _rep.UpdateTableSales(Cart, u, App.CurrentPOS.PointOfSaleId,
                         App.AppSettings.ReceiptPrinter);
+                    // Products reload so stock figures include the quantities just saved.
+                    LoadProducts();
                     // Reloading from the saved transaction resets saved quantities and clears
                     // IsModified, so the button switches to checkout.
                     LoadTableJournal(transaction);
                     App.Alert("Successfully saved");
-                    // Products reload so stock figures include the quantities just saved.
-                    LoadProducts();
                 }
                 else if (u.HasRole(Roles.Accounts) || u.HasRole(Roles.SuperUser))
                 {

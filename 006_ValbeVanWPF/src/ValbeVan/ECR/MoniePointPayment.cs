@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 using System.Threading.Tasks;
 using TorviVik;
@@ -30,7 +31,7 @@ namespace ValbeVan.ECR
                     var paymentRequest = new PaymentRequest
                     {
                         TransactionType = "1",
-                        Amount = amount.ToString("N2").Replace(",", string.Empty),
+                        Amount = amount.ToString("N2", CultureInfo.InvariantCulture).Replace(",", string.Empty),
                         MerchantReference = reference
                     };
 

@@ -1,6 +1,7 @@
 using ValbeVan.Common;
 using System.Threading.Tasks;
 using System;
+using System.Globalization;
 
 namespace ValbeVan.ECR
 {
@@ -78,7 +79,7 @@ namespace ValbeVan.ECR
             // becomes "150000" after the thousands comma is removed.
             var objSendECR = new TELVITO.IObjects.CPOSRequest()
             {
-                AMOUNT = ((amount * 100m)).ToString("N0").Replace(",", string.Empty),
+                AMOUNT = ((amount * 100m)).ToString("N0", CultureInfo.InvariantCulture).Replace(",", string.Empty),
                 CURRENCY = "566", TERMINALID = "VCNMULTI", ADDITIONAL_DATA = reference
             };
             string errorMessage;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.Ports;
 using System.Text;
 using Evlator.Till;
@@ -89,7 +90,7 @@ namespace ValbeVan
                     // returns. Success stays false when ProcessResult fails before setting it.
                     while (gaPayment.Waiting)
                     {
-                        // do nothing
+                        System.Threading.Thread.MemoryBarrier();
                     }
                     return gaPayment.Success;
             }
@@ -193,7 +194,7 @@ namespace ValbeVan
                 // Converts the amount to minor units as a whole number. The N0 format rounds and
                 // adds group separators, which are then removed. For example, 1234.56 becomes
                 // 123456.
-                requestInformation.AMOUNT =  (Amount * 100).ToString("N0").Replace(",", string.Empty);
+                requestInformation.AMOUNT =  (Amount * 100).ToString("N0", CultureInfo.InvariantCulture).Replace(",", string.Empty);
                 requestInformation.CURRENCY = "566";
                 requestInformation.TERMINALID = "VCNMULTI";
                 var errorMessage = string.Empty;
@@ -254,7 +255,7 @@ namespace ValbeVan
                 StringBuilder data = new StringBuilder();
                 // The terminal receives "ref,minorUnits". For example, ref ABC with amount 12.50
                 // gives "ABC,1250".
-                var sData = string.Format("{0},{1}", TransactionRef, (Amount * 100).ToString("N0").Replace(",", string.Empty));
+                var sData = string.Format("{0},{1}", TransactionRef, (Amount * 100).ToString("N0", CultureInfo.InvariantCulture).Replace(",", string.Empty));
                 // The call blocks for up to this long while the customer completes the payment on
                 // the terminal.
                 var timeout = 480000; // 8 minutes
@@ -361,14 +362,18 @@ namespace ValbeVan
                         AddLog("Did not get a valid response from the terminal\n" + e.Message);
                     }
 
-                    // Cleared only when the inner block completes. If the status formatting or the
-                    // inner catch throws, Waiting stays true and Pay keeps spinning.
+                    // Also cleared in the finally below, so Pay stops waiting even if the status
+                    // formatting or the inner catch throws.
                     Waiting = false;
                 }
                 catch (Exception e)
                 {
                     _transactionManager.DisConnect();
                     AddLog("Did not get a valid response from the terminal\n" + e.Message);
+                }
+                finally
+                {
+                    Waiting = false;
                 }
             }
 

@@ -22,6 +22,10 @@ namespace ValbeVan
 			{
 				//Get details from the server for this store
 				storedetails = Controllers.HomepageController.GetStoreDetails(storeId);
+			}
+			// Details that could not be loaded (null) show only the home tab, which says so, as offline does.
+			if (connected == true && storedetails != null)
+			{
 				//Get any social medai links for the store
 
 				if (!string.IsNullOrEmpty(storedetails.facebook_url))

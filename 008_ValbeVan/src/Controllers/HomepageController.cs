@@ -92,17 +92,16 @@ namespace ValbeVan.Controllers
 
                 else
                 {
-                    // A non-success status returns null, unlike an exception, which returns an
-                    // empty object.
+                    // A non-success status returns null, as an exception does.
                     return null;
                 }
             }
             catch (Exception e)
             {
 
-                // Any failure, including a missing valbeVan when update is true, yields an empty
-                // unsaved StoreDetails.
-                return new StoreDetails();
+                // Any failure, including a missing valbeVan when update is true, yields null,
+                // as a non-success status does.
+                return null;
             }
         }
     }

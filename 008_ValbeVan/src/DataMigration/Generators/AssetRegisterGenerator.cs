@@ -23,7 +23,7 @@ BEGIN
 END;
 
 SELECT
-    'IF NOT EXISTS (SELECT 1 FROM Journals WHERE ReceiptNo = ''' + REPLACE(ISNULL(TagNo, ''), '''', '''''') + ''' AND TypeId = 24)' + CHAR(10)
+    'IF NOT EXISTS (SELECT 1 FROM Journals WHERE ReceiptNo = ''' + REPLACE(ISNULL(NULLIF(TagNo, ''), 'A' + CAST(Id AS VARCHAR)), '''', '''''') + ''' AND TypeId = 24)' + CHAR(10)
     + 'BEGIN' + CHAR(10)
     + '    DECLARE @JId_A' + CAST(Id AS VARCHAR) + ' INT;' + CHAR(10)
     + '    DECLARE @AmId_A' + CAST(Id AS VARCHAR) + ' INT;' + CHAR(10)
@@ -32,7 +32,7 @@ SELECT
     + '    DECLARE @SAmt_A' + CAST(Id AS VARCHAR) + ' DECIMAL(18,4) = ' + CAST(CAST(CurrentValue - ScrapValue AS DECIMAL(18,4)) / NULLIF(Pending, 0) AS VARCHAR(50)) + ';' + CHAR(10)
     + '    DECLARE @Day_A' + CAST(Id AS VARCHAR) + ' INT = 0;' + CHAR(10)
     + '    INSERT INTO Journals (TypeId, StaffId, ReceiptNo, EnteredBy, EnteredOn, Date, TransactorId, PointOfSaleId, OutletId, Remarks)' + CHAR(10)
-    + '    VALUES (24, ' + CASE WHEN StaffUId IS NOT NULL THEN 'dbo.GetLocalTransactorId(''' + StaffUId + ''')' ELSE '7' END + ', ''' + REPLACE(ISNULL(TagNo, ''), '''', '''''') + ''', ''' + REPLACE(ISNULL(EnteredBy, 'admin'), '''', '''''') + ''', GETDATE(), GETDATE(), ' + CASE WHEN TransactorUId IS NOT NULL THEN 'dbo.GetLocalTransactorId(''' + TransactorUId + ''')' ELSE '2' END + ', 1, ' + CAST(ISNULL(StoreId, @OutletId) AS VARCHAR) + ', ''' + REPLACE(ISNULL(Remarks, ''), '''', '''''') + ''');' + CHAR(10)
+    + '    VALUES (24, ' + CASE WHEN StaffUId IS NOT NULL THEN 'dbo.GetLocalTransactorId(''' + StaffUId + ''')' ELSE '7' END + ', ''' + REPLACE(ISNULL(NULLIF(TagNo, ''), 'A' + CAST(Id AS VARCHAR)), '''', '''''') + ''', ''' + REPLACE(ISNULL(EnteredBy, 'admin'), '''', '''''') + ''', GETDATE(), GETDATE(), ' + CASE WHEN TransactorUId IS NOT NULL THEN 'dbo.GetLocalTransactorId(''' + TransactorUId + ''')' ELSE '2' END + ', 1, ' + CAST(ISNULL(StoreId, @OutletId) AS VARCHAR) + ', ''' + REPLACE(ISNULL(Remarks, ''), '''', '''''') + ''');' + CHAR(10)
     + '    SET @JId_A' + CAST(Id AS VARCHAR) + ' = SCOPE_IDENTITY();' + CHAR(10)
     + '    INSERT INTO Ledgers (JournalId, AccountId, Credit, Debit) VALUES (@JId_A' + CAST(Id AS VARCHAR) + ', 0, ' + CAST(CurrentValue AS VARCHAR(50)) + ', 0);' + CHAR(10)
     + '    INSERT INTO Ledgers (JournalId, AccountId, Credit, Debit) VALUES (@JId_A' + CAST(Id AS VARCHAR) + ', ' + CAST(CreditId AS VARCHAR) + ', 0, ' + CAST(CurrentValue AS VARCHAR(50)) + ');' + CHAR(10)

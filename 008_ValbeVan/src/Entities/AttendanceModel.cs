@@ -60,14 +60,14 @@ namespace ValbeVan.Entities
         /// 1.
         /// </summary>
         public int LatenessInHours => Shift != Shifts.Nightly && ExpectedMinutesAtWork > ActualMinutesAtWork
-            ? (int)Math.Ceiling((decimal)((ExpectedMinutesAtWork - ActualMinutesAtWork) / 60)) : 0;
+            ? (int)Math.Ceiling((decimal)(ExpectedMinutesAtWork - ActualMinutesAtWork) / 60) : 0;
 
         /// <summary>
         /// For nightly shifts every hour worked counts as overtime, not only the hours beyond the
         /// expected time.
         /// </summary>
-        public int OvertimeInHours => Shift != Shifts.Nightly && ActualMinutesAtWork > ExpectedMinutesAtWork ? (int)Math.Ceiling((decimal)((ActualMinutesAtWork - ExpectedMinutesAtWork) / 60))
-            : Shift == Shifts.Nightly ? (int)Math.Ceiling((decimal)(ActualMinutesAtWork / 60)) : 0;
+        public int OvertimeInHours => Shift != Shifts.Nightly && ActualMinutesAtWork > ExpectedMinutesAtWork ? (int)Math.Ceiling((decimal)(ActualMinutesAtWork - ExpectedMinutesAtWork) / 60)
+            : Shift == Shifts.Nightly ? (int)Math.Ceiling((decimal)ActualMinutesAtWork / 60) : 0;
 
 
         public string Status => !IsPresent ? "Absent" : "Present";

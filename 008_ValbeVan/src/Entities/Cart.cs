@@ -228,7 +228,7 @@ namespace ValbeVan.Entities
             if (_items.Exists(x => x.Key == model.Key))
             {
                 cartItem = _items.First(x => x.Key == model.Key);
-                if (checkQuantity && cartItem.Quantity + model.Stock + quantityAdded > totalAvailableQty)
+                if (checkQuantity && (replaceQuantity ? 0 : cartItem.Quantity) + model.Stock + quantityAdded > totalAvailableQty)
                 {
                     throw new InvalidOperationException("Available quantity exceeded for \n- " + model.Description);
                 }
@@ -508,7 +508,7 @@ namespace ValbeVan.Entities
             if (_freeItems.Exists(x => x.Key == model.Key))
             {
                 var cartItem = _freeItems.First(x => x.Key == model.Key);
-                if (checkQuantity && cartItem.Quantity + model.Stock + quantityAdded > totalAvailableQty)
+                if (checkQuantity && (replaceQuantity ? 0 : cartItem.Quantity) + model.Stock + quantityAdded > totalAvailableQty)
                 {
                     throw new InvalidOperationException("Available quantity exceeded for \n- " + model.Description);
                 }

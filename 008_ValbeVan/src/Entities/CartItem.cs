@@ -118,7 +118,7 @@ namespace ValbeVan.Entities
         public decimal Cost { get; set; }
         public decimal Price { get; set; }
 
-        public decimal Profit => Gross - TotalCost;
+        public decimal Profit => Net - TotalCost;
         public string ProfitDisplay => $"[{Profit:N2}]";
         /// <summary>
         /// Price per base unit, e.g. 120 for a case of 12 gives 10.

@@ -19,6 +19,7 @@ namespace ValbeVan.Entities
             Description = customer.Name;
             IsCredit = customer.IsCredit;
             IsLoyal = customer.IsLoyal;
+            NoTax = customer.NoTax;
             Tags = customer.Tags;
             RoomId = customer.RoomId;
         }

@@ -46,7 +46,7 @@ namespace ValbeVan.Entities
         /// <summary>
         /// The net of all attached premiums. Credits 500 and 0 with debits 0 and 50 give 450. An
         /// empty set gives 0. Enumerating may load the set from the database, and any exception
-        /// there also yields 0.
+        /// there reaches the caller.
         /// </summary>
         public decimal Salary
         {
@@ -58,7 +58,7 @@ namespace ValbeVan.Entities
                 }
                 catch
                 {
-                    return 0;
+                    throw;
                 }
             }
         }

@@ -217,7 +217,7 @@ namespace ValbeVan.Entities
         {
             get
             {
-                return  Net - Tax;
+                return  Net + Tax;
             }
         }
 
@@ -249,7 +249,7 @@ namespace ValbeVan.Entities
             {
                 try
                 {
-                    return IsWholeSale ? Price : StockWholeSale.Price;
+                    return IsWholeSale ? StockWholeSale.Price : Price;
                 }
                 catch (Exception)
                 {

@@ -80,11 +80,11 @@ namespace ValbeVan
         private Stream CreateStream(string name, string fileNameExtension, Encoding encoding, string mimeType,
             bool willSeek)
         {
-            // Each file name has a timestamp down to ten-thousandths of a second, in a tmp folder
-            // under the app directory. The folder must exist, or FileMode.Create throws.
+            // Each file name has a timestamp down to ten-thousandths of a second and the page
+            // index, in a tmp folder under the app directory. The folder must exist, or FileMode.Create throws.
             Stream stream =
-                new FileStream(string.Format("{0}tmp\\{1}.{2}", AppDomain.CurrentDomain.BaseDirectory,
-                    DateTime.Now.ToString("yyMMddHHmmssffff"),
+                new FileStream(string.Format("{0}tmp\\{1}_{2}.{3}", AppDomain.CurrentDomain.BaseDirectory,
+                    DateTime.Now.ToString("yyMMddHHmmssffff"), m_streams.Count,
                     fileNameExtension), FileMode.Create);
             m_streams.Add(stream);
             return stream;

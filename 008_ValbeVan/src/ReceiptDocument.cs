@@ -189,9 +189,9 @@ namespace ValbeVan
         private Stream CreateStream(string name, string fileNameExtension, Encoding encoding, string mimeType, bool willSeek)
         {
             // Every rendered page goes to its own file under the tmp folder beside the executable,
-            // named by a timestamp down to ten-thousandths of a second. The folder must already
+            // named by a timestamp down to ten-thousandths of a second plus the page index. The folder must already
             // exist, because FileStream does not create directories.
-            Stream stream = new FileStream(string.Format("{0}tmp\\{1}.{2}", AppDomain.CurrentDomain.BaseDirectory, DateTime.Now.ToString("yyMMddHHmmssffff"), fileNameExtension), FileMode.Create);
+            Stream stream = new FileStream(string.Format("{0}tmp\\{1}_{3}.{2}", AppDomain.CurrentDomain.BaseDirectory, DateTime.Now.ToString("yyMMddHHmmssffff"), fileNameExtension, m_streams.Count), FileMode.Create);
             // Streams are kept open here so PrintPage can read them later. Dispose closes them and
             // sets the list to null.
             m_streams.Add(stream);

@@ -41,7 +41,7 @@ namespace ValbeVan
             Config = Shared.GetAppConfig();
             ReportData = reportData.ToList();
 
-            if (Config.Logo != null)
+            if (Config.Logo != null && ReportData.Count > 0)
             {
                 // Only the first data row carries the logo, so the report definition must read the
                 // logo from the first row of its dataset.
@@ -138,11 +138,11 @@ namespace ValbeVan
                             break;
 
                         case PrintMode.PrintImagePNG:
-                            bytes = Report.Render("PNG");
+                            bytes = Report.Render("IMAGE", "<DeviceInfo><OutputFormat>PNG</OutputFormat></DeviceInfo>");
                             break;
 
                         case PrintMode.PrintImageJPEG:
-                            bytes = Report.Render("JPG");
+                            bytes = Report.Render("IMAGE", "<DeviceInfo><OutputFormat>JPEG</OutputFormat></DeviceInfo>");
                             break;
 
                         default:
@@ -248,8 +248,8 @@ namespace ValbeVan
         {
             // Each page goes to a file under the application's tmp folder, which must already
             // exist or FileStream throws; the name is built from the current time down to
-            // ten-thousandths of a second.
-            Stream stream = new FileStream(string.Format("{0}tmp\\{1}.{2}", AppDomain.CurrentDomain.BaseDirectory, DateTime.Now.ToString("yyMMddHHmmssffff"), fileNameExtension), FileMode.Create);
+            // ten-thousandths of a second followed by the page's index.
+            Stream stream = new FileStream(string.Format("{0}tmp\\{1}_{2}.{3}", AppDomain.CurrentDomain.BaseDirectory, DateTime.Now.ToString("yyMMddHHmmssffff"), m_streams.Count, fileNameExtension), FileMode.Create);
 
             m_streams.Add(stream);
 

@@ -44,6 +44,11 @@ namespace Microsoft.Reporting.WinForms
             return Encoding.UTF8.GetBytes(RenderText());
         }
 
+        public byte[] Render(string format, string deviceInfo)
+        {
+            return Render(format);
+        }
+
         public void Render(string format, string deviceInfo, CreateStreamCallback createStream, out Warning[] warnings)
         {
             var bytes = Render(format);

@@ -65,7 +65,7 @@ namespace ValbeVan.Repository {
 				"UNION\n" +
 				"SELECT MIN(Id) AS Id, ItemId, TypeId, Description, SUM(Quantity) AS Quantity, Price, CAST(SUM(Gross) AS money) AS Gross, CAST(1 AS bit) AS IsSettled, ReceiptNo AS Status FROM vw_Sales " +
 				$"WHERE (TransactorId = {c.PatientId}) AND (EnteredOn BETWEEN '{c.StartDate:dd/MMM/yyy}' " +
-				"AND " + (!c.EndDate.HasValue ? "GETDATE()" : $"'{c.EndDate.Value:dd/MMM/yyy}'") + ") GROUP BY ItemId, TypeId, Description, Price, ReceiptNo"
+				"AND " + (!c.EndDate.HasValue ? "GETDATE()" : $"'{c.EndDate.Value:dd/MMM/yyy HH:mm:ss.fff}'") + ") GROUP BY ItemId, TypeId, Description, Price, ReceiptNo"
 			);
 		}
 		public List<Marital> GetMaritals() => DataContext.Maritals.ToList();

@@ -210,9 +210,9 @@ namespace ValbeVan.Repository
 
         public DateTime GetLastActivityDate()
         {
-            // When Stocks is empty, the date comes from Transactors instead. TOP(1) has no ORDER
-            // BY, so which row is returned is not fixed by the query.
-            var dt = Shared.DataContext.ExecuteQuery<DateTime>("IF NOT EXISTS(SELECT * FROM Stocks) BEGIN \r\n\tSELECT TOP(1) UpdatedOn AS Date FROM Transactors\r\nEND ELSE BEGIN\r\n\tSELECT TOP(1) EnteredOn AS Date FROM Stocks\r\nEND").ToList();
+            // When Stocks is empty, the date comes from Transactors instead. TOP(1) is ordered
+            // by date descending, so the latest date is returned.
+            var dt = Shared.DataContext.ExecuteQuery<DateTime>("IF NOT EXISTS(SELECT * FROM Stocks) BEGIN \r\n\tSELECT TOP(1) UpdatedOn AS Date FROM Transactors ORDER BY UpdatedOn DESC\r\nEND ELSE BEGIN\r\n\tSELECT TOP(1) EnteredOn AS Date FROM Stocks ORDER BY EnteredOn DESC\r\nEND").ToList();
 
             // If there are no rows at all, the current application time is returned instead of
             // throwing.

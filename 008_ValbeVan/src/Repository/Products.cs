@@ -1214,13 +1214,13 @@ namespace ValbeVan.Repository
             builder.Append(";");
 
             builder.AppendLine();
-            builder.AppendLine("INSERT INTO Logs (TypeId, Description, ItemUId, StaffUId, OutletId, Date)");
-            // The log runs after the price UPDATE, so CAST(Price) in the log text already holds
-            // the new price.
-            builder.AppendLine(string.Format("SELECT 1, UPPER('GENERAL MOCKUP - THE RETAIL PRICE OF ' + Description + ' WAS CHANGED FROM ' + " +
+            // The log runs before the price UPDATE, so CAST(Price) in the log text still holds
+            // the old price.
+            builder.Insert(0, "INSERT INTO Logs (TypeId, Description, ItemUId, StaffUId, OutletId, Date)" + Environment.NewLine
+                + string.Format("SELECT 1, UPPER('GENERAL MOCKUP - THE RETAIL PRICE OF ' + Description + ' WAS CHANGED FROM ' + " +
                 "CAST(Price AS varchar) + ' TO ' + CAST({0} AS varchar) + ' BY {1} ON {2}'), UniversalId, '{3}', {4}, GETDATE() FROM Products ",
-                model.GetPriceSql(), user.Username.SQLSerialize(), pos.Description.SQLSerialize(), EscapeSql(user.GetUniversalId()), outletId));
-            builder.Append(condition);
+                model.GetPriceSql(), user.Username.SQLSerialize(), pos.Description.SQLSerialize(), EscapeSql(user.GetUniversalId()), outletId)
+                + condition + ";" + Environment.NewLine);
 
             repository.Execute(builder.ToString());
             Shared.SyncGenerator.Generate(model, user, pos);

@@ -56,7 +56,7 @@ namespace ValbeVan.Repository
                     @" (SELECT TOP (1) SUM(StockIn-StockOut) FROM Stocks WHERE ProductId = P.ProductId AND EnteredOn < '" + toDate  + "'" + defaultFilterStoreQuery + ") AS Opening, " +
                     @" (SELECT TOP (1) SUM(StockIn-StockOut) FROM Stocks WHERE ProductId = P.ProductId AND EnteredOn < '" + closingDate + "'" + defaultFilterStoreQuery + ") AS Closing" +
                     @" FROM ( SELECT  ProductId, Type, " + defaultPivotColumnQuery + ", Code, Description, Unit, Category, Department, Manufacturer, Quantity, Tags" +
-                    $@" FROM vw_Stocks WHERE (EnteredOn > '{toDate}') AND (EnteredOn < '{closingDate}') {filterQuery}) AS SourceTable" +
+                    $@" FROM vw_Stocks WHERE (EnteredOn >= '{toDate}') AND (EnteredOn < '{closingDate}') {filterQuery}) AS SourceTable" +
                     @" PIVOT (SUM(Quantity) FOR [Type] IN (" + string.Join(",", model.StockTypes.Select(x => "[" + x.Description +"]")) + @")) AS P";
 
                     model.Items = context.ExecuteQuery<InventorySummary>(pivotQu).ToList();

@@ -376,8 +376,8 @@ FROM vw_Wholesales
 
         /// <summary>
         /// The id must be built the same way as the matching Id in GetSalesSummary, or the detail
-        /// rows will not match the summary row. Keys with no case here, Hours among them, fall
-        /// through to the department filter.
+        /// rows will not match the summary row. Keys with no case here fall through to the
+        /// department filter.
         /// </summary>
         public static List<Sale> GetSalesSummaryDetails(DateTime from, DateTime to, SalesSummaryKeys key, int id, SalesTranx tranxType)
         {
@@ -417,6 +417,9 @@ FROM vw_Wholesales
                     break;
                 case SalesSummaryKeys.Months:
                     findSql = string.Format(findSql, from, to, string.Format("CAST(REPLACE(CONVERT(varchar(7), EnteredOn, 120), '-', '') AS int) = {0}", id), tranxFilter);
+                    break;
+                case SalesSummaryKeys.Hours:
+                    findSql = string.Format(findSql, from, to, string.Format("CAST(REPLACE(REPLACE(CONVERT(varchar(13), EnteredOn, 120), '-', ''), ' ', '') AS int) = {0}", id), tranxFilter);
                     break;
                 default:
                     findSql = string.Format(findSql, from, to, string.Format("DepartmentId = {0}", id), tranxFilter);

@@ -580,25 +580,29 @@ namespace ValbeVan.Repository
             {
                 ret = ret.Where(x => x.DateOfBirth.HasValue).ToList();
 
-                // Each birthday is moved into the year of the bound it is compared with, and the
-                // comparisons are strict. For example, with a date of birth of 15 Mar 1990 and
+                // Each birthday is moved into the year of the bound it is compared with (when both
+                // bounds are given, to its first occurrence after bdayfrom), and the comparisons are
+                // strict. For example, with a date of birth of 15 Mar 1990 and
                 // bdayfrom set to 1 Mar 2024, the birthday becomes 15 Mar 2024, which is later, so
                 // that staff member is kept. A birthday that falls exactly on a bound is excluded.
                 if (bdayfrom.HasValue && bdayto.HasValue)
-                    ret = ret.Where(x => Convert.ToDateTime(x.DateOfBirth.Value.ToString("dd/MMM/") + 
-                        bdayfrom.Value.Year.ToString()) > bdayfrom.Value.Date && Convert.ToDateTime(x.DateOfBirth.Value.ToString("dd/MMM/") + 
-                        bdayto.Value.Year.ToString()) < bdayto.Value.Date).ToList();
+                    ret = ret.Where(x => (BirthdayIn(x.DateOfBirth.Value, bdayfrom.Value.Year) > bdayfrom.Value.Date
+                        ? BirthdayIn(x.DateOfBirth.Value, bdayfrom.Value.Year)
+                        : BirthdayIn(x.DateOfBirth.Value, bdayfrom.Value.Year + 1)) < bdayto.Value.Date).ToList();
 
                 else if (bdayfrom.HasValue)
-                    ret = ret.Where(x => Convert.ToDateTime(x.DateOfBirth.Value.ToString("dd/MMM/") + 
-                        bdayfrom.Value.Year.ToString()) > bdayfrom.Value.Date).ToList();
+                    ret = ret.Where(x => BirthdayIn(x.DateOfBirth.Value, bdayfrom.Value.Year) > bdayfrom.Value.Date).ToList();
 
                 else
-                    ret = ret.Where(x => Convert.ToDateTime(x.DateOfBirth.Value.ToString("dd/MMM/") + 
-                        bdayto.Value.Year.ToString()) < bdayto.Value.Date).ToList();
+                    ret = ret.Where(x => BirthdayIn(x.DateOfBirth.Value, bdayto.Value.Year) < bdayto.Value.Date).ToList();
             }
 
             return ret.OrderBy(x => x.FullName).ToList();
+        }
+
+        private static DateTime BirthdayIn(DateTime dob, int year)
+        {
+            return new DateTime(year, dob.Month, Math.Min(dob.Day, DateTime.DaysInMonth(year, dob.Month)));
         }
         
         #endregion

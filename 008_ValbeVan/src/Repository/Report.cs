@@ -85,7 +85,7 @@ namespace ValbeVan.Repository
                 // i runs from -11 to 0, giving the twelve months that end with the previous month.
                 for (int i = -11; i < 1; i++)
                 {
-                    var dt = Convert.ToDateTime(end.AddMonths(i));
+                    var dt = Convert.ToDateTime(endDt.AddMonths(i).AddSeconds(-1));
                     
                     // The month key is the year and month as one number, so March 2024 becomes
                     // 202403.
@@ -124,10 +124,17 @@ namespace ValbeVan.Repository
             // department row is already dated yesterday or later.
             if (!items.Any(x => x.Type == ChartItemType.Department && x.Date.Date >= yesterday.Date))
             {
-                // The range runs from the first of yesterday's month, so department figures are
+                // The range runs from the first of the current month, so department figures are
                 // month-to-date.
-                var result = GetSalesSummary(Convert.ToDateTime(yesterday.ToString("01-MMM-yyy")), yesterday, SalesSummaryKeys.Department, SalesTranx.Invoices).ToList();
+                var result = GetSalesSummary(Convert.ToDateTime(today.ToString("01-MMM-yyy")), yesterday, SalesSummaryKeys.Department, SalesTranx.Invoices).ToList();
                 var newItems = new List<ChartItem>();
+                foreach (var dept in items.Where(x => x.Type == ChartItemType.Department))
+                {
+                    dept.Cost = 0;
+                    dept.Net = 0;
+                    dept.Profit = 0;
+                    dept.Date = yesterday;
+                }
                 if (result.Any())
                 {
                     foreach(var item in result)

@@ -81,6 +81,9 @@ namespace DualConnector
 				termAddr = prm.ipAddress;
 				try
 				{
+					if (client != null)
+						client.Close();
+					isOpen = false;
 					client = new TcpClient();
 					isInit = true;
 					_error = ERR.OK;

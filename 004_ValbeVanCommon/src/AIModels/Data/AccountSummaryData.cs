@@ -41,7 +41,7 @@ namespace ValbeVan.Common.AIModels.Data
             // inside the range returns nothing, even if it has an opening balance. The query
             // returns one row per account and journal type, and that row's ClosingBalance adds
             // only that type's movement to the opening balance.
-            var sql = $@"
+            var sql = FormattableString.Invariant($@"
             DECLARE @StartDate DATETIME = '{this.StartDate:dd-MMM-yyy}';   -- report start date
             DECLARE @EndDate   DATETIME = '{this.EndDate.AddDays(1):dd-MMM-yyy}';  -- exclusive upper bound
 
@@ -105,7 +105,7 @@ namespace ValbeVan.Common.AIModels.Data
             INNER JOIN Daily d   ON lb.AccountId = d.AccountId AND lb.TypeId = d.TypeId
             GROUP BY lb.AccountId, lb.TypeId, o.OpeningBalance, d.TotalCredit, d.TotalDebit
             ORDER BY lb.AccountId;
-            ";
+            ");
 
             // Each row returned is one (AccountId, TypeId) pair.
             var list = await db.QueryAsync<TransactionTypeItem>(sql);

@@ -29,7 +29,7 @@ namespace ValbeVan.Common.AIModels.Data
         {
             // The literals 6 and 7 below are assumed to be the ids of AdjustIn and AdjustOut,
             // which the top-five queries pass as (int)StockTypes. Change them together.
-            string sql = $@"
+            string sql = FormattableString.Invariant($@"
             DECLARE @StartDate DATETIME = '{this.StartDate:dd-MMM-yyy}';   -- report start date
             DECLARE @EndDate   DATETIME = '{this.EndDate.AddDays(1):dd-MMM-yyy}';  -- exclusive upper bound
             
@@ -44,7 +44,7 @@ namespace ValbeVan.Common.AIModels.Data
                 OutAdjustmentValue = CAST(SUM(CASE WHEN StockTypeId = 7 THEN Value ELSE 0 END) AS money)
             FROM vw_StockAdjustments
             WHERE Date >= @StartDate AND Date < @EndDate;
-            ";
+            ");
 
             // When no rows fall in the range, COUNT still gives 0, but the SUMs come back NULL.
             // The aggregate always returns one row.
@@ -65,7 +65,7 @@ namespace ValbeVan.Common.AIModels.Data
         /// </summary>
         private async Task<List<ExpensiveAdjustmentItem>> GetExpensiveAdjustmentItem(IDataContext db, StockTypes type, int count)
         {
-            string sql = $@"
+            string sql = FormattableString.Invariant($@"
             DECLARE @StartDate DATETIME = '{this.StartDate:dd-MMM-yyy}';   -- report start date
             DECLARE @EndDate   DATETIME = '{this.EndDate.AddDays(1):dd-MMM-yyy}';  -- exclusive upper bound
             
@@ -83,7 +83,7 @@ namespace ValbeVan.Common.AIModels.Data
             WHERE StockTypeId = {(int)type} 
             AND Date >= @StartDate AND Date < @EndDate
             ORDER BY ABS(Value) DESC;
-            ";
+            ");
 
             return await db.QueryAsync<ExpensiveAdjustmentItem>(sql);
         }

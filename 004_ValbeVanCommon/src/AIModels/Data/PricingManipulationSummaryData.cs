@@ -54,7 +54,7 @@ namespace ValbeVan.Common.AIModels.Data
             // FirstPriceOfDay is the OldPrice of that day's earliest change, and LastPriceOfDay is
             // the NewPrice of its latest change. For example, changes of 100→120 at 09:00 and
             // 120→100 at 17:00 give a count of 2 with first and last prices both 100.
-            var sql = $@"
+            var sql = FormattableString.Invariant($@"
             DECLARE @StartDate DATETIME = '{this.StartDate:dd-MMM-yyy}';                 -- report start date
             DECLARE @EndDate   DATETIME = '{this.EndDate.AddDays(1):dd-MMM-yyy}';        -- exclusive upper bound
 
@@ -92,7 +92,7 @@ namespace ValbeVan.Common.AIModels.Data
             HAVING (COUNT(*) > 1)
             ORDER BY ChangeDay DESC
             ;
-            ";
+            ");
 
             // The same instance is returned so the call can be chained.
             return this;

@@ -41,7 +41,7 @@ namespace ValbeVan.Common.AIModels.Data
             Unregistered Customer Sales = Transactions where TransactorId = 0 (no loyalty member linked)
 
             */
-            var sql = string.Format(@"
+            var sql = string.Format(System.Globalization.CultureInfo.InvariantCulture, @"
             DECLARE @StartDate DATETIME = '{0:dd-MMM-yyy}';   -- report start date
             DECLARE @EndDate   DATETIME = '{1:dd-MMM-yyy}';  -- exclusive upper bound
 

@@ -24,7 +24,7 @@ namespace ValbeVan.Common.AIModels.Data
             // Each journal is paired with the journal whose id is exactly one higher. A pair is
             // flagged when that next entry falls on an earlier calendar date. Only the calendar
             // date is compared, so an earlier time on the same day is not flagged.
-            string sql = String.Format(@"
+            string sql = String.Format(System.Globalization.CultureInfo.InvariantCulture, @"
             DECLARE @StartDate DATETIME = '{0:dd-MMM-yyy}';                         -- report start date
             DECLARE @EndDate   DATETIME = '{1:dd-MMM-yyy}'; -- exclusive upper bound
 

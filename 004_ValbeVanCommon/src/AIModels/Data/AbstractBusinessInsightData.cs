@@ -36,7 +36,7 @@ namespace ValbeVan.Common.AIModels.Data
         /// one day.
         /// </summary>
         protected static string GetDateClause(string dateColumnName, DateTime startDate, DateTime? endDate = null)
-        => $"{dateColumnName} >= '{startDate:dd-MMM-yyy}' AND {dateColumnName} < '{(endDate ?? startDate).AddDays(1):dd-MMM-yyy}'";
+        => FormattableString.Invariant($"{dateColumnName} >= '{startDate:dd-MMM-yyy}' AND {dateColumnName} < '{(endDate ?? startDate).AddDays(1):dd-MMM-yyy}'");
     }
 
     /// <summary>

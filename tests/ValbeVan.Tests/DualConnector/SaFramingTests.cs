@@ -54,6 +54,16 @@ namespace ValbeVan.Tests.DualConnector
         }
 
         [Fact]
+        public void InitResourcesCalledAgainOnTheSameLinkSucceeds()
+        {
+            using (var link = new DCLink())
+            {
+                Assert.Equal(0, link.InitResources());
+                Assert.Equal(0, link.InitResources());
+            }
+        }
+
+        [Fact]
         public void RequestRefusedWithNakIsSentAgain()
         {
             terminal.NakFirstFrames = 1;

@@ -23,6 +23,27 @@ namespace ValbeVan.Tests.ValbeVanCommon
             Assert.False(hasher.VerifyHash(Deposit(1500.51m), hash));
         }
 
+        private static string HashUnderCulture(string culture)
+        {
+            var thread = System.Threading.Thread.CurrentThread;
+            var previous = thread.CurrentCulture;
+            try
+            {
+                thread.CurrentCulture = new System.Globalization.CultureInfo(culture);
+                return new BankDepositHasher().ComputeHash(Deposit(1500.50m));
+            }
+            finally
+            {
+                thread.CurrentCulture = previous;
+            }
+        }
+
+        [Fact]
+        public void BankDepositHasher_GivesTheSameHashUnderAnotherCulture()
+        {
+            Assert.Equal(HashUnderCulture("en-US"), HashUnderCulture("fr-FR"));
+        }
+
         [Fact]
         public void BankDepositHasher_RefusesNullData()
         {

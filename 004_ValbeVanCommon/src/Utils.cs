@@ -200,7 +200,7 @@ namespace ValbeVan.Common
 
         public static string SQLSerialize(DateTime value)
         {
-            return value.ToString("dd/MMM/yyy HH:mm:ss");
+            return value.ToString("dd/MMM/yyy HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         public static string SQLSerialize(IEnumerable<string> ids)

@@ -101,8 +101,9 @@ public static class SqlGenerator
     private static async Task AddStoresToBatch(IDataService<LocalDbContext> localdb, int batchSize, AppConfig localConfig, Dictionary<string, string> sqls)
     {
         var idList = await localdb.QueryAsync<int>("SELECT StoreId FROM Stores");
-        sqls.Add("Clear-Stale-Stores", $"DELETE FROM Stores WHERE OutletId = {localConfig.OutletId} " +
-                                       $"AND Id NOT IN ({string.Join(",", idList)});\n");
+        if (idList.Count > 0)
+            sqls.Add("Clear-Stale-Stores", $"DELETE FROM Stores WHERE OutletId = {localConfig.OutletId} " +
+                                           $"AND Id NOT IN ({string.Join(",", idList)});\n");
         var stores = (await localdb.QueryAsync<string>
             ("SELECT \n" +
              $"    'IF NOT EXISTS(SELECT * FROM Stores WHERE Id = ' + CAST(StoreId AS varchar) + ' AND OutletId = {localConfig.OutletId}) BEGIN ' +\n" +

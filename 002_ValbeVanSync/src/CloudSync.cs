@@ -272,17 +272,16 @@ namespace ValbeVan.Sync
             {
                 _logger.LogLine("Checking if cloud db is new...");
                 // A cloud database with at least one transactor counts as existing. Any error here
-                // is logged and treated as a new database, which skips every step in Run except
-                // UploadAllObjects.
+                // is logged and rethrown, so a failure is not taken for a new database.
                 return _clouddb.Transactors.Count() > 0;
             }
             catch (Exception exception)
             {
                 _logger.LogLine("Error occurred while checking cloud db status: " + exception.Message + ".");
                 _logger.AddSpace();
+                _logger.SaveLog();
+                throw;
             }
-            _logger.SaveLog();
-            return false;
         }
 
         /// <summary>

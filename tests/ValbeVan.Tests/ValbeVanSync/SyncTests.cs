@@ -37,14 +37,14 @@ namespace ValbeVan.Tests.ValbeVanSync
         static RecordingDataService<CloudDbContext> NewCloud(params object[] rows) =>
             new RecordingDataService<CloudDbContext>(RecordingDataService<CloudDbContext>.NewContext(o => new CloudDbContext(o)), rows);
 
-        static SyncContext NewContext(bool cloudActive)
+        static SyncContext NewContext(bool cloudActive, DateTime? lastDate = null)
         {
             var limit = new BusinessLimit { Name = "Shop", CloudActive = cloudActive, Outlets = new List<BusinessOutlet>() };
             var essentials = new BusinessEssentials(new SyncToolVersion("1.2.19.4"), limit, false, cloudActive, false);
             var config = new AppConfig { OutletId = 1, SyncMode = SyncMode.Enabled };
             // CloudSync passes the business's cloud flag (with SyncMode.Enabled) as multi-store.
             return new SyncContext(essentials, config, new ValbeVan.Sync.Data.Cloud.Entities.Config { Version = "19" }, cloudActive,
-                DateTime.Now, DateTime.Now.AddDays(-7), DateTime.Now.AddDays(-90), new List<int> { 2 }, 100, true, true);
+                DateTime.Now, lastDate ?? DateTime.Now.AddDays(-7), DateTime.Now.AddDays(-90), new List<int> { 2 }, 100, true, true);
         }
 
         [Fact]
@@ -62,6 +62,26 @@ namespace ValbeVan.Tests.ValbeVanSync
             Assert.Equal(2, local.Executed.Count);
             Assert.Contains("ProductId = 'A'", local.Executed[0]);
             Assert.Contains("INSERT INTO OutletStocks", local.Executed[1]);
+        }
+
+        [Fact]
+        public async Task ASecondLedgerBalanceDownloadOnTheSameDayReplacesTheOutletsRows()
+        {
+            var local = NewLocal();
+            var cloud = NewCloud("INSERT INTO OutletLedgerBalances (OutletId, Id, Credit, Debit, Balance, ReverseBal, Date) VALUES (2, 'L1', 5, 0, 5, -5, '01-Jan-2026 10:00:00.000')");
+
+            await new BalanceSyncService(local, cloud, NewLogger(), NewContext(true, DateTime.Today)).DownloadLedgerBalancesAsync();
+
+            Assert.Equal(new[] { "DELETE FROM OutletLedgerBalances WHERE OutletId = 2;\n\n" + cloud.Rows.Single() }, local.Executed);
+        }
+
+        [Fact]
+        public async Task ACloudDatabaseThatCannotBeReadIsNotTakenForANewOne()
+        {
+            // The cloud context has no database to reach, so the check fails.
+            var service = new SyncMaintenanceService(NewLocal(), NewCloud(), NewLogger(), NewContext(true));
+
+            await Assert.ThrowsAnyAsync<Exception>(() => service.IsExistingCloudDBAsync());
         }
 
         [Fact]

@@ -100,11 +100,11 @@ namespace ValbeVan
         private Stream CreateStream(string name, string fileNameExtension, Encoding encoding, string mimeType,
             bool willSeek)
         {
-            // The file name is a timestamp down to ten-thousandths of a second. The tmp folder
-            // under the app directory must already exist.
+            // The file name is a timestamp down to ten-thousandths of a second and the page
+            // index. The tmp folder under the app directory must already exist.
             Stream stream =
-                new FileStream(string.Format("{0}tmp\\{1}.{2}", AppDomain.CurrentDomain.BaseDirectory,
-                    DateTime.Now.ToString("yyMMddHHmmssffff"),
+                new FileStream(string.Format("{0}tmp\\{1}_{2}.{3}", AppDomain.CurrentDomain.BaseDirectory,
+                    DateTime.Now.ToString("yyMMddHHmmssffff"), m_streams.Count,
                     fileNameExtension), FileMode.Create);
             m_streams.Add(stream);
             return stream;

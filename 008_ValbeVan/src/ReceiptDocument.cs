@@ -107,10 +107,10 @@ namespace ValbeVan
                                     fileBytes = report.Render("EXCEL");
                                     break;
                                 case PrintMode.PNG:
-                                    fileBytes = report.Render("PNG");
+                                    fileBytes = report.Render("IMAGE", "<DeviceInfo><OutputFormat>PNG</OutputFormat></DeviceInfo>");
                                     break;
                                 case PrintMode.JPG:
-                                    fileBytes = report.Render("JPG");
+                                    fileBytes = report.Render("IMAGE", "<DeviceInfo><OutputFormat>JPEG</OutputFormat></DeviceInfo>");
                                     break;
                                 default:
                                     fileBytes = report.Render("PDF");

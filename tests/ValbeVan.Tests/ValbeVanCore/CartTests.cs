@@ -53,5 +53,19 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Equal(StockTypes.Combo, Assert.Single(journal.Stocks).Type);
             Assert.Equal(StockTypes.ServiceOut, StockTypes.ServiceCombo);
         }
+
+        [Fact]
+        public void KeypadQuantity_ReplacesALinesQuantityWithinTheStock()
+        {
+            // The pre-sales screen's keypad sets the line's quantity (replaceQty) under the stock check:
+            // 10 in stock, the line holds 6 and is set to 5.
+            var cart = new Cart(1, 0, new User(), new PointOfSale(), DateTime.Now, TaxCalculationModes.None, 0, false);
+            CartItem Line(double quantity) => new CartItem(5, "Item", quantity, 100, false, 50, 1, 10, 10, false, true, false, TaxCalculationModes.None, 0, CartItemType.Product, 0, 0, 0);
+            cart.AddItem(Line(6), Enumerable.Empty<Price>(), false, true, NegativeStockType.NoWarn);
+
+            cart.AddItem(Line(5), Enumerable.Empty<Price>(), true, true, NegativeStockType.NoWarn);
+
+            Assert.Equal(5d, cart.Items.Single().Quantity);
+        }
     }
 }

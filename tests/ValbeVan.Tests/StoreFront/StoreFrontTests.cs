@@ -81,6 +81,18 @@ namespace ValbeVan.Tests.StoreFront
         }
 
         [Fact]
+        public void App_StoreApiNotAnsweringGetsTheHomeTabSayingSo()
+        {
+            server.Stop();
+
+            var tabs = (TabbedPage)new App().MainPage;
+
+            Assert.True(CrossConnectivity.Current.IsConnected, "needs the machine's network up");
+            var home = (StackLayout)((ContentPage)Assert.Single(tabs.Children)).Content;
+            Assert.Equal("There was a problem gathering store information, Please try again later", ((Label)home.Children[0]).Text);
+        }
+
+        [Fact]
         public void App_StoreWithSocialLinksGetsHomeStoreAndSocialTabs()
         {
             var tabs = (TabbedPage)new App().MainPage;

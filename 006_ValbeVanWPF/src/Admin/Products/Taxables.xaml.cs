@@ -77,7 +77,9 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // _path and _descending carry the last sorted column and direction between clicks, so
             // repeated clicks on one header can flip the order.
-            Models = Common.OrderGridView(Models, (GridViewColumnHeader) sender, ref _path, ref _descending);
+            var sorted = Common.OrderGridView(Models, (GridViewColumnHeader) sender, ref _path, ref _descending);
+            lst.ItemsSource = null;
+            lst.ItemsSource = sorted;
         }
 
 

@@ -86,10 +86,11 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void RefreshProducts()
         {
             _products = _rep.GetProducts().ToList();
+            var selectedProductId = _selectedProductId;
             Products = _products.ToList();
-            if (SelectedProduct != null && SelectedProduct.ProductId > 0)
+            if (selectedProductId > 0 && Products.Any(x => x.ProductId == selectedProductId))
             {
-                lstProducts.SelectedItem = Products.First(x => x.ProductId == SelectedProduct.ProductId);
+                lstProducts.SelectedItem = Products.First(x => x.ProductId == selectedProductId);
             }
         }
 

@@ -151,7 +151,8 @@ namespace ValbeVan.WPF.Medical.Clinic
 		private void txtQ_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
 		{
 			// Matches are case-insensitive substring matches on Tags. An empty query matches every
-			// consultation.
+			// consultation. Nothing is filtered while no list has loaded.
+			if (_consultations == null) return;
 			Consultations = _consultations.Where(x => x.Tags.ToLower().Contains(txtQ.Text.ToLower())).ToList();
 		}
 

@@ -19,7 +19,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         /// Default range is 1 January of the current year to now. It is kept between filters so the
         /// dialog reopens with the last range.
         /// </summary>
-        DateTime from = Convert.ToDateTime(DateTime.Now.ToString("01/Jan/yyy"));
+        DateTime from = new DateTime(DateTime.Now.Year, 1, 1);
         DateTime to = DateTime.Now;
 
         public TrialBalance()

@@ -23,10 +23,10 @@ namespace ValbeVan.WPF.Reports.Staffs
         /// </summary>
         private int staff = 0;
         /// <summary>
-        /// The "01/Jan" format pins the default start to the first day of the current year, so the
-        /// range runs from then to now.
+        /// The default start is the first day of the current year, so the range runs from then to
+        /// now.
         /// </summary>
-        private DateTime from = Convert.ToDateTime(string.Format("{0:01/Jan/yyy}", DateTime.Now)), to = DateTime.Now;
+        private DateTime from = new DateTime(DateTime.Now.Year, 1, 1), to = DateTime.Now;
         private bool Descending; private string Path = string.Empty;
 
         public StaffLogs() { InitializeComponent(); }

@@ -915,7 +915,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 // accepts at least the quantity sold before.
                 w.AddItem(new CartItem(product.Id, product.Description, ci.Quantity, product.Price, false, product.CostPrice, product.StoreId, ci.Quantity, ci.Quantity,
                     product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, ci.ManufacturerId, ci.CategoryId, ci.DepartmentId, 0),
-                    ci.Type == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(),
+                    GetPrices(product.Id, ci.Type),
                     _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                 itemsAdded++;
             }
@@ -976,7 +976,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         w.AddItem(new CartItem(product.Id, product.Description, itm.Quantity, _customPriceAllowed && itm.DealPrice > 0 ? itm.DealPrice : product.Price,
                             _customPriceAllowed && itm.DealPrice > 0, product.CostPrice, product.StoreId, itm.Quantity, itm.Quantity,
                             product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, product.ManufacturerId, product.CategoryId, product.DepartmentId, 0),
-                                itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(),
+                                GetPrices(product.Id, itm.CartItemType),
                                     _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                         itemsAdded++;
                     }
@@ -1098,7 +1098,7 @@ namespace ValbeVan.WPF.Sales.Sales
                             _customPriceAllowed && itm.PriceAdjusted ? itm.Price : product.Price,
                             _customPriceAllowed && itm.PriceAdjusted, product.CostPrice, product.StoreId, itm.Quantity, product.TotalStocks,
                             product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, product.ManufacturerId, product.CategoryId, product.DepartmentId, 0),
-                            itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(),
+                            GetPrices(product.Id, itm.CartItemType),
                                 _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                         itemsAdded++;
                     }

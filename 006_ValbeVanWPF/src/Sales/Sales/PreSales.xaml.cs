@@ -885,7 +885,7 @@ namespace ValbeVan.WPF.Sales.Sales
                             itm.Quantity, itm.Quantity, product.AllowFractions, product.Taxable,
                             product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate,
                             product.CartItemType, product.ManufacturerId,
-                            product.CategoryId, product.DepartmentId), itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(),
+                            product.CategoryId, product.DepartmentId), GetPrices(product.Id, itm.CartItemType),
                         replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                 }
 
@@ -931,7 +931,7 @@ namespace ValbeVan.WPF.Sales.Sales
                                 product.AllowFractions, product.Taxable, product.Watched,
                                 (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType,
                                 product.ManufacturerId, product.CategoryId, product.DepartmentId, itm.ItemId),
-                            itm.CartItemType == CartItemType.Product ? _prices.Where(x => x.ProductId == product.Id) : new List<Price>(),
+                            GetPrices(product.Id, itm.CartItemType),
                             replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                     }
                     catch

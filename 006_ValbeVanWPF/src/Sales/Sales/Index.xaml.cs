@@ -696,9 +696,9 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (App.Config.PriceModel == 2 || (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.AdjustSalesPrice)))
                 {
                     var w = new PriceDialog();
-                    // An existing cart line's price is proposed first, shown without decimals.
-                    if (Cart.Items.Any(x => x.Id == TempProduct.Id)) w.txtPrice.Text = Cart.Items.First(x => x.Id == TempProduct.Id).Price.ToString("N0");
-                    else w.txtPrice.Text = TempProduct.Price.ToString("N0");
+                    // An existing cart line's price is proposed first.
+                    if (Cart.Items.Any(x => x.Id == TempProduct.Id)) w.txtPrice.Text = Cart.Items.First(x => x.Id == TempProduct.Id).Price.ToString();
+                    else w.txtPrice.Text = TempProduct.Price.ToString();
                     w.ShowDialog();
                     if (w.DialogResult.GetValueOrDefault()) TempProduct.Price = w.Price;
                     else return;

@@ -686,9 +686,9 @@ namespace ValbeVan.WPF.Sales.Sales
                     if (Cart.Items.Count(x => x.Id == TempProduct.Id && x.WholeSaleId == TempProduct.WholeSaleId) > 0)
                         pr.txtPrice.Text =
                             Cart.Items.First(x => x.Id == TempProduct.Id && x.WholeSaleId == TempProduct.WholeSaleId)
-                                .Price.ToString("N0");
+                                .Price.ToString();
                     else
-                        pr.txtPrice.Text = TempProduct.Price.ToString("N0");
+                        pr.txtPrice.Text = TempProduct.Price.ToString();
                     pr.ShowDialog();
                     if (pr.DialogResult.GetValueOrDefault())
                     {

@@ -604,7 +604,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     {
                         txtPrice =
                         {
-                            Text = TempProduct.Price.ToString("N0")
+                            Text = TempProduct.Price.ToString()
                         }
                     };
                     priceDialog.ShowDialog();

@@ -82,7 +82,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
 
         protected List<ExternalLoanView> Models

@@ -283,7 +283,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 120;
+            lst.Height = Math.Max(0, ActualHeight - 120);
         }
     }
 }

@@ -112,8 +112,8 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // If the control is shorter than 105, the height would be negative.
-            lst.Height = ActualHeight - 105;
+            // If the control is shorter than 105, the height stays 0.
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

@@ -115,6 +115,6 @@ public partial class Posting
 
     private void this_SizeChanged(object sender, SizeChangedEventArgs e)
     {
-        Lst.Height = ActualHeight - 105;
+        Lst.Height = Math.Max(0, ActualHeight - 105);
     }
 }

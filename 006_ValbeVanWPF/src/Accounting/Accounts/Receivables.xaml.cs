@@ -137,6 +137,6 @@ public partial class Receivables
     private void this_SizeChanged(object sender, SizeChangedEventArgs e)
     {
         // The list height follows the control, minus a fixed 105 for the search box above it.
-        Lst.Height = ActualHeight - 105;
+        Lst.Height = Math.Max(0, ActualHeight - 105);
     }
 }

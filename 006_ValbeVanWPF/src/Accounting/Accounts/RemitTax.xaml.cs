@@ -339,10 +339,10 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
 		private void this_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
-			lst.Height = ActualHeight - 120;
-			cartWrp.Height = ActualHeight - 120;
+			lst.Height = Math.Max(0, ActualHeight - 120);
+			cartWrp.Height = Math.Max(0, ActualHeight - 120);
 			// The extra 38 leaves room in cartWrp for the submit button below the scroll viewer.
-			cartScroll.MaxHeight = ActualHeight - 158;
+			cartScroll.MaxHeight = Math.Max(0, ActualHeight - 158);
 		}
 	}
 }

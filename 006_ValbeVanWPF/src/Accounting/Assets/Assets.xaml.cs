@@ -144,7 +144,7 @@ namespace ValbeVan.WPF.Accounting.Assets
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

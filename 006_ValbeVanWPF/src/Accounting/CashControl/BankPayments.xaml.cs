@@ -172,7 +172,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list height tracks the control height minus a fixed 105.
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
 
         void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)

@@ -234,7 +234,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 150 units for the header and button rows above the list.
-            lst.Height = ActualHeight - 150;
+            lst.Height = Math.Max(0, ActualHeight - 150);
         }
 
         private void this_unloaded(object sender, RoutedEventArgs e)

@@ -161,7 +161,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
         {
             // The list height tracks the control height less a fixed allowance for the rows above
             // it.
-            this.lst.Height = this.ActualHeight - 105;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

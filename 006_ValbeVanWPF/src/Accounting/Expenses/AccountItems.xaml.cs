@@ -112,7 +112,7 @@ namespace ValbeVan.WPF.Accounting.Expenses
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

@@ -77,7 +77,7 @@ namespace ValbeVan.WPF.Admin.Productions
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -184,7 +184,7 @@ namespace ValbeVan.WPF.Admin.Products
         private void this_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
         {
             // The list height follows the control's height less a fixed 108.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -81,7 +81,7 @@ namespace ValbeVan.WPF.Admin.Products
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -150,7 +150,7 @@ namespace ValbeVan.WPF.Admin.Products
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The 110 units left over are reserved for the toolbar row and the surrounding chrome.
-            lst.Height = ActualHeight - 110;
+            lst.Height = Math.Max(0, ActualHeight - 110);
         }
     }
 }

@@ -132,7 +132,7 @@ namespace ValbeVan.WPF.Admin.Products
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -133,7 +133,7 @@ namespace ValbeVan.WPF.Admin.Products
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 108 pixels for the search box and other controls above the list.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

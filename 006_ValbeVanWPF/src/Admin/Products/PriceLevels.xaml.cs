@@ -211,8 +211,8 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // Both lists are resized together to follow the control, each with its own fixed
             // allowance for surrounding elements.
-            lstProducts.Height = ActualHeight - 113; 
-            lstPrices.Height = ActualHeight - 83;
+            lstProducts.Height = Math.Max(0, ActualHeight - 113); 
+            lstPrices.Height = Math.Max(0, ActualHeight - 83);
         }
     }
 }

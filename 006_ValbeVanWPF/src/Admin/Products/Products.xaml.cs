@@ -818,8 +818,8 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // The height is the control height less the top panel and a fixed 55; for example, 700
             // - (60 + 55) = 585.
-            lst.Height = ActualHeight - (TopPanel.ActualHeight + 55);
-            lstBrands.Height = ActualHeight - (TopPanel.ActualHeight + 55);
+            lst.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 55));
+            lstBrands.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 55));
         }
 
         private void lst_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -157,7 +157,7 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // Keeps the list filling the control, with the fixed offset left for the surrounding
             // header and controls.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

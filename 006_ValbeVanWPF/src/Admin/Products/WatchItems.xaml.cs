@@ -133,7 +133,7 @@ namespace ValbeVan.WPF.Admin.Products
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed offset for the heading and search row above the list.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -290,8 +290,8 @@ namespace ValbeVan.WPF.Admin.Products
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed offsets leave room for the controls above each list in the same column.
-            lstProducts.Height = ActualHeight - 113;
-            lstWholesales.Height = ActualHeight - 83;
+            lstProducts.Height = Math.Max(0, ActualHeight - 113);
+            lstWholesales.Height = Math.Max(0, ActualHeight - 83);
         }
     }
 }

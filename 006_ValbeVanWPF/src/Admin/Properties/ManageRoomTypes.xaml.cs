@@ -316,8 +316,8 @@ namespace ValbeVan.WPF.Admin.Properties
         {
             // The 113 is the space subtracted from the window height so both lists fit beneath the
             // other controls; changing the layout above them needs this value changed too.
-            lstRoomTypes.Height = ActualHeight - 113;
-            lstRooms.Height = ActualHeight - 113;
+            lstRoomTypes.Height = Math.Max(0, ActualHeight - 113);
+            lstRooms.Height = Math.Max(0, ActualHeight - 113);
         }
     }
 

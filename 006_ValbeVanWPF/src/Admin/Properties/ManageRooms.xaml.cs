@@ -469,9 +469,9 @@ namespace ValbeVan.WPF.Admin.Properties
         /// </summary>
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lstBuildings.Height = this.ActualHeight - 113;
-            lstFloors.Height = this.ActualHeight - 113;
-            lstRooms.Height = this.ActualHeight - 113;
+            lstBuildings.Height = Math.Max(0, this.ActualHeight - 113);
+            lstFloors.Height = Math.Max(0, this.ActualHeight - 113);
+            lstRooms.Height = Math.Max(0, this.ActualHeight - 113);
 
         }
     }

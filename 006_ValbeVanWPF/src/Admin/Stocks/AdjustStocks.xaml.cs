@@ -289,11 +289,11 @@ namespace ValbeVan.WPF.Admin.Stocks {
         }
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e) {
-            lst.Height = this.ActualHeight - 120;
-            cartWrp.Height = this.ActualHeight - 120;
+            lst.Height = Math.Max(0, this.ActualHeight - 120);
+            cartWrp.Height = Math.Max(0, this.ActualHeight - 120);
             // `this_SizeChanged` uses fixed offsets to leave room for the title and toolbar rows.
             // The scroll area is 38 less than its wrapper.
-            cartScroll.MaxHeight = this.ActualHeight - 158;
+            cartScroll.MaxHeight = Math.Max(0, this.ActualHeight - 158);
         }
 
         private void mnPrint_Click(object sender, RoutedEventArgs e) {

@@ -356,9 +356,9 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed pixel offsets reserve room for the rest of the layout.
-            lst.Height = ActualHeight - 88;
-            cartWrp.Height = ActualHeight - 135;
-            cartScroll.MaxHeight = ActualHeight - 158;
+            lst.Height = Math.Max(0, ActualHeight - 88);
+            cartWrp.Height = Math.Max(0, ActualHeight - 135);
+            cartScroll.MaxHeight = Math.Max(0, ActualHeight - 158);
         }  
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)

@@ -234,8 +234,8 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed offsets leave room for the controls stacked around each list.
-            lst.Height = ActualHeight - 158;
-            lstProducts.Height = ActualHeight - 110;
+            lst.Height = Math.Max(0, ActualHeight - 158);
+            lstProducts.Height = Math.Max(0, ActualHeight - 110);
         }
         public void Refresh()
         {

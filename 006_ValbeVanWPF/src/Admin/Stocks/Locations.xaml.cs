@@ -341,8 +341,8 @@ namespace ValbeVan.WPF.Admin.Stocks
         }
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lstLocations.Height = this.ActualHeight - 113;
-            lstProducts.Height = this.ActualHeight - 113;
+            lstLocations.Height = Math.Max(0, this.ActualHeight - 113);
+            lstProducts.Height = Math.Max(0, this.ActualHeight - 113);
         }
     }
 }

@@ -960,8 +960,8 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed offsets leave room for the controls above and below each list.
-            lst.Height = this.ActualHeight - 130;
-            lstProducts.Height = this.ActualHeight - 140;
+            lst.Height = Math.Max(0, this.ActualHeight - 130);
+            lstProducts.Height = Math.Max(0, this.ActualHeight - 140);
         }
 
 

@@ -282,7 +282,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 
 		private void this_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
-			this.lst.Height = this.ActualHeight - 75;
+			this.lst.Height = Math.Max(0, this.ActualHeight - 75);
 		}
 	}
 }

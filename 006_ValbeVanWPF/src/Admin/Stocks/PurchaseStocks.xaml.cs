@@ -992,8 +992,8 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed offsets leave room for the header rows above each list.
-            lst.Height = ActualHeight - 145;
-            lstProducts.Height = ActualHeight - 185;
+            lst.Height = Math.Max(0, ActualHeight - 145);
+            lstProducts.Height = Math.Max(0, ActualHeight - 185);
         }
 
         private void lmRestart_Click(object sender, RoutedEventArgs e)

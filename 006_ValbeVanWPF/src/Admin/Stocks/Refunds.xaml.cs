@@ -82,7 +82,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void this_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
         {
             // For example, a height of 700 gives a list height of 625.
-            lst.Height = ActualHeight - 75;
+            lst.Height = Math.Max(0, ActualHeight - 75);
         }
     }
 }

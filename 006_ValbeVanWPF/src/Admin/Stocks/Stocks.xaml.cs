@@ -881,6 +881,6 @@ namespace ValbeVan.WPF.Admin.Stocks
             lst.Focus();
         }
 
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = ActualHeight - 108;
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = Math.Max(0, ActualHeight - 108);
     }
 }

@@ -426,8 +426,8 @@ namespace ValbeVan.WPF.Admin.Stocks
             }
 
             // The constants leave room for margins below the fixed panels.
-            lstSupplies.Height = this.ActualHeight - (TopPanel.ActualHeight + 45);
-            lstCart.Height = this.ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43);
+            lstSupplies.Height = Math.Max(0, this.ActualHeight - (TopPanel.ActualHeight + 45));
+            lstCart.Height = Math.Max(0, this.ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43));
 
             // The cart column widens in steps. For example, a width of 1440 gives 500 and a width
             // of 1280 gives 400.

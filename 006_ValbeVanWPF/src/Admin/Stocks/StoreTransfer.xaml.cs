@@ -1041,9 +1041,9 @@ namespace ValbeVan.WPF.Admin.Stocks
         /// </summary>
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lstLeft.Height = this.ActualHeight - 115;
-            lstRight.Height = this.ActualHeight - 115;
-            lstSel.Height = this.ActualHeight - 133;
+            lstLeft.Height = Math.Max(0, this.ActualHeight - 115);
+            lstRight.Height = Math.Max(0, this.ActualHeight - 115);
+            lstSel.Height = Math.Max(0, this.ActualHeight - 133);
         }
     }
 }

@@ -167,7 +167,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 108 pixels for the search row and margins above the list.
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
         protected List<Entities.Store> Models

@@ -228,8 +228,8 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             // Lists follow the control's height minus fixed offsets. For example, a height of 600
             // gives 495 and 526.
-            lstProducts.Height = this.ActualHeight - 105;
-            lstStocks.Height = this.ActualHeight - 74;
+            lstProducts.Height = Math.Max(0, this.ActualHeight - 105);
+            lstStocks.Height = Math.Max(0, this.ActualHeight - 74);
 
         }
 

@@ -339,7 +339,7 @@ namespace ValbeVan.WPF.Admin.Transactors
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 105 pixels for the rest of the layout, e.g. 600 tall gives a 495 list.
-            this.lst.Height = this.ActualHeight - 105;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

@@ -73,7 +73,7 @@ namespace ValbeVan.WPF.Admin.Transactors
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -168,7 +168,7 @@ namespace ValbeVan.WPF.Admin.Transactors
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 105 leaves room for the search bar above the list.
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
 
         /// <summary>

@@ -82,6 +82,6 @@ namespace ValbeVan.WPF.HR.Payroll
         /// <summary>
         /// The list height follows the top panel's current height plus a 60-pixel margin.
         /// </summary>
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = ActualHeight - (TopPanel.ActualHeight+60);
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight+60));
     }
 }

@@ -140,7 +140,7 @@ namespace ValbeVan.WPF.HR.Payroll
 		private void this_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
 			// 108 leaves room above the list for the Add button and surrounding chrome.
-			lst.Height = ActualHeight - 108;
+			lst.Height = Math.Max(0, ActualHeight - 108);
 		}
 	}
 }

@@ -122,9 +122,9 @@ namespace ValbeVan.WPF.HR.Staffs
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // Leaves 150 pixels for the button and surrounding layout. A very small control height
-            // makes this negative, which WPF rejects.
-            this.lst.Height = this.ActualHeight - 150;
+            // Leaves 150 pixels for the button and surrounding layout; a very small control height
+            // gives 0.
+            this.lst.Height = Math.Max(0, this.ActualHeight - 150);
         }
     }
 }

@@ -79,7 +79,7 @@ namespace ValbeVan.WPF.HR.Staffs
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 100 leaves room for the Add button above the list.
-            lst.Height = ActualHeight - 100;
+            lst.Height = System.Math.Max(0, ActualHeight - 100);
         }
     }
 }

@@ -192,7 +192,7 @@ namespace ValbeVan.WPF.HR.Staffs
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

@@ -174,7 +174,7 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             // The list fills the height left below the top panel, minus a fixed 60. For example,
             // 600 - (40 + 60) = 500.
-            lst.Height = ActualHeight - (TopPanel.ActualHeight + 60);
+            lst.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 60));
         }
     }
 

@@ -84,7 +84,7 @@ namespace ValbeVan.WPF.HR.Staffs
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 100;
+            lst.Height = System.Math.Max(0, ActualHeight - 100);
         }
     }
 }

@@ -363,7 +363,7 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             // The list height follows the control's height, minus a fixed space kept for the top
             // bar.
-            this.lst.Height = this.ActualHeight - 105;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

@@ -201,7 +201,7 @@ namespace ValbeVan.WPF.HR.Staffs
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list height follows the control's height, less a fixed 105.
-            lst.Height = this.ActualHeight - 105;
+            lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

@@ -277,7 +277,7 @@ namespace ValbeVan.WPF.HR.Staffs
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 105 leaves room for the search row above the list.
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

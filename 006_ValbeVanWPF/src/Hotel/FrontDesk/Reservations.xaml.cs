@@ -517,7 +517,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         {
             // The list fills whatever height remains below the top panel, less 60. For example, a
             // height of 700 with a top panel of 80 gives 560.
-            lst.Height = ActualHeight - (TopPanel.ActualHeight + 60);
+            lst.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 60));
         }
     }
 }

@@ -134,7 +134,7 @@ namespace ValbeVan.WPF.Medical.Clinic
         {
             // Leaves 105 units for the search row and surrounding space. For example, an
             // ActualHeight of 600 gives a list height of 495.
-            lst.Height = ActualHeight - 105;
+            lst.Height = Math.Max(0, ActualHeight - 105);
         }
     }
 }

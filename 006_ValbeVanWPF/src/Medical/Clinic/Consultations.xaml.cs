@@ -116,7 +116,7 @@ namespace ValbeVan.WPF.Medical.Clinic
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // List height follows the control, less a fixed 105 px.
-            lst.Height = this.ActualHeight - 105;
+            lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

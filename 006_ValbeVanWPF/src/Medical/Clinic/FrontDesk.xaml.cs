@@ -277,9 +277,9 @@ namespace ValbeVan.WPF.Medical.Clinic
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lstConsultations.Height = this.ActualHeight - 155;
+            lstConsultations.Height = Math.Max(0, this.ActualHeight - 155);
             lstPatients.Height      = this.ActualHeight - 83;
-            lstConsultations.Height = this.ActualHeight - 83;
+            lstConsultations.Height = Math.Max(0, this.ActualHeight - 83);
             // Consultation list width tracks pnRecords, one pixel narrower.
             lstConsultations.Width  = pnRecords.ActualWidth - 1;
         }

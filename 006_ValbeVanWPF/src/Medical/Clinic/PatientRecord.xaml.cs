@@ -394,9 +394,9 @@ namespace ValbeVan.WPF.Medical.Clinic
 		{
 			// These offsets leave room for the fixed header, search row, vitals panel and menu
 			// above each list.
-			lstRecords.Height = this.ActualHeight - 155;
-			lstConsultations.Height = this.ActualHeight - 83;
-			lstRecords.Height = this.ActualHeight - 83;
+			lstRecords.Height = Math.Max(0, this.ActualHeight - 155);
+			lstConsultations.Height = Math.Max(0, this.ActualHeight - 83);
+			lstRecords.Height = Math.Max(0, this.ActualHeight - 83);
 			tab.Height= this.ActualHeight - 215;
 			lstRecords.Width = pnRecords.ActualWidth-1;
 		}

@@ -114,7 +114,7 @@ namespace ValbeVan.WPF.Medical.Laboratory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The 155 pixels leave room for the search row and the frame above the list.
-            lst.Height = this.ActualHeight - 155;
+            lst.Height = Math.Max(0, this.ActualHeight - 155);
         }
     }
 }

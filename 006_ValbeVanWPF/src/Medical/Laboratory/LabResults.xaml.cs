@@ -342,10 +342,10 @@ namespace ValbeVan.WPF.Medical.Laboratory
         #region windows sizer
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lstTests.Height = this.ActualHeight - 115;
-            lstReferences.Height = this.ActualHeight - 115;
-            cartWrp.Height = this.ActualHeight - 115;
-            cartScroll.MaxHeight = this.ActualHeight - 115;
+            lstTests.Height = Math.Max(0, this.ActualHeight - 115);
+            lstReferences.Height = Math.Max(0, this.ActualHeight - 115);
+            cartWrp.Height = Math.Max(0, this.ActualHeight - 115);
+            cartScroll.MaxHeight = Math.Max(0, this.ActualHeight - 115);
         }
         #endregion
 

@@ -152,7 +152,7 @@ namespace ValbeVan.WPF.Medical.Laboratory
         {
             // Keeps the list inside the control; 155 leaves room for the search row and the
             // surrounding chrome.
-            lst.Height = ActualHeight - 155;
+            lst.Height = Math.Max(0, ActualHeight - 155);
         }
     }
 }

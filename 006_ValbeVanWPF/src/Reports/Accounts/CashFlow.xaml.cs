@@ -80,7 +80,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The 108 leaves room for the title and button rows.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

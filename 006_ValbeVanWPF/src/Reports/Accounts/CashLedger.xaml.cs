@@ -94,7 +94,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 108 is the room taken by the title bar and buttons above the list.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
         private void ViewDetails(object sender, RoutedEventArgs e)

@@ -110,8 +110,8 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 108 pixels for the toolbar and margins above the list; a window shorter than
-            // that gives a negative height.
-            lst.Height = ActualHeight - 108;
+            // that gives 0.
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

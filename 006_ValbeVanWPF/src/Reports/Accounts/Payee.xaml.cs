@@ -144,7 +144,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             //adjust the height of the list
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

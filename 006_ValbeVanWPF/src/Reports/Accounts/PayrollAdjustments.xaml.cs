@@ -141,7 +141,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 108 pixels for the title and buttons above the list.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
         #endregion
     }

@@ -178,7 +178,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
         {
             // Leaves 108 pixels for the heading and menu rows.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 

@@ -91,7 +91,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 105 leaves room for the title, totals line and buttons above the list.
-            lst.Height = this.ActualHeight - 105;
+            lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

@@ -120,7 +120,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The 108 reserves room for the totals and button rows above the list.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -113,7 +113,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed 108 allowance for the title, totals and menu rows above the list.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

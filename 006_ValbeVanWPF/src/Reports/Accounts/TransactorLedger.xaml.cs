@@ -114,7 +114,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         {
             // Same 108-pixel allowance as the other report screens, here covering the title,
             // toolbar and margins.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
 
         private void ViewDetails(object sender, RoutedEventArgs e)

@@ -109,7 +109,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 100 pixels are kept for the totals line and the button row above the list.
-            lst.Height = this.ActualHeight - 100;
+            lst.Height = Math.Max(0, this.ActualHeight - 100);
         }
     }
 }

@@ -198,7 +198,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list fills the window height, less 105 pixels for the rest of the layout.
-            this.lst.Height = this.ActualHeight - 105;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

@@ -198,7 +198,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Height leaves a fixed space for the toolbar row above the list.
-            lst.Height = this.ActualHeight - 97;
+            lst.Height = Math.Max(0, this.ActualHeight - 97);
         }
     }
 }

@@ -152,7 +152,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // Leaves 108 units for the toolbar row and chrome; e.g. an ActualHeight of 600 gives
             // the list 492.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -153,7 +153,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 108 units for the header row; e.g. an ActualHeight of 500 gives the list 392.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -99,7 +99,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         /// <summary>
         /// 108 leaves room for the header row and margins above the list.
         /// </summary>
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = ActualHeight - 108;
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = Math.Max(0, ActualHeight - 108);
         string Path = string.Empty;
         bool Descending;
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)

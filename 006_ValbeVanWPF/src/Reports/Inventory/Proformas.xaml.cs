@@ -121,7 +121,7 @@ namespace ValbeVan.WPF.Reports.Inventory
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
 
         private bool Descending;

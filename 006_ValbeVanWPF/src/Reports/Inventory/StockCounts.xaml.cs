@@ -93,7 +93,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // The list fills the control's height minus 115 pixels kept for the surrounding
             // content.
-            this.lst.Height = this.ActualHeight - 115;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 115);
         }
     }
 }

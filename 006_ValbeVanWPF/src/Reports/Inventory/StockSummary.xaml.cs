@@ -121,7 +121,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // An explicit height lets the list scroll inside the StackPanel.
-            lst.Height = this.ActualHeight - 97;
+            lst.Height = Math.Max(0, this.ActualHeight - 97);
         }
     }
 }

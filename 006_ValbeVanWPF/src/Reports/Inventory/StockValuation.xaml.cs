@@ -62,7 +62,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 108 leaves room for the header row and its margin above the list.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
         /// <summary>
         /// Runs on Loaded, on the Filter button and on double-click of the list. The dialog is

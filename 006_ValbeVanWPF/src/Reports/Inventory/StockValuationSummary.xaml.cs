@@ -108,7 +108,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // The list fills the control's height minus 108 pixels kept for the filter bar and
             // totals line.
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

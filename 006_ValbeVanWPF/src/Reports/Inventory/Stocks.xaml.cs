@@ -218,9 +218,9 @@ namespace ValbeVan.WPF.Reports.Inventory
         /// <param name="e">The <see cref="System.Windows.SizeChangedEventArgs"/> instance containing the event data.</param>
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // Leaves 108 pixels for the header rows above the list; a height under 108 gives a
-            // negative value and WPF throws.
-            lst.Height = ActualHeight - 108;
+            // Leaves 108 pixels for the header rows above the list; a height under 108 gives
+            // 0.
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
         #endregion
     }

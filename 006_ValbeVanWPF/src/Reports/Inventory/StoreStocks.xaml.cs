@@ -164,7 +164,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list fills the control minus a fixed allowance for the header row and margins.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

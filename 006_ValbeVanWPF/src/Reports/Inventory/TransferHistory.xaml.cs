@@ -264,8 +264,8 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         { 
             // The 108 pixels leave room for the totals and toolbar row above the list. A control
-            // shorter than that gives a negative Height, which WPF rejects.
-            lst.Height = this.ActualHeight - 108;
+            // shorter than that gives a Height of 0.
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
     }
@@ -331,7 +331,7 @@ namespace ValbeVan.WPF.Reports.Inventory
 
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
         public ProductLogs() : base()
         {

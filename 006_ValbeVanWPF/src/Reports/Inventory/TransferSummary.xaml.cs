@@ -94,7 +94,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // The list is inside a StackPanel, which would give it unlimited height. An explicit
             // height is what lets it scroll.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -56,7 +56,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         }
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
         private void Filter(object sender, RoutedEventArgs e)
         {

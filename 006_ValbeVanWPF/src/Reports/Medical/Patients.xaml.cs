@@ -154,7 +154,7 @@ namespace ValbeVan.WPF.Reports.Medical
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 100 pixels for the toolbar above the list.
-            lst.Height = this.ActualHeight - 100;
+            lst.Height = Math.Max(0, this.ActualHeight - 100);
         }
     }
 

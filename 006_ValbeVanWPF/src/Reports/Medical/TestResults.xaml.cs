@@ -107,7 +107,7 @@ namespace ValbeVan.WPF.Reports.Medical
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Keeps the list filling the control, leaving 108 pixels for the content around it.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

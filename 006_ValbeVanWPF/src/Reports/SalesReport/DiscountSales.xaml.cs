@@ -183,7 +183,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Keeps the list sized to the control minus a fixed 108 so it scrolls inside the view.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

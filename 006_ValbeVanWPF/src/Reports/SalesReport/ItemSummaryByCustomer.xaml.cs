@@ -187,7 +187,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 108 is the height reserved above the list for the title, totals and toolbar.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -129,7 +129,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
 		private void this_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
-			lst.Height = ActualHeight - 108;
+			lst.Height = Math.Max(0, ActualHeight - 108);
 		}
 	}
 }

@@ -185,7 +185,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             // The list height follows the control's height minus a fixed allowance for the rows
             // above it.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -152,7 +152,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // 108 is the space reserved above the list for the totals and toolbar rows.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

@@ -235,8 +235,8 @@ namespace ValbeVan.WPF.Reports.SalesReport
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list height is tied to the control height; 110 leaves room for the toolbar and
-            // summary above and below it. Below about 110 the value goes negative.
-            lst.Height = ActualHeight - 110;
+            // summary above and below it. Below about 110 the value stays 0.
+            lst.Height = Math.Max(0, ActualHeight - 110);
         }
     }
 }

@@ -191,7 +191,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             // The list height follows the control and leaves 108 pixels for the rest of the
             // layout.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -176,6 +176,6 @@ namespace ValbeVan.WPF.Reports.SalesReport
         /// The list is sized to the control's height minus the fixed space taken by the totals row
         /// above it.
         /// </summary>
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = this.ActualHeight - 108;
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = Math.Max(0, this.ActualHeight - 108);
     }
 }

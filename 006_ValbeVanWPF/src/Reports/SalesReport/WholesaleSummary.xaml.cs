@@ -164,7 +164,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // List height follows the control, less a fixed 108.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

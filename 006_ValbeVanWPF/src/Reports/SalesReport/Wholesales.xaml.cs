@@ -174,7 +174,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 		private void this_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
 			// The list height follows the control so it scrolls inside the visible area.
-			lst.Height = ActualHeight - 108;
+			lst.Height = Math.Max(0, ActualHeight - 108);
 		}
 	}
 }

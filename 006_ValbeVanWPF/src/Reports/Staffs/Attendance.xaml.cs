@@ -25,7 +25,7 @@ namespace ValbeVan.WPF.Reports.Staffs
 
         public StaffAttendance() { InitializeComponent(); }
         protected List<AttendanceModel> Models { get { return (List<AttendanceModel>)lst.ItemsSource; } set { lst.ItemsSource = null; lst.ItemsSource = value; System.Windows.Data.CollectionViewSource.GetDefaultView(lst.ItemsSource).Refresh(); } }
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = this.ActualHeight - 108; }
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = Math.Max(0, this.ActualHeight - 108); }
 
         private void Filter(object sender, RoutedEventArgs e)
         {

@@ -69,6 +69,6 @@ namespace ValbeVan.WPF.Reports.Staffs
             catch (Exception ex) { App.Alert(ex.Message); }
         }
 
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = ActualHeight - 105;
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) => lst.Height = Math.Max(0, ActualHeight - 105);
     }
 }

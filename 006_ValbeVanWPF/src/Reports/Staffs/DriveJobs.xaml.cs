@@ -122,7 +122,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         {
             // The list fills the control's height, leaving 108 units for the header and summary
             // lines.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { Models = Common.OrderGridView<DriveJobView>(Models, sender as GridViewColumnHeader, ref _path, ref _descending); }

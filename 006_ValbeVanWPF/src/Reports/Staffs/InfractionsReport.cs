@@ -129,7 +129,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         }
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

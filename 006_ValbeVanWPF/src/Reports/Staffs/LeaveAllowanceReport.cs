@@ -149,7 +149,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         /// </summary>
         void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -150,7 +150,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         {
             // Subtracts the space taken by the toolbar row so the list fills the rest of the
             // control.
-            lst.Height = this.ActualHeight - 105;
+            lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
 
         #endregion

@@ -39,7 +39,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         /// <summary>
         /// 108 leaves room for the header row above the list.
         /// </summary>
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = this.ActualHeight - 108; }
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = Math.Max(0, this.ActualHeight - 108); }
         private void Filter(object sender, RoutedEventArgs e)
         {
             try

@@ -161,7 +161,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves room for the toolbar row above the list.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
         #endregion

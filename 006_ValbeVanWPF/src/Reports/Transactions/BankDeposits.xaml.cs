@@ -132,7 +132,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The 105 pixels leave room for the header row and margins above the list.
-            this.lst.Height = this.ActualHeight - 105;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 105);
         }
     }
 }

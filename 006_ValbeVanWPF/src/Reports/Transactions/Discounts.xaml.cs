@@ -123,5 +123,5 @@ public partial class Discounts
     }
 
     private void this_SizeChanged(object sender, SizeChangedEventArgs e) =>
-        this.lst.Height = this.ActualHeight - 108;
+        this.lst.Height = Math.Max(0, this.ActualHeight - 108);
 }

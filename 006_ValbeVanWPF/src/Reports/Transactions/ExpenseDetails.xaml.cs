@@ -125,6 +125,6 @@ namespace ValbeVan.WPF.Reports.Transactions
         /// <summary>
         /// The list height tracks the control, leaving 100 pixels for the header row.
         /// </summary>
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = ActualHeight - 100; }
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = Math.Max(0, ActualHeight - 100); }
     }
 }

@@ -101,5 +101,5 @@ public partial class ExpenseSummary
     /// The 108 leaves room for the header and totals rows above and below the list.
     /// </summary>
     private void this_SizeChanged(object sender, SizeChangedEventArgs e) =>
-        this.lst.Height = this.ActualHeight - 108;
+        this.lst.Height = Math.Max(0, this.ActualHeight - 108);
 }

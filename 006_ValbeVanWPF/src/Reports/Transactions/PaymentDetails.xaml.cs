@@ -200,8 +200,8 @@ namespace ValbeVan.WPF.Reports.Transactions
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The list fills the control's height, less a fixed allowance for the header and
-            // totals area; below that allowance the height becomes negative and WPF throws.
-            lst.Height = ActualHeight - 110;
+            // totals area; below that allowance the height stays 0.
+            lst.Height = Math.Max(0, ActualHeight - 110);
         }
     }
 }

@@ -121,7 +121,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Height follows the control, less a fixed allowance for the header and totals area.
-            lst.Height = ActualHeight - 108;
+            lst.Height = Math.Max(0, ActualHeight - 108);
         }
     }
 }

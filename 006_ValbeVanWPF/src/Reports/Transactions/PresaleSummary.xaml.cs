@@ -129,7 +129,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The 108 pixels leave room for the controls above and below the list.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -156,7 +156,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 108 pixels for the totals row and the button row above the list.
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -141,6 +141,6 @@ namespace ValbeVan.WPF.Reports.Transactions
         /// <summary>
         /// 105 pixels are reserved for the header row.
         /// </summary>
-        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = ActualHeight - 105; }
+        private void this_SizeChanged(object sender, SizeChangedEventArgs e) { lst.Height = Math.Max(0, ActualHeight - 105); }
     }
 }

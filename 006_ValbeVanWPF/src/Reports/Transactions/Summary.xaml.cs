@@ -129,7 +129,7 @@ namespace ValbeVan.WPF.Reports.Transactions
 
             // The list fills the control's height, leaving 110 units for the controls above and
             // below it.
-            lst.Height = this.ActualHeight - 110;
+            lst.Height = Math.Max(0, this.ActualHeight - 110);
         }
 
         /// <summary>

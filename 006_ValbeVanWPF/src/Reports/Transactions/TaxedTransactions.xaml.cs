@@ -218,7 +218,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 110 pixels for the title, the totals and the button row above the list.
-            this.lst.Height = this.ActualHeight - 110;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 110);
         }
 
         #endregion

@@ -148,7 +148,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves room for the toolbar above the list.
-            lst.Height = this.ActualHeight - 108;
+            lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
     }
 }

@@ -107,7 +107,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         {
             // The list gets the control's height less a fixed 108. A control 600 high gives a
             // 492-high list.
-            this.lst.Height = this.ActualHeight - 108;
+            this.lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
         /// <summary>

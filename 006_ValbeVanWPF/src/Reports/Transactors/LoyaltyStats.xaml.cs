@@ -136,7 +136,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Leaves 90 pixels for the title and toolbar above the list.
-            lst.Height = this.ActualHeight - 90;
+            lst.Height = Math.Max(0, this.ActualHeight - 90);
         }
     }
 

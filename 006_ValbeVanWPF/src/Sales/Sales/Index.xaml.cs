@@ -1318,8 +1318,8 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             // The fixed 92 and 43 account for margins and the keypad not covered by the measured
             // panels.
-            ItemsWrapper.Height = ActualHeight - (TopPanel.ActualHeight + 92);
-            scrlCart.Height = ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43);
+            ItemsWrapper.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 92));
+            scrlCart.Height = Math.Max(0, ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43));
             // The cart column is 600 px above 1600 wide, 500 px above 1280, and 400 px otherwise.
             if (ActualWidth > 1600) CartColumn.Width = new GridLength(600);
             else if (ActualWidth > 1280) CartColumn.Width = new GridLength(500);

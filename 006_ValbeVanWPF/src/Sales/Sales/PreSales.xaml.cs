@@ -1191,8 +1191,8 @@ namespace ValbeVan.WPF.Sales.Sales
         private void this_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Fixed pixel allowances for margins and the keypad row.
-            ItemsWrapper.Height = ActualHeight - (TopPanel.ActualHeight + 92);
-            lstCart.Height = ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43);
+            ItemsWrapper.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 92));
+            lstCart.Height = Math.Max(0, ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43));
             // The cart column widens in steps: 600 above 1600 px, 500 above 1280 px, otherwise
             // 400.
             if (ActualWidth > 1600)

@@ -1054,8 +1054,8 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             // The constants 92 and 43 are fixed margins subtracted from the height that is left
             // over.
-            ItemsWrapper.Height = ActualHeight - (TopPanel.ActualHeight + 92);
-            lstCart.Height = ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43);
+            ItemsWrapper.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 92));
+            lstCart.Height = Math.Max(0, ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43));
             // Cart column widths step with window width: above 1600 gives 600, above 1280 gives
             // 500, and anything else gives 400.
             if (ActualWidth > 1600)

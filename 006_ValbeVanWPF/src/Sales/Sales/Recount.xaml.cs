@@ -355,8 +355,8 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             // The list heights follow the control height, and the fixed offsets leave room for the
             // search box and the cart header and footer.
-            lst.Height = ActualHeight - 108;
-            lstCart.Height = ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 45);
+            lst.Height = Math.Max(0, ActualHeight - 108);
+            lstCart.Height = Math.Max(0, ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 45));
         }
     }
 }

@@ -1207,8 +1207,8 @@ namespace ValbeVan.WPF.Sales.Sales
 
             // The 49 pixels cover the keypad row below the product list, so the list fills the
             // remaining height.
-            ItemsWrapper.Height = ActualHeight - (TopPanel.ActualHeight + 49 + plus);
-            lstCart.Height = ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight) - plus;
+            ItemsWrapper.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 49 + plus));
+            lstCart.Height = Math.Max(0, ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight) - plus);
             // The cart column widens on larger screens: 600 above 1600 wide, 500 above 1280,
             // otherwise 400.
             if (ActualWidth > 1600)

@@ -1313,8 +1313,8 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             // The list heights are the control height minus the panels and fixed margins, e.g. 800
             // high with a 100 high top panel leaves 608 for the items.
-            ItemsWrapper.Height = ActualHeight - (TopPanel.ActualHeight + 92);
-            lstCart.Height = ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43);
+            ItemsWrapper.Height = Math.Max(0, ActualHeight - (TopPanel.ActualHeight + 92));
+            lstCart.Height = Math.Max(0, ActualHeight - (CartBtnWrp.ActualHeight + CartTotalWrp.ActualHeight + 43));
 
             // The cart column widens in steps: 600 above 1600 wide, 500 above 1280, else 400.
             if (ActualWidth > 1600)

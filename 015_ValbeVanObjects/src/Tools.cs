@@ -229,6 +229,8 @@ namespace ValbeVan.Objects
         public static bool IsValidateScanDeviceCode(string code)
         {
             if (code.Length != 5) { return false; }
+            double parsedKey;
+            if (!double.TryParse(code.Substring(0, 3), out parsedKey)) { return false; }
             return GetScanDeviceCode(code.Substring(0, 3)) == code;
         }
 

@@ -185,6 +185,7 @@ namespace ValbeVan.Desktop.Common
 		public static bool IsValidateScanDeviceCode(string code)
 		{
 			if (code.Length != 5) return false;
+			if (!double.TryParse(code.Substring(0, 3), out _)) return false;
 			// The first three characters are the key, and the last two must match the check digits
 			// computed from that key.
 			return GetScanDeviceCode(code.Substring(0, 3)) == code;

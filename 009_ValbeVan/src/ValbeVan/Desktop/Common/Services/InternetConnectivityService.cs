@@ -89,9 +89,10 @@ namespace ValbeVan.Desktop.Common.Services
                 request.Method = "HEAD";
                 var sw = Stopwatch.StartNew();
                 
-                // This token is never passed to the request, so the cancellation branch below only
-                // runs if the token has already been cancelled.
+                // This token aborts the request after 5 seconds, since the request's own timeout
+                // does not apply to asynchronous calls.
                 using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
+                using var abort = cts.Token.Register(() => request.Abort());
                 try
                 {
                     using var response = (HttpWebResponse)(await Task.Factory.FromAsync(
@@ -105,7 +106,7 @@ namespace ValbeVan.Desktop.Common.Services
                     result.IsConnected = response.StatusCode == HttpStatusCode.OK;
                     result.ResponseTime = sw.Elapsed;
                 }
-                catch (OperationCanceledException) when (cts.Token.IsCancellationRequested)
+                catch (Exception) when (cts.Token.IsCancellationRequested)
                 {
                     result.IsConnected = false;
                     result.ResponseTime = TimeSpan.FromSeconds(5);

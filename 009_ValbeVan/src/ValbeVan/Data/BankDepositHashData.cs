@@ -27,9 +27,9 @@ namespace ValbeVan.Data
         /// </summary>
         public string Serialize()
         {
-            // N2 uses the current culture, and the separators are then removed. For example
+            // N2 uses the invariant culture, and the separators are then removed. For example
             // 1,234.50 becomes 123450. The date pattern "yyy" gives at least three year digits.
-            return $"{Amount:N2}{Reference}{GatewayRef}{(int)PaymentType}{Date:yyyMMddHHmmss}"
+            return FormattableString.Invariant($"{Amount:N2}{Reference}{GatewayRef}{(int)PaymentType}{Date:yyyMMddHHmmss}")
                 .Replace(",", string.Empty)
                 .Replace(".", string.Empty);
         }

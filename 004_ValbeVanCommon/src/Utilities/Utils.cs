@@ -59,7 +59,7 @@ namespace ValbeVan.Common.Utilities {
             return "";
         }
 
-        public static string SQLSerialize (DateTime value) => value.ToString ("dd/MMM/yyy HH:mm:ss");
+        public static string SQLSerialize (DateTime value) => value.ToString ("dd/MMM/yyy HH:mm:ss", CultureInfo.InvariantCulture);
 
         public static string SQLSerialize (IEnumerable<string> ids) => string.Join (",", ids.Select (x => "'" + SQLSerialize (x) + "'"));
 

@@ -43,6 +43,7 @@ namespace ValbeVan.WPF.Admin.Products
 
         void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

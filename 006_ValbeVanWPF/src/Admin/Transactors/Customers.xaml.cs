@@ -71,6 +71,7 @@ namespace ValbeVan.WPF.Admin.Transactors
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

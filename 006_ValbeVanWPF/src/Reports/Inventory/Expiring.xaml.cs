@@ -99,6 +99,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // The sort helper keeps the current column and direction through the ref fields
             // between clicks.
+            if (Models == null) return;
             this.Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -20,6 +20,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // _path and _descending are passed by ref so the helper keeps the sort column and
             // direction between clicks.
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView(this.Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -131,6 +131,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         /// </summary>
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView(this.Models, (GridViewColumnHeader)sender, ref this._path, ref this._descending);
         }
 

@@ -20,6 +20,7 @@ namespace ValbeVan.WPF.Reports.Inventory
 		private bool _descending;
 		private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
 		{
+			if (Models == null) return;
 			Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
 		}
         /// <summary>

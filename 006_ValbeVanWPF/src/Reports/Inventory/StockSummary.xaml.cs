@@ -47,6 +47,7 @@ namespace ValbeVan.WPF.Reports.Inventory
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
         private void Filter(object sender, RoutedEventArgs e)

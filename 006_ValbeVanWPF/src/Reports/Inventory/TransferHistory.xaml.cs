@@ -324,6 +324,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // The sort state is passed by ref so the helper can keep track of the last column and
             // its direction between clicks.
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView(this.Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
         private string _path = String.Empty;

@@ -49,6 +49,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             // The sort column and direction are passed by ref, so they carry over from one header
             // click to the next.
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

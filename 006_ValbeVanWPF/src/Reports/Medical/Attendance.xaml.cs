@@ -91,6 +91,7 @@ namespace ValbeVan.WPF.Reports.Medical
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView<ValbeVan.Data.ConsultationView>(Models, (GridViewColumnHeader)sender,ref _path, ref _descending);
         }
         private void Print(object sender, RoutedEventArgs e)

@@ -72,6 +72,7 @@ namespace ValbeVan.WPF.Reports.Medical
         {
             // _path and _descending are passed by ref so the shared sorter can keep the last
             // column and direction between clicks.
+            if (Models == null) return;
             Models = Common.OrderGridView<Entities.LabResultView>(Models, (GridViewColumnHeader)sender,ref _path, ref _descending);
         }
         private void Print(object sender, RoutedEventArgs e)

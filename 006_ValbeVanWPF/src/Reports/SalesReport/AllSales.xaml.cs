@@ -42,6 +42,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             // The sort column and direction are passed by ref so they carry over between header
             // clicks.
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView<Sale>(this.Models, (sender as System.Windows.Controls.GridViewColumnHeader), ref _path, ref _descending);
         }
 

@@ -40,6 +40,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             // _path and _descending are passed by ref so the last sorted column and direction
             // carry over between header clicks.
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -35,6 +35,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models?.Where(x => !x.IsTotal).ToList(), (GridViewColumnHeader) sender, ref _path, ref _descending);
         }
 

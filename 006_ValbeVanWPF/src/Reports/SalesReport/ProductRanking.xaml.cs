@@ -29,6 +29,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 		bool _descending;
 		protected void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
 		{
+			if (Models == null) return;
 			Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
 		}
 

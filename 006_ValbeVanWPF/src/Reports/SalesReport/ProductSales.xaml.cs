@@ -63,6 +63,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             // _path and _descending are passed by ref so the last sorted column and direction
             // carry over from one header click to the next.
+            if (Models == null) return;
             Models = Common.OrderGridView<Sale>(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -73,6 +73,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, ((GridViewColumnHeader)sender), ref _path, ref _descending);
         }
 

@@ -32,8 +32,11 @@ namespace ValbeVan.WPF.Reports.SalesReport
         /// _path and _descending are passed by ref so OrderGridView can keep the last sorted column
         /// and direction between header clicks.
         /// </summary>
-        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) =>
+        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
+        {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+        }
 
         public ServiceSales()
         {

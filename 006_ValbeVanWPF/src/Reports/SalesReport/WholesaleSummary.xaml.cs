@@ -31,6 +31,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             // Same sorting scheme as the list setter: ref state keeps the last column and
             // direction.
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -34,6 +34,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 		/// </summary>
 		protected void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
 		{
+			if (Models == null) return;
 			Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
 		}
 

@@ -13,7 +13,7 @@ namespace ValbeVan.WPF.Reports.Staffs
     {
         private bool _descending;
 
-        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) => Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { if (Models == null) return; Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending); }
                
         /// <summary>
         /// Starts at midnight on the first of the current month, e.g. on 17 Mar 2024 the range is

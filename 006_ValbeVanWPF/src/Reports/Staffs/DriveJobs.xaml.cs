@@ -125,7 +125,7 @@ namespace ValbeVan.WPF.Reports.Staffs
             lst.Height = Math.Max(0, this.ActualHeight - 108);
         }
 
-        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { Models = Common.OrderGridView<DriveJobView>(Models, sender as GridViewColumnHeader, ref _path, ref _descending); }
+        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { if (Models == null) return; Models = Common.OrderGridView<DriveJobView>(Models, sender as GridViewColumnHeader, ref _path, ref _descending); }
 
     }
 }

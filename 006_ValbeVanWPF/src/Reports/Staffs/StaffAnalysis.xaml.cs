@@ -45,6 +45,7 @@ namespace ValbeVan.WPF.Reports.Staffs
         {
             // The sort column and direction persist in _path and _descending, so clicking the same
             // header twice flips the order.
+            if ( this.Models == null ) return;
             this.Models = Common.OrderGridView( this.Models, sender as GridViewColumnHeader, ref _path, ref _descending );
         }
 

@@ -33,6 +33,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         {
             // Sorting returns a new ordering of Models; _path and _descending carry the last
             // sorted column and direction so a second click on the same header can flip it.
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView(this.Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

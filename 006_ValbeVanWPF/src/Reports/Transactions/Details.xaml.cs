@@ -33,7 +33,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         /// _path and _descending keep the last sorted column and direction between header clicks.
         /// Assigning the sorted list back to Models also rebuilds the totals line.
         /// </summary>
-        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) => Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
+        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { if (Models == null) return; Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending); }
         public Details()
         {
             InitializeComponent();

@@ -41,7 +41,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         /// The column and direction are passed by ref so OrderGridView can update them and keep the
         /// toggle state between clicks.
         /// </summary>
-        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending); }
+        void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { if (Models == null) return; Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending); }
         protected List<RefundView> models;
         DateTime from = DateTime.Now, to = DateTime.Now;
         int staff, status, mode;

@@ -136,7 +136,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         /// The sort column and direction persist between clicks because OrderGridView updates _path
         /// and _descending by ref.
         /// </summary>
-        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { Models = Common.OrderGridView<TranxSummary>(Models, sender as GridViewColumnHeader, ref _path, ref _descending); }
+        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e) { if (Models == null) return; Models = Common.OrderGridView<TranxSummary>(Models, sender as GridViewColumnHeader, ref _path, ref _descending); }
     }
 
     public partial class Index : UserControl

@@ -44,6 +44,7 @@ namespace ValbeVan.WPF.Reports.Transactions
         {
             // Common.OrderGridView takes the path and direction by ref, so a second click on the
             // same header can reverse the order stored in _path and _descending.
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView(this.Models, (GridViewColumnHeader)sender, ref this._path, ref this._descending);
         }
 

@@ -76,6 +76,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         {
             // _path and _descending keep the last sorted column and direction across clicks, so
             // OrderGridView can reverse the order when the same header is clicked twice.
+            if (Models == null) return;
             Models = Common.OrderGridView<CreditorSummary>(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -27,6 +27,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         {
             // _path and _descending are passed by ref so the sort helper can remember the last
             // column and direction. Clicking the same header again can then reverse the order.
+            if (this.Models == null) return;
             this.Models = Common.OrderGridView(this.Models, (GridViewColumnHeader)sender, ref this._path, ref this._descending);
         }
         private readonly List<CustomTag> _tags;

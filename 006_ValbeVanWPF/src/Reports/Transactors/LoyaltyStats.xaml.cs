@@ -50,6 +50,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         {
             // Common.OrderGridView keeps the sort column and direction in these two fields through
             // the ref arguments.
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -81,6 +81,7 @@ namespace ValbeVan.WPF.Reports.Transactors
 
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
+            if (Models == null) return;
             Models = Common.OrderGridView(Models, (GridViewColumnHeader)sender, ref _path, ref _descending);
         }
 

@@ -156,6 +156,34 @@ namespace ValbeVan.WPF.Reports.SalesReport
                 // The filter text shows both periods, e.g. "01 Jan 2024 to 31 Jan 2024 and 01 Feb
                 // 2024 to 29 Feb 2024".
                 var filter = $"{fromA:dd MMM yyy} to {toA:dd MMM yyy} and {fromB:dd MMM yyy} to {toB:dd MMM yyy}";
+                // Print gets these rows, and so does export when the user may not see profit:
+                // cost, profit and markup are 0 in them.
+                var rows = Models.Select(x => new ReportData
+                {
+                    Product = x.Description,
+                    QuantityA = x.QuantityA,
+                    QuantityB = x.QuantityB,
+                    GrossA = x.GrossA,
+                    GrossB = x.GrossB,
+                    DiscountA = x.DiscountA,
+                    DiscountB = x.DiscountB,
+                    NetA = x.NetA,
+                    NetB = x.NetB,
+                    TotalCostA = _allowProfit ? x.TotalCostA : decimal.Zero,
+                    TotalCostB = _allowProfit ? x.TotalCostB : decimal.Zero,
+                    ProfitA = _allowProfit ? x.ProfitA : decimal.Zero,
+                    ProfitB = _allowProfit ? x.ProfitB : decimal.Zero,
+                    MarkUpA = _allowProfit ? x.MarkUpA : decimal.Zero,
+                    MarkUpB = _allowProfit ? x.MarkUpB : decimal.Zero,
+                    TotalSalesA = _allowProfit ? x.NetA : decimal.Zero,
+                    TotalSalesB = _allowProfit ? x.NetB : decimal.Zero,
+                    TotalMarginA = _allowProfit ? x.ProfitA : decimal.Zero,
+                    TotalMarginB = _allowProfit ? x.ProfitB : decimal.Zero,
+                    Manufacturer = x.Manufacturer,
+                    Category = x.Category,
+                    Department = x.Department,
+                    Filter = filter
+                }).ToList();
                 if (p==PrintMode.Export)
                 {
                     // The export receives the raw models, including cost and profit fields,
@@ -163,51 +191,11 @@ namespace ValbeVan.WPF.Reports.SalesReport
                     if (_allowProfit)
                         Common.ExportToExcel(Models, filter);
                     else
-                        Common.ExportToExcel(Models.Select(x => new ReportData
-                        {
-                            Product = x.Description,
-                            QuantityA = x.QuantityA,
-                            QuantityB = x.QuantityB,
-                            GrossA = x.GrossA,
-                            GrossB = x.GrossB,
-                            DiscountA = x.DiscountA,
-                            DiscountB = x.DiscountB,
-                            NetA = x.NetA,
-                            NetB = x.NetB,
-                            Manufacturer = x.Manufacturer,
-                            Category = x.Category,
-                            Department = x.Department,
-                            Filter = filter
-                        }).ToList(), filter);
+                        Common.ExportToExcel(rows, filter);
                 }
                 else
                 {
-                    Common.Print("SalesAnalysis", Models.Select(x => new ReportData
-                    {
-                        Product = x.Description,
-                        QuantityA = x.QuantityA,
-                        QuantityB = x.QuantityB,
-                        GrossA = x.GrossA,
-                        GrossB = x.GrossB,
-                        DiscountA = x.DiscountA,
-                        DiscountB = x.DiscountB,
-                        NetA = x.NetA,
-                        NetB = x.NetB,
-                        TotalCostA = _allowProfit ? x.TotalCostA : decimal.Zero,
-                        TotalCostB = _allowProfit ? x.TotalCostB : decimal.Zero,
-                        ProfitA = _allowProfit ? x.ProfitA : decimal.Zero,
-                        ProfitB = _allowProfit ? x.ProfitB : decimal.Zero,
-                        MarkUpA = _allowProfit ? x.MarkUpA : decimal.Zero,
-                        MarkUpB = _allowProfit ? x.MarkUpB : decimal.Zero,
-                        TotalSalesA = _allowProfit ? x.NetA : decimal.Zero,
-                        TotalSalesB = _allowProfit ? x.NetB : decimal.Zero,
-                        TotalMarginA = _allowProfit ? x.ProfitA : decimal.Zero,
-                        TotalMarginB = _allowProfit ? x.ProfitB : decimal.Zero,
-                        Manufacturer = x.Manufacturer,
-                        Category = x.Category,
-                        Department = x.Department,
-                        Filter = filter
-                    }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape,
+                    Common.Print("SalesAnalysis", rows, (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape,
                     PrintSize.Legal);
                 }
             }

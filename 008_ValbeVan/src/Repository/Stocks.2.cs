@@ -102,9 +102,11 @@ namespace ValbeVan.Repository
                 sql.AppendLine("\nUNION ALL");
                 sql.AppendLine(string.Format("SELECT *, SellingPrice AS Price{0} FROM vw_StoreSalesItems WHERE (StoreId = {1}) AND (TypeId = {2})", hideQtySql, storeId, (int)ValbeVan.Common.Enums.SalesItemType.Service));
                 // The department filter is appended to the second SELECT as well, so both halves
-                // of the union are restricted to the same departments. The lab filter is not
-                // repeated here.
+                // of the union are restricted to the same departments. In lab mode the lab filter
+                // is appended here too.
                 sql.Append(filter);
+                if (labMode)
+                    sql.Append(" AND vw_StoreSalesItems.Id IN (SELECT Id FROM LabTests)");
             }
 
             var stockItems = db.ExecuteQuery<StoreSalesItem>(sql.ToString()).ToList();
@@ -261,12 +263,11 @@ namespace ValbeVan.Repository
             }));
 
             // Each material yields its formula quantity times the unpacked quantity. The
-            // ProductionStock row keeps the packed product's id and quantity, while the Stock row
-            // carries the material's id.
+            // ProductionStock row and the Stock row both carry the material's id and yield.
             packed.ProductionStocks.AddRange(product.ProductFormula.ProductFormulaMaterials.Select(x => new ProductionStock
             {
-                ProductId = product.ProductId,
-                Quantity = quantity,
+                ProductId = x.MaterialId,
+                Quantity = x.Quantity * quantity,
                 IsOutput = true,
                 Stock = new Stock
                 {

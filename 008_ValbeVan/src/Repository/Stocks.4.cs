@@ -142,7 +142,7 @@ namespace ValbeVan.Repository
 
             //if credit note and approved, pay out credit notes
             if (statusId == RefundStatus.Authorised && refund.TypeId == (int)RefundTypes.CreditNote)
-                PayRefund(refund.RefundId, payment, storeId, refund.RefundItems[0].Stock.Journal.Staff.User, pos, refund.RefundItems[0].Stock.Journal.EnteredOn);
+                PayRefund(refund.RefundId, payment, storeId, user, pos, Shared.Now);
         }
 
         /// <summary>
@@ -259,11 +259,11 @@ namespace ValbeVan.Repository
             if (!model.Any())
                 throw new InvalidOperationException("item list cannot be empty!");
 
-            // A null Counted is written as SQL NULL, but when adoptNewCount is set a null Counted
-            // produces "Quantity = ," and the statement fails.
+            // A null Counted is written as SQL NULL, and when adoptNewCount is set Quantity is
+            // updated only for items that have a counted value.
             string sql = string.Join("", model.Select(x => "UPDATE InvoiceItems SET " +
                 //update quantity
-                (adoptNewCount ? string.Format("Quantity = {0},", x.Counted) : "") +
+                (adoptNewCount && x.Counted != null ? string.Format("Quantity = {0},", x.Counted) : "") +
                 //Update counted
                 " Counted = " + (x.Counted == null ? "NULL" : x.Counted.ToString()) +
                 ", BoxId = " + (x.BoxId == null ? "NULL" : x.BoxId.ToString()) + " " +
@@ -272,7 +272,7 @@ namespace ValbeVan.Repository
             //if the stocktake is complete or is a new count clear any uncounted items
             if (!model.Any(x => !x.IsComplete) || adoptNewCount)
                 sql = sql + string.Format("UPDATE Invoices SET StatusId = {0}, CheckerIds = {{0}} ", (int)InvoiceStatus.Good) + string.Format("WHERE (InvoiceId = {0});\n", model.First().InvoiceId) +
-                    "DELETE FROM InvoiceItems WHERE Counted = 0;";
+                    string.Format("DELETE FROM InvoiceItems WHERE Counted = 0 AND InvoiceId = {0};", model.First().InvoiceId);
 
             var db = Shared.DataContext;
             // A null checkerIds is passed as an empty string so the {0} placeholder always
@@ -333,7 +333,7 @@ namespace ValbeVan.Repository
 
             //exclusions-----------------------------
             if (options.Exclusion != ProductExclusion.None)
-                sb.AppendLine(options.UseUniversal ? string.Format("AND (LocalStock < (LocalRate * {0})) ", GetExclusionValue(options.Exclusion)) : string.Format("AND (UniversalStock < (UniversalRate * {0})) ", GetExclusionValue(options.Exclusion)));
+                sb.AppendLine(options.UseUniversal ? string.Format("AND (UniversalStock < (UniversalRate * {0})) ", GetExclusionValue(options.Exclusion)) : string.Format("AND (LocalStock < (LocalRate * {0})) ", GetExclusionValue(options.Exclusion)));
 
             //validity
             if (options.Validity.Days > 0)

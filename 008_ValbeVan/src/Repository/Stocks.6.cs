@@ -292,6 +292,7 @@ GROUP BY ProductId, Description;", from, to, productId);
 
             builder.AppendLine("INSERT INTO StockCountSessions (Description, StoreId, LocationId, SelectionMode, Selections, StartDate, Completed) ");
             builder.AppendLine(string.Format("VALUES ('{0}', {1}, {2}, {3}, {4}, GETDATE(), 0);", description, model.Store.StoreId, locationId, model.SelectionMode.Value, selections));
+            builder.AppendLine("DECLARE @SessionId int = SCOPE_IDENTITY();");
             builder.AppendLine("INSERT INTO StockCountItems (SessionId, ProductId, InitialStock)");
             builder.AppendLine("SELECT IDENT_CURRENT('StockCountSessions'), S.ProductId, S.Quantity FROM vw_StoreStocks_ AS S ");
             if (model.Location.LocationId > 0)
@@ -303,7 +304,7 @@ GROUP BY ProductId, Description;", from, to, productId);
             script1.Append(String.Format("WHERE S.StoreId = {0} AND S.Active = 1 {1}", model.Store.StoreId, proxyScript));
             script1 = ApplySelectionFilterForStockCount(script1, model.SelectionMode, model.SelectedItems, repo);
             builder.AppendLine(script1.ToString());
-            builder.AppendLine("SELECT TOP(1) * FROM vw_StockCountSessions WHERE Completed = 0;");
+            builder.AppendLine("SELECT TOP(1) * FROM vw_StockCountSessions WHERE Id = @SessionId;");
 
             if (repo.Get<int>(String.Format("SELECT COUNT(*) FROM vw_StoreStocks_ AS S {0};", script1)) == 0)
             {
@@ -311,7 +312,7 @@ GROUP BY ProductId, Description;", from, to, productId);
             }
 
             if (repo.Get<int>(String.Format("SELECT COUNT(*) FROM vw_StoreStocks_ AS S {0} ", script1) +
-                "AND (ProductId IN (SELECT ProductId FROM vw_StockCountItems " +
+                "AND (S.ProductId IN (SELECT ProductId FROM vw_StockCountItems " +
                     String.Format("WHERE (Completed = 0) AND (StoreId = {0})));", model.Store.StoreId)) > 0)
             {
                 throw new InvalidOperationException("There are overlapping products in the selected criteria");

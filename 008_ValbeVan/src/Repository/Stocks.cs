@@ -184,7 +184,7 @@ namespace ValbeVan.Repository
             // each material is consumed for qty units of the formula, for example 10 on hand with
             // 2 per unit and qty 3 gives 4. It can go negative.
             var row = Shared.GetGenericRepository().GetList<CheckStockModel>(
-                $@"DECLARE @qty float = {qty};
+                $@"DECLARE @qty float = {qty.ToString(System.Globalization.CultureInfo.InvariantCulture)};
             SELECT	vw_StoreStocks_.ProductId, vw_StoreStocks_.Code, vw_StoreStocks_.Description, 
 	               (ProductFormulaMaterials.Quantity * @qty) AS ReqQuantity, vw_StoreStocks_.Quantity, 
 	               (vw_StoreStocks_.Quantity - (ProductFormulaMaterials.Quantity * @qty)) AS Final

@@ -169,10 +169,9 @@ namespace ValbeVan
         }
         public static Image ByteToImage(byte[] bite)
         {
-            using (var ms = new MemoryStream(bite))
-            {
-                return Image.FromStream(ms);
-            }
+            // The stream stays open for the life of the image, as the image reads from it later.
+            var ms = new MemoryStream(bite);
+            return Image.FromStream(ms);
         }
 
         public static TEntity StringToObject<TEntity>(string str)

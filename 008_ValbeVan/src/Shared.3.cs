@@ -283,7 +283,7 @@ namespace ValbeVan
             // 1800 seconds, that is 30 minutes, because each day runs twenty correlated subqueries
             // per active staff member.
             dc.CommandTimeout = 1800;
-            // Both bounds are shifted back one day because the series starts at DATEADD(dd, rn,
+            // The lower bound is shifted back one day because the series starts at DATEADD(dd, rn,
             // @dt1) with rn from 1. This yields from..to inclusive, so from 1 Mar to 3 Mar gives
             // 1, 2 and 3 Mar. The four-way cross join of sys.objects only serves as a row-number
             // source large enough for any range.
@@ -305,7 +305,7 @@ namespace ValbeVan
                 FROM   ctedaterange 
                 WHERE  [rn] <= Datediff(dd, @dt1, @dt2) 
                 AND Dateadd(dd, rn, @dt1) not in (SELECT cast(Date as date) FROM StaffAnalysisItems WHERE (Date BETWEEN @dt1 AND @dt2) group by date)",
-                 from.AddDays(-1), to.AddDays(-1)));
+                 from.AddDays(-1), to));
             foreach (var x in dates.ToList())
             {
                 // The day runs from midnight to 23:59. The key is yyMMdd plus the staff id, so

@@ -547,7 +547,7 @@ namespace ValbeVan
         public static WholesalesCart WholesalesCart { get { return new WholesalesCart(SettingsBasePath, "wscart.stf"); } }
         public static ProformaCart ProformaRetailCart { get { return new ProformaCart(SettingsBasePath, "profomacart-r.stf"); } }
         public static ProformaCart ProformaWholesaleCart { get { return new ProformaCart(SettingsBasePath, "profomacart-w.stf"); } }
-        public static TransferCart TransferCart { get { return new TransferCart(SettingsBasePath, "transfercart.stf"); } }
+        public static TransferCart TransferCart { get { return new TransferCart(SettingsBasePath, "transfersimplecart.stf"); } }
         public static TransferProductsCart TransferProductsCart { get { return new TransferProductsCart(SettingsBasePath, "transfercart.stf"); } }
         #endregion
         /// <summary>

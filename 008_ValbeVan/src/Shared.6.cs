@@ -397,57 +397,57 @@ namespace ValbeVan
             switch (code)
             {
                 case "01":
-                    return "A" + receiptNo.Replace(code, string.Empty);
+                    return "A" + receiptNo.Substring(2);
                 case "02":
-                    return "B" + receiptNo.Replace(code, string.Empty);
+                    return "B" + receiptNo.Substring(2);
                 case "03":
-                    return "C" + receiptNo.Replace(code, string.Empty);
+                    return "C" + receiptNo.Substring(2);
                 case "04":
-                    return "D" + receiptNo.Replace(code, string.Empty);
+                    return "D" + receiptNo.Substring(2);
                 case "05":
-                    return "E" + receiptNo.Replace(code, string.Empty);
+                    return "E" + receiptNo.Substring(2);
                 case "06":
-                    return "F" + receiptNo.Replace(code, string.Empty);
+                    return "F" + receiptNo.Substring(2);
                 case "07":
-                    return "G" + receiptNo.Replace(code, string.Empty);
+                    return "G" + receiptNo.Substring(2);
                 case "08":
-                    return "H" + receiptNo.Replace(code, string.Empty);
+                    return "H" + receiptNo.Substring(2);
                 case "09":
-                    return "I" + receiptNo.Replace(code, string.Empty);
+                    return "I" + receiptNo.Substring(2);
                 case "10":
-                    return "J" + receiptNo.Replace(code, string.Empty);
+                    return "J" + receiptNo.Substring(2);
                 case "11":
-                    return "K" + receiptNo.Replace(code, string.Empty);
+                    return "K" + receiptNo.Substring(2);
                 case "12":
-                    return "L" + receiptNo.Replace(code, string.Empty);
+                    return "L" + receiptNo.Substring(2);
                 case "13":
-                    return "M" + receiptNo.Replace(code, string.Empty);
+                    return "M" + receiptNo.Substring(2);
                 case "14":
-                    return "N" + receiptNo.Replace(code, string.Empty);
+                    return "N" + receiptNo.Substring(2);
                 case "15":
-                    return "O" + receiptNo.Replace(code, string.Empty);
+                    return "O" + receiptNo.Substring(2);
                 case "16":
-                    return "P" + receiptNo.Replace(code, string.Empty);
+                    return "P" + receiptNo.Substring(2);
                 case "17":
-                    return "Q" + receiptNo.Replace(code, string.Empty);
+                    return "Q" + receiptNo.Substring(2);
                 case "18":
-                    return "R" + receiptNo.Replace(code, string.Empty);
+                    return "R" + receiptNo.Substring(2);
                 case "19":
-                    return "S" + receiptNo.Replace(code, string.Empty);
+                    return "S" + receiptNo.Substring(2);
                 case "20":
-                    return "T" + receiptNo.Replace(code, string.Empty);
+                    return "T" + receiptNo.Substring(2);
                 case "21":
-                    return "U" + receiptNo.Replace(code, string.Empty);
+                    return "U" + receiptNo.Substring(2);
                 case "22":
-                    return "V" + receiptNo.Replace(code, string.Empty);
+                    return "V" + receiptNo.Substring(2);
                 case "23":
-                    return "W" + receiptNo.Replace(code, string.Empty);
+                    return "W" + receiptNo.Substring(2);
                 case "24":
-                    return "X" + receiptNo.Replace(code, string.Empty);
+                    return "X" + receiptNo.Substring(2);
                 case "25":
-                    return "Y" + receiptNo.Replace(code, string.Empty);
+                    return "Y" + receiptNo.Substring(2);
                 case "26":
-                    return "Z" + receiptNo.Replace(code, string.Empty);
+                    return "Z" + receiptNo.Substring(2);
                 default:
                     return receiptNo.ToUpper();
             }

@@ -41,5 +41,11 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Contains("100.00", error.Message);
         }
+
+        [Fact]
+        public void ReceiptNumToAlpha_ReplacesOnlyTheLeadingPrefix()
+        {
+            Assert.Equal("L3124", global::ValbeVan.Shared.ReceiptNumToAlpha("123124"));
+        }
     }
 }

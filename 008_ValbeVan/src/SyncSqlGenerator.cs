@@ -262,6 +262,7 @@ namespace ValbeVan
             {
                 sql = $"DELETE FROM ProductTags WHERE ProductId = '{product.UniversalId}';\n" +
                     "DELETE FROM Products WHERE (Id = '" + product.UniversalId + "');";
+                tagsSql = string.Empty;
             }
             else
             {
@@ -472,7 +473,7 @@ namespace ValbeVan
                     $"DELETE FROM PriceProfileProducts WHERE (ProfileId IN (SELECT TOP(1) ProfileId FROM PriceProfiles WHERE (UniversalId = '{item.PriceProfile.UniversalId}'))) AND (ProductId IN (SELECT TOP(1) ProductId FROM Products WHERE (UniversalId = '{item.Product.UniversalId}'))); ");
                 return;
             }
-            ClearSimilarQuery(fn, syncobject, item.ProfileId, 0);
+            ClearSimilarQuery(fn, syncobject, item.Id, 0);
             // INSERT
             var insert = $"INSERT INTO PriceProfileProducts (ProfileId, ProductId, PreferredPrice, UpdatedBy, UpdatedOn) " +
                 $@"VALUES ('{item.PriceProfile.UniversalId}', '{item.Product.UniversalId}', {item.PreferredPrice}, " +
@@ -813,7 +814,7 @@ namespace ValbeVan
             var insert = $@"INSERT INTO UserGroups (Id, Description, RoleString) VALUES ('{GetUniversalId(user.Id, _config.OutletId)}', '{Utils.SQLSerialize(user.Description)}', '{Utils.SQLSerialize(user.RoleString)}')";
             // UPDATE
             var update = $@"UPDATE UserGroups SET Description = '{Utils.SQLSerialize(user.Description)}', RoleString = '{Utils.SQLSerialize(user.RoleString)}' WHERE (Id = '{user.UniversalId}')";
-            var sql = WrapCreateOrUpdateSql(GetUniversalId(user.Id, _config.OutletId), "UserGroups", insert, update);
+            var sql = WrapCreateOrUpdateSql(user.UniversalId, "UserGroups", insert, update);
             _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = 0, TypeId = (int)syncobject, ObjectId = user.Id, FunctionId = (int)fn, Query = sql });
             _db.SubmitChanges();
         }

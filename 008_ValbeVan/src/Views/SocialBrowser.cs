@@ -95,11 +95,15 @@ namespace ValbeVan.Views
                 {
                     success.Add(storeDetails.instagram_url);
                 }
-                // If all three are empty, url stays at its previous value, which is null on the
+                // If all three are empty, url stays at its previous value, which is empty on the
                 // first appearance.
                 if (success.Count > 0)
                 {
                     url = success.FirstOrDefault();
+                }
+                else if (url == null)
+                {
+                    url = string.Empty;
                 }
             }
             else {

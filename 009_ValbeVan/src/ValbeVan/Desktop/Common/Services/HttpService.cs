@@ -39,13 +39,13 @@ namespace ValbeVan.Desktop.Common.Services
 
                 foreach (var url in urlList)
                 {
-                    var response = await TryFetch<TEntity>(url: url.HTTP, connectionType: "normal connection", httpClient: httpClient, logger: logger, errors: errors);
+                    var response = await TryFetch<TEntity>(url: url.HTTPS, connectionType: "secure connection", httpClient: httpClient, logger: logger, errors: errors);
                     if (response.Success)
                     {
                         return response.Value; //stop trying
                     }
 
-                    response = await TryFetch<TEntity>(url: url.HTTPS, connectionType: "secure connection", httpClient: httpClient, logger: logger, errors: errors);
+                    response = await TryFetch<TEntity>(url: url.HTTP, connectionType: "normal connection", httpClient: httpClient, logger: logger, errors: errors);
                     if (response.Success)
                     {
                         return response.Value; //stop trying

@@ -97,9 +97,8 @@ namespace ValbeVan.Desktop.Common
 
 		public static List<SimpleRefundItem> StringToRefunds(string data)
 		{
-			// An empty string gives one entry, and SimpleRefundItem then fails because it expects
-			// four fields.
-			return data.Split('|').Select(x => new SimpleRefundItem(x)).ToList();
+			// Empty entries are skipped, so an empty string gives an empty list.
+			return data.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(x => new SimpleRefundItem(x)).ToList();
 		}
 
 		/// <summary>
@@ -281,9 +280,9 @@ namespace ValbeVan.Desktop.Common
 			this.Code = data[0];
 			this.Description = data[1];
 			this.Price = Convert.ToDecimal(data[2]);
-			// Quantity is parsed as a whole number, so a serialized fractional Quantity cannot be
+			// Quantity is parsed as a double, so a serialized fractional Quantity can be
 			// read back. Price and Quantity are parsed using the current culture.
-			this.Quantity = Convert.ToInt32(data[3]);
+			this.Quantity = Convert.ToDouble(data[3]);
 		}
 		public string Code { get; set; }
 		public string Description { get; set; }

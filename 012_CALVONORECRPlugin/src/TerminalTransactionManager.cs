@@ -119,6 +119,7 @@ namespace CALVONOR.ECRPlugin
             catch (Exception ex)
             {
                 AddLog("[Exception] " + ex.Message);
+                try { _comPort?.Close(); } catch (Exception) { }
                 _comPort = null;
                 Initialized = false;
                 return RequestResult.NOT_CONNECTED;
@@ -187,6 +188,8 @@ namespace CALVONOR.ECRPlugin
         /// </summary>
         public RequestResult SendPaymentRequest(string comPortName, int baudRate, int dataBits, string stopBits, string parity, double amount, string referenceNumber, PaymentMode paymentMode)
         {
+            if (_communicationThread != null && _communicationThread.IsAlive)
+                return RequestResult.BUSY;
             RequestResult result = Connect(comPortName, baudRate, dataBits, stopBits, parity);
             if (result != RequestResult.CONNECTED)
             {
@@ -254,11 +257,14 @@ namespace CALVONOR.ECRPlugin
                 ResultCommunication result;
                 Response response;
                 // Empty reads and a lone ACK are skipped; reading repeats until a parseable reply,
-                // an error or an abort.
+                // an error, an abort or the port's read timeout in total.
+                var deadline = DateTime.Now.AddMilliseconds(_comPort.ReadTimeout);
                 do
                 {
                     result = ReceiveMessage(out response);
-                } while (result == ResultCommunication.EXPECT_ANOTHER_MESSAGE);
+                } while (result == ResultCommunication.EXPECT_ANOTHER_MESSAGE && DateTime.Now < deadline);
+                if (result == ResultCommunication.EXPECT_ANOTHER_MESSAGE)
+                    result = ResultCommunication.TIMEOUT;
 
                 switch (result)
                 {
@@ -318,7 +324,7 @@ namespace CALVONOR.ECRPlugin
                 }
                 // BeginInvoke runs the handler on a thread-pool thread, so handlers must not touch
                 // UI objects directly.
-                ProcessingFinished?.BeginInvoke(finalResult, null, null);
+                RaiseProcessingFinished(finalResult);
             }
             catch (Exception ex)
             {
@@ -326,7 +332,7 @@ namespace CALVONOR.ECRPlugin
                 // The failure is reported before the reconnect attempt, so the caller does not
                 // wait on it.
                 finalResult.Status = TransactionStatus.INTERNAL_ERROR;
-                ProcessingFinished?.BeginInvoke(finalResult, null, null);
+                RaiseProcessingFinished(finalResult);
                 //reconnect
                 try
                 {
@@ -403,7 +409,8 @@ namespace CALVONOR.ECRPlugin
 
         /// <summary>
         /// timeout is in seconds. ReadExisting returns only what is buffered now, and each piece is
-        /// trimmed before it is appended.
+        /// trimmed before it is appended. Nothing or a lone ACK returns at once; a reply that has
+        /// begun is read until it parses or the timeout has passed.
         /// </summary>
         private string ReceiveFromComPort(int timeout)
         {
@@ -414,13 +421,37 @@ namespace CALVONOR.ECRPlugin
             do
             {
                 result += _comPort.ReadExisting().Trim();
-            } while (DateTime.Now - startTime <= timeoutSpan && result.Length > 10 && !_abort);
+            } while (DateTime.Now - startTime <= timeoutSpan && result.Trim((char)6).Length > 0 && !IsCompleteReply(result) && !_abort);
 
             string resultMessage = "Received from terminal:";
             resultMessage += Environment.NewLine;
             resultMessage += result;
             AddLog(resultMessage);
             return result;
+        }
+
+        private bool IsCompleteReply(string reply)
+        {
+            if (!reply.EndsWith(">"))
+                return false;
+            try
+            {
+                XmlHelper.Deserialize<Response>(reply.Replace((char)6, ' ').TrimStart());
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private void RaiseProcessingFinished(ProcessingResult result)
+        {
+            var handler = ProcessingFinished;
+            if (handler == null)
+                return;
+            foreach (ProcessingResultHandler target in handler.GetInvocationList())
+                target.BeginInvoke(result, null, null);
         }
 
         private void SendRequestToTerminal(string request)

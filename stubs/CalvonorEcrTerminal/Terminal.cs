@@ -3,7 +3,7 @@
 // Amount), answers ACK, then a Response XML, then CR LF 3.5 s later. Rule: an Amount whose cents are
 // 51 (e.g. 10.51) is declined with Responsecode 51; any other is approved with 00. The reply carries
 // the request's ReferenceNumber as RetrievalReferenceNumber and its PaymentMode. The closing CR LF comes
-// late because the plugin reads on for 3 s once a reply has started, and under Mono ReadExisting waits
+// late because the plugin reads a started reply on until it parses (3 s at most), and under Mono ReadExisting waits
 // for a byte rather than returning empty: the CR LF is that byte.
 using System;
 using System.IO;

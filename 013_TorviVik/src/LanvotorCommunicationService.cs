@@ -148,8 +148,8 @@ namespace TorviVik
         }
 
         /// <summary>
-        /// Polls the port until more than minimumExpectedLen bytes have arrived and nothing is
-        /// pending, or until ReadTimeout ms have passed since the start.
+        /// Polls the port until more than minimumExpectedLen bytes ending in CR have arrived and
+        /// nothing is pending, or until ReadTimeout ms have passed since the start.
         /// </summary>
         private int ReadResponse(out byte[] response, int minimumExpectedLen)
         {
@@ -175,8 +175,9 @@ namespace TorviVik
                     }
 
                     // Returns at the first instant the input buffer is empty after enough bytes
-                    // have arrived. Bytes arriving after that stay in the port buffer.
-                    if (serialPort.BytesToRead == 0 && bytesReceived.Count > minimumExpectedLen)
+                    // have arrived and the last one is the terminating CR.
+                    if (serialPort.BytesToRead == 0 && bytesReceived.Count > minimumExpectedLen
+                        && bytesReceived[bytesReceived.Count - 1] == CR)
                     {
                         response = bytesReceived.ToArray();
                         return SuccessStatus;

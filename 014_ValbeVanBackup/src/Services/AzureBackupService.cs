@@ -305,8 +305,8 @@ namespace ValbeVan.Backup.Services
             public void Report(long bytesTransferred)
             {
                 // Multiplies before dividing so the percentage is not cut to zero; a total of zero
-                // would throw a divide-by-zero error.
-                int currentPercentage = (int)((bytesTransferred * 100) / _totalBytes);
+                // counts as 100 percent.
+                int currentPercentage = _totalBytes > 0 ? (int)((bytesTransferred * 100) / _totalBytes) : 100;
                 var now = DateTime.Now;
                 var timeSinceLastUpdate = now - _lastUpdateTime;
 

@@ -20,7 +20,7 @@ namespace ValbeVan.Objects.Messaging
                 "sbt-cloud-service");
         }
 
-        public override async void Handle(PickInvoiceItemCommand theEvent)
+        public override void Handle(PickInvoiceItemCommand theEvent)
         {
             var payload = theEvent.Payload;
             var safeUsername = payload.Username?.Replace("'", "''");
@@ -38,7 +38,7 @@ namespace ValbeVan.Objects.Messaging
 
             if (newQty > 0)
             {
-                await RespondToCloud(theEvent, newQty);
+                RespondToCloud(theEvent, newQty).GetAwaiter().GetResult();
             }
         }
 

@@ -25,9 +25,10 @@ namespace ValbeVan.Tests.ValbeVanObjects
         class DataContext : IDataContext
         {
             public readonly List<string> Sql = new List<string>();
+            public bool Down;
             public void Execute(string sql) => Sql.Add(sql);
             public List<T> Query<T>(string sql) => throw new NotSupportedException();
-            public T QueryFirstOfDefault<T>(string sql) { Sql.Add(sql); return (T)(object)3m; }
+            public T QueryFirstOfDefault<T>(string sql) { if (Down) throw new InvalidOperationException("database down"); Sql.Add(sql); return (T)(object)3m; }
             public Task ExecuteAsync(string sql) => throw new NotSupportedException();
             public Task<List<T>> QueryAsync<T>(string sql) => throw new NotSupportedException();
             public Task<T> QueryFirstOfDefaultAsync<T>(string sql) => throw new NotSupportedException();
@@ -64,6 +65,16 @@ namespace ValbeVan.Tests.ValbeVanObjects
                 Assert.Equal("PickInvoiceItemCommandResponse", (string)answer["Type"]);
                 Assert.Equal(3m, (decimal)answer["Payload"]["Quantity"]);
             }
+        }
+
+        [Fact]
+        public void PickCommandFailureReachesTheCallerThatAbandonsTheMessage()
+        {
+            var handler = new InvoiceItemPickedEventHandler(new DataContext { Down = true }, "Endpoint=sb://outlet-" + Guid.NewGuid().ToString("N") + "/");
+            var command = PickInvoiceItemCommand.Create("B-1001", 7, DateTime.Now,
+                PickInvoiceItemCommandPayload.Create(42, "P-42", "Paracetamol", 2, 1, "ada"));
+
+            Assert.Throws<InvalidOperationException>(() => handler.Handle(command));
         }
     }
 }

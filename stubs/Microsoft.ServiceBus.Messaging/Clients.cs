@@ -1,4 +1,4 @@
-// Stands in for Microsoft.ServiceBus.Messaging QueueClient, TopicClient and SubscriptionClient over the in-process broker.
+// Stands in for Microsoft.ServiceBus.Messaging MessagingFactory, QueueClient, TopicClient and SubscriptionClient over the in-process broker.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -14,6 +14,21 @@ namespace Microsoft.ServiceBus.Messaging
         protected void ThrowIfClosed()
         {
             if (IsClosed) throw new ObjectDisposedException(GetType().Name);
+        }
+    }
+
+    public sealed class MessagingFactory : MessageClientEntity
+    {
+        private readonly string _connectionString;
+
+        private MessagingFactory(string connectionString) => _connectionString = connectionString;
+
+        public static MessagingFactory CreateFromConnectionString(string connectionString) => new MessagingFactory(connectionString);
+
+        public TopicClient CreateTopicClient(string path)
+        {
+            ThrowIfClosed();
+            return TopicClient.CreateFromConnectionString(_connectionString, path);
         }
     }
 

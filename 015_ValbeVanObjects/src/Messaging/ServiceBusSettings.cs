@@ -53,12 +53,20 @@ namespace ValbeVan.Objects.Messaging
 
         public override async Task Send(TEvent eventMessage)
         {
-            var topicClient = TopicClient.CreateFromConnectionString(_settings.ConnectionString, _topicName);
+            var factory = MessagingFactory.CreateFromConnectionString(_settings.ConnectionString);
+            var topicClient = factory.CreateTopicClient(_topicName);
             var message = new BrokeredMessage(
-                Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(eventMessage)));
+                Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(eventMessage)));
 
 
-            await topicClient.SendAsync(message);
+            try
+            {
+                await topicClient.SendAsync(message);
+            }
+            finally
+            {
+                factory.Close();
+            }
         }
     }
 }

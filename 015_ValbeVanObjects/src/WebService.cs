@@ -39,21 +39,21 @@ namespace ValbeVan.Objects
             {
                 try
                 {
-                    logger.LogLine($"Fetching data over a normal connection - \n{url.HTTP}...");
+                    logger.LogLine($"Fetching data over a secure connection - \n{url.HTTPS}...");
                     logger.AddSpace();
-                    return Fetch<TEntity>(url.HTTP);
+                    return Fetch<TEntity>(url.HTTPS);
                 }
                 catch (System.Exception exception)
                 {
                     logger.LogLine(
-                        $"Could not connect to remote server because {exception.Message}, trying over secure connection...");
+                        $"Could not connect to remote server because {exception.Message}, trying over normal connection...");
                     logger.LogLine(exception.Message);
                     logger.AddSpace();
                     try
                     {
-                        logger.LogLine($"Fetching data from \n{url.HTTPS}...");
+                        logger.LogLine($"Fetching data from \n{url.HTTP}...");
                         logger.AddSpace();
-                        return Fetch<TEntity>(url.HTTPS);
+                        return Fetch<TEntity>(url.HTTP);
                     }
                     catch (System.Exception exception2)
                     {
@@ -84,22 +84,22 @@ namespace ValbeVan.Objects
             {
                 try
                 {
-                    logger.LogLine($"Sending data over a normal connection - \n{url.HTTP}...");
+                    logger.LogLine($"Sending data over a secure connection - \n{url.HTTPS}...");
                     logger.AddSpace();
-                    Send(url.HTTP, data);
+                    Send(url.HTTPS, data);
                     return;
                 }
                 catch (System.Exception exception)
                 {
                     logger.LogLine(
-                        $"Could not connect to remote server because {exception.Message}, trying over secure connection...");
+                        $"Could not connect to remote server because {exception.Message}, trying over normal connection...");
                     logger.LogLine(exception.Message);
                     logger.AddSpace();
                     try
                     {
-                        logger.LogLine($"Sending data to \n{url.HTTPS}...");
+                        logger.LogLine($"Sending data to \n{url.HTTP}...");
                         logger.AddSpace();
-                        Send(url.HTTPS, data);
+                        Send(url.HTTP, data);
                         return;
                     }
                     catch (System.Exception exception2)

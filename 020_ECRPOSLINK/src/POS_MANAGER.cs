@@ -143,9 +143,8 @@ namespace ECR_POSLINK
                 while (true)
                 {
 
-                    // transactionResponse may still hold a RESPONSE_CODE from an earlier call on
-                    // this instance. In that case the loop ends at once, before the new reply
-                    // arrives.
+                    // SendDataToPort replaces transactionResponse before sending, so a
+                    // RESPONSE_CODE from an earlier call on this instance does not end the loop.
                     if (transactionResponse != null && !string.IsNullOrEmpty(transactionResponse.RESPONSE_CODE))
                     {
                         break;
@@ -525,10 +524,11 @@ namespace ECR_POSLINK
                                    "0000".Length.ToString("00") + "0000" + del;
             length = data.Length.ToString().PadLeft(4, '0');
             alldata = length + data;
+            pingResponse = new POS_Response();
             PING_TERMINAL(alldata, tranRequest.BAUDRATE, tranRequest.COMPORT);
             // The loop waits for recievemsg or the 2-second ping timer to set
-            // pingResponse.RESPONSE_CODE. pingResponse is created only in the constructor, so a
-            // code left from an earlier ping also satisfies the check.
+            // pingResponse.RESPONSE_CODE. pingResponse is replaced before each ping, so a
+            // code left from an earlier ping does not satisfy the check.
             while (true)
             {
 
@@ -630,9 +630,10 @@ namespace ECR_POSLINK
             }
             finally
             {
-                // The port is closed, disposed and nulled here. The next send therefore always
+                // The port is closed, disposed and nulled here when it is still the port that
+                // raised this event. The next send therefore always
                 // builds a new SerialPort, and code that runs later sees comPort as null.
-                if (comPort.IsOpen)
+                if (comPort == sp && comPort.IsOpen)
                 {
                     comPort.Close();
                     comPort.Dispose();
@@ -653,6 +654,7 @@ namespace ECR_POSLINK
 
             // A timeout of zero or a negative timeout falls back to 120 seconds.
             timeoutperiod_seconds = timeoutperiod_seconds < 1 ? 120 : timeoutperiod_seconds;
+            transactionResponse = new POS_Response();
 
 
             Misc.LogInfo("COM Port: " + portName);
@@ -678,7 +680,7 @@ namespace ECR_POSLINK
             catch (UnauthorizedAccessException ex)
             {
                 // An open failure sets code "99" on transactionResponse without replacing the
-                // object. Fields from an earlier result therefore remain alongside the error.
+                // object. Fields from an earlier result were already cleared at the start of this call.
                 transactionResponse = transactionResponse == null ? new POS_Response() : transactionResponse;
                 transactionResponse.STATUS_CODE = "01";
                 transactionResponse.STATUS_DESCRIPTION = "Unauthorized Access to port (" + portName + "), already in use by another process";
@@ -874,12 +876,16 @@ namespace ECR_POSLINK
             }
             catch (Exception ex)
             {
-                // A failure here writes only transactionResponse, which the Ping wait loop does
-                // not poll.
+                // A failure here writes transactionResponse and pingResponse, so the Ping wait
+                // loop ends.
                 transactionResponse.STATUS_CODE = "01";
                 transactionResponse.STATUS_DESCRIPTION = "Unable to connect or write to port: " + ex.Message;
                 transactionResponse.RESPONSE_CODE = "99";
                 transactionResponse.RESPONSE_DESCRPTION = transactionResponse.STATUS_DESCRIPTION;
+                pingResponse.STATUS_CODE = "01";
+                pingResponse.STATUS_DESCRIPTION = transactionResponse.STATUS_DESCRIPTION;
+                pingResponse.RESPONSE_CODE = "99";
+                pingResponse.RESPONSE_DESCRPTION = pingResponse.STATUS_DESCRIPTION;
                 Misc.LogInfo("Error Ocuured: " + ex.Message + "\n" + ex.StackTrace);
 
             }

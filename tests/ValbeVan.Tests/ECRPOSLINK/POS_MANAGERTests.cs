@@ -59,9 +59,9 @@ namespace ValbeVan.Tests.ECRPOSLINK
         /// Pings (every operation first needs a ready terminal), then runs the operation; returns its
         /// response and the frame the terminal got for it.
         /// </summary>
-        private POS_Response Run(POS_REQUEST request, Func<POS_MANAGER, POS_Response> operation, out string frame)
+        private POS_Response Run(POS_REQUEST request, Func<POS_MANAGER, POS_Response> operation, out string frame, POS_MANAGER manager = null)
         {
-            var manager = new POS_MANAGER();
+            manager = manager ?? new POS_MANAGER();
             int answered = _terminal.Answered;
             var ping = Task.Run(() => manager.Ping(request));
             WaitForAnswers(answered + 1);
@@ -72,9 +72,11 @@ namespace ValbeVan.Tests.ECRPOSLINK
             Assert.Equal("0000", ping.Result.RESPONSE_CODE);
             Assert.Equal("Terminal Ready!", ping.Result.RESPONSE_DESCRPTION);
 
-            // the operation pings again (the ready answer above lets it through) and sends its frame
+            // the operation pings again and, once that ping is answered, sends its frame
             var task = Task.Run(() => operation(manager));
             WaitForAnswers(answered + 2);
+            RaiseDataReceived();
+            WaitForAnswers(answered + 3);
             RaiseDataReceived();
             Assert.True(task.Wait(TimeSpan.FromSeconds(10)));
             lock (_terminal.Requests)
@@ -106,6 +108,16 @@ namespace ValbeVan.Tests.ECRPOSLINK
             Assert.Equal("0051", response.RESPONSE_CODE);
             Assert.Equal("INSUFFICIENT FUNDS", response.RESPONSE_DESCRPTION);
             Assert.Equal("0051", response.STATUS_CODE);
+        }
+
+        [Fact]
+        public void SecondPaymentOnTheSameManagerGetsItsOwnReply()
+        {
+            var manager = new POS_MANAGER();
+            string frame;
+            Run(Request(12.5), m => m.Payment(Request(12.5)), out frame, manager);
+            var response = Run(Request(10.51), m => m.Payment(Request(10.51)), out frame, manager);
+            Assert.Equal("0051", response.RESPONSE_CODE);
         }
 
         [Fact]

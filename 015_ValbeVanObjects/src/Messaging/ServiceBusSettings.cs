@@ -33,7 +33,7 @@ namespace ValbeVan.Objects.Messaging
         {
             var queueClient = QueueClient.CreateFromConnectionString(_settings.ConnectionString, _queueName);
             var message = new BrokeredMessage(
-                Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(eventMessage)));
+                Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(eventMessage)));
 
             message.Properties.Add("BusinessId", eventMessage.BusinessId);
             message.Properties.Add("OutletId", eventMessage.OutletId);

@@ -99,12 +99,11 @@ namespace ValbeVan.Objects
         }
 
         /// <summary>
-        /// An empty string still gives one empty segment, which the SimpleRefundItem constructor
-        /// cannot parse, so data must hold at least one item.
+        /// Empty entries are skipped, so an empty string gives an empty list.
         /// </summary>
         public static List<SimpleRefundItem> StringToRefunds(string data)
         {
-            return data.Split(new[] { '|' }).Select(x => new SimpleRefundItem(x)).ToList();
+            return data.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(x => new SimpleRefundItem(x)).ToList();
         }
 
         /// <summary>

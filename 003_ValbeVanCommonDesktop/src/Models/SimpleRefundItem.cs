@@ -10,8 +10,8 @@ namespace ValbeVan.Common.Desktop.Models
         public SimpleRefundItem() { }
 
         /// <summary>
-        /// Needs at least four parts or indexing throws; a non-integer quantity fails
-        /// Convert.ToInt32, and numbers are parsed with the current culture.
+        /// Needs at least four parts or indexing throws; numbers are parsed with the current
+        /// culture, as Serialize writes them.
         /// </summary>
         public SimpleRefundItem(string dataString)
         {
@@ -19,7 +19,7 @@ namespace ValbeVan.Common.Desktop.Models
             Code = items[0];
             Description = items[1];
             Price = Convert.ToDecimal(items[2]);
-            Quantity = Convert.ToInt32(items[3]);
+            Quantity = Convert.ToDouble(items[3]);
         }
         public string Code { get; set; }
 

@@ -93,12 +93,11 @@ namespace ValbeVan.Common.Desktop.Utilities
             return string.Join("|", items.Select(x => x.Serialize()));
         }
         /// <summary>
-        /// An empty string still gives one element, so the result is a single item built from "". A
-        /// null input throws.
+        /// Empty entries are skipped, so an empty string gives an empty list. A null input throws.
         /// </summary>
         public static List<SimpleRefundItem> StringToRefunds(string data)
         {
-            return data.Split(new char[] { '|' }).Select(x => new SimpleRefundItem(x)).ToList();
+            return data.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Select(x => new SimpleRefundItem(x)).ToList();
         }
         #endregion
 

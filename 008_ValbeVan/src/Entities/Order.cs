@@ -49,7 +49,7 @@ namespace ValbeVan.Entities
         [Association(Storage = "_OrderItems", ThisKey = "OrderId", OtherKey = "OrderId")]
         public EntitySet<OrderItem> OrderItems { get => _OrderItems; set => _OrderItems.Assign(value); }
 
-        // An order's outlet or supplier row refers to it by OrderId, as the order SQL reads them (Stocks.3.cs, Stocks.5.cs).
+        // An order's outlet or supplier row refers to it by OrderId, as the order SQL reads them (Stocks.Supplies.cs, Stocks.Transfers.cs).
         private EntityRef<OutletOrder> _OutletOrder;
         [Association(Storage = "_OutletOrder", ThisKey = "OrderId", OtherKey = "OrderId", IsUnique = true, IsForeignKey = false)]
         public OutletOrder OutletOrder { get => _OutletOrder.Entity; set { _OutletOrder.Entity = value; if (value != null) value.Order = this; } }

@@ -1669,7 +1669,7 @@ OUTER APPLY (SELECT SUM(Y.StockIn - Y.StockOut) AS TotalStocks FROM dbo.Stocks A
 GO
 
 -- vw_OutletStocks: The stock of each outlet (OutletStocks, whose ProductId holds the product's universal id, as
--- Stocks.4.cs joins it) with the product's columns; Margin is the category's, Profit the price less the cost; the
+-- Stocks.Refunds.cs joins it) with the product's columns; Margin is the category's, Profit the price less the cost; the
 -- last supplier and Validity (days since the last stock date) as vw_Products; QtyInOrder what pending supplier orders
 -- (Orders of status Pending with SupplierOrders) ask of the product; Tags the words a search finds.
 -- rows read as OutletStockView
@@ -2928,7 +2928,7 @@ GROUP BY B.[JournalId];
 GO
 
 -- vw_PriceLogs: the price changes of products, as the code logs them (Logs whose ItemUId is a product's UniversalId
--- and whose text says a price "was changed from X to Y" or "was changed to Y": Products.cs, Stocks.3.cs,
+-- and whose text says a price "was changed from X to Y" or "was changed to Y": Products.cs, Stocks.Supplies.cs,
 -- PriceChangeDialog); the prices are read from that text, TypeId is PriceTypes Cost (0) when it names the cost and
 -- Retail (1) otherwise, Username the user whose transactor has the log's StaffUId.
 -- rows read as PriceLogView
@@ -3000,7 +3000,7 @@ OUTER APPLY (SELECT SUM(S.Amount) AS Total, SUM(CASE WHEN S.JournalId IS NULL TH
              FROM dbo.AmortizationSchedules AS S WHERE S.AmortizationId = B.Id) AS SC;
 GO
 
--- vw_Logs: the Logs rows as written (Products.cs, Stocks.3.cs, SyncSqlGenerator, PriceChangeDialog).
+-- vw_Logs: the Logs rows as written (Products.cs, Stocks.Supplies.cs, SyncSqlGenerator, PriceChangeDialog).
 -- rows read as LogView
 CREATE VIEW dbo.[vw_Logs]
 AS
@@ -4970,7 +4970,7 @@ AS
 SELECT ProductId, MAX(EnteredOn) AS LastDate FROM dbo.Stocks GROUP BY ProductId;
 GO
 
--- vw_ProductLogs: the logs of products (Logs whose ItemUId is a product's UniversalId, as Products.cs and Stocks.3.cs
+-- vw_ProductLogs: the logs of products (Logs whose ItemUId is a product's UniversalId, as Products.cs and Stocks.Supplies.cs
 -- write them): Description the product, Details the log text, Staff the transactor whose UniversalId is the log's
 -- StaffUId (its id the staff's id).
 -- rows read as ValbeVan.Data.ProductLogView
@@ -5071,7 +5071,7 @@ GO
 
 -- vw_Products: Each product with its manufacturer, category, department, brand and global product; its cost
 -- (Products.Cost), the category's margin, the profit (price less cost), the last stock date and supplier
--- (ProductLastDates, ProductLastSuppliers, as Stocks.3.cs and SqlFactory keep them), Validity the days since that
+-- (ProductLastDates, ProductLastSuppliers, as Stocks.Supplies.cs and SqlFactory keep them), Validity the days since that
 -- date, and Tags: the words a search finds (code, names, groups and the product's custom tag items, ProductTags).
 -- Formular is the cloud's serialized formula: the local database keeps formulas in ProductFormulas, not as text.
 -- rows read as ValbeVan.Data.ProductView

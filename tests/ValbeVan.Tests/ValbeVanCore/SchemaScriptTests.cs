@@ -102,8 +102,8 @@ namespace ValbeVan.Tests.ValbeVanCore
             var collector = new CreateTableCollector();
             ParseSchema(out _).Accept(collector);
 
-            // The mapping is read the way the context reads it (reflection keeps System.Data.Linq out
-            // of this project's references); vw_ names and the other views ResetViews.sql makes are no tables.
+            // The mapping is read the way the context reads it; vw_ names and the other views ResetViews.sql
+            // makes are no tables.
             var views = new ResetViewsScriptTests.CreatedNames();
             ResetViewsScriptTests.Parse(out _).Accept(views);
             var linq = typeof(StoreDataContext).BaseType.Assembly;
@@ -231,7 +231,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void Schema_AnAmortizationAndAMealAreKeyedByTheirParents()
         {
-            // The first commit keys an amortization by its journal: Journal.Amortization joins JournalId to
+            // An amortization is keyed by its journal: Journal.Amortization joins JournalId to
             // Amortizations.Id, AssetRegisterGenerator inserts Amortizations (Id, ...) with the journal's id, and
             // Account.AuthorizeAmortizationSchedule finds it by Id == journalId. Account.Save hands the new
             // amortization to its journal (journal.Amortization = ...): it takes the journal's id, no IDENTITY.
@@ -249,7 +249,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.False(columns.Columns.ContainsKey("Amortizations.JournalId"));
             Assert.Null(columns.Columns["AmortizationSchedules.JournalId"].DefaultConstraint);
 
-            // The first commit's Stocks.CancelTableTransaction deletes "Meals WHERE Id IN (SELECT Id FROM ComboSales ...)":
+            // Stocks.CancelTableTransaction deletes "Meals WHERE Id IN (SELECT Id FROM ComboSales ...)":
             // a meal shares its combo sale's id. JournalFactory hands a new meal to its combo sale (combo.Meal = ...).
             Assert.Null(columns.Columns["Meals.Id"].IdentityOptions);
             var combo = new ComboSale { Id = 7 };
@@ -262,7 +262,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         [Fact]
         public void Schema_AStaffLogCategoryIsKeyedByItsGeneratedCategoryId()
         {
-            // The first commit keys a staff log category by CategoryId: Staffs.Save(StaffLogCategory) inserts one whose
+            // A staff log category is keyed by CategoryId: Staffs.Save(StaffLogCategory) inserts one whose
             // CategoryId is 0 and updates one by it, LogDialog writes it into StaffLog.CategoryId, and StaffLog's
             // association and vw_StaffLogs join on it. The database gives a new category its CategoryId.
             var columns = new ColumnDefinitionCollector();

@@ -14,7 +14,6 @@ namespace ValbeVan.Tests.ValbeVanCore
         {
             // The attribute mapping is built the way the context builds it; reading each table's
             // associations resolves their keys and throws on a key member that does not exist.
-            // Reflection keeps System.Data.Linq out of this project's references.
             var linq = typeof(StoreDataContext).BaseType.Assembly;
             var source = System.Activator.CreateInstance(linq.GetType("System.Data.Linq.Mapping.AttributeMappingSource"));
             var model = source.GetType().GetMethod("GetModel").Invoke(source, new object[] { typeof(StoreDataContext) });

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using ValbeVan.Entities;
 using Xunit;
@@ -13,8 +12,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             // The Expenses screen edits a recorded expense through this model; Account.Save writes
             // each line back with its ItemId.
             var journal = new Journal { JournalId = 40, Remarks = "Fuel" };
-            ((IList)typeof(Journal).GetProperty("Expenses").GetValue(journal))
-                .Add(new Expense { ExpenseId = 5, ItemId = 3, Cost = 20, Quantity = 2, AccountItem = new AccountItem { ItemId = 3, Description = "Fuel" } });
+            journal.Expenses.Add(new Expense { ExpenseId = 5, ItemId = 3, Cost = 20, Quantity = 2, AccountItem = new AccountItem { ItemId = 3, Description = "Fuel" } });
 
             var line = new ExpenseModel(journal).Items.Single();
 

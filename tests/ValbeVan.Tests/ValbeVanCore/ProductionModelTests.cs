@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -38,7 +37,7 @@ namespace ValbeVan.Tests.ValbeVanCore
             // (the context's own Services, not its table of that name)
             var services = typeof(System.Data.Linq.DataContext).GetProperty("Services", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(db);
             var tracker = Get(services, "ChangeTracker");
-            var rows = ((IEnumerable)production.ProductionStocks).Cast<ProductionStock>().ToList();
+            var rows = production.ProductionStocks.ToList();
             foreach (var row in rows)
                 Call(Call(tracker, "GetTrackedObject", row), "SynchDependentData");
 

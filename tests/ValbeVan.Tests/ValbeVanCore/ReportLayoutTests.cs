@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -82,8 +81,8 @@ namespace ValbeVan.Tests.ValbeVanCore
         public void ReceiptDocument_ExportsHeaderItemsAndTotals()
         {
             var journal = new Journal { ReceiptNo = "R-55", TypeId = 3, EnteredBy = "ann", PointOfSale = new PointOfSale { Description = "Till 2" }, Transactor = new Transactor() };
-            ((IList)typeof(Journal).GetProperty("Ledgers").GetValue(journal)).Add(new Ledger { Credit = 21m });
-            ((IList)typeof(Journal).GetProperty("Stocks").GetValue(journal)).Add(new Stock { TypeId = 4, Product = new Product { Description = "Bread" }, Price = 7m, StockIn = 3 });
+            journal.Ledgers.Add(new Ledger { Credit = 21m });
+            journal.Stocks.Add(new Stock { TypeId = 4, Product = new Product { Description = "Bread" }, Price = 7m, StockIn = 3 });
             var receipt = Loaded<global::ValbeVan.ReceiptDocument>(("_config", new AppConfig { CompanyName = "Corner Shop", HideLocationOnReceipt = true }));
             receipt.RDLCFileName = "Receipt";
             receipt.Size = PrintSize.POS;

@@ -41,14 +41,14 @@ namespace CalvonorEcrTerminal
                 while ((n = _in.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     text.Append(Encoding.UTF8.GetString(buffer, 0, n));
-                    var s = text.ToString();
-                    int end = s.IndexOf("</Request>", StringComparison.Ordinal);
+                    var received = text.ToString();
+                    int end = received.IndexOf("</Request>", StringComparison.Ordinal);
                     if (end < 0)
                         continue;
                     end += "</Request>".Length;
-                    int start = s.IndexOf('<');
+                    int start = received.IndexOf('<');
                     text.Remove(0, end);
-                    Answer(s.Substring(start, end - start));
+                    Answer(received.Substring(start, end - start));
                 }
             }
             catch (Exception)

@@ -57,10 +57,10 @@ namespace EvlatorTeller
         {
             using (var sha1 = SHA1.Create())
             {
-                var sb = new StringBuilder();
+                var hex = new StringBuilder();
                 foreach (var b in sha1.ComputeHash(Encoding.UTF8.GetBytes(text)))
-                    sb.Append(b.ToString("x2"));
-                return sb.ToString();
+                    hex.Append(b.ToString("x2"));
+                return hex.ToString();
             }
         }
 

@@ -111,7 +111,7 @@ namespace PosLinkTerminal
 
         private List<string> Answer(string[] request)
         {
-            var v = request.Select(Value).ToArray();
+            var values = request.Select(Value).ToArray();
             string op = request[0];
             switch (op)
             {
@@ -119,23 +119,23 @@ namespace PosLinkTerminal
                     return new List<string> { op, Field("0000") };
                 case "3":
                     List<string> original;
-                    if (!_journal.TryGetValue(v[3], out original))
+                    if (!_journal.TryGetValue(values[3], out original))
                         return new List<string> { op, Field("0025"), Field("UNABLE TO LOCATE RECORD") };
                     return new List<string> { op, Field("0000"), Field("00") }.Concat(original.Skip(3)).ToList();
             }
             // sale, pre-authorisation and refund: audit, ECR id, date, amount, currency, text;
             // completion: audit, ECR id, date, amount, currency, RRN, approval code;
             // reversal: ECR id, date, amount, currency, transaction number
-            string amount = op == "2" ? v[3] : v[4];
+            string amount = op == "2" ? values[3] : values[4];
             if (amount.EndsWith("51"))
                 return new List<string> { op, Field("0051"), Field("INSUFFICIENT FUNDS") };
-            string tranNumber = op == "2" ? v[5] : (++_tranCount).ToString("000000");
+            string tranNumber = op == "2" ? values[5] : (++_tranCount).ToString("000000");
             string date = DateTime.Now.ToString("yyyyMMddHHmmss");
             if (op == "2")
                 return new List<string> { op, Field("0000"), Field("REVERSED"), Field(""), Field("2070STUB"), Field(tranNumber), Field(date), Field("STAND-IN/CARD"), Field("") };
-            string rrn = op == "5" ? v[6] : date.Substring(2, 6) + tranNumber;
-            string approval = op == "5" ? v[7] : tranNumber;
-            var reply = new List<string> { op, Field("0000"), Field("APPROVED"), Field(v[1]), Field(v[2]), Field("2070STUB"), Field(tranNumber), Field(date),
+            string rrn = op == "5" ? values[6] : date.Substring(2, 6) + tranNumber;
+            string approval = op == "5" ? values[7] : tranNumber;
+            var reply = new List<string> { op, Field("0000"), Field("APPROVED"), Field(values[1]), Field(values[2]), Field("2070STUB"), Field(tranNumber), Field(date),
                 Field(op == "6" ? "REFUND" : op == "4" ? "PREAUTH" : op == "5" ? "COMPLETION" : "SALE"), Field("CARD"), Field("STAND-IN BANK"),
                 Field("5399831234561234"), Field(rrn) };
             if (op == "4")

@@ -45,22 +45,22 @@ namespace TorviVikTerminal
                     text.Append(Encoding.UTF8.GetString(buffer, 0, n));
                     while (text.Length > 0)
                     {
-                        var s = text.ToString();
-                        if (s.StartsWith("" + ENQ + CR))
+                        var received = text.ToString();
+                        if (received.StartsWith("" + ENQ + CR))
                         {
                             text.Remove(0, 2);
                             Send("" + ACK + CR);
                             continue;
                         }
-                        int end = s.IndexOf("" + CR + ETX + CR, StringComparison.Ordinal);
-                        if (s[0] != STX)
+                        int end = received.IndexOf("" + CR + ETX + CR, StringComparison.Ordinal);
+                        if (received[0] != STX)
                             text.Remove(0, 1);
                         else if (end < 0)
                             break;
                         else
                         {
                             text.Remove(0, end + 3);
-                            Answer(s.Substring(1, end - 1));
+                            Answer(received.Substring(1, end - 1));
                         }
                     }
                 }

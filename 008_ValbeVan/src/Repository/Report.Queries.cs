@@ -122,8 +122,8 @@ namespace ValbeVan.Repository
 
         /// <summary>
         /// The rows of the Streaks table decide which sales and products these reports show while
-        /// the streak is on. How they were chosen is not in the first commit, and it is not
-        /// written here: the streak reports stop with this exception.
+        /// the streak is on. The rule that chooses them is not written here: the streak reports stop
+        /// with this exception.
         /// </summary>
         private static void UpdateStreak(StoreDataContext db, DateTime from, DateTime to, int streak)
         {

@@ -33,8 +33,8 @@ namespace ValbeVan.Tests.ValbeVanWPF
             var names = new HashSet<string>();
             using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
             {
-                var e = reader.GetEnumerator();
-                while (e.MoveNext()) names.Add((string)e.Key);
+                var entry = reader.GetEnumerator();
+                while (entry.MoveNext()) names.Add((string)entry.Key);
             }
             return names;
         }

@@ -198,13 +198,13 @@ namespace DualConnector
                 serial.Close();
             }
             isOpen = false;
-            return (Int32)0;
+            return 0;
 
         }
 
         public Int32 GetError(out String description)
         {
-            description = ((ERR)_error).ToString();
+            description = _error.ToString();
             if (!String.IsNullOrEmpty(addErrDescription))
             {
                 description

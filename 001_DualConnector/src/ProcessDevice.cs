@@ -805,9 +805,9 @@ namespace DualConnector
             reqSA.SetField(DecoderSA.ESAField.SAF_TRX_CURRENCY_CODE, req.CurrencyCode);
             reqSA.SetField(DecoderSA.ESAField.SAF_TRX_DATE_TIME_HOST, req.DateTimeHost);
 
-            if (req.CardEntryMode != -1)
+            if (req.CardEntryMode != SAPacket.INT_DUMMY)
                 reqSA.SetField(DecoderSA.ESAField.SAF_CARD_ENTRY_MODE, req.CardEntryMode);
-            if (req.PINCodingMode != -1)
+            if (req.PINCodingMode != SAPacket.INT_DUMMY)
                 reqSA.SetField(DecoderSA.ESAField.SAF_PIN_ENTRY_MODE, req.PINCodingMode);
 
             reqSA.SetField(DecoderSA.ESAField.SAF_PAN, req.PAN);
@@ -823,9 +823,9 @@ namespace DualConnector
             reqSA.SetField(DecoderSA.ESAField.SAF_ADD_RESPONSE_DATA, req.TextResponse);
             reqSA.SetField(DecoderSA.ESAField.SAF_TRX_ORG_DATE_TIME, req.TerminalDateTime);
 
-            if (req.TrxID != -1) reqSA.SetField(DecoderSA.ESAField.SAF_TRX_ID, req.TrxID);
-            if (req.OperationCode != -1) reqSA.SetField(DecoderSA.ESAField.SAF_OPER_ID, req.OperationCode);
-            if (req.TerminalTrxID != -1) reqSA.SetField(DecoderSA.ESAField.SAF_STAN, req.TerminalTrxID);
+            if (req.TrxID != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_TRX_ID, req.TrxID);
+            if (req.OperationCode != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_OPER_ID, req.OperationCode);
+            if (req.TerminalTrxID != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_STAN, req.TerminalTrxID);
             reqSA.SetField(DecoderSA.ESAField.SAF_TERMINAL_ID, req.TerminalID);
             reqSA.SetField(DecoderSA.ESAField.SAF_MERCHANT_ID, req.MerchantID);
 
@@ -834,31 +834,31 @@ namespace DualConnector
             reqSA.SetField(DecoderSA.ESAField.SAF_SETTL_CRED_AMN, req.CreditAmount);
             reqSA.SetField(DecoderSA.ESAField.SAF_SETTL_CRED_CNT, req.CreditCount);
 
-            if (req.OrigOperation != -1) reqSA.SetField(DecoderSA.ESAField.SAF_ORG_OPER_ID, req.OrigOperation);
+            if (req.OrigOperation != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_ORG_OPER_ID, req.OrigOperation);
             reqSA.SetField(DecoderSA.ESAField.SAF_MAC, req.MAC);
-            if (req.Status != -1) reqSA.SetField(DecoderSA.ESAField.SAF_TRX_STATUS, req.Status);
+            if (req.Status != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_TRX_STATUS, req.Status);
 
             reqSA.SetField(DecoderSA.ESAField.SAF_TRACK2_DATA_MERCH, req.AdminTrack2);
             reqSA.SetField(DecoderSA.ESAField.SAF_PIN_DATA_MERCH, req.AdminPinBlock);
             reqSA.SetField(DecoderSA.ESAField.SAF_PAN_MERCH, req.AdminPAN);
             reqSA.SetField(DecoderSA.ESAField.SAF_EXP_DATE_MERCH, req.AdminCardExpiryDate);
 
-            if (req.AdminCardEntryMode != -1) reqSA.SetField(DecoderSA.ESAField.SAF_TRACK2_MODE, req.AdminCardEntryMode);
+            if (req.AdminCardEntryMode != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_TRACK2_MODE, req.AdminCardEntryMode);
 
             reqSA.SetField(DecoderSA.ESAField.SAF_SETT_DEB_VOID_AMN, req.VoidDebitAmount);
             reqSA.SetField(DecoderSA.ESAField.SAF_SETT_DEB_VOID_CNT, req.VoidDebitCount);
             reqSA.SetField(DecoderSA.ESAField.SAF_SETT_CRED_VOID_AMN, req.VoidCreditAmount);
             reqSA.SetField(DecoderSA.ESAField.SAF_SETT_CRED_VOID_CNT, req.VoidCreditCount);
 
-            if (req.ProcessingFlag != -1) reqSA.SetField(DecoderSA.ESAField.SAF_PROCESSING_FLAG, req.ProcessingFlag);
+            if (req.ProcessingFlag != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_PROCESSING_FLAG, req.ProcessingFlag);
 
-            if (req.HostTrxID != -1) reqSA.SetField(DecoderSA.ESAField.SAF_STAN_HOST, req.HostTrxID);
-            if (req.RecipientAddress != -1) reqSA.SetField(DecoderSA.ESAField.SAF_RECIPIENT_ADDRESS, req.RecipientAddress);
-            if (req.CardWaitTimeout != -1) reqSA.SetField(DecoderSA.ESAField.SAF_CARD_TIMEOUT, req.CardWaitTimeout);
+            if (req.HostTrxID != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_STAN_HOST, req.HostTrxID);
+            if (req.RecipientAddress != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_RECIPIENT_ADDRESS, req.RecipientAddress);
+            if (req.CardWaitTimeout != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_CARD_TIMEOUT, req.CardWaitTimeout);
 
-            if (req.CommandMode != -1) reqSA.SetField(DecoderSA.ESAField.SAF_CMD_MODE1, req.CommandMode);
-            if (req.CommandMode2 != -1) reqSA.SetField(DecoderSA.ESAField.SAF_CMD_MODE2, req.CommandMode2);
-            if (req.CommandResult != -1) reqSA.SetField(DecoderSA.ESAField.SAF_RESULT, req.CommandResult);
+            if (req.CommandMode != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_CMD_MODE1, req.CommandMode);
+            if (req.CommandMode2 != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_CMD_MODE2, req.CommandMode2);
+            if (req.CommandResult != SAPacket.INT_DUMMY) reqSA.SetField(DecoderSA.ESAField.SAF_RESULT, req.CommandResult);
             reqSA.SetField(DecoderSA.ESAField.SAF_DEVICE_SER_NUMBER, req.DeviceSerNumber);
             reqSA.SetField(DecoderSA.ESAField.SAF_FILE_DATA, req.FileData);
             reqSA.SetField(DecoderSA.ESAField.SAF_FORCED_REQUEST, req.CashierRequest);

@@ -30,8 +30,7 @@ namespace TELVITO
                 // Refund, which format a decimal.
                 outPacket.Amount = request.AMOUNT;
                 outPacket.CurrencyCode = request.CURRENCY;
-                // This must match Operation.Purchase.
-                outPacket.OperationCode = 0x01;
+                outPacket.OperationCode = (int)Operation.Purchase;
                 outPacket.TerminalID = request.TERMINALID;
                 // ADDITIONAL_DATA travels in the outgoing TextResponse field; it is the only
                 // request data sent besides amount, currency and terminal.
@@ -204,7 +203,7 @@ namespace TELVITO
                 // The original authorisation code identifies the transaction being reversed. RRN
                 // from the request is not sent.
                 outPacket.AuthorizationCode = request.AUTHORISATIONCODE;
-                outPacket.OperationCode = 0x04;
+                outPacket.OperationCode = (int)Operation.Reversal;
                 outPacket.TerminalID = request.TERMINALID;
                 int result = dcLink.InitResources();
                 
@@ -332,7 +331,7 @@ namespace TELVITO
 
                 // This uses the same culture-dependent decimal formatting as Reversal.
                 outPacket.Amount = request.refundAmount.ToString();
-                outPacket.OperationCode = 0x1D;
+                outPacket.OperationCode = (int)Operation.Refund;
                 outPacket.TerminalID = request.TERMINALID;
                 outPacket.CurrencyCode = request.CURRENCY;
                 outPacket.CardEntryMode = 2;
@@ -456,7 +455,7 @@ namespace TELVITO
             TELVITO.IObjects.CPOSResponse t = null;
             try
             {
-                outPacket.OperationCode = 0x3B;
+                outPacket.OperationCode = (int)Operation.Reconciliation;
                 outPacket.TerminalID = terminalID;
                 int result = dcLink.InitResources();
                
@@ -542,8 +541,7 @@ namespace TELVITO
         }
 
         /// <summary>
-        /// These are the terminal operation codes. Only CheckConnection is used through the enum;
-        /// the other methods hard-code the same numbers, so the two must be changed together.
+        /// These are the terminal operation codes that each method sends.
         /// </summary>
         public enum Operation
         {

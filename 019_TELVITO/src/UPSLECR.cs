@@ -19,7 +19,7 @@ namespace TELVITO
             DCLink dcLink = new DCLink();
             ISAPacket outPacket = new SAPacket();
             ISAPacket inPacket = new SAPacket();
-            TELVITO.IObjects.CPOSResponse t = null;
+            TELVITO.IObjects.CPOSResponse response = null;
             try
             {
 
@@ -57,47 +57,47 @@ namespace TELVITO
                 }
                 else
                 {
-                  // The response is built only when Exchange returns 0. Any other code leaves t
-                  // null.
-                  t = new CPOSResponse();
+                  // The response is built only when Exchange returns 0. Any other code leaves
+                  // response null.
+                  response = new CPOSResponse();
                   // At this point result holds the Exchange code, which is always 0 here, not the
                   // InitResources code the property name suggests.
-                  t.InitResourceCode = result.ToString();
-                    t.AccountType = inPacket.AccountType;
-                    t.Acquirer = inPacket.Acquirer;
-                    t.AdditionalAmount = inPacket.AdditionalAmount;
-                    t.AdditionalData = inPacket.AdditionalData;
-                    t.AdminCardEntryMode = inPacket.AdminCardEntryMode;
-                    t.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
-                    t.AdminPAN = inPacket.AdminPAN;
-                    t.AdminPinBlock = inPacket.AdminPinBlock;
-                    t.AdminTrack2 = inPacket.AdminTrack2;
-                    t.Amount = inPacket.Amount;
-                    t.AuthorizationCode = inPacket.AuthorizationCode;
-                    t.CardEntryMode = inPacket.CardEntryMode;
-                    t.CardExpiryDate = inPacket.CardExpiryDate;
-                    t.CardWaitTimeout = inPacket.CardWaitTimeout;
-                    t.CashierRequest = inPacket.CashierRequest;
-                    t.CashierResponse = inPacket.CashierResponse;
-                    t.CommandMode = inPacket.CommandMode;
-                    t.CommandMode2 = inPacket.CommandMode2;
-                    t.CommandResult = inPacket.CommandResult;
-                    t.CommodityCode = inPacket.CommodityCode;
-                    t.CreditAmount = inPacket.CreditAmount;
-                    t.CreditCount = inPacket.CreditCount;
-                    t.CurrencyCode = inPacket.CurrencyCode;
-                    t.DateTimeHost = inPacket.DateTimeHost;
-                    t.DebitAmount = inPacket.DebitAmount;
-                    t.DebitCount = inPacket.DebitCount;
-                    t.DeviceSerNumber = inPacket.DeviceSerNumber;
-                    t.FileData = inPacket.FileData;
-                    t.HostTrxID = inPacket.HostTrxID;
+                  response.InitResourceCode = result.ToString();
+                    response.AccountType = inPacket.AccountType;
+                    response.Acquirer = inPacket.Acquirer;
+                    response.AdditionalAmount = inPacket.AdditionalAmount;
+                    response.AdditionalData = inPacket.AdditionalData;
+                    response.AdminCardEntryMode = inPacket.AdminCardEntryMode;
+                    response.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
+                    response.AdminPAN = inPacket.AdminPAN;
+                    response.AdminPinBlock = inPacket.AdminPinBlock;
+                    response.AdminTrack2 = inPacket.AdminTrack2;
+                    response.Amount = inPacket.Amount;
+                    response.AuthorizationCode = inPacket.AuthorizationCode;
+                    response.CardEntryMode = inPacket.CardEntryMode;
+                    response.CardExpiryDate = inPacket.CardExpiryDate;
+                    response.CardWaitTimeout = inPacket.CardWaitTimeout;
+                    response.CashierRequest = inPacket.CashierRequest;
+                    response.CashierResponse = inPacket.CashierResponse;
+                    response.CommandMode = inPacket.CommandMode;
+                    response.CommandMode2 = inPacket.CommandMode2;
+                    response.CommandResult = inPacket.CommandResult;
+                    response.CommodityCode = inPacket.CommodityCode;
+                    response.CreditAmount = inPacket.CreditAmount;
+                    response.CreditCount = inPacket.CreditCount;
+                    response.CurrencyCode = inPacket.CurrencyCode;
+                    response.DateTimeHost = inPacket.DateTimeHost;
+                    response.DebitAmount = inPacket.DebitAmount;
+                    response.DebitCount = inPacket.DebitCount;
+                    response.DeviceSerNumber = inPacket.DeviceSerNumber;
+                    response.FileData = inPacket.FileData;
+                    response.HostTrxID = inPacket.HostTrxID;
                    // MAC is read as an object and stored with ToString only when present. A
-                   // missing MAC leaves t.MAC null rather than failing.
+                   // missing MAC leaves response.MAC null rather than failing.
                    object macData=inPacket.MAC;
                    if (macData != null)
                    {
-                       t.MAC = macData.ToString();
+                       response.MAC = macData.ToString();
                    }
                     // Card type parsing sits in its own try so that malformed receipt text sets
                     // CardTypeError and the rest of the reply is still copied.
@@ -112,16 +112,16 @@ namespace TELVITO
                             // object means the null check below only tells "no receipt" apart from
                             // "searched".
                             index = inPacket.ReceiptData.IndexOf("0xDE^^");
-                            t.IndexValue = index.ToString();
+                            response.IndexValue = index.ToString();
                         }
                         if (index != null && index.ToString() != "")
                         {
-                            t.IndexValue = index.ToString();
+                            response.IndexValue = index.ToString();
                             // Parsing the string back gives the same int that IndexOf returned.
                             int posIndex = Convert.ToInt32(index.ToString());
                             if (posIndex == -1)
                             {
-                                t.CardType = "No Card Type";
+                                response.CardType = "No Card Type";
                             }
                             else
                             {
@@ -129,45 +129,45 @@ namespace TELVITO
                                 // every "~" removed. For example, with the marker at 10, reading
                                 // starts at 16, and "VISA~~" gives "VISA".
                                 string cardType = inPacket.ReceiptData.Substring(posIndex + 6).Replace("~", "");
-                                t.CardType = cardType;
+                                response.CardType = cardType;
                             }
 
                         }
                         else
                         {
-                            t.CardType = "No Card Type";
+                            response.CardType = "No Card Type";
                         }
                     }
                     catch (Exception)
                     {
-                        t.CardTypeError = "Cannot read card type data";
+                        response.CardTypeError = "Cannot read card type data";
                     }
-                    t.MerchantID = inPacket.MerchantID;
-                    t.OperationCode = inPacket.OperationCode;
-                    t.OrigOperation = inPacket.OrigOperation;
-                    t.PAN = inPacket.PAN;
-                    t.PaymentDetails = inPacket.PaymentDetails;
-                    t.PinBlock = inPacket.PinBlock;
-                    t.PINCodingMode = inPacket.PINCodingMode;
-                    t.PinKey = inPacket.PinKey;
-                    t.ProcessingFlag = inPacket.ProcessingFlag;
-                    t.ProviderCode = inPacket.ProviderCode;
-                    t.ReceiptData = inPacket.ReceiptData;
-                    t.RecipientAddress = inPacket.RecipientAddress;
-                    t.ReferenceNumber = inPacket.ReferenceNumber;
-                    t.ResponseCodeHost = inPacket.ResponseCodeHost;
-                    t.Status = inPacket.Status;
-                    t.TerminalDateTime = inPacket.TerminalDateTime;
-                    t.TerminalID = inPacket.TerminalID;
-                    t.TerminalTrxID = inPacket.TerminalTrxID;
-                    t.TextResponse = inPacket.TextResponse;
-                    t.TRACK2 = inPacket.TRACK2;
-                    t.TrxID = inPacket.TrxID;
-                    t.VoidCreditAmount = inPacket.VoidCreditAmount;
-                    t.VoidCreditCount = inPacket.VoidCreditCount;
-                    t.VoidDebitAmount = inPacket.VoidDebitAmount;
-                    t.VoidDebitCount = inPacket.VoidDebitCount;
-                    t.WorkKey = inPacket.WorkKey;
+                    response.MerchantID = inPacket.MerchantID;
+                    response.OperationCode = inPacket.OperationCode;
+                    response.OrigOperation = inPacket.OrigOperation;
+                    response.PAN = inPacket.PAN;
+                    response.PaymentDetails = inPacket.PaymentDetails;
+                    response.PinBlock = inPacket.PinBlock;
+                    response.PINCodingMode = inPacket.PINCodingMode;
+                    response.PinKey = inPacket.PinKey;
+                    response.ProcessingFlag = inPacket.ProcessingFlag;
+                    response.ProviderCode = inPacket.ProviderCode;
+                    response.ReceiptData = inPacket.ReceiptData;
+                    response.RecipientAddress = inPacket.RecipientAddress;
+                    response.ReferenceNumber = inPacket.ReferenceNumber;
+                    response.ResponseCodeHost = inPacket.ResponseCodeHost;
+                    response.Status = inPacket.Status;
+                    response.TerminalDateTime = inPacket.TerminalDateTime;
+                    response.TerminalID = inPacket.TerminalID;
+                    response.TerminalTrxID = inPacket.TerminalTrxID;
+                    response.TextResponse = inPacket.TextResponse;
+                    response.TRACK2 = inPacket.TRACK2;
+                    response.TrxID = inPacket.TrxID;
+                    response.VoidCreditAmount = inPacket.VoidCreditAmount;
+                    response.VoidCreditCount = inPacket.VoidCreditCount;
+                    response.VoidDebitAmount = inPacket.VoidDebitAmount;
+                    response.VoidDebitCount = inPacket.VoidDebitCount;
+                    response.WorkKey = inPacket.WorkKey;
                 }
                 // FreeResources runs here and again in finally, so on the normal path it is called
                 // twice and the link must tolerate a repeated free.
@@ -178,7 +178,7 @@ namespace TELVITO
                 dcLink.FreeResources();
             }
             // null means the exchange failed or was never completed; check errorDescription.
-            return t;
+            return response;
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace TELVITO
             DCLink dcLink = new DCLink();
             ISAPacket outPacket = new SAPacket();
             ISAPacket inPacket = new SAPacket();
-            TELVITO.IObjects.CPOSResponse t = null;
+            TELVITO.IObjects.CPOSResponse response = null;
             try
             {
                 // decimal.ToString uses the current culture, so the decimal separator of the
@@ -220,40 +220,40 @@ namespace TELVITO
                 }
                 else
                 {
-                    t = new CPOSResponse();
-                    t.AccountType = inPacket.AccountType;
-                    t.Acquirer = inPacket.Acquirer;
-                    t.AdditionalAmount = inPacket.AdditionalAmount;
-                    t.AdditionalData = inPacket.AdditionalData;
-                    t.AdminCardEntryMode = inPacket.AdminCardEntryMode;
-                    t.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
-                    t.AdminPAN = inPacket.AdminPAN;
-                    t.AdminPinBlock = inPacket.AdminPinBlock;
-                    t.AdminTrack2 = inPacket.AdminTrack2;
-                    t.Amount = inPacket.Amount;
-                    t.AuthorizationCode = inPacket.AuthorizationCode;
-                    t.CardEntryMode = inPacket.CardEntryMode;
-                    t.CardExpiryDate = inPacket.CardExpiryDate;
-                    t.CardWaitTimeout = inPacket.CardWaitTimeout;
-                    t.CashierRequest = inPacket.CashierRequest;
-                    t.CashierResponse = inPacket.CashierResponse;
-                    t.CommandMode = inPacket.CommandMode;
-                    t.CommandMode2 = inPacket.CommandMode2;
-                    t.CommandResult = inPacket.CommandResult;
-                    t.CommodityCode = inPacket.CommodityCode;
-                    t.CreditAmount = inPacket.CreditAmount;
-                    t.CreditCount = inPacket.CreditCount;
-                    t.CurrencyCode = inPacket.CurrencyCode;
-                    t.DateTimeHost = inPacket.DateTimeHost;
-                    t.DebitAmount = inPacket.DebitAmount;
-                    t.DebitCount = inPacket.DebitCount;
-                    t.DeviceSerNumber = inPacket.DeviceSerNumber;
-                    t.FileData = inPacket.FileData;
-                    t.HostTrxID = inPacket.HostTrxID;
+                    response = new CPOSResponse();
+                    response.AccountType = inPacket.AccountType;
+                    response.Acquirer = inPacket.Acquirer;
+                    response.AdditionalAmount = inPacket.AdditionalAmount;
+                    response.AdditionalData = inPacket.AdditionalData;
+                    response.AdminCardEntryMode = inPacket.AdminCardEntryMode;
+                    response.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
+                    response.AdminPAN = inPacket.AdminPAN;
+                    response.AdminPinBlock = inPacket.AdminPinBlock;
+                    response.AdminTrack2 = inPacket.AdminTrack2;
+                    response.Amount = inPacket.Amount;
+                    response.AuthorizationCode = inPacket.AuthorizationCode;
+                    response.CardEntryMode = inPacket.CardEntryMode;
+                    response.CardExpiryDate = inPacket.CardExpiryDate;
+                    response.CardWaitTimeout = inPacket.CardWaitTimeout;
+                    response.CashierRequest = inPacket.CashierRequest;
+                    response.CashierResponse = inPacket.CashierResponse;
+                    response.CommandMode = inPacket.CommandMode;
+                    response.CommandMode2 = inPacket.CommandMode2;
+                    response.CommandResult = inPacket.CommandResult;
+                    response.CommodityCode = inPacket.CommodityCode;
+                    response.CreditAmount = inPacket.CreditAmount;
+                    response.CreditCount = inPacket.CreditCount;
+                    response.CurrencyCode = inPacket.CurrencyCode;
+                    response.DateTimeHost = inPacket.DateTimeHost;
+                    response.DebitAmount = inPacket.DebitAmount;
+                    response.DebitCount = inPacket.DebitCount;
+                    response.DeviceSerNumber = inPacket.DeviceSerNumber;
+                    response.FileData = inPacket.FileData;
+                    response.HostTrxID = inPacket.HostTrxID;
                     object macData = inPacket.MAC;
                     if (macData != null)
                     {
-                        t.MAC = macData.ToString();
+                        response.MAC = macData.ToString();
                     }
                     try
                     {
@@ -267,43 +267,43 @@ namespace TELVITO
                         {
                             int posIndex = Convert.ToInt32(index.ToString());
                             string cardType = inPacket.ReceiptData.Substring(posIndex + 6).Replace("~", "");
-                            t.CardType = cardType;
+                            response.CardType = cardType;
                         }
                         else
                         {
-                            t.CardType = "No Card Type";
+                            response.CardType = "No Card Type";
                         }
                     }
                     catch (Exception)
                     {
-                        t.CardTypeError = "Cannot read card type data";
+                        response.CardTypeError = "Cannot read card type data";
                     }
-                    t.MerchantID = inPacket.MerchantID;
-                    t.OperationCode = inPacket.OperationCode;
-                    t.OrigOperation = inPacket.OrigOperation;
-                    t.PAN = inPacket.PAN;
-                    t.PaymentDetails = inPacket.PaymentDetails;
-                    t.PinBlock = inPacket.PinBlock;
-                    t.PINCodingMode = inPacket.PINCodingMode;
-                    t.PinKey = inPacket.PinKey;
-                    t.ProcessingFlag = inPacket.ProcessingFlag;
-                    t.ProviderCode = inPacket.ProviderCode;
-                    t.ReceiptData = inPacket.ReceiptData;
-                    t.RecipientAddress = inPacket.RecipientAddress;
-                    t.ReferenceNumber = inPacket.ReferenceNumber;
-                    t.ResponseCodeHost = inPacket.ResponseCodeHost;
-                    t.Status = inPacket.Status;
-                    t.TerminalDateTime = inPacket.TerminalDateTime;
-                    t.TerminalID = inPacket.TerminalID;
-                    t.TerminalTrxID = inPacket.TerminalTrxID;
-                    t.TextResponse = inPacket.TextResponse;
-                    t.TRACK2 = inPacket.TRACK2;
-                    t.TrxID = inPacket.TrxID;
-                    t.VoidCreditAmount = inPacket.VoidCreditAmount;
-                    t.VoidCreditCount = inPacket.VoidCreditCount;
-                    t.VoidDebitAmount = inPacket.VoidDebitAmount;
-                    t.VoidDebitCount = inPacket.VoidDebitCount;
-                    t.WorkKey = inPacket.WorkKey;
+                    response.MerchantID = inPacket.MerchantID;
+                    response.OperationCode = inPacket.OperationCode;
+                    response.OrigOperation = inPacket.OrigOperation;
+                    response.PAN = inPacket.PAN;
+                    response.PaymentDetails = inPacket.PaymentDetails;
+                    response.PinBlock = inPacket.PinBlock;
+                    response.PINCodingMode = inPacket.PINCodingMode;
+                    response.PinKey = inPacket.PinKey;
+                    response.ProcessingFlag = inPacket.ProcessingFlag;
+                    response.ProviderCode = inPacket.ProviderCode;
+                    response.ReceiptData = inPacket.ReceiptData;
+                    response.RecipientAddress = inPacket.RecipientAddress;
+                    response.ReferenceNumber = inPacket.ReferenceNumber;
+                    response.ResponseCodeHost = inPacket.ResponseCodeHost;
+                    response.Status = inPacket.Status;
+                    response.TerminalDateTime = inPacket.TerminalDateTime;
+                    response.TerminalID = inPacket.TerminalID;
+                    response.TerminalTrxID = inPacket.TerminalTrxID;
+                    response.TextResponse = inPacket.TextResponse;
+                    response.TRACK2 = inPacket.TRACK2;
+                    response.TrxID = inPacket.TrxID;
+                    response.VoidCreditAmount = inPacket.VoidCreditAmount;
+                    response.VoidCreditCount = inPacket.VoidCreditCount;
+                    response.VoidDebitAmount = inPacket.VoidDebitAmount;
+                    response.VoidDebitCount = inPacket.VoidDebitCount;
+                    response.WorkKey = inPacket.WorkKey;
                 }
                 dcLink.FreeResources();
             }
@@ -311,7 +311,7 @@ namespace TELVITO
             {
                 dcLink.FreeResources();
             }
-            return t;
+            return response;
         }
         #region IPosCalls Members
 
@@ -325,7 +325,7 @@ namespace TELVITO
             DCLink dcLink = new DCLink();
             ISAPacket outPacket = new SAPacket();
             ISAPacket inPacket = new SAPacket();
-            TELVITO.IObjects.CPOSResponse t = null;
+            TELVITO.IObjects.CPOSResponse response = null;
             try
             {
 
@@ -350,40 +350,40 @@ namespace TELVITO
                 }
                 else
                 {
-                    t = new CPOSResponse();
-                    t.AccountType = inPacket.AccountType;
-                    t.Acquirer = inPacket.Acquirer;
-                    t.AdditionalAmount = inPacket.AdditionalAmount;
-                    t.AdditionalData = inPacket.AdditionalData;
-                    t.AdminCardEntryMode = inPacket.AdminCardEntryMode;
-                    t.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
-                    t.AdminPAN = inPacket.AdminPAN;
-                    t.AdminPinBlock = inPacket.AdminPinBlock;
-                    t.AdminTrack2 = inPacket.AdminTrack2;
-                    t.Amount = inPacket.Amount;
-                    t.AuthorizationCode = inPacket.AuthorizationCode;
-                    t.CardEntryMode = inPacket.CardEntryMode;
-                    t.CardExpiryDate = inPacket.CardExpiryDate;
-                    t.CardWaitTimeout = inPacket.CardWaitTimeout;
-                    t.CashierRequest = inPacket.CashierRequest;
-                    t.CashierResponse = inPacket.CashierResponse;
-                    t.CommandMode = inPacket.CommandMode;
-                    t.CommandMode2 = inPacket.CommandMode2;
-                    t.CommandResult = inPacket.CommandResult;
-                    t.CommodityCode = inPacket.CommodityCode;
-                    t.CreditAmount = inPacket.CreditAmount;
-                    t.CreditCount = inPacket.CreditCount;
-                    t.CurrencyCode = inPacket.CurrencyCode;
-                    t.DateTimeHost = inPacket.DateTimeHost;
-                    t.DebitAmount = inPacket.DebitAmount;
-                    t.DebitCount = inPacket.DebitCount;
-                    t.DeviceSerNumber = inPacket.DeviceSerNumber;
-                    t.FileData = inPacket.FileData;
-                    t.HostTrxID = inPacket.HostTrxID;
+                    response = new CPOSResponse();
+                    response.AccountType = inPacket.AccountType;
+                    response.Acquirer = inPacket.Acquirer;
+                    response.AdditionalAmount = inPacket.AdditionalAmount;
+                    response.AdditionalData = inPacket.AdditionalData;
+                    response.AdminCardEntryMode = inPacket.AdminCardEntryMode;
+                    response.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
+                    response.AdminPAN = inPacket.AdminPAN;
+                    response.AdminPinBlock = inPacket.AdminPinBlock;
+                    response.AdminTrack2 = inPacket.AdminTrack2;
+                    response.Amount = inPacket.Amount;
+                    response.AuthorizationCode = inPacket.AuthorizationCode;
+                    response.CardEntryMode = inPacket.CardEntryMode;
+                    response.CardExpiryDate = inPacket.CardExpiryDate;
+                    response.CardWaitTimeout = inPacket.CardWaitTimeout;
+                    response.CashierRequest = inPacket.CashierRequest;
+                    response.CashierResponse = inPacket.CashierResponse;
+                    response.CommandMode = inPacket.CommandMode;
+                    response.CommandMode2 = inPacket.CommandMode2;
+                    response.CommandResult = inPacket.CommandResult;
+                    response.CommodityCode = inPacket.CommodityCode;
+                    response.CreditAmount = inPacket.CreditAmount;
+                    response.CreditCount = inPacket.CreditCount;
+                    response.CurrencyCode = inPacket.CurrencyCode;
+                    response.DateTimeHost = inPacket.DateTimeHost;
+                    response.DebitAmount = inPacket.DebitAmount;
+                    response.DebitCount = inPacket.DebitCount;
+                    response.DeviceSerNumber = inPacket.DeviceSerNumber;
+                    response.FileData = inPacket.FileData;
+                    response.HostTrxID = inPacket.HostTrxID;
                     object macData = inPacket.MAC;
                     if (macData != null)
                     {
-                        t.MAC = macData.ToString();
+                        response.MAC = macData.ToString();
                     }
                     try
                     {
@@ -394,43 +394,43 @@ namespace TELVITO
                         {
                             int posIndex = Convert.ToInt32(index.ToString());
                             string cardType = inPacket.ReceiptData.Substring(posIndex + 6).Replace("~", "");
-                            t.CardType = cardType;
+                            response.CardType = cardType;
                         }
                         else
                         {
-                            t.CardType = "No Card Type";
+                            response.CardType = "No Card Type";
                         }
                     }
                     catch (Exception)
                     {
-                        t.CardTypeError = "Cannot read card type data";
+                        response.CardTypeError = "Cannot read card type data";
                     }
-                    t.MerchantID = inPacket.MerchantID;
-                    t.OperationCode = inPacket.OperationCode;
-                    t.OrigOperation = inPacket.OrigOperation;
-                    t.PAN = inPacket.PAN;
-                    t.PaymentDetails = inPacket.PaymentDetails;
-                    t.PinBlock = inPacket.PinBlock;
-                    t.PINCodingMode = inPacket.PINCodingMode;
-                    t.PinKey = inPacket.PinKey;
-                    t.ProcessingFlag = inPacket.ProcessingFlag;
-                    t.ProviderCode = inPacket.ProviderCode;
-                    t.ReceiptData = inPacket.ReceiptData;
-                    t.RecipientAddress = inPacket.RecipientAddress;
-                    t.ReferenceNumber = inPacket.ReferenceNumber;
-                    t.ResponseCodeHost = inPacket.ResponseCodeHost;
-                    t.Status = inPacket.Status;
-                    t.TerminalDateTime = inPacket.TerminalDateTime;
-                    t.TerminalID = inPacket.TerminalID;
-                    t.TerminalTrxID = inPacket.TerminalTrxID;
-                    t.TextResponse = inPacket.TextResponse;
-                    t.TRACK2 = inPacket.TRACK2;
-                    t.TrxID = inPacket.TrxID;
-                    t.VoidCreditAmount = inPacket.VoidCreditAmount;
-                    t.VoidCreditCount = inPacket.VoidCreditCount;
-                    t.VoidDebitAmount = inPacket.VoidDebitAmount;
-                    t.VoidDebitCount = inPacket.VoidDebitCount;
-                    t.WorkKey = inPacket.WorkKey;
+                    response.MerchantID = inPacket.MerchantID;
+                    response.OperationCode = inPacket.OperationCode;
+                    response.OrigOperation = inPacket.OrigOperation;
+                    response.PAN = inPacket.PAN;
+                    response.PaymentDetails = inPacket.PaymentDetails;
+                    response.PinBlock = inPacket.PinBlock;
+                    response.PINCodingMode = inPacket.PINCodingMode;
+                    response.PinKey = inPacket.PinKey;
+                    response.ProcessingFlag = inPacket.ProcessingFlag;
+                    response.ProviderCode = inPacket.ProviderCode;
+                    response.ReceiptData = inPacket.ReceiptData;
+                    response.RecipientAddress = inPacket.RecipientAddress;
+                    response.ReferenceNumber = inPacket.ReferenceNumber;
+                    response.ResponseCodeHost = inPacket.ResponseCodeHost;
+                    response.Status = inPacket.Status;
+                    response.TerminalDateTime = inPacket.TerminalDateTime;
+                    response.TerminalID = inPacket.TerminalID;
+                    response.TerminalTrxID = inPacket.TerminalTrxID;
+                    response.TextResponse = inPacket.TextResponse;
+                    response.TRACK2 = inPacket.TRACK2;
+                    response.TrxID = inPacket.TrxID;
+                    response.VoidCreditAmount = inPacket.VoidCreditAmount;
+                    response.VoidCreditCount = inPacket.VoidCreditCount;
+                    response.VoidDebitAmount = inPacket.VoidDebitAmount;
+                    response.VoidDebitCount = inPacket.VoidDebitCount;
+                    response.WorkKey = inPacket.WorkKey;
                 }
                 dcLink.FreeResources();
             }
@@ -438,7 +438,7 @@ namespace TELVITO
             {
                 dcLink.FreeResources();
             }
-            return t;
+            return response;
         }
 
         /// <summary>
@@ -452,7 +452,7 @@ namespace TELVITO
             DCLink dcLink = new DCLink();
             ISAPacket outPacket = new SAPacket();
             ISAPacket inPacket = new SAPacket();
-            TELVITO.IObjects.CPOSResponse t = null;
+            TELVITO.IObjects.CPOSResponse response = null;
             try
             {
                 outPacket.OperationCode = (int)Operation.Reconciliation;
@@ -474,62 +474,62 @@ namespace TELVITO
                 }
                 else
                 {
-                    t = new CPOSResponse();
-                    t.AccountType = inPacket.AccountType;
-                    t.Acquirer = inPacket.Acquirer;
-                    t.AdditionalAmount = inPacket.AdditionalAmount;
-                    t.AdditionalData = inPacket.AdditionalData;
-                    t.AdminCardEntryMode = inPacket.AdminCardEntryMode;
-                    t.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
-                    t.AdminPAN = inPacket.AdminPAN;
-                    t.AdminPinBlock = inPacket.AdminPinBlock;
-                    t.AdminTrack2 = inPacket.AdminTrack2;
-                    t.Amount = inPacket.Amount;
-                    t.AuthorizationCode = inPacket.AuthorizationCode;
-                    t.CardEntryMode = inPacket.CardEntryMode;
-                    t.CardExpiryDate = inPacket.CardExpiryDate;
-                    t.CardWaitTimeout = inPacket.CardWaitTimeout;
-                    t.CashierRequest = inPacket.CashierRequest;
-                    t.CashierResponse = inPacket.CashierResponse;
-                    t.CommandMode = inPacket.CommandMode;
-                    t.CommandMode2 = inPacket.CommandMode2;
-                    t.CommandResult = inPacket.CommandResult;
-                    t.CommodityCode = inPacket.CommodityCode;
-                    t.CreditAmount = inPacket.CreditAmount;
-                    t.CreditCount = inPacket.CreditCount;
-                    t.CurrencyCode = inPacket.CurrencyCode;
-                    t.DateTimeHost = inPacket.DateTimeHost;
-                    t.DebitAmount = inPacket.DebitAmount;
-                    t.DebitCount = inPacket.DebitCount;
-                    t.DeviceSerNumber = inPacket.DeviceSerNumber;
-                    t.FileData = inPacket.FileData;
-                    t.HostTrxID = inPacket.HostTrxID;
-                    t.MerchantID = inPacket.MerchantID;
-                    t.OperationCode = inPacket.OperationCode;
-                    t.OrigOperation = inPacket.OrigOperation;
-                    t.PAN = inPacket.PAN;
-                    t.PaymentDetails = inPacket.PaymentDetails;
-                    t.PinBlock = inPacket.PinBlock;
-                    t.PINCodingMode = inPacket.PINCodingMode;
-                    t.PinKey = inPacket.PinKey;
-                    t.ProcessingFlag = inPacket.ProcessingFlag;
-                    t.ProviderCode = inPacket.ProviderCode;
-                    t.ReceiptData = inPacket.ReceiptData;
-                    t.RecipientAddress = inPacket.RecipientAddress;
-                    t.ReferenceNumber = inPacket.ReferenceNumber;
-                    t.ResponseCodeHost = inPacket.ResponseCodeHost;
-                    t.Status = inPacket.Status;
-                    t.TerminalDateTime = inPacket.TerminalDateTime;
-                    t.TerminalID = inPacket.TerminalID;
-                    t.TerminalTrxID = inPacket.TerminalTrxID;
-                    t.TextResponse = inPacket.TextResponse;
-                    t.TRACK2 = inPacket.TRACK2;
-                    t.TrxID = inPacket.TrxID;
-                    t.VoidCreditAmount = inPacket.VoidCreditAmount;
-                    t.VoidCreditCount = inPacket.VoidCreditCount;
-                    t.VoidDebitAmount = inPacket.VoidDebitAmount;
-                    t.VoidDebitCount = inPacket.VoidDebitCount;
-                    t.WorkKey = inPacket.WorkKey;
+                    response = new CPOSResponse();
+                    response.AccountType = inPacket.AccountType;
+                    response.Acquirer = inPacket.Acquirer;
+                    response.AdditionalAmount = inPacket.AdditionalAmount;
+                    response.AdditionalData = inPacket.AdditionalData;
+                    response.AdminCardEntryMode = inPacket.AdminCardEntryMode;
+                    response.AdminCardExpiryDate = inPacket.AdminCardExpiryDate;
+                    response.AdminPAN = inPacket.AdminPAN;
+                    response.AdminPinBlock = inPacket.AdminPinBlock;
+                    response.AdminTrack2 = inPacket.AdminTrack2;
+                    response.Amount = inPacket.Amount;
+                    response.AuthorizationCode = inPacket.AuthorizationCode;
+                    response.CardEntryMode = inPacket.CardEntryMode;
+                    response.CardExpiryDate = inPacket.CardExpiryDate;
+                    response.CardWaitTimeout = inPacket.CardWaitTimeout;
+                    response.CashierRequest = inPacket.CashierRequest;
+                    response.CashierResponse = inPacket.CashierResponse;
+                    response.CommandMode = inPacket.CommandMode;
+                    response.CommandMode2 = inPacket.CommandMode2;
+                    response.CommandResult = inPacket.CommandResult;
+                    response.CommodityCode = inPacket.CommodityCode;
+                    response.CreditAmount = inPacket.CreditAmount;
+                    response.CreditCount = inPacket.CreditCount;
+                    response.CurrencyCode = inPacket.CurrencyCode;
+                    response.DateTimeHost = inPacket.DateTimeHost;
+                    response.DebitAmount = inPacket.DebitAmount;
+                    response.DebitCount = inPacket.DebitCount;
+                    response.DeviceSerNumber = inPacket.DeviceSerNumber;
+                    response.FileData = inPacket.FileData;
+                    response.HostTrxID = inPacket.HostTrxID;
+                    response.MerchantID = inPacket.MerchantID;
+                    response.OperationCode = inPacket.OperationCode;
+                    response.OrigOperation = inPacket.OrigOperation;
+                    response.PAN = inPacket.PAN;
+                    response.PaymentDetails = inPacket.PaymentDetails;
+                    response.PinBlock = inPacket.PinBlock;
+                    response.PINCodingMode = inPacket.PINCodingMode;
+                    response.PinKey = inPacket.PinKey;
+                    response.ProcessingFlag = inPacket.ProcessingFlag;
+                    response.ProviderCode = inPacket.ProviderCode;
+                    response.ReceiptData = inPacket.ReceiptData;
+                    response.RecipientAddress = inPacket.RecipientAddress;
+                    response.ReferenceNumber = inPacket.ReferenceNumber;
+                    response.ResponseCodeHost = inPacket.ResponseCodeHost;
+                    response.Status = inPacket.Status;
+                    response.TerminalDateTime = inPacket.TerminalDateTime;
+                    response.TerminalID = inPacket.TerminalID;
+                    response.TerminalTrxID = inPacket.TerminalTrxID;
+                    response.TextResponse = inPacket.TextResponse;
+                    response.TRACK2 = inPacket.TRACK2;
+                    response.TrxID = inPacket.TrxID;
+                    response.VoidCreditAmount = inPacket.VoidCreditAmount;
+                    response.VoidCreditCount = inPacket.VoidCreditCount;
+                    response.VoidDebitAmount = inPacket.VoidDebitAmount;
+                    response.VoidDebitCount = inPacket.VoidDebitCount;
+                    response.WorkKey = inPacket.WorkKey;
                 }
                 dcLink.FreeResources();
             }
@@ -537,7 +537,7 @@ namespace TELVITO
             {
                 dcLink.FreeResources();
             }
-            return t;
+            return response;
         }
 
         /// <summary>
@@ -569,7 +569,7 @@ namespace TELVITO
             DCLink dcLink = new DCLink();
             ISAPacket outPacket = new SAPacket();
             ISAPacket inPacket = new SAPacket();
-            TELVITO.IObjects.CPOSResponse t = null;
+            TELVITO.IObjects.CPOSResponse response = null;
             // The operation code is set before the try, so only link calls are covered by finally.
             outPacket.OperationCode = (int)Operation.CheckConnection;
             try
@@ -589,9 +589,9 @@ namespace TELVITO
                 else
                 {
                     // The status and text are copied into a local response that is never returned.
-                    t = new CPOSResponse();
-                    t.Status = inPacket.Status;
-                    t.TextResponse = inPacket.TextResponse;
+                    response = new CPOSResponse();
+                    response.Status = inPacket.Status;
+                    response.TextResponse = inPacket.TextResponse;
                 }
                 dcLink.FreeResources();
             }

@@ -66,9 +66,9 @@ namespace ValbeVan.Common
         public override string ToString()
         {
             var prefix = GetPrefix(Source);
-            var orefenceId = OutletId.ToString(CultureInfo.InvariantCulture);
+            var outletId = OutletId.ToString(CultureInfo.InvariantCulture);
             var dateString = Date.ToString("yyMMddHHmmss");
-            return $"{prefix}|{orefenceId}|{dateString}|{UniqueId}";
+            return $"{prefix}|{outletId}|{dateString}|{UniqueId}";
         }
 
         public static implicit operator string(PaymentReference referenceObj)

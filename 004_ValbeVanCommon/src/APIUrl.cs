@@ -19,7 +19,7 @@ namespace ValbeVan.Common
 
         public AppURL OutletLicense(int outletId, string secret) => new AppURL(string.Format("{0}/outlet/license/{1}/{2}", _baseUrl, (object)outletId, secret));
 
-        public AppURL UpdateBackup(int outletId) => new AppURL(string.Format("{0}/outlet/update-backup/{1}", _baseUrl, (object)outletId));
+        public AppURL UpdateBackup(int outletId) => new AppURL(string.Format("{0}/outlet/update-backup/{1}", _baseUrl, outletId));
 
         public AppURL Connection(string businessId) => new AppURL(_baseUrl + "/connection/" + businessId);
 

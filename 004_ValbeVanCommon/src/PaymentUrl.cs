@@ -14,7 +14,7 @@ namespace ValbeVan.Common
 
         public AppURL AssignPayment() => new AppURL(_baseUrl + "/payments/assign");
 
-        public AppURL RedirectPayment(int outletId) => new AppURL(string.Format("{0}/payments/redirect/{1}", _baseUrl, (object)outletId));
+        public AppURL RedirectPayment(int outletId) => new AppURL(string.Format("{0}/payments/redirect/{1}", _baseUrl, outletId));
 
         public AppURL PaymentDownload() => new AppURL(_baseUrl + "/payments/download");
 

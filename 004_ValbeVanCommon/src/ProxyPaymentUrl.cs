@@ -16,7 +16,7 @@ namespace ValbeVan.Common
 
         public AppURL AssignPayment() => new AppURL(_baseUrl + "/payments/assign");
 
-        public AppURL RedirectPayment(int outletId) => new AppURL(string.Format("{0}/pay/redirect/{1}", _baseUrl, (object)outletId));
+        public AppURL RedirectPayment(int outletId) => new AppURL(string.Format("{0}/pay/redirect/{1}", _baseUrl, outletId));
 
         public AppURL PaymentDownload() => new AppURL(_baseUrl + "/pay/download");
 

@@ -62,8 +62,7 @@ namespace ValbeVan.Common.AIModels.Insights
                 three_months = GetData(Transactions, Sales, Accounts),
                 month = GetData(MonthTransactions, MonthSales, MonthAccounts),
             };
-            var json = Serialize(data);
-            return json;
+            return Serialize(data);
         }
 
         /// <summary>

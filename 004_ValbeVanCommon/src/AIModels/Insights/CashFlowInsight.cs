@@ -64,8 +64,7 @@ namespace ValbeVan.Common.AIModels.Insights
                 closing_cash = cashTransactions.Sum(x => x.ClosingBalance),
                 spendable_cash = net - openingValue,
             };
-            var json = Serialize(data);
-            return json;
+            return Serialize(data);
         }
     }
 }

@@ -51,8 +51,7 @@ namespace ValbeVan.Common.AIModels.Insights
                 sales_no_coupon = CustomerData.Data.UnregisteredCustomerSalesTransactionCount,
                 sales_no_coupon_value = CustomerData.Data.UnregisteredCustomerSalesTransactionTotalAmount
             };
-            var json = Serialize(loyaltyData);
-            return json;
+            return Serialize(loyaltyData);
         }
     }
 }

@@ -55,8 +55,7 @@ namespace ValbeVan.Common.AIModels.Insights
                 business_equity = new { value = assetValue, items = assetAccounts.Select(x => new { description = x.Description, value = x.ClosingBalance }) },
                 liabilities = new { total = liabilityValue, items = liabilityAccounts.Select(x => new { description = x.Description, value = x.ClosingBalance }) },
             };
-            var json = Serialize(data);
-            return json;
+            return Serialize(data);
         }
     }
 }

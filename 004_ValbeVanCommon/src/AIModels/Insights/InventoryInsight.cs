@@ -94,8 +94,7 @@ namespace ValbeVan.Common.AIModels.Insights
                     stock_to_cash_speed = valueClosing == decimal.Zero || cost == decimal.Zero || valueOut == decimal.Zero ? decimal.Zero : cost / valueOut * 100,
                 }
             };
-            var json = Serialize(data);
-            return json;
+            return Serialize(data);
         }
 
         /// <summary>
@@ -104,8 +103,7 @@ namespace ValbeVan.Common.AIModels.Insights
         /// </summary>
         private decimal GetStockInQuantity()
         {
-            var value = StockActivities.Data.Where(GetStockInPredicate()).Sum(x => x.TotalStockIn - x.TotalStockOut);
-            return value;
+            return StockActivities.Data.Where(GetStockInPredicate()).Sum(x => x.TotalStockIn - x.TotalStockOut);
         }
 
         /// <summary>
@@ -113,8 +111,7 @@ namespace ValbeVan.Common.AIModels.Insights
         /// </summary>
         private decimal GetStockOutQuantity()
         {
-            var value = StockActivities.Data.Where(GetStockOutPredicate()).Sum(x => x.TotalStockOut - x.TotalStockIn);
-            return value;
+            return StockActivities.Data.Where(GetStockOutPredicate()).Sum(x => x.TotalStockOut - x.TotalStockIn);
         }
         
         /// <summary>
@@ -122,8 +119,7 @@ namespace ValbeVan.Common.AIModels.Insights
         /// </summary>
         private decimal GetStockInValue()
         {
-            var value = StockActivities.Data.Where(GetStockInPredicate()).Sum(x => x.TotalStockInValue - x.TotalStockOutValue);
-            return value;
+            return StockActivities.Data.Where(GetStockInPredicate()).Sum(x => x.TotalStockInValue - x.TotalStockOutValue);
         }
 
         /// <summary>
@@ -131,8 +127,7 @@ namespace ValbeVan.Common.AIModels.Insights
         /// </summary>
         private decimal GetStockOutValue()
         {
-            var value = StockActivities.Data.Where(GetStockOutPredicate()).Sum(x => x.TotalStockOutValue - x.TotalStockInValue);
-            return value;
+            return StockActivities.Data.Where(GetStockOutPredicate()).Sum(x => x.TotalStockOutValue - x.TotalStockInValue);
         }
 
         private Func<StockActivitySummaryData.Item, bool> GetStockInPredicate()

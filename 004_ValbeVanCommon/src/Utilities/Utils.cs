@@ -249,8 +249,8 @@ namespace ValbeVan.Common.Utilities {
 
         public static DateTime GetDefaultLastActivityDate () => DateTime.Now.AddDays (-36500);
 
-        public static string GetSearchText (params string[] searctParameters) {
-            return string.Join (" ", searctParameters.Where (x => !string.IsNullOrWhiteSpace (x))).ToLower ();
+        public static string GetSearchText (params string[] searchParameters) {
+            return string.Join (" ", searchParameters.Where (x => !string.IsNullOrWhiteSpace (x))).ToLower ();
         }
 
         public static readonly StockTypes[] StockInTypes = {

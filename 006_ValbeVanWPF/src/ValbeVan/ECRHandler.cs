@@ -80,8 +80,8 @@ namespace ValbeVan
                     bitelResponse = _provider == POSTerminalProviders.Bitel ? unifiedPaymnet.BitelResponse : null;
                     return unifiedResponse;           
                 case POSTerminalProviders.evlaTorPOS:
-                    var evlaTorPaymnet = new evlaTorPayment(_amount, TransactionRef, new SerialPort(_serialPort));
-                    return evlaTorPaymnet.Send();
+                    var evlatorPayment = new EvlatorPayment(_amount, TransactionRef, new SerialPort(_serialPort));
+                    return evlatorPayment.Send();
                 case POSTerminalProviders.GAGlobal:
                     var gaPayment = new GAPayment(_amount, TransactionRef, new SerialPort(_serialPort));
                     gaPayment.Send();
@@ -233,7 +233,7 @@ namespace ValbeVan
             }            
         }
 
-        protected class evlaTorPayment
+        protected class EvlatorPayment
         {
             private readonly decimal Amount;
             private readonly string TransactionRef;
@@ -241,7 +241,7 @@ namespace ValbeVan
 
             public string ErrorMessage { get; private set; }
 
-            public evlaTorPayment(decimal amount, string tranRef, SerialPort port)
+            public EvlatorPayment(decimal amount, string tranRef, SerialPort port)
             {
                 Amount = amount;
                 TransactionRef = tranRef;

@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 
 namespace ValbeVan.ECR
 {
-    public class evlaTorPayment : PaymentProviderBase
+    public class EvlatorPayment : PaymentProviderBase
     {
-        public evlaTorPayment(string port, int outletId) : base(POSTerminalProviders.evlaTor, port, "evlaTor", outletId)
+        public EvlatorPayment(string port, int outletId) : base(POSTerminalProviders.evlaTor, port, "evlaTor", outletId)
         {
         }
 

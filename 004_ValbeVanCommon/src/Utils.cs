@@ -251,8 +251,8 @@ namespace ValbeVan.Common
         public static string GetDateCode()
         {
             var nowCode = DateTime.Now.ToFileTime().ToString();
-            var tl = nowCode.Length / 2;
-            var refCode = Convert.ToInt64(nowCode.Substring(0, tl)) + Convert.ToInt64(nowCode.Substring(tl + 1));
+            var half = nowCode.Length / 2;
+            var refCode = Convert.ToInt64(nowCode.Substring(0, half)) + Convert.ToInt64(nowCode.Substring(half + 1));
 
             return refCode.ToString();
         }

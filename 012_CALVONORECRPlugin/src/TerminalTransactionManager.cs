@@ -144,14 +144,14 @@ namespace CALVONOR.ECRPlugin
         private void SendEnquiry()
         {
             // ASCII control bytes 5 and 13, sent as a two-character string.
-            var b = new byte[] { (byte)5, (byte)13 };
-            string asciiMessage = Encoding.ASCII.GetString(b);
+            var enquiry = new byte[] { (byte)5, (byte)13 };
+            string asciiMessage = Encoding.ASCII.GetString(enquiry);
             _comPort.Write(asciiMessage);
         }
 
-        private void AddLog(string m)
+        private void AddLog(string message)
         {
-            Log?.Invoke(m);
+            Log?.Invoke(message);
         }
 
         #endregion
@@ -388,12 +388,12 @@ namespace CALVONOR.ECRPlugin
         /// </summary>
         private bool TryParse(string fromComPort, out Response result)
         {
-            char c = (char)6;
+            char ack = (char)6;
             try
             {
                 if (!String.IsNullOrEmpty(fromComPort))
                 {
-                    fromComPort = fromComPort.Replace(c, ' ');
+                    fromComPort = fromComPort.Replace(ack, ' ');
                     fromComPort = fromComPort.TrimStart();
                 }
                 result = XmlHelper.Deserialize<Response>(fromComPort);

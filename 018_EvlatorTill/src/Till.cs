@@ -80,7 +80,7 @@ namespace Evlator.Till
             /// <param name="inputData">Raw input txt for which hash needs to be calculated.</param>
             /// <param name="storedHashData">Hash to match.</param>
             /// <returns></returns>
-            private bool vaidateSha1HashData(string inputData, string storedHashData)
+            private bool validateSha1HashData(string inputData, string storedHashData)
             {
                 string getHashInputData = getSha1HashData(inputData);
 
@@ -103,7 +103,7 @@ namespace Evlator.Till
             {
 
                 string txtWithKey = String.Format("{0},{1}", TILL_SHARED_KEY, request);
-                if ( vaidateSha1HashData(txtWithKey, hashFromPos))
+                if ( validateSha1HashData(txtWithKey, hashFromPos))
                 {
                     return true;
                 }

@@ -502,7 +502,7 @@ namespace ValbeVan.Common
 
         public static bool IsOpenMarket(int id) => id <= 17;
 
-        public static bool IsCashCustomer(int id) => id <= 0;
+        public static bool IsCashCustomer(int id) => id <= Configuration.Defaults.Transactors.CashCustomer;
 
         public static List<string> FindAndRenameDuplicates(IEnumerable<string> strings)
         {
@@ -591,6 +591,6 @@ namespace ValbeVan.Common
             return $"{type}-{itemId}-{wholesaleId}";
         }
 
-        public static DateTime GetDefaultLastActivityDate () => DateTime.Now.AddDays (-36500);
+        public static DateTime GetDefaultLastActivityDate () => DateTime.Now.AddDays (-Configuration.Defaults.Transactors.LastActivityDaysAgo);
     }
 }

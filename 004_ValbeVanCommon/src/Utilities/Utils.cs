@@ -191,7 +191,7 @@ namespace ValbeVan.Common.Utilities {
 
         public static bool IsOpenMarket (int id) => id <= 17;
 
-        public static bool IsCashCustomer (int id) => id <= 0;
+        public static bool IsCashCustomer (int id) => id <= Configuration.Defaults.Transactors.CashCustomer;
 
         public static List<string> FindAndRenameDuplicates (IEnumerable<string> strings) {
             var counts = new Dictionary<string, int> ();
@@ -247,7 +247,7 @@ namespace ValbeVan.Common.Utilities {
 
         public static string CreateItemKey (int type, int itemId, int wholesaleId) => string.Format ("{0}-{1}-{2}", type, itemId, wholesaleId);
 
-        public static DateTime GetDefaultLastActivityDate () => DateTime.Now.AddDays (-36500);
+        public static DateTime GetDefaultLastActivityDate () => DateTime.Now.AddDays (-Configuration.Defaults.Transactors.LastActivityDaysAgo);
 
         public static string GetSearchText (params string[] searchParameters) {
             return string.Join (" ", searchParameters.Where (x => !string.IsNullOrWhiteSpace (x))).ToLower ();

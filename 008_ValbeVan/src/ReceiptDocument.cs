@@ -305,7 +305,7 @@ namespace ValbeVan
             if (transaction.JournalServices.Any())
             {
                 items.AddRange(transaction.JournalServices.Select(x =>
-                new ReceiptItem(x.Service.Description, x.Price, (double)x.Quantity)).ToList());
+                new ReceiptItem(x.Service.Description, x.Price, x.Quantity)).ToList());
             }
             if (transaction.ComboSales.Any())
             {
@@ -331,7 +331,7 @@ namespace ValbeVan
             // expenses are listed.
             if (_config.ExpenseAtSales && transaction.Expenses.Any(x => x.AccountItem.TypeId == 2))
             {
-                items.AddRange(transaction.Expenses.Select(x => new ReceiptItem(x.AccountItem.Description, x.Cost, (double)x.Quantity)).ToList());
+                items.AddRange(transaction.Expenses.Select(x => new ReceiptItem(x.AccountItem.Description, x.Cost, x.Quantity)).ToList());
             }
             if (transaction.TypeId == (int)JournalTypes.Adjustment)
             {

@@ -88,7 +88,7 @@ namespace ValbeVan.Entities
         public EntitySet<Location> Locations
         {
             get => this._Locations;
-            set => this._Locations.Assign((IEnumerable<Location>)value);
+            set => this._Locations.Assign(value);
         }
 
         [Association(Name = "Store_LocationGroup", Storage = "_Store", ThisKey = "StoreId", OtherKey = "StoreId", IsForeignKey = true)]
@@ -100,18 +100,18 @@ namespace ValbeVan.Entities
                 Store entity = this._Store.Entity;
                 // Reassigning the same loaded store does nothing. The HasLoadedOrAssignedValue
                 // check lets a first assignment of null still go through.
-                if (((object)entity == (object)value) && this._Store.HasLoadedOrAssignedValue)
+                if ((entity == value) && this._Store.HasLoadedOrAssignedValue)
                     return;
                 this.SendPropertyChanging();
                 // The old store is unlinked first. Then both sides of the new link and the key are
                 // set.
-                if ((object)entity != null)
+                if (entity != null)
                 {
                     this._Store.Entity = null;
                     entity.LocationGroups.Remove(this);
                 }
                 this._Store.Entity = value;
-                if ((object)value != null)
+                if (value != null)
                 {
                     value.LocationGroups.Add(this);
                     this._StoreId = value.StoreId;
@@ -135,14 +135,14 @@ namespace ValbeVan.Entities
         {
             if (this.PropertyChanging == null)
                 return;
-            this.PropertyChanging((object)this, LocationGroup.emptyChangingEventArgs);
+            this.PropertyChanging(this, LocationGroup.emptyChangingEventArgs);
         }
 
         protected virtual void SendPropertyChanged(string propertyName)
         {
             if (this.PropertyChanged == null)
                 return;
-            this.PropertyChanged((object)this, new PropertyChangedEventArgs(propertyName));
+            this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
 
         private void attach_Locations(Location entity)

@@ -385,7 +385,7 @@ namespace ValbeVan.Entities
                 // Assign replaces the whole contents. The detach callback runs for each removed
                 // child and the attach callback for each added one, so every child's Staff link
                 // follows the change.
-                this._Guarantors.Assign((IEnumerable<Guarantor>)value);
+                this._Guarantors.Assign(value);
             }
         }
 
@@ -435,7 +435,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._StaffLogs.Assign((IEnumerable<StaffLog>)value);
+                this._StaffLogs.Assign(value);
             }
         }
 
@@ -448,7 +448,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._StaffScores.Assign((IEnumerable<StaffScore>)value);
+                this._StaffScores.Assign(value);
             }
         }
 
@@ -493,7 +493,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._Evacuations.Assign((IEnumerable<Evacuation>)value);
+                this._Evacuations.Assign(value);
             }
         }
 
@@ -506,7 +506,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._RoomCleans.Assign((IEnumerable<RoomClean>)value);
+                this._RoomCleans.Assign(value);
             }
         }
 
@@ -551,7 +551,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._JournalAssists.Assign((IEnumerable<JournalAssist>)value);
+                this._JournalAssists.Assign(value);
             }
         }
 
@@ -567,7 +567,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._DriveJobs.Assign((IEnumerable<DriveJob>)value);
+                this._DriveJobs.Assign(value);
             }
         }
 
@@ -580,7 +580,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._StaffAnalysisItems.Assign((IEnumerable<StaffAnalysisItem>)value);
+                this._StaffAnalysisItems.Assign(value);
             }
         }
 
@@ -593,7 +593,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._Stocks.Assign((IEnumerable<Stock>)value);
+                this._Stocks.Assign(value);
             }
         }
 
@@ -606,7 +606,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._Infractions.Assign((IEnumerable<Infraction>)value);
+                this._Infractions.Assign(value);
             }
         }
 
@@ -619,7 +619,7 @@ namespace ValbeVan.Entities
             }
             set
             {
-                this._Journals.Assign((IEnumerable<Journal>)value);
+                this._Journals.Assign(value);
             }
         }
 

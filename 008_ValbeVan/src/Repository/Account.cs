@@ -181,7 +181,7 @@ namespace ValbeVan.Repository
                 };
                 // The cost is quantity times unit cost. For example, 3 × 1000 = 3000 is debited to
                 // the asset account and credited to creditors.
-                var amount = ((decimal)model.Quantity) * model.Cost;
+                var amount = model.Quantity * model.Cost;
                 journal.Ledgers.Add(new Ledger { AccountId = model.AssetAccountId, Credit = decimal.Zero, Debit = amount });
                 journal.Ledgers.Add(new Ledger { AccountId = (int)Nominals.Creditor, Credit = amount, Debit = decimal.Zero });
                 journal.Amortization = new Amortization

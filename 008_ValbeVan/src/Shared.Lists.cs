@@ -266,8 +266,7 @@ namespace ValbeVan
         public static Stream Convert64StringToStream(string base64String)
         {
             var jpegBytes = Convert.FromBase64String(base64String);
-            var ms = new MemoryStream(jpegBytes, 0, jpegBytes.Length);
-            return ms;
+            return new MemoryStream(jpegBytes, 0, jpegBytes.Length);
         }
 
         public static Image Convert64StringToImage(string base64String)

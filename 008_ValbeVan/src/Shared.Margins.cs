@@ -364,8 +364,7 @@ namespace ValbeVan
             var enc = new UnicodeEncoding();
             var bytes = enc.GetBytes(Data);
             var sha256 = new SHA256Managed();
-            var outstring = Convert.ToBase64String(sha256.ComputeHash(bytes));
-            return outstring;
+            return Convert.ToBase64String(sha256.ComputeHash(bytes));
         }
 
         public static string EncodeSHA1(string Data)
@@ -378,8 +377,7 @@ namespace ValbeVan
         public static string DecodeSHA1(string Data)
         {
             byte[] bytes = Convert.FromBase64String(Data);
-            string decodedValue = ASCIIEncoding.ASCII.GetString(bytes);
-            return decodedValue;
+            return ASCIIEncoding.ASCII.GetString(bytes);
         }
 
         /// <summary>

@@ -461,8 +461,7 @@ namespace ValbeVan
 
             // Data is trimmed before encoding, so leading and trailing spaces never appear in the
             // barcode.
-            Image result = barcode.Encode(type, data.Trim(), ColorTranslator.FromHtml("#" + white), ColorTranslator.FromHtml("#" + black), imageWidth, imageHeight);
-            return result;
+            return barcode.Encode(type, data.Trim(), ColorTranslator.FromHtml("#" + white), ColorTranslator.FromHtml("#" + black), imageWidth, imageHeight);
         }
         public static string ReportGenericText
         {

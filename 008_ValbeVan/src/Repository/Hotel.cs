@@ -25,27 +25,22 @@ namespace ValbeVan.Repository
 		{
 			// First throws when no customer has this id; callers get an exception rather than
 			// null.
-			var model = Shared.DataContext.Customers.First(x => x.CustomerId == id);
-			return model;
+			return Shared.DataContext.Customers.First(x => x.CustomerId == id);
 		}
 
 		public CustomerView GetCustomerView(int id)
 		{
-			var customerView =
-				Shared.GetGenericRepository().Get<CustomerView>(SqlFactory.GetSelectByIdQuery("vw_Customers", id));
-			return customerView;
+			return Shared.GetGenericRepository().Get<CustomerView>(SqlFactory.GetSelectByIdQuery("vw_Customers", id));
 		}
 
 		public List<RoomType> GetRoomTypes()
 		{
-			var list = Shared.DataContext.RoomTypes.ToList();
-			return list;
+			return Shared.DataContext.RoomTypes.ToList();
 		}
 
 		public Meal GetMeal(int id)
 		{
-			var model = Shared.DataContext.Meals.First(x => x.Id.Equals(id));
-			return model;
+			return Shared.DataContext.Meals.First(x => x.Id.Equals(id));
 		}
 
 		public IEnumerable<ProductView> GetProductViews()
@@ -56,15 +51,13 @@ namespace ValbeVan.Repository
 
 		public List<GuestView> GetGuests(string text)
 		{
-			var model = Shared.GetGenericRepository().GetList<GuestView>(SqlFactory.GetGuestViewsScript(text)).ToList();
-			return model;
+			return Shared.GetGenericRepository().GetList<GuestView>(SqlFactory.GetGuestViewsScript(text)).ToList();
 		}
 
 		public List<ListItem> GetPriceProfilesAsListItem()
 		{
 			var sql = SqlFactory.GetPriceProfileAsListItemScript();
-			var list = Shared.DataContext.ExecuteQuery<ListItem>(sql).ToList();
-			return list;
+			return Shared.DataContext.ExecuteQuery<ListItem>(sql).ToList();
 		}
 
 		/// <summary>
@@ -79,8 +72,7 @@ namespace ValbeVan.Repository
 			}
 
 			var script = SqlFactory.GetAvailableRoomsScript(checkIn,checkOut);
-			var list = Shared.DataContext.ExecuteQuery<RoomView>(script).ToList();
-			return list;
+			return Shared.DataContext.ExecuteQuery<RoomView>(script).ToList();
 		}
 
 		public List<RoomType> GetAvailableRoomTypes(DateTime checkIn, DateTime checkOut)
@@ -91,8 +83,7 @@ namespace ValbeVan.Repository
 			}
 
 			var script = SqlFactory.GetAvailableRoomTypesScript(checkIn, checkOut);
-			var list = Shared.DataContext.ExecuteQuery<RoomType>(script).ToList();
-			return list;
+			return Shared.DataContext.ExecuteQuery<RoomType>(script).ToList();
 		}
 
 		public List<MealView> GetRecentMeals(int days = 30)
@@ -103,14 +94,12 @@ namespace ValbeVan.Repository
 
 			var sql = string.Format(format, days);
 
-			var list = Shared.DataContext.ExecuteQuery<MealView>(sql).ToList();
-			return list;
+			return Shared.DataContext.ExecuteQuery<MealView>(sql).ToList();
 		}
 
 		public List<SupplierView> GetSuppliers()
 		{
-			var list = Shared.DataContext.SupplierViews.OrderBy(x => x.FullName).ToList();
-			return list;
+			return Shared.DataContext.SupplierViews.OrderBy(x => x.FullName).ToList();
 		}
 
 		public List<ReservedRoomView> GetRecentReservations(int guestId)
@@ -137,34 +126,29 @@ namespace ValbeVan.Repository
 
 		public ReservedRoom GetReservedRoom(int id)
 		{
-			var model = Shared.DataContext.ReservedRooms.First(x => x.Id == id);
-			return model;
+			return Shared.DataContext.ReservedRooms.First(x => x.Id == id);
 		}
 
 		public List<Building> GetBuildings()
 		{
-			var list = Shared.DataContext.Buildings.ToList();
-			return list;
+			return Shared.DataContext.Buildings.ToList();
 		}
 
 		public List<Floor> GetFloors()
 		{
-			var list = Shared.DataContext.Floors.ToList();
-			return list;
+			return Shared.DataContext.Floors.ToList();
 		}
 
 		public List<Room> GetRooms()
 		{
-			var list = Shared.DataContext.Rooms.ToList();
-			return list;
+			return Shared.DataContext.Rooms.ToList();
 		}
 
 		public List<Room> GetRooms(params RoomStatus[] status)
 		{
 			// Rooms are kept when their StatusId matches any of the given statuses; with no
 			// statuses passed, the list comes back empty.
-			var list = Shared.DataContext.Rooms.Where(x => status.Contains((RoomStatus) x.StatusId)).ToList();
-			return list;
+			return Shared.DataContext.Rooms.Where(x => status.Contains((RoomStatus) x.StatusId)).ToList();
 		}
 
 		public IEnumerable GetHouseKeepers()
@@ -176,15 +160,13 @@ namespace ValbeVan.Repository
 
 		public RoomView GetRoomView(int roomId)
 		{
-			var view = Shared.DataContext.RoomViews.First(x => x.Id == roomId);
-			return view;
+			return Shared.DataContext.RoomViews.First(x => x.Id == roomId);
 		}
 
 		public decimal GetLedgerBalance(int patientId)
 		{
 			// Value throws if the balance function returns null for this id.
-			var balance = Shared.DataContext.GetCustomerBalance(patientId).Value;
-			return balance;
+			return Shared.DataContext.GetCustomerBalance(patientId).Value;
 		}
 
 		public void Save(RoomType model)
@@ -547,8 +529,7 @@ namespace ValbeVan.Repository
 
 		public GuestView GetGuestView(int id)
 		{
-			var guestView = Shared.GetGenericRepository().Get<GuestView>(string.Format("SELECT * FROM vw_Guests WHERE Id = {0}", id));
-			return guestView;
+			return Shared.GetGenericRepository().Get<GuestView>(string.Format("SELECT * FROM vw_Guests WHERE Id = {0}", id));
 		}
 		public void ChangeRoom(int reservationId, int roomId, bool cardWritten, int storeId, int posId, User user)
 		{
@@ -1087,8 +1068,7 @@ namespace ValbeVan.Repository
 		public PriceProfile GetPriceProfile(int profileId)
 		{
 			// Returns null when there is no profile with this id.
-			var obj = Shared.DataContext.PriceProfiles.FirstOrDefault(x => x.ProfileId == profileId);
-			return obj;
+			return Shared.DataContext.PriceProfiles.FirstOrDefault(x => x.ProfileId == profileId);
 		}
 	}
 }

@@ -381,13 +381,12 @@ namespace ValbeVan.Repository
         {
             // These Ids match the statusId filter of GetBankDeposits. -1 leaves the status
             // unfiltered, while 0 and 1 are matched as StatusId.
-            var res = new List<ValbeVan.Entities.ListItem>
+            return new List<ValbeVan.Entities.ListItem>
             {
                 new ValbeVan.Entities.ListItem {Id = -1, Key = string.Empty, Description = "All Bank Deposits"},
                 new ValbeVan.Entities.ListItem {Id = 0, Key = string.Empty, Description = "Available"},
                 new ValbeVan.Entities.ListItem {Id = 1, Key = string.Empty, Description = "Used"}
             };
-            return res;
         }
 
         /// <summary>

@@ -134,7 +134,7 @@ namespace ValbeVan.Repository
         {
            // -1 is the "no filter" value here and in the other lists. It must not be the same as
            // any InvoiceItemType value.
-           List<ListItem> types = new List<ListItem>(){
+           return new List<ListItem>(){
                 new ListItem(){Id = -1, Description = "All Sales"},
                 new ListItem(){Id = (int)SalesReportItemType.Product, Description = "Product Sales"},
                 new ListItem(){Id = (int)SalesReportItemType.Service, Description = "Service Sales"},
@@ -143,7 +143,6 @@ namespace ValbeVan.Repository
                 new ListItem(){Id = (int)SalesReportItemType.RoomExtension, Description = "Room Extensions"},
                 new ListItem(){Id = (int)SalesReportItemType.RoomChange, Description = "Room Change"},
            };
-           return types;
         }//..GetSalesReportItemTypes
         public static List<ListItem> GetIntervals()
         {
@@ -163,7 +162,7 @@ namespace ValbeVan.Repository
         }//..GetIntervals        
         public static List<ListItem> GetPriceTypes()
         {
-           List<ListItem> prices = new List<ListItem>() {
+           return new List<ListItem>() {
                 new ListItem(){Id = -1, Description = "All Types"},
                 new ListItem(){Id = (int)PriceTypes.Cost, Description = "Cost Price"},
                 new ListItem(){Id = (int)PriceTypes.SellingPrice, Description = "Selling Price"},
@@ -171,7 +170,6 @@ namespace ValbeVan.Repository
                 new ListItem(){Id = (int)PriceTypes.WholeSale, Description = "Wholesale Price"},
                 new ListItem(){Id = (int)PriceTypes.PriceProfile, Description = "Price Profile"},
             };
-            return prices;
         }//..GetPriceTypes        
         public static List<ListItem> GetOutlets()
         {
@@ -274,45 +272,41 @@ namespace ValbeVan.Repository
 
         public static List<ListItem> GetIncentiveTypes()
         {
-            List<ListItem> types = new List<ListItem>(){
+            return new List<ListItem>(){
                 new ListItem() {Id = -1, Key = string.Empty, Description = "All Stocks"},
                 new ListItem() {Id = (int)IncentiveType.Stock, Key = string.Empty, Description = "Stock Reward"},
                 new ListItem() {Id = (int)IncentiveType.Product, Key = string.Empty, Description = "Product Sample"}, 
             };
-            return types;
         }//..GetIncentiveTypes
         public static List<ListItem> GetStoreModes()
         {
             // Ids 1, 2 and 3 mean less than, equal to and greater than. GetAmoutModes and the
             // per-store overload use the same numbers, so a caller can handle all three the same
             // way.
-            List<ListItem> all = new List<ListItem>(){
+            return new List<ListItem>(){
               new ListItem(){ Id = -1, Key = string.Empty, Description = "All Stocks"},
               new ListItem(){ Id = 1, Key = string.Empty, Description = "Stock Less Than:"},
               new ListItem(){ Id = 2, Key = string.Empty, Description = "Stock Equal To:"},
               new ListItem(){ Id = 3, Key = string.Empty, Description = "Stock Greater Than:"},
             };
-            return all;
         }//..GetStoreModes
         public static List<ListItem> GetStoreAgeModes()
         {
-            List<ListItem> all = new List<ListItem>(){
+            return new List<ListItem>(){
               new ListItem(){ Id = -1, Key = string.Empty, Description = "All Stock-in types"},
               new ListItem(){ Id = (int)StockAgeModes.Adjustment, Key = string.Empty, Description = "Stock-in by Adjustments"},
               new ListItem(){ Id = (int)StockAgeModes.Supply, Key = string.Empty, Description = "Stock Posting / Purchase"},              
               new ListItem(){ Id = (int)StockAgeModes.Transfer, Key = string.Empty, Description = "Transfer from other Outlets"}
             };
-            return all;
         }//..GetStoreAgeModes
         public static List<ListItem> GetAmoutModes()
         {
-            List<ListItem> all = new List<ListItem>(){
+            return new List<ListItem>(){
               new ListItem(){ Id = -1, Key = string.Empty, Description = "Any Amount"},
               new ListItem(){ Id = 1, Key = string.Empty, Description = "Amount Less Than:"},
               new ListItem(){ Id = 2, Key = string.Empty, Description = "Amount Equal To:"},
               new ListItem(){ Id = 3, Key = string.Empty, Description = "Amount Greater Than:"},
             };
-            return all;
         }//..GetAmoutModes        
         public static List<ListItem> GetStoreModes(int storeId)
         {
@@ -364,28 +358,26 @@ namespace ValbeVan.Repository
         public static List<ListItem> GetPriceCostFilter(string noSelectLabel = "All Pricing")
         {
             // -1 means no price and cost comparison. The other entries use PriceCostFilter values.
-            List<ListItem> all = new List<ListItem>()
+            return new List<ListItem>()
             {
                 new ListItem() { Id = -1, Description = noSelectLabel },
                 new ListItem() { Id = (int)PriceCostFilter.PriceGtCost, Description =  "Price > Cost" },
                 new ListItem() { Id = (int)PriceCostFilter.PriceEqCost, Description =  "Price = Cost" },
                 new ListItem() { Id = (int)PriceCostFilter.PriceLtCost, Description =  "Price < Cost" },
             };
-            return all;
         }//..GetPriceCostFilter
         public static List<ListItem> GetProformaSources()
         {
             // There is no -1 entry here, so one of the two sources is always chosen.
-            List<ListItem> all = new List<ListItem>()
+            return new List<ListItem>()
             {                
                 new ListItem() { Id = (int)ProformaSource.Wholesale, Description=  "Wholesale" },
                 new ListItem() { Id = (int)ProformaSource.Retail, Description =  "Retail" },
             };
-            return all;
         }//..GetProformaSources
         public static List<ListItem> GetRefundStatus()
         {
-            List<ListItem> all = new List<ListItem>()
+            return new List<ListItem>()
             {                
                 new ListItem() { Id = -1, Description=  "All Refunds" },
                 new ListItem() { Id = (int)RefundStatus.Pending, Description=  "Pending" },
@@ -394,17 +386,15 @@ namespace ValbeVan.Repository
                 new ListItem() { Id = (int)RefundStatus.Completed, Description =  "Completed" },
              
             };
-            return all;
         }//..GetRefundStatus
         public static List<ListItem> GetRefundTypes()
         {
-            List<ListItem> all = new List<ListItem>()
+            return new List<ListItem>()
             {                
                 new ListItem() { Id = -1, Description=  "All Refunds Types" },
                 new ListItem() { Id = (int)RefundTypes.Normal, Description=  "Normal" },
                 new ListItem() { Id = (int)RefundTypes.DestroyReceipt, Description =  "Destroy Receipt" }, 
             };
-            return all;
         }//..GetRefundTypes
     }//..Report
 }//..Namespace

@@ -234,24 +234,21 @@ namespace ValbeVan.Repository
             // ListItem compares and on the query translation, so a transactor with several view
             // rows may still appear more than once. No "All" entry is added here, so a caller that
             // needs one must insert it.
-            var items = Shared.DataContext.TransactorViews.Select(x => new ListItem { Description = x.FullName, Id = x.TransactorId, Key = x.Tags }).Distinct().OrderBy(x => x.Description).ToList();
-            return items;
+            return Shared.DataContext.TransactorViews.Select(x => new ListItem { Description = x.FullName, Id = x.TransactorId, Key = x.Tags }).Distinct().OrderBy(x => x.Description).ToList();
         }
 
         public static List<ListItem> GetCashAccountsForLedger()
         {
             // As with transactors, there is no "All" entry, and Key repeats the description so
             // search matches the name.
-            var items = Shared.DataContext.AccountBalances.Select(x => new ListItem { Description = x.Description, Id = x.AccountId, Key = x.Description }).Distinct().OrderBy(x => x.Description).ToList();
-            return items;
+            return Shared.DataContext.AccountBalances.Select(x => new ListItem { Description = x.Description, Id = x.AccountId, Key = x.Description }).Distinct().OrderBy(x => x.Description).ToList();
         }
 
         public static List<ListItem> GetAccountsForLedger()
         {
             // Key chains account, ledger and account head descriptions so any of the three finds
             // the account. These lists have no -1 entry.
-            var items = Shared.DataContext.Accounts.Select(x => new ListItem { Description = x.Description, Id = x.AccountId, Key = $"{x.Description} {x.NominalLedger.Description} {x.NominalLedger.AccountHead.Description}" }).Distinct().OrderBy(x => x.Description).ToList();
-            return items;
+            return Shared.DataContext.Accounts.Select(x => new ListItem { Description = x.Description, Id = x.AccountId, Key = $"{x.Description} {x.NominalLedger.Description} {x.NominalLedger.AccountHead.Description}" }).Distinct().OrderBy(x => x.Description).ToList();
         }
 
         public static List<ListItem> GetAssetCategories(string description = "All Categories")
@@ -268,12 +265,11 @@ namespace ValbeVan.Repository
         /// </summary>
         public static List<ListItem> GetAssetTypes(string description = "All Assets Types")
         {
-            var items = new ListItem[] {
+            return new ListItem[] {
                 new ListItem { Id = -1, Description = description },
                 new ListItem { Id = 0, Description = "Depreciating Asset" },
                 new ListItem { Id = 1, Description = "Appreciating Asset" }
             }.ToList();
-            return items;
         }
 
         /// <summary>
@@ -281,7 +277,7 @@ namespace ValbeVan.Repository
         /// </summary>
         public static List<ListItem> GetAssetStatus(string description = "All Assets Status")
         {
-            var items = new ListItem[] {
+            return new ListItem[] {
                 new ListItem { Id = -1, Description = description },
                 new ListItem { Id = 0, Description = "Available" },
                 new ListItem { Id = 1, Description = "Repairs" },
@@ -291,7 +287,6 @@ namespace ValbeVan.Repository
                 new ListItem { Id = 5, Description = "transferred" },
                 new ListItem { Id = 6, Description = "Sold" }
             }.ToList();
-            return items;
         }
 
         public static List<ListItem> GetProducts()
@@ -324,12 +319,11 @@ namespace ValbeVan.Repository
 
         public static List<ListItem> GetCouponStatus()
         {
-            var items = new ListItem[] {
+            return new ListItem[] {
                 new ListItem { Description = "All Coupons", Id = -1, Key = string.Empty },
                 new ListItem { Description = "Pending Coupons", Id = 0, Key = string.Empty },
                 new ListItem { Description = "Redeemed Coupons", Id = 1, Key = string.Empty }
             }.ToList();
-            return items;
         }
 
         public static List<ListItem> GetQualifications()

@@ -99,8 +99,7 @@ namespace ValbeVan.Repository
 
                 // ExecuteQuery maps result columns by name, so each select list must give Id and
                 // Description aliases matching OutletTransferSummary.
-                var data = dc.ExecuteQuery<OutletTransferSummary>(query).ToList();
-                return data;
+                return dc.ExecuteQuery<OutletTransferSummary>(query).ToList();
             }
         }
 

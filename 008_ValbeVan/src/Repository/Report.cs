@@ -47,8 +47,7 @@ namespace ValbeVan.Repository
                 sb.AppendLine(string.Format("AND StaffId = {0} ", staffId));
             }
 
-            var list = Shared.DataContext.ExecuteQuery<InfractionView>(sb.ToString()).ToList();
-            return list;
+            return Shared.DataContext.ExecuteQuery<InfractionView>(sb.ToString()).ToList();
         }
 
         public static List<StaffLogView> GetStaffLogs(DateTime from, DateTime to, int staffId)
@@ -62,8 +61,7 @@ namespace ValbeVan.Repository
                 sb.AppendLine(string.Format("AND StaffId = {0} ", staffId));
             }
 
-            var list = Shared.DataContext.ExecuteQuery<StaffLogView>(sb.ToString()).ToList();
-            return list;
+            return Shared.DataContext.ExecuteQuery<StaffLogView>(sb.ToString()).ToList();
         }
 
         public static List <ChartItem> GetMonthlySalesForChart()
@@ -246,8 +244,7 @@ namespace ValbeVan.Repository
 
             sb.Append($"GROUP BY TransactorId, Transactor, AccountId, Account ");
             sb.Append($"ORDER BY Transactor");
-            var list = Shared.DataContext.ExecuteQuery<TransactorAccountSummary>(sb.ToString()).ToList();
-            return list;
+            return Shared.DataContext.ExecuteQuery<TransactorAccountSummary>(sb.ToString()).ToList();
         }
 
         public static List<LabResultView> GetTestResults(DateTime from, DateTime to)

@@ -106,8 +106,7 @@ namespace ValbeVan.Repository
         public List<SupplyRefundProduct> GetStocksForSupplyRefund(int supplierId)
         {
             string sql = Objects.SqlFactory.GetSupplyRefundProductsScript(supplierId);
-            var productStocks = Shared.GetGenericRepository().GetList<SupplyRefundProduct>(sql);
-            return productStocks;
+            return Shared.GetGenericRepository().GetList<SupplyRefundProduct>(sql);
         }
 
         /// <summary>

@@ -82,9 +82,9 @@ namespace ValbeVan
                 {
                     ReportEmbeddedResource = "ValbeVan.Rpt." + (Size == PrintSize.A4 ? "A4" : "") + RDLCFileName + ".rdlc"
                 };
-                // A journal with no items can only be printed when its TypeId is 3. Any other
+                // A journal with no items can only be printed when it is a deposit. Any other
                 // empty journal is rejected below.
-                if (Journal.AllItems.Any() || Journal.TypeId == 3)
+                if (Journal.AllItems.Any() || Journal.TypeId == (int)JournalTypes.Deposit)
                 {
                     ReceiptDataModel data = GetDataSource(this.Journal);
                     report.DataSources.Add(new ReportDataSource("ds", data.Data));

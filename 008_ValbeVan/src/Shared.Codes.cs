@@ -198,7 +198,7 @@ namespace ValbeVan
             {
                 // TypeId 1 limits the lookup to the journal type this path handles. The receipt
                 // match ignores case.
-                var journal = db.Journals.Where(x => (x.ReceiptNo.ToLower() == salesCode.ToLower()) && (x.TypeId == 1)).ToList();
+                var journal = db.Journals.Where(x => (x.ReceiptNo.ToLower() == salesCode.ToLower()) && (x.TypeId == (int)JournalTypes.Sales)).ToList();
                 if (!journal.Any())
                 {
                     throw new InvalidOperationException("Oops! The receipt entered is invalid, please check and try again!");
@@ -251,7 +251,7 @@ namespace ValbeVan
                 case StaffScoreType.Invoice:
 
                     // For invoice codes, the decoded id is the journal id.
-                    var journal = db.Journals.Where(x => x.JournalId == score.Id && x.TypeId == 1).ToList();
+                    var journal = db.Journals.Where(x => x.JournalId == score.Id && x.TypeId == (int)JournalTypes.Sales).ToList();
                     if (!journal.Any())
                     {
                         throw new InvalidOperationException("Oops! The code entered is invalid, please check and try again!");

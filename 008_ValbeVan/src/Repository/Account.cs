@@ -722,7 +722,7 @@ namespace ValbeVan.Repository
 
         public IEnumerable<Payment> GetCheques()
         {
-            return Shared.DataContext.Payments.Where(x => x.TypeId == 1);
+            return Shared.DataContext.Payments.Where(x => x.TypeId == (int)PaymentMode.Cheque);
         }
 
         public IEnumerable<ListItem> GetChequeStatus()
@@ -894,7 +894,7 @@ namespace ValbeVan.Repository
             return context.Journals.Where(x => x.StaffId == staffId &&
                                     x.EnteredOn >= date && 
                                     x.EnteredOn < date.AddDays(1) &&
-                                    ((x.TypeId == 1 && x.CashAmount > 0)));
+                                    ((x.TypeId == (int)JournalTypes.Sales && x.CashAmount > 0)));
         }
 
         public IEnumerable<Evacuation> GetDailyEvacuations(int staffId, DateTime date)

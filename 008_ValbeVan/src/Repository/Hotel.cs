@@ -802,8 +802,8 @@ namespace ValbeVan.Repository
 					Amount = amount*-1,
 					Cash = amount*-1,
 					Date = now,
-					Description = reservation.Reservation.Journal.Payments.Any(x => x.TypeId == 3) ? reservation.Reservation.Journal.Transactor.FullName + " account credited" : "Cash " + amount.ToString("N2"),
-					TypeId = reservation.Reservation.Journal.Payments.Any(x => x.TypeId == 3) ? (int)PaymentMode.Account : (int)PaymentMode.Cash
+					Description = reservation.Reservation.Journal.Payments.Any(x => x.TypeId == (int)PaymentMode.Account) ? reservation.Reservation.Journal.Transactor.FullName + " account credited" : "Cash " + amount.ToString("N2"),
+					TypeId = reservation.Reservation.Journal.Payments.Any(x => x.TypeId == (int)PaymentMode.Account) ? (int)PaymentMode.Account : (int)PaymentMode.Cash
 				});
 				journal.Ledgers.Add(new Ledger
 				{
@@ -815,7 +815,7 @@ namespace ValbeVan.Repository
 				journal.Ledgers.Add(new Ledger()
 				{
 					//if account
-					AccountId = reservation.Reservation.Journal.Payments.Any(x => x.TypeId == 3) ? (int)Subsidiary.AccountReceivable : (int)Subsidiary.Cash,
+					AccountId = reservation.Reservation.Journal.Payments.Any(x => x.TypeId == (int)PaymentMode.Account) ? (int)Subsidiary.AccountReceivable : (int)Subsidiary.Cash,
 					Credit = amount,
 					Debit = 0M
 				});

@@ -46,7 +46,7 @@ namespace ValbeVan.Repository {
 		#region Consultation
 		public Consultation GetConsultation(int id) => DataContext.Consultations.First(x => x.Id == id);
 		public List<ConsultationView> GetOpenConsultationViews() => GetGenericRepository().GetList<ConsultationView>($"SELECT * FROM vw_Consultations WHERE (IsClosed = 0) OR (CAST(EndDate AS date) = CAST(GETDATE() AS date))");
-		public List<HealthRecord> GetAppointments() => DataContext.HealthRecords.Where(x => x.TypeId == 1).ToList();
+		public List<HealthRecord> GetAppointments() => DataContext.HealthRecords.Where(x => x.TypeId == (int)HealthRecordType.Appointment).ToList();
 		public List<StaffView> GetDoctors() => DataContext.StaffViews.ToList();
 		public IEnumerable<Gender> GetGenders() => DataContext.Genders;
 		public List<ConsultationItemView> GetConsultationPendingItems(int id) => DataContext.ConsultationItemViews.Where(x => x.ConsultationId == id).ToList();

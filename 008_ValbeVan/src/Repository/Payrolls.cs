@@ -616,7 +616,7 @@ namespace ValbeVan.Repository
 				}
 
                 /// loans ///
-                var loans = db.Loans.Where(x => x.Active && x.StaffId == staf.StaffId && !x.IsDeleted && x.StatusId == 2 && x.StartOffDate <= endDate).ToList();
+                var loans = db.Loans.Where(x => x.Active && x.StaffId == staf.StaffId && !x.IsDeleted && x.StatusId == (int)LoanStatus.Paid && x.StartOffDate <= endDate).ToList();
                 // Only paid-out (status 2), active, undeleted loans whose start date is in or
                 // before this month are repaid.
                 if (loans.Count > 0) wage.WageItems.AddRange(GetLoanDeductions(loans, valueDate, user.Username, cdate, db));

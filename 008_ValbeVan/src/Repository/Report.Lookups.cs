@@ -155,7 +155,7 @@ namespace ValbeVan.Repository
         {
             // Only accounts with TypeId 2 are listed as bank accounts. Key holds the NominalId as
             // text, so a caller can recover the linked ledger from the selected item.
-            var items = Shared.DataContext.Accounts.Where(x => x.TypeId == 2).Select(x => new ListItem { Description = x.Description, Id = x.AccountId, Key = x.NominalId.ToString() }).OrderBy(x => x.Description).ToList();
+            var items = Shared.DataContext.Accounts.Where(x => x.TypeId == (int)ValbeVan.Common.Enums.AccountType.Bank).Select(x => new ListItem { Description = x.Description, Id = x.AccountId, Key = x.NominalId.ToString() }).OrderBy(x => x.Description).ToList();
             items.Insert(0, new ListItem { Id = -1, Key = string.Empty, Description = "All Bank Accounts" });
             return items;
         }

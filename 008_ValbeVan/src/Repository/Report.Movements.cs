@@ -114,7 +114,7 @@ namespace ValbeVan.Repository
 
             if (categoryId >= 0)
             {
-                list = db.Stocks.Where(x => x.EnteredOn >= from.Date && x.EnteredOn < to.Date.AddDays(1) && x.TypeId == 0 && x.Product.CategoryId == categoryId).ToList();
+                list = db.Stocks.Where(x => x.EnteredOn >= from.Date && x.EnteredOn < to.Date.AddDays(1) && x.TypeId == (int)StockTypes.Supply && x.Product.CategoryId == categoryId).ToList();
                 foreach (int id in list.Select(x => x.Product.ManufacturerId).Distinct())
                 {
                     result.Add(new DailySalesGroup
@@ -128,7 +128,7 @@ namespace ValbeVan.Repository
             }
             else if (departmentId >= 0)
             {
-                list = db.Stocks.Where(x => x.EnteredOn >= from.Date && x.EnteredOn < to.Date.AddDays(1) && x.TypeId == 0 && x.Product.Category.DepartmentId == departmentId).ToList();
+                list = db.Stocks.Where(x => x.EnteredOn >= from.Date && x.EnteredOn < to.Date.AddDays(1) && x.TypeId == (int)StockTypes.Supply && x.Product.Category.DepartmentId == departmentId).ToList();
                 foreach (int id in list.Select(x => x.Product.CategoryId).Distinct())
                 {
                     result.Add(new DailySalesGroup
@@ -142,7 +142,7 @@ namespace ValbeVan.Repository
             }
             else
             {
-                list = db.Stocks.Where(x => x.EnteredOn >= from.Date && x.EnteredOn < to.Date.AddDays(1) && x.TypeId == 0).ToList();
+                list = db.Stocks.Where(x => x.EnteredOn >= from.Date && x.EnteredOn < to.Date.AddDays(1) && x.TypeId == (int)StockTypes.Supply).ToList();
                 foreach (int id in list.Select(x => x.Product.Category.DepartmentId).Distinct())
                 {
                     result.Add(new DailySalesGroup

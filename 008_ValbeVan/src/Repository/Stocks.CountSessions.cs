@@ -120,7 +120,7 @@ namespace ValbeVan.Repository
                 "UpdatedBy = {0} WHERE StockId IN (" + string.Join(",", items.Select(x => x.StockId)) + ")", username);
         }
 
-        public System.Collections.Generic.IEnumerable<ValbeVan.Entities.Stock> GetRecentPurchases(int productId, int count = 1000) { return ValbeVan.Shared.DataContext.Stocks.Where(x => x.ProductId == productId && x.Journal.TypeId == 0).OrderByDescending(x => x.Journal.EnteredOn).Take(count); }
+        public System.Collections.Generic.IEnumerable<ValbeVan.Entities.Stock> GetRecentPurchases(int productId, int count = 1000) { return ValbeVan.Shared.DataContext.Stocks.Where(x => x.ProductId == productId && x.Journal.TypeId == (int)ValbeVan.Common.Enums.JournalTypes.ProductPurchase).OrderByDescending(x => x.Journal.EnteredOn).Take(count); }
         public ValbeVan.Entities.DailySalesGroup GetSalesSummary(int productId, System.DateTime from, System.DateTime to, string description)
         {
             string script = string.Format(@"SELECT ProductId AS Id, Description, SUM(Quantity) AS Quantity, SUM(Gross) AS Gross, SUM(Discount) AS Discount, SUM(Net) AS Net, SUM(TotalCost) AS TotalCost, 
@@ -159,14 +159,14 @@ GROUP BY ProductId, Description;", from, to, productId);
 
         public IEnumerable<ValbeVan.Entities.OutletTransfer> GetPendingTransfers()
         {
-            return ValbeVan.Shared.DataContext.OutletTransfers.Where(x => x.StatusId == 0);
+            return ValbeVan.Shared.DataContext.OutletTransfers.Where(x => x.StatusId == (int)ValbeVan.Common.Enums.TransferStatus.Pending);
         }
 
         public IEnumerable<ValbeVan.Entities.GeneralPendingTransfer> GetPendingTransfers(int storeId)
         {
             ValbeVan.Entities.StoreDataContext dc = ValbeVan.Shared.DataContext;
             var trans = new List<ValbeVan.Entities.GeneralPendingTransfer>();
-            trans.AddRange(dc.Movements.Where(x => x.StatusId == 0 && x.ToStoreId == storeId).Select(x => x.ToGeneralPendingTransfer()));
+            trans.AddRange(dc.Movements.Where(x => x.StatusId == (int)ValbeVan.Common.Enums.MovementStatus.Pending && x.ToStoreId == storeId).Select(x => x.ToGeneralPendingTransfer()));
             trans.AddRange(dc.ExecuteQuery<ValbeVan.Entities.PendingOutletTransfer>("DELETE FROM PendingOutletTransfers WHERE (Ref IN (SELECT TransferNo FROM OutletTransfers));\nSELECT * FROM PendingOutletTransfers;")
                 .Select(x => x.ToGeneralPendingTransfer()));
             return trans;

@@ -437,9 +437,9 @@ namespace ValbeVan.Repository
             var production = db.Productions.First(x => x.Id == productionId);
             // Only a production with StatusId 0 is started; for any other status the call does
             // nothing.
-            if (production.StatusId == 0)
+            if (production.StatusId == (int)ProductionStatus.Pending)
             {
-                production.StatusId = 1;
+                production.StatusId = (int)ProductionStatus.InProgress;
                 production.StartDate = (Shared.Now);
 
                 // Each input becomes an outgoing stock entry dated at the start time.

@@ -305,7 +305,7 @@ namespace ValbeVan.Repository
                 }
             }
 
-            invoiceNo = $"I{db.Journals.Count(x => x.TypeId == 0) + 1:000000}";
+            invoiceNo = $"I{db.Journals.Count(x => x.TypeId == (int)JournalTypes.ProductPurchase) + 1:000000}";
             j.ReceiptNo = invoiceNo;
 
             db.Journals.InsertOnSubmit(j);

@@ -134,7 +134,7 @@ namespace ValbeVan.Repository
         {
             var currentDate = Shared.Now;
             var movement = db.Movements.First(x => x.MoveId == moveId);
-            if (movement.StatusId == 1)
+            if (movement.StatusId == (int)MovementStatus.Received)
             {
                 throw new InvalidOperationException(string.Format("The selected movement has already been received by {0} at {1:dd-MMM-yyy HH:mm}", movement.ReceivedBy, movement.ReceivedOn));
             }

@@ -86,7 +86,7 @@ namespace ValbeVan
                 PercentDiscount = 0,
                 StockIn = 0,
                 StockOut = 1,
-                TypeId = 4,
+                TypeId = (int)StockTypes.Sales,
                 StoreId = 1
             });
             trn.Payments.Add(new Payment
@@ -96,7 +96,7 @@ namespace ValbeVan
                 Description = "Test payment",
                 Ref = "",
                 Date = trn.Date,
-                TypeId = 0,
+                TypeId = (int)PaymentMode.Cash,
             });
             ReceiptDocument document = new ReceiptDocument
             {

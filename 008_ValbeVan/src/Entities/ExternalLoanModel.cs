@@ -47,7 +47,7 @@ namespace ValbeVan.Entities
                 StartDate = StartDate,
                 Journal = new Journal
                 {
-                    TypeId = 17,
+                    TypeId = (int)ValbeVan.Common.Enums.JournalTypes.ExternalLoan,
                     EnteredBy = user.Username,
                     EnteredOn = cdate,
                     Date = Date,

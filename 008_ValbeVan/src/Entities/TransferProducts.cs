@@ -111,7 +111,7 @@ namespace ValbeVan.Entities
                 ProductId = x.ProductId,
                 StockOut = x.Quantity,
                 StockIn = 0,
-                TypeId = 9,
+                TypeId = (int)ValbeVan.Common.Enums.StockTypes.TransferOut,
                 PercentDiscount = 0,
             }).ToList();
 

@@ -653,7 +653,7 @@ namespace ValbeVan.Repository
                 var date = Shared.Now;
                 var journal = new Journal
                 {
-                    TypeId = 5,
+                    TypeId = (int)JournalTypes.Incomes,
                     EnteredBy = user.Username,
                     Date = date,
                     EnteredOn = date,
@@ -680,7 +680,7 @@ namespace ValbeVan.Repository
                 var date = Shared.Now;
                 var journal = new Journal
                 {
-                    TypeId = 15,
+                    TypeId = (int)JournalTypes.Expenditure,
                     EnteredBy = user.Username,
                     Date = date,
                     EnteredOn = date,

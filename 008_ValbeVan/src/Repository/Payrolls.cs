@@ -331,7 +331,7 @@ namespace ValbeVan.Repository
 		{
 			var db = Shared.DataContext;
 			var old_value = db.Loans.First(x => x.LoanId == model.LoanId);
-			old_value.StatusId = 1;
+			old_value.StatusId = (int)LoanStatus.Approved;
 			old_value.ApprovedBy = model.ApprovedBy;
 			old_value.ApprovedOn = Shared.Now;
 			db.SubmitChanges();
@@ -345,7 +345,7 @@ namespace ValbeVan.Repository
                 var now = Shared.Now;
                 // Status 2 marks the loan as paid out; its journal debits account 2 and credits
                 // account 1 for the amount.
-                data.StatusId = 2;
+                data.StatusId = (int)LoanStatus.Paid;
                 data.Journal = new Journal()
                 {
                     StaffId = user.UserId,
@@ -357,7 +357,7 @@ namespace ValbeVan.Repository
                     PointOfSaleId = pos.PointOfSaleId,
                     OutletId = storeId,
                     Remarks = string.Format("Staff loan to {0}", data.PayrollStaff.FullName),
-                    TypeId = 7,
+                    TypeId = (int)JournalTypes.StaffLoan,
                 };
                 data.Journal.Ledgers.Add(new Ledger()
                 {
@@ -530,7 +530,7 @@ namespace ValbeVan.Repository
 			{
 				PayrollId = payrollId,
 				ValueDate = valueDate,
-				StatusId = 0,
+				StatusId = (int)PayrollStatus.Pending,
 				EnteredBy = user.Username,
 				EnteredOn = DateTime.Now,
 			};

@@ -453,7 +453,7 @@ namespace ValbeVan.Repository
                     EnteredBy = user.Username,
                     EnteredOn = production.StartDate.Value,
                     PercentDiscount = 0,
-                    TypeId = 10,
+                    TypeId = (int)StockTypes.ProductionOut,
                     StoreId = storeId
                 }).ToList();
 
@@ -498,7 +498,7 @@ namespace ValbeVan.Repository
                     ProductId = output.ProductId,
                     StockOut = 0,
                     StockIn = stocks.First(x => x.Id == output.Id).Quantity,
-                    TypeId = 14,
+                    TypeId = (int)StockTypes.ProductionIn,
                     PercentDiscount = 0
                 };
             }

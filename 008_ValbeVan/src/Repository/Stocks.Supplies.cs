@@ -265,7 +265,7 @@ namespace ValbeVan.Repository
                 TransactorId = supply.Supplier.SupplierId,
                 PointOfSaleId = pos.PointOfSaleId,
                 Remarks = ("Products purchased from " + supply.Supplier.Name + ": " + supply.InvoiceNo).Trim().Trim(':'),
-                TypeId = 0,
+                TypeId = (int)JournalTypes.ProductPurchase,
                 OutletId = supply.StoreId
             };
 

@@ -154,7 +154,7 @@ namespace ValbeVan.Repository
                     PercentDiscount = decimal.Zero
                 }
             }).ToList());
-            movement.StatusId = 1;
+            movement.StatusId = (int)MovementStatus.Received;
             movement.ReceivedBy = user.Username;
             movement.ReceivedOn = currentDate;
             db.SubmitChanges();

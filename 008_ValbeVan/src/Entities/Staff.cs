@@ -142,11 +142,11 @@ namespace ValbeVan.Entities
             }
             set
             {
-                DateTime? nullable = this._DateOfBirth;
-                DateTime? nullable2 = value;
+                DateTime? oldValue = this._DateOfBirth;
+                DateTime? newValue = value;
                 // Fires only when exactly one side is null, or both have values that differ. Null
                 // to null and equal dates raise no events.
-                if ((nullable.HasValue == nullable2.HasValue) ? (nullable.HasValue && (nullable.GetValueOrDefault() != nullable2.GetValueOrDefault())) : true)
+                if ((oldValue.HasValue == newValue.HasValue) ? (oldValue.HasValue && (oldValue.GetValueOrDefault() != newValue.GetValueOrDefault())) : true)
                 {
                     this.SendPropertyChanging();
                     this._DateOfBirth = value;

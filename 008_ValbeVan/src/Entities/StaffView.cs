@@ -198,12 +198,12 @@ namespace ValbeVan.Entities
             }
             set
             {
-                DateTime? nullable = this._DateOfBirth;
-                DateTime? nullable2 = value;
+                DateTime? oldValue = this._DateOfBirth;
+                DateTime? newValue = value;
                 // Assigns only when one side is null and the other is not, or when both hold
                 // different dates. Setting the same date, or null over null, leaves the field as
                 // it is.
-                if ((nullable.HasValue != nullable2.HasValue) || (((nullable.HasValue && nullable2.HasValue) && (nullable.GetValueOrDefault() != nullable2.GetValueOrDefault())) || (((nullable.HasValue && !nullable2.HasValue) || (!nullable.HasValue && nullable2.HasValue)) && (((nullable.GetValueOrDefault() != nullable2.GetValueOrDefault()) && nullable.HasValue) && nullable2.HasValue))))
+                if ((oldValue.HasValue != newValue.HasValue) || (((oldValue.HasValue && newValue.HasValue) && (oldValue.GetValueOrDefault() != newValue.GetValueOrDefault())) || (((oldValue.HasValue && !newValue.HasValue) || (!oldValue.HasValue && newValue.HasValue)) && (((oldValue.GetValueOrDefault() != newValue.GetValueOrDefault()) && oldValue.HasValue) && newValue.HasValue))))
                 {
                     this._DateOfBirth = value;
                 }
@@ -219,11 +219,11 @@ namespace ValbeVan.Entities
             }
             set
             {
-                int? nullable = this._Age;
-                int? nullable2 = value;
+                int? oldValue = this._Age;
+                int? newValue = value;
                 // Null and 0 count as different values here. GetValueOrDefault gives 0 for both,
                 // but HasValue differs, so setting 0 over null still assigns.
-                if (!((nullable.GetValueOrDefault() == nullable2.GetValueOrDefault()) && (nullable.HasValue == nullable2.HasValue)))
+                if (!((oldValue.GetValueOrDefault() == newValue.GetValueOrDefault()) && (oldValue.HasValue == newValue.HasValue)))
                 {
                     this._Age = value;
                 }
@@ -383,11 +383,11 @@ namespace ValbeVan.Entities
             }
             set
             {
-                int? nullable = this._YearsSpent;
-                int? nullable2 = value;
+                int? oldValue = this._YearsSpent;
+                int? newValue = value;
                 // This uses the same null-aware comparison as Age, so a null YearsSpent is kept
                 // distinct from 0.
-                if (!((nullable.GetValueOrDefault() == nullable2.GetValueOrDefault()) && (nullable.HasValue == nullable2.HasValue)))
+                if (!((oldValue.GetValueOrDefault() == newValue.GetValueOrDefault()) && (oldValue.HasValue == newValue.HasValue)))
                 {
                     this._YearsSpent = value;
                 }
@@ -419,10 +419,10 @@ namespace ValbeVan.Entities
             }
             set
             {
-                int? nullable = this._YearsLeft;
-                int? nullable2 = value;
+                int? oldValue = this._YearsLeft;
+                int? newValue = value;
                 // As with YearsSpent, replacing null with 0 or 0 with null counts as a change.
-                if (!((nullable.GetValueOrDefault() == nullable2.GetValueOrDefault()) && (nullable.HasValue == nullable2.HasValue)))
+                if (!((oldValue.GetValueOrDefault() == newValue.GetValueOrDefault()) && (oldValue.HasValue == newValue.HasValue)))
                 {
                     this._YearsLeft = value;
                 }

@@ -289,8 +289,8 @@ namespace ValbeVan.Repository
             }
             else
             {
-                var countStr = context.ExecuteQuery<int>("SELECT Count(*) FROM Categories WHERE Description = {0}", model.Description).First();
-                if (countStr > 0)
+                var sameNameCount = context.ExecuteQuery<int>("SELECT Count(*) FROM Categories WHERE Description = {0}", model.Description).First();
+                if (sameNameCount > 0)
                 {
                     throw new InvalidOperationException("The name - " + model.Description + " already exists!");
                 }
@@ -323,8 +323,8 @@ namespace ValbeVan.Repository
             }
             else
             {
-                var countStr = context.ExecuteQuery<int>("SELECT Count(*) FROM Departments WHERE Description = {0}", model.Description).First();
-                if (countStr > 0)
+                var sameNameCount = context.ExecuteQuery<int>("SELECT Count(*) FROM Departments WHERE Description = {0}", model.Description).First();
+                if (sameNameCount > 0)
                 {
                     throw new InvalidOperationException("The name - " + model.Description + " already exists!");
                 }
@@ -353,8 +353,8 @@ namespace ValbeVan.Repository
             }
             else
             {
-                var countStr = context.ExecuteQuery<int>("SELECT Count(*) FROM Manufacturers WHERE Name = {0}", model.Name).First();
-                if (countStr > 0)
+                var sameNameCount = context.ExecuteQuery<int>("SELECT Count(*) FROM Manufacturers WHERE Name = {0}", model.Name).First();
+                if (sameNameCount > 0)
                 {
                     throw new InvalidOperationException("The name - " + model.Name + " already exists!");
                 }
@@ -454,8 +454,8 @@ namespace ValbeVan.Repository
             {
                 // The code check is case-insensitive. The description check below is an exact
                 // match done in SQL.
-                var countStr = context.Products.Count(x => x.Code.ToLower() == model.Code.ToLower());
-                if (countStr > 0)
+                var sameCodeCount = context.Products.Count(x => x.Code.ToLower() == model.Code.ToLower());
+                if (sameCodeCount > 0)
                 {
                     throw new InvalidOperationException("The product code already exists, please choose a different code!");
                 }
@@ -568,13 +568,13 @@ namespace ValbeVan.Repository
             }
             else
             {
-                var countStr = context.Services.Count(x => x.Code.ToLower() == model.Code.ToLower());
-                if (countStr > 0)
+                var sameCodeCount = context.Services.Count(x => x.Code.ToLower() == model.Code.ToLower());
+                if (sameCodeCount > 0)
                 {
                     throw new InvalidOperationException("The service code already exists, please choose a different code!");
                 }
-                var countStr1 = context.ExecuteQuery<int>("SELECT Count(*) FROM Services WHERE Description = {0}", model.Description).First();
-                if (countStr1 > 0)
+                var sameNameCount = context.ExecuteQuery<int>("SELECT Count(*) FROM Services WHERE Description = {0}", model.Description).First();
+                if (sameNameCount > 0)
                 {
                     throw new InvalidOperationException("The name - " + model.Description + " already exists!");
                 }
@@ -610,13 +610,13 @@ namespace ValbeVan.Repository
             {
                 // Within a product, a wholesale tier must have a unique quantity, and its
                 // description must also be unique.
-                var countStr = context.WholeSales.Count(x => x.ProductId == model.ProductId && x.Quantity == model.Quantity);
-                if (countStr > 0)
+                var sameQuantityCount = context.WholeSales.Count(x => x.ProductId == model.ProductId && x.Quantity == model.Quantity);
+                if (sameQuantityCount > 0)
                 {
                     throw new InvalidOperationException("a similar wholesale definition exists for the selected product");
                 }
-                var countStr1 = context.ExecuteQuery<int>("SELECT Count(*) FROM WholeSales WHERE Description = {0} AND  ProductId = {1}", model.Description, model.ProductId).First();
-                if (countStr1 > 0)
+                var sameNameCount = context.ExecuteQuery<int>("SELECT Count(*) FROM WholeSales WHERE Description = {0} AND  ProductId = {1}", model.Description, model.ProductId).First();
+                if (sameNameCount > 0)
                 {
                     throw new InvalidOperationException("The name - " + model.Description + " is already in use for this product!");
                 }
@@ -649,11 +649,11 @@ namespace ValbeVan.Repository
             {
                 // Within a product, a price level must have a unique quantity, and its description
                 // must also be unique.
-                var countStr = context.Prices.Count(x => x.ProductId == model.ProductId && x.Quantity == model.Quantity);
-                if (countStr > 0)
+                var sameQuantityCount = context.Prices.Count(x => x.ProductId == model.ProductId && x.Quantity == model.Quantity);
+                if (sameQuantityCount > 0)
                     throw new InvalidOperationException("a similar price level exists for the selected product");
-                var countStr1 = context.ExecuteQuery<int>("SELECT Count(*) FROM Prices WHERE Description = {0} AND ProductId = {1}", model.Description, model.ProductId).First();
-                if (countStr1 > 0)
+                var sameNameCount = context.ExecuteQuery<int>("SELECT Count(*) FROM Prices WHERE Description = {0} AND ProductId = {1}", model.Description, model.ProductId).First();
+                if (sameNameCount > 0)
                 {
                     throw new InvalidOperationException("The name - " + model.Description + " is already in use for this product!");
                 }

@@ -529,9 +529,9 @@ namespace ValbeVan
             {
                 var quantity = Math.Floor(bought.Sum(x => x.Stock) / (double)promo.Promo.Threshold);
                 if (quantity < 1) continue;
-                var x0 = bought.First();
-                cart.AddFreeItem(new CartItem(x0.Id, x0.Description, quantity, x0.RetailPrice, false, x0.Threshold > 0 ? x0.Cost / (decimal)x0.Threshold : x0.Cost, x0.StoreId, x0.AvailableQty, x0.AvailableQty,
-                    x0.AllowFraction, x0.Taxable, x0.Watched, x0.TaxMode, x0.TaxRate, x0.Type, x0.ManufacturerId, x0.CategoryId, x0.DepartmentId) { Auto = true },
+                var firstItem = bought.First();
+                cart.AddFreeItem(new CartItem(firstItem.Id, firstItem.Description, quantity, firstItem.RetailPrice, false, firstItem.Threshold > 0 ? firstItem.Cost / (decimal)firstItem.Threshold : firstItem.Cost, firstItem.StoreId, firstItem.AvailableQty, firstItem.AvailableQty,
+                    firstItem.AllowFraction, firstItem.Taxable, firstItem.Watched, firstItem.TaxMode, firstItem.TaxRate, firstItem.Type, firstItem.ManufacturerId, firstItem.CategoryId, firstItem.DepartmentId) { Auto = true },
                     true, false, negativeStockType);
             }
         }

@@ -1134,7 +1134,7 @@ namespace ValbeVan
                 Cash = decimal.Zero,
                 Date = currentDate,
                 Description = "Debit to account - " + custs.FullName,
-                AccountId = 2,
+                AccountId = (int)Accounts.Receivables,
                 CustomerId = custs.Id
             });
             j.Ledgers.Add(new Ledger

@@ -58,17 +58,17 @@ namespace ValbeVan
                 EnteredBy = username,
                 EnteredOn = Now,
                 Date = Now,
-                TypeId = 1
+                TypeId = (int)JournalTypes.Sales
             };
             trn.Ledgers.Add(new Ledger
             {
-                AccountId = 1,
+                AccountId = (int)Accounts.Cash,
                 Credit = 0,
                 Debit = 0
             });
             trn.Ledgers.Add(new Ledger
             {
-                AccountId = 5,
+                AccountId = (int)Accounts.Sales,
                 Credit = 0,
                 Debit = 0
             });

@@ -830,9 +830,9 @@ namespace ValbeVan.Repository
                     TypeId = (int)JournalTypes.Expense
                 };
 
-                // The expense is debited to account 20 and paid from Cash. When the staff member
+                // The expense is debited to operational expenses and paid from Cash. When the staff member
                 // has a staff account, the credit line is moved to that account.
-                evacuation.Journal.Ledgers.Add(new Ledger { AccountId = 20, Credit = decimal.Zero, Debit = model.Amount });
+                evacuation.Journal.Ledgers.Add(new Ledger { AccountId = (int)Accounts.OperationalExpenses, Credit = decimal.Zero, Debit = model.Amount });
                 evacuation.Journal.Ledgers.Add(new Ledger { AccountId = (int)Accounts.Cash, Credit = model.Amount, Debit = decimal.Zero });
                 if (app.EnableStaffAccount && staff.StaffAccount != null)
                 {

@@ -361,13 +361,13 @@ namespace ValbeVan.Repository
                 };
                 data.Journal.Ledgers.Add(new Ledger()
                 {
-                    AccountId = 2,
+                    AccountId = (int)Accounts.Receivables,
                     Credit = 0,
                     Debit = data.Amount,
                 });
                 data.Journal.Ledgers.Add(new Ledger()
                 {
-                    AccountId = 1,
+                    AccountId = (int)Accounts.Cash,
                     Credit = data.Amount,
                     Debit = 0,
                 });

@@ -117,7 +117,7 @@ namespace ValbeVan.Repository
             var res = new List<CustomerRank>();
             // Only account 1 ledger lines linked to a transactor are used. The upper bound is
             // midnight after the to date, so the whole of that day is included.
-            List<Ledger> ledgers = db.Ledgers.Where(x => x.AccountId == 1 && x.Journal.TransactorId > 0 && x.Journal.EnteredOn >= from && x.Journal.EnteredOn < to.Date.AddDays(1)).ToList();
+            List<Ledger> ledgers = db.Ledgers.Where(x => x.AccountId == (int)Accounts.Cash && x.Journal.TransactorId > 0 && x.Journal.EnteredOn >= from && x.Journal.EnteredOn < to.Date.AddDays(1)).ToList();
             if (ledgers.Any())
             {
                 List<int> ids = ledgers.Select(x => x.Journal.TransactorId).Distinct().ToList();

@@ -271,13 +271,13 @@ namespace ValbeVan.Repository
 
             j.Ledgers.Add(new Ledger()
             {
-                AccountId = 4, // Inventory
+                AccountId = (int)Accounts.Purchases, // Inventory
                 Credit = 0M,
                 Debit = supply.Net
             });
             j.Ledgers.Add(new Ledger()
             {
-                AccountId = 3, // Accounts Payable
+                AccountId = (int)Accounts.Payables, // Accounts Payable
                 Credit = supply.Net,
                 Debit = 0M
             });

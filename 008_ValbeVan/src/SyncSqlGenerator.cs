@@ -59,7 +59,7 @@ namespace ValbeVan
             _config = _db.AppConfigs.First();
             _allOutlets = _db.Outlets.ToList();
             _outlets = _allOutlets.Where(x => x.OutletId != _config.OutletId).ToList();
-            this._sync = _config.SyncMode != 0;
+            this._sync = _config.SyncMode != (int)SyncModes.None;
 
             _db.SetUniversalIds();
         }

@@ -284,16 +284,16 @@ namespace ValbeVan
             // The item count passed to the barcode covers stock lines and services only, not
             // combos, rooms or expenses.
             byte[] barcode = Shared.ImageToByte(Shared.GenerateBarcode(Shared.GenarateStaffScoreCode(StaffScoreType.Topup, transaction.Stocks.Count + transaction.JournalServices.Count, transaction.Amount, transaction.JournalId, 1), true));
-            if (transaction.Stocks.Any(x => x.TypeId == 4))
+            if (transaction.Stocks.Any(x => x.TypeId == (int)StockTypes.Sales))
             {
-                // TypeId 4 lines print as retail and TypeId 19 lines as wholesale. Each uses the
+                // Sales lines print as paid items and GiftOut lines as free items. Each uses the
                 // wholesale price when a wholesale record exists, otherwise the line price.
-                items.AddRange(transaction.Stocks.Where(x => x.TypeId == 4).Select(x =>
+                items.AddRange(transaction.Stocks.Where(x => x.TypeId == (int)StockTypes.Sales).Select(x =>
                 new ReceiptItem(PadDescription(x), x.StockWholeSale == null ? x.Price : x.StockWholeSale.Price, x.Quantity, x.Discount, x.Tax, (_config.EnableStockUnits && StockUnits.Any() && StockUnits.ContainsKey(x.StockId) ? StockUnits[x.StockId] : x.Quantity.ToString()), false, GetLocation(x))).ToList());
             }
-            if (transaction.Stocks.Any(x => x.TypeId == 19))
+            if (transaction.Stocks.Any(x => x.TypeId == (int)StockTypes.GiftOut))
             {
-                items.AddRange(transaction.Stocks.Where(x => x.TypeId == 19).Select(x =>
+                items.AddRange(transaction.Stocks.Where(x => x.TypeId == (int)StockTypes.GiftOut).Select(x =>
                 new ReceiptItem(PadDescription(x), (x.StockWholeSale == null ? x.Price : x.StockWholeSale.Price), x.Quantity, x.Discount, x.Tax, (_config.EnableStockUnits && StockUnits.Any() && StockUnits.ContainsKey(x.StockId) ? StockUnits[x.StockId] : x.Quantity.ToString()), true, GetLocation(x))).ToList());
             }
             // Only stock lines are sorted by location. Services, combos, rooms and other lines

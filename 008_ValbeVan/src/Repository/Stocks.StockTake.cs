@@ -140,7 +140,7 @@ namespace ValbeVan.Repository {
 		    Price = cost,
 		    EnteredBy = user.Username,
 		    StaffId = user.UserId,
-		    PercentDiscount = (decimal)0,
+		    PercentDiscount = 0,
 		    EnteredOn = currentDate,
 		    StockIn = stockIn,
 		    StockOut = stockOut,

@@ -335,7 +335,7 @@ namespace ValbeVan.Sync.Cloud.Services
                 // memory for each new journal, because new journals are not saved until the end of
                 // the run. For example, 120 existing journals make the first new receipt I000121
                 // and the next I000122.
-                var supplyCount = await localDb.Journals.CountAsync(x => x.TypeId == 0);
+                var supplyCount = await localDb.Journals.CountAsync(x => x.TypeId == (int)JournalTypes.ProductPurchase);
 
                 foreach (var command in commands)
                 {
@@ -353,7 +353,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         // twice. Commands without a key are always applied.
                         if (!string.IsNullOrEmpty(command.UniqueKey))
                         {
-                            var exists = await localDb.Journals.AnyAsync(x => x.TypeId == 0 && x.UniqueReference == command.UniqueKey);
+                            var exists = await localDb.Journals.AnyAsync(x => x.TypeId == (int)JournalTypes.ProductPurchase && x.UniqueReference == command.UniqueKey);
                             if (exists)
                             {
                                 _logger.LogLine($"stock purchase with unique key {command.UniqueKey} already exists, skipping command...");
@@ -429,7 +429,7 @@ namespace ValbeVan.Sync.Cloud.Services
                             TransactorId = supplier.TransactorId,
                             PointOfSaleId = system.PointOfSaleId,
                             Remarks = remarks,
-                            TypeId = 0,
+                            TypeId = (int)JournalTypes.ProductPurchase,
                             OutletId = model.StoreId,
                             UniqueReference = command.UniqueKey,
                         };
@@ -439,8 +439,8 @@ namespace ValbeVan.Sync.Cloud.Services
                         // The purchase total is debited to account 4 and credited to account 3, so
                         // the journal balances. For example, items 2 x 5.00 and 3 x 1.50 give
                         // 14.50 on each side.
-                        journal.Ledgers.Add(new Ledger { AccountId = 4, Credit = 0, Debit = amount });
-                        journal.Ledgers.Add(new Ledger { AccountId = 3, Credit = amount, Debit = 0 });
+                        journal.Ledgers.Add(new Ledger { AccountId = (int)Accounts.Purchases, Credit = 0, Debit = amount });
+                        journal.Ledgers.Add(new Ledger { AccountId = (int)Accounts.Payables, Credit = amount, Debit = 0 });
 
                         //stock postings
                         var productMissing = false;
@@ -473,7 +473,7 @@ namespace ValbeVan.Sync.Cloud.Services
                                 ProductId = product.ProductId,
                                 StockOut = 0,
                                 StockIn = (double)item.Quantity,
-                                TypeId = 0,
+                                TypeId = (int)StockTypes.Supply,
                                 PercentDiscount = decimal.Zero,
                                 OldCost = new OldCost
                                 {
@@ -654,7 +654,7 @@ namespace ValbeVan.Sync.Cloud.Services
                                 StockIn = (double)model.StockIn,
                                 StockOut = (double)model.StockOut,
                                 StoreId = model.StoreId,
-                                TypeId = model.Quantity > 0 ? 6 : 7 /*see note below*/,
+                                TypeId = model.Quantity > 0 ? (int)StockTypes.AdjustIn : (int)StockTypes.AdjustOut /*see note below*/,
                             },
                         };
 

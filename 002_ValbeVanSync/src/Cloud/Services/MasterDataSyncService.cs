@@ -1,6 +1,7 @@
 using Microsoft.EntityFrameworkCore;
 using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Common.Desktop.Utilities;
+using ValbeVan.Common.Enums;
 using ValbeVan.Sync.Data.Cloud;
 using ValbeVan.Sync.Data.Local;
 
@@ -170,7 +171,7 @@ public class MasterDataSyncService(
             // Only queued commands with TypeId 15 for this outlet are read. They are ordered
             // oldest first so the transfers are applied in the order they were queued.
             var queries = await _cloudService.Context.Queries
-                .Where(x => x.OutletId == _context.LocalConfig.OutletId && x.TypeId == 15)
+                .Where(x => x.OutletId == _context.LocalConfig.OutletId && x.TypeId == (int)SyncObject.OutletTransfer)
                 .OrderBy(x => x.Date)
                 .ToListAsync();
 

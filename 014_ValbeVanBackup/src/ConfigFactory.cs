@@ -13,8 +13,7 @@ namespace ValbeVan.Backup
             // Reads config.stf from a ValbeVan folder under the machine-wide application data
             // folder, so every Windows user on the machine shares one configuration.
             var configFile = new ConfigFile(Path.Combine(internalPath, "ValbeVan"), "config.stf", new FileProvider());
-            var config = configFile.Get();
-            return config;
+            return configFile.Get();
         }
     }
 }

@@ -117,8 +117,7 @@ namespace ValbeVan.Objects
             int split = value.Length / 2;
             string firstHalf = value.Substring(0, split);
             string secondHalf = value.Substring(split + 1);
-            string dateTime = (Convert.ToInt64(firstHalf) + Convert.ToInt64(secondHalf)).ToString();
-            return dateTime;
+            return (Convert.ToInt64(firstHalf) + Convert.ToInt64(secondHalf)).ToString();
         }
 
         public static string DateCode
@@ -137,8 +136,7 @@ namespace ValbeVan.Objects
         public static string StripHTML(string htmlString)
         {
             string pattern = @"<[^>]*>";
-            string strOut = Regex.Replace(htmlString, pattern, string.Empty).Replace("&nbsp;", string.Empty).Trim();
-            return strOut;
+            return Regex.Replace(htmlString, pattern, string.Empty).Replace("&nbsp;", string.Empty).Trim();
         }
 
         public static string StripSymbols(string xString)

@@ -295,13 +295,11 @@ namespace ValbeVan.Sync.Cloud.Services
             // on them later are written by the cloud SaveChangesAsync in
             // UpdateCommandStatusAndRevalidateProductsAndStaffs. There is no fetch limit, so every
             // New command of the type is loaded at once, oldest first.
-            var commands = await _cloudService.Context.Commands
+            return await _cloudService.Context.Commands
                 .Where(x => x.Type == (int)type &&
                 x.Status == (int)QueryStatus.New &&
                 x.OutletId == _context.LocalConfig.OutletId)
                 .OrderBy(x => x.Date).ToListAsync();
-
-            return commands;
         }
 
         /// <summary>

@@ -87,9 +87,7 @@ public class SyncMaintenanceService(
 
             // Any row in vw_Transactors counts as an existing database. An error is logged and
             // rethrown, so a failure cannot be mistaken for an empty database.
-            var count = await _cloudService.Context.vw_Transactors.AnyAsync();
-
-            return count;
+            return await _cloudService.Context.vw_Transactors.AnyAsync();
         }
         catch (Exception ex)
         {

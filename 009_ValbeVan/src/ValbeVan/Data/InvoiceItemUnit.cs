@@ -93,9 +93,7 @@ namespace ValbeVan.Data
 			get 
 			{
 				// Shows "-" for an item that has not been counted. A zero count shows as "0".
-				var value = this.Counted.HasValue ? this.Counted.ToString() : "-";
-
-				return value;
+				return this.Counted.HasValue ? this.Counted.ToString() : "-";
 			}
 		}
 
@@ -209,9 +207,7 @@ namespace ValbeVan.Data
 		{
 			get 
 			{
-				var value = this.Counted.HasValue ? this.Counted.ToString() : "-";
-
-				return value;
+				return this.Counted.HasValue ? this.Counted.ToString() : "-";
 			}
 		}
 		public decimal FinalPrice

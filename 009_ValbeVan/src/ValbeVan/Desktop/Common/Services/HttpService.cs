@@ -26,8 +26,7 @@ namespace ValbeVan.Desktop.Common.Services
 
         public async Task<TEntity> Fetch<TEntity>(params AppURL[] urlList)
         {
-            var response = await Fetch<TEntity>(urlList, logger: null);
-            return response;
+            return await Fetch<TEntity>(urlList, logger: null);
         }
 
         public async Task<TEntity> Fetch<TEntity>(IEnumerable<AppURL> urlList, IFileLogger logger = null, Dictionary<string, string> additionalHeaders = null)
@@ -68,8 +67,7 @@ namespace ValbeVan.Desktop.Common.Services
         public async Task<TEntity> GetResponseContentAsync<TEntity>(HttpResponseMessage response)
         {
             var content = await _responseHandler.ReadResponseContentAsync(response);
-            var obj = JsonConvert.DeserializeObject<TEntity>(content);
-            return obj;
+            return JsonConvert.DeserializeObject<TEntity>(content);
         }
 
         /// <summary>
@@ -83,14 +81,12 @@ namespace ValbeVan.Desktop.Common.Services
 
         public async Task<HttpResponseMessage> Send<TEntity>(TEntity data, bool useHttpsFirst, params AppURL[] urlList)
         {
-            var response = await Send(data, urlList, useHttpsFirst);
-            return response;
+            return await Send(data, urlList, useHttpsFirst);
         }
 
         public async Task<HttpResponseMessage> Send<TEntity>(TEntity data, bool useHttpsFirst, IFileLogger logger, params AppURL[] urlList)
         {
-            var response = await Send(data, urlList, useHttpsFirst, logger);
-            return response;
+            return await Send(data, urlList, useHttpsFirst, logger);
         }
 
         public async Task<HttpResponseMessage> Send<TEntity>(TEntity data, IEnumerable<AppURL> urlList, bool useHttpsFirst, IFileLogger logger = null, Dictionary<string, string> additionalHeaders = null)
@@ -208,8 +204,7 @@ namespace ValbeVan.Desktop.Common.Services
         {
             var uri = new Uri(url);
             var arrayDomainUrl = uri.Host.Split('.');
-            string resultUrl = string.Join(".", arrayDomainUrl.Take(arrayDomainUrl.Length - 2));
-            return resultUrl;
+            return string.Join(".", arrayDomainUrl.Take(arrayDomainUrl.Length - 2));
         }
     }
 }

@@ -97,7 +97,7 @@ namespace ValbeVan.Sync.Cloud
 				// value with a time of day never counts as today. The AI check below compares only
 				// the date part.
 				var taskSyncDoneToday = lastSyncDate.HasValue && (lastSyncDate.GetValueOrDefault() == DateTime.Now.Date) ? true : false;
-                var aidataSyncDoneToday = localConfig.LastAIDataUploadDate.HasValue && (localConfig.LastAIDataUploadDate?.Date == DateTime.Now.Date) ? true : false;
+                var aiDataSyncDoneToday = localConfig.LastAIDataUploadDate.HasValue && (localConfig.LastAIDataUploadDate?.Date == DateTime.Now.Date) ? true : false;
                 // With no previous sync, the start date falls back to 30 days ago.
                 lastSyncDate = localConfig.LastSyncDate ?? DateTime.Now.AddDays(-30);
 
@@ -166,7 +166,7 @@ namespace ValbeVan.Sync.Cloud
 
 				// initialise the contexts
 				_syncContext = new SyncContext(e, localConfig, cloudConfig, cloudSyncActive, syncStartDate, aiDataStartDate,
-					productStatsStartDate, syncOtherOutlets, localConfig.SyncBatchSize, taskSyncDoneToday, aidataSyncDoneToday,
+					productStatsStartDate, syncOtherOutlets, localConfig.SyncBatchSize, taskSyncDoneToday, aiDataSyncDoneToday,
 					_maxRetry, 90, 730);
 
 				// The same limit of 10 is used here and by HandleQueryFailure. After ten counted

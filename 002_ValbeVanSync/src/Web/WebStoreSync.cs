@@ -620,7 +620,7 @@ namespace ValbeVan.Sync.Web
 
         // execution functions
 
-        private async Task ExecuteCloudCommand1(string? sql)
+        private async Task ExecuteCloudCommandAsync(string? sql)
         {
             // Behaves like ExecuteCloudCommand but runs asynchronously and returns no result.
             // Errors are logged with the SQL and swallowed.

@@ -515,13 +515,13 @@ namespace ValbeVan.Sync.Cloud.Services
                         _logger.LogLine("downloading product stats from outlet: " + outletName + "...");
 
                         // a. generate sql with data
-                        var downloadSQl = $@"
+                        var downloadSql = $@"
                         SELECT 'INSERT INTO CachedProductStats (ProductUId, OutletId, Days, DemandDays, TotalDemand, MaxDemand, MeanDemand, FlatMode, FlatModeDays, FlatAverage, FlatMax, TotalProfit, OverallProfit, PercentageProfit, AccumulatedPercentageProfit, DailyRate, Date) 
                         VALUES (''' + REPLACE(Id, '''', '''''') + ''', ' + CAST(OutletId AS varchar) + ', ' + CAST(Days AS varchar) + ', ' + CAST(DemandDays AS varchar) + ', ' + CAST(TotalDemand AS varchar) + ', ' + CAST(MaxDemand AS varchar) + ', ' + CAST(MeanDemand AS varchar) + ', ' + CAST(FlatMode AS varchar) + ', ' + CAST(FlatModeDays AS varchar) + ', ' + CAST(FlatAverage AS varchar) + ', ' + CAST(FlatMax AS varchar) + ', ' + CAST(TotalProfit AS varchar) + ', ' + CAST(OverallProfit AS varchar) + ', ' + CAST(PercentageProfit AS varchar) + ', ' + CAST(AccumulatedPercentageProfit AS varchar) + ', ' + CAST(DailyRate AS varchar) + ', ''' + CAST(Date AS varchar) + ''')' AS DownloadScript
                         FROM ProductStats WHERE OutletId = {outlet.Id} ";
                    
                         // b. fet the download
-                        var downloadScript =  await _cloudService.QueryAsync<string>(downloadSQl);
+                        var downloadScript =  await _cloudService.QueryAsync<string>(downloadSql);
 
 
                         // d. log download into the local    

@@ -96,8 +96,8 @@ namespace ValbeVan.Sync.Cloud
 				// LastSyncDate is compared as a full DateTime with today's midnight. A stored
 				// value with a time of day never counts as today. The AI check below compares only
 				// the date part.
-				var taskSyncDoneToday = lastSyncDate.HasValue && (lastSyncDate.GetValueOrDefault() == DateTime.Now.Date) ? true : false;
-                var aiDataSyncDoneToday = localConfig.LastAIDataUploadDate.HasValue && (localConfig.LastAIDataUploadDate?.Date == DateTime.Now.Date) ? true : false;
+				var taskSyncDoneToday = lastSyncDate.HasValue && (lastSyncDate.GetValueOrDefault() == DateTime.Now.Date);
+                var aiDataSyncDoneToday = localConfig.LastAIDataUploadDate.HasValue && (localConfig.LastAIDataUploadDate?.Date == DateTime.Now.Date);
                 // With no previous sync, the start date falls back to 30 days ago.
                 lastSyncDate = localConfig.LastSyncDate ?? DateTime.Now.AddDays(-30);
 

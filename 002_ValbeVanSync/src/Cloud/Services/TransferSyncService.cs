@@ -446,7 +446,7 @@ public class TransferSyncService : ITransferSyncService
             _logger.AddSpace();
 
             var updateSql = new System.Text.StringBuilder();
-            var hasUpdates = 0;
+            var updateCount = 0;
 
             foreach (var (TransferNo, StatusId) in localTransfers)
             {
@@ -470,18 +470,18 @@ public class TransferSyncService : ITransferSyncService
                             sets.Append($", ReceivedOn = '{cloudTransfer.CompletedOn.Value:yyyy-MM-dd HH:mm:ss}'");
                     }
                     
-                    // hasUpdates is both the count logged below and the separator flag: "; " goes
+                    // updateCount is both the count logged below and the separator flag: "; " goes
                     // before every statement except the first.
-                    if (hasUpdates > 0)
+                    if (updateCount > 0)
                         updateSql.Append("; ");
                     updateSql.Append($"UPDATE OutletTransfers SET {sets} WHERE TransferNo = '{TransferNo?.Replace("'", "''")}'");
-                    hasUpdates++;
+                    updateCount++;
                 }
             }
 
-            if (hasUpdates > 0)
+            if (updateCount > 0)
             {
-                _logger.LogLine($"{hasUpdates} transfers need status updates, applying...");
+                _logger.LogLine($"{updateCount} transfers need status updates, applying...");
                 _logger.AddSpace();
                 updateSql.Append(";");
 

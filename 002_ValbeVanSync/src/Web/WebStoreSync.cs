@@ -207,7 +207,7 @@ namespace ValbeVan.Sync.Web
                                 // marked downloaded, from getting a second deposit.
                                 if (order.StatusId == OnlineOrderStatus.Paid &&
                                     order.AmountPaid > 0 &&
-                                    (order.TypeId == 0 || order.TypeId == 1) &&
+                                    (order.TypeId == (int)OnlineOrderPaymentTypes.Online || order.TypeId == (int)OnlineOrderPaymentTypes.BankDeposit) &&
                                     !await BankDepositExists(invoiceNo))
                                 {
                                     // The hash covers amount, both references, payment mode and

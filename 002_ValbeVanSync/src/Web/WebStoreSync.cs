@@ -264,7 +264,7 @@ namespace ValbeVan.Sync.Web
 
 
                                 //queue for upload if autosync is On
-                                if (_localConfig.SyncMode != (int)SyncMode.Off && _businessLimit.CloudActive)
+                                if (_localConfig.SyncMode != SyncMode.Off && _businessLimit.CloudActive)
                                 {
                                     // Queuing runs only when the sync mode is not Off and the
                                     // cloud is active for the business. If the invoice cannot be

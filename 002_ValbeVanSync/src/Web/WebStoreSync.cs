@@ -270,12 +270,12 @@ namespace ValbeVan.Sync.Web
                                     // cloud is active for the business. If the invoice cannot be
                                     // read back by number, nothing is queued.
                                     _fileLogger.LogLine($"Queuing Invoice - {invoiceNo} to be upload to the cloud...");
-                                    var fInv = _shopService.GetInvoice(invoiceNo);
+                                    var invoiceView = _shopService.GetInvoice(invoiceNo);
 
-                                    if (fInv is not null)
+                                    if (invoiceView is not null)
                                     {
-                                        var items = _shopService.GetInvoiceItems(fInv.Id);
-                                        var sql = SqlFactory.GetInvoiceUpload(fInv, items, _localConfig.OutletId);
+                                        var items = _shopService.GetInvoiceItems(invoiceView.Id);
+                                        var sql = SqlFactory.GetInvoiceUpload(invoiceView, items, _localConfig.OutletId);
 
                                         //Adding batch query
                                         _localService.Context.BatchQueries.Add(new BatchQuery
@@ -283,7 +283,7 @@ namespace ValbeVan.Sync.Web
                                             Date = DateTime.Now,
                                             OutletId = 0,
                                             TypeId = (int)SyncObject.Invoice,
-                                            ObjectId = fInv.Id,
+                                            ObjectId = invoiceView.Id,
                                             FunctionId = (int)SyncFunctions.Update,
                                             Query = sql
                                         });

@@ -7,8 +7,8 @@ namespace ValbeVan.Objects
         /// Values mirror StockTypes so a mode casts straight to its stock movement type; None (-1)
         /// matches no stock type.
         /// </summary>
-        Supply = (int)StockTypes.Supply,
-        Adjustment = (int)StockTypes.AdjustIn,
-        Transfer = (int)StockTypes.TransferIn,
+        Supply = StockTypes.Supply,
+        Adjustment = StockTypes.AdjustIn,
+        Transfer = StockTypes.TransferIn,
     }
 }

@@ -232,7 +232,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         var txBatchSize = 100;
                         TransactionUploadScriptModel uploadScript = new TransactionUploadScriptModel();
                         // For example, 250 rows give Ceiling(2.5) = 3 batches of 100, 100 and 50.
-                        for (int i = 0; i < Math.Ceiling((double)trans.Count / (double)txBatchSize); i++)
+                        for (int i = 0; i < Math.Ceiling((double)trans.Count / txBatchSize); i++)
                         {
                             try
                             {

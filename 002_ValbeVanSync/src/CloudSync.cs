@@ -530,7 +530,7 @@ namespace ValbeVan.Sync
                 {
                     _logger.LogLine($"compiling {entities.Skip(i * _batchSize).Take(_batchSize).Count()} manufacturer list...");
 
-                    query = GenerateQuery(entities.Skip(i * _batchSize).Take(_batchSize).ToList()); ;
+                    query = GenerateQuery(entities.Skip(i * _batchSize).Take(_batchSize).ToList());
 
                     // GenerateQuery may return an empty string, and then nothing runs locally.
                     if (!string.IsNullOrEmpty(query))
@@ -563,7 +563,7 @@ namespace ValbeVan.Sync
                 _logger.LogLine("downloading department list...");
                 // Departments are sent as a single command with no batching, so their size is not
                 // limited by _batchSize.
-                var entities = _clouddb.vw_Departments.Where(x => x.Id != "").ToList(); ;
+                var entities = _clouddb.vw_Departments.Where(x => x.Id != "").ToList();
                 _logger.LogLine($"compiling {entities.Count} department list...");
 
                 query = GenerateQuery(entities);
@@ -601,7 +601,7 @@ namespace ValbeVan.Sync
                 {
                     _logger.LogLine($"compiling {entities.Skip(i * _batchSize).Take(_batchSize).Count()} category list...");
 
-                    query = GenerateQuery(entities.Skip(i * _batchSize).Take(_batchSize).ToList()); ;
+                    query = GenerateQuery(entities.Skip(i * _batchSize).Take(_batchSize).ToList());
 
                     if (!string.IsNullOrEmpty(query))
                     {
@@ -631,7 +631,7 @@ namespace ValbeVan.Sync
             try
             {
                 _logger.LogLine("downloading custom tag list...");
-                var entities = _clouddb.CustomTags.Where(x => x.Id != "").ToList(); ;
+                var entities = _clouddb.CustomTags.Where(x => x.Id != "").ToList();
                 _logger.LogLine($"compiling {entities.Count} tag list...");
 
                 query = GenerateQuery(entities);
@@ -663,7 +663,7 @@ namespace ValbeVan.Sync
             {
                 _logger.LogLine("downloading custom tag item list...");
                 // Every tag item is downloaded, with no Id filter, unlike the tag list.
-                var entities = _clouddb.CustomTagItems.ToList(); ;
+                var entities = _clouddb.CustomTagItems.ToList();
                 _logger.LogLine($"compiling {entities.Count} tag item list...");
 
                 query = GenerateQuery(entities);

@@ -76,7 +76,7 @@ namespace ValbeVan.Desktop.Common.Services
         public async Task<HttpResponseMessage> FetchStringAsync(string requestUrl, HttpClient httpClient)
         {
             var response = await httpClient.GetAsync(requestUrl);
-            return await _responseHandler.EnsureSuccessAndReturnResponse(response); ;
+            return await _responseHandler.EnsureSuccessAndReturnResponse(response);
         }
 
         public async Task<HttpResponseMessage> Send<TEntity>(TEntity data, bool useHttpsFirst, params AppURL[] urlList)

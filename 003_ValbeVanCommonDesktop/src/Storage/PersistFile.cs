@@ -85,40 +85,40 @@ namespace ValbeVan.Common.Desktop.Storage
         public void Update(string connection, List<string> databases, List<string> locations, int localInterval = 0, int cloudInterval = 0, char primaryDrive = char.MinValue)
         {
             var config = Get();
-            bool isNew = false;
+            bool isChanged = false;
             if (localInterval > 0 && config.BackupInterval != localInterval)
             {
                 config.BackupInterval = localInterval;
-                isNew = true;
+                isChanged = true;
             }
             if (cloudInterval > 0 && config.CloudInterval != cloudInterval)
             {
                 config.CloudInterval = cloudInterval;
-                isNew = true;
+                isChanged = true;
             }
             // The drive letter is compared and stored in lower case, so 'D' and 'd' count as the
             // same drive.
             if (primaryDrive != char.MinValue && config.PrimaryBackupDrive != char.ToLower(primaryDrive))
             {
                 config.PrimaryBackupDrive = char.ToLower(primaryDrive);
-                isNew = true;
+                isChanged = true;
             }
             if (!string.IsNullOrEmpty(connection) && config.LocalConnection != connection)
             {
                 config.LocalConnection = connection;
-                isNew = true;
+                isChanged = true;
             }
             if (databases != null && !AreListsEqual(config.DatabaseNames, databases))
             {
                 config.DatabaseNames = databases;
-                isNew = true;
+                isChanged = true;
             }
             if (locations != null && !AreListsEqual(config.Locations, locations))
             {
                 config.Locations = locations;
-                isNew = true;
+                isChanged = true;
             }
-            if (isNew)
+            if (isChanged)
             {
                 Save(config);
             }

@@ -202,7 +202,6 @@ namespace ValbeVan.Desktop.Common.Services
             try
             {
                 const bool useHttpsFirst = true;
-                var _httpClient = _httpService;
 
                 HttpResponseMessage httpResponse;
 
@@ -226,8 +225,7 @@ namespace ValbeVan.Desktop.Common.Services
 
                 // The body is parsed as ServiceResponse<IResponse>, and malformed JSON surfaces as
                 // a JsonException in the catch below.
-                var responseData = await _httpClient.GetResponseContentAsync<ServiceResponse<IResponse>>(httpResponse).ConfigureAwait(_configureAwait);
-                _httpClient = null;
+                var responseData = await _httpService.GetResponseContentAsync<ServiceResponse<IResponse>>(httpResponse).ConfigureAwait(_configureAwait);
 
                 // A service-level failure becomes InvalidOperationException carrying the service
                 // message. No catch here matches it, so it reaches the caller unwrapped.

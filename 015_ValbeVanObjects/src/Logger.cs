@@ -102,12 +102,12 @@ namespace ValbeVan.Objects
                 if (!Directory.Exists(_folderName ?? "")) { Directory.CreateDirectory(_folderName ?? ""); }
                 // Folder and file name are joined directly, so the folder name must end with a
                 // path separator. The file is opened for appending.
-                using (var sr = new StreamWriter(_folderName + _fileName + ".txt", true))
+                using (var writer = new StreamWriter(_folderName + _fileName + ".txt", true))
                 {
                     //Add Lines
                     _logs.ForEach(log =>
                     {
-                        sr.WriteLine(log);
+                        writer.WriteLine(log);
                     });
 
                     //Clear lines

@@ -24,7 +24,7 @@ namespace ValbeVan.Backup
     public static class Helpers
     {
         /// <summary>
-        /// Retention count in the job's own unit; only this value is held here.
+        /// Days a backup is kept, locally and in the cloud, before the clean-up removes it.
         /// </summary>
         public const int RetentionPeriod = 10;
         public const string ErrorLogEmail = "backup-alerts@notify.example";

@@ -152,7 +152,7 @@ namespace ValbeVan.Backup.Services
                 _logger.LogLine("Fetching stale files...", false);
                 var files = directory.ListBlobs(true)
                     .Select(x => (CloudBlob)x)
-                    .Where(x => x.Properties.Created < DateTime.Now.AddDays(-10))
+                    .Where(x => x.Properties.Created < DateTime.Now.AddDays(-Helpers.RetentionPeriod))
                     .ToList();
 
                 foreach (var file in files)

@@ -81,7 +81,7 @@ namespace ValbeVan.Backup.Services
                 // Compares calendar dates only, so a folder is removed once it was created more
                 // than ten whole days ago; the logs folder is always kept.
                 var folders = directory.GetDirectories()
-                    .Where(x => x.Name.ToLower() != "logs" && x.CreationTime.Date < DateTime.Now.AddDays(-10).Date)
+                    .Where(x => x.Name.ToLower() != "logs" && x.CreationTime.Date < DateTime.Now.AddDays(-Helpers.RetentionPeriod).Date)
                     .ToList();
 
                 

@@ -25,7 +25,7 @@ namespace ValbeVan
 
         private readonly decimal _amount;
         private readonly string _serialPort;
-        private readonly string _ecrdescription;
+        private readonly string _ecrDescription;
         private readonly POSTerminalProviders _provider;
 
         protected POS_Response bitelResponse;
@@ -42,7 +42,7 @@ namespace ValbeVan
             CardType = "Auto";
             _provider = provider;
             _serialPort = serialPort;
-            _ecrdescription = ecrDescription;
+            _ecrDescription = ecrDescription;
         }
 
         public POS_Response BitelResponse
@@ -73,7 +73,7 @@ namespace ValbeVan
             {
                 case POSTerminalProviders.Bitel:
                 case POSTerminalProviders.Verifone:
-                    var unifiedPaymnet = new UnifiedPayment(_amount, _provider, _serialPort, _ecrdescription);
+                    var unifiedPaymnet = new UnifiedPayment(_amount, _provider, _serialPort, _ecrDescription);
                     var unifiedResponse = unifiedPaymnet.Send();
                     // Cleared for Verifone so that a value from an earlier Bitel payment is not
                     // reported for this one.

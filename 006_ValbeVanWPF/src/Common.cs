@@ -147,7 +147,7 @@ namespace ValbeVan.WPF
                     Cash = amount,
                     Description = string.Format("Cash {0:N2}", amount),
                     Date = Shared.Now,
-                    AccountId = 1,
+                    AccountId = (int)Accounts.Cash,
                 };
             }
             else

@@ -46,7 +46,7 @@ namespace ValbeVan.WPF.Dialogs
                     Cash = amount,
                     Description = string.Format("Cash {0:N2}", amount),
                     Date = Shared.Now,
-                    AccountId = 1
+                    AccountId = (int)Accounts.Cash
                 };
                 DialogResult = true;
             }

@@ -145,7 +145,7 @@ namespace ValbeVan.WPF.Dialogs
                         Date = Shared.Now,
                         Description = "Credit payment",
                         TypeId = (int)paymentMode,
-                        AccountId = 2
+                        AccountId = (int)Accounts.Receivables
                     };
                 }
                 else

@@ -35,7 +35,7 @@ namespace ValbeVan.WPF.HR.Payroll
 			_staffShifts = staff.StaffShifts.Where(x => x.Date > _lastDate).Select(x => new StaffShift { ShiftId = x.ShiftId, StaffId = x.StaffId, Date = x.Date }).ToList();
 			var shiftList = _staff.AttendanceGroup.Shifts.Select(x => new ListItem() { Id = (int)x, Description = x.GetName().ToUpper() }).ToList();
 			// Id 3 marks an off day and sits after the group's own shifts.
-			shiftList.Add(new ListItem() { Id = 3, Description = "OFF DAY" });
+			shiftList.Add(new ListItem() { Id = (int)Shifts.OffDay, Description = "OFF DAY" });
 			cmbShift.ItemsSource = shiftList;
 			Buttons =  new[]{ new System.Windows.Controls.Button() { Content = "Submit", IsDefault = true }, CancelButton };
 			Buttons.First().Click += Submit_Click;

@@ -147,7 +147,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                     Date = Shared.Now,
                     Cash = 0,
                     CustomerId = _consultation.PatientId,
-                    AccountId = 2,
+                    AccountId = (int)ValbeVan.Common.Enums.Accounts.Receivables,
                 });
                 cart = (Cart)Common.SetPrintType(ValbeVan.Common.Enums.PrintSize.Auto, cart);
                 var code = _stockRep.Save(cart, App.CurrentUser, App.CurrentPOS, App.AppSettings.ReceiptPrinter, App.AppSettings.Store.Id);

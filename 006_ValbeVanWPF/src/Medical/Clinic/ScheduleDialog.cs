@@ -116,7 +116,7 @@ namespace ValbeVan.WPF.Medical.Clinic
                 {
                     RecordId = _recordId,
                     PatientId = this.SelectedPatient.Id,
-                    TypeId = 1,
+                    TypeId = (int)ValbeVan.Common.Enums.HealthRecordType.Appointment,
                     ConsultationId = ((ListItem)cmbType.SelectedItem).Id,
                     Description = string.Format("APPOINTMENT SCHEDULE FOR {0:ddd MMM dd yyy}", this.SelectedDate).ToUpper(),
                     Date = this.SelectedDate,

@@ -150,7 +150,7 @@ namespace ValbeVan.WPF
                 string desc = "";
                 // Any value outside the three known states falls through to default and is shown
                 // as Red.
-                switch ((BackupHealth)App.Config.BackupHealth)
+                switch (App.Config.BackupHealth)
                 {
                     case BackupHealth.Red:
                     default:

@@ -29,12 +29,12 @@ namespace ValbeVan.WPF.Dialogs
             // The combo lists every CardType value in declaration order, so WriteToCard treats the
             // selected index as the enum value. This only holds while the enum values run 0, 1, 2
             // and so on with no gaps.
-            this.cmbCardType.ItemsSource = (System.Collections.IEnumerable)Enum.GetValues(typeof(CardType)).Cast<CardType>().Distinct();
+            this.cmbCardType.ItemsSource = Enum.GetValues(typeof(CardType)).Cast<CardType>().Distinct();
             Button[] buttonArray = new Button[2]
             {
         new Button()
         {
-          Content = (object) "Write Data",
+          Content = "Write Data",
           IsDefault = true,
           Margin = new Thickness(2.0, 0.0, 0.0, 0.0)
         },
@@ -47,7 +47,7 @@ namespace ValbeVan.WPF.Dialogs
                 if (button.Content.ToString() == "Write Data")
                     button.Click += new RoutedEventHandler(this.WriteToCard);
             }
-            this.Buttons = (IEnumerable<Button>)buttonArray;
+            this.Buttons = buttonArray;
         }
 
         private static void Register()
@@ -107,7 +107,7 @@ namespace ValbeVan.WPF.Dialogs
             try
             {
                 CardResponse cardResponse = Encoder.ReadCard();
-                App.Alert(string.Format("{0} - {1}", ((CardType)cardResponse.Type).GetName(), (object)cardResponse.Data));
+                App.Alert(string.Format("{0} - {1}", ((CardType)cardResponse.Type).GetName(), cardResponse.Data));
             }
             catch (Exception ex)
             {

@@ -45,8 +45,8 @@ namespace ValbeVan.WPF.Dialogs
                 this.models = value;
                 // Clearing ItemsSource first makes the ListView rebind even when the sorted list
                 // is the same instance as before.
-                this.lst.ItemsSource = (IEnumerable)null;
-                this.lst.ItemsSource = (IEnumerable)value;
+                this.lst.ItemsSource = null;
+                this.lst.ItemsSource = value;
                 CollectionViewSource.GetDefaultView(this.lst.ItemsSource).Refresh();
             }
         }

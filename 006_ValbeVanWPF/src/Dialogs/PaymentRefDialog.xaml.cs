@@ -47,7 +47,7 @@ namespace ValbeVan.WPF.Dialogs
                 // The pattern is payee-yyMMdd plus the time without its colon, in upper case. For
                 // example, "acme" on 2024-03-05 at 14:30 gives "ACME-2403051430". Trimming '-'
                 // drops the separator when the payee is empty, so the result is "2403051430".
-                return string.Format("{0}-{1:yyMMdd}{2}", txtPayee.Text, txtDate.SelectedDate, ((TextBox)txtTime).Text.Replace(":", ""))
+                return string.Format("{0}-{1:yyMMdd}{2}", txtPayee.Text, txtDate.SelectedDate, txtTime.Text.Replace(":", ""))
                     .Trim().Trim('-').ToUpper();
             }
         }

@@ -57,7 +57,7 @@ namespace ValbeVan.WPF.Dialogs
                 BlockingProgressDialog dialog = new BlockingProgressDialog();
                 // Progress<string> raises its callback on the thread that created it, the UI
                 // thread here, so UpdateStatus can touch the dialog safely.
-                await dialog.ExecuteAsync((Func<Task>)(async () => await Shared.ResetDBViewsAndFunctionsAsync((IProgress<string>)new Progress<string>((Action<string>)(status => dialog.UpdateStatus(status))))), "Resetting database views and functions...", false);
+                await dialog.ExecuteAsync(async () => await Shared.ResetDBViewsAndFunctionsAsync(new Progress<string>(status => dialog.UpdateStatus(status))), "Resetting database views and functions...", false);
                 App.Alert("ValbeVan successfully restored the views & functions");
                 // The restart runs only after a successful reset; a failure lands in the catch and
                 // the app keeps running.

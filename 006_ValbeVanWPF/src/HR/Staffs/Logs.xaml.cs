@@ -49,7 +49,7 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             // _path and _descending are passed by ref so OrderGridView can update the sort column
             // and direction kept between clicks.
-            Models = (List<StaffLogView>) Common.OrderGridView(Models, (GridViewColumnHeader) sender, ref _path, ref _descending);
+            Models = Common.OrderGridView(Models, (GridViewColumnHeader) sender, ref _path, ref _descending);
         }
 
         private void this_loaded(object sender, RoutedEventArgs e)

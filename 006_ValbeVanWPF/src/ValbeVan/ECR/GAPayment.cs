@@ -38,9 +38,7 @@ namespace ValbeVan.ECR
             _amount = amount;
             _refrence = reference;
 
-            // The data-bits argument is the literal 8, so _data is not what controls the port
-            // settings.
-            if (_transactionManager.Connect(SerialPort, _baud, 8, _stop, _parity) == RequestResult.CONNECTED)
+            if (_transactionManager.Connect(SerialPort, _baud, _data, _stop, _parity) == RequestResult.CONNECTED)
             {
                 var result = _transactionManager.SendPaymentRequest((double)amount, reference, PaymentMode.CARD);
                 // Only a send failure is reported here; once the request is Sent, approval or

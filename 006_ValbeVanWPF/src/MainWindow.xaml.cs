@@ -53,7 +53,7 @@ namespace ValbeVan.WPF
                 App.BackToAppointment = false; // flags for order and appointment form being called from appointment form
 
                 // A value of 0 means the print size was never set, so it falls back to size 1.
-                if (App.DefaultPrintSize == 0) App.DefaultPrintSize = 1; //default to 80mm
+                if (App.DefaultPrintSize == (int)PrintSize.None) App.DefaultPrintSize = (int)PrintSize.Receipt; //default to 80mm
 
                 App.Log(string.Empty);
                 App.Log("application started");

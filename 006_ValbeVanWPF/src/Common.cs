@@ -475,7 +475,7 @@ namespace ValbeVan.WPF
                     tags.Add(new ObjectTag()
                     {
                         Id = id,
-                        TagItemId = Convert.ToInt32(((CustomTagItem)cmb.SelectedItem).Id)
+                        TagItemId = ((CustomTagItem)cmb.SelectedItem).Id
                     });
                 }
             }

@@ -705,12 +705,12 @@ namespace ValbeVan.WPF
                 Menu.Items.Add(menuItem);
             }
 
-            var menuItem1 = new MenuItem { Cursor = Cursors.Hand, Header = "General Settings" };
+            var generalSettingsMenu = new MenuItem { Cursor = Cursors.Hand, Header = "General Settings" };
             var menuItemConnection = new MenuItem { Cursor = Cursors.Hand, Header = "Connection Settings" };
             menuItemConnection.Click += ConnectionSettings;
-            menuItem1.Items.Add(menuItemConnection);
+            generalSettingsMenu.Items.Add(menuItemConnection);
 
-            menuItem1.Items.Add(new Separator());
+            generalSettingsMenu.Items.Add(new Separator());
             // Store Settings needs ViewReceiptInfo or admin. Outlet Details inside it also needs
             // ViewOutletInfo.
             if (user.HasRole(Roles.ViewReceiptInfo) || user.IsAdmin)
@@ -764,7 +764,7 @@ namespace ValbeVan.WPF
                     storesMenu.Items.Add(promoItem);
                 }
 
-                menuItem1.Items.Add(storesMenu);
+                generalSettingsMenu.Items.Add(storesMenu);
             }
 
             var systemsMenu = new MenuItem { Cursor = Cursors.Hand, Header = "System Settings" };
@@ -802,7 +802,7 @@ namespace ValbeVan.WPF
             priceChecker.Click += SetPriceCheckerMode;
             systemsMenu.Items.Add(priceChecker);
 
-            menuItem1.Items.Add(systemsMenu);
+            generalSettingsMenu.Items.Add(systemsMenu);
 
             var deviceMenu = new MenuItem { Cursor = Cursors.Hand, Header = "Device Settings" };
 
@@ -831,13 +831,13 @@ namespace ValbeVan.WPF
             pole.Click += DisplayPolePortSettings;
             deviceMenu.Items.Add(pole);
 
-            menuItem1.Items.Add(deviceMenu);
+            generalSettingsMenu.Items.Add(deviceMenu);
 
             // The System Admin menu is shown to admins, or when the licence serial contains
             // App.DevKey.
             if (App.Licence.Serial.Contains(App.DevKey) || user.IsAdmin)
             {
-                menuItem1.Items.Add(new Separator());
+                generalSettingsMenu.Items.Add(new Separator());
                 var adminMenu = new MenuItem { Cursor = Cursors.Hand, Header = "System Admin" };
 
                 var syncItem = new MenuItem { Cursor = Cursors.Hand, Header = "Synchronization Settings" };
@@ -903,10 +903,10 @@ namespace ValbeVan.WPF
                     adminMenu.Items.Add(exportMigrationDataItem);
                 }
 
-                menuItem1.Items.Add(adminMenu);
+                generalSettingsMenu.Items.Add(adminMenu);
             }
 
-            menuItem1.Items.Add(new Separator());
+            generalSettingsMenu.Items.Add(new Separator());
             var backupMenu = new MenuItem { Cursor = Cursors.Hand, Header = "Database Backup" };
             var backupSetupMenu = new MenuItem { Cursor = Cursors.Hand, Header = "Backup Settings" };
             backupSetupMenu.Click += SetupBackup;
@@ -916,13 +916,13 @@ namespace ValbeVan.WPF
             backupNowMenu.Click += BackupDatabase;
             backupMenu.Items.Add(backupNowMenu);
 
-            menuItem1.Items.Add(backupMenu);
+            generalSettingsMenu.Items.Add(backupMenu);
 
             var licenseItem = new MenuItem { Cursor = Cursors.Hand, Header = "Update License" };
             licenseItem.Click += UpdateLicense;
-            menuItem1.Items.Add(licenseItem);
+            generalSettingsMenu.Items.Add(licenseItem);
 
-            Menu.Items.Add(menuItem1);
+            Menu.Items.Add(generalSettingsMenu);
 
             var assistance = new MenuItem { Cursor = Cursors.Hand, Header = "Support" };
 

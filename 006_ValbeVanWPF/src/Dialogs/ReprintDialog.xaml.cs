@@ -22,18 +22,18 @@ namespace ValbeVan.WPF.Dialogs
     public partial class ReprintDialog
     {
         /// <summary>
-        /// daText doubles as a placeholder and as a sentinel value, so searching with the
+        /// The placeholder text doubles as a sentinel value, so searching with the
         /// placeholder still showing does nothing.
         /// </summary>
         private readonly Stocks _rep = new Stocks();
-        private readonly string daText;
+        private readonly string _placeholderText;
 
         public ReprintDialog()
         {
-            daText = "Enter Receipt No...";
+            _placeholderText = "Enter Receipt No...";
             InitializeComponent();
 
-            txtReceipt.Text = daText;
+            txtReceipt.Text = _placeholderText;
             // Suggests the ten most recent sales and sales returns by receipt number; the box
             // stays editable for older receipts.
             txtReceipt.ItemsSource =
@@ -59,7 +59,7 @@ namespace ValbeVan.WPF.Dialogs
 
         private void txtReceipt_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (txtReceipt.Text == daText)
+            if (txtReceipt.Text == _placeholderText)
             {
                 txtReceipt.Text = string.Empty;
             }
@@ -69,7 +69,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             if (string.IsNullOrEmpty(txtReceipt.Text))
             {
-                txtReceipt.Text = daText;
+                txtReceipt.Text = _placeholderText;
             }
         }
 
@@ -77,7 +77,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                if (txtReceipt.Text != daText)
+                if (txtReceipt.Text != _placeholderText)
                 {
                     // A receipt number that does not resolve ends up in the catch below, which
                     // reports it as not found.

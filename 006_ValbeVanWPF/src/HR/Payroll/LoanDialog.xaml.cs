@@ -15,7 +15,7 @@ namespace ValbeVan.WPF.HR.Payroll
         /// Set only by Authorize and Pay; Reject leaves it at its default, so callers must check
         /// the loan's IsDeleted flag rather than NewStatus after a rejection.
         /// </summary>
-        private LoanStatus _doStat;
+        private LoanStatus _newStatus;
         private Loan loan;
 
         public LoanDialog()
@@ -26,7 +26,7 @@ namespace ValbeVan.WPF.HR.Payroll
             App.CurrentUser = Shared.GetUser(App.CurrentUser.Username);
         }
 
-        public LoanStatus NewStatus => _doStat;
+        public LoanStatus NewStatus => _newStatus;
 
         /// <summary>
         /// Assign this after construction: the setter fills the fields and picks the buttons from
@@ -102,7 +102,7 @@ namespace ValbeVan.WPF.HR.Payroll
         {
             try
             {
-                _doStat = LoanStatus.Approved;
+                _newStatus = LoanStatus.Approved;
                 loan.ApprovedBy = App.CurrentUser.Username;
                 DialogResult = true;
             }
@@ -134,7 +134,7 @@ namespace ValbeVan.WPF.HR.Payroll
         {
             try
             {
-                _doStat = LoanStatus.Paid;
+                _newStatus = LoanStatus.Paid;
                 DialogResult = true;
             }
             catch (Exception ex)

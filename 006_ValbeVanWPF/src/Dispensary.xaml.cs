@@ -106,9 +106,9 @@ namespace ValbeVan.WPF
                     txtQ.Focus();
                 }
             }
-            catch (Exception eX)
+            catch (Exception ex)
             {
-                App.Alert(eX.Message);
+                App.Alert(ex.Message);
                 txtQ.Focus();
             }
         }

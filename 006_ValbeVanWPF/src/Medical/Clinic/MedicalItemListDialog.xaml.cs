@@ -149,9 +149,9 @@ namespace ValbeVan.WPF.Medical.Clinic
 
                 Models = models;
             }
-            catch (Exception d)
+            catch (Exception ex)
             {
-                App.Alert(d.Message);
+                App.Alert(ex.Message);
             }
         }
 

@@ -126,7 +126,7 @@ namespace ValbeVan.WPF.Dialogs
         /// </summary>
         private void SetPayment(decimal amountPaid, string reference, string gatewayReference, string description, bool isAuto, int depositId)
         {
-            var newPayment = new PaymentModel
+            Payment = new PaymentModel
             {
                 Amount = amountPaid,
                 Ref = reference,
@@ -139,7 +139,6 @@ namespace ValbeVan.WPF.Dialogs
                 IsAuto = isAuto,
                 DepositId = depositId
             };
-            Payment = newPayment;
         }
 
         private void SetLoading(bool displayLoader)

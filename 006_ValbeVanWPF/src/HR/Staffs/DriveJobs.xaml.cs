@@ -54,9 +54,7 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 // Initial display is sorted by FullName, while _drivejobs keeps the repository
                 // order.
-                var list = _rep.GetRecentDriveJobs(30);
-
-                _drivejobs = list;
+                _drivejobs = _rep.GetRecentDriveJobs(30);
 
                 Models = _drivejobs.OrderBy(x => x.FullName).ToList();
 

@@ -143,11 +143,9 @@ namespace ValbeVan.WPF.Medical.Clinic
             {
                 // Matches an exact Code or a case-insensitive substring of Tags. An empty query
                 // matches every item, because Contains("") is true.
-                var models = _items
+                Models = _items
                     .Where(x => x.Code == txtQ.Text || x.Tags.ToLower().Contains(txtQ.Text.ToLower()))
                     .ToList();
-
-                Models = models;
             }
             catch (Exception ex)
             {

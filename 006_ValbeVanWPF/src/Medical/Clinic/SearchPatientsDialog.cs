@@ -75,8 +75,7 @@ namespace ValbeVan.WPF.Medical.Clinic
             {
                 // The match ignores case and looks for the text anywhere in Tags; empty text
                 // matches every patient.
-                var filtered = _patients.Where(x => x.Tags.ToLower().Contains(txtQ.Text.ToLower())).ToList();
-                Patients = filtered;
+                Patients = _patients.Where(x => x.Tags.ToLower().Contains(txtQ.Text.ToLower())).ToList();
             }
             catch (Exception ex)
             {

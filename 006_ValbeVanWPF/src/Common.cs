@@ -595,10 +595,10 @@ namespace ValbeVan.WPF
             return new string(chars.ToArray());
         }
 
-        public static string GetDocPath(string v)
+        public static string GetDocPath(string fileName)
         {
             // The path is relative to the current working directory, not the executable's folder.
-            return Path.Combine(Environment.CurrentDirectory, "Docs\\" + v);
+            return Path.Combine(Environment.CurrentDirectory, "Docs\\" + fileName);
         }
 
         public static string GetTotalsText(List<Sale> value, bool showProfit)

@@ -70,12 +70,12 @@ namespace ValbeVan.WPF.Dialogs
         /// <summary>
         /// The stream is left open because the BitmapImage reads from StreamSource.
         /// </summary>
-        private void SetLogo(byte[] bite)
+        private void SetLogo(byte[] bytes)
         {
-            var ms = new MemoryStream(bite, 0, bite.Length);
+            var ms = new MemoryStream(bytes, 0, bytes.Length);
             // Writing the same bytes back into a fixed-size stream built over that array leaves
             // the content unchanged and moves the position to the end.
-            ms.Write(bite, 0, bite.Length);
+            ms.Write(bytes, 0, bytes.Length);
             ms.Position = 0;
             var bitmap = new System.Windows.Media.Imaging.BitmapImage();
             bitmap.BeginInit();

@@ -33,7 +33,7 @@ namespace ValbeVan
         public ECRHandler(decimal amount, POSTerminalProviders provider, string serialPort, string ecrDescription)
         {
             _amount = amount;
-            // Made once per instance. The evlaTor and GA terminals receive this reference, while the
+            // Made once per instance. The Evlator and GA terminals receive this reference, while the
             // unified path sends its own audit number.
             TransactionRef = Shared.GenerateOrderRef();
             // Stays "Auto" because no provider path writes the card details back into these
@@ -140,7 +140,7 @@ namespace ValbeVan
 
             private bool SendBitel()
             {
-                // The amount is sent in major units as a double. The Verifone and evlaTor paths send
+                // The amount is sent in major units as a double. The Verifone and Evlator paths send
                 // minor units instead.
                 var request = new POS_REQUEST
                 {

@@ -5,6 +5,4 @@ using System.Windows.Markup;
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 [assembly: XmlnsDefinition("http://firstfloorsoftware.com/ModernUI", "FirstFloor.ModernUI.Presentation")]
 [assembly: XmlnsDefinition("http://firstfloorsoftware.com/ModernUI", "FirstFloor.ModernUI.Windows.Controls")]
-[assembly: XmlnsDefinition("http://firstfloor.org/ModernUI", "FirstFloor.ModernUI.Presentation")]
-[assembly: XmlnsDefinition("http://firstfloor.org/ModernUI", "FirstFloor.ModernUI.Windows.Controls")]
 [assembly: XmlnsPrefix("http://firstfloorsoftware.com/ModernUI", "mui")]

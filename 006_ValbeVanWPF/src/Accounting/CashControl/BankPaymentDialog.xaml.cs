@@ -6,7 +6,6 @@ namespace ValbeVan.WPF.Accounting.CashControl
     using ValbeVan.Common.Enums;
     using ValbeVan.Entities;
     using ValbeVan.Repository;
-    using Numbers = System.Convert;
     using ValbeVan.Common.Hashing;
     using ValbeVan.Common.Models;
     using ValbeVan.WPF.Dialogs;
@@ -61,13 +60,13 @@ namespace ValbeVan.WPF.Accounting.CashControl
                 // The numeric check must come before any ToDecimal call so bad input gives this
                 // message rather than a conversion exception.
                 if (!App.IsNumeric(this.txtAmount.Text)) throw new InvalidOperationException("you must enter a valid amount");
-                if (Numbers.ToDecimal(txtAmount.Text) == 0) throw new InvalidOperationException("Amount cannot be zero");
+                if (Convert.ToDecimal(txtAmount.Text) == 0) throw new InvalidOperationException("Amount cannot be zero");
                 if (string.IsNullOrEmpty(this.txtReference.Text)) throw new InvalidOperationException("Please enter a payment reference");
                 if (string.IsNullOrEmpty(this.txtDate.Text)) throw new InvalidOperationException("Please select a date");
                 if (this.cmbBankAccount.SelectedIndex < 0) throw new InvalidOperationException("Please select a bank account");
                 // With no transactor selected the id is 0 and only the typed combo text is stored
                 // as the transactor name.
-                var deposit = BankDeposit.CreateManualDeposit(Numbers.ToDecimal(this.txtAmount.Text), this.txtReference.Text, null,
+                var deposit = BankDeposit.CreateManualDeposit(Convert.ToDecimal(this.txtAmount.Text), this.txtReference.Text, null,
                     PaymentMode.cash, ((AccountView)this.cmbBankAccount.SelectedItem).AccountId, this.cmbTransactors.SelectedIndex >= 0 ? ((TransactorView)this.cmbTransactors.SelectedItem).TransactorId : 0, this.cmbTransactors.Text,
                     this.txtDate.SelectedDate.Value, App.CurrentUser.Username, "");
                 // The hash covers amount, reference, gateway ref, payment type and date only, so

@@ -14,7 +14,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
     public partial class ExternalLoans : UserControl
     {
         private readonly Account _rep = new Account();
-        protected List<ExternalLoanView> _loads;
+        protected List<ExternalLoanView> _loans;
         private string _path = string.Empty;
         private bool _descending;
 
@@ -33,9 +33,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
         {
             try
             {
-                // _loads keeps the unfiltered list that typing filters from.
-                _loads = _rep.GetExternalLoans();
-                Models = _loads;
+                // _loans keeps the unfiltered list that typing filters from.
+                _loans = _rep.GetExternalLoans();
+                Models = _loans;
                 lst.Focus();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -46,7 +46,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
         {
             // Filters the full loaded list, so any column sort is dropped. The query is
             // lowercased, so Tags must be lowercase to match, and an empty box shows every loan.
-            Models = _loads.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).ToList();
+            Models = _loans.Where(x => x.Tags.Contains(txtQ.Text.ToLower())).ToList();
         }
 
         // Column header sorting

@@ -22,7 +22,7 @@ namespace ValbeVan.WPF.Admin.Products
 
             // The position of each mode in this list is used as the ProductSelectMode value (see
             // SelectMode). The order of the remaining modes must therefore match the enum values.
-            var modes = Shared.GetProductSelectModes().Where(x => x.Id != 4).ToList();
+            var modes = Shared.GetProductSelectModes().Where(x => x.Id != (int)ProductSelectMode.SelectedProducts).ToList();
             cmbSelectModes.ItemsSource = modes;
             // Setting the index raises SelectionChanged, which fills cmbSelection. _rep must
             // already exist at this point, which is why it is assigned above.

@@ -1,4 +1,5 @@
 using FirstFloor.ModernUI.Windows.Controls;
+using ValbeVan.Common.Enums;
 using ValbeVan.Repository;
 using System;
 using System.Linq;
@@ -17,8 +18,8 @@ namespace ValbeVan.WPF.Admin.Products
         {
             _rep = rep;
             InitializeComponent();
-            // Mode 4 is left out of the choices this dialog offers.
-            cmbModes.ItemsSource = Shared.GetProductSelectModes().Where(x => x.Id != 4);
+            // Selected Products is left out of the choices this dialog offers.
+            cmbModes.ItemsSource = Shared.GetProductSelectModes().Where(x => x.Id != (int)ProductSelectMode.SelectedProducts);
             cmbModes.SelectedIndex = 0;
             // The Submit button is built here and wired below, so the dialog closes only after a
             // successful update.

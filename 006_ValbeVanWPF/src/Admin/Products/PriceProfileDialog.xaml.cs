@@ -60,7 +60,7 @@ namespace ValbeVan.WPF.Admin.Products
                                        .Cast<ListItem>()
                                        .First(x => x.Id == profile.CorrespondingId);
             chkManual.IsChecked = profile.IsManual;
-            chkManual.Visibility = profile.ModeId == 0 ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            chkManual.Visibility = profile.ModeId == (int)ProductSelectMode.AllProducts ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
         }
         public int ProfileId { get; set; }
         /// <summary>

@@ -1,3 +1,4 @@
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using ValbeVan.WPF.Dialogs;
 using System;
@@ -128,8 +129,8 @@ namespace ValbeVan.WPF.Admin.Products
 					// Products already holds the full list, so clearing the product filter matches
 					// what is shown.
 					txtQP.Text = "";
-					// The Add Products button appears only for profiles whose ModeId is 4.
-					btnAddProduct.Visibility = model.ModeId == 4 ? Visibility.Visible : Visibility.Collapsed;
+					// The Add Products button appears only for profiles whose mode is Selected Products.
+					btnAddProduct.Visibility = model.ModeId == (int)ProductSelectMode.SelectedProducts ? Visibility.Visible : Visibility.Collapsed;
 				}
 				else
 					Products = new List<PriceProfileItem>();

@@ -233,9 +233,9 @@ namespace ValbeVan.WPF.Admin.Stocks
 				{
 					foreach (OutletTransferView item in this.lst.SelectedItems.Cast<OutletTransferView>().ToList())
 					{
-						// Transfers with status 3, or that already have a queued transfer query,
+						// Received transfers, or ones that already have a queued transfer query,
 						// are skipped so none is queued twice.
-						if (item.StatusId != 3 && !Shared.TransferQueryExist(item.TransferNo))
+						if (item.StatusId != (int)TransferStatus.Received && !Shared.TransferQueryExist(item.TransferNo))
 						{
 							Shared.SyncGenerator.GenerateTransferCommand(this._rep.GetTransferForSync(new[] { item.TransferId }));
 						}
@@ -258,9 +258,9 @@ namespace ValbeVan.WPF.Admin.Stocks
 				if (this.lst.SelectedIndex >= 0)
 				{
 					List<OutletTransferView> model = this.lst.SelectedItems.Cast<OutletTransferView>().ToList();
-					// One transfer with status 0 rejects the whole selection, and nothing is
+					// One pending transfer rejects the whole selection, and nothing is
 					// resolved.
-					if (model.Any(x => x.StatusId == 0))
+					if (model.Any(x => x.StatusId == (int)TransferStatus.Pending))
 					{
 						throw new InvalidOperationException("You can only resolve a transfer that has been sent or downloaded");
 					}

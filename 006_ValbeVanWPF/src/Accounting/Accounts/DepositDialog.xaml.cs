@@ -60,9 +60,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
             if (isRefund)
             {
                 var items = Shared.GetPaymentModes(PaymentMode.Cash, PaymentMode.Other, PaymentMode.Cheque);
-                // First throws if no mode with Id 4 is in the list; the description is changed on
+                // First throws if PaymentMode.Other is not in the list; the description is changed on
                 // the returned item itself.
-                items.First(x => x.Id == 4).Description = @"Select an Account";
+                items.First(x => x.Id == (int)PaymentMode.Other).Description = @"Select an Account";
                 cmbPaymentModes.ItemsSource = items;
                 cmbPaymentModes.SelectedIndex = 0;
             }

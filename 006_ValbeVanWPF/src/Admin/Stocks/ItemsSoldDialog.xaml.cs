@@ -127,7 +127,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                 // The time is read once, so every row and the filter line carry the same date.
                 var cdate = Shared.Now;
 
-                if (action == 3)
+                if (action == (int)PrintMode.ExportToExcel)
                     btnExport_Click(null, null);
                 else
                     Common.Print("TodaysItems", Models.Select(x => new ReportData

@@ -209,7 +209,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             Transfer = trfs;
         }
 
-        private void btnLawAway_Click(object sender, RoutedEventArgs e)
+        private void btnLayAway_Click(object sender, RoutedEventArgs e)
         {
             try
             {

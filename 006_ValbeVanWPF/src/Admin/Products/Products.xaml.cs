@@ -101,7 +101,7 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 sepLink.Visibility = Visibility;
                 lmLinkUniversal.Visibility = Visibility;
-                lmTogglekUniversal.Visibility = Visibility;
+                lmToggleUniversal.Visibility = Visibility;
                 UpdateToggleUniversalLabel();
             }
         }
@@ -864,14 +864,14 @@ namespace ValbeVan.WPF.Admin.Products
             // Each label describes the result of the next click, not the current filter; for
             // example, null shows "Show Only Linked Products".
             if (_showOnlyLinked == null)
-                lmTogglekUniversal.Header = "Show Only Linked Products";
+                lmToggleUniversal.Header = "Show Only Linked Products";
             else if (_showOnlyLinked == true)
-                lmTogglekUniversal.Header = "Show Only Unlinked Products";
+                lmToggleUniversal.Header = "Show Only Unlinked Products";
             else
-                lmTogglekUniversal.Header = "Show All Products";
+                lmToggleUniversal.Header = "Show All Products";
         }
 
-        private void lmTogglekUniversal_Click(object sender, RoutedEventArgs e)
+        private void lmToggleUniversal_Click(object sender, RoutedEventArgs e)
         {
             try
             {

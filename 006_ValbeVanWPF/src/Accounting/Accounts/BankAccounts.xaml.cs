@@ -290,7 +290,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
         /// isIncome selects between recording income and recording expenditure against the selected
         /// account.
         /// </summary>
-        private void DoIncomeOrexpense(bool isIncome)
+        private void DoIncomeOrExpense(bool isIncome)
         {
             try
             {
@@ -313,11 +313,11 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         private void lmIncome_Click(object sender, RoutedEventArgs e)
         {
-            DoIncomeOrexpense(true);
+            DoIncomeOrExpense(true);
         }
         private void lmExpenditure_Click(object sender, RoutedEventArgs e)
         {
-            DoIncomeOrexpense(false);
+            DoIncomeOrExpense(false);
         }
         private void lmRefresh_Click(object sender, RoutedEventArgs e)
         {

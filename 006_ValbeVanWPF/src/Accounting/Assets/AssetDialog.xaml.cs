@@ -65,7 +65,7 @@ namespace ValbeVan.WPF.Accounting.Assets
             if (_isExisting)
             {
                 Title = "Add Existing Asset";
-                lblPurchasevalue.Content = "Current Value";
+                lblPurchaseValue.Content = "Current Value";
                 wrpPayment.Visibility = Visibility.Collapsed;
             }
 

@@ -36,8 +36,8 @@ namespace ValbeVan.WPF.Admin.Products
         public DateTime EndDate
         {
             // With no date picked, the current time is used, not midnight of today.
-            get { return txtRedorderDate.SelectedDate ?? Shared.Now; }
-            set { txtRedorderDate.SelectedDate = value; }
+            get { return txtReorderDate.SelectedDate ?? Shared.Now; }
+            set { txtReorderDate.SelectedDate = value; }
         }
 
         public int ReorderPeriod
@@ -61,7 +61,7 @@ namespace ValbeVan.WPF.Admin.Products
 
         private void btnResetDate_Click(object sender, RoutedEventArgs e)
         {
-            txtRedorderDate.SelectedDate = Shared.Now.Date;
+            txtReorderDate.SelectedDate = Shared.Now.Date;
         }
 
         private void Submit_Click(object sender, RoutedEventArgs e)

@@ -50,8 +50,8 @@ namespace ValbeVan.WPF.Admin.Products
         {
             // With no date picked, this falls back to Shared.Now including its time of day, unlike
             // the Today button, which uses the date only.
-            get { return txtRedorderDate.SelectedDate ?? Shared.Now; }
-            set { txtRedorderDate.SelectedDate = value; }
+            get { return txtReorderDate.SelectedDate ?? Shared.Now; }
+            set { txtReorderDate.SelectedDate = value; }
         }
         public int ReorderPeriod
         {
@@ -130,7 +130,7 @@ namespace ValbeVan.WPF.Admin.Products
 
         private void btnResetDate_Click(object sender, RoutedEventArgs e)
         {
-            txtRedorderDate.SelectedDate = Shared.Now.Date;
+            txtReorderDate.SelectedDate = Shared.Now.Date;
         }
 
         private void Submit_Click(object sender, RoutedEventArgs e)

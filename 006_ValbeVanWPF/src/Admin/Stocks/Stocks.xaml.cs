@@ -130,7 +130,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     lmSamplesIn.Visibility = Visibility;
                     sepPack.Visibility = Visibility;
                     lmPackProduct.Visibility = Visibility;
-                    lmUpackProduct.Visibility = Visibility;
+                    lmUnpackProduct.Visibility = Visibility;
                 }
 
                 if (App.CurrentUser.HasRole(Roles.SendIncentive))

@@ -206,17 +206,16 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 var diag = new RequestStoreDialog();
                 diag.Title = "Select Store";
-                var x = diag;
-                x.Desc.Text = $"Select the Store to which the requisition will be sent";
-                x.cmbStores.ItemsSource = rep.GetStores(App.CurrentUser);
-                x.ShowDialog();
-                if (x.DialogResult == true)
+                diag.Desc.Text = $"Select the Store to which the requisition will be sent";
+                diag.cmbStores.ItemsSource = rep.GetStores(App.CurrentUser);
+                diag.ShowDialog();
+                if (diag.DialogResult == true)
                 {
                     var o = new Order()
                     {
                         EnteredBy = App.CurrentUser.Username,
                         StatusId = 0,
-                        Remarks = $"New requisition to {x.Model.Name} by {App.CurrentUser.Username}"
+                        Remarks = $"New requisition to {diag.Model.Name} by {App.CurrentUser.Username}"
                     };
                     o.OrderItems.AddRange(OrderItems);
                     rep.Save(o);

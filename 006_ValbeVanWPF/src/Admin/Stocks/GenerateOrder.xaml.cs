@@ -309,7 +309,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                 var order = new Order
                 {
                     EnteredBy = App.CurrentUser.Username,
-                    StatusId = 0,
+                    StatusId = (int)OrderStatus.Pending,
                     Remarks = $"Order request to {_options.Recipient.Description} by {App.CurrentUser.Username}"
                 };
 

@@ -214,7 +214,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     var o = new Order()
                     {
                         EnteredBy = App.CurrentUser.Username,
-                        StatusId = 0,
+                        StatusId = (int)OrderStatus.Pending,
                         Remarks = $"New requisition to {diag.Model.Name} by {App.CurrentUser.Username}"
                     };
                     o.OrderItems.AddRange(OrderItems);

@@ -93,9 +93,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     // GroupId 0 means supplier and 1 means outlet. This must match the mapping
                     // used when submitting.
                     if (order.SupplierOrder is not null)
-                        _options.Recipient = new() { Id = order.SupplierOrder.SupplierId, Description = order.SupplierOrder.Supplier.Name, GroupId = 0 };
+                        _options.Recipient = new() { Id = order.SupplierOrder.SupplierId, Description = order.SupplierOrder.Supplier.Name, GroupId = (int)OrderRecipientType.Supplier };
                     else if (order.OutletOrder is not null)
-                        _options.Recipient = new() { Id = order.OutletOrder.OutletId, Description = order.OutletOrder.Outlet.Description, GroupId = 1 };
+                        _options.Recipient = new() { Id = order.OutletOrder.OutletId, Description = order.OutletOrder.Outlet.Description, GroupId = (int)OrderRecipientType.Outlet };
                     // Price and cost come from the current product, while the agreed price is kept
                     // from the stored order line.
                     Models = order.OrderItems.Select(x => new OrderItemModel
@@ -313,9 +313,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     Remarks = $"Order request to {_options.Recipient.Description} by {App.CurrentUser.Username}"
                 };
 
-                // A GroupId other than 0 or 1 links the order to neither a supplier nor an outlet.
-                if (_options.Recipient.GroupId == 0) order.SupplierOrder = new() { SupplierId = _options.Recipient.Id };
-                if (_options.Recipient.GroupId == 1) order.OutletOrder = new() { OutletId = _options.Recipient.Id };
+                // A GroupId other than Supplier or Outlet links the order to neither a supplier nor an outlet.
+                if (_options.Recipient.GroupId == (int)OrderRecipientType.Supplier) order.SupplierOrder = new() { SupplierId = _options.Recipient.Id };
+                if (_options.Recipient.GroupId == (int)OrderRecipientType.Outlet) order.OutletOrder = new() { OutletId = _options.Recipient.Id };
 
                 order.OrderItems.AddRange(Models.Where(x => x.Quantity > 0).Select(x => new OrderItem
                 {

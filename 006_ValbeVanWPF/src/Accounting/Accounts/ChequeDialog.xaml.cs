@@ -158,7 +158,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     AccountId = this._itemId,
                     NominalId = ((NominalLedger)this.cmbNominalLedger.SelectedItem).NominalId,
                     Description = this.txtDescription.Text,
-                    TypeId = 0,
+                    TypeId = (int)AccountType.Operational,
                     UniversalId = string.Empty
                 };
             }

@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using ValbeVan.Entities;
 using ValbeVan.WPF.Dialogs;
@@ -185,9 +186,9 @@ namespace ValbeVan.WPF.Admin.Stocks
 
                 var p = (StockInEntry)lstStocks.SelectedItem;
 
-                // Entries with TypeId 0 are refused here. The thrown message reaches the user
+                // Supply entries are refused here. The thrown message reaches the user
                 // through the catch below, and no dialog is shown.
-                if (p.TypeId == 0)
+                if (p.TypeId == (int)StockTypes.Supply)
                 {
                     throw new InvalidOperationException("You will need to update the purchase invoice to change this price!");
                 }

@@ -84,8 +84,7 @@ namespace ValbeVan.WPF.Admin.Properties
 				var txt = new TextBox { Uid = idx.ToString(), Margin = new Thickness(2, 0, 2, 0), Width = 105, Text = itm.Price.ToString("N2") };
 				txt.KeyUp += SetPrice;
 				wrp.Children.Add(txt);
-				var rmv = App.DangerButtonStyle;
-				var remove = new Button { Uid = idx.ToString(), Content = "X", Style = rmv };
+				var remove = new Button { Uid = idx.ToString(), Content = "X", Style = App.DangerButtonStyle };
 				remove.Click += RemoveItem;
 				wrp.Children.Add(remove);
 				wrpItems.Children.Add(wrp);

@@ -127,17 +127,17 @@ namespace ValbeVan.WPF.Admin.Properties
 				// it.
 				if (cmb.SelectedIndex >= 0)
 				{
-					var roomId = int.Parse(cmb.Uid);
-					var mat = (ListItem)cmb.SelectedItem;
-					if(_roomPrices.Any(x=>x.ProfileId == mat.Id))
+					var rowId = int.Parse(cmb.Uid);
+					var profile = (ListItem)cmb.SelectedItem;
+					if(_roomPrices.Any(x=>x.ProfileId == profile.Id))
 					{
 						cmb.SelectedIndex = -1;
-						throw new InvalidOperationException($"Can't select {mat.Description} because its already selected.");
+						throw new InvalidOperationException($"Can't select {profile.Description} because its already selected.");
 					}
-					_roomPrices.First(x=>x.Id == roomId).ProfileId = mat.Id;
-					_roomPrices.First(x => x.Id == roomId).Description = mat.Description;
+					_roomPrices.First(x=>x.Id == rowId).ProfileId = profile.Id;
+					_roomPrices.First(x => x.Id == rowId).Description = profile.Description;
 					cmb.SelectionChanged -= cmb_SelectionChanged;
-					cmb.ItemsSource = new[] { _items.First(x => x.Id == mat.Id) }.ToList();
+					cmb.ItemsSource = new[] { _items.First(x => x.Id == profile.Id) }.ToList();
 					cmb.SelectedIndex = 0;
                     // Empty combos are refilled so the profile just taken drops out of their
                     // lists.

@@ -868,22 +868,22 @@ namespace ValbeVan.WPF.Admin.Stocks
 
                 var messages = new StringBuilder("The operation was successful, here's the details:");
 
-                var diag0 = new AddStocksDialog(_rep, Supply);
-                diag0.ShowDialog();
-                if (!diag0.DialogResult.Value) return;
+                var diag = new AddStocksDialog(_rep, Supply);
+                diag.ShowDialog();
+                if (!diag.DialogResult.Value) return;
                 var stkItm = Supply;
 
-                stkItm.Supplier = diag0.Supplier;
+                stkItm.Supplier = diag.Supplier;
                 stkItm.StoreId = _storeId;
-                stkItm.InvoiceNo = diag0.InvoiceNo;
-                stkItm.AmountPaid = diag0.AmountPaid;
-                stkItm.PercentDiscount = diag0.PercentDiscount;
-                stkItm.ReceiverId = diag0.ReceiverId;
-                stkItm.Date = diag0.Date;
+                stkItm.InvoiceNo = diag.InvoiceNo;
+                stkItm.AmountPaid = diag.AmountPaid;
+                stkItm.PercentDiscount = diag.PercentDiscount;
+                stkItm.ReceiverId = diag.ReceiverId;
+                stkItm.Date = diag.Date;
 
                 // A payment is attached only when something was paid.
                 if (stkItm.AmountPaid > 0)
-                    stkItm.Payment = diag0.Payment;
+                    stkItm.Payment = diag.Payment;
                 
                 string invNo;
                 _rep.Save(stkItm, (PriceModels)App.Config.PriceModel, App.CurrentUser, App.CurrentPOS, App.Config.OutletId, out invNo);

@@ -488,7 +488,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         this.Cursor = System.Windows.Input.Cursors.Wait;
                         
                         var allTransfers = new List<ValbeVan.Entities.OutletTransfer>();
-                        var errors2 = new List<string>();
+                        var batchErrors = new List<string>();
 
                         try
                         {
@@ -550,12 +550,12 @@ namespace ValbeVan.WPF.Admin.Stocks
                                     {
                                         allTransfers.AddRange(ex.Transfers);
                                     }
-                                    errors2.Add($"Batch {batchNumber}: {ex.Message}");
+                                    batchErrors.Add($"Batch {batchNumber}: {ex.Message}");
                                 }
                                 catch (Exception ex)
                                 {
                                     App.Alert($"Batch {batchNumber} failed: {ex.Message}");
-                                    errors2.Add($"Batch {batchNumber}: {ex.Message}");
+                                    batchErrors.Add($"Batch {batchNumber}: {ex.Message}");
                                 }
                                 
                                 batchNumber++;
@@ -567,10 +567,10 @@ namespace ValbeVan.WPF.Admin.Stocks
                                 $"Successful transfers: {allTransfers.Count}\n" +
                                 $"Batches processed: {batches.Count}";
 
-                            if (errors2.Any())
+                            if (batchErrors.Any())
                             {
-                                summaryMessage += $"\n\nFailed batches: {errors2.Count}\n" +
-                                    $"Details:\n- {string.Join("\n- ", errors2)}";
+                                summaryMessage += $"\n\nFailed batches: {batchErrors.Count}\n" +
+                                    $"Details:\n- {string.Join("\n- ", batchErrors)}";
                             }
 
                             App.Alert(summaryMessage);

@@ -96,7 +96,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 if (this.cCheque.Visibility == Visibility.Visible) {
                     // The replacement payment keeps the original cheque amount and is tied to the
                     // same transaction id.
-                    this.NewPayment = (ValbeVan.Entities.Payment)Common.GetPayment(_amount, (PaymentMode)this.cmbReplacement.SelectedIndex, false, false, string.Empty, 0);
+                    this.NewPayment = Common.GetPayment(_amount, (PaymentMode)this.cmbReplacement.SelectedIndex, false, false, string.Empty, 0);
                     this.NewPayment.JournalId = _journalId;
                     switch ((PaymentMode)this.cmbReplacement.SelectedIndex) {
                         case PaymentMode.Cash:

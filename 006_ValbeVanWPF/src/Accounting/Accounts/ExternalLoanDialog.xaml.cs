@@ -83,7 +83,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 }
                 // The payment mode comes from the combo's ListItem Id, limited at construction to
                 // Cash, Cheque or DirectDeposit.
-                Payment = (Payment)Common.GetPayment(amount, (PaymentMode)((ListItem)cmbPaymentModes.SelectedItem).Id, App.Config.EnableNoneCashAuth);
+                Payment = Common.GetPayment(amount, (PaymentMode)((ListItem)cmbPaymentModes.SelectedItem).Id, App.Config.EnableNoneCashAuth);
                 if (Payment.DepositId > 0)
                 {
                     // When the payment is linked to a deposit, its amount replaces the typed one;

@@ -136,7 +136,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 var accounts = Shared.GetAccounts(AccountType.Bank, AccountType.Cash);
                 // The last argument is true for payments and false for refunds. The result is kept
                 // in the Payment field.
-                Payment = (Payment)Common.GetPayment(amount, mode, this._authNoneCash, accounts , !_isRefund);
+                Payment = Common.GetPayment(amount, mode, this._authNoneCash, accounts , !_isRefund);
                 if (Payment.DepositId > 0)
                 {
                     // When the payment draws on a deposit, the box is overwritten with

@@ -100,7 +100,7 @@ public partial class PostingDialog
             if (CmbPaymentModes.SelectedIndex > 0)
             {
                 var accounts = Shared.GetAccounts(ValbeVan.Common.Enums.AccountType.Cash, ValbeVan.Common.Enums.AccountType.Bank);
-                payment = (Payment)Common.GetPayment(Amount, PayModeId, false, accounts,
+                payment = Common.GetPayment(Amount, PayModeId, false, accounts,
                     false, string.Empty, 0);
             }
             _rep.PostToLedger(Amount, Remarks, AccountToDebit, AccountToCredit, Date, TxtVoucher.Text, TransactorId, App.AppSettings.Store.Id, App.CurrentUser, App.CurrentPOS, payment);

@@ -9,6 +9,7 @@ using ValbeVan.Repository;
 using System.Windows;
 using System.Windows.Controls;
 using ValbeVan.Common;
+using ValbeVan.Common.Configuration;
 
 namespace ValbeVan.WPF.Accounting.Accounts
 {
@@ -164,8 +165,8 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
                 var customer = (CustomerModel)cmbTransactors.SelectedItem;
 
-                // Customer ids of 17 and below are refused, as in the transactor list.
-                if (customer.Id <= 17) { throw new InvalidOperationException("Please select a valid customer from the list"); }
+                // System transactor ids (MaxSystemId and below) are refused, as in the transactor list.
+                if (customer.Id <= Defaults.Transactors.MaxSystemId) { throw new InvalidOperationException("Please select a valid customer from the list"); }
                 
                 if (string.IsNullOrEmpty(txtVoucher.Text)) { throw new InvalidOperationException("you must enter a valid reference number"); }                
                 

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using FirstFloor.ModernUI.Windows.Controls;
 using ValbeVan.Entities;
 using ValbeVan.Repository;
+using ValbeVan.Common.Configuration;
 using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 
@@ -118,8 +119,8 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     throw new InvalidOperationException("Please select a supplier from the list");
                 }
                 SupplierModel supplier = (SupplierModel)this.cmbTransactors.SelectedItem;
-                // Suppliers with Id 17 or below are refused.
-                if (supplier.Id <= 17)
+                // Suppliers with a system transactor id are refused.
+                if (supplier.Id <= Defaults.Transactors.MaxSystemId)
                 {
                     throw new InvalidOperationException("Please select a valid supplier from the list");
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ValbeVan.Common.Configuration;
 using ValbeVan.Repository;
 using System.Windows;
 using System.Windows.Controls;
@@ -68,8 +69,8 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
         void ValidateTransactor(ValbeVan.Entities.TransactorAccount transactor)
         {
-             // Rejects a null selection and transactor ids 17 or below.
-             if(transactor == null || transactor.TransactorId <= 17){ throw new Exception("Please select a valid transactor account from the list"); }
+             // Rejects a null selection and system transactor ids.
+             if(transactor == null || transactor.TransactorId <= Defaults.Transactors.MaxSystemId){ throw new Exception("Please select a valid transactor account from the list"); }
         }
 
 

@@ -118,7 +118,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try {
                 // The MenuItem Uid (0 to 3) selects the output mode; the context menu item uses 0.
-                Common.Print("InventoryTracker", Models.Select(x => aii(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Landscape);
+                Common.Print("InventoryTracker", Models.Select(x => ToReportData(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Landscape);
             }
             catch(Exception ex) {
                 App.Alert(ex.Message);
@@ -129,7 +129,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         /// Cost and SellingPrice are both filled from CostPrice, so the report shows cost in those
         /// fields.
         /// </summary>
-        private ReportData aii(InventoryTrackerItem x)
+        private ReportData ToReportData(InventoryTrackerItem x)
         {
             return new ReportData {
                 Date = x.Date,

@@ -88,7 +88,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void Print(object sender, RoutedEventArgs e)
         {
             try {
-                Common.Print("Invoices", Models.Select(x => aij(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid));
+                Common.Print("Invoices", Models.Select(x => ToReportData(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid));
             }
             catch (Exception ex) {
                 App.Alert(ex.Message);
@@ -122,7 +122,7 @@ namespace ValbeVan.WPF.Reports.Inventory
             }
         }
 
-        private ReportData aij(SupplyView x)
+        private ReportData ToReportData(SupplyView x)
         {
             return new ReportData {
                 Date = x.EnteredOn,

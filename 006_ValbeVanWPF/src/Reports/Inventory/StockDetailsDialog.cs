@@ -94,14 +94,14 @@ namespace ValbeVan.WPF.Reports.Inventory
                 p.ShowDialog();
                 // The print size is read after the dialog closes whatever its result; Uid gives
                 // the output mode.
-                Common.Print("MovementDetails", Models.Select(x => aik(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Portrait, p.PrintSize);
+                Common.Print("MovementDetails", Models.Select(x => ToReportData(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Portrait, p.PrintSize);
             }
             catch (Exception ex) {
                 App.Alert(ex.Message);
             }
         }
 
-        private ReportData aik(StockDetailsItem x)
+        private ReportData ToReportData(StockDetailsItem x)
         {
             return new ReportData {
                 ReceiptNo = No,

@@ -56,7 +56,7 @@ namespace ValbeVan.WPF.Sales
             var quantity = Math.Floor(sum / threshold);
             foreach (var itm in salesItems.Where(x => x.CartItemType == CartItemType.Product && giftIds.Contains(x.Id)))
             {
-                var gift = new CartItem(itm.Id, itm.Description, (double)quantity, (decimal)itm.Price, false, itm.CostPrice, itm.StoreId, itm.Quantity, itm.TotalStocks, itm.AllowFractions, itm.Taxable, itm.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, itm.CartItemType, itm.ManufacturerId, itm.CategoryId, itm.DepartmentId, 0)
+                var gift = new CartItem(itm.Id, itm.Description, (double)quantity, itm.Price, false, itm.CostPrice, itm.StoreId, itm.Quantity, itm.TotalStocks, itm.AllowFractions, itm.Taxable, itm.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, itm.CartItemType, itm.ManufacturerId, itm.CategoryId, itm.DepartmentId, 0)
                 {
                     Auto = true
                 };

@@ -59,7 +59,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 Gross = x.Gross,
                 Id = x.StockId,
                 Net = x.Net,
-                Quantity = (double)x.Quantity,
+                Quantity = x.Quantity,
                 Unit = x.Product.Unit
             }), reportTitle, title, receiptNo)
         { }
@@ -82,7 +82,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 Id = x.Id,
                 Net = x.Net,
                 Tax = x.EnteredTax,
-                Quantity = (double)x.Quantity,
+                Quantity = x.Quantity,
             }), string.Empty, journal.JournalType.Description + " - " + journal.ReceiptNo,
             journal.ReceiptNo)
         {
@@ -174,7 +174,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 Gross = x.Gross,
                 Id = x.StockId,
                 Net = x.Net,
-                Quantity = (double)x.Quantity,
+                Quantity = x.Quantity,
                 Unit = x.Product.Unit
             }), reportTitle, title, receiptNo)
         { }
@@ -238,7 +238,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     ReceiptNo = _receiptNo,
                     Code = x.Code,
                     Product = x.Description,
-                    Quantity = (double) x.Quantity,
+                    Quantity = x.Quantity,
                     LastCost = x.LastCost,
                     Cost = App.Config.ShowCostOnPrint ? x.Price : 0,
                     Price = x.SellingPrice,

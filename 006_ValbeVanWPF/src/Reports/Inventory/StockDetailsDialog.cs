@@ -107,7 +107,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 ReceiptNo = No,
                 Code = x.Code,
                 Product = x.Description,
-                Quantity = (double)x.Quantity,
+                Quantity = x.Quantity,
                 Cost = App.Config.ShowCostOnPrint ? x.Price : 0m,
                 Price = x.SellingPrice,
                 Gross = App.Config.ShowCostOnPrint ? x.Gross : 0m,

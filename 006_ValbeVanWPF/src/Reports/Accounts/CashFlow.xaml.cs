@@ -72,7 +72,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                 // mode.
                 Common.Print("CashFlowStatement", Models.Select(x =>
                     new ReportData() { Description = x.Description, Credit = x.TotalCredit, Debit = x.TotalDebit, Balance = x.Balance, Filter = Shared.GetDateRangeDescription(from, to).ToUpper() }),
-                    (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), (PrintOrientations)0, (PrintSize)2);
+                    (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Portrait, PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

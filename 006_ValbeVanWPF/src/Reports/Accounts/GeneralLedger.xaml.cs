@@ -82,7 +82,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                 Common.Print("Ledger", Models.Select(x =>
                     new ReportData() { Date = x.Date, Description = x.Description, Credit = x.Credit, Debit = x.Debit, Balance = x.Balance,
                     Count = x.Count, Filter = string.Format("{0} Ledger from {1:MMM dd, yyy} to {2:MMM dd, yyy}", Account.Description,from, to)  }),
-                    (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), (PrintOrientations)1, (PrintSize)2);
+                    (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

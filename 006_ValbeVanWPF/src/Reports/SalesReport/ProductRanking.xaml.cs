@@ -120,7 +120,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 					TotalMargin = x.Profit,
 					MarkUp = x.MarkUp,
 					Filter = string.Format("{0:MMM dd, yyy} to {1:MMM dd, yyy}", from, to)
-				}), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), (PrintOrientations)1, (PrintSize)2);
+				}), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, PrintSize.A4);
 			}
 			catch (Exception ex)
 			{

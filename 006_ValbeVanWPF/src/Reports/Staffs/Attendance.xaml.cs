@@ -85,7 +85,7 @@ namespace ValbeVan.WPF.Reports.Staffs
                 else
                 {
                     Common.Print("StaffAttendance", this.Models.Select(x => new ReportData() { Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
-                        mode, (ValbeVan.Common.Enums.PrintOrientations)0, (ValbeVan.Common.Enums.PrintSize)2);
+                        mode, ValbeVan.Common.Enums.PrintOrientations.Portrait, ValbeVan.Common.Enums.PrintSize.A4);
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }

@@ -91,7 +91,7 @@ namespace ValbeVan.WPF.Reports.Staffs
             {
                 // Each row becomes a ReportData that carries only the date-range filter text.
                 Common.Print("StaffLogs", this.Models.Select(x => new ReportData() { Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
-                    (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), (ValbeVan.Common.Enums.PrintOrientations)0, (ValbeVan.Common.Enums.PrintSize)2);
+                    (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), ValbeVan.Common.Enums.PrintOrientations.Portrait, ValbeVan.Common.Enums.PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

@@ -36,8 +36,8 @@ namespace ValbeVan.WPF.Reports.Accounts
                 CollectionViewSource.GetDefaultView(lst.ItemsSource).Refresh();
                 // Heading 0 rows are summed as assets and heading 6 rows as liabilities; equity is
                 // their difference, e.g. assets 1,000 and liabilities 400 give equity 600.
-                _assets = value.Where(x => x.HeadingId == 0).Sum(x => x.Balance);
-                _liabilities = value.Where(x => x.HeadingId == 6).Sum(x => x.Balance);
+                _assets = value.Where(x => x.HeadingId == (int)AccountHeads.Assets).Sum(x => x.Balance);
+                _liabilities = value.Where(x => x.HeadingId == (int)AccountHeads.Liabilities).Sum(x => x.Balance);
 
                 // The totals text is rebuilt from scratch on every assignment, so it always
                 // matches the current list.

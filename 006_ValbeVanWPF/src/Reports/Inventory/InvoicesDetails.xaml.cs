@@ -124,7 +124,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     // For TypeId 0 the label is swapped for the receiving wording; all finalizing
                     // staff are listed, comma separated, unlike the single business and sales
                     // names.
-                    if (journal.TypeId == 0)
+                    if (journal.TypeId == (int)JournalTypes.Supply)
                         txtCheckers.Text = "Checked & Received by: ";
                     txtCheckers.Text += string.Join(", ",
                         journal.JournalAssists.Where(x => x.Type == StaffScoreType.Finalization)

@@ -693,7 +693,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (TempProduct == null) return;
                 // Price model 2, or staff allowed to set prices, must confirm a price before each
                 // add. Cancelling the dialog adds nothing.
-                if (App.Config.PriceModel == 2 || (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.AdjustSalesPrice)))
+                if (App.Config.PriceModel == (int)PriceModels.Flexible || (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.AdjustSalesPrice)))
                 {
                     var w = new PriceDialog();
                     // An existing cart line's price is proposed first.

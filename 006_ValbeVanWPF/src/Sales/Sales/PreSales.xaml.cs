@@ -651,7 +651,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 }
                 // A price prompt appears for every add when the price model is 2, or when prices
                 // are set at sale by a user allowed to adjust them. Cancelling aborts the add.
-                if (App.Config.PriceModel == 2 || (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.AllowPriceAdjustments)))
+                if (App.Config.PriceModel == (int)PriceModels.Flexible || (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.AllowPriceAdjustments)))
                 {
                     Dialogs.PriceDialog dlg = new Dialogs.PriceDialog();
                     if (Cart.Items.Any(x => x.Id == TempProduct.Id))

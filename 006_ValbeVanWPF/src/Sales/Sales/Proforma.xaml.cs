@@ -598,7 +598,7 @@ namespace ValbeVan.WPF.Sales.Sales
 
                 // With price model 2 each add asks for a price; cancelling the dialog cancels the
                 // add.
-                if (App.Config.PriceModel == 2)
+                if (App.Config.PriceModel == (int)PriceModels.Flexible)
                 {
                     PriceDialog priceDialog = new PriceDialog
                     {

@@ -87,7 +87,7 @@ namespace ValbeVan.WPF.Reports.Accounts
             {
                 // Uid 3 is the Excel item; 0 to 2 map directly onto PrintMode for print, preview
                 // and PDF.
-                if (Convert.ToInt16(((MenuItem)sender).Uid) == 3)
+                if (Convert.ToInt16(((MenuItem)sender).Uid) == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(Models, txTitle.Text);
                 }

@@ -110,7 +110,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                 // value is passed on as the print mode.
                 var m = Convert.ToInt16(((MenuItem)sender).Uid);
                 var filter = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to);
-                if (m == 3) { Common.ExportToExcel(Models, filter); }
+                if (m == (int)PrintMode.ExportToExcel) { Common.ExportToExcel(Models, filter); }
                 else { Common.Print("RPSummary", Models.Select(x => new ReportData() { Description = x.Description, Credit = x.Credit, Debit = x.Debit, Balance = x.Balance, Payable = x.Payable,
                     Receivable = x.Receivable, Filter = filter }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Portrait, PrintSize.A4); }
             }

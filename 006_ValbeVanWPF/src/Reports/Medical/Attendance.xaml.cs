@@ -104,7 +104,7 @@ namespace ValbeVan.WPF.Reports.Medical
                 // The yyy pattern prints at least three year digits, so a four digit year shows in
                 // full.
                 var filter = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to);
-                if (mode == 3)
+                if (mode == (int)PrintMode.ExportToExcel)
                 {
                     // Models is null until the first filter runs, so print or export before that
                     // raises the alert.

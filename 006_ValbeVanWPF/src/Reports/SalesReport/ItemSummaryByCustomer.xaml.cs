@@ -126,7 +126,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
         {
             try {
                 // Uid 3 is the Excel menu entry; the other Uids are cast straight to PrintMode.
-                if (Convert.ToInt16(((MenuItem) sender).Uid) == 3)
+                if (Convert.ToInt16(((MenuItem) sender).Uid) == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(Models, txTitle.Text);
                     return;

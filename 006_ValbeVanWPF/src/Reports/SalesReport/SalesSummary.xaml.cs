@@ -156,7 +156,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
             try
             {
                 // A Uid of 3 exports to Excel. Any other value is cast to a PrintMode and printed.
-                if (Convert.ToInt16(((MenuItem)sender).Uid) == 3)
+                if (Convert.ToInt16(((MenuItem)sender).Uid) == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(Models, txTitle.Text, null);
                 }

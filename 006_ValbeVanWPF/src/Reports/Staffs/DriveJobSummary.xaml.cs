@@ -55,7 +55,7 @@ namespace ValbeVan.WPF.Reports.Staffs
                 // cast to PrintMode.
                 short Mode = Convert.ToInt16(((MenuItem)sender).Uid);
                 var filter = $"{from:dd MMM yyy} to {to:dd MMM yyy}";
-                if (Mode == 3) WPF.Common.ExportToExcel(Models, filter, null);
+                if (Mode == (int)PrintMode.ExportToExcel) WPF.Common.ExportToExcel(Models, filter, null);
                 else WPF.Common.Print("DriveJobSummary", Models.Select(x => new ReportData
                 {
                     FullName = x.FullName,

@@ -88,7 +88,7 @@ namespace ValbeVan.WPF.Reports.Staffs
                 string dates = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to);
                 // Uid 3 exports to a spreadsheet instead of printing. Every other Uid is cast to
                 // PrintMode.
-                if (printmode == 3)
+                if (printmode == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(this.Models, dates);
                     return;

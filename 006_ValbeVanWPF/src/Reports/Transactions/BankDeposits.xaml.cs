@@ -103,7 +103,7 @@ namespace ValbeVan.WPF.Reports.Transactions
                 var t = Convert.ToInt16(((MenuItem)sender).Uid);
                 var date = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to);
 
-                if (t == 3)
+                if (t == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(this.Models, date, null);
                     return;

@@ -160,7 +160,7 @@ namespace ValbeVan.WPF.Reports.Transactions
             {
                 // Uid 3 means Excel export. Every other Uid is cast to PrintMode, so each menu Uid
                 // must match a value of that enum.
-                if (Convert.ToInt16(((MenuItem)sender).Uid) == 3)
+                if (Convert.ToInt16(((MenuItem)sender).Uid) == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(this.Models, this.txTitle.Text);
                 }

@@ -64,14 +64,14 @@ namespace ValbeVan.WPF.Reports.Inventory
             {
                 // The "All Categories" entry is always kept first so category index 0 keeps
                 // meaning all.
-                List<ListItem> Items = new [] {Categories.First() }.ToList();
+                List<ListItem> items = new [] {Categories.First() }.ToList();
 
                 // With "All Departments" at index 0 only the "All" entry is listed; otherwise
                 // categories are matched by GroupId to the chosen department Id.
                 if (cmbDepartments.SelectedIndex > 0)
-                    Items.AddRange(Categories.Where(x => x.GroupId == ((ListItem)cmbDepartments.SelectedItem).Id));
+                    items.AddRange(Categories.Where(x => x.GroupId == ((ListItem)cmbDepartments.SelectedItem).Id));
 
-                cmbCategory.ItemsSource = Items;
+                cmbCategory.ItemsSource = items;
                 // Any department change resets the category to "All", since the old index may not
                 // exist in the new list.
                 cmbCategory.SelectedIndex = 0;

@@ -53,10 +53,10 @@ namespace ValbeVan.WPF.Reports.Medical
             try
             {
                 var column = (sender as GridViewColumnHeader);
-                var Col_path = (column.Column.DisplayMemberBinding as Binding).Path.Path;
+                var path = (column.Column.DisplayMemberBinding as Binding).Path.Path;
                 // Clicking the same column again flips the direction; a new column always starts
                 // ascending.
-                if (Path.Equals(Col_path, StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))
                 {
                     Descending = !Descending;
                 }
@@ -65,7 +65,7 @@ namespace ValbeVan.WPF.Reports.Medical
                     Descending = false;
                 }
 
-                Path = Col_path;
+                Path = path;
 
                 // Each key is read by reflection from the bound property name, so a binding path
                 // that is not a property of PatientView fails at GetProperty and is reported

@@ -32,11 +32,11 @@ namespace ValbeVan.WPF.Reports.Staffs
         {
             try
             {
-                var Dates = new DateRangeFilter("Drive Job Summary Filter", null, null);
-                Dates.txtFrom.SelectedDate = from; Dates.txtTo.SelectedDate = to;
-                Dates.ShowDialog(); if (Dates.DialogResult.Value)
+                var dialog = new DateRangeFilter("Drive Job Summary Filter", null, null);
+                dialog.txtFrom.SelectedDate = from; dialog.txtTo.SelectedDate = to;
+                dialog.ShowDialog(); if (dialog.DialogResult.Value)
                 {
-                    from = Dates.txtFrom.SelectedDate.Value; to = Dates.txtTo.SelectedDate.Value;
+                    from = dialog.txtFrom.SelectedDate.Value; to = dialog.txtTo.SelectedDate.Value;
                     Cursor = Cursors.Wait;
                     Models = ValbeVan.Repository.Report.GetDriveJobSummaryReport(from, to).ToList();
                 }
@@ -53,9 +53,9 @@ namespace ValbeVan.WPF.Reports.Staffs
             {
                 // The menu item's Uid picks the output: 3 exports to Excel, any other value is
                 // cast to PrintMode.
-                short Mode = Convert.ToInt16(((MenuItem)sender).Uid);
+                short mode = Convert.ToInt16(((MenuItem)sender).Uid);
                 var filter = $"{from:dd MMM yyy} to {to:dd MMM yyy}";
-                if (Mode == (int)PrintMode.ExportToExcel) WPF.Common.ExportToExcel(Models, filter, null);
+                if (mode == (int)PrintMode.ExportToExcel) WPF.Common.ExportToExcel(Models, filter, null);
                 else WPF.Common.Print("DriveJobSummary", Models.Select(x => new ReportData
                 {
                     FullName = x.FullName,

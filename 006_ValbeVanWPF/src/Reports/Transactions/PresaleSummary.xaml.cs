@@ -29,19 +29,19 @@ namespace ValbeVan.WPF.Reports.Transactions
             try
             {
                 var header = (GridViewColumnHeader)sender;
-                var Column = ((System.Windows.Data.Binding)header.Column.DisplayMemberBinding).Path.Path;
+                var path = ((System.Windows.Data.Binding)header.Column.DisplayMemberBinding).Path.Path;
                 // Clicking the same column again flips the direction, and a new column always
                 // starts ascending.
-                if (Path.Equals(Column, StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))
                     Descending = !Descending;
                 else
                     Descending = false;
 
-                Path = Column;
+                Path = path;
                 // The sort key is read by reflection from the binding path, so every sortable
                 // column must bind directly to a SalesSummary property name; a nested or missing
                 // path throws and is reported by the catch.
-                Models = (Descending ? Models.OrderByDescending(o => o.GetType().GetProperty(Column).GetValue(o)) : Models.OrderBy(o => o.GetType().GetProperty(Column).GetValue(o))).ToList();
+                Models = (Descending ? Models.OrderByDescending(o => o.GetType().GetProperty(path).GetValue(o)) : Models.OrderBy(o => o.GetType().GetProperty(path).GetValue(o))).ToList();
 
             }
             catch (Exception a)

@@ -199,7 +199,7 @@ namespace ValbeVan.WPF.Reports.Inventory
             {
                 // The menu item's Uid picks the print mode (0 to 3 in the XAML). A Uid that is not
                 // numeric makes Convert throw, and that goes to the alert.
-                Common.Print("TransferHistory", Models.Select(x => new ReportData() { Date = x.Date, ReceiptNo = x.TransferNo, Description = x.Remarks, Product = x.Description, Category = x.Category, Manufacturer = x.Manufacturer, Price = x.Price, Quantity = (double)x.Quantity, Gross = x.Gross, Username = x.Username, Staff = x.Staff, Filter = Shared.GetDateRangeDescription(from, to).ToUpper() }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, PrintSize.Small);
+                Common.Print("TransferHistory", Models.Select(x => new ReportData() { Date = x.Date, ReceiptNo = x.TransferNo, Description = x.Remarks, Product = x.Description, Category = x.Category, Manufacturer = x.Manufacturer, Price = x.Price, Quantity = x.Quantity, Gross = x.Gross, Username = x.Username, Staff = x.Staff, Filter = Shared.GetDateRangeDescription(from, to).ToUpper() }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, PrintSize.Small);
             }
             catch (Exception ex)
             {

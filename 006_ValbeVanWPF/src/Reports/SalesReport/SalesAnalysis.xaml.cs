@@ -215,7 +215,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
             // The sort column and direction persist in _path and _descending, so clicking the same
             // header again reverses the order.
             if (Models == null) return;
-            Models = Common.OrderGridView((List<SalesAnalysisItem>) Models, (GridViewColumnHeader) sender, ref _path,
+            Models = Common.OrderGridView(Models, (GridViewColumnHeader) sender, ref _path,
                 ref _descending);
         }
 

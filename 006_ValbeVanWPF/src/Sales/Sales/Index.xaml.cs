@@ -1237,11 +1237,11 @@ namespace ValbeVan.WPF.Sales.Sales
             // string exactly.
             if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(_barcode))
             {
-                var index = _salesItems.Where(x => x.Code == _barcode);
-                if (index.Any())
+                var matches = _salesItems.Where(x => x.Code == _barcode);
+                if (matches.Any())
                 {
                     dg.SelectedIndex = -1;
-                    var itm = index.First();
+                    var itm = matches.First();
                     SetSelectedItem(itm);
                     SQuantity = string.Empty;
                     DisplayTemp();

@@ -1098,8 +1098,8 @@ namespace ValbeVan.WPF.Sales.Sales
             if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(_barcode))
             {
                 IEnumerable<StoreSalesItem> items = _salesItems.Where(x => x.Code == _barcode);
-                int enumerable = items.Count();
-                if (enumerable > 0)
+                int count = items.Count();
+                if (count > 0)
                 {
                     dg.SelectedIndex = -1;
                     StoreSalesItem itm = items.First();

@@ -959,11 +959,11 @@ namespace ValbeVan.WPF.Sales.Sales
             // falls through and is appended like any other key.
             if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(_barcode))
             {
-                IEnumerable<WholesaleItem> aps = _salesItems.Where(x => x.Code == _barcode);
-                if (aps.Count() > 0)
+                IEnumerable<WholesaleItem> matches = _salesItems.Where(x => x.Code == _barcode);
+                if (matches.Count() > 0)
                 {
                     dg.SelectedIndex = -1;
-                    WholesaleItem ws = aps.First();
+                    WholesaleItem ws = matches.First();
                     // A scanned item always starts at quantity 1 with fractions off, and it uses
                     // ws.Stock where SetSelectedItem uses itm.Quantity, so a scan and a list
                     // selection can build the cart item from different stock figures.

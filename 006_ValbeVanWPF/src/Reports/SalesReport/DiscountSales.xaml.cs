@@ -167,10 +167,10 @@ namespace ValbeVan.WPF.Reports.SalesReport
                 {
                     // The invoice view opens only when a row is selected and its journal has
                     // items.
-                    var cart = Report.GetJournal(((DiscountSale)lst.SelectedItem).JournalId);
-                    if (cart.AllItems.Any())
+                    var journal = Report.GetJournal(((DiscountSale)lst.SelectedItem).JournalId);
+                    if (journal.AllItems.Any())
                     {
-                        InvoicesDetails d = new InvoicesDetails(cart);
+                        InvoicesDetails d = new InvoicesDetails(journal);
                         d.ShowDialog();
                     }
                 }

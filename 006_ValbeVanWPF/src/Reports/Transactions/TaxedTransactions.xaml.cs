@@ -104,46 +104,46 @@ namespace ValbeVan.WPF.Reports.Transactions
         {
             try
             {
-                DetailsFilter dateSelectFilter = new DetailsFilter();
-                dateSelectFilter.cmbCustomers.ItemsSource = Report.GetTransactors();
-                dateSelectFilter.cmbPOS.ItemsSource = Report.GetPointOfSales();
-                dateSelectFilter.cmbPayments.ItemsSource = Report.GetPaymentType();
-                dateSelectFilter.cmbTypes.ItemsSource = Report.GetJournalTypes();
-                dateSelectFilter.cmbStaff.ItemsSource = Report.GetStaffs(false);
-                dateSelectFilter.txtFrom.Text = this.from.ToString();
-                dateSelectFilter.txtTo.Text = this.to.ToString();
+                DetailsFilter detailsFilter = new DetailsFilter();
+                detailsFilter.cmbCustomers.ItemsSource = Report.GetTransactors();
+                detailsFilter.cmbPOS.ItemsSource = Report.GetPointOfSales();
+                detailsFilter.cmbPayments.ItemsSource = Report.GetPaymentType();
+                detailsFilter.cmbTypes.ItemsSource = Report.GetJournalTypes();
+                detailsFilter.cmbStaff.ItemsSource = Report.GetStaffs(false);
+                detailsFilter.txtFrom.Text = this.from.ToString();
+                detailsFilter.txtTo.Text = this.to.ToString();
                 // The dialog gets back the earlier indexes, so its lists must come back in the
                 // same order for the choices to stay the same.
-                dateSelectFilter.cmbCustomers.SelectedIndex = this.customer;
-                dateSelectFilter.cmbPOS.SelectedIndex = this.pos;
-                dateSelectFilter.cmbPayments.SelectedIndex = this.payment;
-                dateSelectFilter.cmbTypes.SelectedIndex = this.type;
-                dateSelectFilter.cmbStaff.SelectedIndex = this.staff;
-                dateSelectFilter.txtQ.Text = this.receipt;
-                dateSelectFilter.ShowDialog();
+                detailsFilter.cmbCustomers.SelectedIndex = this.customer;
+                detailsFilter.cmbPOS.SelectedIndex = this.pos;
+                detailsFilter.cmbPayments.SelectedIndex = this.payment;
+                detailsFilter.cmbTypes.SelectedIndex = this.type;
+                detailsFilter.cmbStaff.SelectedIndex = this.staff;
+                detailsFilter.txtQ.Text = this.receipt;
+                detailsFilter.ShowDialog();
                 // When the dialog is cancelled, the stored filter and the list are left as they
                 // were.
-                if (dateSelectFilter.DialogResult.Value)
+                if (detailsFilter.DialogResult.Value)
                 {
-                    this.from = Convert.ToDateTime(dateSelectFilter.txtFrom.Text);
-                    this.to = Convert.ToDateTime(dateSelectFilter.txtTo.Text);
-                    this.type = dateSelectFilter.cmbTypes.SelectedIndex;
-                    this.customer = dateSelectFilter.cmbCustomers.SelectedIndex;
-                    this.pos = dateSelectFilter.cmbPOS.SelectedIndex;
-                    this.staff = dateSelectFilter.cmbStaff.SelectedIndex;
-                    this.payment = dateSelectFilter.cmbPayments.SelectedIndex;
-                    this.receipt = dateSelectFilter.txtQ.Text;
+                    this.from = Convert.ToDateTime(detailsFilter.txtFrom.Text);
+                    this.to = Convert.ToDateTime(detailsFilter.txtTo.Text);
+                    this.type = detailsFilter.cmbTypes.SelectedIndex;
+                    this.customer = detailsFilter.cmbCustomers.SelectedIndex;
+                    this.pos = detailsFilter.cmbPOS.SelectedIndex;
+                    this.staff = detailsFilter.cmbStaff.SelectedIndex;
+                    this.payment = detailsFilter.cmbPayments.SelectedIndex;
+                    this.receipt = detailsFilter.txtQ.Text;
                     // The ids come from the selected items, not the stored indexes. An index of -1
                     // leaves SelectedItem null, and the cast then throws.
                     this.Models = Report.GetTaxedTransactions(
                         this.from,
                         this.to,
-                        ((ListItem)dateSelectFilter.cmbTypes.SelectedItem).Id,
-                        ((ListItem)dateSelectFilter.cmbCustomers.SelectedItem).Id,
-                        ((ListItem)dateSelectFilter.cmbStaff.SelectedItem).Id,
-                        ((ListItem)dateSelectFilter.cmbPOS.SelectedItem).Id,
-                        ((ListItem)dateSelectFilter.cmbPayments.SelectedItem).Id,
-                        dateSelectFilter.txtQ.Text).ToList();
+                        ((ListItem)detailsFilter.cmbTypes.SelectedItem).Id,
+                        ((ListItem)detailsFilter.cmbCustomers.SelectedItem).Id,
+                        ((ListItem)detailsFilter.cmbStaff.SelectedItem).Id,
+                        ((ListItem)detailsFilter.cmbPOS.SelectedItem).Id,
+                        ((ListItem)detailsFilter.cmbPayments.SelectedItem).Id,
+                        detailsFilter.txtQ.Text).ToList();
                     this.txTitle.Text = Shared.GetReportTitle(this._title, this.from, this.to);
                 }
             }

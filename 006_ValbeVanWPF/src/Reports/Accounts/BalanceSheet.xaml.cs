@@ -92,7 +92,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                     Balance = x.Balance,
                     Type = x.NominalLedger,
                     Filter = txTitle.Text
-                }), Common.Pmode((MenuItem)sender), PrintOrientations.P, PrintSize.A4);
+                }), Common.Pmode((MenuItem)sender), PrintOrientations.Portrait, PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

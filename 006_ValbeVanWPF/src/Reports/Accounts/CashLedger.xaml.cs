@@ -86,7 +86,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                     Balance = x.Balance,
                     Count = x.Count,
                     Filter = string.Format("{0} Ledger from {1:MMM dd, yyy} to {2:MMM dd, yyy}", Account.Description, from, to)
-                }), Common.Pmode((MenuItem)sender), PrintOrientations.L, PrintSize.A4);
+                }), Common.Pmode((MenuItem)sender), PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

@@ -83,7 +83,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                     DebitString = x.Debit,
                     BalanceString = x.Balance,
                     Filter = txTitle.Text
-                }), Common.Pmode((MenuItem)sender), PrintOrientations.L, PrintSize.A4);
+                }), Common.Pmode((MenuItem)sender), PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

@@ -168,7 +168,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Store = x.Store,
                     Title = _title.ToUpper(),
                     Filter = string.Format("{0:MMM dd, yyy} to {1:MMM dd, yyy}", from, to)
-                }), (PrintMode)Convert.ToInt16((((MenuItem)sender).Uid)), PrintOrientations.Landscap, PrintSize.A4);
+                }), (PrintMode)Convert.ToInt16((((MenuItem)sender).Uid)), PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex)
             {

@@ -153,7 +153,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Price = x.Price,
                     TotalStockValue = x.StockValue,
                     Filter = filter
-                }), (PrintMode)Convert.ToInt16((((MenuItem)sender).Uid)), PrintOrientations.Landscap, PrintSize.A4);
+                }), (PrintMode)Convert.ToInt16((((MenuItem)sender).Uid)), PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex)
             {

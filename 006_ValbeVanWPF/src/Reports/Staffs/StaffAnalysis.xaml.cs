@@ -101,7 +101,7 @@ namespace ValbeVan.WPF.Reports.Staffs
                 // The same range caption goes to the Excel export and to every printed row, for
                 // example "01 Mar 2024 to 15 Mar 2024".
                 string filter = string.Format( "{0:dd MMM yyy} to {1:dd MMM yyy}", from, to );
-                if ( mode == (int)PrintMode.Xcel )
+                if ( mode == (int)PrintMode.ExportToExcel )
                     Common.ExportToExcel( this.Models, filter );
                 else
                     Common.Print( "StaffAnalysis"

@@ -100,7 +100,7 @@ namespace ValbeVan.WPF.Reports.Transactions
                 // "yyy" pads the year to at least three digits, so a four-digit year prints
                 // unchanged.
                 string filter = $"Expenses logs from {from:MMM dd, yyy} to {to:MMM dd, yyy}";
-                if (mode == PrintMode.XToExcel) Common.ExportToExcel(Models, filter);
+                if (mode == PrintMode.ExportToExcel) Common.ExportToExcel(Models, filter);
                 else Common.Print("Expenses", Models.Select(x => new ReportData
                 {
                     Date = x.Date,

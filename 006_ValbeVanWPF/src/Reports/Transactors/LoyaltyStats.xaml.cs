@@ -172,7 +172,7 @@ namespace ValbeVan.WPF.Reports.Transactors
                 });
                 // Filter uses the stats row's StartDate and EndDate, not the range used to load
                 // the ledger.
-                Common.Print("LoyalLedger", data, PrintMode.Tabular);
+                Common.Print("LoyalLedger", data, PrintMode.Print);
             }
             catch (Exception ex)
             {

@@ -158,7 +158,7 @@ namespace ValbeVan.WPF.Reports.Transactors
 
                 }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid),
 
-                PrintOrientations.landscape, PrintSize.A4);
+                PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex)
             {

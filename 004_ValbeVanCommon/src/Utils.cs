@@ -500,7 +500,7 @@ namespace ValbeVan.Common
             };
         }
 
-        public static bool IsOpenMarket(int id) => id <= 17;
+        public static bool IsOpenMarket(int id) => id <= Configuration.Defaults.Transactors.OpenMarket;
 
         public static bool IsCashCustomer(int id) => id <= Configuration.Defaults.Transactors.CashCustomer;
 

@@ -55,8 +55,8 @@ namespace ValbeVan.Common
               Notify = notify
           };
 
-        private static string SerializeStrings(IEnumerable<string> values) => string.Join(';'.ToString(), values);
+        private static string SerializeStrings(IEnumerable<string> values) => string.Join(Separator.ToString(), values);
 
-        private static string[] DeserializeStrings(string value) => value.Split(';').Select(x => x.Trim().Trim('\n')).Where(x => !string.IsNullOrWhiteSpace(x)).ToArray();
+        private static string[] DeserializeStrings(string value) => value.Split(Separator).Select(x => x.Trim().Trim('\n')).Where(x => !string.IsNullOrWhiteSpace(x)).ToArray();
     }
 }

@@ -10,15 +10,15 @@ namespace ValbeVan.Common.RoleManagement
         public RoleGroup(
             RoleGroups id,
             string description,
-            int officeId,
+            int sectionId,
             string name,
             int index)
         {
             this.Id = id;
             this.Description = description;
-            // The officeId integer is cast straight to RoleSections without a range check, so an
+            // The sectionId integer is cast straight to RoleSections without a range check, so an
             // undefined value is kept as is.
-            this.Section = (RoleSections)officeId;
+            this.Section = (RoleSections)sectionId;
             this.Name = name;
             this.Index = index;
         }

@@ -4,11 +4,11 @@ namespace ValbeVan
 
     public class RoleGroup
     {
-        public RoleGroup(RoleGroups id, string description, int officeId, string name, int index)
+        public RoleGroup(RoleGroups id, string description, int sectionId, string name, int index)
         {
             Id = id;
             Description = description;
-            Section = (RoleSections)officeId;
+            Section = (RoleSections)sectionId;
             Name = name;
             Index = index;
         }

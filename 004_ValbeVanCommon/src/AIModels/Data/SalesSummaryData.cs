@@ -40,8 +40,7 @@ namespace ValbeVan.Common.AIModels.Data
             GROUP BY DepartmentId, Department
             ";
 
-            var data = await db.QueryAsync<Item>(sql);
-            this.Data = data;
+            this.Data = await db.QueryAsync<Item>(sql);
 
             return this;
         }

@@ -58,8 +58,7 @@ namespace ValbeVan.Common.AIModels.Data
             ORDER BY t.TypeId;
             ");
 
-            var data = await db.QueryAsync<Item>(sql);
-            this.Data = data;
+            this.Data = await db.QueryAsync<Item>(sql);
 
             return this;
         }

@@ -48,7 +48,7 @@ namespace ValbeVan.Common.AIModels.Data
 
             // When no rows fall in the range, COUNT still gives 0, but the SUMs come back NULL.
             // The aggregate always returns one row.
-            var data = await db.QueryFirstOfDefaultAsync<Summary>(sql); this.Data = data;
+            this.Data = await db.QueryFirstOfDefaultAsync<Summary>(sql);
 
             // These run one after the other on the same context, after the summary. Each query
             // reads the date range again from the instance.

@@ -114,8 +114,7 @@ namespace ValbeVan.Common.AIModels.Data
             ", Date.AddMonths(-2), Date.AddMonths(-1), Date);
 
             // The query aggregates to a single row. If the call returns no row, Data is left null.
-            var data = await db.QueryFirstOfDefaultAsync<Summary>(sql);
-            Data = data;
+            Data = await db.QueryFirstOfDefaultAsync<Summary>(sql);
             return this;
         }
 

@@ -98,13 +98,12 @@ namespace ValbeVan.Common.AIModels.Insights
                 items = x.Items.Select(t => new { description = t.Description, credit = t.Credit, debit = t.Debit }),
             });
 
-            var data = new
+            return new
             {
                 transactions = txnSum,
                 sales = salesData,
                 accounts = journals,
             };
-            return data;
         }
     }
 }

@@ -15,9 +15,9 @@ namespace ValbeVan.Common.AIModels.Data
     /// </summary>
     public class TransactionSummaryData : AbstractBusinessInsightDataWhithDate<TransactionSummaryData>
     {
-        public TransactionSummaryData(TransactionSummaryKeys Key, DateTime startDate, DateTime? endDate = null, DateTime? currentDate = null) : base(startDate, endDate, currentDate)
+        public TransactionSummaryData(TransactionSummaryKeys key, DateTime startDate, DateTime? endDate = null, DateTime? currentDate = null) : base(startDate, endDate, currentDate)
         {
-            this.Key = Key;
+            this.Key = key;
         }
 
         public static TransactionSummaryData Create(TransactionSummaryKeys key, DateTime startDate, DateTime? endDate = null)

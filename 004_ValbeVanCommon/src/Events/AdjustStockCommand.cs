@@ -8,7 +8,7 @@ namespace ValbeVan.Common.Events
     public class AdjustStockCommand : BusinessEvent<AdjustStockCommandPayload>
     {
         private AdjustStockCommand(string businessId, int outletId, DateTime date, AdjustStockCommandPayload payload) :
-            base(businessId, outletId, "1.0", date, payload)
+            base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

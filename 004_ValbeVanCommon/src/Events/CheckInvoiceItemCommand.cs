@@ -8,7 +8,7 @@ namespace ValbeVan.Common.Events
     public class CheckInvoiceItemCommand : BusinessEvent<CheckInvoiceItemCommandPayload>
     {
         private CheckInvoiceItemCommand(string businessId, int outletId, DateTime date, CheckInvoiceItemCommandPayload payload) :
-            base(businessId, outletId, "1.0", date, payload)
+            base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

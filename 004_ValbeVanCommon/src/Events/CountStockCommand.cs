@@ -8,7 +8,7 @@ namespace ValbeVan.Common.Events
     public class CountStockCommand : BusinessEvent<CountStockCommandPayload>
     {
         private CountStockCommand(string businessId, int outletId, DateTime date, CountStockCommandPayload payload) :
-            base(businessId, outletId, "1.0", date, payload)
+            base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

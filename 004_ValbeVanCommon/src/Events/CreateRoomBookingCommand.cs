@@ -6,7 +6,7 @@ namespace ValbeVan.Common.Events
 {
     public sealed class CreateRoomBookingCommand : BusinessEvent<CreateRoomBookingCommandPayload>
     {
-        public CreateRoomBookingCommand(string businessId, int outletId, DateTime date, CreateRoomBookingCommandPayload payload) : base(businessId, outletId, "1.0", date, payload)
+        public CreateRoomBookingCommand(string businessId, int outletId, DateTime date, CreateRoomBookingCommandPayload payload) : base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

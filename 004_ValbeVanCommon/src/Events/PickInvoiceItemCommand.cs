@@ -7,7 +7,7 @@ namespace ValbeVan.Common.Events
 {
     public class PickInvoiceItemCommand : BusinessEvent<PickInvoiceItemCommandPayload>
     {
-        public PickInvoiceItemCommand(string businessId, int outletId, DateTime date, PickInvoiceItemCommandPayload payload) : base(businessId, outletId, "1.0", date, payload)
+        public PickInvoiceItemCommand(string businessId, int outletId, DateTime date, PickInvoiceItemCommandPayload payload) : base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

@@ -7,7 +7,7 @@ namespace ValbeVan.Common.Events
 {
     public class PickInvoiceItemCommandResponse : BusinessEvent<PickInvoiceItemCommandResponsePayload>
     {
-        public PickInvoiceItemCommandResponse(string businessId, int outletId, DateTime date, PickInvoiceItemCommandResponsePayload payload) : base(businessId, outletId, "1.0", date, payload)
+        public PickInvoiceItemCommandResponse(string businessId, int outletId, DateTime date, PickInvoiceItemCommandResponsePayload payload) : base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

@@ -9,7 +9,7 @@ namespace ValbeVan.Common.Events
     public class PurchaseStockCommand : BusinessEvent<PurchaseStockCommandPayload>
     {
         private PurchaseStockCommand(string businessId, int outletId, DateTime date, PurchaseStockCommandPayload payload) :
-            base(businessId, outletId, "1.0", date, payload)
+            base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

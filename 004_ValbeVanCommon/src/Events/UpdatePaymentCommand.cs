@@ -7,7 +7,7 @@ namespace ValbeVan.Common.Events
 {
     public class UpdatePaymentCommand : BusinessEvent<PaymentCompletedEventPayload>
     {
-        public UpdatePaymentCommand(string businessId, int outletId, DateTime date, PaymentCompletedEventPayload payload) : base(businessId, outletId, "1.0", date, payload)
+        public UpdatePaymentCommand(string businessId, int outletId, DateTime date, PaymentCompletedEventPayload payload) : base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

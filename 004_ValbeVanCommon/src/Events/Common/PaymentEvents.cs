@@ -7,7 +7,7 @@ namespace ValbeVan.Common.Events.Common
 {
     public class PaymentCompletedEvent : BusinessEvent<PaymentCompletedEventPayload>
     {
-        public PaymentCompletedEvent(string businessId, int outletId, DateTime date, PaymentCompletedEventPayload payload) : base(businessId, outletId, "1.0", date, payload)
+        public PaymentCompletedEvent(string businessId, int outletId, DateTime date, PaymentCompletedEventPayload payload) : base(businessId, outletId, EventVersions.Version1, date, payload)
         {
         }
 

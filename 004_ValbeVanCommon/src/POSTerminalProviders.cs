@@ -6,7 +6,7 @@ namespace ValbeVan.Common
     public enum POSTerminalProviders
     {
         None = 0,
-        evlaTor = 1,
+        Evlator = 1,
         UnifiedPaymentVerifone = 2,
         UnifiedPaymentBitel = 3,
         GlobalAccelerexNexgo = 4,
@@ -14,7 +14,7 @@ namespace ValbeVan.Common
         HydrogenPayTcp = 6,
         Local = None,
         NONE = None,
-        evlaTorPOS = evlaTor,
+        EvlatorPOS = Evlator,
         Verifone = UnifiedPaymentVerifone,
         Bitel = UnifiedPaymentBitel,
         GAGlobal = GlobalAccelerexNexgo,

@@ -649,7 +649,7 @@ namespace ValbeVan.Objects
     public enum POSTerminalProviders
     {
         None,
-        evlaTor,
+        Evlator,
         UnifiedPaymentVerifone,
         UnifiedPaymentBitel,
         GlobalAccelerexNexgo

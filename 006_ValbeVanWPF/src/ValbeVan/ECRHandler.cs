@@ -79,7 +79,7 @@ namespace ValbeVan
                     // reported for this one.
                     bitelResponse = _provider == POSTerminalProviders.Bitel ? unifiedPaymnet.BitelResponse : null;
                     return unifiedResponse;           
-                case POSTerminalProviders.evlaTorPOS:
+                case POSTerminalProviders.EvlatorPOS:
                     var evlatorPayment = new EvlatorPayment(_amount, TransactionRef, new SerialPort(_serialPort));
                     return evlatorPayment.Send();
                 case POSTerminalProviders.GAGlobal:

@@ -5,7 +5,7 @@ namespace ValbeVan.ECR
 {
     public class EvlatorPayment : PaymentProviderBase
     {
-        public EvlatorPayment(string port, int outletId) : base(POSTerminalProviders.evlaTor, port, "evlaTor", outletId)
+        public EvlatorPayment(string port, int outletId) : base(POSTerminalProviders.Evlator, port, "evlaTor", outletId)
         {
         }
 

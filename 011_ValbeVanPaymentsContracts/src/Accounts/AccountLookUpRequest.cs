@@ -32,14 +32,14 @@ namespace ValbeVan.Payments.Contracts.Accounts
         /// <summary>
         /// Only factory; it always tags the request as Squad.
         /// </summary>
-        public static AccountLookUpRequest SquadVerification(string businessId, string bankCode, string AccountNumber)
+        public static AccountLookUpRequest SquadVerification(string businessId, string bankCode, string accountNumber)
         {
             return new AccountLookUpRequest
             {
                 BusinessId = businessId,
                 GatewayType = PaymentGatewayType.Squad,
                 BankCode = bankCode,
-                AccountNumber = AccountNumber
+                AccountNumber = accountNumber
             };
         }
     }

@@ -30,7 +30,7 @@ namespace ValbeVan.Sync.Cloud.Services
         {
             try
             {
-                string oql = string.Empty;
+                string sql = string.Empty;
 
                 try
                 {
@@ -81,7 +81,7 @@ namespace ValbeVan.Sync.Cloud.Services
                             _logger.LogLine("error uploading stocks to the cloud.");
                             _logger.AddSpace();
                             _logger.AddSpace();
-                            _logger.LogLine(oql, true);
+                            _logger.LogLine(sql, true);
                             _logger.AddSpace();
                             _logger.AddSpace();
                             _logger.LogLine("error details - " + x.Message + ".");
@@ -124,7 +124,7 @@ namespace ValbeVan.Sync.Cloud.Services
         {
             try
             {                
-                string oql = string.Empty;
+                string sql = string.Empty;
 
                 try
                 {
@@ -165,7 +165,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         _logger.LogLine("error uploading product stats to the cloud.");
                         _logger.AddSpace();
                         _logger.AddSpace();
-                        _logger.LogLine(oql, true);
+                        _logger.LogLine(sql, true);
                         _logger.AddSpace();
                         _logger.AddSpace();
                         _logger.LogLine("error details - " + x.Message + ".");
@@ -469,7 +469,7 @@ namespace ValbeVan.Sync.Cloud.Services
         {
             if (_context.LocalConfig.SyncMode != SyncMode.Standard && _context.MultiStoreActive)
             {
-                var oql = string.Empty;
+                var sql = string.Empty;
 
                 try
                 {
@@ -556,7 +556,7 @@ namespace ValbeVan.Sync.Cloud.Services
                 {
                     _logger.LogLine("error details - " + x.Message + ".");
                     _logger.AddSpace();
-                    _logger.LogLine(oql, true);
+                    _logger.LogLine(sql, true);
                     _logger.LogLine(x, true);
                 }
                 _logger.SaveLog();

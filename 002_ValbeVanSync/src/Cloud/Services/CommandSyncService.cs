@@ -175,7 +175,7 @@ namespace ValbeVan.Sync.Cloud.Services
             // touched.
             if (_context.LocalConfig.SyncMode != SyncMode.Restricted)
             {
-                string xql = string.Empty;
+                string sql = string.Empty;
                 var label = syncObject.HasValue ? syncObject.Value.ToString() : "other";
 
                 // Settings downloads first rewrite command ids in the cloud. This call sits
@@ -214,7 +214,7 @@ namespace ValbeVan.Sync.Cloud.Services
                 {
                     _logger.LogLine($"error details - {ex.Message}.");
                     _logger.AddSpace();
-                    _logger.LogLine(xql);
+                    _logger.LogLine(sql);
                 }
 
                 _logger.SaveLog();
@@ -977,7 +977,7 @@ namespace ValbeVan.Sync.Cloud.Services
         /// <returns></returns>
         async Task DownloadOldStockPostingAsync()
         {
-            string xql = string.Empty;
+            string sql = string.Empty;
 
             try
             {
@@ -1001,7 +1001,7 @@ namespace ValbeVan.Sync.Cloud.Services
             {
                 _logger.LogLine($"error details - {ex.Message}.");
                 _logger.AddSpace();
-                _logger.LogLine(xql);
+                _logger.LogLine(sql);
             }
 
             _logger.SaveLog();
@@ -1040,7 +1040,7 @@ namespace ValbeVan.Sync.Cloud.Services
         /// <returns></returns>
         async Task DownloadOldStockAdjustmentsAsync()
         {
-            string xql = string.Empty;
+            string sql = string.Empty;
 
             try
             {
@@ -1064,7 +1064,7 @@ namespace ValbeVan.Sync.Cloud.Services
             {
                 _logger.LogLine($"error details - {ex.Message}.");
                 _logger.AddSpace();
-                _logger.LogLine(xql);
+                _logger.LogLine(sql);
             }
 
             _logger.SaveLog();

@@ -164,7 +164,7 @@ public class MasterDataSyncService(
     public async Task DownloadOutletTransfersAsync()
     {
         if (_context.LocalConfig.SyncMode == SyncMode.Vpn) return;
-        var xql = string.Empty;
+        var sql = string.Empty;
         try
         {
             _logger.LogLine("downloading outlet transfers...");
@@ -190,7 +190,7 @@ public class MasterDataSyncService(
         {
             _logger.LogLine($"error details - {ex.Message}.");
             _logger.AddSpace();
-            _logger.LogLine(xql, true);
+            _logger.LogLine(sql, true);
             _logger.LogLine(ex);
         }
         _logger.SaveLog();

@@ -28,9 +28,9 @@ public class SyncMaintenanceService(
         _logger.AddSpace();
         _logger.LogLine("Activating new command format in the cloud...");
         // There is no WHERE clause, so every Configs row in the cloud is switched on.
-        var xql = "UPDATE Configs SET UseCommands = 1;";
+        var sql = "UPDATE Configs SET UseCommands = 1;";
                 
-        await _cloudService.ExecuteAsync(xql);
+        await _cloudService.ExecuteAsync(sql);
         _logger.LogLine("Done, system will now use our upgraded command from now on...");
         _logger.AddSpace();
         _logger.SaveLog();
@@ -45,13 +45,13 @@ public class SyncMaintenanceService(
         // midnight seven days ago, because the cast drops the time of day. The second removes
         // every command for inactive outlets, whatever its type or age. The type list must not be
         // empty, because "IN ()" would make the whole batch fail.
-        var xql = "DELETE FROM Queries \n"
+        var sql = "DELETE FROM Queries \n"
                   + "WHERE TypeId IN (" + string.Join(",", Tools.GetSyncObjectsToClearInCloudDB()) + ") \n"
                   + "AND (Date < CAST(GETDATE()-7 AS date)); \n" 
 
                   + "DELETE Q FROM Queries Q JOIN Outlets O ON Q.OutletId = O.OutletId WHERE O.Active = 0; ";
                   
-        await _cloudService.ExecuteAsync(xql);
+        await _cloudService.ExecuteAsync(sql);
         _logger.LogLine("Cleared, moving on...");
         _logger.AddSpace();
         _logger.SaveLog();
@@ -70,9 +70,9 @@ public class SyncMaintenanceService(
         _logger.AddSpace();
         _logger.LogLine("Cleaning up product codes in the cloud to remove any special character...");
         
-        var xql = SqlFactory.ProductCodeCleanUp.GetCloudScript();
+        var sql = SqlFactory.ProductCodeCleanUp.GetCloudScript();
         
-        await _cloudService.ExecuteAsync(xql);
+        await _cloudService.ExecuteAsync(sql);
 
         _logger.LogLine("Clean up complete, moving on...");
         _logger.AddSpace();
@@ -101,16 +101,16 @@ public class SyncMaintenanceService(
     public async Task UpdateSyncDateAsync()
     {
         if(_context.LocalConfig.SyncMode == SyncMode.Vpn) return;            
-        var xql = string.Empty;
+        var sql = string.Empty;
         try
         {
             _logger.LogLine("updating local db with last sync date...");
                 
             // GETDATE() uses the clock of the local SQL Server. With no WHERE clause, every
             // AppConfig row gets the same date.
-            xql = "UPDATE AppConfig SET LastSyncDate = GETDATE()";
+            sql = "UPDATE AppConfig SET LastSyncDate = GETDATE()";
                 
-            await _localService.ExecuteAsync(xql);
+            await _localService.ExecuteAsync(sql);
             _logger.LogLine("updated");
             _logger.AddSpace();
             _logger.SaveLog();
@@ -119,7 +119,7 @@ public class SyncMaintenanceService(
         {
             _logger.LogLine($"error details - {ex.Message}.");
             _logger.AddSpace();
-            _logger.LogLine(xql);
+            _logger.LogLine(sql);
         }
         _logger.SaveLog();
     }
@@ -129,7 +129,7 @@ public class SyncMaintenanceService(
         // Inner REPLACE calls run first. For example, "dbo.GetUserId(5)," becomes "5)," and then
         // "5,", because the '),' step applies to every "),". Only TypeId 39 rows that still
         // contain PointOfSaleId are touched.
-        var xql = "UPDATE Queries SET " + 
+        var sql = "UPDATE Queries SET " + 
             "Script = REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(Script, 'PointOfSaleId, ', '')" + 
             ", 'dbo.GetFirstPointOfSale(), ', ''), 'StaffId', 'StaffUId'), 'ItemId', 'ItemUId'), 'dbo.GetUserId(', '')" +
             ", 'dbo.GetLocalProductId(', ''), '),', ','), '', '') " +
@@ -142,7 +142,7 @@ public class SyncMaintenanceService(
 
             _logger.LogLine("Updating existing log commands in the cloud...");
                 
-            await _cloudService.ExecuteAsync(xql);
+            await _cloudService.ExecuteAsync(sql);
             _logger.LogLine("Done, all old logs have now been upgraded.");
             _logger.AddSpace();
             _logger.SaveLog();
@@ -152,7 +152,7 @@ public class SyncMaintenanceService(
             _logger.LogLine("Could not update existing log commands in the cloud");
             _logger.LogLine($"Error details - {ex.Message}.");
             _logger.AddSpace();
-            _logger.LogLine(xql, true);
+            _logger.LogLine(sql, true);
         }
     }
 }

@@ -496,7 +496,7 @@ namespace ValbeVan.Sync.Cloud.Services
             {
                 // This is declared outside the try so the inner catch can log the script that
                 // failed.
-                var cql = string.Empty;
+                var sql = string.Empty;
                 try
                 {
                     _logger.AddSpace();
@@ -528,12 +528,12 @@ namespace ValbeVan.Sync.Cloud.Services
                         {
                             // All seven days go up in one script, so a single failure loses the
                             // whole week for this run.
-                            cql = SqlGenerator.GenerateQuery(trans, _context.LocalConfig.OutletId);
+                            sql = SqlGenerator.GenerateQuery(trans, _context.LocalConfig.OutletId);
 
-                            if (!string.IsNullOrEmpty(cql))
+                            if (!string.IsNullOrEmpty(sql))
                             {
                                 _logger.LogLine("uploading evacuations to the cloud...");
-                                await _cloudService.ExecuteAsync(cql);
+                                await _cloudService.ExecuteAsync(sql);
                                 _logger.LogLine("evacuations were successfully uploaded...");
                                 _logger.AddSpace();
 
@@ -545,7 +545,7 @@ namespace ValbeVan.Sync.Cloud.Services
                             _logger.LogLine("error uploading evacuations to the cloud.");
                             _logger.AddSpace();
                             _logger.AddSpace();
-                            _logger.LogLine(cql, true);
+                            _logger.LogLine(sql, true);
                             _logger.AddSpace();
                             _logger.AddSpace();
                             _logger.LogLine("error details - " + ex.Message + ".");

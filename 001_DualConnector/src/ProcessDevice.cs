@@ -379,7 +379,7 @@ namespace DualConnector
                                         }
                                         else
                                         {
-                                            byte[] lengthR = null;
+                                            byte[] receivedData = null;
                                             foreach (OutputClient item in tcpClients ?? new List<OutputClient>())
                                             {
                                                 try
@@ -387,10 +387,10 @@ namespace DualConnector
                                                     int len = item.Client.Available;
                                                     if (len > 0)
                                                     {
-                                                        lengthR = new byte[len];
-                                                        int cnt = item.Read(lengthR, 0, lengthR.Length);
-                                                        if (cnt < lengthR.Length)
-                                                            Array.Resize(ref lengthR, cnt);
+                                                        receivedData = new byte[len];
+                                                        int cnt = item.Read(receivedData, 0, receivedData.Length);
+                                                        if (cnt < receivedData.Length)
+                                                            Array.Resize(ref receivedData, cnt);
                                                         blSuccess = true;
                                                         break;
                                                     }
@@ -405,8 +405,8 @@ namespace DualConnector
                                                 }
 
                                             }
-                                            if (lengthR != null)
-                                                reqSa2.SetField(DecoderSA.ESAField.SAF_FILE_DATA, DecoderSA.ByteArray2String(lengthR));
+                                            if (receivedData != null)
+                                                reqSa2.SetField(DecoderSA.ESAField.SAF_FILE_DATA, DecoderSA.ByteArray2String(receivedData));
 
                                         }
                                         reqSa2.SetField(DecoderSA.ESAField.SAF_RESULT, blSuccess ? 0 : 1);

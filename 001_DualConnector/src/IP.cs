@@ -317,7 +317,7 @@ namespace DualConnector
 			if (buf != null)
 			{
 				var str = new StringBuilder(STRING_LEN);
-				var sp = new StringBuilder(bInStr);
+				var ascii = new StringBuilder(bInStr);
 				var count = 0;
 
 				// Buffers under 5 bytes are dumped in full. Longer ones show only the first two
@@ -326,18 +326,18 @@ namespace DualConnector
 				{
 					for (var i = offset; i < offset + lenght && i < buf.Length; i++)
 					{
-						var ch = buf[i];
-						str.Append(string.Format("{0:X2} ", ch));
-						sp.Append(MakeChar(ch));
+						var bt = buf[i];
+						str.Append(string.Format("{0:X2} ", bt));
+						ascii.Append(MakeChar(bt));
 
 						// Sixteen bytes go on each line.
 						if (count++ == 15)
 						{
 							str.Append(' ');
-							str.Append(sp);
+							str.Append(ascii);
 							Trace.TraceInformation(str.ToString());
 							str.Remove(0, str.Length);
-							sp.Remove(0, sp.Length);
+							ascii.Remove(0, ascii.Length);
 							count = 0;
 						}
 					}
@@ -347,7 +347,7 @@ namespace DualConnector
 						// The hex column is padded to 49 characters (16 × "XX " plus a space), so
 						// the character column lines up.
 						str.Insert(str.Length, " ", 49 - str.Length);
-						str.Append(sp);
+						str.Append(ascii);
 						Trace.TraceInformation(str.ToString());
 					}
 				}

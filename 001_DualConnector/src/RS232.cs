@@ -237,7 +237,7 @@ namespace DualConnector
             {
                 StringBuilder sb = new StringBuilder(STRING_LEN);
                 StringBuilder ASCII = new StringBuilder(bInStr);
-                int ikol = 0;
+                int count = 0;
                 // Only buffers shorter than 5 bytes get a full dump. Longer ones show the first
                 // two and last two bytes; a 10-byte buffer is shown as the first two, then "*** 6
                 // byte(s) ***", then the last two.
@@ -250,14 +250,14 @@ namespace DualConnector
                         ASCII.Append(MakeChar(bt));
                         // After the sixteenth byte the line is emitted and both builders are
                         // reset.
-                        if (ikol++ == 15)
+                        if (count++ == 15)
                         {
                             sb.Append(' ');
                             sb.Append(ASCII.ToString());
                             Trace.TraceInformation(sb.ToString());
                             sb.Remove(0, sb.Length);
                             ASCII.Remove(0, ASCII.Length);
-                            ikol = 0;
+                            count = 0;
                         }
                     }
                     if (sb.Length != 0)

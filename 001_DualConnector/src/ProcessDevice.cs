@@ -1284,14 +1284,14 @@ namespace DualConnector
 
         private static string GetPEMdata(string pemstr, string header)
         {
-            string strb = string.Format(beginCert, header);
-            string stre = string.Format(endCert, header);
-            int findBeg = pemstr.IndexOf(strb);
+            string beginMarker = string.Format(beginCert, header);
+            string endMarker = string.Format(endCert, header);
+            int findBeg = pemstr.IndexOf(beginMarker);
             if (findBeg >= 0)
-                findBeg += strb.Length;
+                findBeg += beginMarker.Length;
             else
                 return null;
-            int findEnd = pemstr.IndexOf(stre);
+            int findEnd = pemstr.IndexOf(endMarker);
 
             if (findEnd < 0)
                 return null;

@@ -384,9 +384,9 @@ namespace DualConnector
 						{
 							oTimer.Stop();
 							SendByte((byte)SASignals.ACK);
-							// The packet is acknowledged before the result is chosen. Operation id
-							// 21 yields WAIT instead of OK.
-							err2 = decoder.GetFieldInt(DecoderSA.ESAField.SAF_OPER_ID) == 21 ? Error.WAIT : Error.OK;
+							// The packet is acknowledged before the result is chosen. A keep-alive
+							// operation id yields WAIT instead of OK.
+							err2 = decoder.GetFieldInt(DecoderSA.ESAField.SAF_OPER_ID) == DecoderSA.OPER_KEEP_ALIVE ? Error.WAIT : Error.OK;
 							break;
 						}
 						else if (err == DecoderSA.DecodeErrors.OK_PARTIAL)

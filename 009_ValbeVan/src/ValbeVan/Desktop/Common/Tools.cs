@@ -107,8 +107,8 @@ namespace ValbeVan.Desktop.Common
 		/// </summary>
 		public static string Truncate(string id)
 		{
-			int identifierLength = id.Length / 2;
-			return (Convert.ToInt64(id.Substring(0, identifierLength)) + Convert.ToInt64(id.Substring(identifierLength + 1))).ToString();
+			int split = id.Length / 2;
+			return (Convert.ToInt64(id.Substring(0, split)) + Convert.ToInt64(id.Substring(split + 1))).ToString();
 		}
 
 		public static string DateCode
@@ -203,13 +203,13 @@ namespace ValbeVan.Desktop.Common
 				throw new ArgumentOutOfRangeException("key", "Key must be exactly 3 characters long");
 			}
 
-			double keyInt = Convert.ToDouble(key);
-			keyInt = keyInt * 384d + 32d;
-			keyInt *= 3;
-			keyInt *= 9;
-			keyInt *= 33;
-			keyInt += 39243;
-			string val = keyInt.ToString();
+			double factor = Convert.ToDouble(key);
+			factor = factor * 384d + 32d;
+			factor *= 3;
+			factor *= 9;
+			factor *= 33;
+			factor += 39243;
+			string val = factor.ToString();
 			// Only the last two digits of the formatted number are kept as the check value.
 			return key + val.Substring(val.Length - 2);
 		}

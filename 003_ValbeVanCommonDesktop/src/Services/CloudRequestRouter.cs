@@ -11,9 +11,9 @@ namespace ValbeVan.Common.Desktop.Services
         /// Routes requests between cloud and proxy based on configuration.
         /// Automatically falls back to proxy if cloud fails and proxy is configured.
         /// </summary>
-        public static async Task<IResponse> RouteRequest<IResponse>(
-            Func<Task<IResponse>> cloudAction,
-            Func<Task<IResponse>> proxyAction,
+        public static async Task<TResponse> RouteRequest<TResponse>(
+            Func<Task<TResponse>> cloudAction,
+            Func<Task<TResponse>> proxyAction,
             ProxyServerSettings proxyServerSettings)
         {
             // Force proxy if configured

@@ -13,9 +13,9 @@ namespace ValbeVan.Desktop.Common.Services
     /// </summary>
     public static class CloudRequestRouter
     {
-        public static async Task<IResponse> RouteRequest<IResponse>(
-            Func<Task<IResponse>> cloudAction,
-            Func<Task<IResponse>> proxyAction,
+        public static async Task<TResponse> RouteRequest<TResponse>(
+            Func<Task<TResponse>> cloudAction,
+            Func<Task<TResponse>> proxyAction,
             ProxyServerSettings proxyServerSettings)
         {
             // Determine routing strategy

@@ -191,13 +191,13 @@ namespace ValbeVan.Desktop.Common.Services
         /// Wraps transport, timeout and JSON failures as PaymentApiException, always tagged
         /// "cloud", even when the proxy route was taken.
         /// </summary>
-        private async Task<ServiceResponse<IResponse>> SendRequest<IRequest, IResponse>(
-            IRequest request,
+        private async Task<ServiceResponse<TResponse>> SendRequest<TRequest, TResponse>(
+            TRequest request,
             IEnumerable<AppURL> cloudEndpoints,
             AppURL proxyEndpoint
         )
-            where IRequest : class
-            where IResponse : class
+            where TRequest : class
+            where TResponse : class
         {
             try
             {
@@ -223,9 +223,9 @@ namespace ValbeVan.Desktop.Common.Services
                     httpResponse = await _httpService.Send(request, PadUrlWithCode(cloudEndpoints), useHttpsFirst).ConfigureAwait(_configureAwait);
                 }
 
-                // The body is parsed as ServiceResponse<IResponse>, and malformed JSON surfaces as
+                // The body is parsed as ServiceResponse<TResponse>, and malformed JSON surfaces as
                 // a JsonException in the catch below.
-                var responseData = await _httpService.GetResponseContentAsync<ServiceResponse<IResponse>>(httpResponse).ConfigureAwait(_configureAwait);
+                var responseData = await _httpService.GetResponseContentAsync<ServiceResponse<TResponse>>(httpResponse).ConfigureAwait(_configureAwait);
 
                 // A service-level failure becomes InvalidOperationException carrying the service
                 // message. No catch here matches it, so it reaches the caller unwrapped.
@@ -252,26 +252,26 @@ namespace ValbeVan.Desktop.Common.Services
         /// This is the GET counterpart of SendRequest, with the same error mapping. Fetch
         /// deserializes the response itself, so JSON errors come from there.
         /// </summary>
-        private async Task<ServiceResponse<IResponse>> GetRequest<IResponse>(IEnumerable<AppURL> cloudEndpoints, AppURL proxyEndpoint)
-            where IResponse : class
+        private async Task<ServiceResponse<TResponse>> GetRequest<TResponse>(IEnumerable<AppURL> cloudEndpoints, AppURL proxyEndpoint)
+            where TResponse : class
         {
             try
             {
-                ServiceResponse<IResponse> serviceResponse;
+                ServiceResponse<TResponse> serviceResponse;
 
                 if (_useProxy)
                 {
                     // Proxy scenario
                     serviceResponse = await CloudRequestRouter.RouteRequest(
-                        () => _httpService.Fetch<ServiceResponse<IResponse>>(PadUrlWithCode(cloudEndpoints)),
-                        () => _httpService.Fetch<ServiceResponse<IResponse>>(PadUrlWithCode(proxyEndpoint)),
+                        () => _httpService.Fetch<ServiceResponse<TResponse>>(PadUrlWithCode(cloudEndpoints)),
+                        () => _httpService.Fetch<ServiceResponse<TResponse>>(PadUrlWithCode(proxyEndpoint)),
                         _proxyServerSettings
                     ).ConfigureAwait(_configureAwait);
                 }
                 else
                 {
                     // Cloud-only scenario
-                    serviceResponse = await _httpService.Fetch<ServiceResponse<IResponse>>(PadUrlWithCode(cloudEndpoints)).ConfigureAwait(_configureAwait);
+                    serviceResponse = await _httpService.Fetch<ServiceResponse<TResponse>>(PadUrlWithCode(cloudEndpoints)).ConfigureAwait(_configureAwait);
                 }
 
                 // As in SendRequest, this throws InvalidOperationException outside the wrapped

@@ -9,12 +9,12 @@ namespace ValbeVan.Objects
         public abstract T GetDefault();
 
         private readonly string _path;
-        private readonly string _filename;
+        private readonly string _filePath;
 
         public PersistFile(string path, string filename)
         {
             _path = path;
-            _filename = Path.Combine(_path, filename);
+            _filePath = Path.Combine(_path, filename);
         }
 
         /// <summary>
@@ -23,9 +23,9 @@ namespace ValbeVan.Objects
         /// </summary>
         public T Get()
         {
-            if (File.Exists(_filename))
+            if (File.Exists(_filePath))
             {
-                using (var reader = new StreamReader(_filename))
+                using (var reader = new StreamReader(_filePath))
                 {
                     return JsonConvert.DeserializeObject<T>(reader.ReadToEnd()) ?? GetDefault();
                 }
@@ -39,7 +39,7 @@ namespace ValbeVan.Objects
         public void Save(T settings)
         {
             if (!Directory.Exists(_path)) { Directory.CreateDirectory(_path); }
-            using (var writer = new StreamWriter(_filename))
+            using (var writer = new StreamWriter(_filePath))
             {
                 writer.Write(JsonConvert.SerializeObject(settings));
             }

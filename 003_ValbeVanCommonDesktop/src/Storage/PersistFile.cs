@@ -11,7 +11,7 @@ namespace ValbeVan.Common.Desktop.Storage
     /// </summary>
     public abstract class PersistFile<T> where T : class
     {
-        private readonly string _path, _filename;
+        private readonly string _path, _filePath;
         private readonly Abstractions.IFileProvider _fileProvider;
 
         public abstract T GetDefault();
@@ -19,7 +19,7 @@ namespace ValbeVan.Common.Desktop.Storage
         public PersistFile(string path, string filename, Abstractions.IFileProvider fileProvider)
         {
             _path = path;
-            _filename = Path.Combine(_path, filename);
+            _filePath = Path.Combine(_path, filename);
             _fileProvider = fileProvider;
         }
 
@@ -31,9 +31,9 @@ namespace ValbeVan.Common.Desktop.Storage
         {
             try
             {
-                if (_fileProvider.FileExists(_filename))
+                if (_fileProvider.FileExists(_filePath))
                 {
-                    return _fileProvider.Read<T>(_filename);
+                    return _fileProvider.Read<T>(_filePath);
                 }
                 return GetDefault();
             }
@@ -49,7 +49,7 @@ namespace ValbeVan.Common.Desktop.Storage
             if (!_fileProvider.DirectoryExists(_path))
                 _fileProvider.CreateDirectory(_path);
 
-            _fileProvider.WriteObject(_filename, false, settings);
+            _fileProvider.WriteObject(_filePath, false, settings);
         }
     }
 

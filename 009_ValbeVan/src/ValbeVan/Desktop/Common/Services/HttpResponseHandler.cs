@@ -22,8 +22,7 @@ namespace ValbeVan.Desktop.Common.Services
 
         public async Task<string> ReadResponseContentAsync(HttpResponseMessage response)
         {
-            var content = await response.Content.ReadAsStringAsync();
-            return content;
+            return await response.Content.ReadAsStringAsync();
         }
 
         /// <summary>

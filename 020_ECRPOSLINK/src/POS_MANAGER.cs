@@ -584,9 +584,9 @@ namespace ECR_POSLINK
                 {
 
                     int readmesgLenght = 512;
-                    int dataFromBuffer;
+                    int messageLength;
                     byte[] data = new byte[4];
-                    byte[] data2 = new byte[readmesgLenght];
+                    byte[] bodyBytes = new byte[readmesgLenght];
                     Array.Clear(data, 0, 4);
 
                     // The first four bytes are the ASCII length prefix. Convert.ToInt32 throws if
@@ -595,18 +595,18 @@ namespace ECR_POSLINK
                     sp.Read(data, 0, 4);
                     header = System.Text.Encoding.ASCII.GetString(data);
                     Misc.LogInfo("Message Header: " + header);
-                    dataFromBuffer = Convert.ToInt32(header);
-                    Misc.LogInfo("Message lenght: " + dataFromBuffer);
+                    messageLength = Convert.ToInt32(header);
+                    Misc.LogInfo("Message lenght: " + messageLength);
                     // The header length is logged but not used to size the read. The 2-second
                     // sleep is what lets the full body reach the input buffer before a single read
                     // of up to 512 bytes.
                     Thread.Sleep(TimeSpan.FromSeconds(2));
 
-                    sp.Read(data2, 0, data2.Length);
-                    // Bytes in data2 that the read did not fill stay zero and decode as NUL
+                    sp.Read(bodyBytes, 0, bodyBytes.Length);
+                    // Bytes in bodyBytes that the read did not fill stay zero and decode as NUL
                     // characters at the end of returndata. The 4-byte header is not part of this
                     // string.
-                    returndata = System.Text.Encoding.ASCII.GetString(data2);
+                    returndata = System.Text.Encoding.ASCII.GetString(bodyBytes);
 
                     Misc.LogInfo("Response Data Received: " + (string.IsNullOrEmpty(returndata) ? "False" : "True"));
                     sp.DiscardInBuffer();

@@ -506,19 +506,19 @@ namespace ValbeVan.Sync.Cloud.Services
                     // The loop covers today and the previous six days (offsets 0 to -6). The count
                     // logged after each day is cumulative.
                     var edate = DateTime.Now.Date;
-                    List<EvacuationSummary> trans = new List<EvacuationSummary>();
+                    List<EvacuationSummary> summaries = new List<EvacuationSummary>();
                     for (int i = 0; i > -7; i--)
                     {
                         _logger.LogLine($"fetching evacuation summary for {edate.AddDays(i):dddd, dd MMMM}...");
-                        trans.AddRange(await _localService.QueryAsync<EvacuationSummary>(SqlFactory.GetEvacuationSummaryScripts(edate.AddDays(i))));
-                        _logger.LogLine($"{trans.Count} record so far...");
+                        summaries.AddRange(await _localService.QueryAsync<EvacuationSummary>(SqlFactory.GetEvacuationSummaryScripts(edate.AddDays(i))));
+                        _logger.LogLine($"{summaries.Count} record so far...");
                         _logger.AddSpace();
                     }
                     _logger.AddSpace();
 
-                    if (trans.Any())
+                    if (summaries.Any())
                     {
-                        _logger.LogLine($"{trans.Count} evacuation items found, preparing for upload...");
+                        _logger.LogLine($"{summaries.Count} evacuation items found, preparing for upload...");
                         _logger.AddSpace();
 
                         _logger.LogLine("processing transactions...");
@@ -528,7 +528,7 @@ namespace ValbeVan.Sync.Cloud.Services
                         {
                             // All seven days go up in one script, so a single failure loses the
                             // whole week for this run.
-                            sql = SqlGenerator.GenerateQuery(trans, _context.LocalConfig.OutletId);
+                            sql = SqlGenerator.GenerateQuery(summaries, _context.LocalConfig.OutletId);
 
                             if (!string.IsNullOrEmpty(sql))
                             {

@@ -173,7 +173,7 @@ namespace ValbeVan.Sync.Cloud
 				// failures a query drops out of normal selection.
 				_batchQueryService = new BatchQueryService(localConfig.OutletId, _localService, _maxRetry);
 
-				var db = new AiDataManager(_localService, _logger);
+				var aiDataManager = new AiDataManager(_localService, _logger);
 
 				// Initialize all services
 				_maintenanceService = new SyncMaintenanceService(_localService, _cloudService, _logger, _syncContext);
@@ -187,7 +187,7 @@ namespace ValbeVan.Sync.Cloud
 					_localService, _cloudService, _logger, _syncContext, _batchQueryService, 
 					cloudApiService, HandleQueryFailure);
 				_aiDataService = new AIDataSyncService(
-					_localService, _cloudService, _logger, _syncContext, db, cloudApiService);
+					_localService, _cloudService, _logger, _syncContext, aiDataManager, cloudApiService);
 				// The transfer service must exist before this line because master data sync
 				// receives it.
 				_masterDataService = new MasterDataSyncService(

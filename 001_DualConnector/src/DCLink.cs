@@ -193,8 +193,8 @@ namespace DualConnector
                 fileTracer.Dispose();
                 fileTracer = null;
             }
-            string s = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) +'\\'+ logName;
-            fileTracer = new FileTracer(s, ".log", true);
+            string filePrefix = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) +'\\'+ logName;
+            fileTracer = new FileTracer(filePrefix, ".log", true);
             Trace.Listeners.Add(fileTracer);
             errorCode = ErrCode.OK;
             configPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); // путь к активной сборке                    
@@ -344,14 +344,14 @@ namespace DualConnector
             // warnings only if the filter honours that mask).
             Trace.TraceWarning("Call Exchange method... Ver.{0}", Assembly.GetExecutingAssembly().GetName().Version.ToString());
             // Время выполнения процесса засекаем самостоятельно
-            ExchangeProccess T = new ExchangeProccess(settings.output);
-            T.Request = request;
-            T.Response = response;
-            T.devices = settings.devices;
+            ExchangeProccess procExchange = new ExchangeProccess(settings.output);
+            procExchange.Request = request;
+            procExchange.Response = response;
+            procExchange.devices = settings.devices;
             // The process starts before the timer, so the time limit counts from after DoProcess
             // returns.
-            T.DoProcess();
-            errorCode = T.Error;
+            procExchange.DoProcess();
+            errorCode = procExchange.Error;
             Timer aTimer=null;
             // A positive limit means blocking mode. Zero or a negative value returns at once, and
             // the result arrives later through OnExchange.
@@ -368,22 +368,22 @@ namespace DualConnector
                 while (aTimer.Enabled)
                 {
                     Thread.Sleep(20);
-                    if (T.Status == ExchangeProccess.STATUS.END) break;
+                    if (procExchange.Status == ExchangeProccess.STATUS.END) break;
                     Thread.Sleep(20);
                 }
                 // Timeout only when the timer stopped and the process had not finished. Finishing
-                // on the last tick still reports T.Error.
-                if (!aTimer.Enabled && T.Status != ExchangeProccess.STATUS.END)
+                // on the last tick still reports procExchange.Error.
+                if (!aTimer.Enabled && procExchange.Status != ExchangeProccess.STATUS.END)
                 {
                     errorCode = ErrCode.TIMEOUT;
                 }
-                else errorCode = T.Error;
-                // T is disposed only in blocking mode. In async mode it stays alive for the
+                else errorCode = procExchange.Error;
+                // procExchange is disposed only in blocking mode. In async mode it stays alive for the
                 // waiting thread.
-                T.Dispose();
+                procExchange.Dispose();
                 Trace.TraceInformation("Synch Exchange method return code {0} {1}", ErrorCode, ErrorDescription);
             }
-            else RunWaitExchange(T); // запускаем процесс с ожиданием выполнения обмена (P.validDataReceived)
+            else RunWaitExchange(procExchange); // запускаем процесс с ожиданием выполнения обмена (P.validDataReceived)
             return ErrorCode;
         }
 

@@ -23,7 +23,7 @@ namespace DualConnector
 		private readonly string		filePrefix;
 		private readonly string		fileExtension;
 		private readonly bool		_isDaily;
-		private DateTime			writeEnable;
+		private DateTime			writesEnabledAt;
 		/// <summary>
 		/// Static, so every FileTracer instance shares one writer, and Close on any instance closes
 		/// it for all of them. Prefix and day tracking are per instance.
@@ -208,7 +208,7 @@ namespace DualConnector
 			DateTime now = DateTime.Now;
 			// After a failed open, writes are dropped for 5 seconds instead of reopening on every
 			// call.
-			if (writeEnable > now)
+			if (writesEnabledAt > now)
 			{
 				return null;
 			}
@@ -256,9 +256,9 @@ namespace DualConnector
 				}
 				catch (Exception ex)
 				{
-					// writeEnable is set before TraceError, so a call that comes back into this
+					// writesEnabledAt is set before TraceError, so a call that comes back into this
 					// listener returns null rather than retrying the open.
-					writeEnable = DateTime.Now + TimeSpan.FromSeconds(5);
+					writesEnabledAt = DateTime.Now + TimeSpan.FromSeconds(5);
 					Trace.TraceError(ex.Message);
 					fstream = null;
 				}

@@ -242,7 +242,7 @@ namespace DualConnector
 				}
 			}
 
-			if (_error == 0 && wrData != null)
+			if (_error == ERR.OK && wrData != null)
 			{
 				Trace.TraceWarning("{0}: Writen {1} bytes:", Name, wrData.Length);
 

@@ -126,7 +126,7 @@ namespace DualConnector
         {
             readed = null;
             // If Open fails, its error code is returned as it stands and nothing is read.
-            if (Open(null) == 0)
+            if (Open(null) == (int)ERR.OK)
             {
                 try
                 {
@@ -164,7 +164,7 @@ namespace DualConnector
         /// </summary>
         public int Write(byte[] wrData)
         {
-            if (Open(null) == 0)
+            if (Open(null) == (int)ERR.OK)
             {
                 try
                 {

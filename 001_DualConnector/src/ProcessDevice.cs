@@ -305,9 +305,9 @@ namespace DualConnector
                                                             string sName = GetCertificationName(paramOut.SslCertName, certStore);
                                                             item.CreateSslStream(sName, certStore.certCollection, paramOut.CheckCertName);
                                                        }
-                                                       catch (Exception mztt)
+                                                       catch (Exception ex)
                                                        {
-                                                           Trace.TraceError("Error Create SSL channel 1. {0}", mztt.Message);
+                                                           Trace.TraceError("Error Create SSL channel 1. {0}", ex.Message);
                                                        }
                                                    }
                                                }                                  
@@ -363,7 +363,7 @@ namespace DualConnector
                                                     {
                                                         item.Write(binRemData, 0, binRemData.Length);
                                                     }
-                                                    catch (Exception ttx)
+                                                    catch (Exception ex)
                                                     {
                                                         string sError = "";
                                                         try
@@ -371,7 +371,7 @@ namespace DualConnector
                                                             sError = item.Client.Client.RemoteEndPoint.ToString();
                                                         }
                                                         catch { }
-                                                        Trace.TraceError("Error send to host {0}: {1}", sError, ttx.Message);
+                                                        Trace.TraceError("Error send to host {0}: {1}", sError, ex.Message);
                                                         blSuccess = false;
                                                     }
                                                 }
@@ -397,10 +397,10 @@ namespace DualConnector
                                                     else
                                                         Thread.Sleep(20);
                                                 }
-                                                catch (Exception t)
+                                                catch (Exception ex)
                                                 {
                                                     Trace.TraceError("Error send to host {0}: {1}", 
-                                                        GetRemoteName(item), t.Message);
+                                                        GetRemoteName(item), ex.Message);
                                                     blSuccess = false;
                                                 }
 
@@ -463,9 +463,9 @@ namespace DualConnector
                                                         item.CreateSslStream(sName, certStore.certCollection, paramOut.CheckCertName);
                                                         result = 0;
                                                     }
-                                                    catch (Exception mztt)
+                                                    catch (Exception ex)
                                                     {
-                                                        Trace.TraceError("Error Create SSL channel 1. {0}", mztt.Message);
+                                                        Trace.TraceError("Error Create SSL channel 1. {0}", ex.Message);
                                                     }
                                                 }
                                             }
@@ -501,9 +501,9 @@ namespace DualConnector
                                                                         result = 0;
                                                                     }
                                                                 }
-                                                                catch (Exception mztt)
+                                                                catch (Exception ex)
                                                                 {
-                                                                    Trace.TraceError("Error Create SSL channel 2. {0}", mztt.Message);
+                                                                    Trace.TraceError("Error Create SSL channel 2. {0}", ex.Message);
                                                                 }
                                                             }
                                                         }
@@ -511,9 +511,9 @@ namespace DualConnector
                                                     else
                                                         Trace.TraceError("RSA provider null!");
                                                 }
-                                                catch (Exception mmz)
+                                                catch (Exception ex)
                                                 {
-                                                    Trace.TraceError("Error parse PFX and Create SSL channel (3). {0}", mmz.Message);
+                                                    Trace.TraceError("Error parse PFX and Create SSL channel (3). {0}", ex.Message);
                                                 }
                                             }
 
@@ -578,18 +578,18 @@ namespace DualConnector
                                                                         }
                                                                         
                                                                     }
-                                                                    catch (Exception mztt)
+                                                                    catch (Exception ex)
                                                                     {
-                                                                        Trace.TraceError("Error Create SSL channel 4. {0}", mztt.Message);
+                                                                        Trace.TraceError("Error Create SSL channel 4. {0}", ex.Message);
                                                                     }
                                                                 }
                                                             }
                                                         }
                                                     }
                                                 }
-                                                catch (Exception mmz)
+                                                catch (Exception ex)
                                                 {
-                                                    Trace.TraceError("Error parse private key and Create SSL channel (5). {0}", mmz.Message);
+                                                    Trace.TraceError("Error parse private key and Create SSL channel (5). {0}", ex.Message);
                                                 }
 
                                             }
@@ -1149,9 +1149,9 @@ namespace DualConnector
                     tcpClients.Add(tcpClient);
 
                 }
-                catch (Exception t)
+                catch (Exception ex)
                 {
-                    Trace.TraceError("Error TCP connection {0}: {1}", item.ToString(), t.Message);
+                    Trace.TraceError("Error TCP connection {0}: {1}", item.ToString(), ex.Message);
                     return false;
                 }
             }
@@ -1188,9 +1188,9 @@ namespace DualConnector
                                         tcpClients.Remove(tcpItem);
                                         break;
                                     }
-                                    catch (Exception t)
+                                    catch (Exception ex)
                                     {
-                                        Trace.TraceError("Error close connection {0}: {1}", item.ToString(), t.Message);
+                                        Trace.TraceError("Error close connection {0}: {1}", item.ToString(), ex.Message);
                                         blResult = false;
                                     }
                                 }

@@ -83,7 +83,7 @@ namespace ValbeVan.Repository
                 // i runs from -11 to 0, giving the twelve months that end with the previous month.
                 for (int i = -11; i < 1; i++)
                 {
-                    var dt = Convert.ToDateTime(endDt.AddMonths(i).AddSeconds(-1));
+                    var dt = endDt.AddMonths(i).AddSeconds(-1);
                     
                     // The month key is the year and month as one number, so March 2024 becomes
                     // 202403.

@@ -251,8 +251,7 @@ namespace ValbeVan.Repository
         {
             // Results are grouped by nothing; the end date is extended to 23:59 to cover the whole
             // last day.
-            var list = Shared.DataContext.ExecuteQuery<LabResultView>($"SELECT * FROM vw_LabResults WHERE (Date BETWEEN '{from:dd/MMM/yyy}' AND '{to:dd/MMM/yyy 23:59}')").ToList();
-            return list.ToList();
+            return Shared.DataContext.ExecuteQuery<LabResultView>($"SELECT * FROM vw_LabResults WHERE (Date BETWEEN '{from:dd/MMM/yyy}' AND '{to:dd/MMM/yyy 23:59}')").ToList();
         }
 
         public static List<ListItem> GetOutletTransferStatus()

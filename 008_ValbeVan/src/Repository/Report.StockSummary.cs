@@ -49,14 +49,14 @@ namespace ValbeVan.Repository
                 // unset.
                 if (model.StockTypes.Any())
                 {
-                    // toDate actually holds the start of the period. closingDate is the day after
+                    // openingDate holds the start of the period. closingDate is the day after
                     // the end, so a strict less-than comparison includes the whole last day.
-                    var toDate = from.ToString("dd/MMM/yyy"); var closingDate = to.AddDays(1).ToString("dd/MMM/yyy");
+                    var openingDate = from.ToString("dd/MMM/yyy"); var closingDate = to.AddDays(1).ToString("dd/MMM/yyy");
                     var pivotQu = $@"SELECT *, " +
-                    @" (SELECT TOP (1) SUM(StockIn-StockOut) FROM Stocks WHERE ProductId = P.ProductId AND EnteredOn < '" + toDate  + "'" + defaultFilterStoreQuery + ") AS Opening, " +
+                    @" (SELECT TOP (1) SUM(StockIn-StockOut) FROM Stocks WHERE ProductId = P.ProductId AND EnteredOn < '" + openingDate  + "'" + defaultFilterStoreQuery + ") AS Opening, " +
                     @" (SELECT TOP (1) SUM(StockIn-StockOut) FROM Stocks WHERE ProductId = P.ProductId AND EnteredOn < '" + closingDate + "'" + defaultFilterStoreQuery + ") AS Closing" +
                     @" FROM ( SELECT  ProductId, Type, " + defaultPivotColumnQuery + ", Code, Description, Unit, Category, Department, Manufacturer, Quantity, Tags" +
-                    $@" FROM vw_Stocks WHERE (EnteredOn >= '{toDate}') AND (EnteredOn < '{closingDate}') {filterQuery}) AS SourceTable" +
+                    $@" FROM vw_Stocks WHERE (EnteredOn >= '{openingDate}') AND (EnteredOn < '{closingDate}') {filterQuery}) AS SourceTable" +
                     @" PIVOT (SUM(Quantity) FOR [Type] IN (" + string.Join(",", model.StockTypes.Select(x => "[" + x.Description +"]")) + @")) AS P";
 
                     model.Items = context.ExecuteQuery<InventorySummary>(pivotQu).ToList();

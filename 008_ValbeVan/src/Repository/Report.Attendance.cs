@@ -42,13 +42,12 @@ namespace ValbeVan.Repository
                         dayLogs = logs.Where(x => x.Time > currentDate.Date.AddHours(17) && x.Time < currentDate.Date.AddDays(1).AddHours(11)).ToList();
                     }
 
-                    var logsForDay = dayLogs;
-                    if (logsForDay.Any())
+                    if (dayLogs.Any())
                     {
                         // The earliest log of the day is the resume time and the latest is the
                         // closing time. With a single log, both are the same moment.
-                        var resumeTime = logsForDay.OrderBy(x => x.Time).First().Time;
-                        var closinTime = logsForDay.OrderBy(x => x.Time).Last().Time;
+                        var resumeTime = dayLogs.OrderBy(x => x.Time).First().Time;
+                        var closinTime = dayLogs.OrderBy(x => x.Time).Last().Time;
                         AttendanceSchedule theSchedule;
                         if (staffShifts.Any(x => x.Date.Date == currentDate.Date))
                         {

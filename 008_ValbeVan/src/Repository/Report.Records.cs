@@ -364,7 +364,7 @@ FROM vw_Wholesales
                 // Empty string, so the WHERE clause stays valid with no extra condition.
                 case SalesTranx.All: return "";
                 case SalesTranx.Retail:
-                    return string.Format("AND (TypeId <> {0}) ", 9);
+                    return string.Format("AND (TypeId <> {0}) ", (int)StockTypes.TransferOut);
                 case SalesTranx.SalesAndRefund:
                     return string.Format("AND (TypeId IN ({0}, {1})) ", (int)StockTypes.Sales, (int)StockTypes.SalesRefund);
                 case SalesTranx.Wholesale:

@@ -23,7 +23,7 @@ namespace ValbeVan.Repository
     {
         #region Find records
 
-        public static List<IncentiveItemView> GetIncentiveItems(DateTime from, DateTime to, SalesFilterList filterMode, List<int> filterIds, int staffId, int TransactorId, int storeId, int typeId, int tranx)
+        public static List<IncentiveItemView> GetIncentiveItems(DateTime from, DateTime to, SalesFilterList filterMode, List<int> filterIds, int staffId, int transactorId, int storeId, int typeId, int tranx)
         {
             // The format "dd/MMM/yyy HH:mm" writes a date like '05/Mar/2024 14:30'. MMM comes from
             // the current culture, so SQL Server has to be able to parse that month name.
@@ -33,7 +33,7 @@ namespace ValbeVan.Repository
             sql.Append(Report.GetSalesFilterListQuery(filterMode, filterIds, "ItemId"));
             // A negative id turns a filter off. Zero or more adds an AND clause.
             if (staffId >= 0) sql.Append(string.Format("AND StaffId = {0} ", staffId));
-            if (TransactorId >= 0) sql.Append(string.Format("AND TransactorId = {0} ", TransactorId));
+            if (transactorId >= 0) sql.Append(string.Format("AND TransactorId = {0} ", transactorId));
             if (storeId >= 0) sql.Append(string.Format("AND StoreId = {0} ", storeId));
             if (typeId >= 0) sql.Append(string.Format("AND StocksTypeId = {0} ", typeId));
             if (tranx >= 0) sql.Append(string.Format("AND TypeId = {0} ", tranx));

@@ -104,9 +104,9 @@ namespace ValbeVan.Repository
             ";
             // The filter is passed three times so the item list and both period totals use the
             // same conditions. The end dates get 23:59:59, so each whole end day counts.
-            string sql2 = string.Format(query, SqlFactory.GetUpdateStockCostScript(), fromA, toA, fromB, toB, sql, sql, sql);
+            string script = string.Format(query, SqlFactory.GetUpdateStockCostScript(), fromA, toA, fromB, toB, sql, sql, sql);
 
-            return Shared.DataContext.ExecuteQuery<SalesAnalysisItem>(sql2).ToList();
+            return Shared.DataContext.ExecuteQuery<SalesAnalysisItem>(script).ToList();
         }
 
         public static List<StockAdjustmentView> GetAdjustments(DateTime from, DateTime to, int staffId, int storeId, int typeId, int stockTypeId)

@@ -238,13 +238,13 @@ namespace ValbeVan.Repository
                 // First throws if AppConfigs has no rows.
                 var config = db.AppConfigs.First();
                 bool hasStreak = Shared.CheckStreak(config.Streak);
-                string indentAppender = "";
+                string streakJoin = "";
                 // When the streak check passes, only sales joined to a Streaks row with Mode 0 are
                 // counted. UpdateStreak runs first, so the rows for this range are refreshed
                 // before the query reads them.
                 if (hasStreak)
                 {
-                    indentAppender = " INNER JOIN Streaks ON vw_Sales.Id = Streaks.Reed AND Streaks.Mode = 0 ";
+                    streakJoin = " INNER JOIN Streaks ON vw_Sales.Id = Streaks.Reed AND Streaks.Mode = 0 ";
                     UpdateStreak(db, from, to, config.Streak);
                 }
                 // GroupId picks the kind of summary and Id holds the key inside that kind. For tag
@@ -265,69 +265,69 @@ namespace ValbeVan.Repository
                         switch (key)
                         {
                             case SalesSummaryKeys.Departments:
-                                findSql = string.Format(findSql, from, to, "DepartmentId AS Id, Department AS Description", tranxFilter, "DepartmentId, Department", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "DepartmentId AS Id, Department AS Description", tranxFilter, "DepartmentId, Department", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Categories:
-                                findSql = string.Format(findSql, from, to, "CategoryId AS Id, Category AS Description", tranxFilter, "CategoryId, Category", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "CategoryId AS Id, Category AS Description", tranxFilter, "CategoryId, Category", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Manufacturers:
-                                findSql = string.Format(findSql, from, to, "ManufacturerId AS Id, Manufacturer AS Description", tranxFilter, "ManufacturerId, Manufacturer", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "ManufacturerId AS Id, Manufacturer AS Description", tranxFilter, "ManufacturerId, Manufacturer", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Items:
                                 // ItemType is in the grouping but not in the select list. The same
                                 // item can therefore appear on more than one row if it was sold
                                 // with different types.
-                                findSql = string.Format(findSql, from, to, "ItemId AS Id, Description", tranxFilter, "ItemId, Description, ItemType", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "ItemId AS Id, Description", tranxFilter, "ItemId, Description, ItemType", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.PointOfSales:
-                                findSql = string.Format(findSql, from, to, "PointOfSaleId AS Id, PointOfSale AS Description", tranxFilter, "PointOfSaleId, PointOfSale", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "PointOfSaleId AS Id, PointOfSale AS Description", tranxFilter, "PointOfSaleId, PointOfSale", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Transactors:
-                                findSql = string.Format(findSql, from, to, "TransactorId AS Id, Transactor AS Description", tranxFilter, "TransactorId, Transactor", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "TransactorId AS Id, Transactor AS Description", tranxFilter, "TransactorId, Transactor", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Staff:
-                                findSql = string.Format(findSql, from, to, "StaffId AS Id, Staff AS Description", tranxFilter, "StaffId, Staff", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "StaffId AS Id, Staff AS Description", tranxFilter, "StaffId, Staff", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Calendar:
                                 // Style 120 gives yyyy-mm-dd. With the dashes removed, 5 Mar 2024
                                 // becomes Id 20240305. Ordering by Id keeps the days in date
                                 // order, which ordering by the text description would not.
-                                findSql = string.Format(findSql, from, to, "CAST(REPLACE(CONVERT(varchar(10), EnteredOn, 120), '-', '') AS int) AS Id, FORMAT(EnteredOn, 'dddd dd MMMM yyyy') AS Description", tranxFilter, "CAST(REPLACE(CONVERT(varchar(10), EnteredOn, 120), '-', '') AS int), FORMAT(EnteredOn, 'dddd dd MMMM yyyy')", "Id", indentAppender);
+                                findSql = string.Format(findSql, from, to, "CAST(REPLACE(CONVERT(varchar(10), EnteredOn, 120), '-', '') AS int) AS Id, FORMAT(EnteredOn, 'dddd dd MMMM yyyy') AS Description", tranxFilter, "CAST(REPLACE(CONVERT(varchar(10), EnteredOn, 120), '-', '') AS int), FORMAT(EnteredOn, 'dddd dd MMMM yyyy')", "Id", streakJoin);
                                 break;
                             case SalesSummaryKeys.Weeks:
                                 // The Id is the year followed by the two-digit week number. Week 9
                                 // of 2024 becomes 202409, so the Ids sort in time order.
-                                findSql = string.Format(findSql, from, to, "CAST(CONCAT(DATEPART(YEAR, EnteredOn), RIGHT(CONCAT('0', DATEPART(WEEK, EnteredOn)), 2)) AS int) AS Id, CONCAT('Week ', DATEPART(WEEK, EnteredOn), ' in ', DATEPART(YEAR, EnteredOn)) AS Description", tranxFilter, "CAST(CONCAT(DATEPART(year, EnteredOn), RIGHT(CONCAT('0', DATEPART(week, EnteredOn)), 2)) AS int), CONCAT('Week ', DATEPART(WEEK, EnteredOn), ' in ', DATEPART(YEAR, EnteredOn))", "Id", indentAppender);
+                                findSql = string.Format(findSql, from, to, "CAST(CONCAT(DATEPART(YEAR, EnteredOn), RIGHT(CONCAT('0', DATEPART(WEEK, EnteredOn)), 2)) AS int) AS Id, CONCAT('Week ', DATEPART(WEEK, EnteredOn), ' in ', DATEPART(YEAR, EnteredOn)) AS Description", tranxFilter, "CAST(CONCAT(DATEPART(year, EnteredOn), RIGHT(CONCAT('0', DATEPART(week, EnteredOn)), 2)) AS int), CONCAT('Week ', DATEPART(WEEK, EnteredOn), ' in ', DATEPART(YEAR, EnteredOn))", "Id", streakJoin);
                                 break;
                             case SalesSummaryKeys.Months:
                                 // The first seven characters of style 120 give the month. March
                                 // 2024 becomes Id 202403.
-                                findSql = string.Format(findSql, from, to, "CAST(REPLACE(CONVERT(varchar(7), EnteredOn, 120), '-', '') AS int) AS Id, FORMAT(EnteredOn, 'MMMM yyyy') AS Description", tranxFilter, "CAST(REPLACE(CONVERT(varchar(7), EnteredOn, 120), '-', '') AS int), FORMAT(EnteredOn, 'MMMM yyyy')", "Id", indentAppender);
+                                findSql = string.Format(findSql, from, to, "CAST(REPLACE(CONVERT(varchar(7), EnteredOn, 120), '-', '') AS int) AS Id, FORMAT(EnteredOn, 'MMMM yyyy') AS Description", tranxFilter, "CAST(REPLACE(CONVERT(varchar(7), EnteredOn, 120), '-', '') AS int), FORMAT(EnteredOn, 'MMMM yyyy')", "Id", streakJoin);
                                 break;
                             case SalesSummaryKeys.Stores:
-                                findSql = string.Format(findSql, from, to, "StoreId AS Id, Store AS Description", tranxFilter, "StoreId, Store", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "StoreId AS Id, Store AS Description", tranxFilter, "StoreId, Store", "Description", streakJoin);
                                 break;
                             case SalesSummaryKeys.Hours:
                                 // The first thirteen characters, "2024-03-05 14", become
                                 // 2024030514 with the dash and space removed, which is one Id per
                                 // hour.
-                                findSql = string.Format(findSql, from, to, "CAST(REPLACE(REPLACE(CONVERT(varchar(13), EnteredOn, 120), '-', ''), ' ', '') AS int) AS Id, FORMAT(EnteredOn, 'dddd dd MMMM yyyy HH') AS Description", tranxFilter, "CAST(REPLACE(REPLACE(CONVERT(varchar(13), EnteredOn, 120), '-', ''), ' ', '') AS int), FORMAT(EnteredOn, 'dddd dd MMMM yyyy HH')", "Id", indentAppender);
+                                findSql = string.Format(findSql, from, to, "CAST(REPLACE(REPLACE(CONVERT(varchar(13), EnteredOn, 120), '-', ''), ' ', '') AS int) AS Id, FORMAT(EnteredOn, 'dddd dd MMMM yyyy HH') AS Description", tranxFilter, "CAST(REPLACE(REPLACE(CONVERT(varchar(13), EnteredOn, 120), '-', ''), ' ', '') AS int), FORMAT(EnteredOn, 'dddd dd MMMM yyyy HH')", "Id", streakJoin);
                                 break;
                             default:
-                                findSql = string.Format(findSql, from, to, "DepartmentId AS Id, Department AS Description", tranxFilter, "DepartmentId, Department", "Description", indentAppender);
+                                findSql = string.Format(findSql, from, to, "DepartmentId AS Id, Department AS Description", tranxFilter, "DepartmentId, Department", "Description", streakJoin);
                                 break;
                         }
                         break;
                     case SaleSummaryKeyType.CategoryTag:
                         // Product tags join through the sold item. The tag filter is added after
                         // the transaction filter, so both apply.
-                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", indentAppender + " INNER JOIN ProductTags ON vw_Sales.ItemTypeId = 0 AND vw_Sales.ItemId = ProductTags.ProductId INNER JOIN CustomTagItems ON ProductTags.TagItemId = CustomTagItems.Id ");
+                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", streakJoin + " INNER JOIN ProductTags ON vw_Sales.ItemTypeId = 0 AND vw_Sales.ItemId = ProductTags.ProductId INNER JOIN CustomTagItems ON ProductTags.TagItemId = CustomTagItems.Id ");
                         break;
                     case SaleSummaryKeyType.CategoryItemTag:
                         break;
                     case SaleSummaryKeyType.AccessoryTag:
                         // Transactor tags join through the customer, not the item.
-                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", indentAppender + " INNER JOIN TransactorTags ON vw_Sales.TransactorId = TransactorTags.TransactorId INNER JOIN CustomTagItems ON TransactorTags.TagItemId = CustomTagItems.Id ");
+                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", streakJoin + " INNER JOIN TransactorTags ON vw_Sales.TransactorId = TransactorTags.TransactorId INNER JOIN CustomTagItems ON TransactorTags.TagItemId = CustomTagItems.Id ");
                         break;
                     default:
                         break;

@@ -341,10 +341,10 @@ namespace ValbeVan.Repository
         public static StockCountSessionComboModel GetStockCountSession(int id)
         {
             var repo = Shared.GetGenericRepository();
-            StockCountSessionView csv = repo.Get<StockCountSessionView>($"SELECT TOP(1) * FROM vw_StockCountSessions WHERE Id = {id};");
-            if (csv != null)
+            StockCountSessionView session = repo.Get<StockCountSessionView>($"SELECT TOP(1) * FROM vw_StockCountSessions WHERE Id = {id};");
+            if (session != null)
             {
-                return Shared.GetStockCountSessionCombo(csv, repo);
+                return Shared.GetStockCountSessionCombo(session, repo);
             }
 
             // A missing session is reported by throwing, never by returning null.

@@ -263,11 +263,11 @@ namespace ValbeVan.Repository
             // Contains on a local sequence becomes an SQL IN list. If no types are passed, no rows
             // match and only the "All Stock Types" entry comes back.
             var typeIds = types.Select(o => (int)o);
-            List<ListItem> types_ = Shared.DataContext.StockTypes.Where(x => typeIds.Contains(x.TypeId))
+            List<ListItem> typeItems = Shared.DataContext.StockTypes.Where(x => typeIds.Contains(x.TypeId))
                .Select(x => new ListItem() { Description = x.Description, Id = x.TypeId }).OrderBy(x => x.Description).ToList();
             // With this overload, -1 means all of the types passed in, not every stock type.
-            types_.Insert(0, new ListItem() { Id = -1, Key = string.Empty, Description = "All Stock Types" });
-            return types_;
+            typeItems.Insert(0, new ListItem() { Id = -1, Key = string.Empty, Description = "All Stock Types" });
+            return typeItems;
         }//..GetStockTypes
 
         public static List<ListItem> GetIncentiveTypes()

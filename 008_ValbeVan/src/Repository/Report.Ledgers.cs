@@ -302,18 +302,18 @@ namespace ValbeVan.Repository
         /// <summary>
         /// Returns the sale lines of one journal. The list is empty if the journal has none.
         /// </summary>
-        public static List<Sale> GetJournalDetails(int JournalId)
+        public static List<Sale> GetJournalDetails(int journalId)
         {
-            return Shared.DataContext.Sales.Where(x => x.JournalId == JournalId).ToList();
+            return Shared.DataContext.Sales.Where(x => x.JournalId == journalId).ToList();
         }
 
         /// <summary>
         /// First throws InvalidOperationException when no journal matches. The same applies to the
         /// other single-record lookups below.
         /// </summary>
-        public static Journal GetJournal(int JournalId)
+        public static Journal GetJournal(int journalId)
         {
-            return Shared.DataContext.Journals.First(x => x.JournalId == JournalId);
+            return Shared.DataContext.Journals.First(x => x.JournalId == journalId);
         }
 
         public static Journal GetJournal(string receiptNo)

@@ -476,7 +476,7 @@ namespace ValbeVan.Repository
             bool applyStreak = Shared.CheckStreak(config.Streak);
             // Choosing a store (storeId >= 0) switches to the per-store view, which is the one
             // that has a StoreId column.
-            var viewName = Convert.ToInt32(storeId) >= 0 ? "vw_StoreClosingStocks" : "vw_ClosingStocks";
+            var viewName = storeId >= 0 ? "vw_StoreClosingStocks" : "vw_ClosingStocks";
             var streakQueryPart = "";
 
             // The streak rows are refreshed before the join is built, so the join sees the current

@@ -173,9 +173,7 @@ namespace ValbeVan.Repository
 
         public CustomerView GetCustomerView(int id)
         {
-            var row = Shared.GetGenericRepository().Get<CustomerView>(SqlFactory.GetSelectByIdQuery("vw_Customers", id, "Id"));
-
-            return row;
+            return Shared.GetGenericRepository().Get<CustomerView>(SqlFactory.GetSelectByIdQuery("vw_Customers", id, "Id"));
         }
 
         public List<CheckStockModel> GetPackPreview(int productId, double qty, int storeId)
@@ -183,15 +181,13 @@ namespace ValbeVan.Repository
             // qty and productId are formatted into the SQL text. Final is the stock left after
             // each material is consumed for qty units of the formula, for example 10 on hand with
             // 2 per unit and qty 3 gives 4. It can go negative.
-            var row = Shared.GetGenericRepository().GetList<CheckStockModel>(
+            return Shared.GetGenericRepository().GetList<CheckStockModel>(
                 $@"DECLARE @qty float = {qty.ToString(System.Globalization.CultureInfo.InvariantCulture)};
             SELECT	vw_StoreStocks_.ProductId, vw_StoreStocks_.Code, vw_StoreStocks_.Description, 
 	               (ProductFormulaMaterials.Quantity * @qty) AS ReqQuantity, vw_StoreStocks_.Quantity, 
 	               (vw_StoreStocks_.Quantity - (ProductFormulaMaterials.Quantity * @qty)) AS Final
             FROM vw_StoreStocks_ INNER JOIN ProductFormulaMaterials ON vw_StoreStocks_.ProductId = ProductFormulaMaterials.MaterialId
             WHERE (ProductFormulaMaterials.FormulaId = {productId}) AND (vw_StoreStocks_.StoreId = {storeId})");
-
-            return row;
         }
 
         public SimpleCustomer GetSimpleCustomer(string code)
@@ -201,19 +197,15 @@ namespace ValbeVan.Repository
             // when several match.
             var safeCode = code?.Replace("'", "''");
 
-            var row = Shared.GetGenericRepository().Get<SimpleCustomer>("SELECT TOP(1) Id AS Id, Code, FullName AS Name, CAST(IsLoyal AS bit) AS IsLoyal, CAST(IsCredit AS bit) AS IsCredit, Tags " +
+            return Shared.GetGenericRepository().Get<SimpleCustomer>("SELECT TOP(1) Id AS Id, Code, FullName AS Name, CAST(IsLoyal AS bit) AS IsLoyal, CAST(IsCredit AS bit) AS IsCredit, Tags " +
                 $"FROM vw_Customers WHERE (Code = '{safeCode}') OR (MobileNo = '{safeCode}')");
-
-            return row;
         }
 
         public SimpleCustomer GetSimpleCustomer(int id)
         {
             // The id is an int, so only digits can reach the quoted literal.
-            var row = Shared.GetGenericRepository().Get<SimpleCustomer>("SELECT TOP(1) CustomerId AS Id, Code, FullName AS Name, CAST(IsLoyal AS bit) AS IsLoyal, CAST(IsCredit AS bit) AS IsCredit, Tags " +
+            return Shared.GetGenericRepository().Get<SimpleCustomer>("SELECT TOP(1) CustomerId AS Id, Code, FullName AS Name, CAST(IsLoyal AS bit) AS IsLoyal, CAST(IsCredit AS bit) AS IsCredit, Tags " +
                 $"FROM vw_Customers WHERE (CustomerId = '{id}')");
-
-            return row;
         }
 
         public IEnumerable<InvoiceItem> GetPackedItems(int productId)
@@ -274,9 +266,7 @@ namespace ValbeVan.Repository
             if (deptIds.Any()) query.Append($" AND (DepartmentId IN ({string.Join(",", deptIds)}))");
             query.Append(" ORDER BY Description");
 
-            var stocks = Shared.GetGenericRepository().GetList<StoreStockListItem>(query.ToString());
-
-            return stocks;
+            return Shared.GetGenericRepository().GetList<StoreStockListItem>(query.ToString());
         }
 
         public StoreStock GetStoreStock(int productId)

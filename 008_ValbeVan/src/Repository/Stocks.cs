@@ -339,7 +339,7 @@ namespace ValbeVan.Repository
                     "SELECT S.*, GETDATE() AS StartDate, '-' AS Impact, '-' AS Demand, 0 AS Rate, 0 AS DaysToLast, 0 AS OrderDays, 0 AS Days, 0 AS DemandDays, 0 AS TotalDemand, 0 AS MaxDemand, 0 AS MeanDemand, 0 AS PercentageProfit, 0 AS DemandDaysPercent, GETDATE() AS FromDate FROM S ";
 
             // TotalDays adds cover from stock on hand and stock on order, for example 16 + 4 = 20.
-            var query = new
+            var adapter = new
                 SqlDataAdapter($@"WITH S AS (
                     {sourceTable}
                 ),
@@ -357,7 +357,7 @@ namespace ValbeVan.Repository
 
             DataTable dt = new DataTable();
 
-            query.Fill(dt);
+            adapter.Fill(dt);
 
             return new PivotResultModel(dt, storeNames);
         }
@@ -396,7 +396,7 @@ namespace ValbeVan.Repository
                 "FLOOR(CASE     WHEN R.Rate > 0 THEN S.QtyInOrder / R.Rate     ELSE 0 END) AS OrderDays " +
                 "FROM S INNER JOIN R ON S.UniversalId = R.ProductUId";
 
-            var query = new
+            var adapter = new
                 SqlDataAdapter($@"WITH S AS (
                     {sourceTable} 
                 ),
@@ -414,7 +414,7 @@ namespace ValbeVan.Repository
 
             DataTable dt = new DataTable();
 
-            query.Fill(dt);
+            adapter.Fill(dt);
 
             return new PivotResultModel(dt, outlNames);
         }

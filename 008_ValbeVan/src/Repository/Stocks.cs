@@ -373,13 +373,13 @@ namespace ValbeVan.Repository
         {
             // Outlet descriptions name the pivot columns, so duplicates are renamed and "]" is
             // doubled, as for stores. Distinct runs on whole outlet rows, not on descriptions.
-            var outlNames = Shared.DataContext.Outlets.Where(x => x.Active).Distinct().Select(x => x.Description).FindAndRenameDuplicates();
+            var outletNames = Shared.DataContext.Outlets.Where(x => x.Active).Distinct().Select(x => x.Description).FindAndRenameDuplicates();
 
-            string sourceTable = $"SELECT *, ({string.Join("+", outlNames.Select(x => $"[{x?.Replace("]", "]]")}]"))}) AS TotalQuantity " +
+            string sourceTable = $"SELECT *, ({string.Join("+", outletNames.Select(x => $"[{x?.Replace("]", "]]")}]"))}) AS TotalQuantity " +
                 $"FROM (SELECT ProductId, UniversalId, Outlet, Code, Description, Unit, CategoryId, Category, DepartmentId, Department, " +
                 "BrandId, Brand, ManufacturerId, Manufacturer, CostPrice AS Cost, Markup, Price, Margin, Profit, Validity, Quantity, QtyInOrder, " +
                 "LastSupplierId, LastSupplier, Tags FROM vw_OutletStocks) AS SourceTable " +
-                $"PIVOT(SUM(Quantity) FOR[Outlet] IN({string.Join(",", outlNames.Select(x => $"[{x?.Replace("]", "]]")}]"))})) AS PivotTable ";
+                $"PIVOT(SUM(Quantity) FOR[Outlet] IN({string.Join(",", outletNames.Select(x => $"[{x?.Replace("]", "]]")}]"))})) AS PivotTable ";
 
             // Without advance, R is built from S itself with zero rates. The INNER JOIN in select2
             // then still matches every product on UniversalId, so no product is lost.
@@ -416,7 +416,7 @@ namespace ValbeVan.Repository
 
             adapter.Fill(dt);
 
-            return new PivotResultModel(dt, outlNames);
+            return new PivotResultModel(dt, outletNames);
         }
 
 

@@ -403,13 +403,13 @@ namespace ValbeVan.Repository
 
         public double GetStockBalance(int productId)
         {
-            return (double)Shared.DataContext.GetStockQuantity(productId).Value;
+            return Shared.DataContext.GetStockQuantity(productId).Value;
         }
 
         public double GetStockBalance(int productId, int storeId)
         {
             var db = Shared.DataContext;
-            return (double)db.GetStoreQuantity(productId, storeId).Value;
+            return db.GetStoreQuantity(productId, storeId).Value;
         }
 
         public List<StoreStock> GetProductStockInStores(int productId)

@@ -172,7 +172,7 @@ GROUP BY ProductId, Description;", from, to, productId);
             return trans;
         }
 
-        public ValbeVan.Entities.Supplier GetSupplier(int p) { return ValbeVan.Shared.DataContext.Suppliers.First(x => x.SupplierId == p); }
+        public ValbeVan.Entities.Supplier GetSupplier(int supplierId) { return ValbeVan.Shared.DataContext.Suppliers.First(x => x.SupplierId == supplierId); }
         public ValbeVan.Entities.Movement GetMovement(string id) { return ValbeVan.Shared.DataContext.Movements.First(x => x.MovementNo.ToLower() == id.ToLower()); }
         public ValbeVan.Entities.ListItem GetProfileDescriptionOrDefault(int profileId)
         {

@@ -257,10 +257,10 @@ namespace ValbeVan.Repository
             db.ExecuteCommand("UPDATE Invoices SET Packed = 1, Location = {0} WHERE InvoiceId = {1}", location ?? string.Empty, invoiceId);
         }
 
-        public Order GetOrder(int p)
+        public Order GetOrder(int orderId)
         {
             var db = Shared.DataContext;
-            return db.Orders.First(x => x.OrderId == p);
+            return db.Orders.First(x => x.OrderId == orderId);
         }
 
         public OutletTransfer GetOutletTransfer(int transferId)
@@ -287,16 +287,16 @@ namespace ValbeVan.Repository
             return db.OutletTransferViews.Where(x => x.StatusId != (int)TransferStatus.Closed);
         }
 
-        public SupplierOrder GetSupplierOrder(int p)
+        public SupplierOrder GetSupplierOrder(int orderId)
         {
             var db = Shared.DataContext;
-            return db.SupplierOrders.First(x => x.OrderId == p);
+            return db.SupplierOrders.First(x => x.OrderId == orderId);
         }
 
-        public void DeleteLayAway(int p)
+        public void DeleteLayAway(int layAwayId)
         {
             var db = Shared.DataContext;
-            db.ExecuteCommand($"DELETE FROM LayAways WHERE LayAwayId = {p}");
+            db.ExecuteCommand($"DELETE FROM LayAways WHERE LayAwayId = {layAwayId}");
         }
 
         public void ClearLayAway(int userId)

@@ -92,11 +92,11 @@ namespace ValbeVan.Repository
                         var outlet = db.Outlets.First(x => x.OutletId == transfer.OriginatingId);
                         if (outlet.IsFranchise && !string.IsNullOrEmpty(outlet.CustomerId))
                         {
-                            var customer = Shared.GetGenericRepository().GetList<CustomerView>(SqlFactory.GetSelectQuery("vw_Customers") + " WHERE UniversalId = '" + outlet.CustomerId.Replace("'", "''") + "'");
-                            if (customer.Any())
+                            var customers = Shared.GetGenericRepository().GetList<CustomerView>(SqlFactory.GetSelectQuery("vw_Customers") + " WHERE UniversalId = '" + outlet.CustomerId.Replace("'", "''") + "'");
+                            if (customers.Any())
                             {
                                 var dt = Shared.Now;
-                                var sCustomer = customer[0];
+                                var sCustomer = customers[0];
                                 var journal = new Journal
                                 {
                                     StaffId = user.UserId,

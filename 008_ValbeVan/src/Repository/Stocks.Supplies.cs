@@ -203,9 +203,9 @@ namespace ValbeVan.Repository
                 db.SubmitChanges();
                 db.SetUniversalIds();
 
-                var custo = db.Customers.First(x => x.CustomerId == model.CustomerId);
+                var customer = db.Customers.First(x => x.CustomerId == model.CustomerId);
 
-                Shared.SyncGenerator.Generate(custo, SyncFunctions.Add);
+                Shared.SyncGenerator.Generate(customer, SyncFunctions.Add);
             }
 
             return db.ExecuteQuery<SimpleCustomer>(

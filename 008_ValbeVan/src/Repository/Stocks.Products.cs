@@ -300,9 +300,7 @@ namespace ValbeVan.Repository
             var sql = string.Format("SELECT *{0} FROM vw_WholesaleItems WHERE StoreId = {1}", hideQtySql, storeId);
             if (deptIds.Any())
                 sql = sql + " AND (vw_WholesaleItems.DepartmentId IN (" + string.Join(",", deptIds) + "))";
-            var items = db.ExecuteQuery<WholesaleItem>(sql).ToList();
-
-            return items;
+            return db.ExecuteQuery<WholesaleItem>(sql).ToList();
         }
 
         public List<WholesaleItem> GetProformaItems(int storeId, ProformaSource source, bool monitorPacked, int profileId, bool overrideHideQty, bool restrictNegative, params int[] deptIds)

@@ -219,7 +219,7 @@ namespace ValbeVan.Repository
         public void UnpackProduct(Product product, double quantity, Store store, User user)
         {
             var currentDate = (Shared.Now);
-            var packed = new Production
+            var production = new Production
             {
                 BatchNo = Shared.GenerateCode(),
                 Status = ProductionStatus.FINALIZED,
@@ -254,7 +254,7 @@ namespace ValbeVan.Repository
             // in.
             Shared.CheckStocks(stocks, store.StoreId, NegativeStockType.ApplicationEnteredNegative);
 
-            packed.ProductionStocks.AddRange(stocks.Select(x => new ProductionStock
+            production.ProductionStocks.AddRange(stocks.Select(x => new ProductionStock
             {
                 ProductId = x.ProductId,
                 Quantity = x.Quantity,
@@ -264,7 +264,7 @@ namespace ValbeVan.Repository
 
             // Each material yields its formula quantity times the unpacked quantity. The
             // ProductionStock row and the Stock row both carry the material's id and yield.
-            packed.ProductionStocks.AddRange(product.ProductFormula.ProductFormulaMaterials.Select(x => new ProductionStock
+            production.ProductionStocks.AddRange(product.ProductFormula.ProductFormulaMaterials.Select(x => new ProductionStock
             {
                 ProductId = x.MaterialId,
                 Quantity = x.Quantity * quantity,
@@ -283,10 +283,10 @@ namespace ValbeVan.Repository
                     PercentDiscount = 0
                 }
             }));
-            db.Productions.InsertOnSubmit(packed);
+            db.Productions.InsertOnSubmit(production);
             db.SubmitChanges();
 
-            Shared.UpdateStocksMarginCostForProductionAsync(packed.Id);
+            Shared.UpdateStocksMarginCostForProductionAsync(production.Id);
         }
 
         /// <summary>

@@ -242,9 +242,9 @@ namespace ValbeVan.Repository
                     db.ExecuteCommand(sb.ToString());
 
                 //update margin costs
-                var productIds = model.Where(x => x.Stock.StockOut > 0).Select(x => x.StockId).ToList();
-                if (productIds.Count > 0)
-                    Shared.UpdateStocksMarginCostsAsync(productIds);
+                var stockIds = model.Where(x => x.Stock.StockOut > 0).Select(x => x.StockId).ToList();
+                if (stockIds.Count > 0)
+                    Shared.UpdateStocksMarginCostsAsync(stockIds);
             }
         }
 

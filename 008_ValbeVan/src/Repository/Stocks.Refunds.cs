@@ -466,12 +466,12 @@ namespace ValbeVan.Repository
                     throw new InvalidOperationException("You must attach a customer profile for " + model.Outlet.Description + " before you continue!");
 
                 //try to get the customer
-                var customer = Shared.GetGenericRepository().GetList<CustomerView>(SqlFactory.GetSelectQuery("vw_Customers", 0) + " WHERE UniversalId = '" + model.Outlet.CustomerId.Replace("'", "''") + "'");
-                if (!customer.Any())
+                var customers = Shared.GetGenericRepository().GetList<CustomerView>(SqlFactory.GetSelectQuery("vw_Customers", 0) + " WHERE UniversalId = '" + model.Outlet.CustomerId.Replace("'", "''") + "'");
+                if (!customers.Any())
                     throw new InvalidOperationException("Could not find the customer profile for " + model.Outlet.Description + ",\nplease attach a customer profile to continue");
 
                 //save journal
-                outletTransfer.Journal = JournalFactory.GetFranchiseTransferJournal(outletTransfer.TransferNo, outletTransfer.OutletTransferItems.Select(x => x.Stock).ToList(), model.Outlet.Description, model.Total, model.StoreId, customer[0], db, user, pos, time);
+                outletTransfer.Journal = JournalFactory.GetFranchiseTransferJournal(outletTransfer.TransferNo, outletTransfer.OutletTransferItems.Select(x => x.Stock).ToList(), model.Outlet.Description, model.Total, model.StoreId, customers[0], db, user, pos, time);
             }
 
             return outletTransfer;

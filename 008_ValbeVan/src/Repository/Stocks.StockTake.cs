@@ -18,7 +18,7 @@ namespace ValbeVan.Repository {
 		var mode = (StockCountSelectionModes.SelectionMode)selectionMode.Value;
 
 
-		void HandleLawAway() {
+		void HandleLayAway() {
 		    var ids = (repo.Get<LayAway>($"SELECT TOP(1) * FROM LayAways WHERE Tag = '{selectedValue.Replace("'", "''")}'") ?? throw new InvalidOperationException("The specified layaway was not found")).GetItems().Select(x => x.ProductId);
 		    sb.Append($"AND (S.ProductId IN ({string.Join(",", ids)})) ");
 		}
@@ -54,7 +54,7 @@ namespace ValbeVan.Repository {
 			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_MovementItems WHERE MovementNo IN ({ids_}))) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.LayAwayItems: {
-			    HandleLawAway();
+			    HandleLayAway();
 			    break;
 			}
 		}

@@ -29,29 +29,29 @@ namespace ValbeVan.Repository {
 		    sb.Append(")) ");
 		}
 
-		var ids_ = selectedValue.Split(',').SQLSerialize();
+		var selectedIds = selectedValue.Split(',').SQLSerialize();
 
 		switch(mode) {
 		    case StockCountSelectionModes.SelectionMode.Department:
-			sb.Append($"AND (S.DepartmentUId IN ({ids_})) ");
+			sb.Append($"AND (S.DepartmentUId IN ({selectedIds})) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.Category:
-			sb.Append($"AND (S.CategoryUId IN ({ids_})) ");
+			sb.Append($"AND (S.CategoryUId IN ({selectedIds})) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.Manufacturer:
-			sb.Append($"AND (S.ManufacturerUId IN ({ids_})) ");
+			sb.Append($"AND (S.ManufacturerUId IN ({selectedIds})) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.PurchaseInvoice:
-			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_ProductSupplies WHERE ReceiptNo IN ({ids_}))) ");
+			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_ProductSupplies WHERE ReceiptNo IN ({selectedIds}))) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.PurchaseOrder:
-			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_OrderItems_ WHERE OrderNo IN ({ids_}))) ");
+			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_OrderItems_ WHERE OrderNo IN ({selectedIds}))) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.OutletTransfer:
-			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_OutletTransferItems WHERE TransferNo IN ({ids_}))) ");
+			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_OutletTransferItems WHERE TransferNo IN ({selectedIds}))) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.StoreTransfer:
-			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_MovementItems WHERE MovementNo IN ({ids_}))) ");
+			sb.Append($"AND (S.ProductId IN (SELECT ProductId FROM vw_MovementItems WHERE MovementNo IN ({selectedIds}))) ");
 			break;
 		    case StockCountSelectionModes.SelectionMode.LayAwayItems: {
 			    HandleLayAway();

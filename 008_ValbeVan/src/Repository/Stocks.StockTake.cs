@@ -334,8 +334,8 @@ namespace ValbeVan.Repository {
 
 	public void UpdateTableWaiter(int id, UserView user) {
 	    using var ctx = Shared.DataContext;
-	    var transaction = ctx.TableTransactions.Where(x => x.Id == id).ToList();
-	    ValidateTableTransaction(transaction);
+	    var transactions = ctx.TableTransactions.Where(x => x.Id == id).ToList();
+	    ValidateTableTransaction(transactions);
 	    ctx.ExecuteCommand("UPDATE Journals SET StaffId = {0}, EnteredBy = {1} WHERE (JournalId = {2})", user.UserId, user.Username, id);
 	}
 

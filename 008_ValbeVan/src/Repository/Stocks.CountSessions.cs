@@ -141,7 +141,7 @@ GROUP BY ProductId, Description;", from, to, productId);
 
         public double GetStockValue(int productId)
         {
-            return (double)ValbeVan.Shared.DataContext.GetStockQuantity(productId).Value;
+            return ValbeVan.Shared.DataContext.GetStockQuantity(productId).Value;
         }
 
         public System.Collections.Generic.List<ValbeVan.Entities.StoreStock> GetStockValuesInStore(int storeId, params int[] productIds)

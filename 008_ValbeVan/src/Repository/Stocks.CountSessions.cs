@@ -101,11 +101,11 @@ namespace ValbeVan.Repository
             SendInvoiceToCloud(id, storeId);
         }
 
-        public void Delete(ValbeVan.Entities.Invoice lo)
+        public void Delete(ValbeVan.Entities.Invoice invoice)
         {
             ValbeVan.Entities.StoreDataContext dc = ValbeVan.Shared.DataContext;
-            dc.ExecuteCommand(string.Format("DELETE FROM InvoiceItems WHERE (InvoiceId = {0});", lo.InvoiceId) +
-                       string.Format("DELETE FROM Invoices WHERE (InvoiceId = {0})", lo.InvoiceId));
+            dc.ExecuteCommand(string.Format("DELETE FROM InvoiceItems WHERE (InvoiceId = {0});", invoice.InvoiceId) +
+                       string.Format("DELETE FROM Invoices WHERE (InvoiceId = {0})", invoice.InvoiceId));
         }
 
         public void UpdateSupplierRefund(int stockId, string username)

@@ -165,11 +165,11 @@ GROUP BY ProductId, Description;", from, to, productId);
         public IEnumerable<ValbeVan.Entities.GeneralPendingTransfer> GetPendingTransfers(int storeId)
         {
             ValbeVan.Entities.StoreDataContext dc = ValbeVan.Shared.DataContext;
-            var trans = new List<ValbeVan.Entities.GeneralPendingTransfer>();
-            trans.AddRange(dc.Movements.Where(x => x.StatusId == (int)ValbeVan.Common.Enums.MovementStatus.Pending && x.ToStoreId == storeId).Select(x => x.ToGeneralPendingTransfer()));
-            trans.AddRange(dc.ExecuteQuery<ValbeVan.Entities.PendingOutletTransfer>("DELETE FROM PendingOutletTransfers WHERE (Ref IN (SELECT TransferNo FROM OutletTransfers));\nSELECT * FROM PendingOutletTransfers;")
+            var transfers = new List<ValbeVan.Entities.GeneralPendingTransfer>();
+            transfers.AddRange(dc.Movements.Where(x => x.StatusId == (int)ValbeVan.Common.Enums.MovementStatus.Pending && x.ToStoreId == storeId).Select(x => x.ToGeneralPendingTransfer()));
+            transfers.AddRange(dc.ExecuteQuery<ValbeVan.Entities.PendingOutletTransfer>("DELETE FROM PendingOutletTransfers WHERE (Ref IN (SELECT TransferNo FROM OutletTransfers));\nSELECT * FROM PendingOutletTransfers;")
                 .Select(x => x.ToGeneralPendingTransfer()));
-            return trans;
+            return transfers;
         }
 
         public ValbeVan.Entities.Supplier GetSupplier(int supplierId) { return ValbeVan.Shared.DataContext.Suppliers.First(x => x.SupplierId == supplierId); }

@@ -272,8 +272,8 @@ GROUP BY ProductId, Description;", from, to, productId);
         public ValbeVan.Entities.StockCountSessionComboModel StartNewStockCountingSession(ValbeVan.Entities.StartCountModel model)
         {
             StringBuilder builder = new StringBuilder();
-            StringBuilder script1 = new StringBuilder();
-            string proxyScript = string.Empty;
+            StringBuilder selectionClause = new StringBuilder();
+            string locationFilter = string.Empty;
 
             var repo = ValbeVan.Shared.GetGenericRepository();
             string selectedItems = model.SelectedItems?.Replace("'", "''");
@@ -297,21 +297,21 @@ GROUP BY ProductId, Description;", from, to, productId);
             builder.AppendLine("SELECT IDENT_CURRENT('StockCountSessions'), S.ProductId, S.Quantity FROM vw_StoreStocks_ AS S ");
             if (model.Location.LocationId > 0)
             {
-                script1.AppendLine("INNER JOIN ProductLocations AS PL ON S.ProductId = PL.ProductId ");
-                proxyScript = String.Format("AND PL.LocationId = {0} ", model.Location.LocationId);
+                selectionClause.AppendLine("INNER JOIN ProductLocations AS PL ON S.ProductId = PL.ProductId ");
+                locationFilter = String.Format("AND PL.LocationId = {0} ", model.Location.LocationId);
             }
 
-            script1.Append(String.Format("WHERE S.StoreId = {0} AND S.Active = 1 {1}", model.Store.StoreId, proxyScript));
-            script1 = ApplySelectionFilterForStockCount(script1, model.SelectionMode, model.SelectedItems, repo);
-            builder.AppendLine(script1.ToString());
+            selectionClause.Append(String.Format("WHERE S.StoreId = {0} AND S.Active = 1 {1}", model.Store.StoreId, locationFilter));
+            selectionClause = ApplySelectionFilterForStockCount(selectionClause, model.SelectionMode, model.SelectedItems, repo);
+            builder.AppendLine(selectionClause.ToString());
             builder.AppendLine("SELECT TOP(1) * FROM vw_StockCountSessions WHERE Id = @SessionId;");
 
-            if (repo.Get<int>(String.Format("SELECT COUNT(*) FROM vw_StoreStocks_ AS S {0};", script1)) == 0)
+            if (repo.Get<int>(String.Format("SELECT COUNT(*) FROM vw_StoreStocks_ AS S {0};", selectionClause)) == 0)
             {
                 throw new InvalidOperationException("No products found for the selected criteria");
             }
 
-            if (repo.Get<int>(String.Format("SELECT COUNT(*) FROM vw_StoreStocks_ AS S {0} ", script1) +
+            if (repo.Get<int>(String.Format("SELECT COUNT(*) FROM vw_StoreStocks_ AS S {0} ", selectionClause) +
                 "AND (S.ProductId IN (SELECT ProductId FROM vw_StockCountItems " +
                     String.Format("WHERE (Completed = 0) AND (StoreId = {0})));", model.Store.StoreId)) > 0)
             {
@@ -331,7 +331,7 @@ GROUP BY ProductId, Description;", from, to, productId);
             }
 
             var builder = new System.Text.StringBuilder();
-            string script1 = string.Empty;
+            string locationFilter = string.Empty;
 
             builder.AppendLine(string.Format("DELETE FROM StockItemCounts WHERE (ItemId IN (SELECT Id FROM StockCountItems WHERE (SessionId = {0}) AND (ProductId IN (SELECT ProductId FROM Products WHERE (Active = 0))))) ", model.Id));
             builder.AppendLine(string.Format("DELETE FROM StockCountItems WHERE (SessionId = {0}) AND (ProductId IN (SELECT ProductId FROM Products WHERE (Active = 0))) ", model.Id));
@@ -340,12 +340,12 @@ GROUP BY ProductId, Description;", from, to, productId);
             if (model.Location.Id > 0)
             {
                 builder.AppendLine("INNER JOIN ProductLocations AS PL ON S.ProductId = PL.ProductId ");
-                script1 = string.Format("AND PL.LocationId = {0} ", model.Location.Id);
+                locationFilter = string.Format("AND PL.LocationId = {0} ", model.Location.Id);
             }
 
             builder.AppendLine(string.Format("WHERE StoreId = {0} AND Active = 1 ", model.Store.Id));
             builder.AppendLine(string.Format("AND S.ProductId NOT IN (SELECT ProductId FROM StockCountItems WHERE SessionId = {0}) ", model.Id));
-            builder.AppendLine(script1);
+            builder.AppendLine(locationFilter);
             var repo = ValbeVan.Shared.GetGenericRepository();
             builder = ApplySelectionFilterForStockCount(builder, model.SelectionMode, model.SelectedItems, repo);
             builder.AppendLine(string.Format("SELECT * FROM vw_StockCountSessions WHERE Id = {0};", model.Id));

@@ -177,8 +177,8 @@ namespace ValbeVan.Repository
             // stored.
             items.Add(new ChartItem() { No = Convert.ToInt32(now.ToString("yyyyMM")), Type = ChartItemType.Invoice, Cost = items.Where(x => x.Type == ChartItemType.Department).Sum(x=>x.Cost), Net = items.Where(x => x.Type == ChartItemType.Department).Sum(x => x.Net), Profit = items.Where(x => x.Type == ChartItemType.Department).Sum(x => x.Profit), Description = now.ToString("MMM"), Date = now });
             // Today's sales run from midnight up to now, and they are never cached.
-            var result1 = GetSalesSummary(now.Date, now, SalesSummaryKeys.Department, SalesTranx.Invoices).ToList();
-            foreach (var item in result1)
+            var todaySales = GetSalesSummary(now.Date, now, SalesSummaryKeys.Department, SalesTranx.Invoices).ToList();
+            foreach (var item in todaySales)
             {
                 if (items.Any(x => x.Type == ChartItemType.Department && x.No == item.Id))
                 {

@@ -381,7 +381,7 @@ namespace ValbeVan.Repository
                 "LastSupplierId, LastSupplier, Tags FROM vw_OutletStocks) AS SourceTable " +
                 $"PIVOT(SUM(Quantity) FOR[Outlet] IN({string.Join(",", outletNames.Select(x => $"[{x?.Replace("]", "]]")}]"))})) AS PivotTable ";
 
-            // Without advance, R is built from S itself with zero rates. The INNER JOIN in select2
+            // Without advance, R is built from S itself with zero rates. The INNER JOIN in joinSelect
             // then still matches every product on UniversalId, so no product is lost.
             var select = advance ? "SELECT ProductUId, Rate, StartDate, CumulativeCategory AS Impact, DemandDaysCategory AS Demand, Days, " +
                 "DemandDays, TotalDemand, MaxDemand, MeanDemand, PercentageProfit, DemandDaysPercent " +
@@ -391,7 +391,7 @@ namespace ValbeVan.Repository
 
             // A rate of 0 or below gives 0 days rather than a division error. TotalQuantity is
             // NULL when any outlet column is NULL, which makes DaysToLast NULL too.
-            var select2 = "SELECT *, " +
+            var joinSelect = "SELECT *, " +
                 "FLOOR(CASE     WHEN R.Rate > 0 THEN S.TotalQuantity / R.Rate     ELSE 0 END) AS DaysToLast, " +
                 "FLOOR(CASE     WHEN R.Rate > 0 THEN S.QtyInOrder / R.Rate     ELSE 0 END) AS OrderDays " +
                 "FROM S INNER JOIN R ON S.UniversalId = R.ProductUId";
@@ -404,7 +404,7 @@ namespace ValbeVan.Repository
                     {select} 
                 ),
                 C AS (
-                    {select2} 
+                    {joinSelect} 
                 )
                 SELECT *, DaysToLast + OrderDays AS TotalDays
                 FROM C ORDER BY Description", new SqlConnection(Shared.Connection))

@@ -181,7 +181,7 @@ namespace ValbeVan.Repository
             if (model.CustomerId > 0)
             {
                 //---1 means update---
-                source = SyncFunctions.INSERT;
+                source = SyncFunctions.Update;
 
                 //---update transactor tags---
                 var sql = string.Format("DELETE FROM TransactorTags WHERE TransactorId = {0};", model.CustomerId);
@@ -245,7 +245,7 @@ namespace ValbeVan.Repository
 
             dataContext.SubmitChanges();
 
-            Shared.SyncGenerator.Generate(model, SyncFunctions.INSERT);//---since replace is false---
+            Shared.SyncGenerator.Generate(model, SyncFunctions.Update);//---since replace is false---
         }
 
         public void ChangeTaxStatus(int customerId, string name)
@@ -260,7 +260,7 @@ namespace ValbeVan.Repository
 
             dataContext.SubmitChanges();
 
-            Shared.SyncGenerator.Generate(model, SyncFunctions.INSERT); //---since replace is false---
+            Shared.SyncGenerator.Generate(model, SyncFunctions.Update); //---since replace is false---
         }
 
         public void Delete(int customerId, string name)
@@ -297,7 +297,7 @@ namespace ValbeVan.Repository
 
         public void Disable(Customer model)
         {
-            //---use INSERT since it does not remove from sqlite---
+            //---use Update since it does not remove from sqlite---
             var dataContext = Shared.DataContext;
 
             // The update is run as direct SQL at once, not through entity tracking and
@@ -309,7 +309,7 @@ namespace ValbeVan.Repository
 
             //---process for replication---
             var target_model = dataContext.Customers.First(x => x.CustomerId == model.CustomerId);
-            Shared.SyncGenerator.Generate(target_model, SyncFunctions.INSERT);
+            Shared.SyncGenerator.Generate(target_model, SyncFunctions.Update);
         }
 
         public void Merge<T>(List<T> models, T model) where T : ICustomerView

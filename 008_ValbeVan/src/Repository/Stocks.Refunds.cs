@@ -31,7 +31,7 @@ namespace ValbeVan.Repository
             db.ExecuteCommand("DELETE FROM Suppliers WHERE SupplierId = " + model.SupplierId);
             
             //generate sync row
-            Shared.SyncGenerator.Generate(model, SyncFunctions.Remote);
+            Shared.SyncGenerator.Generate(model, SyncFunctions.Delete);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace ValbeVan.Repository
             refund.RefundLogs.Add(new RefundLog { StatusId = (int)statusId, EnteredOn = Shared.Now, EnteredBy = user.Username });
             db.SubmitChanges();
 
-            Shared.SyncGenerator.Generate(refund, SyncFunctions.Remote);
+            Shared.SyncGenerator.Generate(refund, SyncFunctions.Delete);
 
             //if credit note and approved, pay out credit notes
             if (statusId == RefundStatus.Authorised && refund.TypeId == (int)RefundTypes.CreditNote)

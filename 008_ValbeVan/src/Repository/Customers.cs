@@ -162,7 +162,7 @@ namespace ValbeVan.Repository
 
         public int Save(Customer model)
         {
-            SyncFunctions source = 0;
+            SyncFunctions source = SyncFunctions.Insert;
 
             var dataContext = Shared.DataContext;
             var query = "SELECT COUNT(*) AS Count FROM vw_Customers " +

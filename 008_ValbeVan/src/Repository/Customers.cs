@@ -90,7 +90,7 @@ namespace ValbeVan.Repository
         public List<CustomerSalesSummary> GetCustomersWithStats(string query, string outletId, BirthdayFilterItem birthdayFilter, int priceProfileId, bool excludeCashCustomer = false, int count = 10000)
         {
             var builder = new StringBuilder(string.Format("SELECT TOP({0}) * FROM vw_CustomerSalesSummary ", count) +
-                                            "WHERE Id " + (excludeCashCustomer ? string.Format("> {0}", 17) : ">= 0") + " ");
+                                            "WHERE Id " + (excludeCashCustomer ? string.Format("> {0}", ValbeVan.Common.Configuration.Defaults.Transactors.MaxSystemId) : ">= 0") + " ");
 
             if (!string.IsNullOrEmpty(query))
             {

@@ -325,9 +325,7 @@ namespace ValbeVan.Repository
                 SqlFactory.GetFetchAvailableStockItemsScript(
                     expiryTo: expiringDate));
 
-            var m = new ExpiryListsModel(productsList, now);
-
-            return m;
+            return new ExpiryListsModel(productsList, now);
         }
 
         public static List<StockItem> GetReorderItems()

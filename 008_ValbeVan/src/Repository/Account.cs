@@ -660,7 +660,7 @@ namespace ValbeVan.Repository
                     ReceiptNo = Shared.GenerateJournalRef(),
                     PointOfSaleId = pos.PointOfSaleId,
                     OutletId = storeId,
-                    TransactorId = 2,
+                    TransactorId = (int)TransactorIds.NoTransactor,
                     StaffId = user.UserId,
                     Remarks = remarks
                 };
@@ -687,7 +687,7 @@ namespace ValbeVan.Repository
                     ReceiptNo = Shared.GenerateJournalRef(),
                     PointOfSaleId = pos.PointOfSaleId,
                     OutletId = defaultConfig.OutletId,
-                    TransactorId = 2,
+                    TransactorId = (int)TransactorIds.NoTransactor,
                     StaffId = user.UserId,
                     Remarks = remarks
                 };
@@ -777,7 +777,7 @@ namespace ValbeVan.Repository
                             TypeId = (int)JournalTypes.TransferJournal,
                             StaffId = user.UserId,
                             OutletId = storeId,
-                            TransactorId = 2,
+                            TransactorId = (int)TransactorIds.NoTransactor,
                             Remarks = $"Cash Evacuation: {amount:N2} by {collector.Username}"
                         };
                         // The staff member's account is credited and the collector's account is
@@ -823,7 +823,7 @@ namespace ValbeVan.Repository
                     EnteredBy = user.Username,
                     EnteredOn = now,
                     Date = now,
-                    TransactorId = 1,
+                    TransactorId = ValbeVan.Common.Configuration.Defaults.Transactors.Expenses,
                     PointOfSaleId = pos.PointOfSaleId,
                     OutletId = storeId,
                     Remarks = remarks,
@@ -976,7 +976,7 @@ namespace ValbeVan.Repository
                 TypeId = (int)JournalTypes.GeneralLedgerJournal,
                 StaffId = user.UserId,
                 OutletId = storeId,
-                TransactorId = 2,
+                TransactorId = (int)TransactorIds.NoTransactor,
                 Remarks = remarks
             };
             journalTotal.Ledgers.Add(new Ledger { AccountId = account, Credit = decimal.Zero, Debit = amount });
@@ -1001,7 +1001,7 @@ namespace ValbeVan.Repository
                 TypeId = (int)JournalTypes.TransferJournal,
                 StaffId = user.UserId,
                 OutletId = storeId,
-                TransactorId = 2,
+                TransactorId = (int)TransactorIds.NoTransactor,
                 Remarks = remarks
             };
             journalTotal.Ledgers.Add(new Ledger { AccountId = originatingAccount.AccountId, Credit = amount, Debit = decimal.Zero });

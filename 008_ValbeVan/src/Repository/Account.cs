@@ -738,9 +738,9 @@ namespace ValbeVan.Repository
             };
         }
 
-        public IEnumerable<ChequeLog> GetChequeLogs(int cheqieId)
+        public IEnumerable<ChequeLog> GetChequeLogs(int chequeId)
         {
-            return Shared.DataContext.ChequeLogs.Where(x => x.ChequeId == cheqieId);
+            return Shared.DataContext.ChequeLogs.Where(x => x.ChequeId == chequeId);
         }
 
         public void Evacuate(decimal amount, int staffId, int collectorId, int storeId, DateTime date, User user, PointOfSale pos, PrintSettings printer)

@@ -381,10 +381,10 @@ namespace ValbeVan.Repository
         public void Save(Product model)
         {
             var context = Shared.DataContext;
-            var Function = SyncFunctions.Save;
+            var function = SyncFunctions.Save;
             if (model.ProductId > 0)
             {
-                Function = SyncFunctions.Update;
+                function = SyncFunctions.Update;
 
                 // Locations and tags are deleted by raw SQL and then re-added from the model
                 // below. The model's collections therefore replace the stored ones completely.
@@ -478,7 +478,7 @@ namespace ValbeVan.Repository
             context = Shared.DataContext;
             Shared.SyncGenerator.Generate(
                 context.Products.First(x => x.ProductId == model.ProductId)
-                , Function);
+                , function);
         }
 
         /// <summary>
@@ -539,10 +539,10 @@ namespace ValbeVan.Repository
         public void Save(Service model)
         {
             var context = Shared.DataContext;
-            var Function = SyncFunctions.Save;
+            var function = SyncFunctions.Save;
             if (model.ServiceId > 0)
             {
-                Function = SyncFunctions.Update;
+                function = SyncFunctions.Update;
 
                 var existing = context.Services.First(x => x.ServiceId == model.ServiceId);
                 existing.Code = model.Code;
@@ -585,7 +585,7 @@ namespace ValbeVan.Repository
             context = Shared.DataContext;
             Shared.SyncGenerator.Generate(
                 context.Services.First(x => x.ServiceId == model.ServiceId)
-                , Function);
+                , function);
         }
 
         public void Save(WholeSale model)

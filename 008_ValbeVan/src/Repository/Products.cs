@@ -417,8 +417,8 @@ namespace ValbeVan.Repository
 
                 // Cost is copied only when the first AppConfigs row allows cost price changes.
                 // Otherwise the stored cost is kept.
-                var configVersion = context.AppConfigs.First();
-                if (configVersion.AllowCostPriceChange)
+                var config = context.AppConfigs.First();
+                if (config.AllowCostPriceChange)
                 {
                     existing.Cost = model.Cost;
                 }

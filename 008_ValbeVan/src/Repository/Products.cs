@@ -1098,7 +1098,7 @@ namespace ValbeVan.Repository
         {
             var context = Shared.DataContext;
             var profile = context.PriceProfiles.First(x => x.ProfileId == profileId);
-            if (profile.ModeId == 4)
+            if (profile.ModeId == (int)ProductSelectMode.SelectedProducts)
             {
                 profile.Products = context.ExecuteQuery<PriceProfileItem>(String.Format("SELECT * FROM vw_PriceProfileProducts WHERE (ProfileId = {0}) AND (ProductId IN (SELECT ProductId FROM PriceProfileProducts WHERE ProfileId = {1}))", profileId, profileId)).ToList();
             }

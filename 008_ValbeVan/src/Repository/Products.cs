@@ -1393,16 +1393,16 @@ namespace ValbeVan.Repository
             var context = Shared.DataContext;
             models = models.Where(x => x.ServiceId != model.ServiceId).ToList();
             // Despite the name, this holds service UniversalIds.
-            var productUIds = string.Join(",", models.Select(x => "'" + EscapeSql(x.UniversalId) + "'"));
+            var serviceUIds = string.Join(",", models.Select(x => "'" + EscapeSql(x.UniversalId) + "'"));
             var script = "UPDATE JournalServices SET ServiceId = dbo.GetLocalServiceId('" + EscapeSql(model.UniversalId) + "') WHERE ServiceId IN " +
-                "(SELECT ServiceId FROM Services WHERE UniversalId IN (" + productUIds + ")); \n" +
-                "DELETE FROM LabTests WHERE Id IN (SELECT ServiceId FROM Services WHERE UniversalId IN (" + productUIds + ")); \n" +
+                "(SELECT ServiceId FROM Services WHERE UniversalId IN (" + serviceUIds + ")); \n" +
+                "DELETE FROM LabTests WHERE Id IN (SELECT ServiceId FROM Services WHERE UniversalId IN (" + serviceUIds + ")); \n" +
                 "DELETE FROM ServiceProducts WHERE ServiceId IN (SELECT ServiceId FROM Services WHERE UniversalId IN " +
-                    "(" + productUIds + ")) AND (ProductId IN " +
+                    "(" + serviceUIds + ")) AND (ProductId IN " +
                     "(SELECT ProductId FROM ServiceProducts WHERE (ServiceId = dbo.GetLocalServiceId('" + EscapeSql(model.UniversalId) + "')))); \n" +
                 "UPDATE ServiceProducts SET ServiceId = dbo.GetLocalServiceId('" + EscapeSql(model.UniversalId) + "') WHERE ServiceId IN " +
-                "(SELECT ServiceId FROM Services WHERE UniversalId IN (" + productUIds + ")); \n" +
-                "DELETE FROM Services WHERE UniversalId IN (" + productUIds + ");";
+                "(SELECT ServiceId FROM Services WHERE UniversalId IN (" + serviceUIds + ")); \n" +
+                "DELETE FROM Services WHERE UniversalId IN (" + serviceUIds + ");";
             context.ExecuteCommand(script.WrapSqlTryBlock());
             Shared.SyncGenerator.Generate(model, models, script);
         }

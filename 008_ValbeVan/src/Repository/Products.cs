@@ -1485,7 +1485,7 @@ namespace ValbeVan.Repository
             Shared.DataContext.ExecuteCommand(string.Join("\n", ids.Select(x => string.Format("INSERT INTO OutletItems (Id, TypeId) VALUES ({0}, {1});", x, (int)type))));
         }
 
-        public void RemoveOutletItems(SalesItemType product, params int[] ids)
+        public void RemoveOutletItems(SalesItemType type, params int[] ids)
         {
             // Deletes product outlet items only, whatever type is passed.
             Shared.DataContext.ExecuteCommand(string.Format("DELETE FROM OutletItems WHERE TypeId = {0} AND Id IN ({1})", (int)SalesItemType.Product, string.Join(",", ids)));

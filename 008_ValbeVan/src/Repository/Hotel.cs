@@ -104,24 +104,20 @@ namespace ValbeVan.Repository
 
 		public List<ReservedRoomView> GetRecentReservations(int guestId)
 		{
-			var reservations = Shared
+			return Shared
 				.DataContext
 				.ReservedRoomViews
 				.Where(x => x.GuestId == guestId)
 				.OrderByDescending(x => x.Date)
 				.ToList();
-
-			return reservations;
 		}
 
 		public List<CurrentReservation> GetCurrrentReservations()
 		{
-			var currentReservations = Shared
+			return Shared
 				.DataContext
 				.CurrentReservations
 				.OrderBy(x => x.CheckIn).ToList();
-
-			return currentReservations;
 		}
 
 		public ReservedRoom GetReservedRoom(int id)
@@ -154,8 +150,7 @@ namespace ValbeVan.Repository
 		public IEnumerable GetHouseKeepers()
 		{
 			// Staff with ids 1 to 7 are left out by this filter, so only ids above 7 are listed.
-			var list = Shared.DataContext.StaffViews.Where(x => x.StaffId > 7).ToList(); //first 7 users are org staff
-			return list;
+			return Shared.DataContext.StaffViews.Where(x => x.StaffId > 7).ToList(); //first 7 users are org staff
 		}
 
 		public RoomView GetRoomView(int roomId)

@@ -158,10 +158,10 @@ namespace ValbeVan.Repository
 			return Shared.DataContext.RoomViews.First(x => x.Id == roomId);
 		}
 
-		public decimal GetLedgerBalance(int patientId)
+		public decimal GetLedgerBalance(int customerId)
 		{
 			// Value throws if the balance function returns null for this id.
-			return Shared.DataContext.GetCustomerBalance(patientId).Value;
+			return Shared.DataContext.GetCustomerBalance(customerId).Value;
 		}
 
 		public void Save(RoomType model)

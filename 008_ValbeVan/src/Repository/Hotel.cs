@@ -831,7 +831,7 @@ namespace ValbeVan.Repository
 						EnteredOn = now,
 						Date = now,
 						//customer = 9
-						TransactorId = 9,
+						TransactorId = ValbeVan.Common.Configuration.Defaults.Transactors.TaxAgencies,
 						OutletId = storeId,
 						PointOfSaleId = pos.PointOfSaleId,
 						Remarks = string.Format("Sales tax refund by {0} on {1}", user.Username, pos.Description),

@@ -933,7 +933,7 @@ namespace ValbeVan.Repository
 		{
 			using (var dataContext = Shared.DataContext)
 			{
-				var room = dataContext.Rooms.First(X => X.Id == id);
+				var room = dataContext.Rooms.First(x => x.Id == id);
 				room.Status = status;
 				room.RoomLogs.Add(new RoomLog()
 				{
@@ -949,7 +949,7 @@ namespace ValbeVan.Repository
 		{
 			using (var dataContext = Shared.DataContext)
 			{
-				var room = dataContext.Rooms.First(X => X.Id == id);
+				var room = dataContext.Rooms.First(x => x.Id == id);
 				// Cleaning always sets the room to Vacant, and the log records the new status.
 				room.Status = RoomStatus.Vacant;
 				room.RoomCleans.Add(new RoomClean()

@@ -534,19 +534,19 @@ namespace ValbeVan.Repository
 				// machine.
 				var now = dataContext.CurrentDate().Value;
 
-				var rr = dataContext.ReservedRooms.Where(x => x.Id == reservationId);
-				if (rr.Count() <= 0)
+				var reservedRooms = dataContext.ReservedRooms.Where(x => x.Id == reservationId);
+				if (reservedRooms.Count() <= 0)
 				{
 					throw new KeyNotFoundException("The reservation does not exist");
 				}
-				var reservation = rr.First();
+				var reservation = reservedRooms.First();
 
-				var r = dataContext.Rooms.Where(x => x.Id == roomId);
-				if (r.Count() <= 0)
+				var rooms = dataContext.Rooms.Where(x => x.Id == roomId);
+				if (rooms.Count() <= 0)
 				{
 					throw new KeyNotFoundException("The room does not exist");
 				}
-				var room = r.First();
+				var room = rooms.First();
 
 				// Only vacant rooms can be switched to.
 				if (room.Status != RoomStatus.Vacant)

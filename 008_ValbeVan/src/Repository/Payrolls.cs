@@ -195,12 +195,12 @@ namespace ValbeVan.Repository
 			}).ToArray()));
 			db.ExecuteCommand(sql.ToString(), args.ToArray());
 		}
-		public void Save(IEnumerable<StaffShift> models, DateTime _lastDate, User user)
+		public void Save(IEnumerable<StaffShift> models, DateTime lastDate, User user)
 		{
 			var db = Shared.DataContext;
 			/// clear old ones ///
 			db.ExecuteCommand(string.Format("DELETE FROM StaffShifts WHERE (StaffId = {0}) AND (Date > '{1}');",
-				models.First().StaffId, Utils.SQLSerialize(_lastDate)));
+				models.First().StaffId, Utils.SQLSerialize(lastDate)));
 			// Negative ShiftId entries only clear a day and are not stored.
 			db.StaffShifts.InsertAllOnSubmit(models.Where(x => x.ShiftId >= 0));
 			db.SubmitChanges();

@@ -542,10 +542,10 @@ namespace ValbeVan.Repository
 			// The last second of that month, e.g. 31 Mar 2024 23:59:59.
 			var endDate = Convert.ToDateTime(string.Format("01/{0:MMM/yyyy}", valueDate)).AddMonths(1).AddSeconds(-1); // end of month
 
-			foreach (var staf in staffs)
+			foreach (var staff in staffs)
 			{
-				var wage = new Wage { PayrollStaff = staf, };
-				var premiums = staf.StaffPremiums;
+				var wage = new Wage { PayrollStaff = staff, };
+				var premiums = staff.StaffPremiums;
 				/// replace fixed tax and pension premiums with calculated ones ///
 				if (calculateTax)
 				{
@@ -555,7 +555,7 @@ namespace ValbeVan.Repository
 					wage.WageItems.Add(new WageItem()
 					{
 						Credit = 0,
-						Debit = Shared.CalculateTax(staf.StaffPremiums.ToArray()),// tax
+						Debit = Shared.CalculateTax(staff.StaffPremiums.ToArray()),// tax
 						ValueDate = valueDate,
 						Remarks = "Tax deduction",
 						EnteredBy = user.Username,
@@ -569,7 +569,7 @@ namespace ValbeVan.Repository
 					wage.WageItems.Add(new WageItem()
 					{
 						Credit = 0,
-						Debit = Shared.CalculatePension(staf.StaffPremiums.ToArray()), // pension
+						Debit = Shared.CalculatePension(staff.StaffPremiums.ToArray()), // pension
 						ValueDate = valueDate,
 						Remarks = "Pension deduction",
 						EnteredBy = user.Username,
@@ -591,7 +591,7 @@ namespace ValbeVan.Repository
 				});
 
 				/// adjustments ///
-				foreach (var adj in db.PayrollAdjustments.Where(x => x.StaffId == staf.StaffId && x.Date < endDate && !x.WageAdjustments.Any()))
+				foreach (var adj in db.PayrollAdjustments.Where(x => x.StaffId == staff.StaffId && x.Date < endDate && !x.WageAdjustments.Any()))
 					wage.WageItems.Add(new WageItem()
 					{
 						Credit = adj.Credit,
@@ -602,21 +602,21 @@ namespace ValbeVan.Repository
 						EnteredOn = cdate,
 						WageAdjustment = new WageAdjustment() { AdjustmentId = adj.AdjustmentId }
 					});
-				if (calculateAttendance && staf.GroupId != 0)
+				if (calculateAttendance && staff.GroupId != 0)
 				{
                     wage.WageItems.AddRange(GetAttendanceDeductions(
-                        staf.StaffId,
-                        staf.AttendanceGroup,
-                        db.StaffShifts.Where(x => x.StaffId == staf.StaffId && x.Date >= startDate && x.Date <= endDate).ToList(),
-                        db.AttendanceLogViews.Where(x => x.StaffId == staf.StaffId && x.Time >= startDate && x.Time <= endDate.AddDays(1)).ToList(),
-                        db.AvailableFreeDays.Where(x => x.StaffId == staf.StaffId && x.Date >= startDate).ToList(),
-                        db.PayrollExemptions.Where(x => x.StaffId == staf.StaffId && x.Date >= startDate && x.Date <= endDate).ToList(),
-                        staf.Salary, valueDate, setting.AllowOvertime,
+                        staff.StaffId,
+                        staff.AttendanceGroup,
+                        db.StaffShifts.Where(x => x.StaffId == staff.StaffId && x.Date >= startDate && x.Date <= endDate).ToList(),
+                        db.AttendanceLogViews.Where(x => x.StaffId == staff.StaffId && x.Time >= startDate && x.Time <= endDate.AddDays(1)).ToList(),
+                        db.AvailableFreeDays.Where(x => x.StaffId == staff.StaffId && x.Date >= startDate).ToList(),
+                        db.PayrollExemptions.Where(x => x.StaffId == staff.StaffId && x.Date >= startDate && x.Date <= endDate).ToList(),
+                        staff.Salary, valueDate, setting.AllowOvertime,
 						user.Username, cdate, endDate, setting.AbsenceDeductionDays, true));
 				}
 
                 /// loans ///
-                var loans = db.Loans.Where(x => x.Active && x.StaffId == staf.StaffId && !x.IsDeleted && x.StatusId == (int)LoanStatus.Paid && x.StartOffDate <= endDate).ToList();
+                var loans = db.Loans.Where(x => x.Active && x.StaffId == staff.StaffId && !x.IsDeleted && x.StatusId == (int)LoanStatus.Paid && x.StartOffDate <= endDate).ToList();
                 // Only paid-out (status 2), active, undeleted loans whose start date is in or
                 // before this month are repaid.
                 if (loans.Count > 0) wage.WageItems.AddRange(GetLoanDeductions(loans, valueDate, user.Username, cdate, db));
@@ -982,7 +982,7 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 				payroll.Journal.Ledgers.Add(new Ledger { AccountId = item.CashAccountId, Credit = amount, Debit = 0 });
 			}
 			/// debit all paid loans ///
-			if (paidLoans.Any()) foreach (var wage in paidLoans) {
+			if (paidLoans.Any()) foreach (var wageItem in paidLoans) {
 				var loanJournal = new Journal()
 				{
 					StaffId = user.UserId,
@@ -990,14 +990,14 @@ delete from Payrolls where PayrollId = {0}", payrollId);
 					EnteredBy = user.Username,
 					EnteredOn = now,
 					Date = now,
-					TransactorId = wage.Wage.StaffId,
+					TransactorId = wageItem.Wage.StaffId,
 					PointOfSaleId = pos.PointOfSaleId,
 					OutletId = storeId,
 					Remarks = string.Format("Pay back on loan from payroll for {0:MMMM yyy}", payroll.ValueDate),
 					TypeId = (int)JournalTypes.StaffLoan,
 				};
-				loanJournal.Ledgers.Add(new Ledger { AccountId = (int)AccountIds.LoanRecievable, Credit = 0, Debit = wage.Debit });
-				loanJournal.Ledgers.Add(new Ledger { AccountId = (int)AccountIds.NegativePayroll, Credit = wage.Debit, Debit = 0 });
+				loanJournal.Ledgers.Add(new Ledger { AccountId = (int)AccountIds.LoanRecievable, Credit = 0, Debit = wageItem.Debit });
+				loanJournal.Ledgers.Add(new Ledger { AccountId = (int)AccountIds.NegativePayroll, Credit = wageItem.Debit, Debit = 0 });
 				db.Journals.InsertOnSubmit(loanJournal);
 			}
 			db.SubmitChanges();

@@ -49,14 +49,14 @@ namespace ValbeVan.Repository
                 select x).ToList<StaffView>();
         }
 
-        public Staff GetStaff(int StaffId)
+        public Staff GetStaff(int staffId)
         {
-            return Shared.DataContext.Staffs.First<Staff>(x => x.StaffId == StaffId);
+            return Shared.DataContext.Staffs.First<Staff>(x => x.StaffId == staffId);
         }
 
-        public StaffView GetStaffView(int StaffId)
+        public StaffView GetStaffView(int staffId)
         {
-            return Shared.DataContext.StaffViews.First<StaffView>(x => x.StaffId == StaffId);
+            return Shared.DataContext.StaffViews.First<StaffView>(x => x.StaffId == staffId);
         }
 
         public DriveJob GetDriveJob(int id)

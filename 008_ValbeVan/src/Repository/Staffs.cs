@@ -103,9 +103,8 @@ namespace ValbeVan.Repository
                 model.EndDate = new DateTime?(endDate);
                 DateTime? jobEndDate = model.EndDate;
                 var startDate = model.StartDate;
-                DriveJob job = model;
                 // The duration is the end minus the start. For example, 09:00 to 11:30 gives 2:30.
-                job.ActualTime = jobEndDate != null ? new TimeSpan?(jobEndDate.GetValueOrDefault() - startDate) : null;
+                model.ActualTime = jobEndDate != null ? new TimeSpan?(jobEndDate.GetValueOrDefault() - startDate) : null;
                 model.UpdatedOn = new DateTime?(Shared.Now);
                 model.UpdatedBy = username;
                 db.SubmitChanges();

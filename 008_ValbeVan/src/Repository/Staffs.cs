@@ -400,12 +400,12 @@ namespace ValbeVan.Repository
         {
             using (var db = Shared.DataContext)
             {
-                SyncFunctions post = SyncFunctions.Post;
+                SyncFunctions syncFunction = SyncFunctions.Post;
                 // Whether a staff row already exists for this id decides between Update and Post.
                 // A new staff member is inserted as the whole object graph the caller passes in.
                 if (db.Staffs.Count<Staff>(x => x.StaffId == model.StaffId) > 0)
                 {
-                    post = SyncFunctions.Update;
+                    syncFunction = SyncFunctions.Update;
                     var staff = db.Staffs.First<Staff>(x => x.StaffId == model.StaffId);
                     staff.Transactor.FirstName = model.Transactor.FirstName;
                     staff.Transactor.LastName = model.Transactor.LastName;
@@ -466,7 +466,7 @@ namespace ValbeVan.Repository
                 db.SetUniversalIds();
 
                 var dbStaff = db.Staffs.First<Staff>(x => x.StaffId == model.StaffId);
-                Shared.SyncGenerator.Generate(dbStaff, post);
+                Shared.SyncGenerator.Generate(dbStaff, syncFunction);
             }
         }
 
@@ -483,12 +483,12 @@ namespace ValbeVan.Repository
         {
             using (var db = Shared.DataContext)
             {
-                var post = SyncFunctions.Post;
+                var syncFunction = SyncFunctions.Post;
                 // An Id of zero or less means a new group. After the insert, model.Id holds the
                 // generated key used by the lookup below.
                 if (model.Id > 0)
                 {
-                    post = SyncFunctions.Update;
+                    syncFunction = SyncFunctions.Update;
                     var group = db.UserGroups.First<UserGroup>(x => x.Id == model.Id);
                     group.Description = model.Description;
                     group.RoleString = model.RoleString;
@@ -500,7 +500,7 @@ namespace ValbeVan.Repository
                 db.SetUniversalIds();
 
                 var dbGroup = db.UserGroups.First<UserGroup>(x => x.Id == model.Id);
-                Shared.SyncGenerator.Generate(dbGroup, post);
+                Shared.SyncGenerator.Generate(dbGroup, syncFunction);
             }
         }
 
@@ -582,10 +582,10 @@ namespace ValbeVan.Repository
         {
             using (var db = Shared.DataContext)
             {
-                var post = SyncFunctions.Post;
+                var syncFunction = SyncFunctions.Post;
                 if (model.DesignationId > 0)
                 {
-                    post = SyncFunctions.Update;
+                    syncFunction = SyncFunctions.Update;
                     var designation = db.Designations.First<Designation>(x => x.DesignationId == model.DesignationId);
                     designation.Description = model.Description;
                 }
@@ -596,7 +596,7 @@ namespace ValbeVan.Repository
                 db.SetUniversalIds();
 
                 var dbDesignation = db.Designations.First<Designation>(x => x.DesignationId == model.DesignationId);
-                Shared.SyncGenerator.Generate(dbDesignation, post);
+                Shared.SyncGenerator.Generate(dbDesignation, syncFunction);
             }
         }
 
@@ -604,13 +604,13 @@ namespace ValbeVan.Repository
         {
             using (var db = Shared.DataContext)
             {
-                var post = SyncFunctions.Post;
+                var syncFunction = SyncFunctions.Post;
                 // The duplicate-username check runs only for new users. Existing users can never
                 // change their Username here, because only Password, RoleString and GroupId are
                 // copied.
                 if (db.Users.Count<User>(x => x.UserId == model.UserId) > 0)
                 {
-                    post = SyncFunctions.Update;
+                    syncFunction = SyncFunctions.Update;
                     var user = db.Users.First<User>(x => x.UserId == model.UserId);
                     user.Password = model.Password;
                     user.RoleString = model.RoleString;
@@ -631,7 +631,7 @@ namespace ValbeVan.Repository
                 // The sync payload is built from UserView rather than User. The view must
                 // therefore return the new row, or First throws.
                 var dbUser = db.UserViews.First<UserView>(x => x.UserId == model.UserId);
-                Shared.SyncGenerator.Generate(dbUser, post);
+                Shared.SyncGenerator.Generate(dbUser, syncFunction);
             }
 
         }
@@ -819,7 +819,7 @@ namespace ValbeVan.Repository
         {
             using (var db = Shared.DataContext)
             {
-                var post = SyncFunctions.Update;
+                var syncFunction = SyncFunctions.Update;
                 var user = db.Users.First<User>(x => x.UserId == model.UserId);
                 // A null, zero or negative GroupId clears the membership, so the user belongs to
                 // no group.
@@ -829,7 +829,7 @@ namespace ValbeVan.Repository
                 db.SetUniversalIds();
 
                 var dbUser = db.UserViews.First<UserView>(x => x.UserId == model.UserId);
-                Shared.SyncGenerator.Generate(dbUser, post);
+                Shared.SyncGenerator.Generate(dbUser, syncFunction);
             }
         }
     }

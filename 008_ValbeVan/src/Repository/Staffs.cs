@@ -803,14 +803,14 @@ namespace ValbeVan.Repository
         {
             using (var db = Shared.DataContext)
             {
-                var staff = (from x in db.Staffs where x.StaffId == staffId select x).ToList<Staff>();
+                var staffs = (from x in db.Staffs where x.StaffId == staffId select x).ToList<Staff>();
                 // Fails with KeyNotFoundException when no staff row has this id. The image string
                 // is stored unchanged.
-                if ((staff == null) || !staff.Any<Staff>())
+                if ((staffs == null) || !staffs.Any<Staff>())
                 {
                     throw new KeyNotFoundException("Staff was not found, please check and try again");
                 }
-                staff.First<Staff>().Photo = imageString;
+                staffs.First<Staff>().Photo = imageString;
                 db.SubmitChanges();
             }
         }

@@ -259,23 +259,23 @@ namespace ValbeVan.Entities
                 try
                 {
                     // The query is deferred and runs again on each Any, Select and Where below.
-                    var temp = this.items.SelectMany(x => x.OutletTransfers).Where(x => x.Quantity > 0);
-                    if(temp.Any())
+                    var stockTransfers = this.items.SelectMany(x => x.OutletTransfers).Where(x => x.Quantity > 0);
+                    if(stockTransfers.Any())
                     {
-                        foreach (var item in temp.Select(x=>x.OutletId).Distinct())
+                        foreach (var item in stockTransfers.Select(x=>x.OutletId).Distinct())
                         {
-                            // Always true for an OutletId taken from temp itself.
-                            if(temp.Any(x=>x.OutletId==item))
+                            // Always true for an OutletId taken from stockTransfers itself.
+                            if(stockTransfers.Any(x=>x.OutletId==item))
                             {
                                 // The outlet description comes from the first matching line for
                                 // that outlet.
-                                var tempResult = new Transfer(this.StoreId, new Outlet { OutletId = item, Description = temp.First(x => x.OutletId == item).OutletDescription });
+                                var transfer = new Transfer(this.StoreId, new Outlet { OutletId = item, Description = stockTransfers.First(x => x.OutletId == item).OutletDescription });
                                 // The lines are added directly with AddRange, bypassing
                                 // Transfer.AddItem. The same product can therefore appear more
                                 // than once, and no stock check is made.
-                                tempResult.Items.AddRange(temp.Where(x => x.OutletId == item));
+                                transfer.Items.AddRange(stockTransfers.Where(x => x.OutletId == item));
 
-                                items.Add(tempResult);
+                                items.Add(transfer);
                             }
                         }
                     }

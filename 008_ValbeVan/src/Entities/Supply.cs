@@ -197,7 +197,7 @@ namespace ValbeVan.Entities
         {
             get
             {
-                var trans = new List<Transfer>();
+                var transfers = new List<Transfer>();
                 try
                 {
                     var stockTransfers = items.SelectMany(x => x.OutletTransfers).Where(x => x.Quantity > 0);
@@ -213,7 +213,7 @@ namespace ValbeVan.Entities
                                     Description = stockTransfers.First(x => x.OutletId == outletId).OutletDescription
                                 });
                                 transfer.Items.AddRange(stockTransfers.Where(x => x.OutletId == outletId));
-                                trans.Add(transfer);
+                                transfers.Add(transfer);
                             }
                         }
                     }
@@ -222,7 +222,7 @@ namespace ValbeVan.Entities
                 {
                     // ignored
                 }
-                return trans;
+                return transfers;
             }
         }
 

@@ -279,7 +279,7 @@ namespace ValbeVan.Entities
             // 9.00.
             cartItem.Price = GetPackPrice(cartItem, prices, model.Price);
         }
-        public void AddItem(Expense model, string remarks, bool IsTaxable = false)
+        public void AddItem(Expense model, string remarks, bool isTaxable = false)
         {
             // Expenses default to a quantity of 1 instead of throwing like products do.
             if (model.Quantity <= 0)
@@ -307,7 +307,7 @@ namespace ValbeVan.Entities
                     Quantity = model.Quantity,
                     Description = model.Description,
                     Remarks = remarks,
-                    Taxable = IsTaxable,
+                    Taxable = isTaxable,
                     TaxRate = TaxRate,
                     TaxMode = TaxMode
                 };

@@ -150,7 +150,7 @@ namespace ValbeVan.Entities
         {
             get
             {
-                var simpleCart = new SimpleCart()
+                return new SimpleCart()
                 {
                     CustomerId = Customer?.Id ?? 0,
                     CustomerName = Customer?.Name,
@@ -161,8 +161,6 @@ namespace ValbeVan.Entities
                     // The automatic free units are not kept: PromoHandler gives them again for the restored lines.
                     FreeItems = _freeItems.Where(x => !x.Auto).Select(x => x.SimpleCartItem).ToList() ?? new List<SimpleCartItem>()
                 };
-
-                return simpleCart;
             }
         }
         public List<JournalService> GetJournalServices()

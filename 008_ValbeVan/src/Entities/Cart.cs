@@ -392,20 +392,20 @@ namespace ValbeVan.Entities
                 }
             }
         }
-        private decimal GetPackPrice(CartItem stock, IEnumerable<Price> prices, decimal existingPrice)
+        private decimal GetPackPrice(CartItem cartItem, IEnumerable<Price> prices, decimal existingPrice)
         {
             // A manually adjusted price is always kept. Wholesale lines (WholeSaleId not 0) skip
             // the tiers and get existingPrice back.
-            if (stock.PriceAdjusted)
+            if (cartItem.PriceAdjusted)
             {
-                return stock.Price;
+                return cartItem.Price;
             }
-            if (stock.WholeSaleId == 0 && stock.PriceAdjusted == false && prices.Any())
+            if (cartItem.WholeSaleId == 0 && cartItem.PriceAdjusted == false && prices.Any())
             {
                 // Takes the largest tier whose Quantity is not above the line quantity. With tiers
                 // 1, 6 and 12 and a quantity of 11, the 6 tier wins. Below every tier,
                 // existingPrice is kept.
-                var packPrice = prices.Where(x => stock.Quantity >= x.Quantity).OrderByDescending(x => x.Quantity);
+                var packPrice = prices.Where(x => cartItem.Quantity >= x.Quantity).OrderByDescending(x => x.Quantity);
                 if (packPrice.Any())
                 {
                     return packPrice.First().Value;

@@ -344,12 +344,12 @@ namespace ValbeVan.Entities
         /// Replaces all counts. With an empty sequence the item becomes uncounted, and both stocks
         /// go to 0.
         /// </summary>
-        public void UpdateCount(IEnumerable<StockCountItemCountModel> count)
+        public void UpdateCount(IEnumerable<StockCountItemCountModel> counts)
         {
-            Counts = count.ToList();
+            Counts = counts.ToList();
             CountedStock = Counts.Sum(x => x.Quantity);
             // Takes the current stock from the count with the highest Id, not the latest Date.
-            CurrentStock = count.OrderByDescending(x => x.Id).FirstOrDefault()?.CurrentStock ?? 0;
+            CurrentStock = counts.OrderByDescending(x => x.Id).FirstOrDefault()?.CurrentStock ?? 0;
         }
 
         public override string ToString()

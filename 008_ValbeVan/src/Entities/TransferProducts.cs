@@ -101,7 +101,7 @@ namespace ValbeVan.Entities
         {
             // Creates one stock-out row per line, with StockIn fixed at 0 and no discount.
             // Quantity is taken as the outgoing amount from StoreId.
-            var sales =  Items.Select(x => new Stock()
+            return Items.Select(x => new Stock()
             {
                 StoreId = StoreId,
                 Price = x.Price,
@@ -114,8 +114,6 @@ namespace ValbeVan.Entities
                 TypeId = (int)ValbeVan.Common.Enums.StockTypes.TransferOut,
                 PercentDiscount = 0,
             }).ToList();
-
-            return sales;
         }
     }
 

@@ -314,14 +314,12 @@ namespace ValbeVan.Repository
             // -1 "All Stores" entry, falls back to the plain modes.
             if (storeId >= 0)
             {
-                List<ListItem> all = new List<ListItem>(){
+                return new List<ListItem>(){
                   new ListItem(){ Id = -1, Key = string.Empty, Description = "All Product Stocks"},
                   new ListItem(){ Id = 1, Key = string.Empty, Description = "Total Stock Less or equal to:"},
                   new ListItem(){ Id = 2, Key = string.Empty, Description = "Total Stock Equal To:"},
                   new ListItem(){ Id = 3, Key = string.Empty, Description = "Total Stock Greater or equal to:"},
                 };
-
-                return all;
             }
 
             return GetStoreModes();

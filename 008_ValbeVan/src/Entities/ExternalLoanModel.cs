@@ -67,7 +67,7 @@ namespace ValbeVan.Entities
             {
                 Credit = Amount,
                 Debit = 0,
-                AccountId = 3
+                AccountId = (int)ValbeVan.Common.Enums.Accounts.Payables
             });
             // The loan amount is credited to account 3 and debited to the payment's account, so
             // the two lines balance.

@@ -180,7 +180,7 @@ GROUP BY ProductId, Description;", from, to, productId);
         }
         public System.Collections.Generic.IEnumerable<ValbeVan.Entities.AccountItem> GetAccountItems()
         {
-            return ValbeVan.Shared.DataContext.AccountItems.Where(x => x.TypeId == 2);
+            return ValbeVan.Shared.DataContext.AccountItems.Where(x => x.TypeId == (int)ValbeVan.Common.Enums.AccountItemTypes.ServiceCharge);
         }
         public System.Collections.Generic.IEnumerable<ValbeVan.Entities.SalesDelivery> GetPendingDelivery()
         {

@@ -162,7 +162,7 @@ namespace ValbeVan.Repository
                 ProductId = x.MaterialId,
                 StockOut = (x.Quantity * quantity),
                 StockIn = 0,
-                TypeId = (int)StockTypes.OUTPUT,
+                TypeId = (int)StockTypes.PackingOut,
                 PercentDiscount = 0
             }).ToList();
 
@@ -180,7 +180,7 @@ namespace ValbeVan.Repository
                 Stock = x
             }));
 
-            // A single INPUT entry is written for the packed product itself, costed at the
+            // A single PackingIn entry is written for the packed product itself, costed at the
             // product's own cost.
             production.ProductionStocks.Add(new ProductionStock
             {
@@ -197,7 +197,7 @@ namespace ValbeVan.Repository
                     ProductId = product.ProductId,
                     StockOut = 0,
                     StockIn = quantity,
-                    TypeId = (int)StockTypes.INPUT,
+                    TypeId = (int)StockTypes.PackingIn,
                     PercentDiscount = 0
                 }
             });
@@ -243,7 +243,7 @@ namespace ValbeVan.Repository
                                             ProductId = product.ProductId,
                                             StockOut = quantity,
                                             StockIn = 0,
-                                            TypeId = (int)StockTypes.DISSEMBLE,
+                                            TypeId = (int)StockTypes.UnpackingOut,
                                             PercentDiscount = 0
                                         }
                                     };
@@ -279,7 +279,7 @@ namespace ValbeVan.Repository
                     ProductId = x.MaterialId,
                     StockOut = 0,
                     StockIn = x.Quantity * quantity,
-                    TypeId = (int)StockTypes.DISSEMBLE_OUTPUT,
+                    TypeId = (int)StockTypes.UnpackingIn,
                     PercentDiscount = 0
                 }
             }));

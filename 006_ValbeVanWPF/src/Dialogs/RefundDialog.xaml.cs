@@ -152,7 +152,7 @@ namespace ValbeVan.WPF.Dialogs
                 {
                     // Non-credit modes go through the shared payment flow, which may ask for
                     // authorization of non-cash payments when configured.
-                    Payment = (Payment)Common.GetPayment(_amount, paymentMode, App.Config.EnableNoneCashAuth, true);
+                    Payment = Common.GetPayment(_amount, paymentMode, App.Config.EnableNoneCashAuth, true);
                 }
                 Status = RefundStatus.Paid;
                 DialogResult = true;

@@ -923,20 +923,20 @@ namespace ValbeVan.WPF.Admin.Stocks
             var listView = Model.Direction == Movements.Store ? lstLeft : lstRight;
             if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(barcode))
             {
-                var barcodes = stocks.Where(x => x.Code == @barcode);
-                if (barcodes.Any())
+                var matches = stocks.Where(x => x.Code == @barcode);
+                if (matches.Any())
                 {
                     listView.SelectedIndex = -1;
-                    barcodes.First();
+                    matches.First();
                     if (Model.Direction == Movements.Store)
                     {
                         MoveStocks((Store)cmbLeft.SelectedItem, (Store)cmbRight.SelectedItem,
-                            (StoreStockListItem) barcodes.First(), Movements.Store);
+                            (StoreStockListItem) matches.First(), Movements.Store);
                     }
                     else
                     {
                         MoveStocks((Store) cmbRight.SelectedItem, (Store) cmbLeft.SelectedItem,
-                            (StoreStockListItem) barcodes.First(), Movements.Unit);
+                            (StoreStockListItem) matches.First(), Movements.Unit);
                     }
                     e.Handled = true;
                     barcode = "";

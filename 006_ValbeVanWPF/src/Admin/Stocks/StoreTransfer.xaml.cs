@@ -931,12 +931,12 @@ namespace ValbeVan.WPF.Admin.Stocks
                     if (Model.Direction == Movements.Store)
                     {
                         MoveStocks((Store)cmbLeft.SelectedItem, (Store)cmbRight.SelectedItem,
-                            (StoreStockListItem) matches.First(), Movements.Store);
+                            matches.First(), Movements.Store);
                     }
                     else
                     {
                         MoveStocks((Store) cmbRight.SelectedItem, (Store) cmbLeft.SelectedItem,
-                            (StoreStockListItem) matches.First(), Movements.Unit);
+                            matches.First(), Movements.Unit);
                     }
                     e.Handled = true;
                     barcode = "";

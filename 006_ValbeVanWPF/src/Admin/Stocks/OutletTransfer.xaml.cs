@@ -162,23 +162,23 @@ namespace ValbeVan.WPF.Admin.Stocks
         /// gets the saved quantity for that outlet id, or 0 if the draft had none. For example,
         /// outlets 2 and 3 with a saved entry only for 3 of 5 give 0 and 5.
         /// </summary>
-        private void RetrieveSimple(SimpleTransferProducts simplesupply)
+        private void RetrieveSimple(SimpleTransferProducts simpleTransferProducts)
         {
             var trfs = new TransferProducts(SelectedStore.StoreId);
             try
             {
-                if (simplesupply.Items.Any())
+                if (simpleTransferProducts.Items.Any())
                 {
-                    if (Stores.Exists(x => x.StoreId == simplesupply.StoreId))
+                    if (Stores.Exists(x => x.StoreId == simpleTransferProducts.StoreId))
                     {
-                        cmb.SelectedItem = Stores.First(x => x.StoreId == simplesupply.StoreId);
+                        cmb.SelectedItem = Stores.First(x => x.StoreId == simpleTransferProducts.StoreId);
                     }
-                    var ttlStocks = _rep.GetStockValuesInStore(simplesupply.StoreId, simplesupply.Items.Select(x => x.ProductId).ToArray());
-                    var ultr = _rep.GetProductStockInOutlets(App.Config.OutletId, simplesupply.Items.Select(x => x.ProductId).ToArray());
-                    foreach (var itm in simplesupply.Items)
+                    var ttlStocks = _rep.GetStockValuesInStore(simpleTransferProducts.StoreId, simpleTransferProducts.Items.Select(x => x.ProductId).ToArray());
+                    var outletStocks = _rep.GetProductStockInOutlets(App.Config.OutletId, simpleTransferProducts.Items.Select(x => x.ProductId).ToArray());
+                    foreach (var itm in simpleTransferProducts.Items)
                     {
                         var product = ostocks.First(x => x.ProductId == itm.ProductId);
-                        var outlets = ultr.Where(x => x.ProductId == itm.ProductId).ToList();
+                        var outlets = outletStocks.Where(x => x.ProductId == itm.ProductId).ToList();
                         trfs.AddItem(new TransferProduct
                         {
                             Index = trfs.Items.Count() + 1,
@@ -973,11 +973,11 @@ namespace ValbeVan.WPF.Admin.Stocks
             // timer clears it.
             if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(barcode))
             {
-                var trfs = ostocks.Where(x => x.Code == barcode).ToList();
-                if (trfs.Count() > 0)
+                var matches = ostocks.Where(x => x.Code == barcode).ToList();
+                if (matches.Count() > 0)
                 {
                     lst.SelectedIndex = -1;
-                    AddToList(trfs.First());
+                    AddToList(matches.First());
                     e.Handled = true;
                     barcode = string.Empty;
                     lst.Focus();

@@ -780,7 +780,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                             Product = x.Description,
                             Quantity = x.Quantity,
                             Price = x.Price,
-                            Cost = (decimal?)0,
+                            Cost = 0,
                             Gross = x.Amount,
                             Discount = 0,
                             Net = 0,

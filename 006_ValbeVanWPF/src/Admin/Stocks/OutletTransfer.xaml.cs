@@ -911,8 +911,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             // This keeps the store id but empties the list. Assigning through Transfer also
             // overwrites the saved cart.
             _generated = false;
-            var trf = Transfer;
-            Transfer = new TransferProducts(trf.StoreId);
+            Transfer = new TransferProducts(Transfer.StoreId);
         }
 
         private void lmRestart_Click(object sender, RoutedEventArgs e)

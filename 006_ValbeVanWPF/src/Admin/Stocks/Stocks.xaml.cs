@@ -392,11 +392,11 @@ namespace ValbeVan.WPF.Admin.Stocks
                 }
                 // The file goes to the user's Personal folder, with a generated code in the name
                 // so exports do not overwrite each other.
-                string _tempPath = $"{Environment.GetFolderPath(Environment.SpecialFolder.Personal)}\\stocks-{Shared.GenerateCode()}.csv";
+                string tempPath = $"{Environment.GetFolderPath(Environment.SpecialFolder.Personal)}\\stocks-{Shared.GenerateCode()}.csv";
 
-                Shared.WriteToFile(sb, _tempPath);
+                Shared.WriteToFile(sb, tempPath);
                 // Opens the written file with the application associated with .csv files.
-                Process.Start(_tempPath);
+                Process.Start(tempPath);
 
             }
             catch (Exception ex)

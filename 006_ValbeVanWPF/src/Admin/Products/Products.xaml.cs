@@ -588,9 +588,9 @@ namespace ValbeVan.WPF.Admin.Products
                 if (lst.SelectedIndex >= 0)
                 {
                     var p = (ProductView)lst.SelectedItem;
-                    var bitMap = new System.Drawing.Bitmap(Shared.GenerateBarcode(p.Code, true));
-                    var hBitmap = bitMap.GetHbitmap();
-                    var barcode = new BarcodeDialog(p.Description ?? "", p.Description, p.Price, bitMap)
+                    var bitmap = new System.Drawing.Bitmap(Shared.GenerateBarcode(p.Code, true));
+                    var hBitmap = bitmap.GetHbitmap();
+                    var diag = new BarcodeDialog(p.Description ?? "", p.Description, p.Price, bitmap)
                     {
                         Img =
                         {
@@ -600,10 +600,10 @@ namespace ValbeVan.WPF.Admin.Products
                         }
                     };
                     DeleteObject(hBitmap);
-                    barcode.ShowDialog();
+                    diag.ShowDialog();
                     // The bitmap is disposed only after ShowDialog returns, because the dialog was
                     // given the same bitmap.
-                    bitMap.Dispose();
+                    bitmap.Dispose();
                 }
             }
             catch (Exception ex)

@@ -492,13 +492,13 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 if (lstWholesales.SelectedIndex >= 0)
                 {
-                    var d = (WholeSale)lstWholesales.SelectedItem;
+                    var ws = (WholeSale)lstWholesales.SelectedItem;
                     // This barcode bitmap belongs to one wholesale unit and is disposed once the
                     // modal BarcodeDialog closes.
-                    using (var img = new System.Drawing.Bitmap(Shared.GenerateBarcode(d.Code, true)))
+                    using (var img = new System.Drawing.Bitmap(Shared.GenerateBarcode(ws.Code, true)))
                     {
                         // A null description is passed as an empty string.
-                        Window p = new BarcodeDialog(d.Description ?? "", d.FullDescription, d.BulkPrice,
+                        Window dialog = new BarcodeDialog(ws.Description ?? "", ws.FullDescription, ws.BulkPrice,
                             img)
                         {
                             Img =
@@ -507,7 +507,7 @@ namespace ValbeVan.WPF.Admin.Products
                             }
                         };
 
-                        p.ShowDialog();
+                        dialog.ShowDialog();
                     }
 
                 }
@@ -597,10 +597,10 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 if (lstStores.SelectedIndex >= 0)
                 {
-                    var s = ((StoreProduct)lstStores.SelectedItem);
+                    var storeProduct = ((StoreProduct)lstStores.SelectedItem);
                     if (App.Alert("Are you sure you want to delete the selected store settings", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        _rep.Delete(s);
+                        _rep.Delete(storeProduct);
                         RefreshStores();
                     }
                 }
@@ -645,10 +645,10 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 if (lstFormular.SelectedIndex >= 0)
                 {
-                    var d = (ProductFormulaMaterial)lstFormular.SelectedItem;
-                    if (App.Alert($"Are you sure you want to remove {d.Product.Description} from {_product.Description}?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                    var material = (ProductFormulaMaterial)lstFormular.SelectedItem;
+                    if (App.Alert($"Are you sure you want to remove {material.Product.Description} from {_product.Description}?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        _rep.Delete(d);
+                        _rep.Delete(material);
                         RefreshFormularProducts();
                     }
                 }

@@ -292,10 +292,10 @@ namespace ValbeVan.WPF.Admin.Products
                     {
                         // When the profile has several prices for this product, the first one is
                         // used.
-                        var profile = Shared.GetProfilePriceByProfile(_product.ProductId, d.ProfileId).ToList();
-                        if (profile.Any())
+                        var profilePrices = Shared.GetProfilePriceByProfile(_product.ProductId, d.ProfileId).ToList();
+                        if (profilePrices.Any())
                         {
-                            price = profile.First().Price;
+                            price = profilePrices.First().Price;
                         }
                     }
 
@@ -339,10 +339,10 @@ namespace ValbeVan.WPF.Admin.Products
                 {
                     if (d.ProfileId > 0)
                     {
-                        var profile = Shared.GetProfilePriceByProfile(_product.ProductId, d.ProfileId).ToList();
-                        if (profile.Any())
+                        var profilePrices = Shared.GetProfilePriceByProfile(_product.ProductId, d.ProfileId).ToList();
+                        if (profilePrices.Any())
                         {
-                            price = profile[0].Price;
+                            price = profilePrices[0].Price;
                         }
                     }
                     // Splitting an empty string on ',' yields exactly one element, so this builds

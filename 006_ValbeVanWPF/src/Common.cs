@@ -344,7 +344,7 @@ namespace ValbeVan.WPF
             return 0;
         }
 
-        public static void Merge(List<ProductView> products, Products _rep)
+        public static void Merge(List<ProductView> products, Products rep)
         {
             var diag = new SelectDialog(products.Select(x => new ListItem() { Id = x.ProductId, Description = x.Description, Key = x.UniversalId }).ToList(), "", null, false)
             {
@@ -358,7 +358,7 @@ namespace ValbeVan.WPF
                     // The target is taken from the same list the user picked from, so First always
                     // finds it. The merge cannot be undone, so it runs only after the Yes
                     // confirmation.
-                    _rep.Merge(products, products.First(x => x.ProductId == diag.Item.Id), App.CurrentUser, App.Config.OutletId);
+                    rep.Merge(products, products.First(x => x.ProductId == diag.Item.Id), App.CurrentUser, App.Config.OutletId);
                 }
 
             }
@@ -389,21 +389,21 @@ namespace ValbeVan.WPF
             {
                 // This throws for columns without a Binding DisplayMemberBinding. The error is
                 // logged, and the list comes back in its original order.
-                string _path = ((Binding)col.Column.DisplayMemberBinding).Path.Path;
+                string columnPath = ((Binding)col.Column.DisplayMemberBinding).Path.Path;
 
-                if (path.Equals(_path, StringComparison.CurrentCultureIgnoreCase))
+                if (path.Equals(columnPath, StringComparison.CurrentCultureIgnoreCase))
                     descending = !descending;
                 else
                     descending = false;
 
                 // The path is stored before sorting, so a failure while sorting still leaves the
                 // new column remembered.
-                path = _path;
+                path = columnPath;
 
                 // Reflection reads the bound property from each row. Values must be mutually
                 // comparable, or the sort throws and falls into the catch.
-                return descending ? models.OrderByDescending(o => o.GetType().GetProperty(_path).GetValue(o)).ToList()
-                    : models.OrderBy(o => o.GetType().GetProperty(_path).GetValue(o)).ToList();
+                return descending ? models.OrderByDescending(o => o.GetType().GetProperty(columnPath).GetValue(o)).ToList()
+                    : models.OrderBy(o => o.GetType().GetProperty(columnPath).GetValue(o)).ToList();
             }
             catch (Exception e)
             {

@@ -498,16 +498,16 @@ namespace ValbeVan.WPF
 
         public static PrintMode Pmode(MenuItem item) => Mode(item.Uid);
 
-        public static void Print(string rdlcFileName, ReportData data, PrintMode PrintMode, PrintOrientations orientation = PrintOrientations.Portrait, PrintSize printSize = PrintSize.System)
+        public static void Print(string rdlcFileName, ReportData data, PrintMode printMode, PrintOrientations orientation = PrintOrientations.Portrait, PrintSize printSize = PrintSize.System)
         {
-            Print(rdlcFileName, new List<ReportData>() { data }, PrintMode, orientation, printSize);
+            Print(rdlcFileName, new List<ReportData>() { data }, printMode, orientation, printSize);
         }
 
-        public static void Print(string rdlcFileName, IEnumerable<ReportData> data, PrintMode PrintMode, PrintOrientations orientation = PrintOrientations.Portrait, PrintSize printSize = PrintSize.System)
+        public static void Print(string rdlcFileName, IEnumerable<ReportData> data, PrintMode printMode, PrintOrientations orientation = PrintOrientations.Portrait, PrintSize printSize = PrintSize.System)
         {
             var list = data.ToList();
 
-            if (PrintMode == PrintMode.Excel)
+            if (printMode == PrintMode.Excel)
             {
                 // An empty list exports with an empty filter instead of failing.
                 var firstRow = list.FirstOrDefault();
@@ -528,7 +528,7 @@ namespace ValbeVan.WPF
 
                 // Print sends the report straight to the printer. Every other mode asks for a file
                 // and exports to it, and cancelling the file dialog does nothing.
-                if (PrintMode == PrintMode.Print)
+                if (printMode == PrintMode.Print)
                 {
                     rep.Size = printSize;
                     rep.Orientation = orientation;
@@ -536,7 +536,7 @@ namespace ValbeVan.WPF
                 }
                 else
                 {
-                    rep.Action = PrintMode;
+                    rep.Action = printMode;
                     var diag = new Forms.SaveFileDialog() { Filter = Shared.GetSaveFileDialogFilter(rep.Action) };
                     if (diag.ShowDialog() == Forms.DialogResult.OK)
                     {

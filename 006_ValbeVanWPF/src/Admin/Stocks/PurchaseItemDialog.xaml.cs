@@ -64,11 +64,11 @@ namespace ValbeVan.WPF.Admin.Stocks
                 stkStoreTransfer.Visibility = Visibility.Visible;
                 foreach (var item in _item.StoreTransfers)
                 {
-                    var x = $"{item.StoreId}";
+                    var storeId = $"{item.StoreId}";
                     var panel = new WrapPanel()
                     {
                         Width = 255,
-                        Name = "pnStore_" + x,
+                        Name = "pnStore_" + storeId,
                         Margin = new Thickness(0, 0, 0, 5)
                     };
 
@@ -85,7 +85,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     // transfer.
                     var txtTransferQty = new TextBox
                     {
-                        Name = "txtStore_" + x,
+                        Name = "txtStore_" + storeId,
                         Uid = item.StoreId.ToString(),
                         Width = 69,
                         Margin = new Thickness(0, 0, 1, 0),
@@ -98,7 +98,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 
                     panel.Children.Add(new TextBox
                     {
-                        Name = "txtStoreEx_" + x,
+                        Name = "txtStoreEx_" + storeId,
                         Width = 69,
                         Text = item.ExistingStock.ToString(),
                         IsReadOnly = true,

@@ -220,7 +220,6 @@ namespace ValbeVan.WPF.Admin.Stocks
                 var win = new SupplyHistoryDialog();
                 // Shows at most 1000 recent purchases of this product.
                 win.lstPurchases.ItemsSource = _stockRep.GetRecentPurchases(_item.ProductId, 1000);
-                var list = new List<DailySalesGroup>();
                 win.ShowDialog();
             }
             catch (Exception ex)

@@ -58,27 +58,27 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             try
             {
-                var x = new List<string>();
+                var errors = new List<string>();
                 // The else keeps a single message when the text is not a valid quantity at all.
                 if (!txtQuantity.IsValid)
                 {
-                    x.Add("Please enter a valid product quantity");
+                    errors.Add("Please enter a valid product quantity");
                 }
                 else if (txtQuantity.Quantity <= 0)
                 {
-                    x.Add("Quantity cannot be zero or less");
+                    errors.Add("Quantity cannot be zero or less");
                 }
-                if (x.Count != 0)
+                if (errors.Count != 0)
                 {
-                    throw new InvalidOperationException(string.Join(Environment.NewLine, x));
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, errors));
                 }
                 // This is reached only when no message was collected; on error the alert shows and
                 // the dialog stays open.
                 this.DialogResult = true;
             }
-            catch (Exception o)
+            catch (Exception ex)
             {
-                App.Alert(o.Message);
+                App.Alert(ex.Message);
             }
         }
     }

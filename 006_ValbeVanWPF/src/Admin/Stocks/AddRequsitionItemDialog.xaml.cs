@@ -37,15 +37,13 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 try
                 {
-                    var x = new OrderItem()
+                    return new OrderItem()
                     {
                         ProductId = this.ProductId,
                         ProductDescription = this.ProductDescription,
 
                         Quantity = txtQuantity.Quantity
                     };
-
-                    return x;
                 }
                 catch (Exception)
                 {

@@ -116,8 +116,7 @@ namespace ValbeVan.WPF.Admin.Stocks {
                 return new AdjustItem(x);
             }).ToList();
             // The current search text is reapplied, so a reload keeps the user's filter.
-            var models = _products.Where(x => x.Tags.Search(txtQ.Text)).ToList();
-            Models = models;
+            Models = _products.Where(x => x.Tags.Search(txtQ.Text)).ToList();
             LoadSummary();
         }
 
@@ -159,8 +158,7 @@ namespace ValbeVan.WPF.Admin.Stocks {
         }
 
         private void txtQ_KeyUp(object sender, string e) {
-            var models = _products.Where(x => x.Tags.Search(txtQ.Text)).ToList();
-            Models = models;
+            Models = _products.Where(x => x.Tags.Search(txtQ.Text)).ToList();
         }
 
         private void lst_KeyUp(object sender, System.Windows.Input.KeyEventArgs e) {

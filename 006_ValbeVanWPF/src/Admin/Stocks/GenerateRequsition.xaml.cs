@@ -76,9 +76,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                 }
 
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -91,9 +91,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                 Models = _salesItems;
                 OrderItems = new List<OrderItem>();
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -106,9 +106,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                 var filtered = _salesItems.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
                 Models = filtered;
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -122,9 +122,9 @@ namespace ValbeVan.WPF.Admin.Stocks
 
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -139,9 +139,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     AddOrUpdateProduct(((IEnumerable<StoreItem>)lstProducts.ItemsSource).First(x => x.ProductId == ((OrderItem)lst.SelectedItem).ProductId));
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -194,9 +194,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     }
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -224,9 +224,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     Refresh();
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -252,9 +252,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                 // Generating replaces the whole list, dropping any lines entered by hand.
                 OrderItems = rep.GenerateOrder((Store)cmbStores.SelectedItem).ToList();
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
     }

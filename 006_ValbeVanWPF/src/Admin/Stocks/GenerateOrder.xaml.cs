@@ -248,8 +248,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     var ids = lst.SelectedItems.Cast<OrderItemModel>().Select(x => x.ProductId).ToList();
                     if (App.Alert("Are you sure you want to remove the selected product(s) from this order", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        var models = Models;
-                        Models = models.Where(x => !ids.Contains(x.ProductId)).ToList();
+                        Models = Models.Where(x => !ids.Contains(x.ProductId)).ToList();
                     }
                         
                 }

@@ -115,7 +115,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             get
             {
-                var result = new OrderGenerationOptions
+                return new OrderGenerationOptions
                                  {
                                      SelectMode = SelectMode,
                                      Days = Days,
@@ -130,8 +130,6 @@ namespace ValbeVan.WPF.Admin.Stocks
                                      ((Store)cmbStore.SelectedItem).StoreId : 0,
                                      Exclusion = Exclusion
                                  };
-
-                return result;
             }
         }
         #endregion

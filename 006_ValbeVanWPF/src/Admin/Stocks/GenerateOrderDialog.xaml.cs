@@ -28,15 +28,15 @@ namespace ValbeVan.WPF.Admin.Stocks
             cmbDestination.ItemsSource = Shared.GetOrderRecipients();
             cmbDestination.SelectedIndex = 0;
 
-            var pos = Shared.GetPeriodOptions();
+            var periods = Shared.GetPeriodOptions();
 
-            cmbDays.ItemsSource = pos;
+            cmbDays.ItemsSource = periods;
             cmbDays.SelectedIndex = 0;
 
-            cmbHistory.ItemsSource = pos;
+            cmbHistory.ItemsSource = periods;
             cmbHistory.SelectedIndex = 0;
 
-            cmbValidity.ItemsSource = pos;
+            cmbValidity.ItemsSource = periods;
             // The three period combos share one list. Only the default selection differs.
             cmbValidity.SelectedIndex = 2;
 

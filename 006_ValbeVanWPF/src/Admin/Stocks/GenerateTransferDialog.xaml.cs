@@ -37,7 +37,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 
             // SELECTED is left out here, so this list has one entry fewer than the enum.
             // SelectMode relies on index equal to enum value for the entries it keeps.
-            cmbSelectModes.ItemsSource = Shared.GetProductSelectModes().Where(x => x.Id != (int)ProductSelectMode.SELECTED).ToList();
+            cmbSelectModes.ItemsSource = Shared.GetProductSelectModes().Where(x => x.Id != (int)ProductSelectMode.SelectedProducts).ToList();
             cmbSelectModes.SelectedIndex = 0;
 
             cmbExclusion.ItemsSource = Shared.GetProductExclusions();
@@ -156,11 +156,11 @@ namespace ValbeVan.WPF.Admin.Stocks
                 var values = new List<ListItem>();
                 switch ((ProductSelectMode)((ListItem)cmbSelectModes.SelectedItem).Id)
                 {
-                    case ProductSelectMode.ALL:
+                    case ProductSelectMode.AllProducts:
                         values = new List<ListItem> { new ListItem { Id = 0, Description = "All Products" } };
                         break;
 
-                    case ProductSelectMode.DEPARTMENT:
+                    case ProductSelectMode.Department:
                         values = _productrep.GetDepartments().Select(x => new ListItem
                         {
                             Id = x.DepartmentId,
@@ -168,7 +168,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         }).OrderBy(x => x.Description).ToList();
                         break;
 
-                    case ProductSelectMode.CATEGORY:
+                    case ProductSelectMode.Category:
                         values = _productrep.GetCategories().Select(x => new ListItem
                         {
                             Id = x.CategoryId,
@@ -176,7 +176,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         }).OrderBy(x => x.Description).ToList();
                         break;
 
-                    case ProductSelectMode.MANUFACTURER:
+                    case ProductSelectMode.Manufacturer:
                         values = _productrep.GetManufacturers().Select(x => new ListItem
                         {
                             Id = x.ManufacturerId,

@@ -147,9 +147,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                     var loc = this.Location;
                     // Products are read from a fresh GetLocation result rather than the list item,
                     // and only active products are kept.
-                    var l = _rep.GetLocation(loc.LocationId);
-                    Heading.Text = $"Products in Location: {l.Description}".ToUpper();
-                    _products = l.ProductLocations.Where(x => x.Product.Active).Select(x => x.Product).ToList();
+                    var location = _rep.GetLocation(loc.LocationId);
+                    Heading.Text = $"Products in Location: {location.Description}".ToUpper();
+                    _products = location.ProductLocations.Where(x => x.Product.Active).Select(x => x.Product).ToList();
                     Products = _products.OrderBy(x => x.Description).ToList();
                 }
                 else

@@ -121,7 +121,7 @@ namespace ValbeVan.WPF.Admin.Products
                 // Case-insensitive match on description, generic name, code, category, department,
                 // manufacturer or any location. A null generic name, code, category, department or
                 // manufacturer counts as no match; other failures are swallowed by the catch.
-                var l = OProducts.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())
+                Products = OProducts.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())
                                              || x.GenericName?.ToLower().Contains(txtQ.Text.ToLower()) == true
                                                          || x.Code?.ToLower().Contains(txtQ.Text.ToLower()) == true
                                                          || x.Category?.Description?.ToLower().Contains(txtQ.Text.ToLower()) == true
@@ -129,7 +129,6 @@ namespace ValbeVan.WPF.Admin.Products
                                                          || x.Manufacturer?.Name?.ToLower().Contains(txtQ.Text.ToLower()) == true
                                                          || string.Join(",", x.ProductLocations.Select(o => o.Location.Description).ToArray()).ToLower().Contains(txtQ.Text.ToLower()))
                                               .ToList();
-                Products = l;
             }
             catch { }
         }

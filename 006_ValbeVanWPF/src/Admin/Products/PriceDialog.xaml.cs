@@ -126,10 +126,10 @@ namespace ValbeVan.WPF.Admin.Products
                     errors.Add("Quantity must be numeric");
                 else
                 {
-                    var d = Convert.ToDouble(txtQuantity.Text);
-                    if (d <= 0) errors.Add("Quantity cannot be zero or less");
+                    var quantity = Convert.ToDouble(txtQuantity.Text);
+                    if (quantity <= 0) errors.Add("Quantity cannot be zero or less");
                     // Convert.ToInt32 rounds, so 2.5 fails the whole-unit check and 3.0 passes.
-                    if (!_allowFractions && d != Convert.ToInt32(d))
+                    if (!_allowFractions && quantity != Convert.ToInt32(quantity))
                         errors.Add("This is a whole item product, therefore only whole numbers are allowed");
                 }
                 if (string.IsNullOrEmpty(txtPrice.Text))

@@ -89,8 +89,7 @@ namespace ValbeVan.WPF.Admin.Products
 			{
 				// Assigning through Profiles selects the first match, so the product pane switches
 				// to that profile.
-				var item = _profiles.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
-				Profiles = item;
+				Profiles = _profiles.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
 			}
 			catch { }
 		}
@@ -100,8 +99,7 @@ namespace ValbeVan.WPF.Admin.Products
 			try
 			{
 				// Products are matched on Tags, not on the Description shown in the list.
-				var items = _products.Where(x => x.Tags.ToLower().Contains(txtQP.Text.ToLower())).ToList();
-				Products = items;
+				Products = _products.Where(x => x.Tags.ToLower().Contains(txtQP.Text.ToLower())).ToList();
 			}
 			catch { }
 		}

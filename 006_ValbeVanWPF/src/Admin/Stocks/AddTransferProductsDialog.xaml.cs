@@ -61,8 +61,7 @@ namespace ValbeVan.WPF.Admin.Stocks
 			{
 				// Case-insensitive match on code, description, category, department or
 				// manufacturer; a null on any of these throws and is shown as an alert.
-				var txt = oProducts.Where(x => x.Code.ToLower().Contains(txtQ.Text.ToLower()) || x.Description.ToLower().Contains(txtQ.Text.ToLower()) || x.Category.Description.ToLower().Contains(txtQ.Text.ToLower()) || x.Category.Department.Description.ToLower().Contains(txtQ.Text.ToLower()) || x.Manufacturer.Name.ToLower().Contains(txtQ.Text.ToLower())).ToList();
-				Products = txt;
+				Products = oProducts.Where(x => x.Code.ToLower().Contains(txtQ.Text.ToLower()) || x.Description.ToLower().Contains(txtQ.Text.ToLower()) || x.Category.Description.ToLower().Contains(txtQ.Text.ToLower()) || x.Category.Department.Description.ToLower().Contains(txtQ.Text.ToLower()) || x.Manufacturer.Name.ToLower().Contains(txtQ.Text.ToLower())).ToList();
 			}
 			catch (Exception ex)
 			{

@@ -111,8 +111,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                 // The match is case-insensitive and can be anywhere in the description. Any
                 // exception, such as a keypress before the first load, is swallowed and the list
                 // stays as it was.
-                var filtered = _products.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
-                Products = filtered;
+                Products = _products.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
             }
             catch
             {

@@ -40,11 +40,11 @@ namespace ValbeVan.WPF.Admin.Stocks
             
 
             //cashier..
-            var lst = Report.GetStaffs(true);
+            var staffs = Report.GetStaffs(true);
             // Assumes GetStaffs returns at least one entry. The first entry is shown as "None" and
             // is the default receiver.
-            lst[0].Description = "None";
-            this.cmbReceiver.ItemsSource = lst;
+            staffs[0].Description = "None";
+            this.cmbReceiver.ItemsSource = staffs;
             this.cmbReceiver.SelectedIndex = 0;
 
             //payment modes
@@ -183,23 +183,23 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             try
             {
-                var lst = new List<string>();
+                var errors = new List<string>();
                 if (this.cmbSuppliers.SelectedIndex < 0)
-                    lst.Add("Please select a store from the list");
+                    errors.Add("Please select a store from the list");
                 // A blank amount paid is allowed and means nothing was paid.
                 if (!string.IsNullOrWhiteSpace(this.txtAmountPaid.Text))
                 {
                     if (!App.IsNumeric(this.txtAmountPaid.Text))
-                        lst.Add("please a valid amount paid");
+                        errors.Add("please a valid amount paid");
                     else if (Convert.ToDecimal(this.txtAmountPaid.Text) > Convert.ToDecimal(this.txtAmount.Text))
-                        lst.Add("You cannot pay more than its required for this invoice, \nplease check the amount paid / invoice amount.");
+                        errors.Add("You cannot pay more than its required for this invoice, \nplease check the amount paid / invoice amount.");
                 }
                 // Every message is collected first, so one alert lists all the problems.
                 if (!chkIsOk.IsChecked.GetValueOrDefault())
-                    lst.Add("Kindly confirm that the invoice total is \nequal to the amount payable using the checkbox");
+                    errors.Add("Kindly confirm that the invoice total is \nequal to the amount payable using the checkbox");
                 //check for errors
-                if (lst.Count > 0)
-                    throw new InvalidOperationException(string.Join(Environment.NewLine, lst));
+                if (errors.Count > 0)
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, errors));
 
                 // Payment stays null unless a positive amount was paid. A zero amount records the
                 // delivery without a payment.

@@ -181,7 +181,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         // Outlets are loaded again for every transfer, inside the try, so a lookup
                         // failure is reported per transfer.
                         var outlets = Shared.GetOutlets().ToList();
-                        var Items = tran.OutletTransferItems.Select(x =>
+                        var items = tran.OutletTransferItems.Select(x =>
                                   new ReportData
                                   {
                                       ReceiptNo = tran.TransferNo,
@@ -199,7 +199,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                                   }
                               );
                         // Outlet transfers reuse the movement report layout.
-                        Common.Print("MovementDetails", Items, PrintMode.Execute
+                        Common.Print("MovementDetails", items, PrintMode.Execute
                                   , PrintOrientations.Portrait, sizeDlg.PrintSize);
                     }
                     catch (Exception ex)

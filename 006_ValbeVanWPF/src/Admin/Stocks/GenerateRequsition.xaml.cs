@@ -103,8 +103,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 // Matching ignores case and always filters the full _salesItems, so empty text
                 // shows every product.
-                var filtered = _salesItems.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
-                Models = filtered;
+                Models = _salesItems.Where(x => x.Description.ToLower().Contains(txtQ.Text.ToLower())).ToList();
             }
             catch (Exception ex)
             {

@@ -582,9 +582,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 // Matches the code exactly, or any tag containing the text regardless of case. A
                 // product with null Tags throws and raises an alert.
-                var matches = Products.ToList().Where(x => x.Code == txtQ.Text || x.Tags.ToLower().Contains(txtQ.Text.ToLower())).ToList();
-
-                Models = matches;
+                Models = Products.ToList().Where(x => x.Code == txtQ.Text || x.Tags.ToLower().Contains(txtQ.Text.ToLower())).ToList();
             }
             catch (Exception ex)
             {

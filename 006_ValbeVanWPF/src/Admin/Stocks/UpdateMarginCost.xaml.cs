@@ -143,9 +143,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 // With no match the list is empty and nothing is selected, so the stock list keeps
                 // the previous product's entries. Search errors are ignored.
-                var items = _products.Where(x => x.Description.Search(txtQ.Text)).ToList();
-
-                Products = items;
+                Products = _products.Where(x => x.Description.Search(txtQ.Text)).ToList();
             }
             catch
             {

@@ -98,13 +98,13 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var p = lst.SelectedItems.Cast<OnlineWholesaleItem>();
+                    var items = lst.SelectedItems.Cast<OnlineWholesaleItem>();
                     // The answer is compared as lower-case text, so only a Yes result goes on to
                     // remove the items.
                     if (App.Alert("Are you sure you want to remove the selected wholesale item(s) from online list", MessageBoxButton.YesNo).ToString().ToLower() == "yes")
                     {
                         // False takes the selected items off the online list by their UniversalId.
-                        _rep.SwitchOnlineWholeSaleItem(App.CurrentUser.Username, false, p.Select(x => x.UniversalId).ToArray());
+                        _rep.SwitchOnlineWholeSaleItem(App.CurrentUser.Username, false, items.Select(x => x.UniversalId).ToArray());
                         RefreshList();
                     }
                 }

@@ -101,10 +101,10 @@ namespace ValbeVan.WPF.Admin.Products
                 // A negative index means nothing is selected, so no confirmation is shown.
                 if (lst.SelectedIndex >= 0)
                 {
-                    var p = lst.SelectedItems.Cast<ProductView>();
+                    var items = lst.SelectedItems.Cast<ProductView>();
                     if (App.Alert("Are you sure you want to remove the selected product(s) from outlet list", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        _rep.RemoveOutletItems(ValbeVan.Common.Enums.SalesItemType.Product, p.Select(x => x.ProductId).ToArray());
+                        _rep.RemoveOutletItems(ValbeVan.Common.Enums.SalesItemType.Product, items.Select(x => x.ProductId).ToArray());
                         RefreshList();
                     }
                 }

@@ -57,7 +57,7 @@ namespace ValbeVan.WPF.Admin.Products
             {
                 // Matches the text in the code, descriptions, category, department or
                 // manufacturer; any of these that is null throws and is shown as an alert.
-                var res = oItems.Where(x =>
+                this.Items = oItems.Where(x =>
                     x.Product.Code.ToLower().Contains(txtQ.Text.ToLower()) ||
                     x.Description.ToLower().Contains(txtQ.Text.ToLower()) ||
                     x.Product.Description.ToLower().Contains(txtQ.Text.ToLower()) ||
@@ -65,8 +65,6 @@ namespace ValbeVan.WPF.Admin.Products
                     x.Product.Category.Department.Description.ToLower().Contains(txtQ.Text.ToLower()) ||
                     x.Product.Manufacturer.Name.ToLower().Contains(txtQ.Text.ToLower())
                 ).ToList();
-
-                this.Items = res;
             }
             catch (Exception ex)
             {

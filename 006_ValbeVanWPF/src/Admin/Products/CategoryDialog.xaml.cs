@@ -49,7 +49,7 @@ namespace ValbeVan.WPF.Admin.Products
                     Description = txtDescription.Text.Trim(),
                     CategoryId = CategoryId,
                     UniversalId = string.Empty,
-                    Margin = (byte)cMargin.Visibility == (byte)System.Windows.Visibility.Visible ? 
+                    Margin = cMargin.Visibility == System.Windows.Visibility.Visible ? 
                             (decimal)slider.Value : 0
                 };
             }

@@ -303,7 +303,7 @@ namespace ValbeVan.WPF.Admin.Stocks {
         private void Print(PrintMode action) {
             try {
                 var filter = string.Format("General Stock taking for {0:dd MMM yyy}", Shared.Now);
-                if (action == PrintMode.PRINT_FOR_FILL) {
+                if (action == PrintMode.ExportToExcel) {
                     // This mode exports the list to Excel instead of printing the StockTaking
                     // report.
                     Common.ExportToExcel(this.Models.Select(x => x.ToStockCountExportItemModel(false)).ToList(), filter, null);
@@ -316,7 +316,7 @@ namespace ValbeVan.WPF.Admin.Stocks {
                         Amount = item.ExistingValue,
                         Filter = string.Format("General Stock taking for {0:dd MMM yyy}", Shared.Now)
                     });
-                    Common.Print("StockTaking", models, action, PrintOrientations.PORTRAIT, PrintSize.A4);
+                    Common.Print("StockTaking", models, action, PrintOrientations.Portrait, PrintSize.A4);
                 }
             } catch (Exception ex) {
                 App.Alert(ex.Message);

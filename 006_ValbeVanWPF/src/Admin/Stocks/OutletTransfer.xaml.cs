@@ -787,7 +787,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                             Staff = App.CurrentUser.Staff.FullName,
                             Title = "DRAFT TRANSFER - INCOMPLETE!!!",
                             Filter = "Draft Transfer to " + trf.Outlet.Description
-                        }), PrintMode.Auto, PrintOrientations.Auto, diag.PrintSize);
+                        }), PrintMode.Print, PrintOrientations.Auto, diag.PrintSize);
                     }
             }
             catch (Exception ex)
@@ -879,7 +879,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                             Staff = x.Stock.Staff.FullName,
                             Title = "OUTLET TRANSFER - #" + tran.TransferNo,
                             Filter = string.Format("Transfer to {0} at {1:dd MMM yyy HH:mm}", tran.Outlet.Description, tran.Date)
-                        }), PrintMode.Auto, PrintOrientations.Auto, diag.PrintSize);
+                        }), PrintMode.Print, PrintOrientations.Auto, diag.PrintSize);
                     }
                     catch (Exception ex)
                     {

@@ -101,7 +101,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                         );
                     // The query is lazy, so journal navigation errors surface during printing and
                     // are caught below.
-                    Common.Print("InvoiceDetails", list, PrintMode.Execute
+                    Common.Print("InvoiceDetails", list, PrintMode.Print
                         , PrintOrientations.Portrait
                         , sizeDlg.PrintSize);
                 }
@@ -152,7 +152,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                                     move.FromStore.Name, move.ToStore.Name, Shared.Now,
                                     App.CurrentUser.Staff.FullName)
                          });
-                        Common.Print("MovementDetails", list, PrintMode.Execute
+                        Common.Print("MovementDetails", list, PrintMode.Print
                         , PrintOrientations.Portrait
                         , sizeDlg.PrintSize);
                     }
@@ -199,7 +199,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                                   }
                               );
                         // Outlet transfers reuse the movement report layout.
-                        Common.Print("MovementDetails", items, PrintMode.Execute
+                        Common.Print("MovementDetails", items, PrintMode.Print
                                   , PrintOrientations.Portrait, sizeDlg.PrintSize);
                     }
                     catch (Exception ex)

@@ -868,7 +868,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                                         ReceiptNo = x.Movement.MovementNo,
                                             Filter = string.Format("From {0} to {1} at {2:dd-MMM-yyy HH:mm} by {3}",
                                                         Model.FromStore.Name, Model.ToStore.Name, Shared.Now, App.CurrentUser.Staff.FullName)
-                                        }), PrintMode.Movements, PrintOrientations.Portrait, dlg.PrintSize);
+                                        }), PrintMode.Print, PrintOrientations.Portrait, dlg.PrintSize);
                             }
                             catch (Exception ex)
                             {

@@ -30,14 +30,14 @@ namespace ValbeVan.WPF.Admin.Stocks
 
         #region Methods
 
-        public AdjustmentDialog(Repository.Stocks rep, ProductView _product, int storeId, double currentQty)
+        public AdjustmentDialog(Repository.Stocks rep, ProductView product, int storeId, double currentQty)
         {
             InitializeComponent();
             _rep = rep;
-            Product = _product;
+            Product = product;
             _storeId = storeId;
-            Heading.Text = _product.Description.ToUpper();
-            Desc.Text = $"You are about to adjust stock value for {_product.Description}, please enter the desired quantity in the space provided below.";
+            Heading.Text = product.Description.ToUpper();
+            Desc.Text = $"You are about to adjust stock value for {product.Description}, please enter the desired quantity in the space provided below.";
             txtCurrentQty.Text = currentQty.ToString();
             // The list holds only the given store, so the adjustment always targets it.
             cmbStores.ItemsSource = new[] { rep.GetStore(storeId) }.ToList();
@@ -45,7 +45,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             cmbTypes.ItemsSource = rep.GetAdjustmentTypes();
             cmbTypes.SelectedIndex = 0;
             // A zero cost price makes SetView show the cost box when increasing stock.
-            CostPrice = _product.CostPrice;
+            CostPrice = product.CostPrice;
 
             Buttons = new Button[] { new Button { Content = "Submit", IsDefault = true }, this.CancelButton };
             Buttons.First().Click += Submit_Click;
@@ -124,24 +124,24 @@ namespace ValbeVan.WPF.Admin.Stocks
             try
             {
 
-                var lst = new List<string>();
+                var errors = new List<string>();
                 if (cmbStores.SelectedIndex < 0)
-                    lst.Add("Please select a target store");
+                    errors.Add("Please select a target store");
                 if (txtQuantity.Quantity <= 0)
-                    lst.Add("Please enter product quantity");
+                    errors.Add("Please enter product quantity");
                 var quantity = txtQuantity.Quantity;
                 if (quantity <= 0)
-                    lst.Add("Quantity cannot be zero or less");
+                    errors.Add("Quantity cannot be zero or less");
                 // Example: 2.5 converts to 2, which is not equal to 2.5, so it is rejected for
                 // whole-item products.
                 if (!Product.AllowFractions && Convert.ToInt32(quantity) != quantity)
-                    lst.Add("This is a whole item product, therefore only whole numbers are allowed");
+                    errors.Add("This is a whole item product, therefore only whole numbers are allowed");
                 if (string.IsNullOrEmpty(txtRemarks.Text))
-                    lst.Add("Please enter reason for the adjustment");
+                    errors.Add("Please enter reason for the adjustment");
                 if (cmbModes.SelectedIndex < 0)
-                    lst.Add("Please select an adjustment mode");
+                    errors.Add("Please select an adjustment mode");
                 if (cmbTypes.SelectedIndex < 0)
-                    lst.Add("Please select an adjustment type");
+                    errors.Add("Please select an adjustment type");
 
                 //cost check
                 if (wrpCost.Visibility == Visibility.Visible)
@@ -149,13 +149,13 @@ namespace ValbeVan.WPF.Admin.Stocks
                     // CostPrice changes only when the box is shown and the input is valid. Once it
                     // is non-zero, a later SetView hides the cost box again.
                     if (string.IsNullOrEmpty(txtCostPrice.Text))
-                        lst.Add("Please enter a new cost price");
+                        errors.Add("Please enter a new cost price");
                     else if (!App.IsNumeric(txtCostPrice.Text))
-                        lst.Add("Cost price must be numeric");
+                        errors.Add("Cost price must be numeric");
                     else this.CostPrice = Convert.ToDecimal(txtCostPrice.Text);
                 }
-                if (lst.Any())
-                    throw new InvalidOperationException(string.Join(Environment.NewLine, lst));
+                if (errors.Any())
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, errors));
 
                 this.DialogResult = true;
             }

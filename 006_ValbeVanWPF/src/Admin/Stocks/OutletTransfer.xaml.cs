@@ -34,7 +34,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 withStock = value;
                 // The header names the action the next click performs, not the current state.
-                lmfilterQty.Header = value ? "Show All" : "Quantity Only";
+                lmFilterQty.Header = value ? "Show All" : "Quantity Only";
             }
         }
 
@@ -929,7 +929,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             }
         }
 
-        private void lmfilterQty_Click(object sender, RoutedEventArgs e)
+        private void lmFilterQty_Click(object sender, RoutedEventArgs e)
         {
             try
             {

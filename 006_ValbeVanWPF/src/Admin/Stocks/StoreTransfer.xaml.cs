@@ -210,7 +210,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             set
             {
                 withStock1 = value;
-                lmfilterQty1.Header = value ? "Show All" : "Quantity Only";
+                lmFilterQty1.Header = value ? "Show All" : "Quantity Only";
             }
         }
         protected bool WithStock2
@@ -219,7 +219,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             set
             {
                 withStock2 = value;
-                lmfilterQty2.Header = value ? "Show All" : "Quantity Only";
+                lmFilterQty2.Header = value ? "Show All" : "Quantity Only";
             }
         }
 
@@ -1008,7 +1008,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         /// Toggling the filter redraws from the full list and clears the search box, so the two
         /// views stay in step.
         /// </summary>
-        private void lmfilterQty1_Click(object sender, RoutedEventArgs e)
+        private void lmFilterQty1_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -1021,7 +1021,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                 App.Alert(ex.Message);
             }
         }
-        private void lmfilterQty2_Click(object sender, RoutedEventArgs e)
+        private void lmFilterQty2_Click(object sender, RoutedEventArgs e)
         {
             try
             {

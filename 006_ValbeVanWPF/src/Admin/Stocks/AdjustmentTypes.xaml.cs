@@ -27,12 +27,12 @@ namespace ValbeVan.WPF.Admin.Stocks
             set
             {
 
-                SepDeleteMerge.Visibility = Visibility.Hidden;
+                sepDeleteMerge.Visibility = Visibility.Hidden;
                 lmDeleteMerge.Visibility = Visibility.Hidden;
 
                 if (App.CurrentUser.IsHost && value.Count() > 1)
                 {
-                    SepDeleteMerge.Visibility = Visibility.Visible;
+                    sepDeleteMerge.Visibility = Visibility.Visible;
                     lmDeleteMerge.Visibility = Visibility.Visible;
                 }
 

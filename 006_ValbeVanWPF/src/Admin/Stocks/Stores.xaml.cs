@@ -177,12 +177,12 @@ namespace ValbeVan.WPF.Admin.Stocks
             {
                 // Delete and Merge is hidden by default and shown only to the "host" user when at
                 // least two stores are listed, since a merge needs a second store.
-                SepDeleteMerge.Visibility = Visibility.Collapsed;
+                sepDeleteMerge.Visibility = Visibility.Collapsed;
                 lmDeleteMerge.Visibility = Visibility.Collapsed;
 
                 if (App.CurrentUser.Username.ToLower() == "host" && value.Count() > 1)
                 {
-                    SepDeleteMerge.Visibility = Visibility.Visible;
+                    sepDeleteMerge.Visibility = Visibility.Visible;
                     lmDeleteMerge.Visibility = Visibility.Visible;
                 }
 

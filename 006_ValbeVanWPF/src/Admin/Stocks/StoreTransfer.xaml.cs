@@ -656,7 +656,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                     throw new InvalidOperationException("You don't have the priviledge to transfer items from shop to warehouse");
                 }
                 // The dialog receives the source store, since the import moves stock out of it.
-                var imp = new ImportScanDialog(_rep, @from.StoreId, true);
+                var imp = new ImportScanDialog(_rep, from.StoreId, true);
                 imp.ShowDialog();
                 if (imp.DialogResult.GetValueOrDefault())
                 {
@@ -923,7 +923,7 @@ namespace ValbeVan.WPF.Admin.Stocks
             var listView = Model.Direction == Movements.Store ? lstLeft : lstRight;
             if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(barcode))
             {
-                var matches = stocks.Where(x => x.Code == @barcode);
+                var matches = stocks.Where(x => x.Code == barcode);
                 if (matches.Any())
                 {
                     listView.SelectedIndex = -1;

@@ -102,7 +102,6 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             try
             {
-                var txt = txtPQ.Text == "" ? string.Empty : txtPQ.Text.ToLower();
                 Products = _products.Where(x => x.Code.ToLower().Contains(txtPQ.Text.ToLower())
                                 || x.Description.ToLower().Contains(txtPQ.Text.ToLower())
                                 || x.GenericName.ToLower().Contains(txtPQ.Text.ToLower())

@@ -1,4 +1,5 @@
 using System;
+using ValbeVan.Common.Enums;
 using ValbeVan.Entities;
 using System.Windows;
 using System.Collections.Generic;
@@ -34,7 +35,7 @@ namespace ValbeVan.WPF.HR.Payroll
                     StartOffDate = txtEffectiveDate.SelectedDate.Value,
                     EnteredBy = App.CurrentUser.Username,
                     EnteredOn = Shared.Now,
-                    StatusId = 0,
+                    StatusId = (int)LoanStatus.Pending,
                     ValueDate = txtValueDate.SelectedDate.Value,
                     IsDeleted = false,
                     Active = true

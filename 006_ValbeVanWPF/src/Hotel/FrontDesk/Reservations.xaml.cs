@@ -484,9 +484,9 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
 
                     if (res.ReservationType == CurrentReservationType.Reservation)
                     {
-                        // Only a reservation whose StatusId is 0 can be cancelled; any other value
+                        // Only a reservation still in Reserved status can be cancelled; any other status
                         // is reported as already checked in.
-                        if (res.StatusId != 0) throw new InvalidOperationException($"Guest is already checked in");
+                        if (res.StatusId != (int)ReservationStatus.Reserved) throw new InvalidOperationException($"Guest is already checked in");
                         _rep.CancelReservation(res.Id, App.AppSettings.Store.Id, App.CurrentUser, App.CurrentPOS);
                         App.Alert("Reservation was successfully cancelled");
                     }

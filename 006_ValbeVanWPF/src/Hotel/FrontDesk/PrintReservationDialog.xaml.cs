@@ -117,7 +117,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 }));
                 // Any failure while building or printing the receipt is caught below and shown in
                 // an alert, so the dialog stays open.
-                Common.Print("ReservationReceipt", reportData, printMode: PrintMode.AUTO, printSize: PrintSize.RECEIPT80);
+                Common.Print("ReservationReceipt", reportData, printMode: PrintMode.Print, printSize: PrintSize.Receipt);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

@@ -46,7 +46,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         /// </summary>
         private void SetView()
         {
-            btnstart.Visibility = Visibility.Collapsed;
+            btnStart.Visibility = Visibility.Collapsed;
             btnComplete.Visibility = Visibility.Collapsed;
             btnPack.Visibility = Visibility.Collapsed;
             btnServe.Visibility = Visibility.Collapsed;
@@ -59,7 +59,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             switch (_meal.Status)
             {
                 case MealStatus.Pending:
-                    btnstart.Visibility = Visibility.Visible;
+                    btnStart.Visibility = Visibility.Visible;
                     txStatus.Background = Application.Current.FindResource("LightBGColor") as SolidColorBrush;
 
                     break;

@@ -146,9 +146,9 @@ namespace ValbeVan.WPF.HR.Payroll
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var p = _rep.GetPayroll(((PayrollView)lst.SelectedItem).PayrollId);
+                    var payroll = _rep.GetPayroll(((PayrollView)lst.SelectedItem).PayrollId);
 
-                    Window win = new PayrollDialog(_rep, p, false);
+                    Window win = new PayrollDialog(_rep, payroll, false);
 
                     win.ShowDialog();
 
@@ -172,12 +172,12 @@ namespace ValbeVan.WPF.HR.Payroll
                 {
                     // Reloaded from the repository so the status check uses stored data, not the
                     // list row.
-                    var p = _rep.GetPayroll(((PayrollView)lst.SelectedItem).PayrollId);
+                    var payroll = _rep.GetPayroll(((PayrollView)lst.SelectedItem).PayrollId);
 
-                    if (p.StatusId != (int)ValbeVan.Common.Enums.PayrollStatus.Pending)
+                    if (payroll.StatusId != (int)ValbeVan.Common.Enums.PayrollStatus.Pending)
                         throw new InvalidOperationException("The payroll cannot be deleted as it has been approved");
 
-                    _rep.DeletePayroll(p.PayrollId);
+                    _rep.DeletePayroll(payroll.PayrollId);
                     Init();
                 }
             }

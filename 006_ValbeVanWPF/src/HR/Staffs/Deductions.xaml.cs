@@ -59,19 +59,19 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                DeductionDialog d = new DeductionDialog();
+                DeductionDialog dialog = new DeductionDialog();
                 var staffs = this._rep.GetStaffs(App.CurrentUser.Staff.OutletId).OrderBy(x => x.FullName).ToList();
                 // Placeholder at index 0 that DeductionDialog.Models reads as "all staff". It is
                 // inserted after sorting so it stays first.
                 staffs.Insert(0, new Staff() { Transactor = new Transactor() { FirstName = "All", LastName = "Staffs" } });
-                d.cmbStaffs.ItemsSource = staffs;
-                d.cmbStaffs.SelectedIndex = 0;
-                d.ShowDialog();
+                dialog.cmbStaffs.ItemsSource = staffs;
+                dialog.cmbStaffs.SelectedIndex = 0;
+                dialog.ShowDialog();
                 // DialogResult is null when the dialog closes without Submit; the cast then throws
                 // and the catch reports it.
-                if ((bool)d.DialogResult)
+                if ((bool)dialog.DialogResult)
                 {
-                    this._rep.Save(d.Models);
+                    this._rep.Save(dialog.Models);
                     Init();
                 }
             }

@@ -130,12 +130,12 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                Window x = new ValbeVan.WPF.HR.Staffs.StaffDialog(_rep);
-                x.ShowDialog();
+                Window dialog = new ValbeVan.WPF.HR.Staffs.StaffDialog(_rep);
+                dialog.ShowDialog();
 
                 // A closed or cancelled dialog gives a null or false result, and the list is not
                 // reloaded.
-                if (x.DialogResult.GetValueOrDefault())
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
                     RefreshList();
                 }
@@ -153,11 +153,11 @@ namespace ValbeVan.WPF.HR.Staffs
                 // With no selection, the menu action does nothing.
                 if (lst.SelectedIndex >= 0)
                 {
-                    StaffDetailsDialog x = new ValbeVan.WPF.HR.Staffs.StaffDetailsDialog(_rep, (StaffView)lst.SelectedItem);
-                    x.ShowDialog();
+                    StaffDetailsDialog dialog = new ValbeVan.WPF.HR.Staffs.StaffDetailsDialog(_rep, (StaffView)lst.SelectedItem);
+                    dialog.ShowDialog();
 
                     // The details dialog reports changes through IsDirty instead of DialogResult.
-                    if (x.IsDirty)
+                    if (dialog.IsDirty)
                     {
                         RefreshList();
                     }
@@ -175,10 +175,10 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    Window x = new ValbeVan.WPF.HR.Staffs.StaffDialog(_rep, (StaffView)lst.SelectedItem);
-                    x.ShowDialog();
+                    Window dialog = new ValbeVan.WPF.HR.Staffs.StaffDialog(_rep, (StaffView)lst.SelectedItem);
+                    dialog.ShowDialog();
 
-                    if (x.DialogResult.GetValueOrDefault())
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
                         RefreshList();
                     }
@@ -198,18 +198,18 @@ namespace ValbeVan.WPF.HR.Staffs
                 {
                     // Reloads the full Staff so the User check reflects stored data rather than
                     // the list row.
-                    Staff x = _rep.GetStaff(((StaffView)lst.SelectedItem).StaffId);
+                    Staff staff = _rep.GetStaff(((StaffView)lst.SelectedItem).StaffId);
 
-                    if (x.User != null)
+                    if (staff.User != null)
                     {
                         // Thrown so the shared catch below shows the message through App.Alert.
                         throw new InvalidOperationException("The select user already have an account");
                     }
 
-                    Window y = new ValbeVan.WPF.HR.Staffs.UserDialog(_rep, x.StaffId, x.FullName);
-                    y.ShowDialog();
+                    Window dialog = new ValbeVan.WPF.HR.Staffs.UserDialog(_rep, staff.StaffId, staff.FullName);
+                    dialog.ShowDialog();
 
-                    if (y.DialogResult.GetValueOrDefault())
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
                         RefreshList();
                     }
@@ -227,9 +227,9 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    Staff x = _rep.GetStaff(((StaffView)lst.SelectedItem).StaffId);
+                    Staff staff = _rep.GetStaff(((StaffView)lst.SelectedItem).StaffId);
 
-                    if (x.User == null)
+                    if (staff.User == null)
                     {
                         // Changing a group needs an existing account. This is reported through the
                         // same catch.
@@ -240,24 +240,24 @@ namespace ValbeVan.WPF.HR.Staffs
                     // The "No Group" entry is placed at index 0 so the user can clear the group.
                     ls.Insert(0, new UserGroup() { Id = 0, Description = "No Group" });
 
-                    WPF.Dialogs.SelectDialog y = new WPF.Dialogs.SelectDialog(ls, x.User.GroupId);
-                    y.ShowDialog();
+                    WPF.Dialogs.SelectDialog dialog = new WPF.Dialogs.SelectDialog(ls, staff.User.GroupId);
+                    dialog.ShowDialog();
 
-                    if (y.DialogResult.GetValueOrDefault())
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
                         // Index 0 is the "No Group" entry, which maps to a null GroupId rather
                         // than Id 0.
-                        if (y.cmb.SelectedIndex > 0)
+                        if (dialog.cmb.SelectedIndex > 0)
                         {
-                            x.User.GroupId = y.Item.Id;
+                            staff.User.GroupId = dialog.Item.Id;
                         }
                         else
                         {
-                            x.User.GroupId = null;
+                            staff.User.GroupId = null;
                         }
 
                         // Only the user record is saved; the staff row itself is not written here.
-                        _rep.Save(x.User);
+                        _rep.Save(staff.User);
 
                         RefreshList();
                     }
@@ -275,13 +275,13 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    StaffView x = (StaffView)lst.SelectedItem;
+                    StaffView staff = (StaffView)lst.SelectedItem;
 
                     // The dialog result is compared as lower-cased text against "yes"; any other
                     // answer leaves the staff untouched.
-                    if (App.Alert("Are you sure you want to delete " + x.FullName, MessageBoxButton.YesNo).ToString().ToLower() == "yes")
+                    if (App.Alert("Are you sure you want to delete " + staff.FullName, MessageBoxButton.YesNo).ToString().ToLower() == "yes")
                     {
-                        _rep.ChangeActiveStatus(x);
+                        _rep.ChangeActiveStatus(staff);
 
                         RefreshList();
                     }
@@ -299,16 +299,16 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    StaffView x = (StaffView)lst.SelectedItem;
+                    StaffView staff = (StaffView)lst.SelectedItem;
 
-                    DisengageDialog y = new DisengageDialog(x.FullName);
-                    y.ShowDialog();
+                    DisengageDialog dialog = new DisengageDialog(staff.FullName);
+                    dialog.ShowDialog();
 
-                    if (y.DialogResult.GetValueOrDefault())
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
                         // The remarks come from the dialog and are passed on only after the user
                         // confirms.
-                        _rep.Disengage(x.StaffId, y.Remarks);
+                        _rep.Disengage(staff.StaffId, dialog.Remarks);
                         RefreshList();
                     }
                 }
@@ -323,15 +323,15 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                DisengagedStaffsDialog x = new DisengagedStaffsDialog();
-                x.Staffs = _disengagedStaffs;
-                x.ShowDialog();
+                DisengagedStaffsDialog dialog = new DisengagedStaffsDialog();
+                dialog.Staffs = _disengagedStaffs;
+                dialog.ShowDialog();
 
-                if (x.DialogResult.GetValueOrDefault())
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
                     // StaffId is the staff the user picked inside the dialog, not the list
                     // selection.
-                    _rep.Reengage(x.StaffId);
+                    _rep.Reengage(dialog.StaffId);
 
                     RefreshList();
                 }
@@ -346,12 +346,12 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                YearNotificationDialog x =
+                YearNotificationDialog dialog =
                     new YearNotificationDialog(from s in _staffs
                                                where s.YearsLeft >= App.Config.StaffNotifyYears
                                                select s);
 
-                x.ShowDialog();
+                dialog.ShowDialog();
             }
             catch (Exception ex)
             {

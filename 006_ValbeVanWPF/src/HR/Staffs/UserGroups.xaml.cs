@@ -172,19 +172,19 @@ namespace ValbeVan.WPF.HR.Staffs
                 if (lst.SelectedIndex >= 0)
                 {
                     var group = (UserGroup)lst.SelectedItem;
-                    var r = App.Alert("Are you sure you want to delete the user group: " + group.Description, MessageBoxButton.YesNo);
-                    if (r == MessageBoxResult.Yes)
+                    var answer = App.Alert("Are you sure you want to delete the user group: " + group.Description, MessageBoxButton.YesNo);
+                    if (answer == MessageBoxResult.Yes)
                     {
                         // A second confirmation is asked only when users are attached, and
                         // answering No stops the delete.
                         if (group.Users.Any())
                         {
-                            r = App.Alert("You cannot delete " + group.Description + " because " +
+                            answer = App.Alert("You cannot delete " + group.Description + " because " +
                                 string.Format("it has {0} user{1} attached\n\n", group.Users.Count, group.Users.Count > 1 ? "s" : "") +
                                 "Do you want to continue with the delete, this will\n" +
                                 "remove all the attached users and they will be denied\n" +
                                 "their regular access", MessageBoxButton.YesNo);
-                            if (r == MessageBoxResult.No)
+                            if (answer == MessageBoxResult.No)
                                  return;
                         }
                         _rep.Delete(group);

@@ -45,10 +45,10 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 // background (alpha 30 of 255) and the rest stay transparent.
                 lst.ItemsSource = value.Select(x =>
                 {
-                    ListViewItem l = new ListViewItem();
-                    l.Background = x.Status == ValbeVan.Common.Enums.RoomStatus.Dirty ? new SolidColorBrush { Color = Color.FromArgb(30, 255, 0, 0) } : Brushes.Transparent;
-                    l.Content = x;
-                    return l;
+                    ListViewItem item = new ListViewItem();
+                    item.Background = x.Status == ValbeVan.Common.Enums.RoomStatus.Dirty ? new SolidColorBrush { Color = Color.FromArgb(30, 255, 0, 0) } : Brushes.Transparent;
+                    item.Content = x;
+                    return item;
 
                 });
                 // The wrapped sequence is lazy, so refreshing the default view makes the list read
@@ -111,9 +111,9 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             {
                 // The selected room, if any, starts checked in the dialog.
                 var selected = lst.SelectedIndex >= 0 ? new List<Room> { Models[lst.SelectedIndex] } : new List<Room>();
-                Window w = new AssignHouseKeeperDialog(_rep, selected);
-                w.ShowDialog();
-                if (w.DialogResult.GetValueOrDefault())
+                Window dialog = new AssignHouseKeeperDialog(_rep, selected);
+                dialog.ShowDialog();
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
                     RefreshList();
                 }
@@ -132,11 +132,11 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 {
                     // The dialog gets the room at the same index as the selected row, which holds
                     // only while Models and the shown rows keep the same order.
-                    Window w = new CleanRoomDialog(_rep, Models[lst.SelectedIndex]);
-                    w.ShowDialog();
+                    Window dialog = new CleanRoomDialog(_rep, Models[lst.SelectedIndex]);
+                    dialog.ShowDialog();
                     // The list reloads only when the dialog closes with a true result; Cancel or
                     // closing the window leaves it unchanged.
-                    if (w.DialogResult.GetValueOrDefault())
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
                         RefreshList();
                     }

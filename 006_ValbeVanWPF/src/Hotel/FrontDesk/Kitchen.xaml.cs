@@ -66,11 +66,11 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var f = new MealDialog((MealView)lst.SelectedItem, _rep);
-                    f.ShowDialog();
+                    var dialog = new MealDialog((MealView)lst.SelectedItem, _rep);
+                    dialog.ShowDialog();
                     // Reloads when the dialog reports success or when a status change was made
                     // inside it. A cancelled dialog after a Start click still counts as a change.
-                    if (f.DialogResult == true || f.IsDirty) RefresList();
+                    if (dialog.DialogResult == true || dialog.IsDirty) RefresList();
                 }
             }
             catch (Exception ex)

@@ -174,14 +174,14 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             {
                 if (_meal.Status != MealStatus.Completed) throw new InvalidOperationException("Meal is either not prepared or already served");
 
-                var d = new SelectDialog(_staffs) { lbl = { Content = "Served by:" } };
-                d.ShowDialog();
+                var dialog = new SelectDialog(_staffs) { lbl = { Content = "Served by:" } };
+                dialog.ShowDialog();
 
                 // The meal is only served once a staff member has been picked. If the selection is
                 // cancelled, nothing changes.
-                if (d.DialogResult == true)
+                if (dialog.DialogResult == true)
                 {
-                    _rep.ServeMeal(_meal.Id, d.Item.Id);
+                    _rep.ServeMeal(_meal.Id, dialog.Item.Id);
                     App.Alert("Meal successfully served");
                     Referesh();
                 }
@@ -198,14 +198,14 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             {
                 if (_meal.Status != MealStatus.Served) throw new InvalidOperationException("Meal has not been served");
 
-                var d = new SelectDialog(_staffs) { lbl = { Content = "Plates Packed by:" } };
-                d.ShowDialog();
+                var dialog = new SelectDialog(_staffs) { lbl = { Content = "Plates Packed by:" } };
+                dialog.ShowDialog();
 
-                if (d.DialogResult == true)
+                if (dialog.DialogResult == true)
                 {
                     // The staff member who packs the plates is recorded separately from the one
                     // who served the meal.
-                    _rep.PackMeal(_meal.Id, d.Item.Id);
+                    _rep.PackMeal(_meal.Id, dialog.Item.Id);
                     App.Alert("Plates successfully packed");
                     Referesh();
                 }

@@ -197,15 +197,15 @@ namespace ValbeVan.WPF.Medical.Laboratory
                 throw new InvalidOperationException("You have not selected any test"); 
 
             List<TestResultModel> items= Cart;
-            var id = ""; 
+            var currentValue = ""; 
             // When the reference is already in the cart, its current value goes to the dialog so
             // it can be edited.
             if (items.Count(x => x.ReferenceId == item.Id) > 0)
             {
-                id = items.First(x => x.ReferenceId == item.Id).Value; 
+                currentValue = items.First(x => x.ReferenceId == item.Id).Value; 
             }
 
-            Window dialog = new LabResultItemDialog(item, SelectedTest, id);
+            Window dialog = new LabResultItemDialog(item, SelectedTest, currentValue);
             dialog.ShowDialog();
             if (dialog.DialogResult != null && (bool)dialog.DialogResult)
             {

@@ -48,7 +48,7 @@ namespace ValbeVan.WPF.Medical.Laboratory
             // before reading it.
             private get
             {
-                var o = new Service
+                var service = new Service
                 {
                     ServiceId = _serviceId,
                     Code = txtCode.Text.Trim(),
@@ -64,12 +64,12 @@ namespace ValbeVan.WPF.Medical.Laboratory
 
                 if (Products.Count() > 0)
                 {
-                    o.ServiceProducts.AddRange(Products);
+                    service.ServiceProducts.AddRange(Products);
                 }
 
                 // Attaches an empty LabTest so the saved service is recorded as a lab test.
-                o.LabTest = new Entities.LabTest {};
-                return o;
+                service.LabTest = new Entities.LabTest {};
+                return service;
             }
 
             set
@@ -131,11 +131,11 @@ namespace ValbeVan.WPF.Medical.Laboratory
         {
             try
             {
-                var d = new ServiceProductDialog(_productRep.GetProductViews());
-                d.ShowDialog();
-                if (!d.DialogResult.GetValueOrDefault()) return;
+                var dialog = new ServiceProductDialog(_productRep.GetProductViews());
+                dialog.ShowDialog();
+                if (!dialog.DialogResult.GetValueOrDefault()) return;
                 var list = Products;
-                list.Add(d.ServiceProduct);
+                list.Add(dialog.ServiceProduct);
                 Products = list;
             }
             catch (Exception ex)

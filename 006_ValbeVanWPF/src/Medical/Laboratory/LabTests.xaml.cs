@@ -82,11 +82,11 @@ namespace ValbeVan.WPF.Medical.Laboratory
         {
             try
             {
-                Window d = new LabTestDialog(_productRep);
-                d.ShowDialog();
+                Window dialog = new LabTestDialog(_productRep);
+                dialog.ShowDialog();
                 // DialogResult.Value is read without a null check; the dialog only sets true, so
                 // closing it another way is assumed to give false.
-                if (d.DialogResult.Value) RefreshList();
+                if (dialog.DialogResult.Value) RefreshList();
             }
             catch (Exception ex)
             {
@@ -98,12 +98,12 @@ namespace ValbeVan.WPF.Medical.Laboratory
         {
             try
             {
-                var d = new Dialogs.AddItemsDialog(_medicalRep.GetServices());
-                d.ShowDialog();
-                if (!d.DialogResult.Value) return;
+                var dialog = new Dialogs.AddItemsDialog(_medicalRep.GetServices());
+                dialog.ShowDialog();
+                if (!dialog.DialogResult.Value) return;
                 // Only the ids of the picked services are passed; the repository turns them back
                 // into lab tests.
-                _medicalRep.AddExistingService(d.SelectedItems.Select(x => x.Id).ToList());
+                _medicalRep.AddExistingService(dialog.SelectedItems.Select(x => x.Id).ToList());
                 RefreshList();
             }
             catch (Exception ex)
@@ -120,9 +120,9 @@ namespace ValbeVan.WPF.Medical.Laboratory
                 if (lst.SelectedIndex < 0) return;
                 // The dialog's Service setter fills the form and switches it to update mode, so it
                 // has to be set before ShowDialog.
-                Window d = new LabTestDialog(_productRep) { Service = ((Entities.LabTest)lst.SelectedItem).Service };
-                d.ShowDialog();
-                if (d.DialogResult.Value) RefreshList();
+                Window dialog = new LabTestDialog(_productRep) { Service = ((Entities.LabTest)lst.SelectedItem).Service };
+                dialog.ShowDialog();
+                if (dialog.DialogResult.Value) RefreshList();
             }
             catch (Exception ex)
             {

@@ -27,9 +27,9 @@ namespace ValbeVan.WPF.Dialogs
             // Filter out "None" provider if auto payments are enabled
             if (App.Config.EnableAutoPayments)
             {
-                // Casting the provider Id to int and comparing with zero treats Id 0 as the "None"
-                // entry; when auto payments are on, that entry is dropped so it cannot be picked.
-                providers = providers.Where(p => (int)p.Id != 0).ToList();
+                // Comparing the provider Id with POSTerminalProviders.None finds the "None" entry;
+                // when auto payments are on, that entry is dropped so it cannot be picked.
+                providers = providers.Where(p => p.Id != POSTerminalProviders.None).ToList();
             }
 
             cmbProviders.ItemsSource = providers;

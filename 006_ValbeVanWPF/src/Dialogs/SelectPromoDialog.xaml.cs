@@ -26,7 +26,7 @@ namespace ValbeVan.WPF.Dialogs
             Buttons.First().Click += Submit_Click;
         }
         #region Properties
-        public Promo SelectedPromo => cmbConnections.SelectedItem as Promo;
+        public Promo SelectedPromo => cmbPromos.SelectedItem as Promo;
         #endregion
 
         #region Methods
@@ -40,13 +40,13 @@ namespace ValbeVan.WPF.Dialogs
                 Id = 0,
                 Description = "Default Loyalty Program"
             });
-            cmbConnections.ItemsSource = items;
-            cmbConnections.SelectedIndex = 0;
+            cmbPromos.ItemsSource = items;
+            cmbPromos.SelectedIndex = 0;
             // If no promo has the id, FirstOrDefault returns null and the combo box is left with
             // no selection.
             if (selectedId > 0)
             {
-                cmbConnections.SelectedItem = items.FirstOrDefault(x => x.Id == selectedId);
+                cmbPromos.SelectedItem = items.FirstOrDefault(x => x.Id == selectedId);
             }
         }
         #endregion
@@ -72,7 +72,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                this.cmbConnections.SelectedIndex = 0;
+                this.cmbPromos.SelectedIndex = 0;
             }
             catch (Exception ex)
             {
@@ -84,7 +84,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                if (this.cmbConnections.SelectedIndex < 0) return;
+                if (this.cmbPromos.SelectedIndex < 0) return;
                 // The placeholder at index 0 is not BuyGetFree either, so it cannot be edited.
                 if (this.SelectedPromo.Type != PromoType.BuyGetFree)
                 {
@@ -106,7 +106,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                if (this.cmbConnections.SelectedIndex < 0) return;
+                if (this.cmbPromos.SelectedIndex < 0) return;
                 // The Id of the selected entry is passed, which is 0 when the placeholder is
                 // selected.
                 Shared.DeletePromo(this.SelectedPromo.Id);
@@ -123,7 +123,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                if (this.cmbConnections.SelectedIndex < 0) return;
+                if (this.cmbPromos.SelectedIndex < 0) return;
                 var promo = this.SelectedPromo;
                 if (App.Alert($"Are you sure you want to connect to\nset {promo.Description} as current promo?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {

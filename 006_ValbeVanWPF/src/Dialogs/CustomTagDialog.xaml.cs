@@ -49,7 +49,7 @@ namespace ValbeVan.WPF.Dialogs
             // zero.
             _tagId = tag.Id;
             txtDescription.Text = tag.Description;
-            chkReorder.IsChecked = tag.Multi;
+            chkMulti.IsChecked = tag.Multi;
         }
 
         private void Submit_Click(object sender, RoutedEventArgs e)
@@ -67,7 +67,7 @@ namespace ValbeVan.WPF.Dialogs
                     Id = _tagId,
                     Type = _type,
                     Description = txtDescription.Text,
-                    Multi = chkReorder.IsChecked.Value,
+                    Multi = chkMulti.IsChecked.Value,
                     UniversalId = ""
                 });
                 // Setting DialogResult closes the dialog; on an exception it stays open so the

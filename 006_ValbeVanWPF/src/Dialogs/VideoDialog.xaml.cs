@@ -42,12 +42,12 @@ namespace ValbeVan.WPF.Dialogs
             vce.Arrange(new Rect(vce.RenderSize));
             rtb.Render(vce);
 
-            BitmapEncoder pngEncoder = new JpegBitmapEncoder();
-            pngEncoder.Frames.Add(BitmapFrame.Create(rtb));
+            BitmapEncoder jpegEncoder = new JpegBitmapEncoder();
+            jpegEncoder.Frames.Add(BitmapFrame.Create(rtb));
 
             using (var ms = new MemoryStream())
             {
-                pngEncoder.Save(ms);
+                jpegEncoder.Save(ms);
                 byte[] bytes = ms.ToArray();
                 // The file name is the first 10 characters of a new Guid. The folder is
                 // created here if it does not exist.

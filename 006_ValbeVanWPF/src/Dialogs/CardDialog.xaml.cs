@@ -87,9 +87,9 @@ namespace ValbeVan.WPF.Dialogs
 
         public CardDialog(decimal amountPayable, List<Account> bankAccounts, Payment payment) : this(amountPayable, bankAccounts)
         {
-            // Only a payment with TypeId 2 is loaded for editing. Its amount is added back to
-            // AmountPayable, so the amount being replaced counts as still payable.
-            if (payment is { TypeId: 2 })
+            // Only a card payment (TypeId PaymentMode.Card) is loaded for editing. Its amount is
+            // added back to AmountPayable, so the amount being replaced counts as still payable.
+            if (payment is { TypeId: (int)PaymentMode.Card })
             {
                 AmountPayable += payment.Amount;
                 txtAmount.Text = payment.Amount.ToString("N2");

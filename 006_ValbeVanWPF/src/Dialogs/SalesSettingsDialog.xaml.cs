@@ -96,7 +96,7 @@ namespace ValbeVan.WPF.Dialogs
                 // comma-separated Id format as a real selection.
                 _model.RefundPaymentTypes = cmbRefundPaymentModes.SelectedItems.Count > 0 ?
                     string.Join(",", cmbRefundPaymentModes.SelectedItems.Cast<ListItem>().Select(x => x.Id)) :
-                    string.Format("{0},{1}", 0, 3);
+                    string.Format("{0},{1}", (int)PaymentMode.Cash, (int)PaymentMode.Credit);
 
                 rep.UpdateConfig(_model);
                 // Reloads the saved config into App.Config so other code sees the new values.

@@ -24,7 +24,7 @@ namespace ValbeVan.WPF.Dialogs
         /// <summary>
         /// Builds one labelled row per invoice fact; the rows appear in the order they are added.
         /// </summary>
-        public SalesStatsDialog(InvoiceView invoice, Stocks _rep) : this()
+        public SalesStatsDialog(InvoiceView invoice, Stocks rep) : this()
         {
             Title = "Invoice " + invoice.InvoiceNo + " Stats";
             var staffs = Report.GetStaffs();
@@ -39,7 +39,7 @@ namespace ValbeVan.WPF.Dialogs
                 AddWrapPanel("Processed by", staffs.First(x => x.Id == invoice.ProcessorId).Description);
             }
             AddWrapPanel("Number of pages / batches", invoice.Pages.ToString());
-            var pickers = _rep.GetPickers(invoice.Id).Select(x => x.Staff).ToList();
+            var pickers = rep.GetPickers(invoice.Id).Select(x => x.Staff).ToList();
             if (pickers.Count > 0)
             {
                 AddWrapPanel("Picked by", string.Join(", ", pickers));

@@ -40,8 +40,8 @@ namespace ValbeVan.WPF.Dialogs
                 // depend on the order the config returns.
                 foreach (SettingGroup g in App.Config.GetGroups().OrderBy(x => x.Description))
                 {
-                    var r = new WrapPanel { Margin = new Thickness(0, 0, 0, 10) };
-                    r.Children.Add(new Label
+                    var panel = new WrapPanel { Margin = new Thickness(0, 0, 0, 10) };
+                    panel.Children.Add(new Label
                     {
                         Content = g.Description + " settings",
                         FontWeight = FontWeights.Bold,
@@ -62,10 +62,10 @@ namespace ValbeVan.WPF.Dialogs
                             Width = 250
                         };
                         cb.Click += ChangeSetting;
-                        r.Children.Add(cb);
+                        panel.Children.Add(cb);
                     }
 
-                    pnRoles.Children.Add(r);
+                    pnRoles.Children.Add(panel);
                 }
             }
             catch (Exception ex)

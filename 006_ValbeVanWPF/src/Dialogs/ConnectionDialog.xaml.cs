@@ -183,8 +183,8 @@ namespace ValbeVan.WPF.Dialogs
                 {
                     // If master is reachable but the chosen database is not, the server is up and
                     // the database itself is suspect, so the message says so.
-                    var s = Shared.MasterConnectionOk() ? "\nyour database may be partly damaged" : "";
-                    throw new InvalidOperationException("A connection could not be established. " + s + "\nPlease check your server and try again.");
+                    var detail = Shared.MasterConnectionOk() ? "\nyour database may be partly damaged" : "";
+                    throw new InvalidOperationException("A connection could not be established. " + detail + "\nPlease check your server and try again.");
                 }
 
                 DialogResult = true;

@@ -227,12 +227,12 @@ namespace ValbeVan.WPF.Dialogs
                 if (lstTags.SelectedIndex >= 0)
                 {
                     CustomTag sel = (CustomTag)lstTags.SelectedItem;
-                    CustomTag d = _rep.GetCustomTag(sel.Id);
+                    CustomTag tag = _rep.GetCustomTag(sel.Id);
                     // e.g. a tag described "Colour" shows the heading "COLOUR ITEMS".
-                    Heading.Text = (d.Description + " Items").ToUpper();
+                    Heading.Text = (tag.Description + " Items").ToUpper();
 
                     //Load Tag Items
-                    CustomTagItems = d.CustomTagItems.ToList();
+                    CustomTagItems = tag.CustomTagItems.ToList();
 
                 }
             }

@@ -127,8 +127,8 @@ namespace ValbeVan.WPF.Dialogs
                     string receiptNo = refund.RefundItems.First().Stock.Journal.ReceiptNo;
 
                     string title = "Refund Details - " + receiptNo;
-                    var f = new InvoicesDetails(refund.RefundItems, title, title, receiptNo);
-                    f.ShowDialog();
+                    var dialog = new InvoicesDetails(refund.RefundItems, title, title, receiptNo);
+                    dialog.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -62,9 +62,9 @@ namespace ValbeVan.WPF.Dialogs
 
                     // Items are fetched by TransferId each time, so the details show the current
                     // stored state.
-                    var d = Repository.Report.GetTransferItems(record.TransferId).Select(x => new Entities.StockDetailsItem(x));
-                    var f = new Reports.Inventory.StockDetailsDialog(d, $"Transfer from {record.OriginatingOutlet} to {record.DestinationOutlet} at {record.Date:dd MMM yyy HH:mm}", "OUTLET TRANSFER - #" + record.TransferNo);
-                    f.ShowDialog();
+                    var items = Repository.Report.GetTransferItems(record.TransferId).Select(x => new Entities.StockDetailsItem(x));
+                    var dialog = new Reports.Inventory.StockDetailsDialog(items, $"Transfer from {record.OriginatingOutlet} to {record.DestinationOutlet} at {record.Date:dd MMM yyy HH:mm}", "OUTLET TRANSFER - #" + record.TransferNo);
+                    dialog.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -132,12 +132,12 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                var o = new System.Windows.Forms.OpenFileDialog { Filter = Shared.GetSaveFileDialogFilter(PrintMode.png) };
-                if (o.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                var dialog = new System.Windows.Forms.OpenFileDialog { Filter = Shared.GetSaveFileDialogFilter(PrintMode.png) };
+                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     // The new logo is saved immediately and App.Config is refreshed, so it stays
                     // even if the dialog is then cancelled.
-                    _model.Logo = Shared.ImageToByte(new Drawing.Bitmap(o.FileName));
+                    _model.Logo = Shared.ImageToByte(new Drawing.Bitmap(dialog.FileName));
                     App.Config = Shared.UpdateLogoGetConfig(_model.Logo);
                     // Shows the stored logo returned by the refresh, not the file that was just
                     // picked.

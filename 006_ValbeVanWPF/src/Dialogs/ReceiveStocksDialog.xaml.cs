@@ -94,9 +94,9 @@ namespace ValbeVan.WPF.Dialogs
             {
                 if (cmb.SelectedIndex >= 0)
                 {
-                    var m = (GeneralPendingTransfer)cmb.SelectedItem;
+                    var transfer = (GeneralPendingTransfer)cmb.SelectedItem;
 
-                    SetItems(m);
+                    SetItems(transfer);
 
                 }
                 else

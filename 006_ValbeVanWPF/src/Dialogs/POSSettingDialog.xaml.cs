@@ -223,7 +223,7 @@ namespace ValbeVan.WPF.Dialogs
                     validationErrors.Add("Please select a bank from the list");
                 }
 
-                if (App.Config.EnableAutoPayments && Provider?.Id == POSTerminalProviders.NONE)
+                if (App.Config.EnableAutoPayments && Provider?.Id == POSTerminalProviders.None)
                 {
                     validationErrors.Add("Automatic payments are enforced. You must configure a payment provider.");
                 }

@@ -132,7 +132,7 @@ namespace ValbeVan.WPF.Dialogs
         {
             try
             {
-                var dialog = new System.Windows.Forms.OpenFileDialog { Filter = Shared.GetSaveFileDialogFilter(PrintMode.png) };
+                var dialog = new System.Windows.Forms.OpenFileDialog { Filter = Shared.GetSaveFileDialogFilter(PrintMode.ExportToPNG) };
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     // The new logo is saved immediately and App.Config is refreshed, so it stays

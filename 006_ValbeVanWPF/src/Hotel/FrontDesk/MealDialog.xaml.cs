@@ -127,7 +127,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         /// Fetches the meal again after a change and sets IsDirty so the Kitchen list reloads when
         /// this dialog closes.
         /// </summary>
-        private void Referesh()
+        private void Refresh()
         {
             _meal = _rep.GetMeal(_meal.Id);
             IsDirty = true;
@@ -146,7 +146,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
 
                 _rep.StartMeal(_meal.Id, App.CurrentUser);
                 App.Alert("Meal preparation successfully started");
-                Referesh();
+                Refresh();
             }
             catch (Exception ex)
             {
@@ -161,7 +161,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
 
                 _rep.CompleteMeal(_meal.Id);
                 App.Alert("Meal preparation successfully completed");
-                Referesh();
+                Refresh();
             }
             catch (Exception ex)
             {
@@ -183,7 +183,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 {
                     _rep.ServeMeal(_meal.Id, dialog.Item.Id);
                     App.Alert("Meal successfully served");
-                    Referesh();
+                    Refresh();
                 }
 
             }
@@ -207,7 +207,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                     // who served the meal.
                     _rep.PackMeal(_meal.Id, dialog.Item.Id);
                     App.Alert("Plates successfully packed");
-                    Referesh();
+                    Refresh();
                 }
 
             }

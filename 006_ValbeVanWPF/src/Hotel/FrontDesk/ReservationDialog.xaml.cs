@@ -116,7 +116,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
         /// <summary>
         /// Reloads the reservation from the repository and refreshes the view
         /// </summary>
-        private void Referesh()
+        private void Refresh()
         {
             // The reservation is always reloaded by id and the dialog marked changed, so the
             // caller knows to refresh its own view after any successful action.
@@ -131,7 +131,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             {
                 this._rep.CancelReservation(this._reservation.Id, App.AppSettings.Store.Id, App.CurrentUser, App.CurrentPOS);
                 App.Alert("Reservation was successfully cancelled");
-                Referesh();
+                Refresh();
             }
             catch (Exception ex)
             {
@@ -222,7 +222,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 // it stores matches what actually happened.
                 this._rep.CheckIn(this._reservation.Id, IsCardWritten, App.CurrentUser);
                 App.Alert("Guest was successfully checked in");
-                Referesh();
+                Refresh();
             }
             catch (Exception ex)
             {
@@ -242,7 +242,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
                 if (window.DialogResult.GetValueOrDefault())
                 {
                     App.Alert("Account was successfully credited");
-                    Referesh();
+                    Refresh();
                 }
             }
             catch (Exception ex)
@@ -257,7 +257,7 @@ namespace ValbeVan.WPF.Hotel.FrontDesk
             {
                 this._rep.CheckOut(this._reservation.Id, App.CurrentUser);
                 App.Alert("Guest successfully checked out");
-                Referesh();
+                Refresh();
             }
             catch (Exception ex)
             {

@@ -139,62 +139,62 @@ namespace ValbeVan.WPF.HR.Staffs
         {
             try
             {
-                List<string> ls = new List<string>();
+                List<string> errors = new List<string>();
                 if (txtFirstName.Text.Trim().Length == 0)
                 {
-                    ls.Add("you must enter staff first name");
+                    errors.Add("you must enter staff first name");
                 }
                 if (txtLastName.Text.Trim().Length == 0)
                 {
-                    ls.Add("you must enter staff last name");
+                    errors.Add("you must enter staff last name");
                 }
                 if (txtAddress.Text.Trim().Length == 0)
                 {
-                    ls.Add("you must enter staff address");
+                    errors.Add("you must enter staff address");
                 }
                 if (txtPhone.Text.Trim().Length == 0)
                 {
-                    ls.Add("you must enter staff phone number");
+                    errors.Add("you must enter staff phone number");
                 }
                 if (!txtDateOfBirth.SelectedDate.HasValue)
                 {
-                    ls.Add("you must select staff date of birth");
+                    errors.Add("you must select staff date of birth");
                 }
                 if (cmbQualifications.SelectedIndex < 0)
                 {
-                    ls.Add("Please select a qualification from the list");
+                    errors.Add("Please select a qualification from the list");
                 }
                 if (cmbDesignations.SelectedIndex < 0)
                 {
-                    ls.Add("please select a designation from the list");
+                    errors.Add("please select a designation from the list");
                 }
                 if (!txtResumeDate.SelectedDate.HasValue)
                 {
-                    ls.Add("you must select staff resumption date");
+                    errors.Add("you must select staff resumption date");
                 }
                 if (cGuarantor.Visibility == Visibility.Visible)
                 {
                     if (txtNokFirstName.Text.Trim().Length == 0)
                     {
-                        ls.Add("you must enter guarantor first name");
+                        errors.Add("you must enter guarantor first name");
                     }
                     if (txtNokLastName.Text.Trim().Length == 0)
                     {
-                        ls.Add("you must enter guarantor last name");
+                        errors.Add("you must enter guarantor last name");
                     }
                     if (txtNokPhone.Text.Trim().Length == 0)
                     {
-                        ls.Add("you must enter guarantor phone number");
+                        errors.Add("you must enter guarantor phone number");
                     }
                     if (txtNokRelationship.Text.Trim().Length == 0)
                     {
-                        ls.Add("you must describe relationship with guarantor");
+                        errors.Add("you must describe relationship with guarantor");
                     }
                 }
 
                 // This must come before reading Model, which assumes all required fields are set.
-                if (ls.Any())
-                    throw new InvalidOperationException(string.Join(Environment.NewLine, ls));
+                if (errors.Any())
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, errors));
 
                 _rep.Save(Model);
                 DialogResult = true;

@@ -78,17 +78,17 @@ namespace ValbeVan.WPF.HR.Staffs
             {
                 // Loads every staff of the current user's outlet in one call; the list is split
                 // locally below.
-                List<StaffView> ls = _rep.GetStaffViews(App.CurrentUser.Staff.OutletId);
+                List<StaffView> staffs = _rep.GetStaffViews(App.CurrentUser.Staff.OutletId);
                 
                 // Kept apart for the disengaged-staff dialog. It is only rebuilt by RefreshList,
                 // so that dialog shows the state as of the last refresh.
-                _disengagedStaffs = (from x in ls
+                _disengagedStaffs = (from x in staffs
                                     where x.Disengaged
                                     select x).ToList();
 
                 // Search and notifications both work from this active-only list, never from what
                 // is on screen.
-                _staffs = (from x in ls where !x.Disengaged select x).ToList();
+                _staffs = (from x in staffs where !x.Disengaged select x).ToList();
 
                 this.Models = (from x in _staffs
                              orderby x.FullName
@@ -236,11 +236,11 @@ namespace ValbeVan.WPF.HR.Staffs
                         throw new InvalidOperationException("The select user does not have an account");
                     }
 
-                    List<UserGroup> ls = _rep.GetUserGroups();
+                    List<UserGroup> groups = _rep.GetUserGroups();
                     // The "No Group" entry is placed at index 0 so the user can clear the group.
-                    ls.Insert(0, new UserGroup() { Id = 0, Description = "No Group" });
+                    groups.Insert(0, new UserGroup() { Id = 0, Description = "No Group" });
 
-                    WPF.Dialogs.SelectDialog dialog = new WPF.Dialogs.SelectDialog(ls, staff.User.GroupId);
+                    WPF.Dialogs.SelectDialog dialog = new WPF.Dialogs.SelectDialog(groups, staff.User.GroupId);
                     dialog.ShowDialog();
 
                     if (dialog.DialogResult.GetValueOrDefault())

@@ -412,8 +412,8 @@ namespace ValbeVan.Sync.Cloud.Services
                     // it.
                     foreach (var outletId in _context.OutletIds)
                     {
-                        var downloadOutlet = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
-                        _logger.LogLine($"downloading stock list from outlet: {downloadOutlet} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
+                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
+                        _logger.LogLine($"downloading stock list from outlet: {outletName} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
                         // c. log into the cloud database for upadates
                         var downloadScript =  await _cloudService.QueryAsync<string>($"SELECT 'DELETE FROM OutletStocks WHERE OutletId = ' + CAST(OutletId AS varchar) + ' AND ProductId = ''' + REPLACE(ProductId, '''', '''''') + '''; " +
@@ -582,8 +582,8 @@ namespace ValbeVan.Sync.Cloud.Services
                         // in the cloud Customers table are sent. Each generated row deletes its
                         // own outlet and customer key before inserting. The outlet-wide delete is
                         // added only when LastDate falls on an earlier day.
-                        var downloadOutlet = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
-                        _logger.LogLine($"downloading loyal balances from outlet: {downloadOutlet} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
+                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
+                        _logger.LogLine($"downloading loyal balances from outlet: {outletName} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
 
                         // c. get the download from the cloud database
@@ -642,8 +642,8 @@ namespace ValbeVan.Sync.Cloud.Services
                         // fixed day-month-year pattern with milliseconds, so the time of day
                         // survives into the literal. The outlet's local rows are cleared first
                         // on every run.
-                        var downloadOutlet = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
-                        _logger.LogLine($"downloading ledger balances from other outlets-{downloadOutlet} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
+                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
+                        _logger.LogLine($"downloading ledger balances from other outlets-{outletName} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
 
                         // c. get the download from the cloud database
@@ -704,8 +704,8 @@ namespace ValbeVan.Sync.Cloud.Services
                         // Like the ledger download, rows are plain INSERTs with Date and
                         // LastActivityDate written as fixed-pattern text with milliseconds. The
                         // outlet-wide delete is sent on every run.
-                        var downloadOutlet = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
-                        _logger.LogLine($"downloading transactor balances from outlet: {downloadOutlet} from {_context.LastDate:dd-MMM-yyy HH-mm}...");
+                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
+                        _logger.LogLine($"downloading transactor balances from outlet: {outletName} from {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
 
                         // c. get the download from the cloud database

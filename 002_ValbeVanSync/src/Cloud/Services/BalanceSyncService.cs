@@ -576,13 +576,13 @@ namespace ValbeVan.Sync.Cloud.Services
                 {
                     // 1. get all outlets since last update from the sync
                     // 3. update for all other outlets in outlets dates
-                    foreach (var outlet in _context.OutletIds)
+                    foreach (var outletId in _context.OutletIds)
                     {
                         // The cloud query joins Customers, so only balances whose customer exists
                         // in the cloud Customers table are sent. Each generated row deletes its
                         // own outlet and customer key before inserting. The outlet-wide delete is
                         // added only when LastDate falls on an earlier day.
-                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
+                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
                         _logger.LogLine($"downloading loyal balances from outlet: {outletName} since {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
 
@@ -597,14 +597,14 @@ namespace ValbeVan.Sync.Cloud.Services
                             + CAST(OutletLoyalBalances.Balance AS varchar) + ')'
                         FROM OutletLoyalBalances WITH (NOLOCK) 
                         INNER JOIN Customers WITH (NOLOCK) ON OutletLoyalBalances.CustomerId = Customers.CustomerId 
-                        WHERE (OutletLoyalBalances.OutletId = {outlet})
+                        WHERE (OutletLoyalBalances.OutletId = {outletId})
                         ");
 
 
 
                         // d. log download into the local    
                         await SyncUtilities.ExecuteLocalBatchScriptAndLog(_localService, _logger, downloadScript, 
-                                    _context.BatchSize, "loyal balances",  _context.LastDate.Date != DateTime.Now.Date ? $"DELETE FROM OutletLoyalBalances WHERE OutletId = {outlet};\n" : "");
+                                    _context.BatchSize, "loyal balances",  _context.LastDate.Date != DateTime.Now.Date ? $"DELETE FROM OutletLoyalBalances WHERE OutletId = {outletId};\n" : "");
                        
                         _logger.AddSpace();
                         _logger.SaveLog();
@@ -699,12 +699,12 @@ namespace ValbeVan.Sync.Cloud.Services
                 {
                     // 1. get all outlets since last update from the sync
                     // 3. update for all other outlets in outlets dates
-                    foreach (var outlet in _context.OutletIds)
+                    foreach (var outletId in _context.OutletIds)
                     {
                         // Like the ledger download, rows are plain INSERTs with Date and
                         // LastActivityDate written as fixed-pattern text with milliseconds. The
                         // outlet-wide delete is sent on every run.
-                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outlet);
+                        var outletName = _context.BusinessEssentials.BusinessLimit.GetOutletName(outletId);
                         _logger.LogLine($"downloading transactor balances from outlet: {outletName} from {_context.LastDate:dd-MMM-yyy HH-mm}...");
 
 
@@ -722,12 +722,12 @@ namespace ValbeVan.Sync.Cloud.Services
                             $"+ FORMAT(LastActivityDate, 'dd-MMM-yyyy HH:mm:ss.fff') " +
                             $"+ ''')' " +
                             $"FROM TransactorBalances " +
-                            $"WHERE OutletId = {outlet} ");
+                            $"WHERE OutletId = {outletId} ");
 
 
                         // d. log download into the local      
                         await SyncUtilities.ExecuteLocalBatchScriptAndLog(_localService, _logger, downloadScript,
-                                    _context.BatchSize, "transactor balances",  $"DELETE FROM OutletTransactorBalances WHERE OutletId = {outlet};\n");
+                                    _context.BatchSize, "transactor balances",  $"DELETE FROM OutletTransactorBalances WHERE OutletId = {outletId};\n");
 
                         _logger.AddSpace();
                         _logger.SaveLog();

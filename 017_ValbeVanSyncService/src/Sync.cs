@@ -12,7 +12,7 @@ namespace ValbeVan.Sync.Service
     /// </summary>
     public class Sync : ServiceBase
     {
-        private readonly EventLog eventLog1;
+        private readonly EventLog eventLog;
         private readonly Timer runTimer = new Timer();
 
         private bool running = false;
@@ -24,14 +24,14 @@ namespace ValbeVan.Sync.Service
 
             try
             {
-                this.eventLog1 = new EventLog();
+                this.eventLog = new EventLog();
                 // Creating an event source needs admin rights. Any failure here is swallowed, and
                 // later writes then fail silently in LogInformation.
                 if (!EventLog.SourceExists("ValbeVan"))
                     EventLog.CreateEventSource("ValbeVan", "Sync");
 
-                eventLog1.Source = "ValbeVan";
-                eventLog1.Log = "Sync";
+                eventLog.Source = "ValbeVan";
+                eventLog.Log = "Sync";
             }
             catch
             { }
@@ -125,7 +125,7 @@ namespace ValbeVan.Sync.Service
             try
             {
                 // Logging errors are swallowed so they never break a run.
-                eventLog1.WriteEntry(message, type);
+                eventLog.WriteEntry(message, type);
             }
             catch
             { }

@@ -33,29 +33,29 @@ namespace ValbeVan.Sync.Console
                 StartMessageHandler();
 
                 Console.WriteLine("Initializing synchronization tools...");
-                var webStoreSynchronization = new StoreSync();
+                var storeSync = new StoreSync();
                 Console.WriteLine("Initialization complete");
                 Console.WriteLine("");
                 // Orders are downloaded before stocks are uploaded. If the download throws, no
                 // stock upload is attempted.
-                if (webStoreSynchronization.WebStoreSyncIsActive)
+                if (storeSync.WebStoreSyncIsActive)
                 {
                     Console.WriteLine("Downloading orders from webstore...");
-                    webStoreSynchronization.WebStore.DownloadOrders().GetAwaiter().GetResult();
+                    storeSync.WebStore.DownloadOrders().GetAwaiter().GetResult();
                     Console.WriteLine("Webstore orders downloaded");
                     Console.WriteLine("");
                     Console.WriteLine("Uploading stocks to webstore...");
-                    webStoreSynchronization.WebStore.UploadStocks().GetAwaiter().GetResult();
+                    storeSync.WebStore.UploadStocks().GetAwaiter().GetResult();
                     Console.WriteLine("Webstore stocks downloaded");
                     Console.WriteLine("");
                 }
 
                 // This check does not depend on the web store flag, so cloud sync still runs when
                 // web store sync is off.
-                if (webStoreSynchronization.CloudSyncIsActive)
+                if (storeSync.CloudSyncIsActive)
                 {
                     Console.WriteLine("Running cloud synchronization...");
-                    webStoreSynchronization.CloudStore.Run().GetAwaiter().GetResult();
+                    storeSync.CloudStore.Run().GetAwaiter().GetResult();
                     Console.WriteLine("Cloud synchronization completed");
                     Console.WriteLine("");
                 }

@@ -117,8 +117,8 @@ namespace ValbeVan.Backup
             try
             {
                 this.AddLog($"Running BackupServiceWorker task at: {DateTimeOffset.Now}");
-                var dataManager = new BackupTool(_config);
-                await dataManager.RunBackup();
+                var backupTool = new BackupTool(_config);
+                await backupTool.RunBackup();
             }
             catch (Exception ex)
             {

@@ -82,9 +82,9 @@ namespace Evlator.Till
             /// <returns></returns>
             private bool validateSha1HashData(string inputData, string storedHashData)
             {
-                string getHashInputData = getSha1HashData(inputData);
+                string inputHash = getSha1HashData(inputData);
 
-                if (String.Compare(getHashInputData, storedHashData) == 0)
+                if (String.Compare(inputHash, storedHashData) == 0)
                 {
                     return true;
                 }

@@ -6,21 +6,21 @@ using SqlFactory = ValbeVan.Objects.SqlFactory;
 
 public class CloudService
 {
-    private IDataContext _clouddb;
+    private IDataContext _db;
 
     public CloudService(IDataContext db)
     {
-        _clouddb = db;
+        _db = db;
     }
 
     public InvoiceView? GetInvoice(string invoiceNo)
     {
         var safeInvoiceNo = invoiceNo?.Replace("'", "''");
-        return _clouddb.QueryFirstOfDefault<InvoiceView>($"SELECT * FROM vw_Invoices WHERE (InvoiceNo = '{safeInvoiceNo}')");
+        return _db.QueryFirstOfDefault<InvoiceView>($"SELECT * FROM vw_Invoices WHERE (InvoiceNo = '{safeInvoiceNo}')");
     }
 
     public List<InvoiceItemView> GetInvoiceItems(int invoiceId)
     {
-        return _clouddb.Query<InvoiceItemView>(SqlFactory.GetInvoiceItems(invoiceId, 0));
+        return _db.Query<InvoiceItemView>(SqlFactory.GetInvoiceItems(invoiceId, 0));
     }
 }

@@ -23,8 +23,8 @@ namespace ValbeVan.WPF.Sales
             InitializeComponent();
             // Each menu action is shown only to a signed-in user (UserId above zero) who holds the
             // matching role. Otherwise it is collapsed.
-            lmAssign.Visibility = App.CurrentUser.UserId > 0 && App.CurrentUser.HasRole(Roles.TABLE_RE_ASSIGNMENT)?Visibility.Visible:Visibility.Collapsed;
-            lmCancel.Visibility = App.CurrentUser.UserId > 0 && App.CurrentUser.HasRole(Roles.TABLE_CANCELLATION) ? Visibility.Visible : Visibility.Collapsed;
+            lmAssign.Visibility = App.CurrentUser.UserId > 0 && App.CurrentUser.HasRole(Roles.AssignTable)?Visibility.Visible:Visibility.Collapsed;
+            lmCancel.Visibility = App.CurrentUser.UserId > 0 && App.CurrentUser.HasRole(Roles.CancelTable) ? Visibility.Visible : Visibility.Collapsed;
             _rep = rep;
         }
 
@@ -71,8 +71,8 @@ namespace ValbeVan.WPF.Sales
                 // to the alert below.
                 if (trns.Completed) throw new InvalidOperationException("This transaction is already finalized");
 
-                // Only staff of this outlet who hold the COUNTER role are offered.
-                var users = new Staffs().GetUserViews(App.Config.OutletId).Where(x => x.HasRole(Roles.COUNTER));
+                // Only staff of this outlet who hold the Sales role are offered.
+                var users = new Staffs().GetUserViews(App.Config.OutletId).Where(x => x.HasRole(Roles.Sales));
               
                 var diag = new SelectDialog(users.OrderBy(x =>x.FullName));
 

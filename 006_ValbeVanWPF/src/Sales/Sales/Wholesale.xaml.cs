@@ -280,7 +280,7 @@ namespace ValbeVan.WPF.Sales.Sales
 
         private void DisplayPole()
         {
-            Shared.DisplayOnPole("No of Items: " + Cart.Items.Count, "Total Amt: " + $@"{((BaseCart)Cart).TotalWithTax:N2}", App.PoleDisplayPort);
+            Shared.DisplayOnPole("No of Items: " + Cart.Items.Count, "Total Amt: " + $@"{Cart.TotalWithTax:N2}", App.PoleDisplayPort);
         }
 
         private void DisplayAndSerialize()

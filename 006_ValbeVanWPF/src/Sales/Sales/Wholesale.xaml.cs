@@ -337,12 +337,12 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var d = new LayAwayDialog(_rep, LayawaySource.Wholesale);
-                d.ShowDialog();
-                if (d.DialogResult.GetValueOrDefault())
+                var dialog = new LayAwayDialog(_rep, LayawaySource.Wholesale);
+                dialog.ShowDialog();
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
-                    App.LayAwayId = d.LayAway.LayAwayId;
-                    App.PriceProfileId = d.LayAway.ProfileId;
+                    App.LayAwayId = dialog.LayAway.LayAwayId;
+                    App.PriceProfileId = dialog.LayAway.ProfileId;
                     Refresh();
                 }
             }
@@ -400,11 +400,11 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (dg.SelectedIndex >= 0)
                 {
-                    var m = (WholesaleItem)dg.SelectedItem;
+                    var product = (WholesaleItem)dg.SelectedItem;
 
-                    btndot.IsEnabled = m.AllowFractions;
+                    btndot.IsEnabled = product.AllowFractions;
 
-                    SetSelectedItem(m);
+                    SetSelectedItem(product);
                     // When the item is already in the cart it is selected there too, and an
                     // adjusted cart price is carried to the pending item so adding more keeps that
                     // price.
@@ -449,9 +449,9 @@ namespace ValbeVan.WPF.Sales.Sales
                     dg.SelectedIndex = -1;
                     var itm = (CartItem)lstCart.SelectedItem;
                     // Throws if the cart line is not in the loaded list; the catch alerts instead.
-                    var m = _salesItems.First(x => x.key == itm.Key);
-                    dg.SelectedItem = m;
-                    dg.ScrollIntoView(m);
+                    var product = _salesItems.First(x => x.key == itm.Key);
+                    dg.SelectedItem = product;
+                    dg.ScrollIntoView(product);
                     _replaceQty = false;
                 }
             }
@@ -545,15 +545,15 @@ namespace ValbeVan.WPF.Sales.Sales
                 {
                     var itm = (WholesaleItem)dg.SelectedItem;
 
-                    var d = new PricesDialog(_rep.GetProduct(itm.ProductId), itm.Quantity,
+                    var dialog = new PricesDialog(_rep.GetProduct(itm.ProductId), itm.Quantity,
                         checkQty: true);
-                    d.ShowDialog();
-                    if (d.DialogResult.Value)
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.Value)
                     {
-                        TempProduct.Quantity = d.Quantity;
+                        TempProduct.Quantity = dialog.Quantity;
                         DisplayTemp();
                         if (App.Config.AutoRequestProductOnSales)
-                            AddAndRequest(itm, d.Quantity);
+                            AddAndRequest(itm, dialog.Quantity);
                         else
                             AddToCart();
                     }
@@ -572,12 +572,12 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (dg.SelectedIndex >= 0)
                 {
                     var itm = (WholesaleItem)dg.SelectedItem;
-                    var d = new PackedItemsDialog
+                    var dialog = new PackedItemsDialog
                     {
                         txtProduct = { Text = itm.Description.ToUpper() },
                         lstPrices = { ItemsSource = _rep.GetPackedItems(itm.ProductId) }
                     };
-                    d.ShowDialog();
+                    dialog.ShowDialog();
                 }
             }
             catch (Exception ex)
@@ -610,13 +610,13 @@ namespace ValbeVan.WPF.Sales.Sales
                     // with one store and a known quantity the request is built directly.
                     if (stocks.Count() > 1 || qty == 0)
                     {
-                        var d = new RequestDialog(product, stocks, qty);
-                        d.ShowDialog();
-                        if (d.DialogResult.Value)
+                        var dialog = new RequestDialog(product, stocks, qty);
+                        dialog.ShowDialog();
+                        if (dialog.DialogResult.Value)
                         {
-                            TempProduct.Quantity = d.Quantity;
-                            TempProduct.AvailableQty = d.AvailableQuantity;
-                            request = d.Request;
+                            TempProduct.Quantity = dialog.Quantity;
+                            TempProduct.AvailableQty = dialog.AvailableQuantity;
+                            request = dialog.Request;
                         }
                         else return;
                     }
@@ -680,19 +680,19 @@ namespace ValbeVan.WPF.Sales.Sales
                     (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.SalesPriceAdjustment)))         // change price value
                 {
                     //prompt for price
-                    var pr = new PriceDialog();
+                    var dialog = new PriceDialog();
                     // The prompt starts from the price already in the cart for the same product
                     // and wholesale unit, else the list price.
                     if (Cart.Items.Count(x => x.Id == TempProduct.Id && x.WholeSaleId == TempProduct.WholeSaleId) > 0)
-                        pr.txtPrice.Text =
+                        dialog.txtPrice.Text =
                             Cart.Items.First(x => x.Id == TempProduct.Id && x.WholeSaleId == TempProduct.WholeSaleId)
                                 .Price.ToString();
                     else
-                        pr.txtPrice.Text = TempProduct.Price.ToString();
-                    pr.ShowDialog();
-                    if (pr.DialogResult.GetValueOrDefault())
+                        dialog.txtPrice.Text = TempProduct.Price.ToString();
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
-                        TempProduct.Price = pr.Price;
+                        TempProduct.Price = dialog.Price;
                     }
                     else return;
                 }
@@ -796,16 +796,16 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (App.Config.EnableSalesPriceAdjustment)
                 {
                     var itm = (CartItem)((Button)e.Source).DataContext;
-                    var d = new PriceAdjustmentDialog(itm.Price, itm.Quantity, itm.Cost);
-                    d.ShowDialog();
-                    if (d.DialogResult.GetValueOrDefault())
+                    var dialog = new PriceAdjustmentDialog(itm.Price, itm.Quantity, itm.Cost);
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
-                        var c = Cart;
+                        var cart = Cart;
                         // Marking the line price-adjusted lets a later reload keep this price when
                         // custom prices are allowed.
-                        c.Items.First(x => x.Key == itm.Key).Price = d.Price;
-                        c.Items.First(x => x.Key == itm.Key).PriceAdjusted = true;
-                        Cart = c;
+                        cart.Items.First(x => x.Key == itm.Key).Price = dialog.Price;
+                        cart.Items.First(x => x.Key == itm.Key).PriceAdjusted = true;
+                        Cart = cart;
                         DisplayAndSerialize();
                     }
                 }
@@ -865,16 +865,16 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (lstCart.SelectedIndex >= 0)
                 {
                     var model = (CartItem)lstCart.SelectedItem; //give the model
-                    var d = new DiscountDialog(model.Gross, true);
-                    d.ShowDialog();
-                    if (d.DialogResult.Value)
+                    var dialog = new DiscountDialog(model.Gross, true);
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.Value)
                     {
-                        var c = Cart;
+                        var cart = Cart;
                         // Applying a line discount clears all coupons on the cart.
-                        c.Items.First(x => x.Id == model.Id).PercentDiscount = d.Discount;
-                        c.Discounter = d.User;
-                        c.Coupons = new List<Coupon>();
-                        Cart = c;
+                        cart.Items.First(x => x.Id == model.Id).PercentDiscount = dialog.Discount;
+                        cart.Discounter = dialog.User;
+                        cart.Coupons = new List<Coupon>();
+                        Cart = cart;
                         DisplayAndSerialize();
                     }
                 }
@@ -947,11 +947,11 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 // First throws when an item from the sale is not in the loaded list, which stops
                 // the whole retrieval.
-                var m = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.StockWholeSale.WholeSaleId);
-                cart.AddItem(new CartItem(m.ProductId, m.Product, itm.Quantity, m.Price, false,
-                    m.CostPrice, m.StoreId, itm.StockValue, itm.StockValue, false, m.Taxable, m.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode,
-                    App.Config.TaxRate, CartItemType.Stock, m.ManufacturerId, m.CategoryId, m.DepartmentId,
-                    m.Threshold, m.WholeSaleId, m.Name, 0), new List<Price>(), _replaceQty, !App.Config.AllowNegative,
+                var product = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.StockWholeSale.WholeSaleId);
+                cart.AddItem(new CartItem(product.ProductId, product.Product, itm.Quantity, product.Price, false,
+                    product.CostPrice, product.StoreId, itm.StockValue, itm.StockValue, false, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode,
+                    App.Config.TaxRate, CartItemType.Stock, product.ManufacturerId, product.CategoryId, product.DepartmentId,
+                    product.Threshold, product.WholeSaleId, product.Name, 0), new List<Price>(), _replaceQty, !App.Config.AllowNegative,
                     App.Config.NegativeStockType);
             }
 
@@ -999,18 +999,18 @@ namespace ValbeVan.WPF.Sales.Sales
                     {
                         // Invoice lines whose product and wholesale unit are not in the loaded
                         // list are dropped without notice by the empty catch.
-                        var m = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.WholeSaleId);
+                        var product = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.WholeSaleId);
 
                         // The invoice deal price is used, and the line marked price-adjusted, only
                         // when custom prices are allowed and the deal price is above zero;
                         // otherwise the current list price applies.
-                        cart.AddItem(new CartItem(m.ProductId, m.Product, itm.Quantity,
-                            _customPriceAllowed && itm.DealPrice > 0 ? itm.DealPrice : m.Price, _customPriceAllowed && itm.DealPrice > 0, m.CostPrice,
-                            m.StoreId,
+                        cart.AddItem(new CartItem(product.ProductId, product.Product, itm.Quantity,
+                            _customPriceAllowed && itm.DealPrice > 0 ? itm.DealPrice : product.Price, _customPriceAllowed && itm.DealPrice > 0, product.CostPrice,
+                            product.StoreId,
                             itm.StockValue, itm.StockValue, false,
-                            m.Taxable, m.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode,
-                            App.Config.TaxRate, CartItemType.Stock, m.ManufacturerId, m.CategoryId, m.DepartmentId,
-                            m.Threshold, m.WholeSaleId, m.Name, 0), new List<Price>(), _replaceQty, !App.Config.AllowNegative,
+                            product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode,
+                            App.Config.TaxRate, CartItemType.Stock, product.ManufacturerId, product.CategoryId, product.DepartmentId,
+                            product.Threshold, product.WholeSaleId, product.Name, 0), new List<Price>(), _replaceQty, !App.Config.AllowNegative,
                             App.Config.NegativeStockType);
                     }
                     catch
@@ -1066,22 +1066,22 @@ namespace ValbeVan.WPF.Sales.Sales
             if (simpleCart.CustomerId > 0)
                 SetCustomer(Shared.GetCustomerModel(simpleCart.CustomerId));
 
-            var flg = false;
+            var notAdded = false;
             foreach (var itm in simpleCart.Items)
             {
                 try
                 {
-                    WholesaleItem m = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.WholeSaleId);
+                    WholesaleItem product = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.WholeSaleId);
 
 
                     // Stock value for a restored line is the quantity times the unit Threshold,
                     // e.g. 4 units with a threshold of 12 gives 48.
-                    cart.AddItem(new CartItem(m.ProductId, m.Description, itm.Quantity,
-                        _customPriceAllowed && itm.PriceAdjusted ? itm.Price : m.Price, _customPriceAllowed && itm.PriceAdjusted, m.CostPrice,
-                        m.StoreId, itm.Quantity * m.Threshold, itm.Quantity * m.Threshold, false,
-                        m.Taxable, m.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode,
-                        App.Config.TaxRate, CartItemType.Stock, m.ManufacturerId,
-                        m.CategoryId, m.DepartmentId, m.Threshold, m.WholeSaleId, m.Name, 0),
+                    cart.AddItem(new CartItem(product.ProductId, product.Description, itm.Quantity,
+                        _customPriceAllowed && itm.PriceAdjusted ? itm.Price : product.Price, _customPriceAllowed && itm.PriceAdjusted, product.CostPrice,
+                        product.StoreId, itm.Quantity * product.Threshold, itm.Quantity * product.Threshold, false,
+                        product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode,
+                        App.Config.TaxRate, CartItemType.Stock, product.ManufacturerId,
+                        product.CategoryId, product.DepartmentId, product.Threshold, product.WholeSaleId, product.Name, 0),
                         new List<Price>(), _replaceQty, !App.Config.AllowNegative,
                         App.Config.NegativeStockType);
                 }
@@ -1090,14 +1090,14 @@ namespace ValbeVan.WPF.Sales.Sales
                     // Lines that fail are skipped, but the rest of the cart is still applied
                     // before the warning is raised; the exception reaches the caller's catch in
                     // Fresh.
-                    flg = true;
+                    notAdded = true;
                 }
             }
             Cart = cart;
             // Only the pole display is updated here; callers that need the cart saved call
             // DisplayAndSerialize afterwards.
             DisplayPole();
-            if (flg)
+            if (notAdded)
                 throw new InvalidOperationException("WARNING: Some items in your previous sales could not be retrieved\nbecause they are not in the current list of items displayed");
         }
 
@@ -1138,14 +1138,14 @@ namespace ValbeVan.WPF.Sales.Sales
                 // SalesAuthorization role; cancelling stops checkout.
                 if (Cart.Items.Count(x => x.Watched) > 0)
                 {
-                    var d = new UserDialog(Roles.SalesAuthorization)
+                    var userDialog = new UserDialog(Roles.SalesAuthorization)
                     {
                         Title = "Authorize Sales",
                         txHeading = { Text = "This sales contains items under watch list, and therefore requires authorization,\nplease enter an administrative username and password to authorize sales." }
                     };
-                    d.ShowDialog();
-                    if (d.DialogResult.Value)
-                        Cart.WatchlistAuthorizer = d.User;
+                    userDialog.ShowDialog();
+                    if (userDialog.DialogResult.Value)
+                        Cart.WatchlistAuthorizer = userDialog.User;
                     else throw new InvalidOperationException("Sales cannot continue without authorization");
                 }
 
@@ -1154,11 +1154,11 @@ namespace ValbeVan.WPF.Sales.Sales
                 Shared.SalesCostsOk(Cart.Items);
 
                 Shared.CheckStocks(Cart, App.CurrentUser, App.Config.NegativeStockType);
-                var d2 = new SalesDialog(_rep, Cart, App.CurrentUser, false);
-                d2.ShowDialog();
-                if (d2.DialogResult.Value)
+                var salesDialog = new SalesDialog(_rep, Cart, App.CurrentUser, false);
+                salesDialog.ShowDialog();
+                if (salesDialog.DialogResult.Value)
                 {
-                    App.Alert("Sales successful on " + d2.ReceiptNo);
+                    App.Alert("Sales successful on " + salesDialog.ReceiptNo);
                     Refresh();
                 }
                 else
@@ -1214,13 +1214,13 @@ namespace ValbeVan.WPF.Sales.Sales
                 // Only an exact match on Code against the full product list counts, whatever
                 // filter is showing; an unknown code leaves _barcode as it is until the timer
                 // clears it.
-                var lst = _salesItems.Where(x => x.Code == _barcode);
-                if (lst.Count() > 0)
+                var matches = _salesItems.Where(x => x.Code == _barcode);
+                if (matches.Count() > 0)
                 {
                     #region Bar Code capture is done
 
                     dg.SelectedIndex = -1;
-                    var itm = lst.First();
+                    var itm = matches.First();
                     SetSelectedItem(itm);
                     SQuantity = string.Empty;
                     DisplayTemp();

@@ -229,10 +229,10 @@ namespace ValbeVan.WPF.Sales.Sales
             txPrice.Text = "Retail Price".ToUpper();
             if (_profileId > 0)
             {
-                var pro = _rep.GetProfileDescriptionOrDefault(_profileId);
+                var profile = _rep.GetProfileDescriptionOrDefault(_profileId);
                 // A profile that no longer exists falls back to -1, which is treated as retail
                 // everywhere that checks _profileId > 0.
-                if (pro == null) _profileId = -1; else txPrice.Text = (pro.Description + " Price").ToUpper();
+                if (profile == null) _profileId = -1; else txPrice.Text = (profile.Description + " Price").ToUpper();
             }
             _salesItems = _rep.GetRetailItems(App.AppSettings.Store.Id, App.Config.MonitorPackedInvoices,
                 _profileId, _labMode, App.CurrentUser.HasRole(Roles.LoadNegativeStocks), _depts.ToArray());
@@ -293,12 +293,12 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var w = new LayAwayDialog(_rep, LayawaySource.Sales);
-                w.ShowDialog();
-                if (w.DialogResult.GetValueOrDefault())
+                var dialog = new LayAwayDialog(_rep, LayawaySource.Sales);
+                dialog.ShowDialog();
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
-                    App.LayAwayId = w.LayAway.LayAwayId;
-                    App.PriceProfileId = w.LayAway.ProfileId;
+                    App.LayAwayId = dialog.LayAway.LayAwayId;
+                    App.PriceProfileId = dialog.LayAway.ProfileId;
                     Refresh();
                 }
             }
@@ -308,9 +308,9 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var w = new SelectCustomerDialog();
-                w.ShowDialog();
-                if (w.DialogResult.GetValueOrDefault()) SetCustomer(w.Customer);
+                var dialog = new SelectCustomerDialog();
+                dialog.ShowDialog();
+                if (dialog.DialogResult.GetValueOrDefault()) SetCustomer(dialog.Customer);
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }
@@ -489,13 +489,13 @@ namespace ValbeVan.WPF.Sales.Sales
                 {
                     var itm = (StoreSalesItem)dg.SelectedItem;
                     if (itm.CartItemType != CartItemType.Product) return;
-                    var w = new PricesDialog(_rep.GetProduct(itm.Id), itm.Quantity, !App.Config.AutoRequestProductOnSales);
-                    w.ShowDialog();
-                    if (w.DialogResult.Value)
+                    var dialog = new PricesDialog(_rep.GetProduct(itm.Id), itm.Quantity, !App.Config.AutoRequestProductOnSales);
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.Value)
                     {
-                        TempProduct.Quantity = w.Quantity;
+                        TempProduct.Quantity = dialog.Quantity;
                         DisplayTemp();
-                        if (App.Config.AutoRequestProductOnSales) AddAndRequest(itm, w.Quantity);
+                        if (App.Config.AutoRequestProductOnSales) AddAndRequest(itm, dialog.Quantity);
                         else AddToCart();
                     }
                 }
@@ -511,10 +511,10 @@ namespace ValbeVan.WPF.Sales.Sales
                 {
                     var itm = (StoreSalesItem)dg.SelectedItem;
                     if (itm.CartItemType != CartItemType.Product) return;
-                    var w = new PackedItemsDialog();
-                    w.txtProduct.Text = itm.Description.ToUpper();
-                    w.lstPrices.ItemsSource = _rep.GetPackedItems(itm.Id);
-                    w.ShowDialog();
+                    var dialog = new PackedItemsDialog();
+                    dialog.txtProduct.Text = itm.Description.ToUpper();
+                    dialog.lstPrices.ItemsSource = _rep.GetPackedItems(itm.Id);
+                    dialog.ShowDialog();
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -528,8 +528,8 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (dg.SelectedIndex >= 0)
                 {
                     if (((StoreSalesItem)dg.SelectedItem).CartItemType != CartItemType.Product) return;
-                    var w = Cart;
-                    w.AddFreeItem(TempProduct, _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType); Cart = w;
+                    var cart = Cart;
+                    cart.AddFreeItem(TempProduct, _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType); Cart = cart;
                     txtQ.Focus();
                     txtQ.SelectAll();
                     _replaceQty = false;
@@ -546,11 +546,11 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 var itm = (CartItem)((Button)e.Source).DataContext;
-                var w = Cart;
-                w.IncreaseFreeQty(itm.Key, !App.Config.AllowNegative, App.Config.NegativeStockType,
+                var cart = Cart;
+                cart.IncreaseFreeQty(itm.Key, !App.Config.AllowNegative, App.Config.NegativeStockType,
                     itm.Type == CartItemType.Product ? _salesItems.First(x => x.key == itm.Key).Quantity : 0,
                     itm.Type == CartItemType.Product ? _salesItems.First(x => x.key == itm.Key).TotalStocks : 0);
-                Cart = w;
+                Cart = cart;
                 DisplayAndSerialize();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -562,9 +562,9 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 var itm = (CartItem)((Button)e.Source).DataContext;
-                var w = Cart;
-                w.DecreaseFreeQty(itm.Key);
-                Cart = w;
+                var cart = Cart;
+                cart.DecreaseFreeQty(itm.Key);
+                Cart = cart;
                 DisplayAndSerialize();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -576,9 +576,9 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 var itm = (CartItem)((Button)e.Source).DataContext;
-                var w = Cart;
-                w.RemoveFreeItem(itm.Key);
-                Cart = w;
+                var cart = Cart;
+                cart.RemoveFreeItem(itm.Key);
+                Cart = cart;
                 DisplayAndSerialize();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -603,13 +603,13 @@ namespace ValbeVan.WPF.Sales.Sales
                     // directly.
                     if (stocks.Count > 1 || qty == 0)
                     {
-                        var w = new RequestDialog(product, stocks, qty);
-                        w.ShowDialog();
-                        if (w.DialogResult.Value)
+                        var dialog = new RequestDialog(product, stocks, qty);
+                        dialog.ShowDialog();
+                        if (dialog.DialogResult.Value)
                         {
-                            TempProduct.Quantity = w.Quantity;
-                            TempProduct.AvailableQty = w.AvailableQuantity;
-                            var req = w.Request;
+                            TempProduct.Quantity = dialog.Quantity;
+                            TempProduct.AvailableQty = dialog.AvailableQuantity;
+                            var req = dialog.Request;
                             // A request is saved only for a positive quantity. The item is still
                             // added to the cart either way.
                             if (req.Quantity > 0) _rep.Save(req);
@@ -648,7 +648,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (_salesItems.Count(x => x.IsSelected && x.CartItemType == CartItemType.Product) > 1
                     && App.Alert("You have selected multiple items, are you trying to sell a combo?", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    var w = new ComboDialog(
+                    var dialog = new ComboDialog(
                         _salesItems.Where(x => x.IsSelected && x.CartItemType == CartItemType.Product).Select(x =>
                         new ComboItemModel
                         {
@@ -662,12 +662,12 @@ namespace ValbeVan.WPF.Sales.Sales
                             Cost = x.CostPrice,
                             Quantity = 1
                         }).ToList(), _rep.GetRecentComboDescriptions());
-                    w.ShowDialog();
-                    if (w.DialogResult.GetValueOrDefault())
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
-                        var c = Cart;
-                        c.AddItem(w.Model, !App.Config.AllowNegative, App.Config.NegativeStockType);
-                        Cart = c;
+                        var cart = Cart;
+                        cart.AddItem(dialog.Model, !App.Config.AllowNegative, App.Config.NegativeStockType);
+                        Cart = cart;
                         txtQ.Focus();
                         txtQ.SelectAll();
                         _replaceQty = false;
@@ -695,18 +695,18 @@ namespace ValbeVan.WPF.Sales.Sales
                 // add. Cancelling the dialog adds nothing.
                 if (App.Config.PriceModel == (int)PriceModels.Flexible || (App.Config.SetPriceAtSales && App.CurrentUser.HasRole(Roles.AdjustSalesPrice)))
                 {
-                    var w = new PriceDialog();
+                    var dialog = new PriceDialog();
                     // An existing cart line's price is proposed first.
-                    if (Cart.Items.Any(x => x.Id == TempProduct.Id)) w.txtPrice.Text = Cart.Items.First(x => x.Id == TempProduct.Id).Price.ToString();
-                    else w.txtPrice.Text = TempProduct.Price.ToString();
-                    w.ShowDialog();
-                    if (w.DialogResult.GetValueOrDefault()) TempProduct.Price = w.Price;
+                    if (Cart.Items.Any(x => x.Id == TempProduct.Id)) dialog.txtPrice.Text = Cart.Items.First(x => x.Id == TempProduct.Id).Price.ToString();
+                    else dialog.txtPrice.Text = TempProduct.Price.ToString();
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.GetValueOrDefault()) TempProduct.Price = dialog.Price;
                     else return;
                 }
-                var c = Cart;
+                var cart = Cart;
                 // _replaceQty decides whether the quantity replaces or adds to an existing line.
                 // Every path resets it to false afterwards.
-                c.AddItem(TempProduct, GetPrices(TempProduct.Id, TempProduct.Type), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType); Cart = c;
+                cart.AddItem(TempProduct, GetPrices(TempProduct.Id, TempProduct.Type), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType); Cart = cart;
                 txtQ.Focus();
                 txtQ.SelectAll();
                 _replaceQty = false;
@@ -723,11 +723,11 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 if (lstCart.SelectedIndex >= 0)
                 {
-                    var w = Cart;
+                    var cart = Cart;
                     // Removal here is by list position, so it relies on lstCart showing Cart.Items
                     // in the same order.
-                    w.RemoveItem(lstCart.SelectedIndex);
-                    Cart = w;
+                    cart.RemoveItem(lstCart.SelectedIndex);
+                    Cart = cart;
                     DisplayAndSerialize();
                 }
             }
@@ -745,11 +745,11 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 var itm = (CartItem)((Button)e.Source).DataContext;
-                var w = Cart;
-                w.IncreaseQty(itm.Key, GetPrices(itm.Id, itm.Type), !App.Config.AllowNegative, App.Config.NegativeStockType,
+                var cart = Cart;
+                cart.IncreaseQty(itm.Key, GetPrices(itm.Id, itm.Type), !App.Config.AllowNegative, App.Config.NegativeStockType,
                     itm.Type == CartItemType.Product ? _salesItems.First(x => x.key == itm.Key).Quantity : 0,
                     itm.Type == CartItemType.Product ? _salesItems.First(x => x.key == itm.Key).TotalStocks : 0);
-                Cart = w;
+                Cart = cart;
                 DisplayAndSerialize();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -761,11 +761,11 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 var itm = (CartItem)((Button)e.Source).DataContext;
-                var w = Cart;
+                var cart = Cart;
                 // Lowering a product's quantity passes its current list price; other line types
                 // pass their own price.
-                w.DecreaseQty(itm.Key, itm.Type == CartItemType.Product ? _salesItems.First(x => x.key == itm.Key).Price : itm.Price, GetPrices(itm.Id, itm.Type));
-                Cart = w;
+                cart.DecreaseQty(itm.Key, itm.Type == CartItemType.Product ? _salesItems.First(x => x.key == itm.Key).Price : itm.Price, GetPrices(itm.Id, itm.Type));
+                Cart = cart;
                 DisplayAndSerialize();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -779,16 +779,16 @@ namespace ValbeVan.WPF.Sales.Sales
                 {
                     var itm = (CartItem)((Button)e.Source).DataContext;
 
-                    var w = new PriceAdjustmentDialog(itm.Price, itm.Quantity, itm.Cost);
-                    w.ShowDialog();
-                    if (w.DialogResult.GetValueOrDefault())
+                    var dialog = new PriceAdjustmentDialog(itm.Price, itm.Quantity, itm.Cost);
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.GetValueOrDefault())
                     {
-                        var c = Cart;
-                        c.Items.First(x => x.Key == itm.Key).Price = w.Price;
+                        var cart = Cart;
+                        cart.Items.First(x => x.Key == itm.Key).Price = dialog.Price;
                         // Marking the line as adjusted keeps the manual price through customer
                         // changes and cache restores.
-                        c.Items.First(x => x.Key == itm.Key).PriceAdjusted = true;
-                        Cart = c;
+                        cart.Items.First(x => x.Key == itm.Key).PriceAdjusted = true;
+                        Cart = cart;
                         DisplayAndSerialize();
                     }
                 }
@@ -802,9 +802,9 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 if (!App.CurrentUser.HasRole(Roles.Sell)) return;
                 var itm = (CartItem)((Button)e.Source).DataContext;
-                var w = Cart;
-                w.RemoveItem(itm.Key);
-                Cart = w;
+                var cart = Cart;
+                cart.RemoveItem(itm.Key);
+                Cart = cart;
                 DisplayAndSerialize();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
@@ -828,17 +828,17 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (lstCart.SelectedIndex >= 0)
                 {
                     var itm = (CartItem)lstCart.SelectedItem;
-                    var w = new DiscountDialog(itm.Gross, true);
-                    w.ShowDialog();
-                    if (w.DialogResult.Value)
+                    var dialog = new DiscountDialog(itm.Gross, true);
+                    dialog.ShowDialog();
+                    if (dialog.DialogResult.Value)
                     {
-                        var c = Cart;
+                        var cart = Cart;
                         // The discount goes onto the first line with that product Id. Any coupons
                         // are dropped and the discount's authorizer is recorded.
-                        c.Items.First(x => x.Id == itm.Id).PercentDiscount = w.Discount;
-                        c.Discounter = w.User;
-                        c.Coupons = new List<Coupon>();
-                        Cart = c;
+                        cart.Items.First(x => x.Id == itm.Id).PercentDiscount = dialog.Discount;
+                        cart.Discounter = dialog.User;
+                        cart.Coupons = new List<Coupon>();
+                        Cart = cart;
                         DisplayAndSerialize();
                     }
                 }
@@ -885,12 +885,12 @@ namespace ValbeVan.WPF.Sales.Sales
             // that case.
             if (!string.IsNullOrEmpty(lay.JsonData))
             {
-                var c = Shared.StringToObject<SimpleCart>(lay.JsonData);
-                c.LayawayId = lay.LayAwayId;
-                App.Log($"[LAYAWAY-RETRIEVE] Deserialized cart - Items: {c.Items.Count}, InvoiceId: {c.InvoiceId}");
+                var cart = Shared.StringToObject<SimpleCart>(lay.JsonData);
+                cart.LayawayId = lay.LayAwayId;
+                App.Log($"[LAYAWAY-RETRIEVE] Deserialized cart - Items: {cart.Items.Count}, InvoiceId: {cart.InvoiceId}");
                 // A held cart is restored as is; an invoice Id inside it is not reloaded. Its warning
                 // (lines that could not come back) is shown as the cached cart's is, and the hold is let go.
-                try { RetrieveSimpleCart(c, false); } catch (Exception ex) { App.Alert(ex.Message); }
+                try { RetrieveSimpleCart(cart, false); } catch (Exception ex) { App.Alert(ex.Message); }
                 App.Log($"[LAYAWAY-RETRIEVE] Resetting global App.LayAwayId from {App.LayAwayId} to 0");
                 App.LayAwayId = 0;
             }
@@ -904,23 +904,23 @@ namespace ValbeVan.WPF.Sales.Sales
             // The global Id is cleared first so the next instance does not load the same sale
             // again.
             App.TransactionId = 0;
-            var w = Cart;
-            var itm = _rep.GetJournal(transactionId);
-            App.Log($"[TRANSACTION-RETRIEVE] Journal loaded - TransactionId: {transactionId}, AllItems: {itm.AllItems.Count}");
+            var cart = Cart;
+            var journal = _rep.GetJournal(transactionId);
+            App.Log($"[TRANSACTION-RETRIEVE] Journal loaded - TransactionId: {transactionId}, AllItems: {journal.AllItems.Count}");
             int itemsAdded = 0;
-            foreach (var ci in itm.AllItems.Where(x => x.Type == CartItemType.Product || x.Type == CartItemType.Service))
+            foreach (var ci in journal.AllItems.Where(x => x.Type == CartItemType.Product || x.Type == CartItemType.Service))
             {
                 var product = _salesItems.First(x => x.Id == ci.Id && x.CartItemType == ci.Type);
                 // A previous sale's quantity is also given as available stock, so the stock check
                 // accepts at least the quantity sold before.
-                w.AddItem(new CartItem(product.Id, product.Description, ci.Quantity, product.Price, false, product.CostPrice, product.StoreId, ci.Quantity, ci.Quantity,
+                cart.AddItem(new CartItem(product.Id, product.Description, ci.Quantity, product.Price, false, product.CostPrice, product.StoreId, ci.Quantity, ci.Quantity,
                     product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, ci.ManufacturerId, ci.CategoryId, ci.DepartmentId, 0),
                     GetPrices(product.Id, ci.Type),
                     _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                 itemsAdded++;
             }
             App.Log($"[TRANSACTION-RETRIEVE] Items added: {itemsAdded}");
-            Cart = w;
+            Cart = cart;
             DisplayAndSerialize();
             App.Log($"[TRANSACTION-RETRIEVE] Complete - Cart Items: {Cart.Items.Count}");
         }
@@ -940,40 +940,40 @@ namespace ValbeVan.WPF.Sales.Sales
             try
             {
                 App.Log($"[INVOICE-RETRIEVE] Start - InvoiceId: {invoiceId}, Thread: {Thread.CurrentThread.ManagedThreadId}");
-                var i = _rep.GetInvoice(invoiceId);
-                App.Log($"[INVOICE-RETRIEVE] Invoice loaded - InvoiceNo: {i.InvoiceNo}, CustomerId: {i.CustomerId}, Customer: {i.Customer}, ProcessorId: {i.ProcessorId}, Items: {i.InvoiceItems.Count}");
-                App.Log($"[INVOICE-RETRIEVE] Invoice details - PickerId: {i.PickerId}, CheckerIds: {i.CheckerIds}, Location: {i.Location}");
+                var invoice = _rep.GetInvoice(invoiceId);
+                App.Log($"[INVOICE-RETRIEVE] Invoice loaded - InvoiceNo: {invoice.InvoiceNo}, CustomerId: {invoice.CustomerId}, Customer: {invoice.Customer}, ProcessorId: {invoice.ProcessorId}, Items: {invoice.InvoiceItems.Count}");
+                App.Log($"[INVOICE-RETRIEVE] Invoice details - PickerId: {invoice.PickerId}, CheckerIds: {invoice.CheckerIds}, Location: {invoice.Location}");
                 // Without a processor, the invoice is attributed to the admin user.
-                var u = i.ProcessorId > 0 ? Shared.GetUser(i.ProcessorId) : Shared.GetUser("admin");
-                App.Log($"[INVOICE-RETRIEVE] Preseller: {u?.Username}");
-                var w = Cart;
-                w.InvoiceId = invoiceId;
-                w.PreSaleCode = i.InvoiceNo;
-                w.Preseller = u;
-                w.DispenserId = i.PickerId;
-                w.CheckerIds = i.CheckerIds;
-                w.PickingItems = i.PickingItems;
-                w.Location = i.Location;
-                if (i.CustomerId > 0)
+                var preseller = invoice.ProcessorId > 0 ? Shared.GetUser(invoice.ProcessorId) : Shared.GetUser("admin");
+                App.Log($"[INVOICE-RETRIEVE] Preseller: {preseller?.Username}");
+                var cart = Cart;
+                cart.InvoiceId = invoiceId;
+                cart.PreSaleCode = invoice.InvoiceNo;
+                cart.Preseller = preseller;
+                cart.DispenserId = invoice.PickerId;
+                cart.CheckerIds = invoice.CheckerIds;
+                cart.PickingItems = invoice.PickingItems;
+                cart.Location = invoice.Location;
+                if (invoice.CustomerId > 0)
                 {
-                    App.Log($"[INVOICE-RETRIEVE] Setting customer from invoice - CustomerId: {i.CustomerId}");
-                    SetCustomer(Shared.GetCustomerModel(i.CustomerId));
+                    App.Log($"[INVOICE-RETRIEVE] Setting customer from invoice - CustomerId: {invoice.CustomerId}");
+                    SetCustomer(Shared.GetCustomerModel(invoice.CustomerId));
                 }
                 else 
                 {
-                    App.Log($"[INVOICE-RETRIEVE] No valid customer, using default - Customer: {i.Customer}");
+                    App.Log($"[INVOICE-RETRIEVE] No valid customer, using default - Customer: {invoice.Customer}");
                     // A nameless walk-in invoice shows "Cash Customer".
-                    w.SetCustomer(new SimpleCustomer { Id = 0, Name = string.IsNullOrEmpty(i.Customer) ? "Cash Customer" : i.Customer });
+                    cart.SetCustomer(new SimpleCustomer { Id = 0, Name = string.IsNullOrEmpty(invoice.Customer) ? "Cash Customer" : invoice.Customer });
                 }
                 int itemsAdded = 0, itemsSkipped = 0;
-                foreach (var itm in i.InvoiceItems)
+                foreach (var itm in invoice.InvoiceItems)
                 {
                     try
                     {
                         var product = _salesItems.First(x => x.Id == itm.ProductId && x.CartItemType == itm.CartItemType);
                         // A deal price is used only when custom prices are allowed and it is
                         // positive. The line is then marked adjusted.
-                        w.AddItem(new CartItem(product.Id, product.Description, itm.Quantity, _customPriceAllowed && itm.DealPrice > 0 ? itm.DealPrice : product.Price,
+                        cart.AddItem(new CartItem(product.Id, product.Description, itm.Quantity, _customPriceAllowed && itm.DealPrice > 0 ? itm.DealPrice : product.Price,
                             _customPriceAllowed && itm.DealPrice > 0, product.CostPrice, product.StoreId, itm.Quantity, itm.Quantity,
                             product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, product.ManufacturerId, product.CategoryId, product.DepartmentId, 0),
                                 GetPrices(product.Id, itm.CartItemType),
@@ -988,15 +988,15 @@ namespace ValbeVan.WPF.Sales.Sales
                     }
                 }
                 App.Log($"[INVOICE-RETRIEVE] Items processed - Added: {itemsAdded}, Skipped: {itemsSkipped}");
-                if (i.InvoiceItems.Any(x => x.BoxId.HasValue))
+                if (invoice.InvoiceItems.Any(x => x.BoxId.HasValue))
                 {
                     // Product Ids are grouped per box, for example box 3 with products 10 and 12
                     // gives (3, "10,12").
-                    w.InvoiceBoxes = i.InvoiceItems.Where(x => x.BoxId.HasValue).GroupBy(x => x.BoxId).
+                    cart.InvoiceBoxes = invoice.InvoiceItems.Where(x => x.BoxId.HasValue).GroupBy(x => x.BoxId).
                         Select(x => new ListItem(x.Key.Value, string.Join(",", x.Select(a => a.ProductId)))).ToList();
-                    App.Log($"[INVOICE-RETRIEVE] Invoice boxes created: {w.InvoiceBoxes.Count}");
+                    App.Log($"[INVOICE-RETRIEVE] Invoice boxes created: {cart.InvoiceBoxes.Count}");
                 }
-                Cart = w;
+                Cart = cart;
                 App.Log($"[INVOICE-RETRIEVE] Cart updated - Items: {Cart.Items.Count}, Total: {Cart.Gross:N2}");
                 DisplayAndSerialize();
                 App.Log($"[INVOICE-RETRIEVE] Complete - InvoiceId: {invoiceId}");
@@ -1043,11 +1043,11 @@ namespace ValbeVan.WPF.Sales.Sales
                 // Continue processing simpleCart.Items without return
             }
             App.Log($"[CART-RETRIEVE] Processing cart items - Count: {simpleCart.Items.Count}");
-            var w = Cart;
-            w.InvoiceId = simpleCart.InvoiceId;
-            w.LayawayId = simpleCart.LayawayId;
-            w.ProfileId = simpleCart.PriceProfileId;
-            App.Log($"[CART-RETRIEVE] Cart properties set - InvoiceId: {w.InvoiceId}, LayawayId: {w.LayawayId}, ProfileId: {w.ProfileId}");
+            var cart = Cart;
+            cart.InvoiceId = simpleCart.InvoiceId;
+            cart.LayawayId = simpleCart.LayawayId;
+            cart.ProfileId = simpleCart.PriceProfileId;
+            App.Log($"[CART-RETRIEVE] Cart properties set - InvoiceId: {cart.InvoiceId}, LayawayId: {cart.LayawayId}, ProfileId: {cart.ProfileId}");
             if (simpleCart.CustomerId > 0)
             {
                 App.Log($"[CART-RETRIEVE] Setting customer - CustomerId: {simpleCart.CustomerId}");
@@ -1066,7 +1066,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         var items = _salesItems.Where(x => x.CartItemType == CartItemType.Product && ids.Contains(x.Id)).ToList();
                         // Combos are rebuilt from current product data with zero availability and
                         // no negative-stock check, so restoring them cannot fail on stock.
-                        w.AddItem(new ComboModel
+                        cart.AddItem(new ComboModel
                         {
                             Description = itm.Description,
                             StoreId = App.AppSettings.Store.Id,
@@ -1094,7 +1094,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         // A cached manual price survives only when custom pricing is still
                         // enabled. Otherwise the current list price applies. Under NegativeStockType Limited
                         // the line is held to the total stock, as in a fresh sale, so the promo's free units fit beside it.
-                        w.AddItem(new CartItem(product.Id, product.Description, itm.Quantity,
+                        cart.AddItem(new CartItem(product.Id, product.Description, itm.Quantity,
                             _customPriceAllowed && itm.PriceAdjusted ? itm.Price : product.Price,
                             _customPriceAllowed && itm.PriceAdjusted, product.CostPrice, product.StoreId, itm.Quantity, product.TotalStocks,
                             product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, product.ManufacturerId, product.CategoryId, product.DepartmentId, 0),
@@ -1117,7 +1117,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 try
                 {
                     var product = _salesItems.First(x => x.Id == itm.ProductId && x.CartItemType == itm.CartItemType);
-                    w.AddFreeItem(new CartItem(product.Id, product.Description, itm.Quantity,
+                    cart.AddFreeItem(new CartItem(product.Id, product.Description, itm.Quantity,
                         _customPriceAllowed && itm.PriceAdjusted ? itm.Price : product.Price,
                         _customPriceAllowed && itm.PriceAdjusted, product.CostPrice, product.StoreId, itm.Quantity, itm.Quantity,
                         product.AllowFractions, product.Taxable, product.Watched, (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType, product.ManufacturerId, product.CategoryId, product.DepartmentId, 0),
@@ -1132,9 +1132,9 @@ namespace ValbeVan.WPF.Sales.Sales
                 }
             }
             App.Log($"[CART-RETRIEVE] Free items processed - Added: {freeItemsAdded}, Skipped: {freeItemsSkipped}");
-            Cart = w;
+            Cart = cart;
             // The held cart keeps no automatic free units; the promo gives them for the restored lines, as for a fresh sale.
-            Cart = PromoHandler.UpdatePromo(w, _promo, _salesItems);
+            Cart = PromoHandler.UpdatePromo(cart, _promo, _salesItems);
             App.Log($"[CART-RETRIEVE] Final cart state - Items: {Cart.Items.Count}, FreeItems: {Cart.FreeItems.Count}, Total: {Cart.Gross:N2}, InvoiceId: {Cart.InvoiceId}");
             DisplayPole();
             // The cart is set and shown before this throw, so the items that could be restored are
@@ -1172,13 +1172,13 @@ namespace ValbeVan.WPF.Sales.Sales
                 // cart.
                 if (Cart.Items.Any(x => x.Watched))
                 {
-                    var w = new UserDialog(Roles.Admin, false, "")
+                    var userDialog = new UserDialog(Roles.Admin, false, "")
                     {
                         Title = "Authorize Sales",
                         txHeading = { Text = "This sales contains items under watch list, and therefore requires authorization,\nplease enter an administrative username and password to authorize sales." }
                     };
-                    w.ShowDialog();
-                    if (w.DialogResult.Value) Cart.WatchlistAuthorizer = w.User;
+                    userDialog.ShowDialog();
+                    if (userDialog.DialogResult.Value) Cart.WatchlistAuthorizer = userDialog.User;
                     else throw new InvalidOperationException("Sales cannot continue without authorization");
                 }
                 Shared.CheckDateTime();
@@ -1205,14 +1205,14 @@ namespace ValbeVan.WPF.Sales.Sales
             // empty cart in the local cache.
             Cart = Common.GetNewCart(_profileId);
             DisplayAndSerialize();
-            var p = (StackPanel)Parent;
+            var parent = (StackPanel)Parent;
             // Refresh rebuilds the screen by putting a new instance of this control into the
             // parent. The constructor and this_Loaded run again and read App.LayAwayId,
             // App.TransactionId and App.InvoiceId afresh. This assumes Parent is a StackPanel.
-            var i = (UserControl)Activator.CreateInstance(GetType());
-            i.Height = p.ActualHeight;
-            p.Children.Clear();
-            p.Children.Add(i);
+            var pageContent = (UserControl)Activator.CreateInstance(GetType());
+            pageContent.Height = parent.ActualHeight;
+            parent.Children.Clear();
+            parent.Children.Add(pageContent);
         }
 
         public void ClearSearch()
@@ -1276,12 +1276,12 @@ namespace ValbeVan.WPF.Sales.Sales
                 // Keys typed in the grid within one second build a prefix, for example "so" jumps
                 // to the first item starting with "so". No match throws and the catch clears the
                 // prefix.
-                var p = SalesItems.First(x => x.Description.ToLower().StartsWith(_txt));
+                var item = SalesItems.First(x => x.Description.ToLower().StartsWith(_txt));
                 _typeTimer.Stop();
                 // Clearing the selection first makes SelectionChanged fire even when the same item
                 // is chosen again.
                 dg.SelectedItem = null;
-                dg.SelectedItem = p; dg.ScrollIntoView(p);
+                dg.SelectedItem = item; dg.ScrollIntoView(item);
                 _replaceQty = false;
                 _typeTimer.Start();
             }

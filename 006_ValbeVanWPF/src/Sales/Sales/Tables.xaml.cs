@@ -223,8 +223,8 @@ namespace ValbeVan.WPF.Sales.Sales
                 {
                     if (itm.Type == CartItemType.Combo)
                     {
-                        var xcombo = transaction.Journal.ComboSales.First(x => x.Id == itm.ExistingId);
-                        var ids = xcombo.ComboStocks.Select(o => o.Stock.ProductId).ToList();
+                        var comboSale = transaction.Journal.ComboSales.First(x => x.Id == itm.ExistingId);
+                        var ids = comboSale.ComboStocks.Select(o => o.Stock.ProductId).ToList();
                         // Combo component stock is taken from the currently loaded products; a
                         // component missing from that list is left out of the rebuilt combo.
                         var items = _salesItems.Where(x => x.CartItemType == CartItemType.Product && ids.Contains(x.Id)).ToList();
@@ -238,7 +238,7 @@ namespace ValbeVan.WPF.Sales.Sales
                              SavedQuantity = itm.Quantity,
                              Items = items.Select(x => new ComboItemModel
                              {
-                                 Quantity = xcombo.ComboStocks.First(o => o.Stock.ProductId == x.Id).Stock.Quantity,
+                                 Quantity = comboSale.ComboStocks.First(o => o.Stock.ProductId == x.Id).Stock.Quantity,
                                  AllowFractions = x.AllowFractions,
                                  AvailableQuantity = itm.Quantity + x.Quantity,
                                  TotalAvailableQuantity = itm.Quantity + x.TotalStocks,
@@ -256,7 +256,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         // Every saved non-combo line must match a loaded item of the same id and
                         // type, or First throws and the whole load is reported as an error.
                         var product = _salesItems.First(x => x.Id == itm.Id && x.CartItemType == itm.Type);
-                        var citm = new CartItem(product.Id, product.Description, itm.Quantity, product.Price, false,
+                        var cartItem = new CartItem(product.Id, product.Description, itm.Quantity, product.Price, false,
                                     product.CostPrice, product.StoreId, itm.Quantity + product.Quantity, itm.Quantity + product.TotalStocks,
                                     product.AllowFractions, product.Taxable, product.Watched,
                                     (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, product.CartItemType,
@@ -268,7 +268,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         // False here adds the quantity rather than replacing it; SavedQuantity
                         // marks what was already stored so the cart can tell new quantity from
                         // saved quantity.
-                        cart.AddItem(citm, GetPrices(product.Id, itm.Type), false, !App.Config.AllowNegative, App.Config.NegativeStockType);
+                        cart.AddItem(cartItem, GetPrices(product.Id, itm.Type), false, !App.Config.AllowNegative, App.Config.NegativeStockType);
                     }
                 }
 
@@ -471,9 +471,9 @@ namespace ValbeVan.WPF.Sales.Sales
                         return;
                     }
                     replaceQty = false;
-                    var existsingle = _salesItems.First(x => x.key == itm.Key);
-                    dg.SelectedItem = existsingle;
-                    dg.ScrollIntoView(existsingle);
+                    var product = _salesItems.First(x => x.key == itm.Key);
+                    dg.SelectedItem = product;
+                    dg.ScrollIntoView(product);
                 }
             }
             catch (Exception ex)
@@ -635,9 +635,9 @@ namespace ValbeVan.WPF.Sales.Sales
                     {
                         // The cart is changed in place and assigned back to the Cart property only
                         // to refresh the bound list and totals.
-                        var ncart = Cart;
-                        ncart.AddItem(combodialog.Model, !App.Config.AllowNegative, App.Config.NegativeStockType);
-                        Cart = ncart;
+                        var cart = Cart;
+                        cart.AddItem(combodialog.Model, !App.Config.AllowNegative, App.Config.NegativeStockType);
+                        Cart = cart;
                         Cart.IsModified = true;
                         txtQ.Focus();
                         txtQ.SelectAll();
@@ -808,12 +808,12 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var citm = (CartItem)((Button)e.Source).DataContext;
-                Cart ncart = Cart;
+                var item = (CartItem)((Button)e.Source).DataContext;
+                Cart cart = Cart;
                 // For products, current stock from the loaded list is passed so the cart can
                 // enforce the negative stock setting; other line types pass zero.
-                ncart.IncreaseQty(citm.Key, GetPrices(citm.Id, citm.Type), !App.Config.AllowNegative, App.Config.NegativeStockType, citm.Type == CartItemType.Product ? _salesItems.First(x => x.key == citm.Key).Quantity : 0, citm.Type == CartItemType.Product ? _salesItems.First(x => x.key == citm.Key).TotalStocks : 0);
-                Cart = ncart;
+                cart.IncreaseQty(item.Key, GetPrices(item.Id, item.Type), !App.Config.AllowNegative, App.Config.NegativeStockType, item.Type == CartItemType.Product ? _salesItems.First(x => x.key == item.Key).Quantity : 0, item.Type == CartItemType.Product ? _salesItems.First(x => x.key == item.Key).TotalStocks : 0);
+                Cart = cart;
                 Cart.IsModified = true;
                 DisplayAndSerialize();
             }
@@ -827,22 +827,22 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var citm = (CartItem)((Button)e.Source).DataContext;
-                if (citm.Type != CartItemType.Product)
+                var item = (CartItem)((Button)e.Source).DataContext;
+                if (item.Type != CartItemType.Product)
                 {
                     throw new InvalidOperationException("You can only remove a product");
                 }
                 // Lowering a quantity above one needs a supervisor, but the last unit can be
                 // reduced without authorization.
-                if (citm.Quantity > 1)
+                if (item.Quantity > 1)
                 {
                     AuthorizeRemoval();
                 }
-                Cart ncart = Cart;
+                Cart cart = Cart;
                 // Product lines use the loaded list price instead of the cart price, so a line
                 // whose price was adjusted returns to the list price when it is decreased.
-                ncart.DecreaseQty(citm.Key, citm.Type == CartItemType.Product ? _salesItems.First(x => x.key == citm.Key).Price : citm.Price, GetPrices(citm.Id, citm.Type));
-                Cart = ncart;
+                cart.DecreaseQty(item.Key, item.Type == CartItemType.Product ? _salesItems.First(x => x.key == item.Key).Price : item.Price, GetPrices(item.Id, item.Type));
+                Cart = cart;
                 Cart.IsModified = true;
                 DisplayAndSerialize();
             }
@@ -884,15 +884,15 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             try
             {
-                var citm = (CartItem)((Button)e.Source).DataContext;
-                if (citm.Type != CartItemType.Product)
+                var item = (CartItem)((Button)e.Source).DataContext;
+                if (item.Type != CartItemType.Product)
                 {
                     throw new InvalidOperationException("You can only remove a product");
                 }
                 AuthorizeRemoval();
-                Cart ncart = Cart;
-                ncart.RemoveItem(citm.Key);
-                Cart = ncart;
+                Cart cart = Cart;
+                cart.RemoveItem(item.Key);
+                Cart = cart;
                 Cart.IsModified = true;
                 DisplayAndSerialize();
             }
@@ -929,11 +929,11 @@ namespace ValbeVan.WPF.Sales.Sales
                     dialog.ShowDialog();
                     if (dialog.DialogResult.Value)
                     {
-                        var ncart = Cart;
-                        ncart.Items.First(x => x.Id == model.Id).PercentDiscount = dialog.Discount;
-                        ncart.Discounter = dialog.User;
-                        ncart.Coupons = new List<Coupon>();
-                        Cart = ncart;
+                        var cart = Cart;
+                        cart.Items.First(x => x.Id == model.Id).PercentDiscount = dialog.Discount;
+                        cart.Discounter = dialog.User;
+                        cart.Coupons = new List<Coupon>();
+                        Cart = cart;
                         Cart.IsModified = true;
                         DisplayAndSerialize();
                     }
@@ -1006,26 +1006,26 @@ namespace ValbeVan.WPF.Sales.Sales
                     return;
                 }
 
-                User u;
+                User user;
                 // When the screen is hosted outside the main frame, the signed-in user is used
                 // directly; inside the frame each save or checkout asks for a login.
                 if (_loggedIn)
                 {
-                    u = App.CurrentUser;
+                    user = App.CurrentUser;
                 }
                 else
                 {
-                    var uv = new ValbeVan.WPF.Dialogs.UserDialog(Roles.Sales, true, Cart.User != null ? Cart.User.Username : "");
+                    var userDialog = new ValbeVan.WPF.Dialogs.UserDialog(Roles.Sales, true, Cart.User != null ? Cart.User.Username : "");
                     // For a tab that already has a waiter, the username box is locked to that
                     // waiter so only they can enter their password.
                     if (Cart.User != null && Cart.User.UserId > 0)
                     {
-                        uv.txtUser.IsReadOnly = true;
+                        userDialog.txtUser.IsReadOnly = true;
                     }
-                    uv.ShowDialog();
-                    if (uv.DialogResult.GetValueOrDefault())
+                    userDialog.ShowDialog();
+                    if (userDialog.DialogResult.GetValueOrDefault())
                     {
-                        u = uv.User;
+                        user = userDialog.User;
                     }
                     else
                     {
@@ -1041,16 +1041,16 @@ namespace ValbeVan.WPF.Sales.Sales
                     {
                         // The first user to save a tab becomes its owner; later saves by anyone
                         // else are refused.
-                        Cart.SetUser(u);
+                        Cart.SetUser(user);
                     }
                     else
                     {
-                        if (Cart.User.UserId != u.UserId)
+                        if (Cart.User.UserId != user.UserId)
                         {
                             throw new InvalidOperationException("This transaction belongs to " + Cart.User.Staff.FullName);
                         }
                     }
-                    var transaction = _rep.UpdateTableSales(Cart, u, App.CurrentPOS.PointOfSaleId,
+                    var transaction = _rep.UpdateTableSales(Cart, user, App.CurrentPOS.PointOfSaleId,
                         App.AppSettings.ReceiptPrinter);
                     // Products reload so stock figures include the quantities just saved.
                     LoadProducts();
@@ -1059,7 +1059,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     LoadTableJournal(transaction);
                     App.Alert("Successfully saved");
                 }
-                else if (u.HasRole(Roles.Accounts) || u.HasRole(Roles.SuperUser))
+                else if (user.HasRole(Roles.Accounts) || user.HasRole(Roles.SuperUser))
                 {
                     // The tab is fetched again before payment so a tab already completed from
                     // another point of sale cannot be paid twice.
@@ -1070,7 +1070,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     }
 
                     LoadTableJournal(transaction);
-                    var splitPaymentDialog = new SalesDialog(_rep, Cart, u, true);
+                    var splitPaymentDialog = new SalesDialog(_rep, Cart, user, true);
                     splitPaymentDialog.ShowDialog();
                     // DialogResult.Value throws if the dialog closed without a result; the catch
                     // below shows that as an alert.
@@ -1110,11 +1110,11 @@ namespace ValbeVan.WPF.Sales.Sales
                 // the timer.
                 if (e.Key.ToString().ToLower() == "return" && !string.IsNullOrEmpty(_barcode))
                 {
-                    var prod = _salesItems.Where(x => x.Code == _barcode);
-                    if (prod.Any())
+                    var matches = _salesItems.Where(x => x.Code == _barcode);
+                    if (matches.Any())
                     {
                         dg.SelectedIndex = -1;
-                        var itm = prod.First();
+                        var itm = matches.First();
                         TempProduct = new CartItem(itm.Id, itm.Description, 1, itm.Price, false, itm.CostPrice, itm.StoreId, itm.Quantity, itm.TotalStocks,
                         itm.AllowFractions, itm.Taxable, itm.Watched,
                         (TaxCalculationModes)App.Config.TaxCalculationMode, App.Config.TaxRate, itm.CartItemType, itm.ManufacturerId,

@@ -67,34 +67,34 @@ namespace ValbeVan.WPF.Sales
             {
                 // Every failed check is collected before anything is thrown, so staff see all
                 // problems in one alert, one per line.
-                List<string> source = new List<string>();
+                List<string> errors = new List<string>();
                 if (string.IsNullOrEmpty(this.txtCode.Text))
                 {
-                    source.Add("you must enter a customer code");
+                    errors.Add("you must enter a customer code");
                 }
                 // An empty code also fails this check and the length check, so it can produce up
                 // to three messages together.
                 if (!App.IsNumeric(this.txtCode.Text))
                 {
-                    source.Add("customer code can only contain numbers");
+                    errors.Add("customer code can only contain numbers");
                 }
                 if (this.txtCode.Text.Length < 5)
                 {
-                    source.Add("Code is too short, must be at-least 5 characters long");
+                    errors.Add("Code is too short, must be at-least 5 characters long");
                 }
                 if (string.IsNullOrEmpty(this.txtFirstName.Text))
                 {
-                    source.Add("you must enter a first name");
+                    errors.Add("you must enter a first name");
                 }
                 if (string.IsNullOrEmpty(this.txtPhone.Text))
                 {
-                    source.Add("you must enter a phone number");
+                    errors.Add("you must enter a phone number");
                 }
-                if (source.Any<string>())
+                if (errors.Any<string>())
                 {
                     // The throw is caught just below and only shown as an alert. The dialog stays
                     // open and DialogResult is not set.
-                    throw new InvalidOperationException(string.Join(Environment.NewLine, source));
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, errors));
                 }
                 base.DialogResult = true;
             }

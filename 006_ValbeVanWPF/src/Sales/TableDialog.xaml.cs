@@ -36,16 +36,16 @@ namespace ValbeVan.WPF.Sales
         {
             try
             { 
-                var c = new Admin.Transactors.CustomerDialog(new Repository.Customers());
+                var dialog = new Admin.Transactors.CustomerDialog(new Repository.Customers());
 
                 // The default Cash Customer text is not carried over as the new customer's code;
                 // any other typed text is.
-                c.txtCode.Text = cmbCustomers.Text.ToLower()=="cash customer" ?"": cmbCustomers.Text;
-                c.ShowDialog();
+                dialog.txtCode.Text = cmbCustomers.Text.ToLower()=="cash customer" ?"": cmbCustomers.Text;
+                dialog.ShowDialog();
                 // After a save, the list is reloaded by the new code so the new customer can be
                 // picked.
-                if (c.DialogResult != null && c.DialogResult.Value)
-                    cmbCustomers.ItemsSource = Shared.SearchCustomers(c.txtCode.Text, 1000);
+                if (dialog.DialogResult != null && dialog.DialogResult.Value)
+                    cmbCustomers.ItemsSource = Shared.SearchCustomers(dialog.txtCode.Text, 1000);
             }
             catch (Exception ex)
             {

@@ -187,12 +187,12 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             if (e.Key == Key.Return)
             {
-                var i = lst.SelectedIndex;
+                var index = lst.SelectedIndex;
                 UpdateQuantity();
                 lst.Focus();
                 // After Enter, selection moves to the next row so the user can count items in
                 // sequence.
-                lst.SelectedIndex = i + 1;
+                lst.SelectedIndex = index + 1;
             }
         }
 

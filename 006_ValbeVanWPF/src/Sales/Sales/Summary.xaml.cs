@@ -32,7 +32,7 @@ namespace ValbeVan.WPF.Sales.Sales
         {
             set
             {
-                var ls = new List<EvacItem> {
+                var items = new List<EvacItem> {
                     new EvacItem { 
                         Credit= Transactions.Sum(x => x.CashAmount), 
                         Debit=0, 
@@ -40,7 +40,7 @@ namespace ValbeVan.WPF.Sales.Sales
                         Description="Transaction Total" 
                     } };
                 // Each removal becomes a debit row, listed after the single credit row.
-                ls.AddRange(value.Select(x => new EvacItem
+                items.AddRange(value.Select(x => new EvacItem
                 {
                     Credit = 0,
                     Debit = x.Amount,
@@ -48,11 +48,11 @@ namespace ValbeVan.WPF.Sales.Sales
                     Description = $"Evacuation at {x.EnteredOn:HH:mm}",
                 }));
                 lstCart.ItemsSource = null;
-                lstCart.ItemsSource = ls;
+                lstCart.ItemsSource = items;
                 CollectionViewSource.GetDefaultView(lstCart.ItemsSource).Refresh();
                 // The balance is the sales total minus every removal; for example, sales of 500
                 // with removals of 120 and 80 shows 300.00.
-                txTotal.Text = ls.Sum(x => x.Credit - x.Debit).ToString("N2");
+                txTotal.Text = items.Sum(x => x.Credit - x.Debit).ToString("N2");
             }
         }
         private readonly Account rep = new Account();

@@ -65,11 +65,11 @@ namespace ValbeVan.WPF.Sales
             wrpItems.Children.Clear();
 
             var index = 1;
-            foreach (var t in _items)
+            foreach (var item in _items)
             {
                 // Items are renumbered 1..n in list order. The quantity box carries the same Id so
                 // SetQuatity can find its item.
-                t.Id = index;
+                item.Id = index;
                 
 
                 var cvs = new Canvas{ Uid = index.ToString(),Height=35 };
@@ -82,14 +82,14 @@ namespace ValbeVan.WPF.Sales
                     FontWeight = FontWeights.Bold,
                     Width = 420,
                     VerticalAlignment = VerticalAlignment.Center,
-                    Text = string.Format("{0} ({1})", t.Description, t.Unit),
+                    Text = string.Format("{0} ({1})", item.Description, item.Unit),
                 });
 
                    
 
                 var qty = new QuantityBox
                 {
-                    Id = t.Id,
+                    Id = item.Id,
                     Uid = index.ToString(),
                     Margin = new Thickness(2, 0, 2, 0),
                     Width = 110,

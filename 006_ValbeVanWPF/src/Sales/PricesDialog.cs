@@ -98,13 +98,13 @@ namespace ValbeVan.WPF.Sales
                     {
                         // Relies on the layout built in the constructor: label at index 0,
                         // quantity box at 1.
-                        var value = ((QuantityBox)((WrapPanel)child).Children[1]);
-                        if (!value.IsValid)
+                        var quantityBox = ((QuantityBox)((WrapPanel)child).Children[1]);
+                        if (!quantityBox.IsValid)
                         {
                             validation.Add("Please enter a valid quantity");
                             break;
                         }
-                        var quantity = value.Quantity;
+                        var quantity = quantityBox.Quantity;
                         // Convert.ToInt32 rounds, so any fractional entry differs from it; a value
                         // too large for int throws and is shown as the alert.
                         if (!_product.AllowFractions && Convert.ToInt32(quantity) != quantity)
@@ -114,7 +114,7 @@ namespace ValbeVan.WPF.Sales
                         }
                         // Entered count times pack size, e.g. 2 packs of 12 plus 3 single units
                         // gives 27.
-                        Quantity += value.Quantity * Convert.ToDouble(value.Uid);
+                        Quantity += quantityBox.Quantity * Convert.ToDouble(quantityBox.Uid);
                     }
                     // Compared as a base-unit total; skipped when negative stock is allowed or
                     // checkQty is false.

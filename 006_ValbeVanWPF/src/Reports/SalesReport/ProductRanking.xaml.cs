@@ -1,4 +1,3 @@
-using Sale = ValbeVan.Entities.ReportData;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
@@ -107,7 +106,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 			{
 				// The print record stores Profit in TotalMargin, and the menu item's Uid picks the
 				// print mode.
-				Common.Print("ProductRanking", this.Models.Select(x => new Sale
+				Common.Print("ProductRanking", this.Models.Select(x => new ReportData
 				{
 					Description = x.Description,
 					Category = x.Category,

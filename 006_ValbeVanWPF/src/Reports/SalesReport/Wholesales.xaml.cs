@@ -1,4 +1,3 @@
-using Sale = ValbeVan.Entities.ReportData;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
@@ -128,7 +127,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 			{
 				// The Uid of the clicked menu item selects the PrintMode: 0 print, 1 preview, 1 PDF,
 				// 3 Excel.
-				Common.Print("Wholesales", this.Models.Select(x => new Sale
+				Common.Print("Wholesales", this.Models.Select(x => new ReportData
 				{
 					Date = x.EnteredOn,
 					ReceiptNo = x.ReceiptNo,

@@ -91,7 +91,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 					filterItems = filter.FilterItems;
 					q = filter.SearchText;
 					this.Models = Report.GetProductRanking(from: from, to: to, by: filter.FilterList,
-						items: filter.FilterItems, storeId: filter.StoreId, salesTranx: (SalesTranx)filter.SalesTranx).ToList();
+						items: filter.FilterItems, storeId: filter.StoreId, salesTranx: filter.SalesTranx).ToList();
 				}
 			}
 			catch (Exception ex)

@@ -112,7 +112,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 					// indices saved above.
 					this.Models = Report.GetWholesales(from: from, to: to, by: filter.FilterList,
 						items: filter.FilterItems, staffId: filter.StaffId, transactorId: filter.TransactorId,
-						posId: filter.PointOfSaleId, storeId: filter.StoreId, salesTranx: (SalesTranx)filter.SalesTranx).ToList();
+						posId: filter.PointOfSaleId, storeId: filter.StoreId, salesTranx: filter.SalesTranx).ToList();
 				}
 			}
 			catch (Exception ex)

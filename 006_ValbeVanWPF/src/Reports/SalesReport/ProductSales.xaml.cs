@@ -117,7 +117,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
                     q = filter.SearchText;
 
                     // retrieve data
-                    Models = Report.GetAllSales(from, to, filter.FilterList, filter.FilterItems, filter.StaffId, filter.TransactorId, filter.PointOfSaleId, filter.StoreId, filter.SalesTranx, 0, false).ToList<Sale>();
+                    Models = Report.GetAllSales(from, to, filter.FilterList, filter.FilterItems, filter.StaffId, filter.TransactorId, filter.PointOfSaleId, filter.StoreId, filter.SalesTranx, (int)SalesReportItemType.Product, false).ToList<Sale>();
                 }
             }
             catch (Exception ex)

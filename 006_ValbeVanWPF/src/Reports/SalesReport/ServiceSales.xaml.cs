@@ -118,7 +118,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 
                     Models = Repository.Report.GetAllSales(from, to, filter.FilterList, filter.FilterItems,
                         filter.StaffId, filter.TransactorId, filter.PointOfSaleId, filter.StoreId, filter.SalesTranx,
-                        1, false).ToList();
+                        (int)SalesReportItemType.Service, false).ToList();
                 }
             }
             catch (Exception ex)

@@ -56,8 +56,8 @@ namespace ValbeVan.WPF.Reports.Transactions
                 // There is one total per distinct TypeId, labelled with the Type name of the first
                 // row carrying that id, in order of first appearance. Rows of types Sale, Refund,
                 // Sale give "Sale: x Refund: y".
-                foreach (var lov in value.Select(x => x.TypeId).Distinct())
-                    txtAmount.Text += $"{value.First(x => x.TypeId == lov).Type}: {value.Where(x => x.TypeId == lov).Sum(x => x.Amount):N2} ";
+                foreach (var typeId in value.Select(x => x.TypeId).Distinct())
+                    txtAmount.Text += $"{value.First(x => x.TypeId == typeId).Type}: {value.Where(x => x.TypeId == typeId).Sum(x => x.Amount):N2} ";
 
                 txtAmount.Text += $" Cash: {value.Sum(x => x.CashPayment):N2}";
                 txtAmount.Text += $" POS: {value.Sum(x => x.CardPayment):N2}";

@@ -77,9 +77,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 // One total is written per distinct TypeId. It is labelled with the Type text of
                 // the first row that has that id, so two ids with the same name show as two
                 // entries.
-                foreach (var lov in value.Select(x => x.TypeId).Distinct())
+                foreach (var typeId in value.Select(x => x.TypeId).Distinct())
                 {
-                    this.txtAmount.Text += $"{value.First(x => x.TypeId == lov).Type}: {value.Where(x => x.TypeId == lov).Sum(x => x.Amount):N2} ";
+                    this.txtAmount.Text += $"{value.First(x => x.TypeId == typeId).Type}: {value.Where(x => x.TypeId == typeId).Sum(x => x.Amount):N2} ";
                 }
 
                 this.txtAmount.Text += $" Cash: {value.Sum(x => x.CashPayment):N2}";

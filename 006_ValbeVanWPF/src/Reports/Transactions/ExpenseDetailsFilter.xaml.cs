@@ -32,11 +32,11 @@ namespace ValbeVan.WPF.Reports.Transactions {
                     throw (new InvalidOperationException("Please enter an end date"));
                 this.DialogResult = true;
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
                 // The message is shown and the dialog stays open, so the user can correct the
                 // dates.
-                App.Alert(a.Message);
+                App.Alert(ex.Message);
             }
         }
     }

@@ -44,9 +44,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 Models = (Descending ? Models.OrderByDescending(o => o.GetType().GetProperty(path).GetValue(o)) : Models.OrderBy(o => o.GetType().GetProperty(path).GetValue(o))).ToList();
 
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
-                App.Alert(a.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -105,9 +105,9 @@ namespace ValbeVan.WPF.Reports.Transactions
 
                 }
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
-                App.Alert(a.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -120,9 +120,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 Common.Print("PresaleSummary", Models.Select(x => new ReportData { Description = x.Description, Quantity = x.Quantity, Gross = x.Gross, Discount = x.Discount, Net = x.Net, TotalCost = x.TotalCost, Profit= x.Profit, Filter = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to) }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Auto, PrintSize.SmallReceipt);
 
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
-                  App.Alert(a.Message);
+                  App.Alert(ex.Message);
             }
         }
 

@@ -77,9 +77,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 }
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -123,9 +123,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 this.Models = (Descending ? this.Models.OrderByDescending(o => o.GetType().GetProperty(path).GetValue(o, null)) : this.Models.OrderBy(o => o.GetType().GetProperty(path).GetValue(o, null))).ToList();
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -147,9 +147,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                                                                              }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid));
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 

@@ -148,9 +148,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 }
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -172,9 +172,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 }
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x);
+                App.Alert(ex);
             }
         }
 
@@ -188,9 +188,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 x.ShowDialog();
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 
@@ -210,9 +210,9 @@ namespace ValbeVan.WPF.Reports.Transactions
                 }
             }
 
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 

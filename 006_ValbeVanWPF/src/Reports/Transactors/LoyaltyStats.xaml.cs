@@ -120,11 +120,10 @@ namespace ValbeVan.WPF.Reports.Transactors
                 {
                     var model = lst.SelectedItem as CouponStats;
 
-                    var coupon = model;
                     // The ledger uses the same range as the stats list, so a later filter change
                     // does not touch an open details dialog.
                     var items = await Report.GetLoyalCustomerLedger(from, to, model.CustomerId);
-                    var dlg = new LoyaltyStatsDetails(coupon, items);
+                    var dlg = new LoyaltyStatsDetails(model, items);
                     dlg.ShowDialog();
                 }
             }

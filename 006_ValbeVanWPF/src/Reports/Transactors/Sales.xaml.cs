@@ -207,7 +207,7 @@ namespace ValbeVan.WPF.Reports.Transactors
         /// Setting the list always selects the first entry, so a match is already chosen after
         /// every search.
         /// </summary>
-        protected List<ListItem> products
+        protected List<ListItem> customers
         {
             set
             {
@@ -224,7 +224,7 @@ namespace ValbeVan.WPF.Reports.Transactors
             {
                 // Filtering is a case-insensitive substring match on Key; if Customers is null,
                 // the exception is swallowed and the list stays unchanged.
-                products = Customers.Where(x => x.Key.ToLower().Contains(txtQ.Text.ToLower())).ToList();
+                customers = Customers.Where(x => x.Key.ToLower().Contains(txtQ.Text.ToLower())).ToList();
             }
             catch (Exception)
             {

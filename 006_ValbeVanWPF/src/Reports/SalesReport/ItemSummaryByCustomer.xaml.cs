@@ -165,21 +165,21 @@ namespace ValbeVan.WPF.Reports.SalesReport
             var result = new List<ItemSummaryByCustomerItem>();
             foreach (var group in groups)
             {
-                var item = group.OrderBy(x => x.Transactor).ToList();
-                item.First().DisplayDescription = group.Key;
+                var items = group.OrderBy(x => x.Transactor).ToList();
+                items.First().DisplayDescription = group.Key;
                 // The subtotal row's figures are plain sums of the group; its MarkUp follows from them.
-                item.Add(new ItemSummaryByCustomerItem
+                items.Add(new ItemSummaryByCustomerItem
                 {
                     Transactor = "Total", 
-                    TotalQuantity = item.Sum(x => x.TotalQuantity),
-                    TotalGross = item.Sum(x => x.TotalGross),
-                    TotalDiscount = item.Sum(x => x.TotalDiscount),
-                    TotalNet = item.Sum(x => x.TotalNet),
-                    TotalCost = item.Sum(x => x.TotalCost),
-                    TotalProfit = item.Sum(x => x.TotalProfit),
+                    TotalQuantity = items.Sum(x => x.TotalQuantity),
+                    TotalGross = items.Sum(x => x.TotalGross),
+                    TotalDiscount = items.Sum(x => x.TotalDiscount),
+                    TotalNet = items.Sum(x => x.TotalNet),
+                    TotalCost = items.Sum(x => x.TotalCost),
+                    TotalProfit = items.Sum(x => x.TotalProfit),
                     IsTotal = true
                 });
-                result.AddRange(item);
+                result.AddRange(items);
             }
 
             return result;

@@ -160,8 +160,8 @@ namespace ValbeVan.WPF.Reports.SalesReport
 				{
 					// The invoice is loaded again by JournalId, so the details window shows the
 					// stored journal rather than the report row.
-					var item = Report.GetJournal(((Entities.Wholesale)lst.SelectedItem).JournalId);
-					var win = new ValbeVan.WPF.Reports.Inventory.InvoicesDetails(item);
+					var journal = Report.GetJournal(((Entities.Wholesale)lst.SelectedItem).JournalId);
+					var win = new ValbeVan.WPF.Reports.Inventory.InvoicesDetails(journal);
 					win.ShowDialog();
 				}
 			}

@@ -200,11 +200,11 @@ namespace ValbeVan.WPF.Reports.Transactions
             {
                 if (this.lst.SelectedIndex >= 0)
                 {
-                    Journal t = Report.GetJournal(((TaxedTransaction)this.lst.SelectedItem).JournalId);
+                    Journal journal = Report.GetJournal(((TaxedTransaction)this.lst.SelectedItem).JournalId);
                     // Sales with no items, including refunded ones, do not open a details window.
-                    if (t.AllItemsWithRefund.Any())
+                    if (journal.AllItemsWithRefund.Any())
                     {
-                        InvoicesDetails x = new InvoicesDetails(t);
+                        InvoicesDetails x = new InvoicesDetails(journal);
                         x.ShowDialog();
                     }
                 }

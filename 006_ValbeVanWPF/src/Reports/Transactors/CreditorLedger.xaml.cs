@@ -53,9 +53,9 @@ namespace ValbeVan.WPF.Reports.Transactors
                 var param = new CreditorLedgerFilter();
                 // The first entry returned by GetCustomers is removed before binding. The saved
                 // customer index counts from the trimmed list, so both must change together.
-                var x = Report.GetCustomers().ToList();
-                x.RemoveAt(0);
-                param.Customers = x;
+                var customers = Report.GetCustomers().ToList();
+                customers.RemoveAt(0);
+                param.Customers = customers;
                 param.lst.ItemsSource = param.Customers;
                 param.txtFrom.SelectedDate = this.from;
                 param.txtTo.SelectedDate = this.to;

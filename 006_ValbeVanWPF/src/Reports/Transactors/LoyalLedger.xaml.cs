@@ -56,11 +56,11 @@ namespace ValbeVan.WPF.Reports.Transactors
             {
                 var f = new LoyalLedgerFilter();
 
-                var model = Report.GetCustomers().ToList();
+                var customers = Report.GetCustomers().ToList();
                 // The first entry from GetCustomers is dropped, so the dialog's index 0 is the
                 // first real customer.
-                model.RemoveAt(0);
-                f.Customers = model;
+                customers.RemoveAt(0);
+                f.Customers = customers;
                 f.lst.ItemsSource = f.Customers;
                 f.txtFrom.SelectedDate = from;
                 f.txtTo.SelectedDate = to;

@@ -100,10 +100,10 @@ namespace ValbeVan.WPF.Reports.Transactions
             {
                 // Uid 3 is the Excel export; every other Uid is cast to PrintMode, so the menu
                 // Uids must match that enum.
-                var t = Convert.ToInt16(((MenuItem)sender).Uid);
+                var printMode = Convert.ToInt16(((MenuItem)sender).Uid);
                 var date = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to);
 
-                if (t == (int)PrintMode.ExportToExcel)
+                if (printMode == (int)PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(this.Models, date, null);
                     return;

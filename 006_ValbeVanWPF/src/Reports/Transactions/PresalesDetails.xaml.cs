@@ -103,8 +103,8 @@ namespace ValbeVan.WPF.Reports.Transactions
         {
             try
             {
-                var g = (GridViewColumnHeader)sender;
-                var path = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
+                var header = (GridViewColumnHeader)sender;
+                var path = ((Binding)header.Column.DisplayMemberBinding).Path.Path;
                 // Clicking the same column again flips the direction, and clicking a new column
                 // always starts ascending. Comparing the names ignores case.
                 if (this.Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))

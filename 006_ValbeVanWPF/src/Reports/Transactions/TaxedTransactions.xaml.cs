@@ -184,8 +184,8 @@ namespace ValbeVan.WPF.Reports.Transactions
             {
                 // With no row selected, SelectedItem is null and the cast throws. The error is
                 // shown as an alert.
-                SalesStatsDialog x = new SalesStatsDialog(Report.GetJournal(((TaxedTransaction)this.lst.SelectedItem).JournalId));
-                x.ShowDialog();
+                SalesStatsDialog dialog = new SalesStatsDialog(Report.GetJournal(((TaxedTransaction)this.lst.SelectedItem).JournalId));
+                dialog.ShowDialog();
             }
 
             catch (Exception ex)
@@ -204,8 +204,8 @@ namespace ValbeVan.WPF.Reports.Transactions
                     // Sales with no items, including refunded ones, do not open a details window.
                     if (journal.AllItemsWithRefund.Any())
                     {
-                        InvoicesDetails x = new InvoicesDetails(journal);
-                        x.ShowDialog();
+                        InvoicesDetails dialog = new InvoicesDetails(journal);
+                        dialog.ShowDialog();
                     }
                 }
             }

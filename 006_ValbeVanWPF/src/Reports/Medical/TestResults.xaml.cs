@@ -47,17 +47,17 @@ namespace ValbeVan.WPF.Reports.Medical
             {
                 // The last chosen dates are put back into the dialog after the constructor,
                 // overriding its defaults.
-                DateRangeFilter rdr = new DateRangeFilter("Lab Result Filter");
-                rdr.txtFrom.SelectedDate = from;
-                rdr.txtTo.SelectedDate = to;
-                rdr.ShowDialog();
+                DateRangeFilter filter = new DateRangeFilter("Lab Result Filter");
+                filter.txtFrom.SelectedDate = from;
+                filter.txtTo.SelectedDate = to;
+                filter.ShowDialog();
                 // Value throws if DialogResult is null; the handler turns that into an alert.
-                if (rdr.DialogResult.Value)
+                if (filter.DialogResult.Value)
                 {
                     // Value throws when a date was cleared, because DateRangeFilter accepts empty
                     // dates; no query runs then.
-                    from = rdr.txtFrom.SelectedDate.Value;
-                    to = rdr.txtTo.SelectedDate.Value;
+                    from = filter.txtFrom.SelectedDate.Value;
+                    to = filter.txtTo.SelectedDate.Value;
                     // Rows start in date order; header clicks re-sort them later.
                     Models = Report.GetTestResults(from, to).OrderBy(x => x.Date).ToList();
                 };

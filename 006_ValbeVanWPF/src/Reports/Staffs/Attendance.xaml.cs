@@ -42,16 +42,16 @@ namespace ValbeVan.WPF.Reports.Staffs
                     this.from = window.txtFrom.SelectedDate.Value;
                     this.to = window.txtTo.SelectedDate.Value;
                     staff = window.cmbStaff.SelectedIndex;
-                    ListItem s = (ListItem)window.cmbStaff.SelectedItem;
+                    ListItem staffItem = (ListItem)window.cmbStaff.SelectedItem;
                     this.Cursor = Cursors.Wait;
                     // The data is loaded before the header is set, so a failed load leaves the
                     // previous header and summary text in place.
-                    this.Models = ValbeVan.Repository.Report.GetStaffAttendanceReport(from, to, s.Id).ToList();
-                    txHeader.Text = string.Concat("Attendance report for ", s.Description).ToUpper();
+                    this.Models = ValbeVan.Repository.Report.GetStaffAttendanceReport(from, to, staffItem.Id).ToList();
+                    txHeader.Text = string.Concat("Attendance report for ", staffItem.Description).ToUpper();
                     txSummary.Text = string.Format("{0:dd-MMM-yyy} to {1:dd-MMM-yyy}", from, to);
                     // Width 0 hides the Staff column when one staff member is chosen. An Id of 0
                     // or less means all staff, so the column is shown.
-                    colStaff.Width = s.Id > 0 ? 0 : 170;
+                    colStaff.Width = staffItem.Id > 0 ? 0 : 170;
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }

@@ -57,12 +57,12 @@ namespace ValbeVan.WPF.Reports.Staffs
                     this.from = window.txtFrom.SelectedDate.Value;
                     this.to = window.txtTo.SelectedDate.Value;
                     staff = window.cmbStaff.SelectedIndex;
-                    ListItem s = (ListItem)window.cmbStaff.SelectedItem;
-                    txHeader.Text = string.Concat("Staff Log report for ", s.Description).ToUpper();
+                    ListItem staffItem = (ListItem)window.cmbStaff.SelectedItem;
+                    txHeader.Text = string.Concat("Staff Log report for ", staffItem.Description).ToUpper();
                     txSummary.Text = string.Format("{0:dd-MMM-yyy} to {1:dd-MMM-yyy}", from, to);
                     // The cursor is reset after the try block, so a failed load still restores it.
                     this.Cursor = Cursors.Wait;
-                    this.Models = ValbeVan.Repository.Report.GetStaffLogs(from, to, s.Id);
+                    this.Models = ValbeVan.Repository.Report.GetStaffLogs(from, to, staffItem.Id);
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }

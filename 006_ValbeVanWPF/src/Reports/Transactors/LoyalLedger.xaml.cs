@@ -110,15 +110,15 @@ namespace ValbeVan.WPF.Reports.Transactors
             {
                 if (lst.SelectedIndex >= 0)
                 {
-                    var x = (LedgerItem)lst.SelectedItem;
+                    var ledger = (LedgerItem)lst.SelectedItem;
 
                     // Ledger entries without a journal have no details to open.
-                    if (x.JournalId != null)
+                    if (ledger.JournalId != null)
                     {
                         var f = new LoyalLedgerDetails();
-                        f.Title = x.Description;
-                        f.ReportTilte = string.Format("{0:dd MMM yyy}", x.Date);
-                        f.lst.ItemsSource = Report.GetJournalDetails(x.JournalId.Value).ToList();
+                        f.Title = ledger.Description;
+                        f.ReportTilte = string.Format("{0:dd MMM yyy}", ledger.Date);
+                        f.lst.ItemsSource = Report.GetJournalDetails(ledger.JournalId.Value).ToList();
                         f.ShowDialog();
                     }
                 }

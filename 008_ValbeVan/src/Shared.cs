@@ -51,9 +51,9 @@ namespace ValbeVan
         }
         public static void UpdateUniversalIds()
         {
-            var a = DataContext;
-            a.UpdateUniversalIds();
-            a.SetUniversalIds();
+            var db = DataContext;
+            db.UpdateUniversalIds();
+            db.SetUniversalIds();
         }
         public const long SecretKey = 38794983409;
         public static List<InfractionView> GetPendingInfractions(int userId)
@@ -66,14 +66,14 @@ namespace ValbeVan
         }
         public static async Task ResetDBViewsAndFunctionsAsync(IProgress<string> progress = null)
         {
-            Assembly a = Assembly.GetExecutingAssembly();
+            Assembly assembly = Assembly.GetExecutingAssembly();
             // The resource name is matched case-insensitively, but the prefix removal below is
             // case-sensitive.
-            string path = a
+            string path = assembly
                 .GetManifestResourceNames()
                 .First(name => name.ToLower() == "valbevan.scripts.resetviews.sql".ToLower());
             string scripts = "";
-            using (Stream s = a.GetManifestResourceStream(path))
+            using (Stream s = assembly.GetManifestResourceStream(path))
             using (StreamReader r = new StreamReader(s))
             {
                 scripts = r.ReadToEnd();
@@ -246,9 +246,9 @@ namespace ValbeVan
                     await RunScriptsAsync(connectionString, scripts, fileName, progress);
                 }
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                throw new InvalidOperationException("Could not generate ValbeVan objects on the specified database, please contact the system administrator\n\n" + r.Message);
+                throw new InvalidOperationException("Could not generate ValbeVan objects on the specified database, please contact the system administrator\n\n" + ex.Message);
             }
         }
         public static void RestoreSuspect()
@@ -556,7 +556,7 @@ namespace ValbeVan
         }
         public static void SalesCostsOk(IEnumerable<CartItem> items)
         {
-            string a = "";
+            string sql = "";
             var parameters = new List<object>();
             // Each value becomes a positional placeholder {n} and is passed as a query parameter
             // instead of being inlined. The index is taken after Add, so the first placeholder is
@@ -569,7 +569,7 @@ namespace ValbeVan
 
             if (items.Any(x => x.Type == CartItemType.Product))
             {
-                a += "SELECT Description from Products WHERE (" + string.Join(" or ",
+                sql += "SELECT Description from Products WHERE (" + string.Join(" or ",
                     items.Where(o => o.Type == CartItemType.Product).Select(x => $"(ProductId = {param(x.Id)} and {param(x.RetailPrice)} < Cost)")) + ")";
             }
 
@@ -577,24 +577,24 @@ namespace ValbeVan
             // products and services into one list.
             if (items.Any(x => x.Type == CartItemType.Product) && items.Any(x => x.Type == CartItemType.Service))
             {
-                a += @"
+                sql += @"
 UNION ALL
 ";
             }
 
             if (items.Any(x => x.Type == CartItemType.Service))
             {
-                a += "SELECT Description from Services WHERE (" + string.Join(" or ",
+                sql += "SELECT Description from Services WHERE (" + string.Join(" or ",
                     items.Where(o => o.Type == CartItemType.Service).Select(x => $"(ServiceId = {param(x.Id)} and {param(x.RetailPrice)} < Cost)")) + ")";
             }
 
             // Carts with no products or services skip the query entirely.
-            if (string.IsNullOrEmpty(a))
+            if (string.IsNullOrEmpty(sql))
             {
                 return;
             }
 
-            var list = DataContext.ExecuteQuery<string>(a, parameters.ToArray()).ToList();
+            var list = DataContext.ExecuteQuery<string>(sql, parameters.ToArray()).ToList();
             if (list.Any())
             {
                 // Every item priced below cost is listed in one message, and the sale is rejected

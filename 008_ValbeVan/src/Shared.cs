@@ -448,10 +448,9 @@ namespace ValbeVan
         }
         public static Image GenerateBarcode(string data, int imageHeight, int imageWidth, bool includeLabel, TYPE type, AlignmentPositions alignment)
         {
-            // The variable names are reversed against their values: "white" holds black (000000)
-            // and is passed as the foreground colour.
-            var white = "000000";
-            var black = "FFFFFF";
+            // Black bars (000000) on a white background (FFFFFF).
+            var foreColor = "000000";
+            var backColor = "FFFFFF";
 
             var barcode = new Barcode
             {
@@ -461,7 +460,7 @@ namespace ValbeVan
 
             // Data is trimmed before encoding, so leading and trailing spaces never appear in the
             // barcode.
-            return barcode.Encode(type, data.Trim(), ColorTranslator.FromHtml("#" + white), ColorTranslator.FromHtml("#" + black), imageWidth, imageHeight);
+            return barcode.Encode(type, data.Trim(), ColorTranslator.FromHtml("#" + foreColor), ColorTranslator.FromHtml("#" + backColor), imageWidth, imageHeight);
         }
         public static string ReportGenericText
         {

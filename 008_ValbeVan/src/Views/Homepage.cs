@@ -357,8 +357,7 @@ namespace ValbeVan.Views
                 };
                 StackLayout cantLoadLayout = new StackLayout { BackgroundColor = Color.Black };
                 cantLoadLayout.Children.Add(cantLoadLabel);
-                StackLayout layout = cantLoadLayout;
-                Content = layout;
+                Content = cantLoadLayout;
             }
 
         }

@@ -82,24 +82,24 @@ namespace ValbeVan.Views
             // Instagram.
             if (string.IsNullOrEmpty(Homepage.SocialMediaUrl))
             {
-                var success = new List<string>();
+                var links = new List<string>();
                 if (!string.IsNullOrEmpty(storeDetails.facebook_url))
                 {
-                    success.Add(storeDetails.facebook_url);
+                    links.Add(storeDetails.facebook_url);
                 }
                 if (!string.IsNullOrEmpty(storeDetails.twitter_url))
                 {
-                    success.Add(storeDetails.twitter_url);
+                    links.Add(storeDetails.twitter_url);
                 }
                 if (!string.IsNullOrEmpty(storeDetails.instagram_url))
                 {
-                    success.Add(storeDetails.instagram_url);
+                    links.Add(storeDetails.instagram_url);
                 }
                 // If all three are empty, url stays at its previous value, which is empty on the
                 // first appearance.
-                if (success.Count > 0)
+                if (links.Count > 0)
                 {
-                    url = success.FirstOrDefault();
+                    url = links.FirstOrDefault();
                 }
                 else if (url == null)
                 {

@@ -21,9 +21,9 @@ namespace ValbeVan.Controllers
                 // profile as newer.
                 var version = 0;
 
-                var _realm = Realm.GetInstance();
+                var realm = Realm.GetInstance();
 
-                var storedDetails = _realm.All<StoreDetails>().FirstOrDefault(d=>d.store_id==storeId);
+                var storedDetails = realm.All<StoreDetails>().FirstOrDefault(d=>d.store_id==storeId);
                 if(storedDetails!=null)
                 {
                     version = storedDetails.version;
@@ -54,16 +54,16 @@ namespace ValbeVan.Controllers
                         // profile per store_id is kept.
                         if(storedDetails!=null)
                         {
-                            _realm.Write(() =>
+                            realm.Write(() =>
                             {
-                                _realm.Remove(storedDetails);
+                                realm.Remove(storedDetails);
                             });
                         }
-                        _realm.Write(() =>
+                        realm.Write(() =>
                         {
                        // A new unmanaged copy is built from the deserialized object; a Write adds
                        // that copy to the Realm.
-                       _realm.Add(new StoreDetails
+                       realm.Add(new StoreDetails
                        {
                            store_id = data.valbeVan.store_id,
                            homepage_title=data.valbeVan.homepage_title,
@@ -81,7 +81,7 @@ namespace ValbeVan.Controllers
                         }); 
                         // Re-read after the write; if the server returned a different store_id,
                         // this can yield null.
-                        return _realm.All<StoreDetails>()
+                        return realm.All<StoreDetails>()
                             .FirstOrDefault(d => d.store_id == storeId);
                         
                     }

@@ -455,9 +455,7 @@ namespace ValbeVan
 
         public static async Task<ValbeVan.Common.Models.BusinessConnections> GetConnectionsFromCloud(string businessId)
         {
-            var connections = await GetBusinessApiService().GetConnections(businessId);
-
-            return connections;
+            return await GetBusinessApiService().GetConnections(businessId);
         }
 
         /// <summary>

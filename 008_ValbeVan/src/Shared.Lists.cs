@@ -342,9 +342,9 @@ namespace ValbeVan
         /// </summary>
         public static User LoginWithCode(string barcode)
         {
-            var user = DataContext.UserViews.ToDictionary(x => GenerateLoginCode(x.Username, x.Password), y => y.UserId)[barcode];
+            var userId = DataContext.UserViews.ToDictionary(x => GenerateLoginCode(x.Username, x.Password), y => y.UserId)[barcode];
 
-            return GetUser(user);
+            return GetUser(userId);
         }
 
         /// <summary>
@@ -377,16 +377,16 @@ namespace ValbeVan
             // Single quotes are doubled because these values are placed inside SQL string
             // literals.
             var universalId = $"{model.UniversalId}".Replace("'", "''");
-            var UniversalIds = string.Join(",", models.Select(x => "'" + $"{x.UniversalId}".Replace("'", "''") + "'"));
+            var universalIds = string.Join(",", models.Select(x => "'" + $"{x.UniversalId}".Replace("'", "''") + "'"));
             // Matches by UniversalId, not TransactorId, so every local row that shares a
             // duplicate's UniversalId is merged.
-            var ids = "SELECT TransactorId FROM Transactors WHERE UniversalId IN (" + UniversalIds + ")";
+            var ids = "SELECT TransactorId FROM Transactors WHERE UniversalId IN (" + universalIds + ")";
 
             //Staffs
-            var sql2 = "SELECT COUNT(*) FROM Staffs WHERE StaffId IN (" + ids + ")";
+            var staffCountSql = "SELECT COUNT(*) FROM Staffs WHERE StaffId IN (" + ids + ")";
             // The staff check runs before the merge script, so a staff member among the duplicates
             // throws with no rows changed.
-            var cnt = data.ExecuteQuery<int>(sql2).First();
+            var cnt = data.ExecuteQuery<int>(staffCountSql).First();
             if (cnt > 0)
                 throw new InvalidOperationException("One or more selected persons is a staff, merging a staff is not supported");
 
@@ -405,7 +405,7 @@ namespace ValbeVan
 	UPDATE Incentives SET TransactorId = dbo.GetLocalTransactorId('" + universalId + @"') WHERE TransactorId IN (" + ids + @");
 	DELETE FROM TransactorTags WHERE TransactorId IN (" + ids + @");
 	UPDATE Journals SET TransactorId = dbo.GetLocalTransactorId('" + universalId + @"') WHERE TransactorId IN (" + ids + @");
-	DELETE FROM Transactors WHERE UniversalId IN (" + UniversalIds + ");";
+	DELETE FROM Transactors WHERE UniversalId IN (" + universalIds + ");";
 
             // The whole script goes through the try-block wrapper as one command.
             data.ExecuteCommand(SqlFactory.WrapSqlTryBlock(sql));
@@ -604,15 +604,15 @@ namespace ValbeVan
         /// </summary>
         public static List<ListItem> GetQuantityFilter(IEnumerable<ListItem> items, string defaultDescription = "All Stocks")
         {
-            var mylist = new List<ListItem>{new ListItem(-2, defaultDescription)};
-            mylist.AddRange(items.SelectMany(item => new []
+            var filters = new List<ListItem>{new ListItem(-2, defaultDescription)};
+            filters.AddRange(items.SelectMany(item => new []
             {
                 new ListItem(item.Id, item.Description + " <", -1, item.Key, "<"),
                 new ListItem(item.Id, item.Description + " =", 0, item.Key, "="),
                 new ListItem(item.Id, item.Description + " >", 1, item.Key, ">"), 
             }));
 
-            return mylist;
+            return filters;
         }
 
         public static List<ListItem> GetProductSelectList(ProductSelectMode selectionMode, Repository.Products rep, bool fetchProducts = false)

@@ -591,10 +591,8 @@ namespace ValbeVan
         {
             // Returns at most 250 rows, keeping id 2 alongside ids above 7. The query result is
             // returned without being materialised.
-            var views = DataContext.ExecuteQuery<TransactorView>(
+            return DataContext.ExecuteQuery<TransactorView>(
                 "SELECT Top(250) * FROM vw_Transactors WHERE ((TransactorId > 7) OR (TransactorId = 2)) AND (Tags LIKE {0}) ORDER BY FullName", "%" + query + "%");
-
-            return views;
         }
 
 

@@ -306,7 +306,7 @@ namespace ValbeVan
                 WHERE  [rn] <= Datediff(dd, @dt1, @dt2) 
                 AND Dateadd(dd, rn, @dt1) not in (SELECT cast(Date as date) FROM StaffAnalysisItems WHERE (Date BETWEEN @dt1 AND @dt2) group by date)",
                  from.AddDays(-1), to));
-            foreach (var x in dates.ToList())
+            foreach (var day in dates.ToList())
             {
                 // The day runs from midnight to 23:59. The key is yyMMdd plus the staff id, so
                 // each staff member gets one row per day.
@@ -343,7 +343,7 @@ namespace ValbeVan
                         (SELECT ISNULL(SUM(Amount),0) FROM vw_PreStaffScores WHERE (TypeId = 9) AND (vw_PreStaffScores.StaffId = vw_Staffs.StaffId) AND (vw_PreStaffScores.Date BETWEEN @sdate AND @edate)) AS CleanValue,
                         (SELECT ISNULL(SUM(Count),0) FROM vw_PreStaffScores WHERE (TypeId = 10) AND (vw_PreStaffScores.StaffId = vw_Staffs.StaffId) AND (vw_PreStaffScores.Date BETWEEN @sdate AND @edate)) AS AdjustCount,
                         (SELECT ISNULL(SUM(Amount),0) FROM vw_PreStaffScores WHERE (TypeId = 10) AND (vw_PreStaffScores.StaffId = vw_Staffs.StaffId) AND (vw_PreStaffScores.Date BETWEEN @sdate AND @edate)) AS AdjustValue
-                    FROM vw_Staffs WHERE Disengaged = 0", x.Date, x.Date, x);
+                    FROM vw_Staffs WHERE Disengaged = 0", day.Date, day.Date, day);
                 dc.ExecuteCommand(sql);
             }
         }
@@ -422,8 +422,8 @@ namespace ValbeVan
             try
             {
                 var dc = new StoreDataContext(GetMasterConnection());
-                var tables = dc.ExecuteQuery<string>("SELECT * FROM sys.assemblies").ToList();
-                return tables != null;
+                var assemblies = dc.ExecuteQuery<string>("SELECT * FROM sys.assemblies").ToList();
+                return assemblies != null;
             }
             catch (Exception)
             {

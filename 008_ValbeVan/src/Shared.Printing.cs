@@ -421,26 +421,26 @@ namespace ValbeVan
         /// </summary>
         static string PadDescription(InvoiceItemUnit item, int storeId, AppConfig config, List<ProductLocation> locations)
         {
-            var sb = item.Description;
-            sb += config.DisplayUnitOnReceipt && !item.IsWholesale ? " " + item.Unit : "";
+            var description = item.Description;
+            description += config.DisplayUnitOnReceipt && !item.IsWholesale ? " " + item.Unit : "";
             if (item.SalesItemTypeId == SalesItemType.Product)
             {
                 if (config.ShowLocationOnReceipt && locations.Exists(o =>
                     o.Location.StoreId == storeId && o.ProductId == item.SalesItemId))
                 {
-                    sb += " | " + locations.First(o =>
+                    description += " | " + locations.First(o =>
                         o.Location.StoreId == storeId && o.ProductId == item.SalesItemId).Location.Description;
 
                     // The warehouse location is added only when a store-level location was already
                     // found. It comes from a store that does not allow sales.
                     if (config.IncludeWHLocationOnReceipt &&
                         locations.Exists(o => o.ProductId == item.SalesItemId && !o.Location.Store.AllowSales))
-                        sb += " | WH:" + locations.First(o =>
+                        description += " | WH:" + locations.First(o =>
                             o.ProductId == item.SalesItemId && !o.Location.Store.AllowSales).Location.Description;
                 }
             }
             // Trim removes the leading or trailing spaces left by an empty unit or description.
-            return sb.Trim();
+            return description.Trim();
         }
         public static void PrintWaybill(Journal saleTrn, AppConfig config, PrintSize size)
         {
@@ -560,7 +560,7 @@ namespace ValbeVan
             {
                 if (startDate == null) { return "Not Started"; }
 
-                var timeSpan = startDate.Value;
+                var startTime = startDate.Value;
                 var timeNow = Now;
 
                 if (endDate != null)
@@ -568,7 +568,7 @@ namespace ValbeVan
                     timeNow = endDate.Value;
                 }
 
-                return GetDuration(timeNow.Subtract(timeSpan));
+                return GetDuration(timeNow.Subtract(startTime));
             }
             catch { return "Not Started"; }
         }

@@ -43,8 +43,8 @@ namespace ValbeVan
             {
                 // Combo sales are expanded into their component products in the same way, so their
                 // demand counts toward the same check.
-                var serviceStocks = GetStocks(cart.GetComboSales(), Now, user);
-                allStocks.AddRange(serviceStocks);
+                var comboStocks = GetStocks(cart.GetComboSales(), Now, user);
+                allStocks.AddRange(comboStocks);
             }
 
 

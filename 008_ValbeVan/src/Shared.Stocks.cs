@@ -446,17 +446,17 @@ namespace ValbeVan
         public static decimal CalculateTax(params StaffPremium[] allowances)
         {
             decimal allTax = 0;
-            var previousTax = allowances.Where(x => x.PremiumId != (int)TaxAllowance.Tax).Sum(x => x.Credit) * 12;
+            var annualIncome = allowances.Where(x => x.PremiumId != (int)TaxAllowance.Tax).Sum(x => x.Credit) * 12;
 
-            var taxleft =                
-                (0.20M * previousTax) +
+            var relief =                
+                (0.20M * annualIncome) +
                 200000.0M + CalculatePension(allowances) +
                 (0.1M * allowances.Where(x => x.PremiumId == (int)TaxAllowance.Housing).Sum(x => x.Credit));
 
             // When the relief covers all income, the tax is a flat 10% of annual income.
-            var amountToTax = previousTax - taxleft;
+            var amountToTax = annualIncome - relief;
 
-            if (amountToTax <= 0) allTax = 0.1M * previousTax;
+            if (amountToTax <= 0) allTax = 0.1M * annualIncome;
 
             //Calculation of Individual Income Tax.
             //Individual Income Tax is calculated as follows:

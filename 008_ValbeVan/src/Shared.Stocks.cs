@@ -92,7 +92,7 @@ namespace ValbeVan
         /// Writes a number in base 26 with A as zero, with the most significant letter first. 0
         /// gives "A", 12 gives "M" and 27 gives "BB". At least one letter is always returned.
         /// </summary>
-        public static string ToAlpha(long IDouble)
+        public static string ToAlpha(long number)
         {
             //Start at the base, in this case 26.
             var iBase = 26;
@@ -107,7 +107,7 @@ namespace ValbeVan
             do
             {
                 //Take the remainder of the value by our base
-                decimal fraction = (IDouble % iBase);
+                decimal fraction = (number % iBase);
                 //Select the correct character from the alpha array using the 
                 //modulus (remainder) as our align method.
                 sReturn = cAlpha[(int)fraction] + sReturn;
@@ -115,10 +115,10 @@ namespace ValbeVan
                 long remainder;
                 // Integer division moves to the next higher base-26 digit, and the loop stops once
                 // the quotient drops below 1.
-                IDouble = Math.DivRem(IDouble, iBase, out remainder);
+                number = Math.DivRem(number, iBase, out remainder);
             }
-            while (IDouble >= 1);
-            //Return the alpha equavlient of IDouble in our base
+            while (number >= 1);
+            //Return the alpha equavlient of number in our base
             return sReturn;
         }
 

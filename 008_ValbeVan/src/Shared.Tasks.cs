@@ -14,10 +14,10 @@ namespace ValbeVan
 {
 	public static partial class Shared
 	{
-		public static string GetSaveFileDialogFilter(PrintMode printActions)
+		public static string GetSaveFileDialogFilter(PrintMode printAction)
 		{
 			string txt = string.Empty;
-			switch (printActions)
+			switch (printAction)
 			{
 				case PrintMode.Pdf:
 					txt = "PDF Files (*.pdf)|*.pdf|";
@@ -565,9 +565,9 @@ namespace ValbeVan
 			DataContext.ExecuteCommand(string.Format("UPDATE Staffs SET NotifiedYears = {1} WHERE (StaffId = {0})", staff.StaffId, Math.Floor(staff.YearsSpent.Value / (decimal)staffNotifyYears) * staffNotifyYears));
 		}
 
-		public static Store GetStore(int p)
+		public static Store GetStore(int storeId)
 		{
-			return DataContext.Stores.First(x => x.StoreId == p);
+			return DataContext.Stores.First(x => x.StoreId == storeId);
 		}
 
 		public static Outlet GetOutlet(int id)

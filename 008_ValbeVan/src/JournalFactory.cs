@@ -560,18 +560,18 @@ namespace ValbeVan
             {
                 //search coupons not awarded in this transactions
                 var redeemedCouponIds = journal.Coupons.Select(x => x.CouponId).ToList();
-                var di = db.Coupons.Where(x => x.CustomerId == journal.TransactorId && x.RedeemedOn == null &&
+                var unredeemedCoupons = db.Coupons.Where(x => x.CustomerId == journal.TransactorId && x.RedeemedOn == null &&
                     !redeemedCouponIds.Contains(x.CouponId));
                 // Example: balance 2,300 with a threshold of 1,000 gives a multiplier of 2.
-                var multilpier = Math.Floor(promoResult.Balance / promo.Threshold);
+                var multiplier = Math.Floor(promoResult.Balance / promo.Threshold);
                 Coupon coupon;
                 // Merging adds threshold × multiplier to the first unredeemed coupon. Which coupon
                 // counts as "first" is not ordered here.
-                if (config.MergeLoyaltyCoupon && di.Count() > 0)
+                if (config.MergeLoyaltyCoupon && unredeemedCoupons.Count() > 0)
                 {
-                    coupon = di.First();
-                    coupon.RawValue += (promo.Threshold * multilpier);
-                    coupon.Value += (promo.Discount * multilpier);
+                    coupon = unredeemedCoupons.First();
+                    coupon.RawValue += (promo.Threshold * multiplier);
+                    coupon.Value += (promo.Discount * multiplier);
                     coupon.EnteredOn = date;
                 }
                 else
@@ -591,8 +591,8 @@ namespace ValbeVan
                     if (config.MergeLoyaltyCoupon)
                     {
                         //If we are to merge, let's change the values to reflect multiples..
-                        coupon.RawValue = promo.Threshold * multilpier;
-                        coupon.Value = promo.Discount * multilpier;
+                        coupon.RawValue = promo.Threshold * multiplier;
+                        coupon.Value = promo.Discount * multiplier;
                     }
                     db.Coupons.InsertOnSubmit(coupon);
                 }

@@ -340,7 +340,7 @@ namespace ValbeVan
             // The two leading newlines separate the location from the thank-you text it is
             // appended to in Message.
             string location = string.IsNullOrEmpty(transaction.ItemsLocation) ? string.Empty : "\n\nLocation: " + transaction.ItemsLocation;
-            var r = new ReceiptDataModel()
+            var receiptModel = new ReceiptDataModel()
             {
                 Data = new List<ReceiptData>()
                 {
@@ -404,11 +404,11 @@ namespace ValbeVan
             #region Delivery and POS Details
             if (transaction.SalesDelivery != null && transaction.SalesExtra != null)
             {
-                r.Data[0].AddDelivery = true;
-                r.Data[0].DeliveryName = transaction.SalesExtra.CustomerName;
-                r.Data[0].DeliveryAddress = transaction.SalesExtra.CustomerAddress;
-                r.Data[0].DeliveryEmail = transaction.SalesExtra.CustomerEmail;
-                r.Data[0].DeliveryPhone = transaction.SalesExtra.CustomerPhone;
+                receiptModel.Data[0].AddDelivery = true;
+                receiptModel.Data[0].DeliveryName = transaction.SalesExtra.CustomerName;
+                receiptModel.Data[0].DeliveryAddress = transaction.SalesExtra.CustomerAddress;
+                receiptModel.Data[0].DeliveryEmail = transaction.SalesExtra.CustomerEmail;
+                receiptModel.Data[0].DeliveryPhone = transaction.SalesExtra.CustomerPhone;
             }
             if (transaction.CardPayment != null && transaction.CardPayment.PaymentExtra != null)
             {
@@ -417,15 +417,15 @@ namespace ValbeVan
                 // brand, AID, PAN, response code, status and auth code. With fewer fields the
                 // indexing below throws.
                 var posDetails = transaction.CardPayment.PaymentExtra.Description.Split(',');
-                r.Data[0].POSTerminalId = posDetails[0];
-                r.Data[0].POSTransactionNo = posDetails[1];
-                r.Data[0].POSPaymentType = posDetails[2];
-                r.Data[0].POSPaymentBrand = posDetails[3];
-                r.Data[0].POSAID = posDetails[4];
-                r.Data[0].POSPAN = posDetails[5];
-                r.Data[0].POSResponseCode = posDetails[6];
-                r.Data[0].POSStatus = posDetails[7];
-                r.Data[0].POSAuthCode = posDetails[8];
+                receiptModel.Data[0].POSTerminalId = posDetails[0];
+                receiptModel.Data[0].POSTransactionNo = posDetails[1];
+                receiptModel.Data[0].POSPaymentType = posDetails[2];
+                receiptModel.Data[0].POSPaymentBrand = posDetails[3];
+                receiptModel.Data[0].POSAID = posDetails[4];
+                receiptModel.Data[0].POSPAN = posDetails[5];
+                receiptModel.Data[0].POSResponseCode = posDetails[6];
+                receiptModel.Data[0].POSStatus = posDetails[7];
+                receiptModel.Data[0].POSAuthCode = posDetails[8];
             }
             #endregion
 
@@ -433,13 +433,13 @@ namespace ValbeVan
             // one is configured.
             if (_config.EnableWSCompany && transaction.HasWholesale && !string.IsNullOrEmpty(_config.WSCompanyName))
             {
-                r.Data[0].CompanyName = _config.WSCompanyName;
+                receiptModel.Data[0].CompanyName = _config.WSCompanyName;
             }
             if (_config.Logo != null)
             {
-                r.Data[0].Logo = _config.Logo.ToArray();
+                receiptModel.Data[0].Logo = _config.Logo.ToArray();
             }
-            return r;
+            return receiptModel;
         }
 
         private static string GetTaxDetails(List<ReceiptItem> items, decimal taxRate, bool hideTaxOnReceipt)

@@ -324,38 +324,38 @@ namespace ValbeVan
         {
             if (!_sync) return;
             var syncobject = SyncObject.OutletPrices;
-            var sql1 = new StringBuilder($"UPDATE Products SET UpdatedBy = '{Utils.SQLSerialize(user.Username)}', UpdatedOn = GETDATE(), Markup = {model.Rate}, Price = {model.GetPriceSql()} ");
-            string where1 = string.Empty;
-            string where2 = string.Empty;
+            var priceSql = new StringBuilder($"UPDATE Products SET UpdatedBy = '{Utils.SQLSerialize(user.Username)}', UpdatedOn = GETDATE(), Markup = {model.Rate}, Price = {model.GetPriceSql()} ");
+            string tableWhere = string.Empty;
+            string viewWhere = string.Empty;
             switch (model.SelectionMode)
             {
                 case ProductSelectMode.Department:
-                    where1 = $@"WHERE (CategoryId IN (SELECT Id FROM Categories WHERE DepartmentId = '{model.SelectionModeUValue}')) ";
-                    where2 = $@"WHERE (DepartmentUId = '{model.SelectionModeUValue}') ";
+                    tableWhere = $@"WHERE (CategoryId IN (SELECT Id FROM Categories WHERE DepartmentId = '{model.SelectionModeUValue}')) ";
+                    viewWhere = $@"WHERE (DepartmentUId = '{model.SelectionModeUValue}') ";
                     break;
                 case ProductSelectMode.Category:
-                    where1 = $@"WHERE (CategoryId = '{model.SelectionModeUValue}') ";
-                    where2 = $@"WHERE (CategoryUId = '{model.SelectionModeUValue}') ";
+                    tableWhere = $@"WHERE (CategoryId = '{model.SelectionModeUValue}') ";
+                    viewWhere = $@"WHERE (CategoryUId = '{model.SelectionModeUValue}') ";
                     break;
                 case ProductSelectMode.Manufacturer:
-                    where1 = $@"WHERE (ManufacturerId = '{model.SelectionModeUValue}') ";
-                    where2 = $@"WHERE (ManufacturerUId = '{model.SelectionModeUValue}') ";
+                    tableWhere = $@"WHERE (ManufacturerId = '{model.SelectionModeUValue}') ";
+                    viewWhere = $@"WHERE (ManufacturerUId = '{model.SelectionModeUValue}') ";
                     break;
             }
-            sql1.Append(where1);
-            _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = 0, TypeId = (int)syncobject, ObjectId = 0, FunctionId = (int)SyncFunctions.Upgrade, Query = sql1.ToString() });
-            GenerateForStatements(syncobject, "", $"DELETE FROM LastPriceDates WHERE Id IN (SELECT UniversalId FROM vw_Products {where2});" +
-                    $"INSERT INTO LastPriceDates (Id, Date) SELECT UniversalId, GETDATE() FROM vw_Products {where2}", false, false);
+            priceSql.Append(tableWhere);
+            _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = 0, TypeId = (int)syncobject, ObjectId = 0, FunctionId = (int)SyncFunctions.Upgrade, Query = priceSql.ToString() });
+            GenerateForStatements(syncobject, "", $"DELETE FROM LastPriceDates WHERE Id IN (SELECT UniversalId FROM vw_Products {viewWhere});" +
+                    $"INSERT INTO LastPriceDates (Id, Date) SELECT UniversalId, GETDATE() FROM vw_Products {viewWhere}", false, false);
 
 
             foreach (var outletId in _outlets.Select(x => x.OutletId).Where(x => x != _config.OutletId))
             {
-                var sql2 = new StringBuilder();
-                sql2.AppendLine($"INSERT INTO Logs (TypeId, Description, ItemUId, StaffUId, OutletId, Date)");
-                sql2.AppendLine($"SELECT 1, UPPER('GENERAL MOCKUP - THE RETAIL PRICE OF ' + Description + ' WAS CHANGED FROM ' + CAST(Price AS varchar) + ' TO ' + CAST({model.GetPriceSql().Replace("Cost","CostPrice")} AS varchar) + ' BY {Utils.SQLSerialize(user.Username)} ON {Utils.SQLSerialize(pos.Description)}'), UniversalId, '{user.GetUniversalId()}', {outletId}, GETDATE() FROM vw_Products ");
-                sql2.Append(where2);
+                var logSql = new StringBuilder();
+                logSql.AppendLine($"INSERT INTO Logs (TypeId, Description, ItemUId, StaffUId, OutletId, Date)");
+                logSql.AppendLine($"SELECT 1, UPPER('GENERAL MOCKUP - THE RETAIL PRICE OF ' + Description + ' WAS CHANGED FROM ' + CAST(Price AS varchar) + ' TO ' + CAST({model.GetPriceSql().Replace("Cost","CostPrice")} AS varchar) + ' BY {Utils.SQLSerialize(user.Username)} ON {Utils.SQLSerialize(pos.Description)}'), UniversalId, '{user.GetUniversalId()}', {outletId}, GETDATE() FROM vw_Products ");
+                logSql.Append(viewWhere);
 
-                _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = outletId, TypeId = (int)SyncObject.Log, FunctionId = (int)SyncFunctions.Upgrade, ObjectId = 0, Query = sql2.ToString() });
+                _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = outletId, TypeId = (int)SyncObject.Log, FunctionId = (int)SyncFunctions.Upgrade, ObjectId = 0, Query = logSql.ToString() });
             }
             _db.SubmitChanges();
         }
@@ -739,9 +739,9 @@ namespace ValbeVan
                 $@"UpdatedBy = '{Utils.SQLSerialize(supplier.Transactor.UpdatedBy)}', UpdatedOn = GETDATE() WHERE (Id = '{universalId}') AND (UpdatedOn <= '{Utils.SQLSerialize(supplier.Transactor.UpdatedOn)}');";
             var transactorSql = WrapCreateOrUpdateSql(universalId, "Transactors", insert, update);
 
-            var insert2 = $@"INSERT INTO Suppliers (SupplierId, Rep) VALUES ('{universalId}', '{Utils.SQLSerialize(supplier.Rep)}');";
-            var update2 = $@"UPDATE Suppliers SET Rep = '{Utils.SQLSerialize(supplier.Rep)}' WHERE (SupplierId = '{universalId ?? ""}');";
-            var supplierSql = WrapCreateOrUpdateSql(universalId, "Suppliers", insert2, update2, "SupplierId");
+            var supplierInsert = $@"INSERT INTO Suppliers (SupplierId, Rep) VALUES ('{universalId}', '{Utils.SQLSerialize(supplier.Rep)}');";
+            var supplierUpdate = $@"UPDATE Suppliers SET Rep = '{Utils.SQLSerialize(supplier.Rep)}' WHERE (SupplierId = '{universalId ?? ""}');";
+            var supplierSql = WrapCreateOrUpdateSql(universalId, "Suppliers", supplierInsert, supplierUpdate, "SupplierId");
 
             _db.BatchQueries.InsertOnSubmit(new BatchQuery() { Date = Shared.Now, OutletId = 0, TypeId = (int)syncobject, ObjectId = supplier.SupplierId, FunctionId = (int)fn, Query = transactorSql + "\n" + supplierSql });
             _db.SubmitChanges();

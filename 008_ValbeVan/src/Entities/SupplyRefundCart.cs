@@ -40,10 +40,10 @@ namespace ValbeVan.Entities
                 // remarks rather than adding to them.
                 if (Items.Any(x => x.ProductId == model.ProductId))
                 {
-                    SupplyRefundCartItem mod = Items.First(x => x.ProductId == model.ProductId);
-                    mod.Price = model.Price;
-                    mod.Quantity = model.Quantity;
-                    mod.Remarks = model.Remarks;
+                    SupplyRefundCartItem existing = Items.First(x => x.ProductId == model.ProductId);
+                    existing.Price = model.Price;
+                    existing.Quantity = model.Quantity;
+                    existing.Remarks = model.Remarks;
                 }
                 else
                 {

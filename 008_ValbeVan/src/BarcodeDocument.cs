@@ -56,7 +56,7 @@ namespace ValbeVan
                 // Nothing prints without Data, even when a bitmap is set.
                 if (Data != null)
                 {
-                    report.DataSources.Add(new ReportDataSource("ds", GetDataSounrce()));
+                    report.DataSources.Add(new ReportDataSource("ds", GetDataSource()));
                     Export(report);
                     m_currentPageIndex = 0;
                     PrintReciept();
@@ -137,7 +137,7 @@ namespace ValbeVan
             ev.HasMorePages = (m_currentPageIndex < m_streams.Count);
         }
 
-        private IEnumerable<BarcodeData> GetDataSounrce()
+        private IEnumerable<BarcodeData> GetDataSource()
         {
             // When a bitmap is supplied, it is turned into PNG bytes and replaces Data.Data, so
             // the report gets the image from a byte field.

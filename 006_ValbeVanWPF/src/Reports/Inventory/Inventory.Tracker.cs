@@ -72,13 +72,11 @@ namespace ValbeVan.WPF.Reports.Inventory
                     product = filter.Product;
                     productIndex = filter.lst.SelectedIndex;
                     storeIndex = filter.cmbStores.SelectedIndex;
-                    var dFrom = from;
-                    var dTo = to;
                     // A negative Id in the product or store selection means no restriction, passed
                     // as null.
                     int? productId = filter.Product.Id < 0 ? (int?)null : filter.Product.Id;
                     int? storeId = filter.Store.Id < 0 ? (int?)null : filter.Store.Id;
-                    Models = Repository.Report.GetInventoryTracking(dFrom, dTo, productId, storeId)
+                    Models = Repository.Report.GetInventoryTracking(from, to, productId, storeId)
                         .ToList();
                 }
             }

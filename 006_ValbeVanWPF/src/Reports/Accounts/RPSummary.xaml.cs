@@ -47,7 +47,7 @@ namespace ValbeVan.WPF.Reports.Accounts
         int acc = 0, type = 2;
         RPSummaryKeys key;
         ListItem keyitem;
-        ValbeVan.Common.Enums.Accounts tranx;
+        ValbeVan.Common.Enums.Accounts account;
         System.DateTime from = System.DateTime.Now;
         System.DateTime to = System.DateTime.Now;
 
@@ -83,8 +83,8 @@ namespace ValbeVan.WPF.Reports.Accounts
                     acc = f.cmbAccount.SelectedIndex;
                     keyitem = (ListItem)f.cmbType.SelectedItem;
                     key = (RPSummaryKeys)keyitem.Id;
-                    tranx = (ValbeVan.Common.Enums.Accounts)((ListItem)f.cmbAccount.SelectedItem).Id;
-                    Models = Report.GetRPSummary(from, to, keyitem, tranx);
+                    account = (ValbeVan.Common.Enums.Accounts)((ListItem)f.cmbAccount.SelectedItem).Id;
+                    Models = Report.GetRPSummary(from, to, keyitem, account);
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }

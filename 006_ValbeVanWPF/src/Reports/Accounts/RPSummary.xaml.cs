@@ -108,9 +108,9 @@ namespace ValbeVan.WPF.Reports.Accounts
             {
                 // The menu item's Uid selects the output: 3 exports to a spreadsheet, any other
                 // value is passed on as the print mode.
-                var m = Convert.ToInt16(((MenuItem)sender).Uid);
+                var mode = Convert.ToInt16(((MenuItem)sender).Uid);
                 var filter = string.Format("{0:dd MMM yyy} to {1:dd MMM yyy}", from, to);
-                if (m == (int)PrintMode.ExportToExcel) { Common.ExportToExcel(Models, filter); }
+                if (mode == (int)PrintMode.ExportToExcel) { Common.ExportToExcel(Models, filter); }
                 else { Common.Print("RPSummary", Models.Select(x => new ReportData() { Description = x.Description, Credit = x.Credit, Debit = x.Debit, Balance = x.Balance, Payable = x.Payable,
                     Receivable = x.Receivable, Filter = filter }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Portrait, PrintSize.A4); }
             }

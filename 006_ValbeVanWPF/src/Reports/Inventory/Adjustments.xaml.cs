@@ -48,7 +48,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         /// Only locationId starts at -1; the other indexes start at 0, so the first filter dialog
         /// preselects the first entry of each list.
         /// </summary>
-        int staff, type, store, storetype, locationGroup, locationId = -1;
+        int staff, type, store, stockType, locationGroup, locationId = -1;
         string Path = string.Empty;
         bool Descending;
         public Adjustments()
@@ -92,7 +92,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 w.cmbStaff.SelectedIndex = staff;
                 w.cmbTypes.SelectedIndex = type;
                 w.cmbStore.SelectedIndex = store;
-                w.cmbStockTypes.SelectedIndex = storetype;
+                w.cmbStockTypes.SelectedIndex = stockType;
                 // The group index is set before LoadLocations so the locations list is built for
                 // that group and can reselect the saved location.
                 w.cmbLocationGroups.SelectedIndex = locationGroup;
@@ -108,7 +108,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     staff = w.cmbStaff.SelectedIndex;
                     type = w.cmbTypes.SelectedIndex;
                     store = w.cmbStore.SelectedIndex;
-                    storetype = w.cmbStockTypes.SelectedIndex;
+                    stockType = w.cmbStockTypes.SelectedIndex;
                     locationGroup = w.cmbLocationGroups.SelectedIndex;
                     // Indexes are stored for the combos, but the location is stored by Id, since
                     // its list changes with the selected group.

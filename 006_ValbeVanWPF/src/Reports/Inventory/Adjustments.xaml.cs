@@ -71,8 +71,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                 txtAmount.Text = string.Empty;
                 // Totals are summed per adjustment type, in the order the types first appear, e.g.
                 // two rows of 10 and 5.5 of one type show "Type: 15.50".
-                foreach (var lov in value.Select(x => new { x.TypeId, x.Type }).Distinct())
-                    txtAmount.Text += string.Format("{1}: {0:N2} ", value.Where(x => x.TypeId == lov.TypeId).Sum(x => x.Value), lov.Type);
+                foreach (var adjustmentType in value.Select(x => new { x.TypeId, x.Type }).Distinct())
+                    txtAmount.Text += string.Format("{1}: {0:N2} ", value.Where(x => x.TypeId == adjustmentType.TypeId).Sum(x => x.Value), adjustmentType.Type);
             }
         }
 

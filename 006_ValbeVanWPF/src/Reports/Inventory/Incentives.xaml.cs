@@ -104,29 +104,29 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                SalesFilter a = new SalesFilter("Stock Filter");
-                a.SetForIncentives(from, to,filterList, store, staff, transactor, type, filterItems, q);
+                SalesFilter dialog = new SalesFilter("Stock Filter");
+                dialog.SetForIncentives(from, to,filterList, store, staff, transactor, type, filterItems, q);
 
-                a.ShowDialog();
+                dialog.ShowDialog();
 
                 // Cancel keeps the previous range and list as they are.
-                if (a.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = a.txtFrom.SelectedDate.Value;
-                    to = a.txtTo.SelectedDate.Value;
-                    filterList = a.cmbListModes.SelectedIndex;
-                    staff = a.cmbStaff.SelectedIndex;
-                    transactor = a.cmbTransactor.SelectedIndex;
-                    store = a.cmbStore.SelectedIndex;
-                    type = a.cmbType.SelectedIndex;
-                    filterItems = a.FilterItems;
-                    q = a.SearchText;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    filterList = dialog.cmbListModes.SelectedIndex;
+                    staff = dialog.cmbStaff.SelectedIndex;
+                    transactor = dialog.cmbTransactor.SelectedIndex;
+                    store = dialog.cmbStore.SelectedIndex;
+                    type = dialog.cmbType.SelectedIndex;
+                    filterItems = dialog.FilterItems;
+                    q = dialog.SearchText;
 
                     // The title follows the chosen type id: 0 rewards, 1 samples, anything else
                     // both; it is used only when printing.
-                    SetTitle(a.TypeId);
+                    SetTitle(dialog.TypeId);
 
-                    Models = Report.GetIncentives(from, to, a.FilterList, a.FilterItems, a.StaffId, a.TransactorId, a.StoreId, a.TypeId).ToList();
+                    Models = Report.GetIncentives(from, to, dialog.FilterList, dialog.FilterItems, dialog.StaffId, dialog.TransactorId, dialog.StoreId, dialog.TypeId).ToList();
                 }
             }
             catch (Exception ex)
@@ -183,10 +183,10 @@ namespace ValbeVan.WPF.Reports.Inventory
                 // Double-click or the context menu with nothing selected does nothing.
                 if (lst.SelectedIndex >= 0)
                 {
-                    IncentiveView b = (IncentiveView)lst.SelectedItem;
+                    IncentiveView incentive = (IncentiveView)lst.SelectedItem;
                     // Items are loaded per record id only when details are asked for.
-                    StockDetailsDialog w = new StockDetailsDialog(Report.GetIncentiveItems(b.Id).Select(x => new StockDetailsItem(x)), $"{b.Remarks} on {b.EnteredOn:dd MMM yyy} by {b.EnteredBy}", $"Stock Reward Details - {b.No}");
-                    w.ShowDialog();
+                    StockDetailsDialog details = new StockDetailsDialog(Report.GetIncentiveItems(incentive.Id).Select(x => new StockDetailsItem(x)), $"{incentive.Remarks} on {incentive.EnteredOn:dd MMM yyy} by {incentive.EnteredBy}", $"Stock Reward Details - {incentive.No}");
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex)

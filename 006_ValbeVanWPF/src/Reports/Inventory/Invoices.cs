@@ -60,23 +60,23 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void Filter(object sender, RoutedEventArgs e)
         {
             try {
-                var s = new SalesFilter("Stock Filter");
+                var dialog = new SalesFilter("Stock Filter");
                 // The stored indexes and search text are passed back in so the dialog keeps the
                 // last filter.
-                s.SetForSupplyInvoices(from, to, filterList, store, staff, transactor, filterItems, q);
-                s.ShowDialog();
-                if (s.DialogResult.Value) {
-                    from = s.txtFrom.SelectedDate.Value;
-                    to = s.txtTo.SelectedDate.Value;
-                    filterList = s.cmbListModes.SelectedIndex;
-                    staff = s.cmbStaff.SelectedIndex;
-                    transactor = s.cmbTransactor.SelectedIndex;
-                    store = s.cmbStore.SelectedIndex;
-                    filterItems = s.FilterItems;
-                    q = s.SearchText;
+                dialog.SetForSupplyInvoices(from, to, filterList, store, staff, transactor, filterItems, q);
+                dialog.ShowDialog();
+                if (dialog.DialogResult.Value) {
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    filterList = dialog.cmbListModes.SelectedIndex;
+                    staff = dialog.cmbStaff.SelectedIndex;
+                    transactor = dialog.cmbTransactor.SelectedIndex;
+                    store = dialog.cmbStore.SelectedIndex;
+                    filterItems = dialog.FilterItems;
+                    q = dialog.SearchText;
                     // The query uses the dialog's resolved ids, while only the combo indexes are
                     // kept for reopening.
-                    Models = Repository.Report.GetSupplies(from, to, s.FilterList, s.FilterItems, s.StaffId, s.TransactorId, s.StoreId)
+                    Models = Repository.Report.GetSupplies(from, to, dialog.FilterList, dialog.FilterItems, dialog.StaffId, dialog.TransactorId, dialog.StoreId)
                         .ToList();
                 }
             }
@@ -141,8 +141,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                 if (lst.SelectedIndex >= 0) {
                     // A selected index of 0 or more ensures SelectedItem is a row before JournalId
                     // is read.
-                    var v = new InvoicesDetails(Repository.Report.GetJournal((lst.SelectedItem as SupplyView).JournalId));
-                    v.ShowDialog();
+                    var details = new InvoicesDetails(Repository.Report.GetJournal((lst.SelectedItem as SupplyView).JournalId));
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex) {

@@ -107,10 +107,10 @@ namespace ValbeVan.WPF.Reports.Inventory
             try
             {
                 var g = (GridViewColumnHeader)sender;
-                var pt = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
+                var path = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
                 // Clicking the same column again flips the direction; a new column always starts
                 // ascending.
-                if (Path.Equals(pt, StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))
                 {
                     this.Descending = !this.Descending;
                 }
@@ -118,10 +118,10 @@ namespace ValbeVan.WPF.Reports.Inventory
                 {
                     this.Descending = false;
                 }
-                this.Path = pt;
+                this.Path = path;
                 // The sort key is read by reflection from the column's binding path, so every
                 // bound path must be a public property of MovementView.
-                this.Models = this.Descending ? this.Models.OrderByDescending(o => o.GetType().GetProperty(pt).GetValue(o, null)).ToList() : this.Models.OrderBy(o => o.GetType().GetProperty(pt).GetValue(o, null)).ToList();
+                this.Models = this.Descending ? this.Models.OrderByDescending(o => o.GetType().GetProperty(path).GetValue(o, null)).ToList() : this.Models.OrderBy(o => o.GetType().GetProperty(path).GetValue(o, null)).ToList();
             }
             catch (Exception exception)
             {
@@ -138,8 +138,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                 {
                     var mov = Report.GetMovement(((MovementView)lst.SelectedItem).MoveId);
                     // Only items whose stock shows a positive StockOut are listed in the details.
-                    var d = new StockDetailsDialog(mov.MovementItems.Where(x=> x.Stock.StockOut > 0).Select(x => new StockDetailsItem(x)), $"From {mov.FromStore.Name} to {mov.ToStore.Name} on {mov.EnteredOn:dd MMM yyy HH:mm}", $"STOCK MOVEMENT - #{mov.MovementNo}");
-                    d.ShowDialog();
+                    var details = new StockDetailsDialog(mov.MovementItems.Where(x=> x.Stock.StockOut > 0).Select(x => new StockDetailsItem(x)), $"From {mov.FromStore.Name} to {mov.ToStore.Name} on {mov.EnteredOn:dd MMM yyy HH:mm}", $"STOCK MOVEMENT - #{mov.MovementNo}");
+                    details.ShowDialog();
                 }
             }
             catch (Exception exception)

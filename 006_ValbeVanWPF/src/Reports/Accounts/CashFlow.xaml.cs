@@ -46,15 +46,15 @@ namespace ValbeVan.WPF.Reports.Accounts
             try
             {
                 const string title = "Cash-flow Filter";
-                var f = new DateRangeFilter(title);
-                f.txtFrom.SelectedDate = from;
-                f.txtTo.SelectedDate = to;
-                f.ShowDialog();
+                var dialog = new DateRangeFilter(title);
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.ShowDialog();
                 // Cancelling keeps the previous range and rows.
-                if (f.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
                     // Rows are ordered by Id, then Description, so the statement keeps its section
                     // order.
                     Models = Report.GetCashFlow(from, to).OrderBy(x => x.Id).ThenBy(x => x.Description).ToList();

@@ -48,26 +48,26 @@ namespace ValbeVan.WPF.Reports.Accounts
         {
             try
             {
-                var f = new LedgerFilter(Report.GetAccountsForLedger());
-                f.txtFrom.SelectedDate = from;
-                f.txtTo.SelectedDate = to;
-                f.txtQ.Text = q;
+                var dialog = new LedgerFilter(Report.GetAccountsForLedger());
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.txtQ.Text = q;
                 // The account list is filtered by the saved search text before the saved index is
                 // applied, so the index refers to the filtered list.
-                f.Search();
-                f.lst.SelectedIndex = acc;
-                f.ShowDialog();
+                dialog.Search();
+                dialog.lst.SelectedIndex = acc;
+                dialog.ShowDialog();
                 // A cancelled dialog keeps the current account, range and rows.
-                if (f.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
-                    q = f.txtQ.Text;
-                    acc = f.lst.SelectedIndex;
-                    Account = f.SelectedAccount;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    q = dialog.txtQ.Text;
+                    acc = dialog.lst.SelectedIndex;
+                    Account = dialog.SelectedAccount;
                     // Account feeds the title and printouts; the Id from the selected list item
                     // selects the ledger rows.
-                    Models = Report.GetGeneralLedger(from, to, ((ListItem)f.lst.SelectedItem).Id, f.Summarize).ToList();
+                    Models = Report.GetGeneralLedger(from, to, ((ListItem)dialog.lst.SelectedItem).Id, dialog.Summarize).ToList();
                     Title.Text = (Account.Description + " - LEDGER").ToUpper();
                 }
             }
@@ -102,10 +102,10 @@ namespace ValbeVan.WPF.Reports.Accounts
                 {
                     var x = (LedgerItem)lst.SelectedItem;
                     // Details are loaded for the row's account and its single date.
-                    var w = new LedgerDetails(Report.GetLedgers(x.AccountId, x.Date));
-                    w.Title = string.Format("Transactions for {0:dd MMM yyy}", x.Date);
-                    w.ReportTitle = string.Format("{0} Transactions for {1:dd MMM yyy}", Account.Description, x.Date);
-                    w.ShowDialog();
+                    var details = new LedgerDetails(Report.GetLedgers(x.AccountId, x.Date));
+                    details.Title = string.Format("Transactions for {0:dd MMM yyy}", x.Date);
+                    details.ReportTitle = string.Format("{0} Transactions for {1:dd MMM yyy}", Account.Description, x.Date);
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex) { App.Alert(ex.Message); }

@@ -80,8 +80,8 @@ namespace ValbeVan.WPF.Reports.Inventory
             {
                 // The menu item's Uid holds the PrintMode number. Only Excel export is supported;
                 // other modes end in an alert.
-                PrintMode p = (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
-                if(p == PrintMode.Excel)
+                PrintMode mode = (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
+                if(mode == PrintMode.Excel)
                 {
                     Common.ExportToExcel(Models, filter, null);
                 }

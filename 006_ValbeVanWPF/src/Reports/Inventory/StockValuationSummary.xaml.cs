@@ -81,10 +81,10 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                PrintMode p = (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
+                PrintMode mode = (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid);
                 // Both export and print use this caption.
                 string filter = string.Format("Stock Valuation Summary for {0:dd MMM yyy}", date);
-                if(p == PrintMode.Excel)
+                if(mode == PrintMode.Excel)
                 {
                     Common.ExportToExcel(Models, filter, null);
                 }
@@ -99,7 +99,7 @@ namespace ValbeVan.WPF.Reports.Inventory
 						ProjectedValue = x.ProjectedValue,
 						EstimatedProfit = x.EstimatedProfit,
 						Filter = filter
-					}), p, PrintOrientations.Landscape);
+					}), mode, PrintOrientations.Landscape);
 				}
 			}
 			catch (Exception ex) { App.Alert(ex.Message); }

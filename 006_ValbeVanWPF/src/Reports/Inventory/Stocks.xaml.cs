@@ -22,7 +22,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         /// The first five hold combo box indexes kept between filter openings, so the dialog
         /// reopens on the last choice; qty holds the quantity typed last.
         /// </summary>
-        int store, category, manufacturer, location, mode, qty;
+        int department, category, manufacturer, location, mode, qty;
         List<Store> stores;
         bool Descending;
         /// <summary>
@@ -125,7 +125,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 // Department is set before category because changing department rebuilds the
                 // category list and resets it to index 0; the saved category index is then applied
                 // over that.
-                dialog.cmbDepartments.SelectedIndex = store;
+                dialog.cmbDepartments.SelectedIndex = department;
                 dialog.cmbCategory.SelectedIndex = category;
                 dialog.cmbManufacturer.SelectedIndex = manufacturer;
                 dialog.cmbLocation.SelectedIndex = location;
@@ -139,7 +139,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                 // keeps the current report.
                 if (dialog.DialogResult.Value)
                 {
-                    store = dialog.cmbDepartments.SelectedIndex;
+                    department = dialog.cmbDepartments.SelectedIndex;
                     category = dialog.cmbCategory.SelectedIndex;
                     manufacturer = dialog.cmbManufacturer.SelectedIndex;
                     location = dialog.cmbLocation.SelectedIndex;

@@ -91,45 +91,45 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                StocksFilter a = new StocksFilter()
+                StocksFilter dialog = new StocksFilter()
                 {
                     Departments = Report.GetDepartments("All Departments"),
                     Categories = Report.GetCategories("All Categories"),
                     Manufacturers = Report.GetManufacturers("All Manufacturers"),
                 };
-                a.lblLocation.Content = "Store";
-                a.cmbDepartments.ItemsSource = a.Departments;
-                a.cmbManufacturer.ItemsSource = a.Manufacturers;
+                dialog.lblLocation.Content = "Store";
+                dialog.cmbDepartments.ItemsSource = dialog.Departments;
+                dialog.cmbManufacturer.ItemsSource = dialog.Manufacturers;
                 // The first store entry is skipped, so the saved index counts from the second
                 // store, unlike the other combos.
-                a.cmbLocation.ItemsSource = Report.GetStores().Skip(1);
-                a.cmbMode.ItemsSource = Report.GetStoreModes();
+                dialog.cmbLocation.ItemsSource = Report.GetStores().Skip(1);
+                dialog.cmbMode.ItemsSource = Report.GetStoreModes();
 
-                a.cmbDepartments.SelectedIndex = department;
-                a.cmbCategory.SelectedIndex = category;
-                a.cmbManufacturer.SelectedIndex = manufacturer;
-                a.cmbLocation.SelectedIndex = store;
-                a.cmbMode.SelectedIndex = mode;
-                a.txtQuantity.Text = qty.ToString();
+                dialog.cmbDepartments.SelectedIndex = department;
+                dialog.cmbCategory.SelectedIndex = category;
+                dialog.cmbManufacturer.SelectedIndex = manufacturer;
+                dialog.cmbLocation.SelectedIndex = store;
+                dialog.cmbMode.SelectedIndex = mode;
+                dialog.txtQuantity.Text = qty.ToString();
 
-                a.ShowDialog();
+                dialog.ShowDialog();
 
                 // Closing the dialog without accepting leaves the current list and saved filter
                 // untouched.
-                if (a.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    department = a.cmbDepartments.SelectedIndex;
-                    category = a.cmbCategory.SelectedIndex;
-                    manufacturer = a.cmbManufacturer.SelectedIndex;
-                    store = a.cmbLocation.SelectedIndex;
-                    mode = a.cmbMode.SelectedIndex;
+                    department = dialog.cmbDepartments.SelectedIndex;
+                    category = dialog.cmbCategory.SelectedIndex;
+                    manufacturer = dialog.cmbManufacturer.SelectedIndex;
+                    store = dialog.cmbLocation.SelectedIndex;
+                    mode = dialog.cmbMode.SelectedIndex;
                     // Convert.ToInt32 throws on non-numeric text; the catch shows the message and
                     // keeps the previous filter values, but the indexes above are already saved.
-                    qty = Convert.ToInt32(a.txtQuantity.Text);
+                    qty = Convert.ToInt32(dialog.txtQuantity.Text);
 
-                    Models = Report.GetStoreStocks(((ListItem)a.cmbDepartments.SelectedItem).Id,
-                        ((ListItem)a.cmbCategory.SelectedItem).Id
-                        , ((ListItem)a.cmbManufacturer.SelectedItem).Id, ((ListItem)a.cmbLocation.SelectedItem).Id, (StockReportModes)mode, qty)
+                    Models = Report.GetStoreStocks(((ListItem)dialog.cmbDepartments.SelectedItem).Id,
+                        ((ListItem)dialog.cmbCategory.SelectedItem).Id
+                        , ((ListItem)dialog.cmbManufacturer.SelectedItem).Id, ((ListItem)dialog.cmbLocation.SelectedItem).Id, (StockReportModes)mode, qty)
                         .OrderBy(x => x.Description).ToList();
                 }
             }

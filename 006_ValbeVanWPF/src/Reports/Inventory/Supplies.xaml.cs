@@ -141,10 +141,10 @@ namespace ValbeVan.WPF.Reports.Inventory
             try
             {
                 var g = (GridViewColumnHeader)sender;
-                var pt = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
+                var path = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
                 // Clicking the same column again flips the direction; a new column always starts
                 // ascending.
-                if (Path.Equals(pt, StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))
                 {
                     this.Descending = !this.Descending;
                 }
@@ -152,10 +152,10 @@ namespace ValbeVan.WPF.Reports.Inventory
                 {
                     this.Descending = false;
                 }
-                this.Path = pt;
+                this.Path = path;
                 // The sort key is read by reflection from the column's binding path, so every
                 // bound path must be a public property of ProductSupply.
-                this.Models = this.Descending ? this.Models.OrderByDescending(o => o.GetType().GetProperty(pt).GetValue(o, null)).ToList() : this.Models.OrderBy(o => o.GetType().GetProperty(pt).GetValue(o, null)).ToList();
+                this.Models = this.Descending ? this.Models.OrderByDescending(o => o.GetType().GetProperty(path).GetValue(o, null)).ToList() : this.Models.OrderBy(o => o.GetType().GetProperty(path).GetValue(o, null)).ToList();
             }
             catch (Exception exception)
             {
@@ -170,8 +170,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                 // A double-click on empty space leaves SelectedIndex at -1, so nothing opens.
                 if (lst.SelectedIndex >= 0)
                 {
-                    var d = new InvoicesDetails(Report.GetJournalFromStock(((ProductSupply)lst.SelectedItem).StockId));
-                    d.ShowDialog();
+                    var details = new InvoicesDetails(Report.GetJournalFromStock(((ProductSupply)lst.SelectedItem).StockId));
+                    details.ShowDialog();
                 }
             }
             catch (Exception exception)

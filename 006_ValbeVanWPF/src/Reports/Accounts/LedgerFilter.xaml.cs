@@ -65,8 +65,7 @@ namespace ValbeVan.WPF.Reports.Accounts
             try
             {
                 Models = _accounts
-                        .FindAll(x => x.Key.ToLower().Contains(txtQ.Text.ToLower()))
-                        .ToList();
+                        .FindAll(x => x.Key.ToLower().Contains(txtQ.Text.ToLower()));
             }
             catch (Exception)
             {

@@ -76,24 +76,24 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var f = new MovementSummaryFilter();
-                f.cmbStores.ItemsSource = ValbeVan.Repository.Report.GetDepartments("All Departments");
-                f.cmbCategories.ItemsSource = ValbeVan.Repository.Report.GetCategories("All Categories");
-                f.txtFrom.SelectedDate = from;
-                f.txtTo.SelectedDate = to;
-                f.cmbStores.SelectedIndex = store;
-                f.cmbCategories.SelectedIndex = category;
-                f.ShowDialog();
+                var dialog = new MovementSummaryFilter();
+                dialog.cmbStores.ItemsSource = ValbeVan.Repository.Report.GetDepartments("All Departments");
+                dialog.cmbCategories.ItemsSource = ValbeVan.Repository.Report.GetCategories("All Categories");
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.cmbStores.SelectedIndex = store;
+                dialog.cmbCategories.SelectedIndex = category;
+                dialog.ShowDialog();
                 // A cancelled dialog keeps the previous filter and results.
-                if (f.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
-                    store = f.cmbStores.SelectedIndex;
-                    category = f.cmbCategories.SelectedIndex;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    store = dialog.cmbStores.SelectedIndex;
+                    category = dialog.cmbCategories.SelectedIndex;
                     // Ids of the selected list items go to the repository; the stored indexes only
                     // restore the dialog.
-                    Models = Report.GetMovementSummary(from, to, ((ListItem)f.cmbStores.SelectedItem).Id, ((ListItem)f.cmbCategories.SelectedItem).Id);
+                    Models = Report.GetMovementSummary(from, to, ((ListItem)dialog.cmbStores.SelectedItem).Id, ((ListItem)dialog.cmbCategories.SelectedItem).Id);
                 }
             }
             catch (Exception ex)
@@ -139,11 +139,11 @@ namespace ValbeVan.WPF.Reports.Inventory
                 {
                     DailySalesGroup dg = (DailySalesGroup)lst.SelectedItem;
 
-                    var f = new MovementSummaryDetails();
-                    f.Title = string.Format("{0} Details", dg.Description);
-                    f.ReportTilte = string.Format("{2} - {0:dd MMM yyy} to {1:dd MMM yyy}", from, to, dg.Description);
-                    f.lst.ItemsSource = dg.Details.OrderBy(x => x.Description).ToList();
-                    f.ShowDialog();
+                    var details = new MovementSummaryDetails();
+                    details.Title = string.Format("{0} Details", dg.Description);
+                    details.ReportTilte = string.Format("{2} - {0:dd MMM yyy} to {1:dd MMM yyy}", from, to, dg.Description);
+                    details.lst.ItemsSource = dg.Details.OrderBy(x => x.Description).ToList();
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -83,24 +83,24 @@ namespace ValbeVan.WPF.Reports.Inventory
             this.Cursor = System.Windows.Input.Cursors.Wait;
             try
             {
-                var f = new SupplySummaryFilter();
-                f.cmbStores.ItemsSource = ValbeVan.Repository.Report.GetDepartments("All Departments");
-                f.cmbCategories.ItemsSource = ValbeVan.Repository.Report.GetCategories("All Categories");
-                f.txtFrom.SelectedDate = from;
-                f.txtTo.SelectedDate = to;
-                f.cmbStores.SelectedIndex = store;
-                f.cmbCategories.SelectedIndex = category;
-                f.ShowDialog();
+                var dialog = new SupplySummaryFilter();
+                dialog.cmbStores.ItemsSource = ValbeVan.Repository.Report.GetDepartments("All Departments");
+                dialog.cmbCategories.ItemsSource = ValbeVan.Repository.Report.GetCategories("All Categories");
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.cmbStores.SelectedIndex = store;
+                dialog.cmbCategories.SelectedIndex = category;
+                dialog.ShowDialog();
                 // Cancel leaves the earlier dates, selections and results untouched.
-                if (f.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
-                    store = f.cmbStores.SelectedIndex;
-                    category = f.cmbCategories.SelectedIndex;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    store = dialog.cmbStores.SelectedIndex;
+                    category = dialog.cmbCategories.SelectedIndex;
                     // The selected items' Id is what the repository gets; the saved indexes only
                     // restore the dialog.
-                    Models = Report.GetSupplySummary(from, to, ((ListItem)f.cmbStores.SelectedItem).Id, ((ListItem)f.cmbCategories.SelectedItem).Id);
+                    Models = Report.GetSupplySummary(from, to, ((ListItem)dialog.cmbStores.SelectedItem).Id, ((ListItem)dialog.cmbCategories.SelectedItem).Id);
                 }
             }
             catch (Exception ex)
@@ -155,13 +155,13 @@ namespace ValbeVan.WPF.Reports.Inventory
                 {
                     DailySalesGroup dg = (DailySalesGroup)lst.SelectedItem;
 
-                    var f = new SupplySummaryDetails();
-                    f.Title = string.Format("{0} Details", dg.Description);
+                    var details = new SupplySummaryDetails();
+                    details.Title = string.Format("{0} Details", dg.Description);
                     // Dates come from the current filter, not from the group, so the title matches
                     // the range that produced dg.
-                    f.ReportTilte = string.Format("{2} - {0:dd MMM yyy} to {1:dd MMM yyy}", from, to, dg.Description);
-                    f.lst.ItemsSource = dg.Details.OrderBy(x => x.Description).ToList();
-                    f.ShowDialog();
+                    details.ReportTilte = string.Format("{2} - {0:dd MMM yyy} to {1:dd MMM yyy}", from, to, dg.Description);
+                    details.lst.ItemsSource = dg.Details.OrderBy(x => x.Description).ToList();
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex)

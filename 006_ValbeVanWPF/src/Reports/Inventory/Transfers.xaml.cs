@@ -62,31 +62,31 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                TransferFilter w = new TransferFilter();
-                w.cmbOutlet.ItemsSource = Report.GetOutlets();
-                w.cmbStatus.ItemsSource = Report.GetOutletTransferStatus();
-                w.cmbStaff.ItemsSource = Report.GetStaffs(false);
-                w.txtFrom.SelectedDate = from;
-                w.txtTo.SelectedDate = to;
-                w.cmbOutlet.SelectedIndex = outlet;
-                w.cmbStatus.SelectedIndex = status;
-                w.cmbStaff.SelectedIndex = staff;
-                w.txtQ.Text = receipt;
+                TransferFilter dialog = new TransferFilter();
+                dialog.cmbOutlet.ItemsSource = Report.GetOutlets();
+                dialog.cmbStatus.ItemsSource = Report.GetOutletTransferStatus();
+                dialog.cmbStaff.ItemsSource = Report.GetStaffs(false);
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.cmbOutlet.SelectedIndex = outlet;
+                dialog.cmbStatus.SelectedIndex = status;
+                dialog.cmbStaff.SelectedIndex = staff;
+                dialog.txtQ.Text = receipt;
 
-                w.ShowDialog();
+                dialog.ShowDialog();
 
 
                 // The dates are read only after TransferFilter has checked that both are filled
                 // in, so .Value is safe to take here.
-                if ((bool)w.DialogResult)
+                if ((bool)dialog.DialogResult)
                 {
-                    from = w.txtFrom.SelectedDate.Value;
-                    to = w.txtTo.SelectedDate.Value;
-                    staff = w.cmbStaff.SelectedIndex;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    staff = dialog.cmbStaff.SelectedIndex;
 
                     // Staff is matched by Key while outlet and status are matched by Id. The
                     // transfer-number text goes to the query as typed, and it may be empty.
-                    Models = (Report.GetTransfers(from, to, ((ListItem)(w.cmbOutlet.SelectedItem)).Id, ((ListItem)(w.cmbStatus.SelectedItem)).Id, ((ListItem)(w.cmbStaff.SelectedItem)).Key, w.txtQ.Text)).ToList();
+                    Models = (Report.GetTransfers(from, to, ((ListItem)(dialog.cmbOutlet.SelectedItem)).Id, ((ListItem)(dialog.cmbStatus.SelectedItem)).Id, ((ListItem)(dialog.cmbStaff.SelectedItem)).Key, dialog.txtQ.Text)).ToList();
                 }
             }
             catch (Exception ex)
@@ -150,8 +150,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                 {
                     OutletTransferView x = (OutletTransferView)lst.SelectedItem;
                     // The items for one transfer are fetched on demand by TransferId.
-                    StockDetailsDialog w = new StockDetailsDialog(Repository.Report.GetTransferItems(x.TransferId).Select(i => new StockDetailsItem(i)), $"Transfer from {x.OriginatingOutlet} to {x.DestinationOutlet} at {x.Date:dd MMM yyy HH:mm}", $"OUTLET TRANSFER - #{x.TransferNo}");
-                    w.ShowDialog();
+                    StockDetailsDialog details = new StockDetailsDialog(Repository.Report.GetTransferItems(x.TransferId).Select(i => new StockDetailsItem(i)), $"Transfer from {x.OriginatingOutlet} to {x.DestinationOutlet} at {x.Date:dd MMM yyy HH:mm}", $"OUTLET TRANSFER - #{x.TransferNo}");
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -145,7 +145,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var f = new TransferHistoryFilter()
+                var dialog = new TransferHistoryFilter()
                 {
                     Departments = Report.GetDepartments("All Departments"),
                     Categories = Report.GetCategories("All Categories"),
@@ -153,38 +153,38 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Products = Report.GetProducts(),
                     Stores = Report.GetStores()
                 };
-                f.cmbListModes.ItemsSource = Report.GetSalesFilterModes();
-                f.cmbOutlet.ItemsSource = Report.GetOutlets();
-                f.cmbType.ItemsSource = Report.GetStockTypes(StockTypes.OutletTransferIn, StockTypes.OutletTransferOut);
-                f.cmbStaff.ItemsSource = Report.GetStaffs(false);
+                dialog.cmbListModes.ItemsSource = Report.GetSalesFilterModes();
+                dialog.cmbOutlet.ItemsSource = Report.GetOutlets();
+                dialog.cmbType.ItemsSource = Report.GetStockTypes(StockTypes.OutletTransferIn, StockTypes.OutletTransferOut);
+                dialog.cmbStaff.ItemsSource = Report.GetStaffs(false);
 
-                f.txtFrom.SelectedDate = from;
-                f.txtTo.SelectedDate = to;
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
                 // SelectedIndex is set after the lists are assigned, because an index given to an
                 // empty ComboBox does not stick. Changing cmbListModes here raises
                 // SelectionChanged, which loads CurrentList.
-                f.cmbListModes.SelectedIndex = filterList;
-                f.cmbOutlet.SelectedIndex = outlet;
-                f.cmbType.SelectedIndex = type;
-                f.cmbStaff.SelectedIndex = staff;
-                f.txtQ.Text = receipt;
+                dialog.cmbListModes.SelectedIndex = filterList;
+                dialog.cmbOutlet.SelectedIndex = outlet;
+                dialog.cmbType.SelectedIndex = type;
+                dialog.cmbStaff.SelectedIndex = staff;
+                dialog.txtQ.Text = receipt;
 
-                f.ShowDialog();
+                dialog.ShowDialog();
                 // Only the last filter accepted is kept in the fields. Cancelling leaves the
                 // previous filter and the rows on screen as they were.
-                if (f.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
-                    filterList = f.cmbListModes.SelectedIndex;
-                    staff = f.cmbStaff.SelectedIndex;
-                    outlet = f.cmbOutlet.SelectedIndex;
-                    type = f.cmbType.SelectedIndex;
-                    filterItems = f.FilterItems;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    filterList = dialog.cmbListModes.SelectedIndex;
+                    staff = dialog.cmbStaff.SelectedIndex;
+                    outlet = dialog.cmbOutlet.SelectedIndex;
+                    type = dialog.cmbType.SelectedIndex;
+                    filterItems = dialog.FilterItems;
                     // The query reads the dialog's properties and not the stored indexes, so
                     // FilterList, TypeId, OutletId and StaffId depend on every combo having a
                     // selection.
-                    Models = Report.GetTransferHistory(from, to, f.FilterList, f.FilterItems, f.TypeId, f.OutletId, f.StaffId, f.txtSearch.Text).ToList();
+                    Models = Report.GetTransferHistory(from, to, dialog.FilterList, dialog.FilterItems, dialog.TypeId, dialog.OutletId, dialog.StaffId, dialog.txtSearch.Text).ToList();
                 }
             }
             catch (Exception ex)
@@ -216,8 +216,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                     var otf = (OutletTransferItemView)lst.SelectedItem;
                     // Only the transfer selected in the list is shown. A double click with no row
                     // selected does nothing.
-                    var f = new StockDetailsDialog(Report.GetTransferItems(otf.TransferId).Select(x => new StockDetailsItem(x)), String.Format("Transfer from {0} to {1} at {2:dd MMM yyy HH:mm}", otf.OriginatingOutlet, otf.DestinationOutlet, otf.Date), "OUTLET TRANSFER - #" + otf.TransferNo);
-                    f.ShowDialog();
+                    var details = new StockDetailsDialog(Report.GetTransferItems(otf.TransferId).Select(x => new StockDetailsItem(x)), String.Format("Transfer from {0} to {1} at {2:dd MMM yyy HH:mm}", otf.OriginatingOutlet, otf.DestinationOutlet, otf.Date), "OUTLET TRANSFER - #" + otf.TransferNo);
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex)
@@ -286,20 +286,20 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var f = new ProductLogFilter("Product Log Filter");
-                f.SetForProductLog(from, to, pindex, staff, q);
-                f.ShowDialog();
+                var dialog = new ProductLogFilter("Product Log Filter");
+                dialog.SetForProductLog(from, to, pindex, staff, q);
+                dialog.ShowDialog();
                 // GetValueOrDefault treats a closed dialog with no result the same as Cancel.
-                if (f.DialogResult.GetValueOrDefault())
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
-                    q = f.txtQ.Text;
-                    staff = f.cmbStaff.SelectedIndex;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    q = dialog.txtQ.Text;
+                    staff = dialog.cmbStaff.SelectedIndex;
                     // The stored index brings back the product choice the next time the dialog
                     // opens. The query itself uses ProductId and StaffId from the dialog.
-                    pindex = f.lst.SelectedIndex;
-                    Models = Report.GetProductLogs(from, to, f.ProductId, f.StaffId).ToList();
+                    pindex = dialog.lst.SelectedIndex;
+                    Models = Report.GetProductLogs(from, to, dialog.ProductId, dialog.StaffId).ToList();
                 }
             }
             catch (Exception ex)

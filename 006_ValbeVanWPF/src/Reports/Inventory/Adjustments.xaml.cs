@@ -80,45 +80,45 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var w = new AdjustmentsFilter();
-                w.cmbStaff.ItemsSource = Report.GetUsers();
-                w.cmbTypes.ItemsSource = Report.GetAdjustmentTypes();
-                w.cmbStore.ItemsSource = Report.GetStores();
-                w.cmbStockTypes.ItemsSource = Report.GetStockTypes(StockTypes.StockIn, StockTypes.Sales);
-                w.cmbLocationGroups.ItemsSource = Report.GetLocationGroups();
-                w.Locations = Report.GetLocations();
-                w.txtFrom.SelectedDate = from;
-                w.txtTo.SelectedDate = to;
-                w.cmbStaff.SelectedIndex = staff;
-                w.cmbTypes.SelectedIndex = type;
-                w.cmbStore.SelectedIndex = store;
-                w.cmbStockTypes.SelectedIndex = stockType;
+                var dialog = new AdjustmentsFilter();
+                dialog.cmbStaff.ItemsSource = Report.GetUsers();
+                dialog.cmbTypes.ItemsSource = Report.GetAdjustmentTypes();
+                dialog.cmbStore.ItemsSource = Report.GetStores();
+                dialog.cmbStockTypes.ItemsSource = Report.GetStockTypes(StockTypes.StockIn, StockTypes.Sales);
+                dialog.cmbLocationGroups.ItemsSource = Report.GetLocationGroups();
+                dialog.Locations = Report.GetLocations();
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.cmbStaff.SelectedIndex = staff;
+                dialog.cmbTypes.SelectedIndex = type;
+                dialog.cmbStore.SelectedIndex = store;
+                dialog.cmbStockTypes.SelectedIndex = stockType;
                 // The group index is set before LoadLocations so the locations list is built for
                 // that group and can reselect the saved location.
-                w.cmbLocationGroups.SelectedIndex = locationGroup;
-                w.LoadLocations(locationId);
-                w.ShowDialog();
+                dialog.cmbLocationGroups.SelectedIndex = locationGroup;
+                dialog.LoadLocations(locationId);
+                dialog.ShowDialog();
 
-                if (w.DialogResult == true)
+                if (dialog.DialogResult == true)
                 {
                     // Value is safe here only because Submit_Click refuses empty date text before
                     // returning true.
-                    from = w.txtFrom.SelectedDate.Value;
-                    to = w.txtTo.SelectedDate.Value;
-                    staff = w.cmbStaff.SelectedIndex;
-                    type = w.cmbTypes.SelectedIndex;
-                    store = w.cmbStore.SelectedIndex;
-                    stockType = w.cmbStockTypes.SelectedIndex;
-                    locationGroup = w.cmbLocationGroups.SelectedIndex;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    staff = dialog.cmbStaff.SelectedIndex;
+                    type = dialog.cmbTypes.SelectedIndex;
+                    store = dialog.cmbStore.SelectedIndex;
+                    stockType = dialog.cmbStockTypes.SelectedIndex;
+                    locationGroup = dialog.cmbLocationGroups.SelectedIndex;
                     // Indexes are stored for the combos, but the location is stored by Id, since
                     // its list changes with the selected group.
-                    locationId = (w.cmbLocations.SelectedItem as ListItem).Id;
+                    locationId = (dialog.cmbLocations.SelectedItem as ListItem).Id;
                     this.Models = Report.GetAdjustments(from, to,
-                        (w.cmbStaff.SelectedItem as ListItem).Id,
-                        (w.cmbStore.SelectedItem as ListItem).Id,
-                        (w.cmbTypes.SelectedItem as ListItem).Id,
-                        (w.cmbStockTypes.SelectedItem as ListItem).Id)
-                        .Where(x => (w.cmbLocationGroups.SelectedItem as ListItem).Id < 0 || x.CurrentLocationGroupId == (w.cmbLocationGroups.SelectedItem as ListItem).Id)
+                        (dialog.cmbStaff.SelectedItem as ListItem).Id,
+                        (dialog.cmbStore.SelectedItem as ListItem).Id,
+                        (dialog.cmbTypes.SelectedItem as ListItem).Id,
+                        (dialog.cmbStockTypes.SelectedItem as ListItem).Id)
+                        .Where(x => (dialog.cmbLocationGroups.SelectedItem as ListItem).Id < 0 || x.CurrentLocationGroupId == (dialog.cmbLocationGroups.SelectedItem as ListItem).Id)
                         .Where(x => locationId < 0 || x.CurrentLocationId == locationId).ToList();
                 }
             }

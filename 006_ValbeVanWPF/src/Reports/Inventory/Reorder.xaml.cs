@@ -45,30 +45,30 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var w = new SalesReport.SalesFilter("Stock Filter");
+                var dialog = new SalesReport.SalesFilter("Stock Filter");
 
                 // Also raised by Loaded, the Filter button and double-clicking a row, so every
                 // open shows this dialog first.
-                w.SetForReorder(filterList, location, validity, period, filterItems, q);
+                dialog.SetForReorder(filterList, location, validity, period, filterItems, q);
 
-                w.ShowDialog();
+                dialog.ShowDialog();
                 // Only when Submit was chosen are the fields copied back and the query run; Cancel
                 // keeps the previous state.
-                if (w.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
 
-                    from = w.txtFrom.SelectedDate.Value;
-                    to = w.txtTo.SelectedDate.Value;
-                    filterList = w.cmbListModes.SelectedIndex;
-                    location = w.cmbLocation.SelectedIndex;
-                    validity = w.PeriodQty;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    filterList = dialog.cmbListModes.SelectedIndex;
+                    location = dialog.cmbLocation.SelectedIndex;
+                    validity = dialog.PeriodQty;
                     // validity holds the period quantity and period holds the validity combo
                     // index; SetForReorder receives them in this order.
-                    period = w.cmbValidity.SelectedIndex;
-                    filterItems = w.FilterItems;
-                    q = w.SearchText;
+                    period = dialog.cmbValidity.SelectedIndex;
+                    filterItems = dialog.FilterItems;
+                    q = dialog.SearchText;
 
-                    Models = Repository.Report.GetReorderItems(w.FilterList, w.FilterItems, w.LocationId, w.ValidityDays).ToList();
+                    Models = Repository.Report.GetReorderItems(dialog.FilterList, dialog.FilterItems, dialog.LocationId, dialog.ValidityDays).ToList();
                 }
             }
             catch (Exception ex)

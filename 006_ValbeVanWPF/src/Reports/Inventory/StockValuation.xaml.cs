@@ -73,36 +73,36 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                StockValuationFilter w = new StockValuationFilter();
+                StockValuationFilter dialog = new StockValuationFilter();
 
-                w.cmbDepartments.ItemsSource = Report.GetDepartments("All Departments");
-                w.cmbCategories.ItemsSource = Report.GetCategories("All Categories");
-                w.cmbStores.ItemsSource = Report.GetStores();
-                w.cmbSuppliers.ItemsSource = Report.GetSuppliers("All Suppliers");
+                dialog.cmbDepartments.ItemsSource = Report.GetDepartments("All Departments");
+                dialog.cmbCategories.ItemsSource = Report.GetCategories("All Categories");
+                dialog.cmbStores.ItemsSource = Report.GetStores();
+                dialog.cmbSuppliers.ItemsSource = Report.GetSuppliers("All Suppliers");
 
-                w.txtDate.SelectedDate = date;
-                w.cmbDepartments.SelectedIndex = department;
-                w.cmbCategories.SelectedIndex = category;
-                w.cmbStores.SelectedIndex = store;
-                w.cmbSuppliers.SelectedIndex = supplier;
+                dialog.txtDate.SelectedDate = date;
+                dialog.cmbDepartments.SelectedIndex = department;
+                dialog.cmbCategories.SelectedIndex = category;
+                dialog.cmbStores.SelectedIndex = store;
+                dialog.cmbSuppliers.SelectedIndex = supplier;
 
-                w.ShowDialog();
+                dialog.ShowDialog();
 
                 // DialogResult is only true when Submit was pressed, so closing or cancelling
                 // leaves the current rows and filters unchanged.
-                if ((bool)w.DialogResult)
+                if ((bool)dialog.DialogResult)
                 {
-                    date = w.txtDate.SelectedDate.Value;
-                    department = w.cmbDepartments.SelectedIndex;
-                    category = w.cmbCategories.SelectedIndex;
-                    store = w.cmbStores.SelectedIndex;
-                    supplier = w.cmbSuppliers.SelectedIndex;
+                    date = dialog.txtDate.SelectedDate.Value;
+                    department = dialog.cmbDepartments.SelectedIndex;
+                    category = dialog.cmbCategories.SelectedIndex;
+                    store = dialog.cmbStores.SelectedIndex;
+                    supplier = dialog.cmbSuppliers.SelectedIndex;
 
                     Cursor = Cursors.Wait;
 
                     // The combo lists are given as ListItem entries, so their Ids feed the query.
                     // The -1 and 0 arguments are passed as fixed values.
-                    Models = Report.GetStockValuation(date, ((ListItem)(w.cmbDepartments.SelectedItem)).Id, ((ListItem)(w.cmbCategories.SelectedItem)).Id, -1, ((ListItem)(w.cmbStores.SelectedItem)).Id, ((ListItem)(w.cmbSuppliers.SelectedItem)).Id, StockReportModes.Valuation, 0).ToList();
+                    Models = Report.GetStockValuation(date, ((ListItem)(dialog.cmbDepartments.SelectedItem)).Id, ((ListItem)(dialog.cmbCategories.SelectedItem)).Id, -1, ((ListItem)(dialog.cmbStores.SelectedItem)).Id, ((ListItem)(dialog.cmbSuppliers.SelectedItem)).Id, StockReportModes.Valuation, 0).ToList();
                 }
             }
             catch (Exception ex)

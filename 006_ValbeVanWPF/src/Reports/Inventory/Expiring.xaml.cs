@@ -37,27 +37,27 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var f = new ExpiringFilter();
+                var dialog = new ExpiringFilter();
 
                 // The list comes back starting with an "All Categories" entry, so the saved index
                 // 0 means all.
-                f.cmbCategories.ItemsSource = Repository.Report.GetCategories("All Categories");
-                f.txtFrom.SelectedDate = from;
-                f.txtTo.SelectedDate = to;
-                f.cmbCategories.SelectedIndex = category;
+                dialog.cmbCategories.ItemsSource = Repository.Report.GetCategories("All Categories");
+                dialog.txtFrom.SelectedDate = from;
+                dialog.txtTo.SelectedDate = to;
+                dialog.cmbCategories.SelectedIndex = category;
 
-                f.ShowDialog();
+                dialog.ShowDialog();
 
-                if (f.DialogResult.Value)
+                if (dialog.DialogResult.Value)
                 {
-                    from = f.txtFrom.SelectedDate.Value;
-                    to = f.txtTo.SelectedDate.Value;
-                    category = f.cmbCategories.SelectedIndex;
+                    from = dialog.txtFrom.SelectedDate.Value;
+                    to = dialog.txtTo.SelectedDate.Value;
+                    category = dialog.cmbCategories.SelectedIndex;
 
                     // The -1 arguments leave those filters open; only dates and category narrow
                     // the result.
                     Models = Repository.Report
-                                        .GetExpiringProducts(from, to, -1, ((Entities.ListItem)f.cmbCategories.SelectedItem).Id, -1)
+                                        .GetExpiringProducts(from, to, -1, ((Entities.ListItem)dialog.cmbCategories.SelectedItem).Id, -1)
                                         .ToList();
                 }
             }

@@ -100,26 +100,26 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var f = new SalesFilter("Stock Filter");
-                f.SetForIncentives(this.from, this.to, this.filterList, this.store, this.staff, this.transactor, this.type, this.trnx, this.filterItems, this.q);
-                f.ShowDialog();
-                if (f.DialogResult.Value)
+                var dialog = new SalesFilter("Stock Filter");
+                dialog.SetForIncentives(this.from, this.to, this.filterList, this.store, this.staff, this.transactor, this.type, this.trnx, this.filterItems, this.q);
+                dialog.ShowDialog();
+                if (dialog.DialogResult.Value)
                 {
-                    this.from = f.txtFrom.SelectedDate.Value;
-                    this.to = f.txtTo.SelectedDate.Value;
-                    this.filterList = f.cmbListModes.SelectedIndex;
-                    this.staff = f.cmbStaff.SelectedIndex;
-                    this.transactor = f.cmbTransactor.SelectedIndex;
-                    this.store = f.cmbStore.SelectedIndex;
-                    this.type = f.cmbType.SelectedIndex;
-                    this.trnx = f.cmbTranx.SelectedIndex;
-                    this.filterItems = f.FilterItems;
-                    this.q = f.SearchText;
+                    this.from = dialog.txtFrom.SelectedDate.Value;
+                    this.to = dialog.txtTo.SelectedDate.Value;
+                    this.filterList = dialog.cmbListModes.SelectedIndex;
+                    this.staff = dialog.cmbStaff.SelectedIndex;
+                    this.transactor = dialog.cmbTransactor.SelectedIndex;
+                    this.store = dialog.cmbStore.SelectedIndex;
+                    this.type = dialog.cmbType.SelectedIndex;
+                    this.trnx = dialog.cmbTranx.SelectedIndex;
+                    this.filterItems = dialog.FilterItems;
+                    this.q = dialog.SearchText;
                     // Tranx 0 gives the reward title, 1 gives the samples title, and any other
                     // value gives the combined title.
-                    this.SetTitle(f.Tranx);
+                    this.SetTitle(dialog.Tranx);
                     // The query uses the ids resolved by the dialog, not the indexes stored above.
-                    this.Models = Report.GetIncentiveItems(from, to, f.FilterList, f.FilterItems, f.StaffId, f.TransactorId, f.StoreId, f.TypeId, f.Tranx).ToList();
+                    this.Models = Report.GetIncentiveItems(from, to, dialog.FilterList, dialog.FilterItems, dialog.StaffId, dialog.TransactorId, dialog.StoreId, dialog.TypeId, dialog.Tranx).ToList();
                 }
             }
             catch (Exception ex)
@@ -186,8 +186,8 @@ namespace ValbeVan.WPF.Reports.Inventory
                     var model = (IncentiveItemView)lst.SelectedItem;
                     // The entries are fetched again by IncentiveId instead of being taken from the
                     // listed rows.
-                    var t = new StockDetailsDialog(Report.GetIncentiveItems(model.IncentiveId).Select(x => new StockDetailsItem(x)), $"{model.Remarks} on {model.EnteredOn:dd MMM yyy} by {model.EnteredBy}", $"{this._title} Details - {model.No}");
-                    t.ShowDialog();
+                    var details = new StockDetailsDialog(Report.GetIncentiveItems(model.IncentiveId).Select(x => new StockDetailsItem(x)), $"{model.Remarks} on {model.EnteredOn:dd MMM yyy} by {model.EnteredBy}", $"{this._title} Details - {model.No}");
+                    details.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -58,19 +58,19 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var f = new ProductLogFilter("Price Log Filter");
-                f.SetForPriceLog(this.from, this.to, this.pindex, this.staff, this.type, this.q);
-                f.ShowDialog();
+                var dialog = new ProductLogFilter("Price Log Filter");
+                dialog.SetForPriceLog(this.from, this.to, this.pindex, this.staff, this.type, this.q);
+                dialog.ShowDialog();
                 // A null result counts as cancelled.
-                if (f.DialogResult.GetValueOrDefault())
+                if (dialog.DialogResult.GetValueOrDefault())
                 {
-                    this.from = f.txtFrom.SelectedDate.Value;
-                    this.to = f.txtTo.SelectedDate.Value;
-                    this.q = f.txtQ.Text;
-                    this.staff = f.cmbStaff.SelectedIndex;
-                    this.type = f.cmbType.SelectedIndex;
-                    this.pindex = f.lst.SelectedIndex;
-                    this.Models = Report.GetPriceLogs(this.from, this.to, f.TypeId, f.ProductId, f.Username).ToList();
+                    this.from = dialog.txtFrom.SelectedDate.Value;
+                    this.to = dialog.txtTo.SelectedDate.Value;
+                    this.q = dialog.txtQ.Text;
+                    this.staff = dialog.cmbStaff.SelectedIndex;
+                    this.type = dialog.cmbType.SelectedIndex;
+                    this.pindex = dialog.lst.SelectedIndex;
+                    this.Models = Report.GetPriceLogs(this.from, this.to, dialog.TypeId, dialog.ProductId, dialog.Username).ToList();
                 }
             }
             catch (Exception ex)

@@ -227,10 +227,10 @@ namespace ValbeVan.WPF.Reports.Inventory
             {
                 // The dialog result is not checked, so printing goes ahead even if it is closed,
                 // using whatever size it holds (A5 by default).
-                var d = new PrintSizeDialog(
+                var sizeDialog = new PrintSizeDialog(
                     "Please select the print out size from the list. Note that receipt size will use the assigned receipt print while A4 size will use the default printer",
                     PrintSize.A5);
-                d.ShowDialog();
+                sizeDialog.ShowDialog();
                 // The menu item's Uid must hold a number matching a PrintMode value; otherwise
                 // conversion throws and an alert is shown.
                 Common.Print("InvoiceDetails", Models.Select(x => new ReportData
@@ -248,7 +248,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Staff = x.Staff,
                     Title = Title,
                     Filter = _reportTitle
-                }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, d.PrintSize);
+                }), (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, sizeDialog.PrintSize);
             }
             catch (Exception exception)
             {

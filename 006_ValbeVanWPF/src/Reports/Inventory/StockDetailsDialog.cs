@@ -90,11 +90,11 @@ namespace ValbeVan.WPF.Reports.Inventory
         private void Print(object sender, RoutedEventArgs e)
         {
             try {
-                var p = new PrintSizeDialog("Please select the print out size from the list. Note that receipt size will use the assigned receipt print while A4 size will use the default printer");
-                p.ShowDialog();
+                var sizeDialog = new PrintSizeDialog("Please select the print out size from the list. Note that receipt size will use the assigned receipt print while A4 size will use the default printer");
+                sizeDialog.ShowDialog();
                 // The print size is read after the dialog closes whatever its result; Uid gives
                 // the output mode.
-                Common.Print("MovementDetails", Models.Select(x => ToReportData(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Portrait, p.PrintSize);
+                Common.Print("MovementDetails", Models.Select(x => ToReportData(x)), (PrintMode)System.Convert.ToInt16((sender as MenuItem).Uid), PrintOrientations.Portrait, sizeDialog.PrintSize);
             }
             catch (Exception ex) {
                 App.Alert(ex.Message);

@@ -83,10 +83,10 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var mi = Convert.ToInt16((sender as MenuItem).Uid);
+                var mode = Convert.ToInt16((sender as MenuItem).Uid);
                 var filter = $"Price logs from {from:MMM dd, yyy} to {to:MMM dd, yyy}";
                 // Uid 3 exports to Excel, and every other Uid is passed through as a print mode.
-                if (mi == (int)ValbeVan.Common.Enums.PrintMode.ExportToExcel)
+                if (mode == (int)ValbeVan.Common.Enums.PrintMode.ExportToExcel)
                 {
                     Common.ExportToExcel(Models, filter);
                 }

@@ -114,22 +114,22 @@ namespace ValbeVan.WPF.Reports.Inventory
             try
             {
                 var g = (GridViewColumnHeader)sender;
-                var p = ((System.Windows.Data.Binding)g.Column.DisplayMemberBinding).Path.Path;
+                var path = ((System.Windows.Data.Binding)g.Column.DisplayMemberBinding).Path.Path;
 
                 // Clicking the same column again flips the direction; a new column always starts
                 // ascending.
-                if (Path.Equals(p, StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))
                     Descending = !Descending;
                 else
                     Descending = false;
 
-                Path = p;
+                Path = path;
 
                 // Sorts by reflection on the bound property name, so the binding path must match a
                 // StockItem property exactly.
                 Models = Descending
-                ? Models.OrderByDescending(o => o.GetType().GetProperty(p).GetValue(o, null)).ToList()
-                : Models.OrderBy(o => o.GetType().GetProperty(p).GetValue(o, null)).ToList();
+                ? Models.OrderByDescending(o => o.GetType().GetProperty(path).GetValue(o, null)).ToList()
+                : Models.OrderBy(o => o.GetType().GetProperty(path).GetValue(o, null)).ToList();
 
             }
             catch (Exception ex)

@@ -36,8 +36,8 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var g = (GridViewColumnHeader)sender;
-                string path = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
+                var header = (GridViewColumnHeader)sender;
+                string path = ((Binding)header.Column.DisplayMemberBinding).Path.Path;
                 // Path starts empty, so the first click on any column sorts ascending. Clicking
                 // the same column again flips the direction, and a different column starts
                 // ascending again.

@@ -183,10 +183,10 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var g = (GridViewColumnHeader)sender;
+                var header = (GridViewColumnHeader)sender;
                 // Sorting relies on the column using a plain Binding as DisplayMemberBinding; a
                 // column without one throws and the error is shown as an alert.
-                var binding = (Binding)g.Column.DisplayMemberBinding;
+                var binding = (Binding)header.Column.DisplayMemberBinding;
                 var path = binding.Path.Path;
                 // Clicking the same column again flips the direction; a different column always
                 // starts ascending.

@@ -106,8 +106,8 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var g = (GridViewColumnHeader)sender;
-                var path = ((Binding)g.Column.DisplayMemberBinding).Path.Path;
+                var header = (GridViewColumnHeader)sender;
+                var path = ((Binding)header.Column.DisplayMemberBinding).Path.Path;
                 // Clicking the same column again flips the direction; a new column always starts
                 // ascending.
                 if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase))

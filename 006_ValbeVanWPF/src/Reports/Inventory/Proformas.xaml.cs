@@ -131,10 +131,10 @@ namespace ValbeVan.WPF.Reports.Inventory
         {
             try
             {
-                var g = (GridViewColumnHeader) sender;
+                var header = (GridViewColumnHeader) sender;
                 // The sort key is the column binding's property path, so every sortable column
                 // must use a plain Binding on a property of InvoiceView.
-                var path = ((Binding) g.Column.DisplayMemberBinding).Path.Path;
+                var path = ((Binding) header.Column.DisplayMemberBinding).Path.Path;
                 // Clicking the same column again flips direction; a new column always starts
                 // ascending.
                 if (Path.Equals(path, StringComparison.CurrentCultureIgnoreCase)) Descending = !Descending;

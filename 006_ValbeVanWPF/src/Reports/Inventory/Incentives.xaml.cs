@@ -65,11 +65,11 @@ namespace ValbeVan.WPF.Reports.Inventory
             try
             {
                 GridViewColumnHeader gridViewColumnHeader = sender as GridViewColumnHeader;
-                var res = ((Binding)gridViewColumnHeader.Column.DisplayMemberBinding).Path.Path;
+                var path = ((Binding)gridViewColumnHeader.Column.DisplayMemberBinding).Path.Path;
 
                 // A repeat click on the same column flips direction; any other column restarts
                 // ascending.
-                if (Path.Equals(res, System.StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     Descending = !Descending;
                 }
@@ -78,7 +78,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Descending = false;
                 }
 
-                Path = res;
+                Path = path;
                 // Each binding path must name an IncentiveView property, or GetProperty returns
                 // null and the alert is shown.
                 Models = Descending ? Models.OrderByDescending(o => o.GetType().GetProperty(Path).GetValue(o, null)).ToList() : Models.OrderBy(o => o.GetType().GetProperty(Path).GetValue(o, null)).ToList();

@@ -35,11 +35,11 @@ namespace ValbeVan.WPF.Reports.Inventory
                 GridViewColumnHeader gridViewColumnHeader = sender as GridViewColumnHeader;
                 // Sort key is the column's binding path, so a header whose column has no plain
                 // Binding makes this cast throw and the alert shows instead of a sort.
-                var res = ((Binding)gridViewColumnHeader.Column.DisplayMemberBinding).Path.Path;
+                var path = ((Binding)gridViewColumnHeader.Column.DisplayMemberBinding).Path.Path;
 
                 // Clicking the same column again flips direction; a new column always starts
                 // ascending.
-                if (Path.Equals(res, System.StringComparison.CurrentCultureIgnoreCase))
+                if (Path.Equals(path, System.StringComparison.CurrentCultureIgnoreCase))
                 {
                     Descending = !Descending;
                 }
@@ -48,7 +48,7 @@ namespace ValbeVan.WPF.Reports.Inventory
                     Descending = false;
                 }
 
-                Path = res;
+                Path = path;
                 // Reflection reads the property named by the binding path, so each path must match
                 // a StoreStock property name exactly, in case as well.
                 Models = Descending ? Models.OrderByDescending(o => o.GetType().GetProperty(Path).GetValue(o, null)).ToList() : Models.OrderBy(o => o.GetType().GetProperty(Path).GetValue(o, null)).ToList();

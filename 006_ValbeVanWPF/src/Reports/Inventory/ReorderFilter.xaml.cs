@@ -35,7 +35,7 @@ namespace ValbeVan.WPF.Reports.Inventory
             }
         }
 
-        private void cmbStore_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void cmbDepartments_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {

@@ -58,7 +58,7 @@ namespace ValbeVan.WPF.Reports.Inventory
         }
         #endregion
 
-        private void cmbStore_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void cmbDepartments_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {

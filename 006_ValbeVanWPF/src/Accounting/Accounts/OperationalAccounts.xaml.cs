@@ -127,10 +127,10 @@ namespace ValbeVan.WPF.Accounting.Accounts
         {
             try
             {
-                var d = new AccountDialog(_rep);
-                d.ShowDialog();
+                var dlg = new AccountDialog(_rep);
+                dlg.ShowDialog();
 
-                if (d.DialogResult.Value) LoadAccounts();
+                if (dlg.DialogResult.Value) LoadAccounts();
             }
             catch (Exception ex)
             {
@@ -148,10 +148,10 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     // Accounts with ids up to 20 are system accounts; edit, convert and delete
                     // return silently for them.
                     if (model.AccountId <= 20) return; //system account;
-                    var d = new AccountDialog(_rep, model);
-                    d.ShowDialog();
+                    var dlg = new AccountDialog(_rep, model);
+                    dlg.ShowDialog();
 
-                    if (d.DialogResult.Value) LoadAccounts();
+                    if (dlg.DialogResult.Value) LoadAccounts();
                 }
             }
             catch (Exception ex)

@@ -119,20 +119,20 @@ namespace ValbeVan.WPF.Accounting.Assets
             if (!_isExisting)
             {
                 //try to bring in the amount paid and payment method from the purchase journal
-                var j = _rep.FindJournal(asset.TagNo, JournalTypes.AssetAccount);
+                var journal = _rep.FindJournal(asset.TagNo, JournalTypes.AssetAccount);
 
-                if (j != null)
+                if (journal != null)
                 {
-                    txtAmountPaid.Text = j.Amount.ToString("N2");
+                    txtAmountPaid.Text = journal.Amount.ToString("N2");
                     wrpPaymentType.Visibility = Visibility.Visible;
                     wrpPaymentDate.Visibility = Visibility.Visible;
                     // Only the first payment's mode is restored. The displayed date comes from the
                     // journal, not from the payment.
-                    var p = j.Payments.FirstOrDefault();
-                    if (p != null)
+                    var payment = journal.Payments.FirstOrDefault();
+                    if (payment != null)
                     {
-                        cmbPaymentModes.SelectedItem = (cmbPaymentModes.ItemsSource as List<ListItem>).First(x => x.Id == p.TypeId);
-                        txtPaymentDateTime.Text = j.Date.ToString();
+                        cmbPaymentModes.SelectedItem = (cmbPaymentModes.ItemsSource as List<ListItem>).First(x => x.Id == payment.TypeId);
+                        txtPaymentDateTime.Text = journal.Date.ToString();
                     }
                 }
             }

@@ -113,14 +113,14 @@ namespace ValbeVan.WPF.Accounting.CashControl
         {
             try
             {
-                var x = (EvacuationSummary)this.lst.SelectedItem;
+                var summary = (EvacuationSummary)this.lst.SelectedItem;
                 // Throws if nothing is selected; the catch turns that into an alert. The totals
                 // row is not opened here.
-                if (x != null && x == ((List<EvacuationSummary>)this.lst.ItemsSource).Last())
+                if (summary != null && summary == ((List<EvacuationSummary>)this.lst.ItemsSource).Last())
                 {
                     return;
                 }
-                var dlg = new EvacuateDialog(x.StaffId, x.Balance, x.TotalCashPayment, x.FullName, Date, _rep.GetDailyEvacuations(x.StaffId, Date));
+                var dlg = new EvacuateDialog(summary.StaffId, summary.Balance, summary.TotalCashPayment, summary.FullName, Date, _rep.GetDailyEvacuations(summary.StaffId, Date));
                 dlg.ShowDialog();
                 if (dlg.Updated)
                 {

@@ -89,14 +89,14 @@ namespace ValbeVan.WPF.Admin.Properties
         {
             try
             {
-                var f = new ServiceProductDialog(_products);
-                f.ShowDialog();
-                if (f.DialogResult ?? false)
+                var dlg = new ServiceProductDialog(_products);
+                dlg.ShowDialog();
+                if (dlg.DialogResult ?? false)
                 {
                     // The bound list is changed in place and then reassigned, which re-sorts it
                     // and refreshes the view.
                     var temp = Consumables;
-                    temp.Add(f.RoomConsumable);
+                    temp.Add(dlg.RoomConsumable);
                     Consumables = temp;
                 }
             }
@@ -141,11 +141,11 @@ namespace ValbeVan.WPF.Admin.Properties
         {
             try
             {
-                var f = new RoomTypePricingDialog(_rep, PriceProfiles ?? new List<RoomTypeProfilePrice>());
-                f.ShowDialog();
-                if (f.DialogResult ?? false)
+                var dlg = new RoomTypePricingDialog(_rep, PriceProfiles ?? new List<RoomTypeProfilePrice>());
+                dlg.ShowDialog();
+                if (dlg.DialogResult ?? false)
                 {
-                    PriceProfiles = f.Prices;
+                    PriceProfiles = dlg.Prices;
                 }
             }
             catch (Exception ex)
@@ -171,7 +171,7 @@ namespace ValbeVan.WPF.Admin.Properties
                     throw new InvalidOperationException("Price cannot be zero");
                 }
 
-                var r = new RoomType
+                var roomType = new RoomType
                 {
                     Id = _id,
                     Code = Shared.GenerateCode(),
@@ -183,13 +183,13 @@ namespace ValbeVan.WPF.Admin.Properties
                 // An empty or null list adds nothing to the saved room type.
                 if (Consumables?.Any() ?? false)
                 {
-                    r.RoomConsumables.AddRange(Consumables);
+                    roomType.RoomConsumables.AddRange(Consumables);
                 }
                 if (PriceProfiles?.Any() ?? false)
                 {
-                    r.RoomTypeProfilePrices.AddRange(PriceProfiles);
+                    roomType.RoomTypeProfilePrices.AddRange(PriceProfiles);
                 }
-                _rep.Save(r);
+                _rep.Save(roomType);
                 // Set only after Save returns; any validation or save error is shown instead and
                 // the dialog stays open.
                 DialogResult = true;

@@ -378,15 +378,15 @@ namespace ValbeVan.WPF
 
                             if (user.HasRole(Roles.CanSellProforma))
                             {
-                                var subMenuItem2 = new MenuItem
+                                var proformaMenuItem = new MenuItem
                                 {
                                     Cursor = Cursors.Hand,
                                     Header = "Generate Proforma",
                                     Uid = "Sales.Sales.Proforma",
                                     ToolTip = ProformaSource.Wholesale.GetName()
                                 };
-                                subMenuItem2.Click += Proforma_Click;
-                                subMenu.Items.Add(subMenuItem2);
+                                proformaMenuItem.Click += Proforma_Click;
+                                subMenu.Items.Add(proformaMenuItem);
                             }
 
                             menuItem.Items.Add(subMenu);
@@ -1898,12 +1898,12 @@ namespace ValbeVan.WPF
         {
             try
             {
-                var folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
-                if (folderBrowserDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                var folderDialog = new System.Windows.Forms.FolderBrowserDialog();
+                if (folderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     Cursor = System.Windows.Input.Cursors.Wait;
                     // The wait cursor covers only the backup call.
-                    var status = await new Backup.BackupTool(Shared.ConfigFile.Get()).BackupToDisk(folderBrowserDialog1.SelectedPath);
+                    var status = await new Backup.BackupTool(Shared.ConfigFile.Get()).BackupToDisk(folderDialog.SelectedPath);
                     Cursor = System.Windows.Input.Cursors.Arrow;
 
                     var dlg = new MessageWithLinkDialog(string.Join("\n", status.Skip(12)));

@@ -118,11 +118,11 @@ namespace ValbeVan.WPF
         {
             // The product itself is left out of the choices, so it cannot be picked as its own
             // component.
-            var d = new Admin.Products.ServiceProductDialog(rep.GetProductViews().Where(x => x.ProductId != productId));
-            d.ShowDialog();
-            if (!d.DialogResult.GetValueOrDefault()) return false;
+            var dlg = new Admin.Products.ServiceProductDialog(rep.GetProductViews().Where(x => x.ProductId != productId));
+            dlg.ShowDialog();
+            if (!dlg.DialogResult.GetValueOrDefault()) return false;
 
-            var fp = d.FormularProduct;
+            var fp = dlg.FormularProduct;
             // The new component is tied to this product by setting FormulaId to its ProductId
             // before saving.
             fp.FormulaId = productId;

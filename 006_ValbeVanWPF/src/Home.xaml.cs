@@ -1920,8 +1920,8 @@ namespace ValbeVan.WPF
         {
             try
             {
-                var p = new PrinterDialog(Shared.GetPrinters(), App.AppSettings.ReceiptPrinter);
-                p.ShowDialog();
+                var dlg = new PrinterDialog(Shared.GetPrinters(), App.AppSettings.ReceiptPrinter);
+                dlg.ShowDialog();
             }
             catch (Exception ex)
             {
@@ -2153,8 +2153,8 @@ namespace ValbeVan.WPF
         {
             try
             {
-                var p = new PrinterDialog(Shared.GetPrinters(), App.AppSettings.BarcodePrinter, true);
-                p.ShowDialog();
+                var dlg = new PrinterDialog(Shared.GetPrinters(), App.AppSettings.BarcodePrinter, true);
+                dlg.ShowDialog();
             }
             catch (Exception ex)
             {

@@ -73,11 +73,11 @@ namespace ValbeVan
             {
                 case POSTerminalProviders.Bitel:
                 case POSTerminalProviders.Verifone:
-                    var unifiedPaymnet = new UnifiedPayment(_amount, _provider, _serialPort, _ecrDescription);
-                    var unifiedResponse = unifiedPaymnet.Send();
+                    var unifiedPayment = new UnifiedPayment(_amount, _provider, _serialPort, _ecrDescription);
+                    var unifiedResponse = unifiedPayment.Send();
                     // Cleared for Verifone so that a value from an earlier Bitel payment is not
                     // reported for this one.
-                    bitelResponse = _provider == POSTerminalProviders.Bitel ? unifiedPaymnet.BitelResponse : null;
+                    bitelResponse = _provider == POSTerminalProviders.Bitel ? unifiedPayment.BitelResponse : null;
                     return unifiedResponse;           
                 case POSTerminalProviders.EvlatorPOS:
                     var evlatorPayment = new EvlatorPayment(_amount, TransactionRef, new SerialPort(_serialPort));

@@ -116,13 +116,13 @@ namespace ValbeVan.WPF.Admin.Transactors
                 // does nothing.
                 if (lst.SelectedIndex >= 0)
                 {
-                    var olst = lst.SelectedItems.Cast<Product>();
+                    var selectedProducts = lst.SelectedItems.Cast<Product>();
                     // Only a "Yes" answer deletes anything. The result is compared as lower-case
                     // text.
                     if (App.Alert("Are you sure you want to remove the selected product(s) from the current store", MessageBoxButton.YesNo).ToString().ToLower() == "yes")
                     {
                         // Each link is identified by its product id and supplier id pair.
-                        _rep.Delete(olst.Select(x => new SupplierProduct { ProductId = x.ProductId, SupplierId = _supplierId }));
+                        _rep.Delete(selectedProducts.Select(x => new SupplierProduct { ProductId = x.ProductId, SupplierId = _supplierId }));
                         RefreshList();
                     }
                 }

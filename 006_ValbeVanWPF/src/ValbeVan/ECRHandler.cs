@@ -331,21 +331,21 @@ namespace ValbeVan
             /// Raised by the terminal manager when processing ends. It disconnects in every path,
             /// and success means only a TranData response code of "00".
             /// </summary>
-            private void ProcessResult(ProcessingResult r)
+            private void ProcessResult(ProcessingResult result)
             {
                 try
                 {
                     var sb = new StringBuilder();
-                    sb.AppendFormat("Status: \"{0}\"\r\n", r.Status.ToString());
+                    sb.AppendFormat("Status: \"{0}\"\r\n", result.Status.ToString());
 
-                    if (r.TranData != null)
+                    if (result.TranData != null)
                     {
                         sb.AppendFormat("\r\nTransaction data:\r\n");
-                        sb.AppendFormat("Masked Pan: {0}\r\n", r.TranData.MaskedPan);
-                        sb.AppendFormat("Response Code Description: {0}\r\n", r.TranData.ResponseCodeDescription);
-                        sb.AppendFormat("Retrieval Reference Number: {0}\r\n", r.TranData.RetrievalReferenceNumber);
-                        sb.AppendFormat("CardBrand: {0}\r\n", r.TranData.CardBrand);
-                        sb.AppendFormat("CardType: {0}\r\n", r.TranData.CardType);
+                        sb.AppendFormat("Masked Pan: {0}\r\n", result.TranData.MaskedPan);
+                        sb.AppendFormat("Response Code Description: {0}\r\n", result.TranData.ResponseCodeDescription);
+                        sb.AppendFormat("Retrieval Reference Number: {0}\r\n", result.TranData.RetrievalReferenceNumber);
+                        sb.AppendFormat("CardBrand: {0}\r\n", result.TranData.CardBrand);
+                        sb.AppendFormat("CardType: {0}\r\n", result.TranData.CardType);
                     }
 
                     try
@@ -354,7 +354,7 @@ namespace ValbeVan
                         _response = sb.ToString();
                         // If TranData is null, this throws before Success is set. The catch then
                         // leaves Success false.
-                        Success = r.TranData.ResponseCode == "00";
+                        Success = result.TranData.ResponseCode == "00";
                     }
                     catch (Exception e)
                     {

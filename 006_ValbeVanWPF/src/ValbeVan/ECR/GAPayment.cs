@@ -53,20 +53,20 @@ namespace ValbeVan.ECR
                 ProcessFailedResponse("could not connect to port", reference);
             }
         }
-        private void ProcessResult(ProcessingResult r)
+        private void ProcessResult(ProcessingResult result)
         {
             try
             {
                 var log = new StringBuilder();
-                log.AppendFormat("Status: \"{0}\"\r\n", r.Status.ToString());
-                if (r.TranData != null)
+                log.AppendFormat("Status: \"{0}\"\r\n", result.Status.ToString());
+                if (result.TranData != null)
                 {
                     log.AppendFormat("\r\nTransaction data:\r\n");
-                    log.AppendFormat("Masked Pan: {0}\r\n", r.TranData.MaskedPan);
-                    log.AppendFormat("Response Code Description: {0}\r\n", r.TranData.ResponseCodeDescription);
-                    log.AppendFormat("Retrieval Reference Number: {0}\r\n", r.TranData.RetrievalReferenceNumber);
-                    log.AppendFormat("CardBrand: {0}\r\n", r.TranData.CardBrand);
-                    log.AppendFormat("CardType: {0}\r\n", r.TranData.CardType);
+                    log.AppendFormat("Masked Pan: {0}\r\n", result.TranData.MaskedPan);
+                    log.AppendFormat("Response Code Description: {0}\r\n", result.TranData.ResponseCodeDescription);
+                    log.AppendFormat("Retrieval Reference Number: {0}\r\n", result.TranData.RetrievalReferenceNumber);
+                    log.AppendFormat("CardBrand: {0}\r\n", result.TranData.CardBrand);
+                    log.AppendFormat("CardType: {0}\r\n", result.TranData.CardType);
                 }
                 // A null TranData makes the ResponseCode check throw, so the inner catch reports
                 // it as a failed payment with the log built so far dropped.
@@ -75,7 +75,7 @@ namespace ValbeVan.ECR
                     _transactionManager.DisConnect();
                     // Only response code "00" counts as approved; any other code is reported as a
                     // failure carrying the status and card details.
-                    if (r.TranData.ResponseCode == "00")
+                    if (result.TranData.ResponseCode == "00")
                     {
                         ProcessSuccessResponse(log.ToString(), _amount, _refrence, String.Empty);
                     }
@@ -84,12 +84,12 @@ namespace ValbeVan.ECR
                         ProcessFailedResponse(log.ToString(), _refrence);
                     }
                 }
-                catch (Exception ax)
+                catch (Exception ex)
                 {
                     _transactionManager.DisConnect();
-                    ProcessFailedResponse("Did not get a valid response from the terminal\n" + ax.Message,
+                    ProcessFailedResponse("Did not get a valid response from the terminal\n" + ex.Message,
                         _refrence);
-                    AddLog("Did not get a valid response from the terminal\n" + ax.Message);
+                    AddLog("Did not get a valid response from the terminal\n" + ex.Message);
                 }
             }
             catch (Exception ex)

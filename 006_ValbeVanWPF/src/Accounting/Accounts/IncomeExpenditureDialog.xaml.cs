@@ -107,9 +107,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 // shown by App.Alert and the dialog stays open.
                 DialogResult = true;
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
     }

@@ -60,9 +60,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
 
                 DialogResult = true;
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
 

@@ -71,9 +71,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 // any exception leaves the dialog open and shows its message.
                 DialogResult = true;
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
-                App.Alert(x.Message);
+                App.Alert(ex.Message);
             }
         }
     }

@@ -224,9 +224,9 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 {
                     var model = (AccountBalance)lst.SelectedItem;
                     var date = Shared.Now;
-                    // Account 1 and any account with a positive balance are refused. Zero or
+                    // The Cash account and any account with a positive balance are refused. Zero or
                     // negative balances may still receive an opening balance.
-                    if (model.AccountId == 1 || model.Balance > 0)
+                    if (model.AccountId == (int)ValbeVan.Common.Enums.Accounts.Cash || model.Balance > 0)
                     {
                         throw new InvalidOperationException("You cannot set opening balance for this account because its not empty");
                     }

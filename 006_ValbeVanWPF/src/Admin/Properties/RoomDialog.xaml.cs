@@ -95,13 +95,13 @@ namespace ValbeVan.WPF.Admin.Properties
 				if (cmbRoomType.SelectedIndex < 0)
 					throw new InvalidOperationException("Please select a room type from the list");
                 // Adding and updating both send a new Code from Shared.GenerateCode and a StatusId
-                // of 0.
+                // of RoomStatus.Clean.
                 _rep.Save(new Room
                 {
                     Id = _id,
                     Code = Shared.GenerateCode(),
                     Description = txtDescription.Text,
-                    StatusId = 0,
+                    StatusId = (int)ValbeVan.Common.Enums.RoomStatus.Clean,
                     RoomTypeId = ((RoomType)cmbRoomType.SelectedItem).Id,
                     FloorId = ((Floor)cmbFloor.SelectedItem).Id,
                     UpdatedBy = App.CurrentUser.Username,

@@ -89,7 +89,7 @@ namespace ValbeVan.WPF.Admin.DataMigration
                     string filePath = Path.Combine(folder, script.GetFileName());
                     string content = script.GetSqlFileHeader() + script.GetDownloadScript();
                     // Overwrites any existing file of the same name.
-                    await Task.Run(() => { using (var w = new StreamWriter(filePath, false)) w.Write(content); });
+                    await Task.Run(() => { using (var writer = new StreamWriter(filePath, false)) writer.Write(content); });
                     pbExport.Value++;
                 }
                 pbExport.Visibility = Visibility.Collapsed;

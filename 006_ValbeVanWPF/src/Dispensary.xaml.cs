@@ -69,20 +69,20 @@ namespace ValbeVan.WPF
         {
             try
             {
-                ReceiptDialog dd = new ReceiptDialog
+                ReceiptDialog dlg = new ReceiptDialog
                 {
                     Title = "Enter Sales Code"
                 };
-                dd.txHeader.Text = "Scan the Barcode on the receipt / invoice or enter the code below.";
-                dd.lbl.Content = "Sales Code";
+                dlg.txHeader.Text = "Scan the Barcode on the receipt / invoice or enter the code below.";
+                dlg.lbl.Content = "Sales Code";
 
-                dd.ShowDialog();
-                if (dd.DialogResult == true)
+                dlg.ShowDialog();
+                if (dlg.DialogResult == true)
                 {
                     //---- Get Sales Score Code
-                    if (App.IsNumeric(dd.ReceiptNo))
+                    if (App.IsNumeric(dlg.ReceiptNo))
                     {
-                        StaffScoreItem activity = Shared.ReadStaffScoreCode(dd.ReceiptNo);
+                        StaffScoreItem activity = Shared.ReadStaffScoreCode(dlg.ReceiptNo);
                         // Picking orders open the pick dialog; every other score type is processed
                         // directly.
                         if (activity.Type == StaffScoreType.PickingOrder)
@@ -97,7 +97,7 @@ namespace ValbeVan.WPF
                     }
                     else
                     {
-                        Shared.DispenseReceipt(dd.ReceiptNo, int.Parse((sender as Button).Uid), true);
+                        Shared.DispenseReceipt(dlg.ReceiptNo, int.Parse((sender as Button).Uid), true);
                         App.Alert("Completed!");
                     }
                     // Resetting to the full list also drops any filter typed into txtQ, whose text
@@ -115,8 +115,8 @@ namespace ValbeVan.WPF
 
         void HandlePickItems(StaffScoreItem activity, int staffId)
         {
-            PickBatchDialog pb = new PickBatchDialog(activity.Id, activity.Page, staffId, new Stocks());
-            pb.ShowDialog();
+            PickBatchDialog dlg = new PickBatchDialog(activity.Id, activity.Page, staffId, new Stocks());
+            dlg.ShowDialog();
         }
 
         void txtQ_KeyUp(object sender, KeyEventArgs e)
@@ -137,10 +137,10 @@ namespace ValbeVan.WPF
         {
             try
             {
-                Staffs st = new Staffs();
+                Staffs rep = new Staffs();
                 // The staff list is fetched once on load; Refresh only clears the filter and does
                 // not fetch it again.
-                _staffs = st.GetStaffViews(0);
+                _staffs = rep.GetStaffViews(0);
 
                 Staffs = _staffs;   
                 txtQ.Focus();

@@ -48,7 +48,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
 				_items = new List<MonthlySalesTax>();
 				var modes = Shared.GetProductSelectModes();
 				// Throws if no mode has Id 0. The catch below then shows the message.
-				modes.First(x => x.Id == 0).Description = "All Sales Items";
+				modes.First(x => x.Id == (int)ProductSelectMode.AllProducts).Description = "All Sales Items";
 				cmbSelectModes.ItemsSource = modes.Where(x => x.Id != (int)ProductSelectMode.Supplier).ToList();
 
 				cmbTaxable.ItemsSource = new List<ListItem>

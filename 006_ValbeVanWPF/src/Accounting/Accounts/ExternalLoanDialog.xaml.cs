@@ -98,7 +98,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                 {
                     throw new InvalidOperationException("Cannot continue because a similar transactions was detected for the transactor.");
                 }
-                var dep = new ExternalLoanModel(App.Config.LoanAccountId, App.Config.LoanExpenseId)
+                var loan = new ExternalLoanModel(App.Config.LoanAccountId, App.Config.LoanExpenseId)
                 {
                     Amount = Convert.ToDecimal(txtAmount.Text),
                     Schedule = Schedule,
@@ -109,7 +109,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
                     Reference = txtVoucher.Text,
                     Transactor = model
                 };
-                _rep.Save(dep.GetExternalLoan(Payment, Shared.Now, App.Config.OutletId, App.CurrentUser, App.CurrentPOS));
+                _rep.Save(loan.GetExternalLoan(Payment, Shared.Now, App.Config.OutletId, App.CurrentUser, App.CurrentPOS));
                 DialogResult = true;
             }
             catch (Exception ex)

@@ -61,11 +61,11 @@ namespace ValbeVan.WPF.Accounting.Accounts
         {
             try
             {
-                Window w = new ExternalLoanDialog(_rep);
-                w.ShowDialog();
+                Window dlg = new ExternalLoanDialog(_rep);
+                dlg.ShowDialog();
                 // Reloads only when the dialog returns true. The reload shows every loan even if
                 // the search box still holds text.
-                if (w.DialogResult.GetValueOrDefault()) RefreshList();
+                if (dlg.DialogResult.GetValueOrDefault()) RefreshList();
             }
             catch (Exception ex) { App.Alert(ex.Message); }
         }

@@ -21,7 +21,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
         {
             this._rep = rep;
             this.InitializeComponent();
-            this.cmbBankAccount.ItemsSource = this._rep.GetAccounts(AccountType.bank);
+            this.cmbBankAccount.ItemsSource = this._rep.GetAccounts(AccountType.Bank);
             // Search selects the first match, so the selection is cleared afterwards to start with
             // no transactor chosen.
             this.Search(this.cmbTransactors.Text);
@@ -67,7 +67,7 @@ namespace ValbeVan.WPF.Accounting.CashControl
                 // With no transactor selected the id is 0 and only the typed combo text is stored
                 // as the transactor name.
                 var deposit = BankDeposit.CreateManualDeposit(Convert.ToDecimal(this.txtAmount.Text), this.txtReference.Text, null,
-                    PaymentMode.cash, ((AccountView)this.cmbBankAccount.SelectedItem).AccountId, this.cmbTransactors.SelectedIndex >= 0 ? ((TransactorView)this.cmbTransactors.SelectedItem).TransactorId : 0, this.cmbTransactors.Text,
+                    PaymentMode.Cash, ((AccountView)this.cmbBankAccount.SelectedItem).AccountId, this.cmbTransactors.SelectedIndex >= 0 ? ((TransactorView)this.cmbTransactors.SelectedItem).TransactorId : 0, this.cmbTransactors.Text,
                     this.txtDate.SelectedDate.Value, App.CurrentUser.Username, "");
                 // The hash covers amount, reference, gateway ref, payment type and date only, so
                 // two deposits differing only in bank account or transactor get the same key.

@@ -580,7 +580,7 @@ namespace ValbeVan.WPF
                             menuItem.Items.Add(manageCardsItem);
                         }
 
-                        if (user.HasRole(Roles.ReprintReciept))
+                        if (user.HasRole(Roles.ReprintReceipt))
                         {
                             var reprintItem = new MenuItem { Cursor = Cursors.Hand, Header = "Reprint Receipt" };
                             reprintItem.Click += ReprintReceipt;

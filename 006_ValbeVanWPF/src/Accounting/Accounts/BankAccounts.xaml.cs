@@ -37,7 +37,7 @@ namespace ValbeVan.WPF.Accounting.Accounts
             try
             {
                 InitializeComponent();
-                if (App.CurrentUser.HasRole(Roles.ADMINISTRATOR))
+                if (App.CurrentUser.HasRole(Roles.Admin))
                 {
                     lmMerge.Visibility = this.Visibility;
                 }

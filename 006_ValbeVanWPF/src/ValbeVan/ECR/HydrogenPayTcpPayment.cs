@@ -87,14 +87,14 @@ namespace ValbeVan.ECR
                 LogInfo("Connected successfully");
 
                 // Send purchase request
-                string amountCents = _amount.ToString();
+                string amountText = _amount.ToString();
                 var request = new HydrogenTcpRequest
                 {
                     TransactionType = "PURCHASE",
-                    TransactionAmount = amountCents
+                    TransactionAmount = amountText
                 };
 
-                LogInfo($"Sending payment request - Type: {request.TransactionType}, Amount: {amountCents}");
+                LogInfo($"Sending payment request - Type: {request.TransactionType}, Amount: {amountText}");
 
                 var response = await SendRequestAsync(request);
 

@@ -353,7 +353,7 @@ namespace ValbeVan.Common.RoleManagement
                 new RoleItem(Roles.LoyaltyStats, RoleGroups.TransactorsReport, "Loyalty Stats", "LoyaltyStats", RoleType.Menu, 95, false, RoleFunctions.Reports),
                 new RoleItem(Roles.CustomerPriceProfile, RoleGroups.Transactors, "Assign Price to Customer", "CustomerPriceProfile", RoleType.Hidden, 305, false, RoleFunctions.Admin),
                 new RoleItem(Roles.Commands, RoleGroups.Miscellaneous, "View Commands", "ViewCommands", RoleType.Hidden, 100, false, RoleFunctions.Operations),
-                new RoleItem(Roles.Commands, RoleGroups.Miscellaneous, "Export Data", "ExportData", RoleType.Hidden, 101, false, RoleFunctions.Operations),
+                new RoleItem(Roles.ExportData, RoleGroups.Miscellaneous, "Export Data", "ExportData", RoleType.Hidden, 101, false, RoleFunctions.Operations),
                 new RoleItem(Roles.LeaveAllowanceReport, RoleGroups.StaffsReport, "Leave Allowance Report", "LeaveAllowanceReport", RoleType.Menu, 101, false, RoleFunctions.Reports),
                 new RoleItem(Roles.PensionManagers, RoleGroups.Payroll, "Pension Managers", "PensionManagers", RoleType.Menu, 48, false, RoleFunctions.Admin),
                 new RoleItem(Roles.PensionReport, RoleGroups.AccountsReport, "Pension Report", "PensionReport", RoleType.Menu, 89, false, RoleFunctions.Reports),

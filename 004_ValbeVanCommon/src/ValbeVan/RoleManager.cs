@@ -322,7 +322,7 @@ namespace ValbeVan
 								new RoleItem(ValbeVan.Common.Roles.LoyaltyStats, ValbeVan.Common.RoleGroups.TransactorsReport, "Loyalty Stats", "LoyaltyStats", RoleType.Menu, 95, false, RoleFunctions.Reports),
 								new RoleItem(ValbeVan.Common.Roles.CustomerPriceProfile, ValbeVan.Common.RoleGroups.Transactors, "Assign Price to Customer", "CustomerPriceProfile", RoleType.Hidden, 305, false, RoleFunctions.Admin),
 								new RoleItem(ValbeVan.Common.Roles.Commands, ValbeVan.Common.RoleGroups.Miscellaneous, "View Commands", "ViewCommands", RoleType.Hidden, 100, false, RoleFunctions.Operations),
-								new RoleItem(ValbeVan.Common.Roles.Commands, ValbeVan.Common.RoleGroups.Miscellaneous, "Export Data", "ExportData", RoleType.Hidden, 101, false, RoleFunctions.Operations)
+								new RoleItem(ValbeVan.Common.Roles.ExportData, ValbeVan.Common.RoleGroups.Miscellaneous, "Export Data", "ExportData", RoleType.Hidden, 101, false, RoleFunctions.Operations)
 							};
 
 			// Roles listed here come only from this constructor. FilterRoles never narrows this

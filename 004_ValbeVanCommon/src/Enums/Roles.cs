@@ -270,7 +270,8 @@ namespace ValbeVan.Common.Enums
         LoyaltyStats,
         CustomerPriceProfile,
         /// <summary>
-        /// Last implicitly numbered member before the explicit jump below.
+        /// Last implicitly numbered member. It comes to 254, the value ExportData is pinned to
+        /// below, so the two share one value and a grant of either is a grant of both.
         /// </summary>
         Commands,
         /// <summary>

@@ -112,8 +112,7 @@ namespace ValbeVan.WPF.Reports.Transactors
                     transactor = modal.cmbTransactor.SelectedIndex;
                     trnx = modal.cmbTranx.SelectedIndex;
                     store = modal.cmbStore.SelectedIndex;
-                    // pos is taken from cmbStore, the same combo box as store.
-                    pos = modal.cmbStore.SelectedIndex;
+                    pos = modal.cmbPointOfSale.SelectedIndex;
                     type = modal.cmbType.SelectedIndex;
                     filterItems = modal.FilterItems;
                     q = modal.SearchText;

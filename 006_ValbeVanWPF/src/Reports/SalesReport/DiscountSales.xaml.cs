@@ -112,7 +112,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
                     staff = d.cmbStaff.SelectedIndex;
                     transactor = d.cmbTransactor.SelectedIndex;
                     store = d.cmbStore.SelectedIndex;
-                    pos = d.cmbStore.SelectedIndex;
+                    pos = d.cmbPointOfSale.SelectedIndex;
                     filterItems = d.FilterItems;
                     q = d.SearchText;
 

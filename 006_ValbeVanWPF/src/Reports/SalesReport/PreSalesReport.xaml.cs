@@ -108,7 +108,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
                     staff = filter.cmbStaff.SelectedIndex;
                     transactor = filter.cmbTransactor.SelectedIndex;
                     store = filter.cmbStore.SelectedIndex;
-                    pos = filter.cmbStore.SelectedIndex;
+                    pos = filter.cmbPointOfSale.SelectedIndex;
                     filterItems = filter.FilterItems;
                     q = filter.SearchText;
 

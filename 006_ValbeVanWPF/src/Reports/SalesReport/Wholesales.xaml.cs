@@ -104,7 +104,7 @@ namespace ValbeVan.WPF.Reports.SalesReport
 					transactor = filter.cmbTransactor.SelectedIndex;
 					trnx = filter.cmbTranx.SelectedIndex;
 					store = filter.cmbStore.SelectedIndex;
-					pos = filter.cmbStore.SelectedIndex;
+					pos = filter.cmbPointOfSale.SelectedIndex;
 					type = filter.cmbType.SelectedIndex;
 					filterItems = filter.FilterItems;
 					q = filter.SearchText;

@@ -84,7 +84,7 @@ namespace ValbeVan.WPF.Reports.Staffs
                 if (mode == ValbeVan.Common.Enums.PrintMode.Excel) { Common.ExportToExcel(this.Models, $"{txHeader.Text} - {txSummary.Text}"); }
                 else
                 {
-                    Common.Print("StaffAttendance", this.Models.Select(x => new ReportData() { Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
+                    Common.Print("StaffAttendance", this.Models.Select(x => new ReportData() { Date = x.Date, FullName = x.Name, TimeIn = x.ActualResumeTime, TimeOut = x.ActualCloseTime, Duration = x.ActualDuration, Status = x.Status, Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
                         mode, ValbeVan.Common.Enums.PrintOrientations.Portrait, ValbeVan.Common.Enums.PrintSize.A4);
                 }
             }

@@ -89,8 +89,8 @@ namespace ValbeVan.WPF.Reports.Staffs
         {
             try
             {
-                // Each row becomes a ReportData that carries only the date-range filter text.
-                Common.Print("StaffLogs", this.Models.Select(x => new ReportData() { Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
+                // Each row becomes a ReportData with the log's fields and the date-range filter text.
+                Common.Print("StaffLogs", this.Models.Select(x => new ReportData() { Date = x.Date, FullName = x.StaffName, Category = x.Category, Description = x.Description, Filter = string.Format("Between {0:dd-MMM-yyy} and {1:dd-MMM-yyy}", from.Date, to.Date) }),
                     (ValbeVan.Common.Enums.PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), ValbeVan.Common.Enums.PrintOrientations.Portrait, ValbeVan.Common.Enums.PrintSize.A4);
             }
             catch (Exception ex) { App.Alert(ex.Message); }

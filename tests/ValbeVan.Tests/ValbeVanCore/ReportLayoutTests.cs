@@ -20,7 +20,7 @@ namespace ValbeVan.Tests.ValbeVanCore
         {
             "AccountSummary", "Adjustments", "AllSales", "BalanceSheet", "BankDeposits80", "CashFlowStatement",
             "Consultations", "Coupons", "CreditorLedgerDetails", "Creditors", "CustomerRanking", "Customers", "DiscountSales",
-            "Discounts", "DriveJobSummary", "DriveJobTicket", "DriveJobs", "Evacuation80", "ExpenseSummary",
+            "Discounts", "DriveJobSummary", "DriveJobTicket", "DriveJobs", "Evacuation", "ExpenseSummary",
             "Expenses", "Expiring", "IncentiveItems", "Incentives", "Infractions", "InventoryTracker",
             "InvoiceDetails", "InvoiceDetails80", "Invoices", "ItemSummaryByCustomer", "LabResult", "LeaveAllowanceReport",
             "Ledger", "Ledger80", "LedgerDetails80", "LedgerSummary", "LoyalLedger", "LoyalLedgerDetails",

@@ -99,7 +99,7 @@ namespace ValbeVan.WPF.Reports.Accounts
                         Balance = x.Balance,
                         Filter = string.Format("Evacuation Summary from {0:dd MMM yyy} to {1:dd MMM yyy}", from, to)
                     }),
-                    (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, PrintSize.Roll80);
+                    (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid), PrintOrientations.Landscape, PrintSize.A4);
             }
             catch (Exception ex)
             {

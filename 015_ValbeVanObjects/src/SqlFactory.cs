@@ -583,7 +583,7 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
             script.AppendLine($@"
             IF NOT EXISTS(SELECT * FROM Invoices WHERE OutletId = {outletId} AND Id = {invoice.Id}) BEGIN
                 INSERT INTO Invoices (Id, OutletId, Type, Status, InvoiceNo, Customer, Amount, Date) 
-                VALUES ({invoice.Id}, {outletId}, {invoice.TypeId}, {invoice.StatusId}, '{invoice.InvoiceNo}', 
+                VALUES ({invoice.Id}, {outletId}, {invoice.TypeId}, {invoice.StatusId}, '{Common.Utils.SQLSerialize(invoice.InvoiceNo)}', 
                         '{Common.Utils.SQLSerialize(invoice.Customer)}', {invoice.Amount}, '{Common.Utils.SQLSerialize(invoice.EnteredOn)}')
             END
             ELSE BEGIN

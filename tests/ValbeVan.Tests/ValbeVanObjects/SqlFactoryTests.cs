@@ -38,6 +38,16 @@ namespace ValbeVan.Tests.ValbeVanObjects
         }
 
         [Fact]
+        public void InvoiceUploadDoublesAQuoteInTheInvoiceNumber()
+        {
+            var invoice = new InvoiceView { Id = 5, InvoiceNo = "O'5", Customer = "A", EnteredOn = new DateTime(2024, 1, 2) };
+
+            var sql = SqlFactory.GetInvoiceUpload(invoice, new List<InvoiceItemView>(), 3);
+
+            Assert.Contains("'O''5'", sql);
+        }
+
+        [Fact]
         public void ClearInactiveCustomersScriptCarriesItsValidityDelayAndArchiveCustomer()
         {
             var sql = SqlFactory.GetClearInactiveCustomersScript(90, 10, 14, 730);

@@ -126,7 +126,7 @@ namespace DualConnector
 			var lstream = GetStreamWriter();
 			if (lstream != null)
 			{
-				lstream.WriteLine(GetDataTime() + s + "\tID{0}", Thread.CurrentThread.ManagedThreadId);
+				lstream.WriteLine(GetDataTime() + s + "\tID" + Thread.CurrentThread.ManagedThreadId);
 				isData = true;
 			}
 		}

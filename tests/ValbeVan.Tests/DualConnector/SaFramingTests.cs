@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using DualConnector;
 using DualConnectorTerminal;
@@ -60,6 +61,16 @@ namespace ValbeVan.Tests.DualConnector
             {
                 Assert.Equal(0, link.InitResources());
                 Assert.Equal(0, link.InitResources());
+            }
+        }
+
+        [Fact]
+        public void TracedLineWithABraceIsWritten()
+        {
+            using (var link = new DCLink())
+            {
+                Assert.Equal(0, link.InitResources());
+                Trace.WriteLine("amount {4200}");
             }
         }
 

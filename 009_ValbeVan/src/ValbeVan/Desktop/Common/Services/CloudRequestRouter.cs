@@ -36,11 +36,11 @@ namespace ValbeVan.Desktop.Common.Services
                 // below, propagates to the caller unchanged.
                 return await cloudAction();
             }
-            catch (PaymentApiException ex) when (route == CloudConnectionMode.Available &&
+            catch (PaymentApiException ex) when (route == CloudConnectionMode.DirectFiscalHttps &&
                    !string.IsNullOrEmpty(proxyServerSettings.ProxyServerUrl) &&
                    ShouldRetryWithProxy(ex))
             {
-                // The proxy is used only when the connectivity check reported the cloud Available,
+                // The proxy is used only when the connectivity check reported the cloud reachable,
                 // a proxy URL is configured and the error looks transient; errors from the proxy
                 // call itself are not caught.
                 return await proxyAction();

@@ -21,8 +21,9 @@ namespace ValbeVan.WPF.Admin.Products
         readonly int _wholeSaleId;
 
         /// <summary>
-        /// null until either price field is edited; true means the total was typed last, false
-        /// means the unit price was typed last.
+        /// null until either price field is edited, or true for an existing entry whose stored
+        /// total is loaded; true means the total was typed last, false means the unit price was
+        /// typed last.
         /// </summary>
         bool? IsTotal;
 
@@ -60,6 +61,9 @@ namespace ValbeVan.WPF.Admin.Products
             txtBulkPrice.Text = wholesale.Price.ToString("N2");
             txtQuantity.Text = wholesale.Quantity.ToString();
             chkOnline.IsChecked = wholesale.Online;
+            // The stored total stands as typed, so a quantity edit alone recalculates the unit
+            // price that the cost check reads.
+            IsTotal = true;
         }
 
         /// <summary>

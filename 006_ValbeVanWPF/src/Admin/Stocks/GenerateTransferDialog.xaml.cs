@@ -16,7 +16,8 @@ namespace ValbeVan.WPF.Admin.Stocks
         private readonly Repository.Stocks _stockrep;
         private readonly Store _store;
 
-        public GenerateTransferDialog(Repository.Stocks stockrep, Products productrep)
+        // Private: it gives no store, which Submit needs, so it only serves the constructor below.
+        private GenerateTransferDialog(Repository.Stocks stockrep, Products productrep)
         {
             InitializeComponent();
 
@@ -55,8 +56,7 @@ namespace ValbeVan.WPF.Admin.Stocks
         public GenerateTransferDialog(Repository.Stocks stockrep, Products productrep, TransferGenerationOptions options)
             : this(stockrep, productrep)
         {
-            // The store comes only from the options. With the two-argument constructor, _store
-            // stays null and Options.Store is null when Submit runs.
+            // The store comes only from the options.
             _store = options.Store;
             // Setting SelectMode raises SelectionChanged, which fills cmbSelection. That has to
             // happen before SelectValue is assigned below, since its setter searches

@@ -707,8 +707,10 @@ namespace ValbeVan.WPF.Admin.Stocks
                 diag.ShowDialog();
                 if (diag.DialogResult.GetValueOrDefault())
                 {
-                    // Marks the list as generated so that changing store discards it.
+                    // Marks the list as generated so that changing store discards it. The
+                    // generated list replaces a recalled lay-away, so its id is dropped too.
                     _generated = true;
+                    _layawayId = 0;
                     _options = diag.Options;
                     Transfer = diag.TransferProducts;
                     if (Transfer.Items.Count() <= 0)
@@ -909,8 +911,10 @@ namespace ValbeVan.WPF.Admin.Stocks
         private void Refresh()
         {
             // This keeps the store id but empties the list. Assigning through Transfer also
-            // overwrites the saved cart.
+            // overwrites the saved cart. The emptied list no longer holds a recalled lay-away,
+            // so its id is dropped and a later transfer leaves that lay-away saved.
             _generated = false;
+            _layawayId = 0;
             Transfer = new TransferProducts(Transfer.StoreId);
         }
 

@@ -170,7 +170,9 @@ namespace ValbeVan.WPF.Sales.Sales
             else if (App.TransactionId > 0) 
             {
                 App.Log($"[SALES-INIT] Route: RetrievePrevSales - TransactionId: {App.TransactionId}");
-                RetrievePrevSales(App.TransactionId);
+                // A failed recall (a sold item no longer in the list) is reported here, so the
+                // screen still loads and its key timers are created.
+                try { RetrievePrevSales(App.TransactionId); } catch (Exception ex) { App.Alert("System could not retrieve your previous sales due to some errors: " + ex.Message); }
             }
             else
             {

@@ -184,7 +184,9 @@ namespace ValbeVan.WPF.Sales.Sales
             }
             else if (App.TransactionId > 0)
             {
-                RetrievePrevSales(App.TransactionId);
+                // A failed recall (a sold item no longer in the list) is reported here, so the
+                // screen still loads and its key timers are created.
+                try { RetrievePrevSales(App.TransactionId); } catch (Exception ex) { App.Alert("System could not retrieve your previous sales due to some errors: " + ex.Message); }
             }
             else
             {
@@ -929,7 +931,9 @@ namespace ValbeVan.WPF.Sales.Sales
             {
                 SimpleCart cart = Shared.StringToObject<SimpleCart>(lay.JsonData);
                 cart.LayawayId = lay.LayAwayId;
-                RetrieveSimpleCart(cart, false);
+                // Its warning (lines that could not come back) is shown here, so the screen still
+                // loads and the id below is cleared.
+                try { RetrieveSimpleCart(cart, false); } catch (Exception ex) { App.Alert(ex.Message); }
 
                 // The id is cleared only when the lay-away has cart data, so an empty lay-away
                 // leaves App.LayAwayId set.
@@ -1089,7 +1093,7 @@ namespace ValbeVan.WPF.Sales.Sales
                 {
                     // Lines that fail are skipped, but the rest of the cart is still applied
                     // before the warning is raised; the exception reaches the caller's catch in
-                    // Fresh.
+                    // Fresh or RetrieveLayAway.
                     notAdded = true;
                 }
             }

@@ -835,9 +835,9 @@ namespace ValbeVan.WPF.Sales.Sales
                     if (dialog.DialogResult.Value)
                     {
                         var cart = Cart;
-                        // The discount goes onto the first line with that product Id. Any coupons
-                        // are dropped and the discount's authorizer is recorded.
-                        cart.Items.First(x => x.Id == itm.Id).PercentDiscount = dialog.Discount;
+                        // The discount goes onto the selected line. Any coupons are dropped and the
+                        // discount's authorizer is recorded.
+                        cart.Items.First(x => x.Key == itm.Key).PercentDiscount = dialog.Discount;
                         cart.Discounter = dialog.User;
                         cart.Coupons = new List<Coupon>();
                         Cart = cart;

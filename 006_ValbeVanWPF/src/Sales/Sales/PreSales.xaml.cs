@@ -825,9 +825,9 @@ namespace ValbeVan.WPF.Sales.Sales
                     if (dlg.DialogResult.Value)
                     {
                         Cart cart = Cart;
-                        // The discount is applied to the first line with this product id. Any
-                        // coupons are cleared, and the authorising user is recorded.
-                        cart.Items.First(x => x.Id == itm.Id).PercentDiscount = dlg.Discount;
+                        // The discount is applied to the selected line. Any coupons are cleared,
+                        // and the authorising user is recorded.
+                        cart.Items.First(x => x.Key == itm.Key).PercentDiscount = dlg.Discount;
                         cart.Discounter = dlg.User;
                         cart.Coupons = new List<Coupon>();
                         Cart = cart;

@@ -930,7 +930,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     if (dialog.DialogResult.Value)
                     {
                         var cart = Cart;
-                        cart.Items.First(x => x.Id == model.Id).PercentDiscount = dialog.Discount;
+                        cart.Items.First(x => x.Key == model.Key).PercentDiscount = dialog.Discount;
                         cart.Discounter = dialog.User;
                         cart.Coupons = new List<Coupon>();
                         Cart = cart;

@@ -873,7 +873,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     {
                         var cart = Cart;
                         // Applying a line discount clears all coupons on the cart.
-                        cart.Items.First(x => x.Id == model.Id).PercentDiscount = dialog.Discount;
+                        cart.Items.First(x => x.Key == model.Key).PercentDiscount = dialog.Discount;
                         cart.Discounter = dialog.User;
                         cart.Coupons = new List<Coupon>();
                         Cart = cart;

@@ -78,6 +78,23 @@ namespace ValbeVan.Tests.ValbeVanCore
         }
 
         [Fact]
+        public void InfractionsLayout_PrintsEachInfractionsStaffDateAndDescription()
+        {
+            var rows = new List<ReportData>
+            {
+                new ReportData { Staff = "Ann Bello", Date = new DateTime(2024, 3, 4), Description = "Late resumption", Filter = "Between 01-Mar-2024 and 31-Mar-2024" }
+            };
+            var document = Loaded<global::ValbeVan.ReportDocument>(("RDLCName", "Infractions"), ("ReportData", rows), ("Config", new AppConfig { CompanyName = "Corner Shop" }));
+            var path = Path.GetTempFileName();
+
+            document.Export(path);
+
+            var lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(lines, x => x.Contains("Ann Bello") && x.Contains("2024") && x.Contains("Late resumption"));
+        }
+
+        [Fact]
         public void ReceiptDocument_ExportsHeaderItemsAndTotals()
         {
             var journal = new Journal { ReceiptNo = "R-55", TypeId = 3, EnteredBy = "ann", PointOfSale = new PointOfSale { Description = "Till 2" }, Transactor = new Transactor() };

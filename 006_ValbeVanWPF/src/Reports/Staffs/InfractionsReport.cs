@@ -114,7 +114,10 @@ namespace ValbeVan.WPF.Reports.Staffs
                             from x in this.Models
                             select new ReportData
                             {
-                                // Only the date-range filter text is filled in, once for each row.
+                                // Each row carries the infraction's staff, date and description and the date-range filter text.
+                                Staff = x.Staff,
+                                Date = x.Date,
+                                Description = x.Description,
                                 Filter = $"Between {from.Date:dd-MMM-yyy} and {to.Date:dd-MMM-yyy}"
                             },
                             (PrintMode)Convert.ToInt16(((MenuItem)sender).Uid),

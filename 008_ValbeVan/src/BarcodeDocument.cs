@@ -115,12 +115,12 @@ namespace ValbeVan
             if (m_streams == null || m_streams.Count == 0)
                 throw new Exception("Error: no stream to print.");
             PrintDocument printDoc = new PrintDocument();
-            // Validity is checked for the default printer, before PrinterName is applied.
+            printDoc.PrinterSettings.PrinterName = PrinterName;
+            // Validity is checked for the printer PrinterName names, after it is applied.
             if (!printDoc.PrinterSettings.IsValid)
             {
                 throw new Exception("Can't find printer " + printDoc.PrinterSettings.PrinterName);
             }
-            printDoc.PrinterSettings.PrinterName = PrinterName;
             // Copies of 1 or less keep the printer default.
             if (Copies > 1)
                 printDoc.PrinterSettings.Copies = Copies;

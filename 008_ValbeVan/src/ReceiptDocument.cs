@@ -205,16 +205,16 @@ namespace ValbeVan
             }
 
             var printDoc = new PrintDocument();
-            if (!printDoc.PrinterSettings.IsValid)
-            {
-                throw new InvalidOperationException("Can't find printer " + printDoc.PrinterSettings.PrinterName);
-            }
 
             // A named printer is only applied for till receipts. A4 output goes to the system
-            // default printer, which is also the printer validated just above.
+            // default printer. The printer chosen here is the one validated just below.
             if (Size == PrintSize.POS)
             {
                 printDoc.PrinterSettings.PrinterName = this.PrinterName;
+            }
+            if (!printDoc.PrinterSettings.IsValid)
+            {
+                throw new InvalidOperationException("Can't find printer " + printDoc.PrinterSettings.PrinterName);
             }
 
             printDoc.PrintPage += new PrintPageEventHandler(PrintPage);

@@ -271,14 +271,6 @@ namespace ValbeVan
 
             var Document = new PrintDocument();
 
-            // The check runs against the default printer before the thermal printer name is
-            // applied, so a valid default printer is required even when printing to the thermal
-            // one.
-            if (!Document.PrinterSettings.IsValid)
-            {
-                throw new Exception("Can't find printer " + Document.PrinterSettings.PrinterName);
-            }
-
             // setup printer, print paper size (A4 or thermal)
 
             if (Size == PrintSize.Thermal)
@@ -286,6 +278,13 @@ namespace ValbeVan
                 // Only thermal printing selects a named printer; A4 printing always goes to the
                 // system default.
                 Document.PrinterSettings.PrinterName = PrinterName;
+            }
+
+            // The check runs against the printer that will print: the thermal printer when one
+            // was named above, else the default printer.
+            if (!Document.PrinterSettings.IsValid)
+            {
+                throw new Exception("Can't find printer " + Document.PrinterSettings.PrinterName);
             }
 
             // PrintPage is raised once per page until HasMorePages is false.

@@ -40,8 +40,8 @@ namespace ValbeVan.WPF.Medical.Laboratory
         {
             get
             {
-                // The result Id is taken from the first item's TestId. The same TestId is written
-                // as ResultId on every item.
+                // The result Id is taken from the first item's TestId, and only the items of that
+                // test are added; their ResultId is that TestId.
                 var result = new LabResult
                 {
                     Id = _testResults.First().TestId,
@@ -54,7 +54,7 @@ namespace ValbeVan.WPF.Medical.Laboratory
                 };
                 // This assumes a new LabResult creates its LabResultItems list; a null list would
                 // throw here.
-                result.LabResultItems.AddRange(_testResults.Select(x => new LabResultItem
+                result.LabResultItems.AddRange(_testResults.Where(x => x.TestId == result.Id).Select(x => new LabResultItem
                 {
                     ReferenceId = x.ReferenceId,
                     ResultId = x.TestId,
@@ -80,9 +80,15 @@ namespace ValbeVan.WPF.Medical.Laboratory
                 if (message.Any())
                     throw new InvalidOperationException(string.Join(Environment.NewLine, message));
                 
-                // Save runs before DialogResult is set. If Save throws, the dialog stays open and
-                // the message is shown.
-                _medRep.Save(Model);
+                // Save runs before DialogResult is set, once for each test in the cart, and a saved
+                // test's items leave the list. If Save throws, the dialog stays open with the tests
+                // not yet saved and the message is shown.
+                do
+                {
+                    var result = Model;
+                    _medRep.Save(result);
+                    _testResults = _testResults.Where(x => x.TestId != result.Id).ToList();
+                } while (_testResults.Any());
                 this.DialogResult = true;
             }
             catch (Exception ex)

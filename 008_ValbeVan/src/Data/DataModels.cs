@@ -760,7 +760,7 @@ namespace ValbeVan.Data
         public DateTime LastDate { get; set; }
         public int Validity { get; set; }
         public int LastSupplierId { get; set; }
-        public int LastSupplierUId { get; set; }
+        public string LastSupplierUId { get; set; }
         public string LastSupplier { get; set; }
         public bool Active { get; set; }
         public string Tags { get; set; }

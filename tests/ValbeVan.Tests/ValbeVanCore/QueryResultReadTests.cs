@@ -134,5 +134,16 @@ namespace ValbeVan.Tests.ValbeVanCore
             Assert.Equal(new object[] { date, "PV-9", "Ade", "Supplier Payment", 150m, "rent", "admin" },
                 new[] { "Date", "ReceiptNo", "Transactor", "Type", "Amount", "Remarks", "EnteredBy" }.Select(x => typeof(Transaction).GetProperty(x)?.GetValue(row)));
         }
+
+        [Fact]
+        public void StoreStock_ReadsTheLastSuppliersUniversalId()
+        {
+            // vw_Products gives LastSupplierUId as the last supplier's transactor UniversalId, a text like every UId column.
+            var stock = new Reader().Translate<ValbeVan.Data.StoreStockModel>(Result(new[] { "ProductId", "LastSupplierId", "LastSupplierUId" },
+                new[] { typeof(int), typeof(int), typeof(string) }, new object[] { 5, 3, "5d1c6a2e-0b7f-4c59-9a51-3f2e8d0c7b11" })).Single();
+
+            Assert.Equal(new object[] { 3, "5d1c6a2e-0b7f-4c59-9a51-3f2e8d0c7b11" },
+                new[] { "LastSupplierId", "LastSupplierUId" }.Select(x => typeof(ValbeVan.Data.StoreStockModel).GetProperty(x).GetValue(stock)));
+        }
     }
 }

@@ -126,7 +126,7 @@ namespace ValbeVan.Entities
         public bool IsCredit { get; set; }
         public int RoomId { get; set; }
         public string Tags { get; set; }
-        private int ConsultationId { get; set; }
+        public int ConsultationId { get; set; }
         public bool NoTax { get; set; }
         public override string ToString()
         {

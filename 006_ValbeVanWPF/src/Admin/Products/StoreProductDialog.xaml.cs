@@ -32,7 +32,10 @@ namespace ValbeVan.WPF.Admin.Products
             Heading.Text = product.Description.ToUpper();
             _product = product;
 
-            _allowFractions = product.AllowFractions;
+            // The store product's factor, reorder quantity and shelf capacity are whole numbers
+            // (INT columns, int members), so a fraction is refused even for a product that allows
+            // fractions, rather than rounded on save.
+            _allowFractions = false;
 
             /* Load stores */
             cmbStores.ItemsSource = stores;

@@ -93,13 +93,13 @@ namespace ValbeVan.Backup
                         using (var compressionStream = new GZipStream(compressedFileStream, CompressionMode.Compress))
                         {
                             originalFileStream.CopyTo(compressionStream);
-                            // Set before the GZipStream is disposed, so a failure while flushing
-                            // its final block still returns the new name.
-                            isSuccess = true;
                         }
                     }
                 }
 
+                // Set only once the streams are disposed, so a failure while writing the final
+                // block returns the input path.
+                isSuccess = true;
                 File.Delete(fileName);
             }
             catch (IOException ex)
@@ -127,10 +127,11 @@ namespace ValbeVan.Backup
                         using (var decompressionStream = new GZipStream(originalFileStream, CompressionMode.Decompress))
                         {
                             decompressionStream.CopyTo(decompressedFileStream);
-                            isSuccess = true;
                         }
                     }
                 }
+
+                isSuccess = true;
             }
             catch (IOException ex)
             {

@@ -45,6 +45,20 @@ namespace ValbeVan.Tests.ValbeVanBackup
         }
 
         [Fact]
+        public void CompressToGZ_DiskFullWhileWritingTheArchive_ReturnsTheBackupNotTheArchive()
+        {
+            var bak = Path.Combine(_folder, "storedb-20261213093000-full.bak");
+            File.WriteAllText(bak, "backup data");
+            // The archive's path leads to /dev/full, where every write fails as on a full disk.
+            System.Diagnostics.Process.Start("ln", "-s /dev/full \"" + Path.Combine(_folder, "storedb-20261213093000-full.gz") + "\"").WaitForExit();
+
+            var result = NewCompressor().CompressToGZ(bak);
+
+            Assert.Equal(bak, result);
+            Assert.True(File.Exists(bak));
+        }
+
+        [Fact]
         public void LocalCopies_TakeTheFullBackups_AndRetentionRemovesOldFoldersButLogs()
         {
             var source = Directory.CreateDirectory(Path.Combine(_folder, "store_backup", "2026-12-13"));

@@ -29,6 +29,11 @@ namespace DualConnector
 		/// it for all of them. Prefix and day tracking are per instance.
 		/// </summary>
 		private static			StreamWriter fstream;
+		/// <summary>
+		/// Guards fstream: the timer flushes it on a pool thread while other threads write to or
+		/// close it.
+		/// </summary>
+		private static readonly	object fstreamLock = new object();
 		private readonly		Encoding targetEncoding;
 		private bool			isData;
 		private int				LastWriteDay;
@@ -68,12 +73,15 @@ namespace DualConnector
 		/// </summary>
 		public override void Close()
 		{
-			if (fstream != null)
+			lock (fstreamLock)
 			{
-				fstream.WriteLine(GetDataTime() + "Log closed...\tID{0}", Thread.CurrentThread.ManagedThreadId);
-				fstream.Flush();
-				fstream.Close();
-				fstream = null;
+				if (fstream != null)
+				{
+					fstream.WriteLine(GetDataTime() + "Log closed...\tID{0}", Thread.CurrentThread.ManagedThreadId);
+					fstream.Flush();
+					fstream.Close();
+					fstream = null;
+				}
 			}
 		}
 
@@ -100,9 +108,12 @@ namespace DualConnector
 		/// </summary>
 		public override void Flush()
 		{
-			if (fstream != null)
+			lock (fstreamLock)
 			{
-				fstream.Flush();
+				if (fstream != null)
+				{
+					fstream.Flush();
+				}
 			}
 			base.Flush();
 		}
@@ -113,21 +124,27 @@ namespace DualConnector
 		/// <param name="s">Строка</param>
 		public override void Write(string s)
 		{
-			var lstream = GetStreamWriter();
-			if (lstream != null)
+			lock (fstreamLock)
 			{
-				lstream.Write(s);
-				isData = true;
+				var lstream = GetStreamWriter();
+				if (lstream != null)
+				{
+					lstream.Write(s);
+					isData = true;
+				}
 			}
 		}
 
 		public override void WriteLine(string s)
 		{
-			var lstream = GetStreamWriter();
-			if (lstream != null)
+			lock (fstreamLock)
 			{
-				lstream.WriteLine(GetDataTime() + s + "\tID" + Thread.CurrentThread.ManagedThreadId);
-				isData = true;
+				var lstream = GetStreamWriter();
+				if (lstream != null)
+				{
+					lstream.WriteLine(GetDataTime() + s + "\tID" + Thread.CurrentThread.ManagedThreadId);
+					isData = true;
+				}
 			}
 		}
 
@@ -145,12 +162,15 @@ namespace DualConnector
 			// with args already applied.
 			if (Filter == null || Filter.ShouldTrace(eventCache, source, eventType, id, message, null, null, null))
 			{
-				var lstream = GetStreamWriter();
-				if (lstream != null)
+				lock (fstreamLock)
 				{
-					string dt = GetDataTime(eventCache.DateTime.ToLocalTime());
-					lstream.WriteLine(dt + message + "\tID" + eventCache.ThreadId);
-					isData = true;
+					var lstream = GetStreamWriter();
+					if (lstream != null)
+					{
+						string dt = GetDataTime(eventCache.DateTime.ToLocalTime());
+						lstream.WriteLine(dt + message + "\tID" + eventCache.ThreadId);
+						isData = true;
+					}
 				}
 			}
 		}
@@ -187,14 +207,17 @@ namespace DualConnector
 		/// </summary>
 		private void OnTimedEvent(object source, ElapsedEventArgs e)
 		{
-			if (fstream != null)
+			lock (fstreamLock)
 			{
-				if (isData)
+				if (fstream != null)
 				{
-					fstream.Flush();
-				}
+					if (isData)
+					{
+						fstream.Flush();
+					}
 
-				isData = false;
+					isData = false;
+				}
 			}
 		}
 

@@ -24,14 +24,14 @@ namespace ValbeVan.Common.Desktop.Services
             }
             else
             {
-                // The route is only used to decide on fallback. The cloud is still tried first
-                // even when the route is not Cloud.
+                // A route other than Cloud (offline with a proxy URL) goes to the proxy directly;
+                // only a Cloud route tries the cloud first and may fall back.
                 var route = await InternetConnectivityService.GetOptimalPaymentRouteAsync(proxyServerSettings);
                 var routedToCloud = route == CloudConnectionMode.Direct;
                 try
                 {
-                    // Try cloud first
-                    return await cloudAction();
+                    // Try cloud first, or the proxy alone when the route is not Cloud
+                    return await (routedToCloud ? cloudAction() : proxyAction());
                 }
                 catch (PaymentApiException ex)
                 {

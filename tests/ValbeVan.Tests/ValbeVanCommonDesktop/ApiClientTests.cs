@@ -60,5 +60,30 @@ namespace ValbeVan.Tests.ValbeVanCommonDesktop
             Assert.Contains("Initial Catalog=storedb", connections.StoreString);
             await Assert.ThrowsAsync<ApiException>(() => ValbeVan.Shared.GetConnectionsFromCloud("B-9999"));
         }
+
+        [Fact]
+        public async Task OfflineWithAProxy_RequestGoesToTheProxy()
+        {
+            var settings = new ValbeVan.Common.Desktop.Models.ProxyServerSettings
+            {
+                ProxyServerUrl = server.BaseAddress,
+                // Nothing listens on port 1, so the probe reports no internet.
+                InternetProbeUrl = "http://127.0.0.1:1/",
+            };
+            InternetConnectivityService.ClearCache();
+            try
+            {
+                var answer = await CloudRequestRouter.RouteRequest(
+                    () => Task.FromException<string>(new PaymentApiException("cloud unreachable", "NETWORK_ERROR", "cloud")),
+                    () => Task.FromResult("proxy"),
+                    settings);
+
+                Assert.Equal("proxy", answer);
+            }
+            finally
+            {
+                InternetConnectivityService.ClearCache();
+            }
+        }
     }
 }

@@ -29,12 +29,13 @@ namespace ValbeVan.Desktop.Common.Services
             // the fallback filter.
             var route = await InternetConnectivityService.GetOptimalPaymentRouteAsync(proxyServerSettings);
 
-            // Try cloud, fallback to proxy on errors
+            // Try cloud, fallback to proxy on errors; a ProxyServer route (offline with a proxy
+            // URL) goes to the proxy alone
             try
             {
                 // Any exception other than PaymentApiException, or one that fails the filter
                 // below, propagates to the caller unchanged.
-                return await cloudAction();
+                return await (route == CloudConnectionMode.DirectFiscalHttps ? cloudAction() : proxyAction());
             }
             catch (PaymentApiException ex) when (route == CloudConnectionMode.DirectFiscalHttps &&
                    !string.IsNullOrEmpty(proxyServerSettings.ProxyServerUrl) &&

@@ -1,13 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using BusinessApi;
+using ValbeVan.Common;
 using ValbeVan.Common.Desktop.Exceptions;
+using ValbeVan.Common.Desktop.Logging;
 using ValbeVan.Common.Desktop.Services;
 using ValbeVan.Common.Desktop.Utilities;
 using ValbeVan.Desktop.Common.Services;
+using ValbeVan.Payments.Contracts.Payments;
 using Xunit;
 
 namespace ValbeVan.Tests.ValbeVanCommonDesktop
@@ -40,6 +44,38 @@ namespace ValbeVan.Tests.ValbeVanCommonDesktop
         class HttpFactory : IHttpFactory
         {
             public HttpClient GetHttpClient() => new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        }
+
+        /// <summary>
+        /// Passes every call to the real service and keeps what was sent.
+        /// </summary>
+        class RecordingHttpService : IHttpService
+        {
+            readonly IHttpService inner = new HttpService(new HttpFactory());
+            public object Sent;
+
+            public HttpContent CreateHttpContent<T>(T content) => inner.CreateHttpContent(content);
+            public Task<TEntity> Fetch<TEntity>(IEnumerable<AppURL> urlList, IFileLogger logger = null, Dictionary<string, string> additionalHeaders = null) => inner.Fetch<TEntity>(urlList, logger, additionalHeaders);
+            public Task<TEntity> Fetch<TEntity>(params AppURL[] urlList) => inner.Fetch<TEntity>(urlList);
+            public Task<TEntity> FetchAsync<TEntity>(string requestUrl, HttpClient httpClient) => inner.FetchAsync<TEntity>(requestUrl, httpClient);
+            public Task<HttpResponseMessage> FetchStringAsync(string requestUrl, HttpClient httpClient) => inner.FetchStringAsync(requestUrl, httpClient);
+            public Task<TEntity> GetResponseContentAsync<TEntity>(HttpResponseMessage response) => inner.GetResponseContentAsync<TEntity>(response);
+            public Task<HttpResponseMessage> Send<TEntity>(TEntity data, bool useHttpsFirst, params AppURL[] urlList) { Sent = data; return inner.Send(data, useHttpsFirst, urlList); }
+            public Task<HttpResponseMessage> Send<TEntity>(TEntity data, IEnumerable<AppURL> urlList, bool useHttpsFirst, IFileLogger logger = null, Dictionary<string, string> additionalHeaders = null) { Sent = data; return inner.Send(data, urlList, useHttpsFirst, logger, additionalHeaders); }
+            public Task<HttpResponseMessage> Send<TEntity>(TEntity data, bool useHttpsFirst, IFileLogger logger, params AppURL[] urlList) { Sent = data; return inner.Send(data, useHttpsFirst, logger, urlList); }
+            public Task<HttpResponseMessage> SendAsync<TEntity>(TEntity data, string requestUrl, HttpClient httpClient) { Sent = data; return inner.SendAsync(data, requestUrl, httpClient); }
+        }
+
+        [Fact]
+        public async Task PaymentStatusQuerySendsTheReferenceAndBusiness()
+        {
+            var http = new RecordingHttpService();
+
+            await new PaymentApiService(http).GetPaymentStatus("B-1001", "REF-42");
+
+            var sent = Assert.IsType<PaymentStatusRequest>(http.Sent);
+            Assert.Equal("B-1001", sent.BusinessId);
+            Assert.Equal("REF-42", sent.MerchantReference);
         }
 
         [Fact]

@@ -155,12 +155,11 @@ namespace ValbeVan.Desktop.Common.Services
         }
 
         /// <summary>
-        /// The outgoing request only uses the status endpoints. The request object itself is not
-        /// sent.
+        /// The request, with its business id and reference, is sent to the status endpoints.
         /// </summary>
         public async Task<PaymentResponse> GetPaymentStatus(PaymentStatusRequest request)
         {
-            var response = await GetRequest<PaymentDownloadResponse>(
+            var response = await SendRequest<PaymentStatusRequest, PaymentDownloadResponse>(request,
                 _paymentUrlEndpoints.Select(x => x.PaymentStatus()),
                 _proxyUrl.PaymentStatus()
             ).ConfigureAwait(_configureAwait);

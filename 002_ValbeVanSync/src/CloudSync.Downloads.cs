@@ -599,9 +599,10 @@ namespace ValbeVan.Sync
         {
             // Only scripts that still contain PointOfSaleId are matched. The first REPLACE removes
             // that text, so a row that has already been rewritten is not selected again on later
-            // runs.
+            // runs. The "')," step drops the parenthesis that closed a removed dbo.GetUserId('...')
+            // or dbo.GetLocalProductId('...') call, and leaves others such as "GETDATE(),".
             var sql = "UPDATE Queries SET     " +
-                    "Script = REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(Script, 'PointOfSaleId, ', ''), 'dbo.GetFirstPointOfSale(), ', ''), 'StaffId', 'StaffUId'), 'ItemId', 'ItemUId'), 'dbo.GetUserId(', ''), 'dbo.GetLocalProductId(', ''), '),', ','), '', '') " +
+                    "Script = REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(Script, 'PointOfSaleId, ', ''), 'dbo.GetFirstPointOfSale(), ', ''), 'StaffId', 'StaffUId'), 'ItemId', 'ItemUId'), 'dbo.GetUserId(', ''), 'dbo.GetLocalProductId(', ''), '''),', ''','), '', '') " +
                     "WHERE TypeId = 39 AND Script LIKE '%PointOfSaleId%'";
 
             // Failures are logged together with the full SQL and are not rethrown.

@@ -113,5 +113,28 @@ namespace ValbeVan.Tests.ValbeVanSync
             new TSql150Parser(true).Parse(new StringReader(local.Queried.Single()), out _).Accept(read);
             Assert.All(read.Items.Where(x => x.MultiPartIdentifier != null), x => Assert.Contains("BatchQueries." + x.MultiPartIdentifier.Identifiers.Last().Value, columns.Columns.Keys));
         }
+
+        [Fact]
+        public async Task AnOldLogScriptIsRewrittenIntoValidSql()
+        {
+            var cloud = NewCloud();
+            await new SyncMaintenanceService(NewLocal(), cloud, NewLogger(), NewContext(true)).UpdateExistingLogCommandsInCloudAsync();
+            var update = (UpdateStatement)((TSqlScript)new TSql150Parser(true).Parse(new StringReader(cloud.Executed.Single()), out _)).Batches[0].Statements[0];
+            // Applies the statement's nested REPLACE calls to one stored script, as SQL Server does.
+            string Apply(ScalarExpression e, string script)
+            {
+                if (!(e is FunctionCall call)) return script;
+                var text = Apply(call.Parameters[0], script);
+                var find = ((StringLiteral)call.Parameters[1]).Value;
+                return find.Length == 0 ? text : text.Replace(find, ((StringLiteral)call.Parameters[2]).Value);
+            }
+
+            var rewritten = Apply(((AssignmentSetClause)update.UpdateSpecification.SetClauses[0]).NewValue,
+                "INSERT INTO Logs (Description, Date, StaffId, PointOfSaleId, ItemId, OutletId, TypeId) \n" +
+                "VALUES ('Stock taken', GETDATE(), dbo.GetUserId('admin'), dbo.GetFirstPointOfSale(), dbo.GetLocalProductId('P-1'), 1, 39)");
+
+            Assert.Equal("INSERT INTO Logs (Description, Date, StaffUId, ItemUId, OutletId, TypeId) \n" +
+                "VALUES ('Stock taken', GETDATE(), 'admin', 'P-1', 1, 39)", rewritten);
+        }
     }
 }

@@ -126,13 +126,14 @@ public class SyncMaintenanceService(
 
     public async Task UpdateExistingLogCommandsInCloudAsync()
     {
-        // Inner REPLACE calls run first. For example, "dbo.GetUserId(5)," becomes "5)," and then
-        // "5,", because the '),' step applies to every "),". Only TypeId 39 rows that still
-        // contain PointOfSaleId are touched.
+        // Inner REPLACE calls run first. For example, "dbo.GetUserId('ann')," becomes "'ann'),"
+        // and then "'ann',": the "')," step drops only a parenthesis that closes a quoted
+        // argument, so "GETDATE()," stays. Only TypeId 39 rows that still contain PointOfSaleId
+        // are touched.
         var sql = "UPDATE Queries SET " + 
             "Script = REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(REPLACE(Script, 'PointOfSaleId, ', '')" + 
             ", 'dbo.GetFirstPointOfSale(), ', ''), 'StaffId', 'StaffUId'), 'ItemId', 'ItemUId'), 'dbo.GetUserId(', '')" +
-            ", 'dbo.GetLocalProductId(', ''), '),', ','), '', '') " +
+            ", 'dbo.GetLocalProductId(', ''), '''),', ''','), '', '') " +
             "WHERE TypeId = 39 AND Script LIKE '%PointOfSaleId%'";
         
         // Errors are logged together with the full script and are never thrown.

@@ -731,8 +731,9 @@ namespace ValbeVan.WPF.Admin.Stocks
         {
             if (lst.SelectedIndex >= 0)
             {
-                // The product is looked up in the displayed product list, not the full stock.
-                AddToList(Stocks.First(x => x.ProductId == ((TransferProduct)lst.SelectedItem).ProductId));
+                // The product is looked up in the full stock, not the displayed (possibly searched or
+                // quantity-filtered) product list, which may not hold it.
+                AddToList(ostocks.First(x => x.ProductId == ((TransferProduct)lst.SelectedItem).ProductId));
             }
         }
 

@@ -195,7 +195,7 @@ namespace ValbeVan.WPF.Admin.Stocks
                                 OutletId = x.OutletId,
                                 Description = product.Description,
                                 OutletDescription = x.Outlet,
-                                Price = product.CostPrice,
+                                Price = App.Config.TransferMarkup > decimal.Zero ? (product.CostPrice + ((product.CostPrice * App.Config.TransferMarkup) / 100)) : product.CostPrice,
                                 ProductId = product.ProductId,
                                 ExistingStock = x.Quantity
                             }).ToList()

@@ -203,9 +203,16 @@ namespace ValbeVan.WPF.Admin.Stocks
                     }
                 }
             }
-            catch { }
-            // Any failure above is swallowed, so whatever items were rebuilt before the failure
-            // are still shown and saved to the cart.
+            catch (Exception ex)
+            {
+                // A draft that cannot be rebuilt in full (for example a product no longer in
+                // stock) is reported and not applied, so the partial list is not saved over the
+                // draft in the cart, and the lay-away id is dropped so a later transfer does not
+                // delete the lay-away that was not loaded.
+                _layawayId = 0;
+                App.Alert("System could not retrieve your draft transfer due to some errors: " + ex.Message);
+                return;
+            }
             Transfer = trfs;
         }
 

@@ -1418,8 +1418,8 @@ namespace ValbeVan.Repository
                 context.Journals.DeleteOnSubmit(asset.Journal);
                 var sb = new StringBuilder();
                 sb.AppendLine($"DELETE FROM JournalPayments WHERE (Id = {asset.Id})");
-                // These statements use the asset's id, not the journal id.
-                sb.AppendLine($"UPDATE BankDeposits SET JournalId = NULL WHERE (Id = {asset.Id})");
+                // These statements use the asset's id, which is its journal's id.
+                sb.AppendLine($"UPDATE BankDeposits SET JournalId = NULL WHERE (JournalId = {asset.Id})");
                 
                 // The matching supplier payment is found by the asset journal's receipt number and
                 // is removed along with the asset.
@@ -1430,7 +1430,7 @@ namespace ValbeVan.Repository
                     context.Payments.DeleteAllOnSubmit(journalPayment.Payments);
                     context.Journals.DeleteOnSubmit(journalPayment);
                     sb.AppendLine($"DELETE FROM JournalPayments WHERE (Id = {journalPayment.JournalId})");
-                    sb.AppendLine($"UPDATE BankDeposits SET JournalId = NULL WHERE (Id = {journalPayment.JournalId})");
+                    sb.AppendLine($"UPDATE BankDeposits SET JournalId = NULL WHERE (JournalId = {journalPayment.JournalId})");
                 }
 
                 // The raw SQL runs immediately, before the queued LINQ deletes are submitted.

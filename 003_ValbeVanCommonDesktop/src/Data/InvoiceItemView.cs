@@ -165,7 +165,7 @@ namespace ValbeVan.Common.Desktop.Data
         /// <summary>
         /// Replaces both the count and the box; a null boxId clears the box.
         /// </summary>
-        public void Update(int count, int? boxId)
+        public void Update(decimal count, int? boxId)
         {
             Counted = count;
             BoxId = boxId;

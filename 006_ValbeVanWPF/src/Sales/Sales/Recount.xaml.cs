@@ -220,9 +220,8 @@ namespace ValbeVan.WPF.Sales.Sales
                 if (window.DialogResult == true)
                 {
                     // Update the entry in MasterList that matches both SalesItemId and
-                    // WholeSaleId, so the change survives the next filter. The dialog quantity is
-                    // cast to int here.
-                    MasterList.First(x => x.SalesItemId == item.SalesItemId && x.WholeSaleId == item.WholeSaleId).Update((int)window.Quantity, window.BoxId);
+                    // WholeSaleId, so the change survives the next filter.
+                    MasterList.First(x => x.SalesItemId == item.SalesItemId && x.WholeSaleId == item.WholeSaleId).Update((decimal)window.Quantity, window.BoxId);
                     // Setting MasterList to itself refilters Models, rebuilds the rows so their
                     // colours show the new count, and recomputes _boxIds.
                     MasterList = MasterList;

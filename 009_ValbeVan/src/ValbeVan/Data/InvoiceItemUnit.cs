@@ -270,10 +270,9 @@ namespace ValbeVan.Data
 		}
 
 		/// <summary>
-		/// The count is whole units only, so a fractional count cannot be recorded through this
-		/// method.
+		/// Sets the count and box together; a null boxId clears any earlier box.
 		/// </summary>
-		public void Update(int count, int? boxId)
+		public void Update(decimal count, int? boxId)
 		{
 			this.Counted = count;
 			this.BoxId = boxId;

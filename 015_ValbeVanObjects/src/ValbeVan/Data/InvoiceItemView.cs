@@ -114,7 +114,7 @@ namespace ValbeVan.Data
         /// <summary>
         /// Sets the count and box together; a null boxId clears any earlier box.
         /// </summary>
-        public void Update(int count, int? boxId)
+        public void Update(decimal count, int? boxId)
         {
             Counted = count;
             BoxId = boxId;

@@ -1290,18 +1290,23 @@ namespace ValbeVan.Repository
                 asset.PurchaseDate = model.PurchaseDate;
                 asset.StartDate = model.StartDate;
                 asset.CategoryId = model.CategoryId;
+                asset.Existing = model.Existing;
                 asset.Journal.StaffId = user.UserId;
                 asset.Journal.Date = model.Existing ? model.StartDate : model.PurchaseDate;
                 asset.Journal.TransactorId = model.SupplierId;
                 asset.Journal.Remarks = model.Remarks;
                 foreach (var ledger in asset.Journal.Ledgers)
                 {
-                    if (ledger.Credit > decimal.Zero) ledger.Credit = model.CurrentValue;
+                    if (ledger.Credit > decimal.Zero)
+                    {
+                        ledger.Credit = model.CurrentValue;
+                        // As in Save, a purchase is owed to creditors and an existing asset credits account id 0.
+                        ledger.AccountId = !model.Existing ? (int)Nominals.Creditor : 0;
+                    }
                     else if (ledger.Debit > decimal.Zero)
                     {
                         ledger.Debit = model.CurrentValue;
-                        // Only the debit line is moved to the new asset account. The credit line
-                        // keeps its account and only takes the new value.
+                        // The debit line is moved to the new asset account.
                         ledger.AccountId = model.AssetAccountId;
                     }
                 }

@@ -754,8 +754,9 @@ namespace ValbeVan.WPF.Admin.Stocks
                         System.Windows.MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
                         var trfs = Transfer;
-                        // Removes by position in the displayed list, which is ordered by Index.
-                        trfs.RemoveItem(lst.SelectedIndex);
+                        // Removes the selected line by its position in Items. The displayed list is
+                        // ordered by Index, and an updated line moves to the end of Items.
+                        trfs.RemoveItem(trfs.Items.ToList().IndexOf((TransferProduct)lst.SelectedItem));
                         Transfer = trfs;
                         if (Transfer.Items.Count() > 0)
                         {

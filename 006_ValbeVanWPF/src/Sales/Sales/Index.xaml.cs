@@ -984,7 +984,8 @@ namespace ValbeVan.WPF.Sales.Sales
                     }
                     catch (Exception itemEx)
                     {
-                        // One bad line does not stop the load. Failures are counted and logged.
+                        // One bad line does not stop the load. Failures are counted, logged and
+                        // alerted once the invoice is shown.
                         itemsSkipped++;
                         App.Log($"[INVOICE-RETRIEVE] WARNING - Failed to add item: ProductId: {itm.ProductId}, CartItemType: {itm.CartItemType}, Error: {itemEx.Message}");
                     }
@@ -1001,6 +1002,8 @@ namespace ValbeVan.WPF.Sales.Sales
                 Cart = cart;
                 App.Log($"[INVOICE-RETRIEVE] Cart updated - Items: {Cart.Items.Count}, Total: {Cart.Gross:N2}");
                 DisplayAndSerialize();
+                if (itemsSkipped > 0)
+                    App.Alert("WARNING: Some items in this invoice could not be retrieved\nbecause they are not in the current list of items displayed");
                 App.Log($"[INVOICE-RETRIEVE] Complete - InvoiceId: {invoiceId}");
             }
             catch (Exception ex)

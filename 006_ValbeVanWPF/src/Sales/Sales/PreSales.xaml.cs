@@ -916,10 +916,11 @@ namespace ValbeVan.WPF.Sales.Sales
                     // the items below are priced from the same list.
                     SetCustomer(Shared.GetCustomerModel(invoice.CustomerId));
                 }
+                bool notAdded = false;
                 foreach (InvoiceItem itm in invoice.InvoiceItems)
                 {
                     // Each line has its own try, so a product that is no longer listed is skipped
-                    // and the rest of the invoice still loads.
+                    // (and alerted once the invoice is shown) and the rest of the invoice still loads.
                     try
                     {
                         StoreSalesItem product = _salesItems.First(x => x.Id == itm.ProductId && x.CartItemType == itm.CartItemType);
@@ -936,11 +937,13 @@ namespace ValbeVan.WPF.Sales.Sales
                     }
                     catch
                     {
-                        // ignored
+                        notAdded = true;
                     }
                 }
                 Cart = cart;
                 DisplayAndSerialize();
+                if (notAdded)
+                    App.Alert("WARNING: Some items in this invoice could not be retrieved\nbecause they are not in the current list of items displayed");
             }
             catch (Exception ex)
             {

@@ -823,14 +823,15 @@ namespace ValbeVan.WPF.Sales.Sales
                 cart.SetCustomer(new SimpleCustomer(invoice.CustomerId, invoice.Customer));
                 _previousInvoiceId = invoice.InvoiceId;
                 _previousInvoiceNo = invoice.InvoiceNo;
+                bool notAdded = false;
                 foreach (InvoiceItem itm in invoice.InvoiceItems)
                 {
                     try
                     {
                         // Lines are matched by product and wholesale id, with a null wholesale id
                         // treated as 0. Lines with no match in the current list throw and are
-                        // skipped by the inner catch, so one missing product does not stop the
-                        // rest from loading.
+                        // skipped (and alerted once the invoice is shown) by the inner catch, so
+                        // one missing product does not stop the rest from loading.
                         WholesaleItem product = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == (itm.WholeSaleId ?? 0));
                         cart.AddItem(new CartItem(
                                                      product.ProductId,
@@ -854,10 +855,12 @@ namespace ValbeVan.WPF.Sales.Sales
                                                      product.Name, itm.ItemId),
                                           GetPrices(product.ProductId, itm.CartItemType), _replaceQty, !App.Config.AllowNegative, App.Config.NegativeStockType);
                     }
-                    catch { }
+                    catch { notAdded = true; }
                 }
                 Cart = cart;
                 DisplayAndSerialize();
+                if (notAdded)
+                    App.Alert("WARNING: Some items in this invoice could not be retrieved\nbecause they are not in the current list of items displayed");
             }
             catch (Exception ex)
             {

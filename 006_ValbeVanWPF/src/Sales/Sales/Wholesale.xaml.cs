@@ -997,12 +997,13 @@ namespace ValbeVan.WPF.Sales.Sales
                 else
                     cart.SetCustomer(new SimpleCustomer { Id = 0, Name = string.IsNullOrEmpty(invoice.Customer) ? "Cash Customer" : invoice.Customer });
 
+                bool notAdded = false;
                 foreach (var itm in invoice.InvoiceItems)
                 {
                     try
                     {
                         // Invoice lines whose product and wholesale unit are not in the loaded
-                        // list are dropped without notice by the empty catch.
+                        // list are dropped, and alerted once the invoice is shown.
                         var product = _salesItems.First(x => x.ProductId == itm.ProductId && x.WholeSaleId == itm.WholeSaleId);
 
                         // The invoice deal price is used, and the line marked price-adjusted, only
@@ -1019,7 +1020,7 @@ namespace ValbeVan.WPF.Sales.Sales
                     }
                     catch
                     {
-                        //ignored
+                        notAdded = true;
                     }
                 }
 
@@ -1034,6 +1035,8 @@ namespace ValbeVan.WPF.Sales.Sales
 
                 Cart = cart;
                 DisplayAndSerialize();
+                if (notAdded)
+                    App.Alert("WARNING: Some items in this invoice could not be retrieved\nbecause they are not in the current list of items displayed");
             }
             catch
             {

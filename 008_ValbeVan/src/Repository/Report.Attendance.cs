@@ -316,7 +316,7 @@ namespace ValbeVan.Repository
             return db.ExecuteQuery<SalesTotal>(string.Join("\nUNION\n", Enumerable.Range(-11, 12)
                 .Select(d => $"SELECT {date.AddMonths(d):yyMM} AS IndexNo, '{date.AddMonths(d):MMM}' AS Id, " +
                              $"(SELECT SUM(Gross) FROM vw_Sales WHERE EnteredOn BETWEEN '{date.AddMonths(d):01/MMM/yyy}'" +
-                             $" AND '{date.AddMonths(d + 1).AddSeconds(-1):dd/MMM/yyy HH:mm:ss}') AS NValue"))).ToList();
+                             $" AND '{date.AddDays(1 - date.Day).AddMonths(d + 1).AddSeconds(-1):dd/MMM/yyy HH:mm:ss}') AS NValue"))).ToList();
         }
 
         private static StockTotal GetStockTotal(StoreDataContext db)

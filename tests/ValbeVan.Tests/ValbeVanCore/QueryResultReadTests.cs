@@ -2,7 +2,9 @@ using System;
 using System.Data;
 using System.Data.Linq.Mapping;
 using System.Data.Odbc;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using ValbeVan.Entities;
 using Xunit;
 
@@ -133,6 +135,20 @@ namespace ValbeVan.Tests.ValbeVanCore
 
             Assert.Equal(new object[] { date, "PV-9", "Ade", "Supplier Payment", 150m, "rent", "admin" },
                 new[] { "Date", "ReceiptNo", "Transactor", "Type", "Amount", "Remarks", "EnteredBy" }.Select(x => typeof(Transaction).GetProperty(x)?.GetValue(row)));
+        }
+
+        [Fact]
+        public void DashboardMonthlySales_OfAMidMonthDateEndEachMonthOnItsLastDay()
+        {
+            // Report.GetBIDashboard totals twelve months of vw_Sales for today's date; each month's BETWEEN range
+            // is the month itself, whatever day of it today is.
+            var connection = new Answering();
+            connection.Results.Enqueue(Result(new[] { "IndexNo", "Id", "NValue" }, new[] { typeof(int), typeof(string), typeof(decimal) }));
+            var db = new StoreDataContext(connection) { Log = new StringWriter() };
+
+            typeof(ValbeVan.Repository.Report).GetMethod("GetMonthlySales", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new DateTime(2024, 3, 15), db });
+
+            Assert.Contains("BETWEEN '01/Mar/2024' AND '31/Mar/2024 23:59:59'", db.Log.ToString());
         }
 
         [Fact]

@@ -439,11 +439,11 @@ namespace ValbeVan.Repository
             {
                 if (l.Credit > 0M)
                 {
-                    l.Credit = supply.Gross;
+                    l.Credit = supply.Net;
                 }
                 else if (l.Debit > 0M)
                 {
-                    l.Debit = supply.Gross;
+                    l.Debit = supply.Net;
                 }
             }
 

@@ -605,7 +605,7 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
 	            WHERE (Id = {x.Id}) AND (OutletId = {outletId});
             END")));
             script.AppendLine($"\nDELETE FROM InvoiceItems WHERE OutletId = {outletId} " +
-                $"AND InvoiceId = {invoice.Id} AND Id NOT IN ({string.Join(",", invoiceItems.Select(o => o.Id))});");
+                $"AND InvoiceId = {invoice.Id}" + (invoiceItems.Any() ? $" AND Id NOT IN ({string.Join(",", invoiceItems.Select(o => o.Id))})" : "") + ";");
 
             return script.ToString();
         }

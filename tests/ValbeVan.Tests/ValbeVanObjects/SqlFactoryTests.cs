@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.RegularExpressions;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
 using ValbeVan.Common.Enums;
 using ValbeVan.Data;
 using Xunit;
@@ -45,6 +47,18 @@ namespace ValbeVan.Tests.ValbeVanObjects
             var sql = SqlFactory.GetInvoiceUpload(invoice, new List<InvoiceItemView>(), 3);
 
             Assert.Contains("'O''5'", sql);
+        }
+
+        [Fact]
+        public void InvoiceUploadWithoutItemsIsValidSql()
+        {
+            var invoice = new InvoiceView { Id = 5, InvoiceNo = "0005", Customer = "A", EnteredOn = new DateTime(2024, 1, 2) };
+
+            var sql = SqlFactory.GetInvoiceUpload(invoice, new List<InvoiceItemView>(), 3);
+
+            IList<ParseError> errors;
+            new TSql150Parser(true).Parse(new StringReader(sql), out errors);
+            Assert.Empty(errors);
         }
 
         [Fact]

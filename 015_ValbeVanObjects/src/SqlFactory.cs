@@ -580,7 +580,7 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
         public static string GetInvoiceUpload(InvoiceView invoice, List<InvoiceItemView> invoiceItems, int outletId)
         {
             var script = new StringBuilder();
-            script.AppendLine($@"
+            script.AppendLine(FormattableString.Invariant($@"
             IF NOT EXISTS(SELECT * FROM Invoices WHERE OutletId = {outletId} AND Id = {invoice.Id}) BEGIN
                 INSERT INTO Invoices (Id, OutletId, Type, Status, InvoiceNo, Customer, Amount, Date) 
                 VALUES ({invoice.Id}, {outletId}, {invoice.TypeId}, {invoice.StatusId}, '{Common.Utils.SQLSerialize(invoice.InvoiceNo)}', 
@@ -589,9 +589,9 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
             ELSE BEGIN
 	            UPDATE Invoices SET Customer = '{Common.Utils.SQLSerialize(invoice.Customer)}', Amount = {invoice.Amount}, Status = {invoice.StatusId} 
                 WHERE (Id = {invoice.Id}) AND (OutletId = {outletId});
-            END");
+            END"));
 
-            script.AppendLine(string.Join("\n", invoiceItems.Where(x => x.SalesItemTypeId == Common.Enums.SalesItemType.Products).Select(x => $@"
+            script.AppendLine(string.Join("\n", invoiceItems.Where(x => x.SalesItemTypeId == Common.Enums.SalesItemType.Products).Select(x => FormattableString.Invariant($@"
             IF NOT EXISTS(SELECT * FROM InvoiceItems WHERE OutletId = {outletId} AND Id = {x.Id}) BEGIN
                 INSERT INTO InvoiceItems 
                     (Id, OutletId, InvoiceId, SalesItemId, Type, Description, Quantity, Price, Amount, Stock, Picked, Counted, NewCount, NewPick, BatchNo) 
@@ -603,7 +603,7 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
 	            SET Quantity = {x.Quantity}, Price = {x.Price}, Amount = {x.Amount}, Stock = {x.Stock}, 
                     Picked = {x.Picked}, Counted = {x.Counted.GetValueOrDefault()}, BatchNo = {x.BatchNo}
 	            WHERE (Id = {x.Id}) AND (OutletId = {outletId});
-            END")));
+            END"))));
             script.AppendLine($"\nDELETE FROM InvoiceItems WHERE OutletId = {outletId} " +
                 $"AND InvoiceId = {invoice.Id}" + (invoiceItems.Any() ? $" AND Id NOT IN ({string.Join(",", invoiceItems.Select(o => o.Id))})" : "") + ";");
 
@@ -620,7 +620,7 @@ AND CustomerId IN (SELECT Id FROM Transactors WHERE LastActivityDate < DATEADD(D
             WITH NumberedRows AS (
 	            SELECT 
 		            I.Id, I.InvoiceId, PL.LocationId, PL.Location, PL.StoreId, I.Description, I.SalesItemType, 
-		            CEILING(ROW_NUMBER() OVER (ORDER BY LocationId, Description) / {batchSize:N1}) AS BatchNo
+		            CEILING(ROW_NUMBER() OVER (ORDER BY LocationId, Description) / {batchSize}.0) AS BatchNo
 	            FROM vw_InvoiceItems AS I 
 	            LEFT OUTER JOIN vw_PreProductLocations AS PL ON I.SalesItemId = PL.ProductId 
 	            AND I.SalesItemTypeId = 0 AND PL.StoreId = @storeid

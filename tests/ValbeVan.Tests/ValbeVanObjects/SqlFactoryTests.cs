@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using ValbeVan.Common.Enums;
 using ValbeVan.Data;
@@ -59,6 +61,28 @@ namespace ValbeVan.Tests.ValbeVanObjects
             IList<ParseError> errors;
             new TSql150Parser(true).Parse(new StringReader(sql), out errors);
             Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ScriptsCarryNumbersWithAPointUnderADecimalCommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var batch = SqlFactory.GetBatchInvoiceItemsScript(5, 20);
+                var invoice = new InvoiceView { Id = 5, InvoiceNo = "0005", Customer = "A", Amount = 12.5m, EnteredOn = new DateTime(2024, 1, 2) };
+                var items = new List<InvoiceItemView> { new InvoiceItemView { Id = 11, InvoiceId = 5, SalesItemTypeId = (SalesItemType)0, Description = "Soap", Quantity = 2.5m, Price = 5m, Amount = 12.5m } };
+                var upload = SqlFactory.GetInvoiceUpload(invoice, items, 3);
+
+                Assert.Contains("/ 20.0) AS BatchNo", batch);
+                Assert.Contains("SET Quantity = 2.5, Price = 5, Amount = 12.5,", upload);
+                Assert.Contains("Amount = 12.5, Status", upload);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -120,7 +120,10 @@ namespace ValbeVan.Objects
                         ROWS BETWEEN UNBOUNDED PRECEDING AND 1 PRECEDING
                     ), 
                     0
-                ) AS OpeningBalance
+                ) + ISNULL((
+                    SELECT SUM(StockIn - StockOut) FROM Stocks AS PriorStocks
+                    WHERE PriorStocks.ProductId = DailyStock.ProductId AND PriorStocks.TypeId NOT IN (2, 3) AND PriorStocks.EnteredOn < @DailyStockStatsDate
+                ), 0) AS OpeningBalance
             FROM DailyStock
         )
         INSERT INTO DailyStockStats (

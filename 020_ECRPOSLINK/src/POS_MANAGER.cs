@@ -590,8 +590,8 @@ namespace ECR_POSLINK
                     Array.Clear(data, 0, 4);
 
                     // The first four bytes are the ASCII length prefix. Convert.ToInt32 throws if
-                    // they are not digits, and the catch below only logs, so no result is set
-                    // here.
+                    // they are not digits (or fewer than four arrived), and the catch below then
+                    // ends the transaction wait with code "99".
                     sp.Read(data, 0, 4);
                     header = System.Text.Encoding.ASCII.GetString(data);
                     Misc.LogInfo("Message Header: " + header);
@@ -627,6 +627,15 @@ namespace ECR_POSLINK
             {
 
                 Misc.LogInfo("Error Ocuured: " + ex.Message + "\n" + ex.StackTrace);
+                // Once a reply's header was read (never for a ping, whose port the operation may
+                // close while the ping handler sleeps), the failure ends the transaction wait.
+                if (header.Length > 0)
+                {
+                    transactionResponse.STATUS_CODE = "01";
+                    transactionResponse.STATUS_DESCRIPTION = "Error Reading Response Message: " + ex.Message;
+                    transactionResponse.RESPONSE_CODE = "99";
+                    transactionResponse.RESPONSE_DESCRPTION = transactionResponse.STATUS_DESCRIPTION;
+                }
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Ports;
 using System.Reflection;
 using System.Threading;
@@ -176,6 +177,29 @@ namespace ValbeVan.Tests.ECRPOSLINK
             Assert.Equal("000007", response.APPROVAL_CODE);
             Assert.False(string.IsNullOrEmpty(response.ID));
             Assert.Equal(35, response.AMOUNT);
+        }
+
+        [Fact]
+        public void ReplyWithAShortHeaderEndsThePaymentWithoutWaitingForTheTimeout()
+        {
+            using (var line = new PtyPair())
+            using (var device = new FileStream(line.DevicePort, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            {
+                var request = Request(12.5);
+                request.COMPORT = line.HostPort;
+                var payment = Task.Run(() => new POS_MANAGER().Payment(request));
+                while (device.ReadByte() != 28) { } // the ping
+                RaiseDataReceived();
+                while (device.ReadByte() != 28) { } // the sale
+                device.Write(new[] { (byte)'0', (byte)'1' }, 0, 2);
+                device.Flush();
+                Thread.Sleep(200);
+                RaiseDataReceived();
+
+                Assert.True(payment.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal("99", payment.Result.RESPONSE_CODE);
+                Assert.NotEqual("Communication Timeout", payment.Result.STATUS_DESCRIPTION);
+            }
         }
 
         [Fact]

@@ -326,8 +326,7 @@ namespace ValbeVan.Repository
                     case SaleSummaryKeyType.CategoryItemTag:
                         // Services have no tag table of their own; a service tag's items are
                         // linked to sold items only through ProductTags, as product tags are.
-                        findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", streakJoin + " INNER JOIN ProductTags ON vw_Sales.ItemTypeId = 0 AND vw_Sales.ItemId = ProductTags.ProductId INNER JOIN CustomTagItems ON ProductTags.TagItemId = CustomTagItems.Id ");
-                        break;
+                        goto case SaleSummaryKeyType.CategoryTag;
                     case SaleSummaryKeyType.AccessoryTag:
                         // Transactor tags join through the customer, not the item.
                         findSql = string.Format(findSql, from, to, "CustomTagItems.Id, CustomTagItems.Description", string.Format("{0} AND CustomTagItems.TagId = {1} ", tranxFilter, summkey.Id), "CustomTagItems.Id, CustomTagItems.Description", "Description", streakJoin + " INNER JOIN TransactorTags ON vw_Sales.TransactorId = TransactorTags.TransactorId INNER JOIN CustomTagItems ON TransactorTags.TagItemId = CustomTagItems.Id ");
